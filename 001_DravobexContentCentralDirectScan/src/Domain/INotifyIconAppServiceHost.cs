@@ -1,0 +1,8 @@
+namespace Dravobex.ContentCentral.DirectScanAgent.Domain
+{
+    public interface INotifyIconAppServiceHost
+    {
+        void OpenHost();
+        void CloseHost();
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.ServiceModel.Web;
+using System.IO;
+using Dravobex.ContentCentral.CCWebServices.Services_20100101.DataContracts;
+
+namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCTransferService.MessageContracts
+{
+    /// <summary>
+    /// Disposable because it carries the Data stream, which its holder must close when done.
+    /// </summary>
+    public interface ICheckInDocumentRequest : IDisposable
+    {
+        CheckInDocumentRequestInfo CheckInDocumentRequestInfo { get; set; }
+        Stream Data { get; set; }
+    }
+}

@@ -1,0 +1,105 @@
+namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX
+{
+    using System.CodeDom.Compiler;
+    using System.Web.Profile;
+    using System.Web.Security;
+    using System.Web.SessionState;
+    using System.Web.UI;
+    using System.Web.UI.HtmlControls;
+
+
+    /// <summary>
+    /// ActionDrawerMenuHeader class.
+    /// </summary>
+    /// <remarks>
+    /// Auto-generated class.
+    /// </remarks>
+    [GeneratedCode("ASP.NET_CodeGen", "4.0.30319.1")]
+    [System.Diagnostics.DebuggerNonUserCode()]
+    public partial class ActionDrawerMenuHeader : global::Dravobex.ASPNET.Controls.MaterialDesign.Components.ActionDrawerMenuHeader
+    {
+        private static bool __initialized;
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        public ActionDrawerMenuHeader()
+        {
+            this.AppRelativeVirtualPath = "~/MaterialDesign/Components/ActionDrawerChildren/ActionDrawerMenuHeader.ascx";
+            if ((__initialized == false))
+            {
+                __initialized = true;
+            }
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        private global::System.Web.UI.HtmlControls.HtmlGenericControl __BuildControl__control3()
+        {
+            global::System.Web.UI.HtmlControls.HtmlGenericControl @__ctrl;
+            @__ctrl = new global::System.Web.UI.HtmlControls.HtmlGenericControl("span");
+
+            #line 2 "ActionDrawerChildren/ActionDrawerMenuHeader.ascx"
+            ((System.Web.UI.IAttributeAccessor)(@__ctrl)).SetAttribute("class", "__actiondrawer_menuheader_text");
+
+            #line default
+            #line hidden
+            return @__ctrl;
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        private global::System.Web.UI.HtmlControls.HtmlGenericControl __BuildControl__control2()
+        {
+            global::System.Web.UI.HtmlControls.HtmlGenericControl @__ctrl;
+            @__ctrl = new global::System.Web.UI.HtmlControls.HtmlGenericControl("div");
+
+            #line 1 "ActionDrawerChildren/ActionDrawerMenuHeader.ascx"
+            ((System.Web.UI.IAttributeAccessor)(@__ctrl)).SetAttribute("class", "__actiondrawer_menuheader");
+
+            #line default
+            #line hidden
+
+            global::System.Web.UI.IParserAccessor @__parser = ((global::System.Web.UI.IParserAccessor)(@__ctrl));
+
+            #line 1 "ActionDrawerChildren/ActionDrawerMenuHeader.ascx"
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n    "));
+
+            #line default
+            #line hidden
+            global::System.Web.UI.HtmlControls.HtmlGenericControl @__ctrl1;
+
+            #line 2 "ActionDrawerChildren/ActionDrawerMenuHeader.ascx"
+            @__ctrl1 = this.__BuildControl__control3();
+
+            #line default
+            #line hidden
+            @__parser.AddParsedSubObject(@__ctrl1);
+
+            #line 2 "ActionDrawerChildren/ActionDrawerMenuHeader.ascx"
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n"));
+
+            #line default
+            #line hidden
+            return @__ctrl;
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        private void __BuildControlTree(global::Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX.ActionDrawerMenuHeader __ctrl)
+        {
+            __ctrl.ClientIDMode = global::System.Web.UI.ClientIDMode.Static;
+            global::System.Web.UI.HtmlControls.HtmlGenericControl @__ctrl1;
+
+            #line 1 "ActionDrawerChildren/ActionDrawerMenuHeader.ascx"
+            @__ctrl1 = this.__BuildControl__control2();
+
+            #line default
+            #line hidden
+            global::System.Web.UI.IParserAccessor @__parser = ((global::System.Web.UI.IParserAccessor)(__ctrl));
+            @__parser.AddParsedSubObject(@__ctrl1);
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        protected override void FrameworkInitialize()
+        {
+            base.FrameworkInitialize();
+            this.__BuildControlTree(this);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dravobex.ContentCentral.WebUI.Admin
+{
+   public partial class AdminExternalDataSources
+   {
+      protected wucAdminTop WucAdminTop1;
+      protected global::System.Web.UI.WebControls.Label Label4;
+      protected global::Dravobex.ContentCentral.WebUI.Controls.GridViewWithPageInfo uxDataSourceGrid;
+      protected global::Infragistics.WebUI.WebDataInput.WebImageButton uxAddDataSource;
+      protected global::Infragistics.WebUI.WebDataInput.WebImageButton uxBack;
+   }
+}

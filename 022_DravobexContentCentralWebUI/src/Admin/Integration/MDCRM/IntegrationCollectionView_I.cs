@@ -1,0 +1,13 @@
+using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentCard;
+using Dravobex.ContentCentral.WebUI.Base;
+
+namespace Dravobex.ContentCentral.WebUI.Admin.Integration.MDCRM
+{
+    /// <summary>
+    /// Collection view for CRM connections; only the add hint is controlled.
+    /// </summary>
+    public interface IntegrationCollectionView_I : IViewBase
+    {
+        bool ShowAddHint { set; }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using EntitySpaces.Core;
+using Dravobex.ASPNET.Controls.Factory;
+using Dravobex.ContentCentral.BusinessObjects;
+
+namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline
+{
+    public class Default : System.Web.UI.Page
+    {
+        /// <summary>
+        /// Forwards the folder's default page to the collection page and keeps any query string it
+        /// was given.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+
+            string collectionUrl = "~/Admin/Integration/QuickBooksOnline/IntegrationCollection.aspx" +
+                                   (Request.QueryString.Count > 0 ? "?" + Request.QueryString.ToString() : "");
+            Response.Redirect(collectionUrl);
+        }
+    }
+}

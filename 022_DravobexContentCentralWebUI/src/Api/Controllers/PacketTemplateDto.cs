@@ -1,0 +1,8 @@
+namespace Dravobex.ContentCentral.WebUI.Api.Controllers
+{
+    public class PacketTemplateDto
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+    }
+}

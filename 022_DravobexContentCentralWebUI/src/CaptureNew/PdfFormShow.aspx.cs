@@ -1,0 +1,6 @@
+namespace Dravobex.ContentCentral.WebUI.CaptureNew
+{
+	public partial class PdfFormShow : CaptureBasePage
+	{
+	}
+}

@@ -1,0 +1,25 @@
+namespace Dravobex.ContentCentral.WebUI.Classic.Admin
+{
+    public partial class AdminDeleteDocTypeWorkflowRule
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::Dravobex.ContentCentral.WebUI.Classic.Admin.wucAdminTop WucAdminTop1;
+        protected global::System.Web.UI.WebControls.Label labelHeader;
+        protected global::System.Web.UI.WebControls.Label Label3;
+        protected global::System.Web.UI.WebControls.Label labelRuleName;
+        protected global::System.Web.UI.HtmlControls.HtmlTableRow trRuleDescription;
+        protected global::System.Web.UI.WebControls.Label Label7;
+        protected global::System.Web.UI.WebControls.Label labelRuleDescription;
+        protected global::System.Web.UI.WebControls.Label Label6;
+        protected global::System.Web.UI.WebControls.Label labelCatalogName;
+        protected global::System.Web.UI.WebControls.Label Label2;
+        protected global::System.Web.UI.WebControls.Label labelDocType;
+        protected global::System.Web.UI.WebControls.Panel panelError;
+        protected global::System.Web.UI.WebControls.Label labelError;
+        protected global::System.Web.UI.WebControls.Panel panelMainButtons;
+        protected global::Infragistics.WebUI.WebDataInput.WebImageButton ibConfirm;
+        protected global::Infragistics.WebUI.WebDataInput.WebImageButton ibCancel;
+        protected global::System.Web.UI.WebControls.Panel panelBackButton;
+        protected global::Infragistics.WebUI.WebDataInput.WebImageButton ibBack;
+    }
+}

@@ -1,0 +1,44 @@
+using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.BusinessObjects.Web;
+using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using Dravobex.ContentCentral.Web.UTIL;
+using Dravobex.ContentCentral.WebUI.Base;
+using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu;
+using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu.Items;
+using System;
+using System.Web;
+
+namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu.Items
+{
+    /// <summary>
+    /// Hidden in search and approval grids when the approval settings turn off check-out. With no
+    /// location given it always shows.
+    /// </summary>
+    public class CheckOut : LocalActionDrawerMenuItem
+    {
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+
+            GridColumn.TypeOfGrid? gridColumnTypeToHideMenuItem = KeyValueUtility.GetContentLocationFromCollection(HttpContext.Current.Request.QueryString);
+
+            if (gridColumnTypeToHideMenuItem != null)
+            {
+                switch (gridColumnTypeToHideMenuItem)
+                {
+                    // Other grid types leave the item visible.
+                    case GridColumn.TypeOfGrid.AdvancedSearchResult:
+                    case GridColumn.TypeOfGrid.ApprovalQueue:
+                    case GridColumn.TypeOfGrid.SearchResult:
+
+                        ApprovalProcessSettings settings = new ApprovalProcessSettings();
+                        if (settings.AllowCheckOut == false)
+                        {
+                            this.Visible = false;
+                        }
+                        break;
+                }
+            }
+        }
+    }
+}

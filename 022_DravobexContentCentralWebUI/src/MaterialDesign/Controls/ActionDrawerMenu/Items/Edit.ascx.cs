@@ -1,0 +1,43 @@
+using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.BusinessObjects.Web;
+using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using Dravobex.ContentCentral.Web.UTIL;
+using Dravobex.ContentCentral.WebUI.Base;
+using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu;
+using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu.Items;
+using System;
+using System.Web;
+
+namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu.Items
+{
+    /// <summary>
+    /// Shares the check-out rule: hidden in search and approval grids when check-out is turned off.
+    /// </summary>
+    public class Edit : LocalActionDrawerMenuItem
+    {
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+
+            GridColumn.TypeOfGrid? gridColumnTypeToHideMenuItem = KeyValueUtility.GetContentLocationFromCollection(HttpContext.Current.Request.QueryString);
+
+            if (gridColumnTypeToHideMenuItem != null)
+            {
+                switch (gridColumnTypeToHideMenuItem)
+                {
+                    // Other grid types leave the item visible.
+                    case GridColumn.TypeOfGrid.AdvancedSearchResult:
+                    case GridColumn.TypeOfGrid.ApprovalQueue:
+                    case GridColumn.TypeOfGrid.SearchResult:
+
+                        ApprovalProcessSettings settings = new ApprovalProcessSettings();
+                        if (settings.AllowCheckOut == false)
+                        {
+                            this.Visible = false;
+                        }
+                        break;
+                }
+            }
+        }
+    }
+}

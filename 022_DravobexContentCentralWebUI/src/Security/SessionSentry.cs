@@ -1,0 +1,5 @@
+using System.Web;
+using System.Web.Security;
+
+namespace Dravobex.ContentCentral.WebUI.Security
+{ }

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Dravobex.ContentCentral.WebUI.Base;
+using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortableListPresenter;
+
+namespace Dravobex.ContentCentral.WebUI.Signatures {
+	/// <summary>
+	/// Settings control whose sortable list is filled from ListItem entries supplied by the
+	/// presenter.
+	/// </summary>
+	public interface SignatureSessionSettingsView_I : Dravobex.ContentCentral.WebUI.Base.IUserControlViewBase {
+		void SetSortableListDataSource(IEnumerable<ListItem> dataSource);
+	}
+}

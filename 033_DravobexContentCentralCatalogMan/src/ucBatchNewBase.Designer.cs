@@ -1,0 +1,33 @@
+namespace Dravobex.ContentCentral.CatalogManager
+{
+    partial class ucBatchNewBase
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ucBatchNewBase));
+            this.SuspendLayout();
+            // 
+            // ucBatchNewBase
+            // 
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Name = "ucBatchNewBase";
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using EntitySpaces.Core;
+using EntitySpaces.Interfaces;
+
+namespace Dravobex.ContentCentral.BusinessObjects
+{	
+	/// <summary>
+	/// Encapsulates the 'DocTypeFieldChoiceListFilter' table
+	/// </summary>
+
+	[Serializable]
+	public partial class DocTypeFieldChoiceListFilter : esDocTypeFieldChoiceListFilter
+	{
+	}
+}

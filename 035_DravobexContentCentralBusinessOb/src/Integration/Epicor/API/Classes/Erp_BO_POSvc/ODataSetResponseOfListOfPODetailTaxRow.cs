@@ -1,0 +1,28 @@
+namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_POSvc
+{
+    #pragma warning disable // Disable all warnings
+
+    /// <summary>
+    /// The response schema when returning a set of data results through an OData API.
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "13.15.10.0 (NJsonSchema v10.6.10.0 (Newtonsoft.Json v12.0.0.0))")]
+    public class ODataSetResponseOfListOfPODetailTaxRow 
+    {
+        [Newtonsoft.Json.JsonProperty("odata.metadata", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string OdataMetadata { get; set; }
+        
+        [Newtonsoft.Json.JsonProperty("value", Required = Newtonsoft.Json.Required.Default, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.Collections.Generic.ICollection<PODetailTaxRow> Value { get; set; }
+        
+        
+        public string ToJson() 
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(this, new Newtonsoft.Json.JsonSerializerSettings());
+        }
+    
+        public static ODataSetResponseOfListOfPODetailTaxRow FromJson(string data) 
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<ODataSetResponseOfListOfPODetailTaxRow>(data, new Newtonsoft.Json.JsonSerializerSettings());
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.v29_1.Financial_Management {
+    using System.Diagnostics;
+    using System.ServiceModel;
+    using System.Xml.Serialization;
+    
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    public partial class Get_Basic_Sales_ItemsInput {
+        
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="urn:com.workday/bsvc")]
+        public Workday_Common_HeaderType Workday_Common_Header;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:com.workday/bsvc", Order=0)]
+        public Get_Basic_Sales_Items_RequestType Get_Basic_Sales_Items_Request;
+
+        public Get_Basic_Sales_ItemsInput() {
+        }
+        
+        public Get_Basic_Sales_ItemsInput(Workday_Common_HeaderType Workday_Common_Header, Get_Basic_Sales_Items_RequestType Get_Basic_Sales_Items_Request) {
+            this.Workday_Common_Header = Workday_Common_Header;
+            this.Get_Basic_Sales_Items_Request = Get_Basic_Sales_Items_Request;
+        }
+    }
+}

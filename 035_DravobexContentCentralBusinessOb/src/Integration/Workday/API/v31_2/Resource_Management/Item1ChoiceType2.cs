@@ -1,0 +1,17 @@
+namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.v31_2.Resource_Management {
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.6.1055.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:com.workday/bsvc", IncludeInSchema=false)]
+    public enum Item1ChoiceType2 {
+        
+        [System.Xml.Serialization.XmlEnumAttribute("Both_Capital_and_Non-Capital")]
+        Both_Capital_and_NonCapital,
+        
+        Capital,
+        
+        [System.Xml.Serialization.XmlEnumAttribute("Non-Capital")]
+        NonCapital,
+    }
+}

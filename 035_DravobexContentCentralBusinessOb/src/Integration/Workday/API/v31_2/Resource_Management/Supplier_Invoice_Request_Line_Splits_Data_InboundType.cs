@@ -1,0 +1,148 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.v31_2.Resource_Management
+{
+	/// <remarks />
+	[GeneratedCode("svcutil", "4.6.1055.0")]
+	[Serializable]
+	[XmlType(Namespace = "urn:com.workday/bsvc")]
+	[DebuggerStepThrough]
+	[DesignerCategory("code")]
+	public class Supplier_Invoice_Request_Line_Splits_Data_InboundType : INotifyPropertyChanged
+	{
+		private string iDField;
+		private decimal quantityField;
+		private bool quantityFieldSpecified;
+		private decimal extended_AmountField;
+		private bool extended_AmountFieldSpecified;
+		private string memoField;
+		private Accounting_WorktagObjectType[] worktags_ReferenceField;
+		private bool billableField;
+		private bool billableFieldSpecified;
+
+		/// <remarks />
+		[XmlElement(Order = 0)]
+		public string ID
+		{
+			get { return iDField; }
+			set
+			{
+				iDField = value;
+				RaisePropertyChanged("ID");
+			}
+		}
+
+		/// <remarks />
+		[XmlElement(Order = 1)]
+		public decimal Quantity
+		{
+			get { return quantityField; }
+			set
+			{
+				quantityField = value;
+				RaisePropertyChanged("Quantity");
+			}
+		}
+
+		/// <remarks />
+		[XmlIgnore]
+		public bool QuantitySpecified
+		{
+			get { return quantityFieldSpecified; }
+			set
+			{
+				quantityFieldSpecified = value;
+				RaisePropertyChanged("QuantitySpecified");
+			}
+		}
+
+		/// <remarks />
+		[XmlElement(Order = 2)]
+		public decimal Extended_Amount
+		{
+			get { return extended_AmountField; }
+			set
+			{
+				extended_AmountField = value;
+				RaisePropertyChanged("Extended_Amount");
+			}
+		}
+
+		/// <remarks />
+		[XmlIgnore]
+		public bool Extended_AmountSpecified
+		{
+			get { return extended_AmountFieldSpecified; }
+			set
+			{
+				extended_AmountFieldSpecified = value;
+				RaisePropertyChanged("Extended_AmountSpecified");
+			}
+		}
+
+		/// <remarks />
+		[XmlElement(Order = 3)]
+		public string Memo
+		{
+			get { return memoField; }
+			set
+			{
+				memoField = value;
+				RaisePropertyChanged("Memo");
+			}
+		}
+
+		/// <remarks />
+		[XmlElement("Worktags_Reference", Order = 4)]
+		public Accounting_WorktagObjectType[] Worktags_Reference
+		{
+			get { return worktags_ReferenceField; }
+			set
+			{
+				worktags_ReferenceField = value;
+				RaisePropertyChanged("Worktags_Reference");
+			}
+		}
+
+		/// <remarks />
+		[XmlElement(Order = 5)]
+		public bool Billable
+		{
+			get { return billableField; }
+			set
+			{
+				billableField = value;
+				RaisePropertyChanged("Billable");
+			}
+		}
+
+		/// <remarks />
+		[XmlIgnore]
+		public bool BillableSpecified
+		{
+			get { return billableFieldSpecified; }
+			set
+			{
+				billableFieldSpecified = value;
+				RaisePropertyChanged("BillableSpecified");
+			}
+		}
+
+		/// <remarks />
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		/// <remarks />
+		protected void RaisePropertyChanged(string propertyName)
+		{
+			var propertyChanged = PropertyChanged;
+			if (propertyChanged != null)
+			{
+				propertyChanged(this, new PropertyChangedEventArgs(propertyName));
+			}
+		}
+	}
+}

@@ -1,0 +1,5 @@
+namespace Dravobex.ContentCentral.BusinessObjects;
+
+public partial class Log : esLog
+{
+}

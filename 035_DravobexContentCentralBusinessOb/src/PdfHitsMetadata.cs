@@ -1,0 +1,8 @@
+using Dravobex.ContentCentral.BusinessObjects;
+using EntitySpaces.Interfaces;
+
+namespace Dravobex.ContentCentral.BusinessObjects;
+
+public partial class PdfHits : esPdfHits
+{
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Data.SqlClient;
+using EntitySpaces.Interfaces;
+
+namespace Dravobex.ContentCentral.BusinessObjects
+{
+    [Serializable]
+    public class WorkflowTriggerUserQuery : esWorkflowTriggerUserQuery
+    {
+        /// <summary>
+        /// A query without an alias is used when it stands alone rather than in a join.
+        /// </summary>
+        public WorkflowTriggerUserQuery()
+            : base()
+        {
+        }
+
+        /// <summary>
+        /// The alias tells this query apart from the others when several tables are joined.
+        /// </summary>
+        public WorkflowTriggerUserQuery(string joinAlias)
+            : base()
+        {
+            this.es.JoinAlias = joinAlias;
+        }
+    }
+}

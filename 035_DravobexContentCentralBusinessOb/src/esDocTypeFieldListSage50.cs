@@ -1,0 +1,433 @@
+#region Using directives
+
+using System;
+using System.Data;
+using System.Data.SqlTypes;
+using System.Diagnostics;
+using System.Collections;
+using System.ComponentModel;
+using System.Collections.Generic;
+
+using EntitySpaces.Interfaces;
+using EntitySpaces.Core;
+using Dravobex.ContentCentral.BusinessObjects;
+
+#endregion
+
+namespace Dravobex.ContentCentral.BusinessObjects
+{
+	/// <summary>
+	/// Encapsulates the 'DocTypeFieldListSage50' table
+	/// </summary>
+
+	[Serializable]
+	public abstract class esDocTypeFieldListSage50 : esEntity, System.ComponentModel.INotifyPropertyChanged
+	{
+		[CLSCompliant(false)]
+		protected internal IntegrationApplication _UpToIntegrationApplicationByIntegrationApplicationId;
+		
+		
+		/// <summary>
+		/// Returns null here, and LoadByPrimaryKeyDynamic uses the result without a check, so the
+		/// dynamic load path needs an override that returns a real query.
+		/// </summary>
+		virtual protected esDocTypeFieldListSage50Query GetDynamicQuery()
+		{ 
+			return null; 
+		}
+		
+		public esDocTypeFieldListSage50()
+        {
+        }
+		
+		public esDocTypeFieldListSage50(DataRow row) : base(row)
+        {
+        }
+        
+		/// <summary>
+		/// Chooses dynamic SQL or the stored procedure from the connection's SqlAccessType. Every
+		/// access type other than DynamicSQL takes the stored procedure path.
+		/// </summary>
+		public virtual bool LoadByPrimaryKey(System.Guid id)
+        {
+			 if(es.Connection.SqlAccessType == EntitySpaces.Interfaces.esSqlAccessType.DynamicSQL)
+	       		 return LoadByPrimaryKeyDynamic(id);
+			 else
+	       		 return LoadByPrimaryKeyStoredProcedure(id);
+			
+        }
+
+		/// <summary>
+		/// Works like the other overload, but the caller picks the access type instead of the
+		/// connection.
+		/// </summary>
+		public virtual bool LoadByPrimaryKey(EntitySpaces.Interfaces.esSqlAccessType sqlAccessType, System.Guid id) 
+	    {
+			if(sqlAccessType == EntitySpaces.Interfaces.esSqlAccessType.DynamicSQL)
+	      		 return LoadByPrimaryKeyDynamic(id);
+			else
+	       		 return LoadByPrimaryKeyStoredProcedure(id);
+		}
+
+		private bool LoadByPrimaryKeyDynamic(System.Guid id)
+        {
+			esDocTypeFieldListSage50Query query = this.GetDynamicQuery();
+			query.Where(query.Id == id);
+			return query.Load();
+		}
+		
+		private bool LoadByPrimaryKeyStoredProcedure(System.Guid id)
+        {
+		    EntitySpaces.Interfaces.esParameters parms = new EntitySpaces.Interfaces.esParameters();
+            // The parameter name "Id" must match the stored procedure's parameter name.
+            parms.Add("Id", id);
+            return base.Load(EntitySpaces.Interfaces.esQueryType.StoredProcedure, this.es.spLoadByPrimaryKey, parms);
+        }
+		
+		#region INotifyPropertyChanged Members
+		public event PropertyChangedEventHandler PropertyChanged;
+		protected void OnPropertyChanged(string propertyName)
+		{
+			if(PropertyChanged != null)
+			{
+				PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+			}
+		}
+		#endregion
+		
+		
+		public override void SetProperties(IDictionary values)
+		{
+			foreach (string propertyName in values.Keys) 
+			{
+				this.SetProperty(propertyName, values[propertyName]);
+			}
+		}
+		
+		public override void SetProperty(string name, object value)
+		{
+			// A row is created first so that the setters below have somewhere to write.
+			if (this.Row == null) this.AddNew();
+
+            esColumnMetadata col = this.Meta.Columns.FindByPropertyName(name);
+            if (col != null) 
+            {
+			    // Null and string values go through str, which parses the text. Other values are
+			    // assigned only when their runtime type matches the column exactly. A boxed int
+			    // for LastCacheRefreshUtc, or any non-string value for ResourceType or
+			    // ResourceField, is silently ignored.
+			    if (value == null || value.GetType().ToString() == "System.String") 
+			    {
+				    // Use the strongly typed property
+				    switch (name) 
+				    {
+					    case "Id": this.str.Id = (string)value; break; 							
+					    case "IntegrationApplicationId": this.str.IntegrationApplicationId = (string)value; break; 							
+					    case "ResourceType": this.str.ResourceType = (string)value; break; 							
+					    case "ResourceField": this.str.ResourceField = (string)value; break; 							
+					    case "LastCacheRefreshUtc": this.str.LastCacheRefreshUtc = (string)value; break; 	
+					    default: break;
+				    }
+			    }
+			    else
+			    {
+				    switch (name)
+				    {
+					    case "Id":
+						    if (value == null || value.GetType().ToString() == "System.Guid")
+							    this.Id = (System.Guid?)value;
+						    break;
+					    case "IntegrationApplicationId":
+						    if (value == null || value.GetType().ToString() == "System.Guid")
+							    this.IntegrationApplicationId = (System.Guid?)value;
+						    break;
+					    case "LastCacheRefreshUtc": 
+							if(value == null || value.GetType().ToString() == "System.DateTime")
+								this.LastCacheRefreshUtc = (System.DateTime?)value;
+							break;
+				    }
+			    }
+            }
+            else if (this.Row.Table.Columns.Contains(name))
+            {
+                // No Metadata, but the column does exist
+                this.Row[name] = value;
+            }
+            else
+            {
+				// This is reached only when the name is neither a mapped property nor a column of
+				// the row's table.
+				throw new Exception("SetProperty Error: '" + name + "' not found");
+            }			
+		}
+
+		/// <summary>
+		/// Maps to DocTypeFieldListSage50.Id
+		/// </summary>
+		virtual public System.Guid? Id
+		{
+			get
+			{
+				return base.GetSystemGuid(DocTypeFieldListSage50Metadata.ColumnNames.Id);
+			}
+			
+			set
+			{
+				if(base.SetSystemGuid(DocTypeFieldListSage50Metadata.ColumnNames.Id, value))
+					OnPropertyChanged(DocTypeFieldListSage50Metadata.PropertyNames.Id);
+			}
+		}
+		
+		/// <summary>
+		/// Maps to DocTypeFieldListSage50.IntegrationApplicationId
+		/// </summary>
+		virtual public System.Guid? IntegrationApplicationId
+		{
+			get
+			{
+				return base.GetSystemGuid(DocTypeFieldListSage50Metadata.ColumnNames.IntegrationApplicationId);
+			}
+			
+			set
+			{
+				// This runs only when SetSystemGuid returns true. The cached
+				// IntegrationApplication is dropped so it is not served for the old key. Listeners
+				// hear about the parent property before they hear about the id itself.
+				if(base.SetSystemGuid(DocTypeFieldListSage50Metadata.ColumnNames.IntegrationApplicationId, value))
+				{
+					this._UpToIntegrationApplicationByIntegrationApplicationId = null;
+					this.OnPropertyChanged("UpToIntegrationApplicationByIntegrationApplicationId");
+					OnPropertyChanged(DocTypeFieldListSage50Metadata.PropertyNames.IntegrationApplicationId);
+				}
+			}
+		}
+		
+		/// <summary>
+		/// Maps to DocTypeFieldListSage50.ResourceType
+		/// </summary>
+		virtual public System.String ResourceType
+		{
+			get
+			{
+				return base.GetSystemString(DocTypeFieldListSage50Metadata.ColumnNames.ResourceType);
+			}
+			
+			set
+			{
+				if(base.SetSystemString(DocTypeFieldListSage50Metadata.ColumnNames.ResourceType, value))
+					OnPropertyChanged(DocTypeFieldListSage50Metadata.PropertyNames.ResourceType);
+			}
+		}
+		
+		/// <summary>
+		/// Maps to DocTypeFieldListSage50.ResourceField
+		/// </summary>
+		virtual public System.String ResourceField
+		{
+			get
+			{
+				return base.GetSystemString(DocTypeFieldListSage50Metadata.ColumnNames.ResourceField);
+			}
+			
+			set
+			{
+				if(base.SetSystemString(DocTypeFieldListSage50Metadata.ColumnNames.ResourceField, value))
+					OnPropertyChanged(DocTypeFieldListSage50Metadata.PropertyNames.ResourceField);
+			}
+		}
+		
+		/// <summary>
+		/// Maps to DocTypeFieldListSage50.LastCacheRefreshUtc
+		/// </summary>
+		virtual public System.DateTime? LastCacheRefreshUtc
+		{
+			get
+			{
+				return base.GetSystemDateTime(DocTypeFieldListSage50Metadata.ColumnNames.LastCacheRefreshUtc);
+			}
+			
+			set
+			{
+				if(base.SetSystemDateTime(DocTypeFieldListSage50Metadata.ColumnNames.LastCacheRefreshUtc, value))
+					OnPropertyChanged(DocTypeFieldListSage50Metadata.PropertyNames.LastCacheRefreshUtc);
+			}
+		}
+		
+		[BrowsableAttribute( false )]
+		public esStrings str
+		{
+			get
+			{
+				// esstrings is not serialized, so it is null after deserialization and is rebuilt
+				// here on first use.
+				if (esstrings == null)
+	     		{
+					esstrings = new esStrings(this);			
+	     		}
+			
+				return esstrings;
+			}
+		}		
+				
+		#region String Properties
+
+		[Serializable]
+		public sealed class esStrings
+		{
+			public esStrings(esDocTypeFieldListSage50 entity)
+			{
+				this.entity = entity;
+			}
+			
+	
+			public System.String Id
+			{
+				get
+				{
+					System.Guid? data = entity.Id;
+					// Convert.ToString on a Guid gives the 36-character hyphenated form, and new
+					// Guid in the setter parses that form back.
+					return data == null ? System.String.Empty : System.Convert.ToString(data);
+				}
+				
+				set
+				{
+					// Null or empty text clears the column, which matches the getter returning
+					// String.Empty for null. Malformed text makes new Guid throw FormatException.
+					if (value == null || value.Length == 0) 
+						entity.Id = null;
+					else
+					{
+						entity.Id = new System.Guid(value);
+					}
+				}
+			}
+			
+			public System.String IntegrationApplicationId
+			{
+				get
+				{
+					System.Guid? data = entity.IntegrationApplicationId;
+					return data == null ? System.String.Empty : System.Convert.ToString(data);
+				}
+				
+				set
+				{
+					if (value == null || value.Length == 0) 
+						entity.IntegrationApplicationId = null;
+					else
+					{
+						entity.IntegrationApplicationId = new System.Guid(value);
+					}
+				}
+			}
+			
+			public System.String ResourceType
+			{
+				get
+				{
+					System.String data = entity.ResourceType;
+					return data == null ? System.String.Empty : System.Convert.ToString(data);
+				}
+				
+				set
+				{
+					if (value == null || value.Length == 0) 
+						entity.ResourceType = null;
+					else
+					{
+						entity.ResourceType = System.Convert.ToString(value);
+					}
+				}
+			}
+			
+			public System.String ResourceField
+			{
+				get
+				{
+					System.String data = entity.ResourceField;
+					return data == null ? System.String.Empty : System.Convert.ToString(data);
+				}
+				
+				set
+				{
+					if (value == null || value.Length == 0) 
+						entity.ResourceField = null;
+					else
+					{
+						entity.ResourceField = System.Convert.ToString(value);
+					}
+				}
+			}
+			
+			public System.String LastCacheRefreshUtc
+			{
+				get
+				{
+					System.DateTime? data = entity.LastCacheRefreshUtc;
+					// Conversion in both directions uses the current culture. The default text
+					// form keeps whole seconds only, so 10:15:30.500 written back through this
+					// property becomes 10:15:30.000.
+					return data == null ? System.String.Empty : System.Convert.ToString(data);
+				}
+				
+				set
+				{
+					if (value == null || value.Length == 0) 
+						entity.LastCacheRefreshUtc = null;
+					else
+					{
+						entity.LastCacheRefreshUtc = System.Convert.ToDateTime(value);
+					}
+				}
+			}			
+			private esDocTypeFieldListSage50 entity;
+		}
+		#endregion
+	
+		/// <summary>
+		/// Kept out of serialization; the str getter recreates it when needed.
+		/// </summary>
+		[NonSerialized]
+		private esStrings esstrings = null;
+	
+		/// <summary>
+		/// Used internally for retrieving AutoIncrementing keys
+		/// during hierarchical PreSave.
+		/// </summary>
+		override protected void ApplyPreSaveKeys(IDictionary keys)
+		{
+		}
+
+		/// <summary>
+		/// Used internally to retrieve AutoIncrementing keys
+		/// during hierarchical PostSave.
+		/// </summary>
+		override protected void ApplyPostSaveKeys(IDictionary keys)
+		{
+		}
+				
+		protected void InitQuery(esDocTypeFieldListSage50Query query)
+		{
+			// Sends query results into this entity and runs the query on this entity's connection.
+			query.OnLoadDelegate = this.OnQueryLoaded;	
+			query.es.Connection = ((IEntity)this).Connection;
+		}
+		
+		[System.Diagnostics.DebuggerNonUserCode]
+		protected bool OnQueryLoaded(DataTable table)
+		{
+			bool val = this.PopulateEntity(table);
+			
+			
+			// The entity holds one record. A load that matches more than one row is populated
+			// first and then throws.
+			if (this.RowCount > 1)
+			{
+				throw new Exception("esDocTypeFieldListSage50 can only hold one record of data");
+			}
+			
+			return val;
+		}	
+	}
+}
