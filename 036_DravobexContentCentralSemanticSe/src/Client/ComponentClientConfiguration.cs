@@ -76,7 +76,7 @@ namespace Dravobex.ContentCentral.SemanticSearch.Client
                 }
                 return new ComponentClientConfiguration { Enabled = true, Port = port, ApiKey = apiKey };
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is JsonException || ex is FormatException || ex is CryptographicException)
+            catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is UnauthorizedAccessException || ex is JsonException || ex is FormatException || ex is CryptographicException)
             {
                 throw new ComponentClientConfigurationException("The Component Library local configuration could not be loaded.", ex);
             }
