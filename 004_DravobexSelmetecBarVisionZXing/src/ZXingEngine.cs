@@ -30,14 +30,14 @@ namespace Dravobex.Selmetec.BarVision.ZXing
         public string Name => "zxing";
 
         /// <summary>
-        /// The symbologies this adapter decodes. The EAN/UPC family, ITF-14 and GS1 DataBar are
-        /// left out of the mask, so requests for them never reach the reader.
+        /// The symbologies this adapter decodes: every one that ToFormats maps to a ZXing format,
+        /// the EAN/UPC family, ITF-14 and GS1 DataBar included.
         /// </summary>
         public Symbology Supported => (Symbology)31138528863L;
 
         public bool IsAvailable => true;
         public bool RequiresExclusiveAccess => false;
-        public EngineCost Cost => EngineCost.Linear;
+        public EngineCost Cost => EngineCost.Fast;
 
         /// <summary>
         /// Reads from restored pixels are trusted (IRestoredPixelPolicy).
@@ -139,18 +139,18 @@ namespace Dravobex.Selmetec.BarVision.ZXing
             Add(Symbology.Code128,                      BarcodeFormat.CODE_128);
             Add(Symbology.Codabar,                      BarcodeFormat.CODABAR);
             // A single ITF format serves both flags, so requesting either one enables it.
-            Add(Symbology.I2of5 | Symbology.ITF14,      BarcodeFormat.ITF);
-            Add(Symbology.EAN13,                        BarcodeFormat.EAN_13);
-            Add(Symbology.EAN8,                         BarcodeFormat.EAN_8);
-            Add(Symbology.UPCA,                         BarcodeFormat.UPC_A);
-            Add(Symbology.UPCE,                         BarcodeFormat.UPC_E);
-            Add(Symbology.GS1DataBar,                   BarcodeFormat.RSS_14);
+            Add(Symbology.Interleaved2Of5 | Symbology.Itf14, BarcodeFormat.ITF);
+            Add(Symbology.Ean13,                        BarcodeFormat.EAN_13);
+            Add(Symbology.Ean8,                         BarcodeFormat.EAN_8);
+            Add(Symbology.UpcA,                         BarcodeFormat.UPC_A);
+            Add(Symbology.UpcE,                         BarcodeFormat.UPC_E);
+            Add(Symbology.DataBar,                      BarcodeFormat.RSS_14);
             // One GS1DataBar flag enables both DataBar formats. FromFormat maps both back to the
             // same flag.
-            Add(Symbology.GS1DataBar,                   BarcodeFormat.RSS_EXPANDED);
-            Add(Symbology.QRCode,                       BarcodeFormat.QR_CODE);
+            Add(Symbology.DataBar,                      BarcodeFormat.RSS_EXPANDED);
+            Add(Symbology.QrCode,                       BarcodeFormat.QR_CODE);
             Add(Symbology.DataMatrix,                   BarcodeFormat.DATA_MATRIX);
-            Add(Symbology.PDF417,                       BarcodeFormat.PDF_417);
+            Add(Symbology.Pdf417,                       BarcodeFormat.PDF_417);
             Add(Symbology.Aztec,                        BarcodeFormat.AZTEC);
             return formats;
         }
@@ -165,16 +165,16 @@ namespace Dravobex.Selmetec.BarVision.ZXing
                 case BarcodeFormat.CODABAR:         return Symbology.Codabar;
                 // ITF is always reported as I2of5, so at the filter below an ITF read survives
                 // only when I2of5 itself was requested; a request for ITF14 alone yields no reads.
-                case BarcodeFormat.ITF:             return Symbology.I2of5;
-                case BarcodeFormat.EAN_13:          return Symbology.EAN13;
-                case BarcodeFormat.EAN_8:           return Symbology.EAN8;
-                case BarcodeFormat.UPC_A:           return Symbology.UPCA;
-                case BarcodeFormat.UPC_E:           return Symbology.UPCE;
+                case BarcodeFormat.ITF:             return Symbology.Interleaved2Of5;
+                case BarcodeFormat.EAN_13:          return Symbology.Ean13;
+                case BarcodeFormat.EAN_8:           return Symbology.Ean8;
+                case BarcodeFormat.UPC_A:           return Symbology.UpcA;
+                case BarcodeFormat.UPC_E:           return Symbology.UpcE;
                 case BarcodeFormat.RSS_14:
-                case BarcodeFormat.RSS_EXPANDED:    return Symbology.GS1DataBar;
-                case BarcodeFormat.QR_CODE:         return Symbology.QRCode;
+                case BarcodeFormat.RSS_EXPANDED:    return Symbology.DataBar;
+                case BarcodeFormat.QR_CODE:         return Symbology.QrCode;
                 case BarcodeFormat.DATA_MATRIX:     return Symbology.DataMatrix;
-                case BarcodeFormat.PDF_417:         return Symbology.PDF417;
+                case BarcodeFormat.PDF_417:         return Symbology.Pdf417;
                 case BarcodeFormat.AZTEC:           return Symbology.Aztec;
                 // Formats with no mapping return None and are skipped by Read.
                 default:                            return Symbology.None;

@@ -113,14 +113,14 @@ namespace Dravobex.Selmetec.BarVision.ZBar
         public string UnavailableReason { get; private set; }
         public Symbology Supported =>
             Symbology.Code39 | Symbology.Code128 | Symbology.Code93 | Symbology.Codabar |
-            Symbology.Interleaved25 | Symbology.Itf14 | Symbology.UpcA | Symbology.UpcE | Symbology.Ean13 |
-            Symbology.Ean8 | Symbology.Gs1DataBar | Symbology.QrCode | Symbology.Pdf417;
+            Symbology.Interleaved2Of5 | Symbology.Itf14 | Symbology.UpcA | Symbology.UpcE | Symbology.Ean13 |
+            Symbology.Ean8 | Symbology.DataBar | Symbology.QrCode | Symbology.Pdf417;
         /// <summary>
         /// After Dispose, this reports unavailable even if the library loaded.
         /// </summary>
         public bool IsAvailable => _available && Volatile.Read(ref _disposed) == 0;
         public bool RequiresExclusiveAccess => false;
-        public EngineCost Cost => EngineCost.Cheap;
+        public EngineCost Cost => EngineCost.Fast;
         public bool TrustedOnRestoredPixels => true;
 
         public IReadOnlyList<AdapterRead> Read(GrayImage image, Symbology requested)
@@ -307,7 +307,7 @@ namespace Dravobex.Selmetec.BarVision.ZBar
                 case ZBAR_CODE93: return Symbology.Code93;
                 case ZBAR_CODE128: return Symbology.Code128;
                 case ZBAR_CODABAR: return Symbology.Codabar;
-                case ZBAR_I25: return Symbology.Interleaved25;
+                case ZBAR_I25: return Symbology.Interleaved2Of5;
                 case ZBAR_EAN13:
                 case ZBAR_ISBN13: return Symbology.Ean13;
                 case ZBAR_EAN8: return Symbology.Ean8;
@@ -316,7 +316,7 @@ namespace Dravobex.Selmetec.BarVision.ZBar
                 // ISBN-10 is reported as Ean13, the same as ISBN-13.
                 case ZBAR_ISBN10: return Symbology.Ean13;
                 case ZBAR_DATABAR:
-                case ZBAR_DATABAR_EXP: return Symbology.Gs1DataBar;
+                case ZBAR_DATABAR_EXP: return Symbology.DataBar;
                 case ZBAR_QRCODE: return Symbology.QrCode;
                 case ZBAR_PDF417: return Symbology.Pdf417;
                 // Unknown zbar types map to None, and ScanCore drops them.

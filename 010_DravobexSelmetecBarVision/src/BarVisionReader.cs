@@ -296,7 +296,7 @@ namespace Dravobex.Selmetec.BarVision
 
             // Six candidates cap the work of engines that do not locate their own barcodes, since
             // each candidate can be a separate engine call.
-            var candidates = BarcodeLocator.Locate(target, maxCandidates: 6);
+            var candidates = BarcodeLocator.Locate(target, maxRegions: 6);
 
             // Guarded so candidate strings are only formatted when Debug is on.
             if (log.IsEnabled(BarVisionLogLevel.Debug))
@@ -314,15 +314,15 @@ namespace Dravobex.Selmetec.BarVision
                 // Tiered execution, cheapest first. RunTier records one trace entry per engine.
                 RunTier(EngineCost.Fast, target, candidates, context, reads, trace);
 
-                // Heavy engines are skipped in Quick and when the fast tier already settled the
+                // Heavy engines are skipped in Fast and when the fast tier already settled the
                 // page.
-                if (_options.Profile != DecodeProfile.Quick && !IsSettled(reads))
+                if (_options.Profile != DecodeProfile.Fast && !IsSettled(reads))
                     RunTier(EngineCost.Heavy, target, candidates, context, reads, trace);
 
                 // Corroboration-driven recovery: escalate only when the reads so far are NOT settled, i.e.
                 // no value was produced by two different sources and nothing was read above Low
-                // confidence. Quick never escalates.
-                if (_options.Profile != DecodeProfile.Quick && NeedsRecovery(reads))
+                // confidence. Fast never escalates.
+                if (_options.Profile != DecodeProfile.Fast && NeedsRecovery(reads))
                     RunRecoveryLadder(target, candidates, context, reads, trace);
             }
             catch (OperationCanceledException)
@@ -555,7 +555,7 @@ namespace Dravobex.Selmetec.BarVision
 
                 // Rotations and upscales change geometry, so the original candidates no longer apply.
                 var regions = ImageVariantsChangeGeometry(variant.Key)
-                    ? BarcodeLocator.Locate(variant.Value, maxCandidates: 4)
+                    ? BarcodeLocator.Locate(variant.Value, maxRegions: 4)
                     : candidates;
 
                 foreach (var engine in _engines)
@@ -1211,7 +1211,7 @@ namespace Dravobex.Selmetec.BarVision
                     confidence,
                     string.Join("+", sources),
                     alternates,
-                    coversMostOfImage: region.CoversMostOf(searchedWidth, searchedHeight)));
+                    isUnlocalized: region.CoversMostOf(searchedWidth, searchedHeight)));
 
                 // Results come in dictionary order, so which values survive the cap is not ordered
                 // by confidence.

@@ -126,6 +126,8 @@ namespace Dravobex.Selmetec.BarVision.Engines
         IReadOnlyList<EngineRead> Read(GrayImage image, EngineContext context);
     }
 
+    // Repeat of IBarcodeEngineAdapter; the fuller copy in Engines/AdapterBridge.cs is built instead.
+#if false
     /// <summary>
     /// The boundary between BarVision and a pluggable decoding engine.
     /// </summary>
@@ -144,6 +146,7 @@ namespace Dravobex.Selmetec.BarVision.Engines
         /// <summary>Reads everything in the image of the requested symbologies.</summary>
         System.Collections.Generic.IReadOnlyList<AdapterRead> Read(GrayImage image, Symbology requested);
     }
+#endif
 
     public enum EngineCost
     {
