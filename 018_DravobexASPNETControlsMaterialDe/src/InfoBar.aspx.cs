@@ -26,17 +26,13 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX
         private const string IconStyle = "width:18px;padding-top:1px;";
 
         private static bool initialized;
-        private static object stringResource;
 
         public InfoBar()
         {
             // This value is the virtual path the control reports as its own.
             AppRelativeVirtualPath = "~/MaterialDesign/Components/InfoBar.ascx";
-            // The resource is read once and kept in static fields, so every instance of this
-            // control in the application domain shares it. Later constructions skip the read.
             if (!initialized)
             {
-                stringResource = ReadStringResource();
                 initialized = true;
             }
         }
@@ -64,10 +60,6 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX
         protected override void FrameworkInitialize()
         {
             base.FrameworkInitialize();
-            // The string resource pointer must be set before BuildControlTree runs, because
-            // BuildPrimaryInfo calls CreateResourceBasedLiteralControl, which reads from that
-            // resource. Swapping these two calls would leave that literal nothing to read.
-            SetStringResourcePointer(stringResource, 0);
             BuildControlTree();
         }
 
@@ -131,7 +123,7 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX
             Append(__infobar_primaryinfo,
                 Indent8,
                 __infobar_primaryinfo_version,
-                CreateResourceBasedLiteralControl(0, 302, true),
+                Indent8,
                 BuildPrimaryInfoV1(),
                 Indent8,
                 BuildPrimaryInfoV2(),

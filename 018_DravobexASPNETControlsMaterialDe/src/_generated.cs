@@ -97,14 +97,10 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
 namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
     public class UserDrawer : Dravobex.ASPNET.Controls.MaterialDesign.Components.UserDrawer {
         private static bool __initialized;
-        private static object __stringResource;
         [System.Diagnostics.DebuggerNonUserCode()]
         public UserDrawer() {
             base.AppRelativeVirtualPath = "~/MaterialDesign/Components/UserDrawer.ascx";
             if ((UserDrawer.__initialized == false)) {
-                // The markup text is read from the compiled string resource once per type. Every
-                // later instance reuses it through the static field.
-                UserDrawer.__stringResource = base.ReadStringResource();
                 UserDrawer.__initialized = true;
             }
         }
@@ -218,10 +214,7 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // The resource pointer has to be set before the tree is built, so the literal markup
-            // of the controls can be resolved from the shared resource.
-            base.SetStringResourcePointer(UserDrawer.__stringResource, 0);
-            // The tree is built after the pointer is set, so that the fields
+            // The tree is built here, so that the fields
             // __userdrawer_menuitems and __userdrawer_signout exist before the code-behind uses
             // them.
             this.__BuildControlTree(this);
@@ -278,12 +271,10 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
 namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
     public class ActionDrawer : Dravobex.ASPNET.Controls.MaterialDesign.Components.ActionDrawer {
         private static bool __initialized;
-        private static object __stringResource;
         [System.Diagnostics.DebuggerNonUserCode()]
         public ActionDrawer() {
             base.AppRelativeVirtualPath = "~/MaterialDesign/Components/ActionDrawer.ascx";
             if ((ActionDrawer.__initialized == false)) {
-                ActionDrawer.__stringResource = base.ReadStringResource();
                 ActionDrawer.__initialized = true;
             }
         }
@@ -365,9 +356,6 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // The resource pointer is set before building the tree, like in the other controls
-            // that read a string resource.
-            base.SetStringResourcePointer(ActionDrawer.__stringResource, 0);
             this.__BuildControlTree(this);
         }
     }
@@ -502,12 +490,10 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
 namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
     public class Button : Dravobex.ASPNET.Controls.MaterialDesign.Components.Button {
         private static bool __initialized;
-        private static object __stringResource;
         [System.Diagnostics.DebuggerNonUserCode()]
         public Button() {
             base.AppRelativeVirtualPath = "~/MaterialDesign/Components/Button.ascx";
             if ((Button.__initialized == false)) {
-                Button.__stringResource = base.ReadStringResource();
                 Button.__initialized = true;
             }
         }
@@ -551,9 +537,6 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // The pointer is set before the tree is built, so the literals resolve from the
-            // resource read in the constructor.
-            base.SetStringResourcePointer(Button.__stringResource, 0);
             this.__BuildControlTree(this);
         }
     }
@@ -561,12 +544,10 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
 namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
     public class CheckBox : Dravobex.ASPNET.Controls.MaterialDesign.Components.CheckBox {
         private static bool __initialized;
-        private static object __stringResource;
         [System.Diagnostics.DebuggerNonUserCode()]
         public CheckBox() {
             base.AppRelativeVirtualPath = "~/MaterialDesign/Components/CheckBox.ascx";
             if ((CheckBox.__initialized == false)) {
-                CheckBox.__stringResource = base.ReadStringResource();
                 CheckBox.__initialized = true;
             }
         }
@@ -667,9 +648,6 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX {
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // The pointer is set before the tree is built, so the literals resolve from the
-            // resource read in the constructor.
-            base.SetStringResourcePointer(CheckBox.__stringResource, 0);
             this.__BuildControlTree(this);
         }
     }

@@ -183,7 +183,7 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Base
             catch (WrapperExceptionWithCloseFunctionException ex2)
             {
                 Exception ex = ex2.InnerException;
-                string closeFunctionCallWithMessageBoxHide = string.Format("function() {{ {0} {1}(); }}", Core.Ajax_GetHideMessageBoxString(), ex2.CloseFunction);
+                string closeFunctionCallWithMessageBoxHide = string.Format("function() {{ {0} ({1})(); }}", Core.Ajax_GetHideMessageBoxString(), ex2.CloseFunction);
                 exceptionLoggingAction(ex);
                 return Core.Ajax_GetShowExceptionMessageBoxWithCloseFunctionScript(
                     ex.Message.Replace(Environment.NewLine, " "),

@@ -8,7 +8,7 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Utility
         /// Compares type names only. Types with the same name in different namespaces count as a
         /// match, and subclasses of T do not. The control itself is not checked.
         /// </summary>
-        public static bool ControlAncestorIsType(Control control, System.Type T)
+        public static bool ControlAncestorIsType(this Control control, System.Type T)
         {
             while (control.Parent != null)
             {

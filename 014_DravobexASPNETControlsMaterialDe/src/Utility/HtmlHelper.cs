@@ -138,7 +138,7 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Utility
         {
             return GetHtmlControlByClassNameInternal<HtmlControl>(controls, className1, className2);
         }
-        public static HtmlGenericControl GetGenericControlByClassName(ControlCollection controls, string className1, string className2 = null)
+        public static HtmlGenericControl GetGenericControlByClassName(this ControlCollection controls, string className1, string className2 = null)
         {
             return GetHtmlControlByClassNameInternal<HtmlGenericControl>(controls, className1, className2);
         }
@@ -150,11 +150,11 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Utility
         {
             return GetHtmlControlByClassNameInternal<HtmlTextArea>(controls, className1, className2);
         }
-        public static HtmlImage GetImgControlByClassName(ControlCollection controls, string className1, string className2 = null)
+        public static HtmlImage GetImgControlByClassName(this ControlCollection controls, string className1, string className2 = null)
         {
             return GetHtmlControlByClassNameInternal<HtmlImage>(controls, className1, className2);
         }
-        public static HtmlAnchor GetAnchorControlByClassName(ControlCollection controls, string className1, string className2 = null)
+        public static HtmlAnchor GetAnchorControlByClassName(this ControlCollection controls, string className1, string className2 = null)
         {
             return GetHtmlControlByClassNameInternal<HtmlAnchor>(controls, className1, className2);
         }
