@@ -89,7 +89,7 @@ public sealed class AuthorizationEndpoints : ControllerBase
             // Requests whose resume query exceeds 16 KiB (16384 characters) are refused instead of
             // being stored.
             if (resumeQuery.Length > 16 * 1024) return BadRequest();
-            PendingConsent pending = new()
+            PendingConsent created = new()
             {
                 KeyHash = ConsentBinding.KeyHash(generatedKey),
                 ClientId = request.ClientId!,
@@ -102,7 +102,7 @@ public sealed class AuthorizationEndpoints : ControllerBase
                 ExpiresAt = now.AddMinutes(10d),
                 State = "pending"
             };
-            database.PendingConsents.Add(pending);
+            database.PendingConsents.Add(created);
             await database.SaveChangesAsync(cancellationToken);
             return Redirect(
                 new Uri(options.PublicApplication, "AIConnections.aspx?request=" +

@@ -79,10 +79,10 @@ public sealed class BridgeClient(HttpClient client, ConnectorOptions options, Ti
     var database = new SqlConnectionStringBuilder(options.SqlConnectionString);
     // Binds the proof to this database server and catalog, so the bridge can reject a request
     // meant for another target.
-    var databaseTarget = ConnectorProtocol.DatabaseTargetBinding(
+    var targetBinding = ConnectorProtocol.DatabaseTargetBinding(
       options.BridgeKeyBytes, database.DataSource, database.InitialCatalog);
     var payload = JsonSerializer.SerializeToUtf8Bytes(
-      new { grantId, userId, clientId, databaseTarget, arguments }, Json);
+      new { grantId, userId, clientId, targetBinding, arguments }, Json);
     var uri = new Uri(options.BridgeApplication,
       "api/claude/internal/" + operation);
     // Time and nonce travel as headers and feed the proof along with the method, path and exact

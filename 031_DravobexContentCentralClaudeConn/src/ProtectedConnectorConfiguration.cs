@@ -12,6 +12,31 @@ public static class ProtectedConnectorConfiguration
 {
     public static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dravobex", "ContentCentral", "ClaudeConnect", "service.config");
 
+    // The web application unprotects the file with the same machine scope and entropy.
+    internal static readonly byte[] Entropy = "ContentCentral.ClaudeConnect.v1"u8.ToArray();
+
+    /// <summary>
+    /// Reads the DPAPI-protected service.config that setup writes. The plain bytes are cleared
+    /// once parsed.
+    /// </summary>
+    public static ConnectorOptions Load()
+    {
+        RejectReparseAncestors(FilePath);
+        var file = new FileInfo(FilePath);
+        if (!file.Exists || file.Length > 64 * 1024) throw new InvalidOperationException("Claude Connect's protected configuration requires repair.");
+        var bytes = ProtectedData.Unprotect(File.ReadAllBytes(FilePath), Entropy, DataProtectionScope.LocalMachine);
+        try
+        {
+            var options = JsonSerializer.Deserialize<ConnectorOptions>(bytes) ?? throw new InvalidOperationException("Claude Connect's protected configuration requires repair.");
+            options.Validate();
+            return options;
+        }
+        finally
+        {
+            CryptographicOperations.ZeroMemory(bytes);
+        }
+    }
+
     /// <summary>
     /// Throws if the file, or any existing ancestor directory, is a reparse point. Parts that do
     /// not exist are skipped.

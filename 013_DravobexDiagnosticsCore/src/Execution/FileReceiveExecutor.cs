@@ -78,13 +78,13 @@ public sealed class FileReceiveExecutor(
         var view = await AuthorityAsync(c => client.FileStatusAsync(transferId, c), token);
         if (view.TotalBytes == 0)
             throw new ReceiveFailedException("receive_manifest_missing");
-        var manifest = ClientArtifactVerifier.RequireManifest(view.Manifest, "file-b", target.DeviceId, claims.ProcessId,
+        var manifest = ClientArtifactVerifier.RequireManifest(view.Manifest, "file-b", target.DeviceId, target.ProcessId,
             claims.ExecutionId, view.TotalBytes);
         if (manifest.Privilege != "administrator" && manifest.Privilege != "standard")
             throw new ReceiveFailedException("receive_privilege_invalid");
         var transfer = root.Directory("transfers", transferId);
-        var destinationPrefix = target.Root + claims.ProcessId + "-";
-        var destination = destinationPrefix + manifest.Path;
+        var destinationPrefix = target.Root + target.ProcessId + "-";
+        var destination = destinationPrefix + manifest.FileName;
         // Both sides are normalised, so a manifest path containing ".." that climbs out of the
         // process-scoped prefix is rejected before any directory is created.
         if (!Path.GetFullPath(destination).StartsWith(Path.GetFullPath(destinationPrefix), StringComparison.Ordinal))
@@ -138,7 +138,7 @@ public sealed class FileReceiveExecutor(
         // The move does not overwrite, so a file that appears after the delete makes the move
         // throw, which is reported as a storage failure.
         File.Move(finalPath, finalDestination, false);
-        var summary = new ReceiveSummary(transferId, claims.ExecutionId, target.DeviceId, target.ProcessId, Path.GetFullPath(finalDestination), manifest.Sha256, manifest.ByteLength, manifest.Privilege, manifest.Path, "delivered");
+        var summary = new ReceiveSummary(transferId, claims.ExecutionId, target.DeviceId, target.ProcessId, Path.GetFullPath(finalDestination), manifest.Sha256, manifest.ByteLength, manifest.Privilege, manifest.FileName, "delivered");
         return Delivered(summary, manifest);
     }
 

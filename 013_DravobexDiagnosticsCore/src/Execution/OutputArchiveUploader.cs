@@ -2,8 +2,8 @@ using Dravobex.Diagnostics.Core.Protocol; using Dravobex.Diagnostics.Core.Storag
 namespace Dravobex.Diagnostics.Core.Execution;
 public sealed class OutputArchiveUploader(DeviceTransport transport,ExecutionJournal journal,InstallationKey key,TimeProvider clock){
   public async Task UploadAsync(ExecutionReceipt receipt,CancellationToken token){
-    if(receipt.OutputArtifacts.Length==0)return;var manifest=receipt.Manifest??throw new InvalidDataException("output_manifest_missing");
-    foreach(var artifact in receipt.OutputArtifacts){
+    if(receipt.OutputArtifacts.Length==0)return;
+    foreach(var artifact in receipt.OutputArtifacts){var manifest=receipt.Manifest(artifact)??throw new InvalidDataException("output_manifest_missing");
       var begin=await transport.BeginOutputAsync(manifest,token);Validate(begin,manifest);
       // A fresh transfer must report no progress and no offset, so a server resuming an earlier
       // partial upload is rejected rather than appended to.

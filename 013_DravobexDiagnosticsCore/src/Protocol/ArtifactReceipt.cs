@@ -8,7 +8,7 @@ public sealed record ArtifactReceipt:Target{[JsonPropertyName("transferId")]publ
 /// <summary>
 /// Token and its encoded payload travel together as one value.
 /// </summary>
-public sealed record SignedArtifactReceipt(string Token,string EncodedPayload);
+public sealed partial record SignedArtifactReceipt(string Token,string EncodedPayload);
 /// <summary>
 /// Keeps the manifest beside its SHA-256 text.
 /// </summary>

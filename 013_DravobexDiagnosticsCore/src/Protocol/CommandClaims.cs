@@ -14,6 +14,10 @@ public sealed record CommandClaims : CommonClaims
     [JsonPropertyName("commandId")]
     public required string CommandId { get; init; }
 
+    /// <summary>The execution a command starts is named by the command id.</summary>
+    [JsonIgnore]
+    public string ExecutionId => CommandId;
+
     [JsonPropertyName("actorId")]
     public required string ActorId { get; init; }
 

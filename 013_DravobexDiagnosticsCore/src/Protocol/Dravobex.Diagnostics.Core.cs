@@ -19,6 +19,17 @@ public record Target {
     public required string InstallationId { get; init; }
     [JsonPropertyName("enrollmentId")]
     public required string EnrollmentId { get; init; }
+    /// <summary>The device is named by its installation id.</summary>
+    [JsonIgnore]
+    public string DeviceId => InstallationId;
+    /// <summary>
+    /// Local delivery context the host sets on its own target and never sends: the agent process that places
+    /// received files, and the folder prefix they land under.
+    /// </summary>
+    [JsonIgnore]
+    public string? ProcessId { get; init; }
+    [JsonIgnore]
+    public string? Root { get; init; }
 }
 
 [JsonUnmappedMemberHandling(JsonUnmappedMemberHandling.Disallow)]

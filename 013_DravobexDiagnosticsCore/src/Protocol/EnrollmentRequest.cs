@@ -1,6 +1,5 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using Dravobex.Diagnostics.Core.Protocol.Internal;
 
 namespace Dravobex.Diagnostics.Core.Protocol;
 

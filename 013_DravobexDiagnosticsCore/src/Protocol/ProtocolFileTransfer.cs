@@ -23,6 +23,12 @@ public sealed record ReceiveRequest
 [JsonUnmappedMemberHandling(JsonUnmappedMemberHandling.Disallow)]
 public sealed record ReceiveSummary(
     [property: JsonPropertyName("transferId")] string TransferId,
+    [property: JsonPropertyName("executionId")] string ExecutionId,
+    [property: JsonPropertyName("deviceId")] string DeviceId,
+    [property: JsonPropertyName("processId")] string? ProcessId,
     [property: JsonPropertyName("path")] string Path,
+    [property: JsonPropertyName("sha256")] string Sha256,
     [property: JsonPropertyName("length")] long Length,
-    [property: JsonPropertyName("sha256")] string Sha256);
+    [property: JsonPropertyName("privilege")] string Privilege,
+    [property: JsonPropertyName("name")] string Name,
+    [property: JsonPropertyName("state")] string State);

@@ -10,7 +10,7 @@ using Dravobex.Diagnostics.Core.Transport;
 /// <summary>Stores one verified folder/text delivery with resumable chunk offsets.</summary>
 public sealed class ArtifactReceiver {
   /// <summary>
-  /// Matches the largest chunk size that ParallelChunkDownload accepts.
+  /// The artifact chunk size; ParallelChunkDownload accepts it as well as the 8 MiB file parts.
   /// </summary>
   private const int ChunkBytes = 262_144;
 

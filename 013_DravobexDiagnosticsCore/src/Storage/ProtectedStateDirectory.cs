@@ -56,6 +56,14 @@ public sealed class ProtectedStateDirectory
         for (var info = new DirectoryInfo(Path);info!=null;info=info.Parent)
             if (info.Exists && (info.Attributes & FileAttributes.ReparsePoint)!=0) throw new InvalidDataException("state_reparse_point");
     }
+    /// <summary>A protected subdirectory, one plain name per level, each level created with the same rules.</summary>
+    public ProtectedStateDirectory Directory(params string[] names)
+    {
+        var directory = this;
+        // File checks the name, so a level cannot leave its parent.
+        foreach (var name in names) directory = new ProtectedStateDirectory(directory.File(name));
+        return directory;
+    }
     public string File(string name)
     {
         // A name must be a single plain file name, so it cannot leave the directory.

@@ -29,7 +29,7 @@ public static class ParallelChunkDownload {
       CancellationToken token) {
     // The resume point must sit on a chunk boundary inside the object, and the number of chunks
     // must stay below the plan's MaximumChunks.
-    if (chunkSize is <= 0 or > 262_144 || byteLength < 0 || checked((int)(byteLength / chunkSize))
+    if (chunkSize is <= 0 or > Dravobex.Diagnostics.Core.Protocol.FileTransfer.PartBytes || byteLength < 0 || checked((int)(byteLength / chunkSize))
         >= Dravobex.Diagnostics.Core.Protocol.IDownloadInstallPlanExecutor.MaximumChunks
         || committed < 0 || committed > byteLength || committed % chunkSize != 0
         || parallelism < 1 || file is null || readChunk is null || commit is null) {
