@@ -465,6 +465,17 @@ namespace Dravobex.ContentCentral.BusinessObjects
         }
 
         /// <summary>
+        /// Reads the bytes of a first-page attachment. Item and reference attachments carry no
+        /// bytes: they give null and are marked ignored, so the caller skips them.
+        /// </summary>
+        public byte[] GetAttachmentData(Microsoft.Graph.Message message, int index, out bool attachmentIgnored)
+        {
+            var fileAttachment = message.Attachments.CurrentPage[index] as FileAttachment;
+            attachmentIgnored = fileAttachment == null;
+            return fileAttachment?.ContentBytes;
+        }
+
+        /// <summary>
         /// Writes each first-page attachment into dirPath. GetFileName strips any directory part
         /// from the attachment name before combining. An existing file with the same name is
         /// overwritten. The cast expects every attachment to be a FileAttachment.
