@@ -146,10 +146,10 @@ namespace Dravobex.Selmetec.BarVision.GdPicture
 
         public Symbology Supported =>
             Symbology.Code39 | Symbology.Code128 | Symbology.Code93 |
-            Symbology.Codabar | Symbology.Interleaved2of5 | Symbology.Industrial2of5 |
+            Symbology.Codabar | Symbology.Interleaved2Of5 | Symbology.Industrial2Of5 |
             Symbology.Msi | Symbology.Code11 | Symbology.Ean13 |
-            Symbology.Ean8 | Symbology.Upca | Symbology.Upce | Symbology.Itf14 |
-            Symbology.QrCode | Symbology.MicroQr | Symbology.DataMatrix | Symbology.Pdf417 | Symbology.Aztec;
+            Symbology.Ean8 | Symbology.UpcA | Symbology.UpcE | Symbology.Itf14 |
+            Symbology.QrCode | Symbology.MicroQrCode | Symbology.DataMatrix | Symbology.Pdf417 | Symbology.Aztec;
 
         /// <summary>
         /// False once disposed, as well as when licensing or the probe failed, so Read bails out
@@ -501,12 +501,12 @@ namespace Dravobex.Selmetec.BarVision.GdPicture
                 case GdPicture14.Barcode1DReaderType.Barcode1DReaderCode93: return Symbology.Code93;
                 case GdPicture14.Barcode1DReaderType.Barcode1DReaderCode128: return Symbology.Code128;
                 case GdPicture14.Barcode1DReaderType.Barcode1DReaderCodabar: return Symbology.Codabar;
-                case GdPicture14.Barcode1DReaderType.Barcode1DReaderInterleaved2of5: return Symbology.Interleaved2of5;
-                case GdPicture14.Barcode1DReaderType.Barcode1DReaderIndustrial2of5: return Symbology.Industrial2of5;
+                case GdPicture14.Barcode1DReaderType.Barcode1DReaderInterleaved2of5: return Symbology.Interleaved2Of5;
+                case GdPicture14.Barcode1DReaderType.Barcode1DReaderIndustrial2of5: return Symbology.Industrial2Of5;
                 case GdPicture14.Barcode1DReaderType.Barcode1DReaderEAN13: return Symbology.Ean13;
                 case GdPicture14.Barcode1DReaderType.Barcode1DReaderEAN8: return Symbology.Ean8;
-                case GdPicture14.Barcode1DReaderType.Barcode1DReaderUPCA: return Symbology.Upca;
-                case GdPicture14.Barcode1DReaderType.Barcode1DReaderUPCE: return Symbology.Upce;
+                case GdPicture14.Barcode1DReaderType.Barcode1DReaderUPCA: return Symbology.UpcA;
+                case GdPicture14.Barcode1DReaderType.Barcode1DReaderUPCE: return Symbology.UpcE;
                 default: return Symbology.None;
             }
         }

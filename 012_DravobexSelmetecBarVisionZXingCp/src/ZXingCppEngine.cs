@@ -263,11 +263,11 @@ public sealed class ZXingCppEngine : IBarcodeEngineAdapter, IRestoredPixelPolicy
                                     Symbology.Code93 |
                                     Symbology.Code128 |
                                     Symbology.Codabar |
-                                    Symbology.Itf | Symbology.Itf14 |
+                                    Symbology.Interleaved2Of5 | Symbology.Itf14 |
                                     Symbology.Ean13 | Symbology.Ean8 |
                                     Symbology.UpcA | Symbology.UpcE |
-                                    Symbology.GS1Databar |
-                                    Symbology.QrCode | Symbology.MicroQr |
+                                    Symbology.DataBar |
+                                    Symbology.QrCode | Symbology.MicroQrCode |
                                     Symbology.DataMatrix | Symbology.Pdf417 | Symbology.Aztec;
 
     /// <summary>
@@ -279,7 +279,7 @@ public sealed class ZXingCppEngine : IBarcodeEngineAdapter, IRestoredPixelPolicy
 
     public bool TrustedOnRestoredPixels => true;
 
-    public EngineCost Cost => EngineCost.Light;
+    public EngineCost Cost => EngineCost.Fast;
 
     public IReadOnlyList<AdapterRead> Read(GrayImage image, Symbology requested)
     {
@@ -392,19 +392,19 @@ public sealed class ZXingCppEngine : IBarcodeEngineAdapter, IRestoredPixelPolicy
         Add(Symbology.Codabar, "Codabar");
         // Both Itf and Itf14 request the single "ITF" format; results map back only to Itf, so a
         // request for Itf14 alone finds nothing after the filter in Read.
-        Add(Symbology.Itf | Symbology.Itf14, "ITF");
+        Add(Symbology.Interleaved2Of5 | Symbology.Itf14, "ITF");
         Add(Symbology.Ean13, "EAN-13");
         Add(Symbology.Ean8, "EAN-8");
         Add(Symbology.UpcA, "UPC-A");
         Add(Symbology.UpcE, "UPC-E");
         // GS1Databar requests all four DataBar variants, and FromFormat maps each one back to
         // GS1Databar.
-        Add(Symbology.GS1Databar, "DataBar");
-        Add(Symbology.GS1Databar, "DataBarExpanded");
-        Add(Symbology.GS1Databar, "DataBarExpandedStacked");
-        Add(Symbology.GS1Databar, "DataBarLimited");
+        Add(Symbology.DataBar, "DataBar");
+        Add(Symbology.DataBar, "DataBarExpanded");
+        Add(Symbology.DataBar, "DataBarExpandedStacked");
+        Add(Symbology.DataBar, "DataBarLimited");
         Add(Symbology.QrCode, "QRCode");
-        Add(Symbology.MicroQr, "MicroQRCode");
+        Add(Symbology.MicroQrCode, "MicroQRCode");
         Add(Symbology.DataMatrix, "DataMatrix");
         Add(Symbology.Pdf417, "PDF417");
         Add(Symbology.Aztec, "Aztec");
@@ -434,7 +434,7 @@ public sealed class ZXingCppEngine : IBarcodeEngineAdapter, IRestoredPixelPolicy
             case "CODE93": return Symbology.Code93;
             case "CODE128": return Symbology.Code128;
             case "CODABAR": return Symbology.Codabar;
-            case "ITF": return Symbology.Itf;
+            case "ITF": return Symbology.Interleaved2Of5;
             case "EAN13": return Symbology.Ean13;
             case "EAN8": return Symbology.Ean8;
             case "UPCA": return Symbology.UpcA;
@@ -442,11 +442,11 @@ public sealed class ZXingCppEngine : IBarcodeEngineAdapter, IRestoredPixelPolicy
             case "DATABAR":
             case "DATABAREXPANDED":
             case "DATABAREXPANDEDSTACKED":
-            case "DATABARLIMITED": return Symbology.GS1Databar;
+            case "DATABARLIMITED": return Symbology.DataBar;
             case "QRCODE": return Symbology.QrCode;
             case "MICROQRCODE":
             // rMQR results also map to MicroQr, though ToFormats never requests that format.
-            case "RMQRCODE": return Symbology.MicroQr;
+            case "RMQRCODE": return Symbology.MicroQrCode;
             case "DATAMATRIX": return Symbology.DataMatrix;
             case "PDF417": return Symbology.Pdf417;
             case "AZTEC": return Symbology.Aztec;
@@ -474,7 +474,7 @@ public sealed class ZXingCppEngine : IBarcodeEngineAdapter, IRestoredPixelPolicy
                     break;
             }
         }
-        return new string(buf[..n]);
+        return buf[..n].ToString();
     }
 
     // ---- Engine lifecycle ----

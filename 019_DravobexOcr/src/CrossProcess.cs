@@ -9,7 +9,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using Dravobex.Ocr.Imaging.Recognition;
-using Dravobex.Ocr.Imaging.Recognition.DocumentRecognition;
+using static Dravobex.Ocr.Imaging.Recognition.DocumentRecognition;
 
 namespace Dravobex.Ocr;
 
@@ -82,7 +82,8 @@ public static class CrossProcess
                     {
                         BinaryFormatter bf = new BinaryFormatter();
                         bf.Serialize(pipeServerStream, message);
-                        pipeServerStream.WaitForPipeDrain();
+                        // Mono has no pipe drain on Linux; the reply read below waits for the worker there.
+                        try { pipeServerStream.WaitForPipeDrain(); } catch (PlatformNotSupportedException) { }
                     }
                     catch (IOException)
                     {

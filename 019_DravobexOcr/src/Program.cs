@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO.Pipes;
 using Dravobex.Ocr.Imaging.Recognition;
-using Dravobex.Ocr.Imaging.Recognition.DocumentRecognition;
+using static Dravobex.Ocr.Imaging.Recognition.DocumentRecognition;
 
 namespace Dravobex.Ocr
 {

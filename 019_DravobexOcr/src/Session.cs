@@ -6,20 +6,18 @@ using IronOcr;
 
 using Microsoft.Extensions.Configuration;
 
-using Configuration = Microsoft.Extensions.Configuration;
-
 namespace Dravobex.Ocr
 {
     internal static class Session
     {
-        private static Configuration.IConfigurationRoot _configuration;
+        private static IConfigurationRoot _configuration;
         private static object _isInitializedLockObj = new object();
         private static bool _isInitialized = false;
 
         public static readonly string InstanceWorkingFolderPath = (new FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)).DirectoryName;
 
         // Workaround until multiple instances are handled at the GdPictureConversionFactory level
-        public static readonly string GdPictureOcrWorkingFolderPath = Path.Combine(InstanceWorkingFolderPath, "GDP\\OCR");
+        public static readonly string GdPictureOcrWorkingFolderPath = Path.Combine(InstanceWorkingFolderPath, "GDP", "OCR");
 
         internal static void Initialize()
         {
@@ -30,7 +28,7 @@ namespace Dravobex.Ocr
                 _isInitialized = true;
             }
 
-            _configuration = new Configuration.ConfigurationBuilder()
+            _configuration = new ConfigurationBuilder()
                 .SetBasePath(Directory.GetCurrentDirectory())
                 .AddJsonFile("appsettings.json", true, true)
                 .AddEnvironmentVariables()

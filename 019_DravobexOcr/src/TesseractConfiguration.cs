@@ -33,7 +33,7 @@ public class TesseractConfiguration
         {
             RenderHocr = b.RenderHocr,
             RenderSearchablePdf = b.RenderSearchablePdf,
-            PageSegmentationMode = b.PageSegmentationMode,
+            PageSegmentationMode = (IronOcr.TesseractPageSegmentationMode)b.PageSegmentationMode,
             ReadBarCodes = b.ReadBarCodes,
             ReadDataTables = b.ReadDataTables,
             TesseractVariables = b.TesseractVariables,

@@ -1,4 +1,4 @@
-using Dravobex.Ocr.Imaging.Recognition.DocumentRecognition;
+using static Dravobex.Ocr.Imaging.Recognition.DocumentRecognition;
 
 using System;
 using System.IO;

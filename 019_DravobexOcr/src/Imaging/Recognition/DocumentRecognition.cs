@@ -162,7 +162,7 @@ namespace Dravobex.Ocr.Imaging.Recognition
             public readonly TextBlockInformation[] Text;
             public readonly BarcodeBlockInformation[] Barcodes;
 
-            public Page(TextBlockInformation[] text, BarcodeBlockInformation[] barcodes)
+            public Page(TextBlockInformation[] text = null, BarcodeBlockInformation[] barcodes = null)
             {
                 this.Text = text;
                 this.Barcodes = barcodes;

@@ -343,8 +343,8 @@ namespace Dravobex.Ocr.Imaging.Recognition
                                     // Calculate the two number ratios.
                                     var irW_gdpW = irR.Width / gdpR.Width;
                                     var irH_gdpH = irR.Height / gdpR.Height;
-                                    if (Math.Abs(irW_gdpW - 1.25D) <= 0.01 &&
-                                        Math.Abs(irH_gdpH - 1.25D) <= 0.01)
+                                    if (System.Math.Abs(irW_gdpW - 1.25D) <= 0.01 &&
+                                        System.Math.Abs(irH_gdpH - 1.25D) <= 0.01)
                                     {
                                         // Calculate what IronOCR's bounding rectangle should be if it were 90%
                                         // (i.e. centered extra 5% on all 4 sides) and compare it with what it is and
