@@ -13,7 +13,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration
 {
     public class KoiCore
     {
-        private const string DATACONTRACTNAMESPACE = "http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/";
+        private const string DATACONTRACTNAMESPACE = "http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/";
 
         private enum ServiceType
         {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using Dravobex.ContentCentral.OfficeIntegration.CCWebService;
-using Dravobex.Misc;
 using MessageBox = System.Windows.Forms.MessageBox;
 
 namespace Dravobex.ContentCentral.OfficeIntegration.Display
@@ -477,13 +476,13 @@ namespace Dravobex.ContentCentral.OfficeIntegration.Display
                 var result = core.CheckOutDocument((Guid)GetDocumentControlId());
                 switch (result)
                 {
-                    case CheckOutDocumentResult.InsufficientPrivileges:
+                    case CheckOutDocumentResult.NoPermission:
                         MessageBox.Show("Insufficient privilages to check out document");
                         return;
-                    case CheckOutDocumentResult.WaitingOnApproval:
+                    case CheckOutDocumentResult.OnApprovalProcess:
                         MessageBox.Show("Unable to check out document as it is waiting on approval");
                         return;
-                    case CheckOutDocumentResult.CheckOutByDifferentUser:
+                    case CheckOutDocumentResult.CheckedOutByDifferentUser:
                         MessageBox.Show("Unable to check out document as it has been checked out by a different user");
                         return;
                 }

@@ -303,7 +303,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.Display
                         System.Windows.Controls.Control generatedControl = null;
                         switch (item.DataType)
                         {
-                            case DocTypeFieldDataType.String:
+                            case DocTypeFieldDataType.Text:
                                 // A non-empty Format takes precedence over a choice list, so a
                                 // formatted string field always gets a masked editor.
                                 if (item.Format != "")
@@ -377,7 +377,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.Display
                                     generatedControl = tb;
                                 }
                                 break;
-                            case DocTypeFieldDataType.Number:
+                            case DocTypeFieldDataType.Numeric:
                                 if (item.FieldChoices.Length > 0 && item.UseFieldChoiceList == true)
                                 {
                                     XamComboEditor nCbb = new XamComboEditor();

@@ -4,41 +4,41 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCTransferService {
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(Namespace="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/", ConfigurationName="CCTransferService.ICCTransferService")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://www.dravobex.com/services/ContentCentral/2010/01/01/CCTransferService/", ConfigurationName="CCTransferService.ICCTransferService")]
     public interface ICCTransferService {
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
-            "Service/TestCredentials", ReplyAction="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.vendor.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+            "Service/TestCredentials", ReplyAction="http://www.vendor.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
             "Service/TestCredentialsResponse")]
         TestCredentialsResponse TestCredentials(TestCredentialsRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
-            "Service/TestContentDirectorCredentials", ReplyAction="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.vendor.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+            "Service/TestContentDirectorCredentials", ReplyAction="http://www.vendor.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
             "Service/TestContentDirectorCredentialsResponse")]
         TestContentDirectorCredentialsResponse TestContentDirectorCredentials(TestContentDirectorCredentialsRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
-            "Service/GetContentDirectorAuthenticationNonce", ReplyAction="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.vendor.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+            "Service/GetContentDirectorAuthenticationNonce", ReplyAction="http://www.vendor.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
             "Service/GetContentDirectorAuthenticationNonceResponse")]
         GetContentDirectorAuthenticationNonceResponse GetContentDirectorAuthenticationNonce(GetContentDirectorAuthenticationNonceRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
-            "Service/GetAuthenticatedUserId", ReplyAction="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.vendor.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+            "Service/GetAuthenticatedUserId", ReplyAction="http://www.vendor.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
             "Service/GetAuthenticatedUserIdResponse")]
         GetAuthenticatedUserIdResponse GetAuthenticatedUserId(GetAuthenticatedUserIdRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
-            "Service/DownloadDocument", ReplyAction="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.com/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+            "Service/DownloadDocument", ReplyAction="http://www.dravobex.com/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
             "Service/DownloadDocumentResponse")]
         DownloadDocumentResponse DownloadDocument(DownloadDocumentRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
-            "Service/CheckInDocument", ReplyAction="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.com/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+            "Service/CheckInDocument", ReplyAction="http://www.dravobex.com/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
             "Service/CheckInDocumentResponse")]
         CheckInDocumentResponse CheckInDocument(CheckInDocumentRequest request);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
-            "Service/UploadCaptureDocumentFile", ReplyAction="http://www.dravobex.example/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.dravobex.com/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
+            "Service/UploadCaptureDocumentFile", ReplyAction="http://www.dravobex.com/services/ContentCentral/2010/01/01/CCTransferService/ICCTransfer" +
             "Service/UploadCaptureDocumentFileResponse")]
         UploadCaptureDocumentFileResponse UploadCaptureDocumentFile(UploadCaptureDocumentFileRequest request);
     }
@@ -150,7 +150,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCTransferService {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="DownloadDocumentResult", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="DownloadDocumentResult", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
     public enum DownloadDocumentResult {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]

@@ -3,7 +3,7 @@
 namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="AutoPrintQCardOnOpen", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="AutoPrintQCardOnOpen", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
     public enum AutoPrintQCardOnOpen {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -53,7 +53,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="CaptureDestination", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="CaptureDestination", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
     public enum CaptureDestination {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -67,7 +67,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="CaptureProcessingType", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="CaptureProcessingType", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
     public enum CaptureProcessingType {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -78,7 +78,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService {
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="CheckOutDocumentResult", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="CheckOutDocumentResult", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
     public enum CheckOutDocumentResult {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -98,7 +98,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypeFieldDataType", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypeFieldDataType", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
     public enum DocTypeFieldDataType {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -112,7 +112,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypeFieldOutlookFieldType", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypeFieldOutlookFieldType", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
     public enum DocTypeFieldOutlookFieldType {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -153,7 +153,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypePermission", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypePermission", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
     public enum DocTypePermission {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]

@@ -8,7 +8,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService
     /// </summary>
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypeField", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypeField", Namespace="http://www.docservices.example/services/ContentCentral/DataContracts/2010/01/01/")]
     [System.SerializableAttribute()]
     public class DocTypeField : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
         
@@ -661,7 +661,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypeFieldSelectiveFieldChoices", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="DocTypeFieldSelectiveFieldChoices", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
     [System.SerializableAttribute()]
     public class DocTypeFieldSelectiveFieldChoices : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
         
@@ -757,7 +757,7 @@ namespace Dravobex.ContentCentral.OfficeIntegration.CCWebService
     /// </summary>
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="DocumentField", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="DocumentField", Namespace="http://www.vendor.example/services/ContentCentral/DataContracts/2010/01/01/")]
     [System.SerializableAttribute()]
     public class DocumentField : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
         

@@ -130,6 +130,11 @@ namespace Dravobex.ContentCentral.OfficeIntegration.Office2010.KoiOutlook2010Add
 
         internal RibbonTab tab1;
         internal RibbonGroup group1;
+        internal RibbonButton btnCapture;
+        internal RibbonButton btnUpdate;
+        internal RibbonButton btnCheckOut;
+        internal RibbonButton btnSettings;
+        internal RibbonButton btnAbout;
     }
 
     [System.Diagnostics.DebuggerNonUserCode]

@@ -103,10 +103,10 @@ namespace Dravobex.ContentCentral.OfficeIntegration.Office2010.KoiOutlook2010Add
                     // update type is reported.
                     switch (uploadType)
                     {
-                        case Display.OfficeConnector.UploadTypes.Capture:
+                        case Display.OfficeConnector.UploadTypes.NewDocument:
                             btnUpdate.Enabled = false;
                             break;
-                        case Display.OfficeConnector.UploadTypes.Update:
+                        case Display.OfficeConnector.UploadTypes.ExistingDocument:
                             btnUpdate.Enabled = true;
                             break;
                     }
