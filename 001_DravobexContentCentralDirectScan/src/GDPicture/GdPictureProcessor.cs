@@ -105,7 +105,7 @@ namespace Dravobex.ContentCentral.DirectScanAgent.GDPicture
             return format;
         }
 
-        private string GetExtensionForFormat(SaveFormatType format)
+        internal string GetExtensionForFormat(SaveFormatType format)
         {
             switch (format)
             {

@@ -5,7 +5,6 @@ using Dravobex.ContentCentral.DirectScanAgent.GDPicture;
 using Dravobex.ContentCentral.DirectScanAgent.Properties;
 using Dravobex.ContentCentral.DirectScanAgent.ResourceFiles;
 using Dravobex.ContentCentral.DirectScanAgent.TWAIN;
-using Dravobex.NetExt.ExceptionExt;
 using Microsoft.Ajax;
 using System;
 using System.Collections.Generic;
@@ -45,6 +44,16 @@ namespace Dravobex.ContentCentral.DirectScanAgent.UI
         #region Static Declarations
         [DllImport("user32.dll")]
         static extern IntPtr GetForegroundWindow();
+
+        /// <summary>
+        /// Zero, as for "no foreground window", where user32 is not there (Mono outside Windows).
+        /// </summary>
+        private static IntPtr ForegroundWindowOrZero()
+        {
+            try { return GetForegroundWindow(); }
+            catch (EntryPointNotFoundException) { return IntPtr.Zero; }
+            catch (DllNotFoundException) { return IntPtr.Zero; }
+        }
 
         /// <summary>
         /// This wraps a raw window handle so it can be passed as the owner to ShowDialog and
@@ -171,7 +180,7 @@ namespace Dravobex.ContentCentral.DirectScanAgent.UI
                         dialog.FilterIndex = 1;
 
                         IWin32Window owner = null;
-                        IntPtr foreground = GetForegroundWindow();
+                        IntPtr foreground = ForegroundWindowOrZero();
 
                         if (foreground != IntPtr.Zero)
                         {
@@ -219,7 +228,7 @@ namespace Dravobex.ContentCentral.DirectScanAgent.UI
             sync.Send(delegate
             {
                 IWin32Window owner = null;
-                IntPtr foreground = GetForegroundWindow();
+                IntPtr foreground = ForegroundWindowOrZero();
 
                 if (foreground != IntPtr.Zero)
                 {
@@ -579,8 +588,8 @@ namespace Dravobex.ContentCentral.DirectScanAgent.UI
             jsonpTransportElement.MaxReceivedMessageSize = int.MaxValue;
 
             // Order matters: the transport element must be the last element of a CustomBinding.
-            jsonpBinding.Elements.Add(new JSONPBindingElement());
-            jsonpBinding.Elements.Add(jsonpTransportElement);
+            // Built with its elements rather than added to afterwards: Mono takes the binding's scheme from them only here.
+            jsonpBinding = new CustomBinding(new BindingElement[] { new JSONPBindingElement(), jsonpTransportElement }) { Namespace = jsonpBinding.Namespace };
 
             // WebHttpBehavior maps each operation to a plain HTTP URI and verb instead of a SOAP
             // envelope.

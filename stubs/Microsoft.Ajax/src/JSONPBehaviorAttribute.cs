@@ -1,5 +1,6 @@
 // Stand-in for the WCF JSONP sample's JSONPBehavior: names the query parameter that carries an operation's callback.
 using System;
+using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -28,6 +29,9 @@ namespace Microsoft.Ajax
         public void ApplyDispatchBehavior(OperationDescription operationDescription, DispatchOperation dispatchOperation)
         {
             dispatchOperation.Invoker = new CallbackInvoker(dispatchOperation.Invoker, callback);
+            MessageDescription reply = operationDescription.Messages.FirstOrDefault(m => m.Direction == MessageDirection.Output);
+            if (Type.GetType("Mono.Runtime") != null && reply != null && reply.MessageType != null && dispatchOperation.Formatter != null)
+                dispatchOperation.Formatter = new MessageContractReplyFormatter(dispatchOperation.Formatter, reply);
         }
 
         public void Validate(OperationDescription operationDescription)
