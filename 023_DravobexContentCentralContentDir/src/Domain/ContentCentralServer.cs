@@ -1,7 +1,8 @@
 using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients;
-using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCTransferService;
+using Dravobex.ContentCentral.OfficeIntegration.CCTransferService;
 using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCVersionService;
-using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCWebService;
+using Dravobex.ContentCentral.OfficeIntegration.CCVersionService;
+using Dravobex.ContentCentral.OfficeIntegration.CCWebService;
 using Dravobex.ContentCentral.ContentDirector.Domain.WcfServices.DataContracts;
 using System;
 using System.Diagnostics;
@@ -112,12 +113,12 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain
             {
                 client = _proxyFactory.CreateCCWebServiceClient();
 
-                var getUserIdRequest = new CCServiceClients.CCWebService.GetAuthenticatedUserIdRequest();
-                var getUserIdResponse = client.GetAuthenticatedUserId(getUserIdRequest);
+                var getUserIdRequest = new OfficeIntegration.CCWebService.GetAuthenticatedUserIdRequest();
+                var getUserIdResponse = ((ICCWebService)client).GetAuthenticatedUserId(getUserIdRequest);
 
                 GetDocumentRequest request = new GetDocumentRequest(docId, getUserIdResponse.Id);
 
-                Document document = client.GetDocument(request).Document;
+                Document document = ((ICCWebService)client).GetDocument(request).Document;
 
                 client.Close();
 
@@ -139,12 +140,12 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain
             {
                 client = _proxyFactory.CreateCCWebServiceClient();
 
-                var getUserIdRequest = new CCServiceClients.CCWebService.GetAuthenticatedUserIdRequest();
-                var getUserIdResponse = client.GetAuthenticatedUserId(getUserIdRequest);
+                var getUserIdRequest = new OfficeIntegration.CCWebService.GetAuthenticatedUserIdRequest();
+                var getUserIdResponse = ((ICCWebService)client).GetAuthenticatedUserId(getUserIdRequest);
 
                 CheckOutDocumentRequest request = new CheckOutDocumentRequest(docId, getUserIdResponse.Id);
 
-                var response = client.CheckOutDocument(request);
+                var response = ((ICCWebService)client).CheckOutDocument(request);
 
                 client.Close();
 
@@ -166,12 +167,12 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain
             {
                 client = _proxyFactory.CreateCCWebServiceClient();
 
-                var getUserIdRequest = new CCServiceClients.CCWebService.GetAuthenticatedUserIdRequest();
-                var getUserIdResponse = client.GetAuthenticatedUserId(getUserIdRequest);
+                var getUserIdRequest = new OfficeIntegration.CCWebService.GetAuthenticatedUserIdRequest();
+                var getUserIdResponse = ((ICCWebService)client).GetAuthenticatedUserId(getUserIdRequest);
 
                 UndoCheckOutDocumentRequest request = new UndoCheckOutDocumentRequest(docId, getUserIdResponse.Id);
 
-                var response = client.UndoCheckOutDocument(request);
+                var response = ((ICCWebService)client).UndoCheckOutDocument(request);
 
                 client.Close();
 
@@ -202,15 +203,15 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain
             {
                 client = _proxyFactory.CreateCCTransferServiceClient();
 
-                var getUserIdRequest = new CCServiceClients.CCTransferService.GetAuthenticatedUserIdRequest();
-                var getUserIdResponse = client.GetAuthenticatedUserId(getUserIdRequest);
+                var getUserIdRequest = new OfficeIntegration.CCTransferService.GetAuthenticatedUserIdRequest();
+                var getUserIdResponse = ((ICCTransferService)client).GetAuthenticatedUserId(getUserIdRequest);
 
                 // Create the temp file that will contain the data. We'll then save the bytes from the server
                 // to the temp file.
                 tempFilePath = Path.GetTempFileName();
 
                 var request = new DownloadDocumentRequest(docId, getUserIdResponse.Id);
-                var responseWithStream = client.DownloadDocument(request);
+                var responseWithStream = ((ICCTransferService)client).DownloadDocument(request);
 
                 DownloadDocumentResult result;
 
@@ -293,8 +294,8 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain
             {
                 client = _proxyFactory.CreateCCTransferServiceClient();
 
-                var getUserIdRequest = new CCServiceClients.CCTransferService.GetAuthenticatedUserIdRequest();
-                client.GetAuthenticatedUserId(getUserIdRequest);
+                var getUserIdRequest = new OfficeIntegration.CCTransferService.GetAuthenticatedUserIdRequest();
+                ((ICCTransferService)client).GetAuthenticatedUserId(getUserIdRequest);
 
                 var request = new CheckInDocumentRequest();
                 request.CheckInDocumentRequestInfo = new CheckInDocumentRequestInfo();
@@ -306,7 +307,7 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain
                     FileAccess.Read, FileShare.ReadWrite))
                 {
                     request.Data = fileStream;
-                    client.CheckInDocument(request);
+                    ((ICCTransferService)client).CheckInDocument(request);
                 }
 
                 client.Close();

@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.ContentDirector.UI
 	using Dravobex.ContentCentral.ContentDirector.Domain;
 	using Dravobex.ContentCentral.ContentDirector.Domain.ApplicationUpdateManager;
 	using Dravobex.ContentCentral.ContentDirector.Domain.BackgroundTaskQueue;
-	using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCWebService;
+	using CheckOutDocumentResult = Dravobex.ContentCentral.OfficeIntegration.CCWebService.CheckOutDocumentResult;
 	using Dravobex.ContentCentral.ContentDirector.Domain.WcfServices.CCContentDirectorService;
 	using Dravobex.ContentCentral.ContentDirector.Domain.WcfServices.CCContentDirectorService.MessageContracts;
 	using Dravobex.ContentCentral.ContentDirector.Domain.WcfServices.DataContracts;
@@ -154,8 +154,8 @@ namespace Dravobex.ContentCentral.ContentDirector.UI
 				jsonTransportBindingElement.MaxBufferPoolSize = long.MaxValue;
 				jsonTransportBindingElement.MaxBufferSize = int.MaxValue;
 				jsonTransportBindingElement.MaxReceivedMessageSize = 0x7fffffff;
-				jsonCustomBinding.Elements.Add(new JSONPBindingElement());
-				jsonCustomBinding.Elements.Add(jsonTransportBindingElement);
+				// Built with its elements rather than added to afterwards: Mono takes the binding's scheme from them only here.
+				jsonCustomBinding = new CustomBinding(new BindingElement[] { new JSONPBindingElement(), jsonTransportBindingElement }) { Namespace = jsonCustomBinding.Namespace };
 				httpHost
 					.AddServiceEndpoint(typeof(ICCContentDirectorServiceJsonp), jsonCustomBinding, httpUriBuilder.Uri)
 					.Behaviors.Add(new WebHttpBehavior());

@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain.ApplicationUpdateManage
             ContentCentralServer ccServer)
         {
 			// Check for an update on the Content Central server
-            CCServiceClients.CCVersionService.GetVersionInfoResponse response = ccServer.CheckForUpdate();
+            OfficeIntegration.CCVersionService.GetVersionInfoResponse response = ccServer.CheckForUpdate();
 
             // Convert the available version to a system version
             Version latestVersion = new Version(

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.ComponentModel;
-using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCTransferService;
+using Dravobex.ContentCentral.OfficeIntegration.CCTransferService;
 
 namespace Dravobex.ContentCentral.ContentDirector.Domain.BackgroundTaskQueue
 {
@@ -15,7 +15,7 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain.BackgroundTaskQueue
 
         public DownloadDocumentTask(
             Guid userId,
-            Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCWebService.Document document,
+            Dravobex.ContentCentral.OfficeIntegration.CCWebService.Document document,
             ContentCentralServer ccServer)
         {
             CCServer = ccServer;
@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain.BackgroundTaskQueue
 
         public ContentCentralServer CCServer { get; private set; }
 
-        public Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCWebService.Document Document { get; private set; }
+        public Dravobex.ContentCentral.OfficeIntegration.CCWebService.Document Document { get; private set; }
 
         public int PercentComplete { get; private set; }
 

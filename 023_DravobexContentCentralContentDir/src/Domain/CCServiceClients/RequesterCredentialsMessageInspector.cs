@@ -1,8 +1,8 @@
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Dispatcher;
-using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCTransferService;
-using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCWebService;
+using CCTransferService = Dravobex.ContentCentral.OfficeIntegration.CCTransferService;
+using CCWebService = Dravobex.ContentCentral.OfficeIntegration.CCWebService;
 using Dravobex.ContentCentral.ContentDirector.Domain.WcfServices.DataContracts;
 
 // ReSharper disable once CheckNamespace
@@ -15,7 +15,7 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients
 	{
 		private const string RC_HEADER_NAME = "RequesterCredentials";
 		private const string RC_CONTENT_DIRECTOR_HEADER_NAME = "ContentDirectorRequesterCredentials";
-		private const string RC_HEADER_NAMESPACE = "http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/";
+		private const string RC_HEADER_NAMESPACE = "http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/";
 		private readonly T _rc;
 
 		public RequesterCredentialsMessageInspector(T requesterCredentials, CCServerInfo serverInfo)

@@ -1,8 +1,10 @@
 using System;
 using System.ServiceModel;
-using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCTransferService;
+using Dravobex.ContentCentral.OfficeIntegration.CCTransferService;
+using CCTransferService = Dravobex.ContentCentral.OfficeIntegration.CCTransferService;
 using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCVersionService;
-using Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients.CCWebService;
+using Dravobex.ContentCentral.OfficeIntegration.CCWebService;
+using CCWebService = Dravobex.ContentCentral.OfficeIntegration.CCWebService;
 using Dravobex.ContentCentral.ContentDirector.Domain.WcfServices.DataContracts;
 
 // ReSharper disable once CheckNamespace
@@ -88,12 +90,12 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients
 			// With false, no credentials header is attached to any request.
 			if(useCredentials) {
 				if(_credentialsType == CredentialsType.ContentDirector) {
-					CCWebService.ContentDirectorRequesterCredentials rc = new CCWebService.ContentDirectorRequesterCredentials(_userId);
+					CCWebService.ContentDirectorRequesterCredentials rc = new CCWebService.ContentDirectorRequesterCredentials { UserId = _userId };
 					rc.AuthenticationToken = _authenticationToken;
 					wsc.Endpoint.Behaviors.Add(new RequesterCredentialsEndpointBehavior<CCWebService.ContentDirectorRequesterCredentials>(rc, _serverInfo));
 				}
 				else {
-					CCWebService.RequesterCredentials rc = new CCWebService.RequesterCredentials(_domain, _username, _password);
+					CCWebService.RequesterCredentials rc = new CCWebService.RequesterCredentials { Domain = _domain, Username = _username, Password = _password };
 					wsc.Endpoint.Behaviors.Add(new RequesterCredentialsEndpointBehavior<CCWebService.RequesterCredentials>(rc, _serverInfo));
 				}
 			}
@@ -141,12 +143,12 @@ namespace Dravobex.ContentCentral.ContentDirector.Domain.CCServiceClients
 			CCTransferServiceClient tsc = new CCTransferServiceClient(binding, ea);
 			if(useCredentials) {
 				if(_credentialsType == CredentialsType.ContentDirector) {
-					CCTransferService.ContentDirectorRequesterCredentials rc = new CCTransferService.ContentDirectorRequesterCredentials(_userId);
+					CCTransferService.ContentDirectorRequesterCredentials rc = new CCTransferService.ContentDirectorRequesterCredentials { UserId = _userId };
 					rc.AuthenticationToken = _authenticationToken;
 					tsc.Endpoint.Behaviors.Add(new RequesterCredentialsEndpointBehavior<CCTransferService.ContentDirectorRequesterCredentials>(rc, _serverInfo));
 				}
 				else {
-					CCTransferService.RequesterCredentials rc = new CCTransferService.RequesterCredentials(_domain, _username, _password);
+					CCTransferService.RequesterCredentials rc = new CCTransferService.RequesterCredentials { Domain = _domain, Username = _username, Password = _password };
 					tsc.Endpoint.Behaviors.Add(new RequesterCredentialsEndpointBehavior<CCTransferService.RequesterCredentials>(rc, _serverInfo));
 				}
 			}

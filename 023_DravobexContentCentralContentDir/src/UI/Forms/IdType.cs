@@ -1,0 +1,8 @@
+namespace Dravobex.ContentCentral.ContentDirector.UI.Forms
+{
+    public enum IdType
+    {
+        Document,
+        User
+    }
+}
