@@ -286,10 +286,10 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101
 								}
 								break;
 
-							case AuthenticationResult.Disabled:
+							case AuthenticationResult.AccountDisabled:
 								throw new System.Security.Authentication.AuthenticationException("Account disabled.");
 
-							case AuthenticationResult.InvalidCredentials:
+							case AuthenticationResult.Failure:
 								throw new System.Security.Authentication.AuthenticationException("Invalid username or password.");
 
 							case AuthenticationResult.PasswordExpired:
@@ -571,7 +571,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101
 
 		protected bool IsDocTypeAdmin(Guid userId, Guid docTypeId)
 		{
-			DocTypePermission perms = DocTypePermission.GetUnifiedPermissions(docTypeId, userId, null, null, null, null);
+			BusinessObjects.DocTypePermission perms = BusinessObjects.DocTypePermission.GetUnifiedPermissions(docTypeId, userId, null, null, null, null);
 			// Value throws when the unified permissions leave AllowDocTypeAdmin null.
 			return perms.AllowDocTypeAdmin.Value;
 		}

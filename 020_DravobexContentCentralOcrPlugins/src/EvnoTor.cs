@@ -9,7 +9,7 @@ using System.Diagnostics;
 using System.IO;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Utility;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.OcrPlugins
 {

@@ -13,7 +13,7 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;

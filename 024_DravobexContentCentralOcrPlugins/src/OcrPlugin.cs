@@ -99,18 +99,18 @@ namespace Dravobex.ContentCentral.OcrPlugins
 			var availablePlugIns = new List<string>();
 			Plugins = new List<IOcrPluginInterface>();
 			CurrentPlugin = null;
-			// CodeBase is a file URI; Substring(6) drops the leading "file:\" that remains after
-			// GetDirectoryName, leaving a local path.
-			DirectoryInfo d = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Substring(6));
+			// CodeBase is a file URI; its LocalPath is the local path of the DLL.
+			DirectoryInfo d = new DirectoryInfo(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath));
 			FileInfo[] Files = d.GetFiles("*.dll");
 
 			foreach (FileInfo file in Files)
 			{
 				try
 				{
+					string fullName = file.FullName.Replace(Path.DirectorySeparatorChar, '\\');
 					// Known third-party libraries in the same folder are skipped by path so they
 					// are never loaded or scanned for the interface.
-					if (file.FullName.Contains(@"\Azure") || file.FullName.Contains(@"\EntitySpaces") || file.FullName.Contains(@"\GdPicture") || file.FullName.Contains(@"\Infragistics") || file.FullName.Contains(@"\Intuit") || file.FullName.Contains(@"\IronOcr") || file.FullName.Contains(@"\Microsoft") || file.FullName.Contains(@"\Newtonsoft") || file.FullName.Contains(@"\Sage") || file.FullName.Contains(@"\SixLabors"))
+					if (fullName.Contains(@"\Azure") || fullName.Contains(@"\EntitySpaces") || fullName.Contains(@"\GdPicture") || fullName.Contains(@"\Infragistics") || fullName.Contains(@"\Intuit") || fullName.Contains(@"\IronOcr") || fullName.Contains(@"\Microsoft") || fullName.Contains(@"\Newtonsoft") || fullName.Contains(@"\Sage") || fullName.Contains(@"\SixLabors"))
 						continue;
 
 					var dll = Assembly.LoadFile(file.FullName);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using dtSearch.Engine;
 
 namespace Dravobex.ContentCentral.SearchEngine {
@@ -335,14 +335,14 @@ namespace Dravobex.ContentCentral.SearchEngine {
 
                     SetFailurePhase("Loading document field definitions");
                     DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
-                    docTypeFields.LoadByDocTypeIdAndFieldType(document.DocTypeId.Value, DocTypeFieldType.IndexField, DocTypeFieldLineItemType.Parent);
+                    docTypeFields.LoadByDocTypeIdAndFieldType(document.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
                     if (docTypeFields.Count > 0) {
                         FieldDoc fileFields = null;
 
                         try {
                             SetFailurePhase("Opening document for field import");
 
-                            fileFields = FieldDoc.CreateInstance(docPath, true);
+                            fileFields = FieldDoc.CreateInstance(docPath, true, null);
 
                             foreach (DocTypeField docTypeField in docTypeFields) {
                                 SetFailurePhase("Importing document field data");

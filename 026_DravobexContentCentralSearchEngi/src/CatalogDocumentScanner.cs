@@ -6,7 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 
 using dtSearch.Engine;
@@ -288,7 +288,7 @@ namespace Dravobex.ContentCentral.SearchEngine
                     doc.Id.Value,
                     _catalog.Id.Value, // Catalog Id
                     doc.DocTypeId.Value,
-                    WorkflowTrigger.TriggerType.CaptureSourceType.Filesystem, // Capture Source
+                    WorkflowTrigger.TriggerType.CaptureSourceType.CatalogScanner, // Capture Source
                     doc.CurrentVersionMajor.NewVersionFile.BaseName, // Capture Source File Name
                     new Dictionary<Guid, string>(), // Data Fields
                     new Dictionary<Guid, Guid>(),   // Lookup Fields

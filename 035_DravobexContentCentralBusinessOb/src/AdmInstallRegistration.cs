@@ -5,7 +5,6 @@ using System.Data;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Entities;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

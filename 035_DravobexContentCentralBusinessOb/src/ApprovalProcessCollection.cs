@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using Dravobex.ContentCentral.BusinessObjects.Extensions;
 using EntitySpaces.Core;
 using EntitySpaces.DynamicQuery;
 using EntitySpaces.Interfaces;
-using Dravobex.NetExt.Extensions;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using EntitySpaces.Core;
 using EntitySpaces.DynamicQuery;
+using EntitySpaces.Interfaces;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -324,7 +324,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             get { return ApprovalProcessGroupMemberMetadata.Meta(); }
         }
 	
-        override protected esDynamicQuery GetDynamicQuery()
+        override protected esApprovalProcessGroupMemberQuery GetDynamicQuery()
         {
             if (this.query == null)
             {

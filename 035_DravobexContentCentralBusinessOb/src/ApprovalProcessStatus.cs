@@ -5,8 +5,6 @@ using EntitySpaces.Interfaces;
 using EntitySpaces.Core;
 using System.Data;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.ContentCentral.BusinessObjects.Extensions;
-using Dravobex.ContentCentral.BusinessObjects.DocumentHandling;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -17,6 +17,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
         public class ColumnNames
         { 
 			public const string Id = "Id";
+			// Sort key of the approval status grid column, not a table column.
+			public const string OrderByApprovalProcessStatus = "OrderByApprovalProcessStatus";
 			public const string ApprovalProcessId = "ApprovalProcessId";
 			public const string ApprovalProcessMemberId = "ApprovalProcessMemberId";
 			public const string DocumentId = "DocumentId";

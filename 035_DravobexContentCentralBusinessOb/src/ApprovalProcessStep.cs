@@ -305,7 +305,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 				#region Workflow Parameters
 
 				// create service command to begin workflow
-				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null);
+				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null, false);
 				Dictionary<string, string> workflowParams = new Dictionary<string, string>();
 				workflowParams.Add("ApprovalProcessId", process.Id.Value.ToString("N"));
 				workflowParams.Add("ApprovalProcessStepId", aps.Id.Value.ToString("N"));
@@ -450,10 +450,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			var unifiedPermissions = DocTypePermission.GetUnifiedPermissions(
 				docTypeId: doc.DocTypeId.Value,
 				userId: user.Id.Value,
-				docId: doc.Id.Value,
-				ouIdForDocAccess: null,
-				contentAreaIdsForDocAccess: null,
-				ouIdForDocTypeFieldAccess: null
+				docId: doc.Id.Value
 			);
 
 			//IF IS DOCTYPE OR AP ADMIN RETURN TRUE
@@ -462,7 +459,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			}
 
 			// Now make sure user has permissions to act on field limits IF this is enabled.
-			var apSettings = new XmlKeyedSection.ApprovalProcessSettings();
+			var docPropsSettings = new XmlKeyedSection.DocPropsSettings();
 			string[] limitingFieldValues = user.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray();
 
 			ApprovalProcessStepCollection approvals = new ApprovalProcessStepCollection();
@@ -470,16 +467,17 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			// beyond the first 500 would be reported as not actionable.
 			approvals.LoadByUserPaged(
 				userId: user.Id.Value,
-				docId: aps.DocumentId.Value,
-				startIndex: 1, N: 500,
-				limitingFieldDataType: DocTypeFieldDataType.Char,
-				tableName: new ApprovalProcessStep().es.Source,
-				sortFieldName: ApprovalProcessStepMetadata.PropertyNames.OrderByMemberDeadline,
-				limitingFieldHasCircularFallback: false,
-				enableLimitByFields: apSettings.EnableFieldForLimitingPermissions,
-				limitingFieldIdToUse: apSettings.GlobalDocTypeFieldIdForLimitingPermissions,
-				limitingFieldValues: limitingFieldValues,
-				filterValue: null, filterFieldIdToUse: null, filterFieldValueToUse: null
+				documentId: aps.DocumentId.Value,
+				pageNumber: 1, pageSize: 500,
+				orderDataType: DocTypeFieldDataType.Text,
+				orderTable: new ApprovalProcessStep().es.Source,
+				orderColumn: ApprovalProcessStepCollection.OrderByMemberDeadline,
+				orderCustom: null,
+				orderDescending: false,
+				globalFieldIdToLimitAccess: docPropsSettings.EnableFieldForLimitingPermissions
+					? docPropsSettings.GlobalDocTypeFieldIdForLimitingPermissions : null,
+				accessLimitingFieldValues: limitingFieldValues,
+				columnFilters: null, columnInfoItems: null
 			);
 
 			foreach (var step in approvals) {
@@ -520,7 +518,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 				// skips it when the requirement is Single or Number below 2, because one vote
 				// already settles those.
 				if ((apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Review) ||
-					(apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multiple && 
+					(apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi && 
 						!(ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Single.ToString() || 
 						(ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString() &&
 						apm.ApprovalRequirementNumber != null && apm.ApprovalRequirementNumber < 2)))) {
@@ -579,7 +577,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 
 
 					//now check if it is completed
-					if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multiple) { //Approval, not Review
+					if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi) { //Approval, not Review
 						if (ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.All.ToString()) {
 							//fail if any have not voted
 							foreach (GroupMembership gm in apm.UpToGroupByGroupId.GroupMembershipCollectionByGroupId) {
@@ -845,7 +843,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 				#region Workflow Parameters
 
 				// create service command to begin workflow
-				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null);
+				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null, false);
 				Dictionary<string, string> workflowParams = new Dictionary<string, string>();
 				workflowParams.Add("ApprovalProcessId", ApprovalProcessId.Value.ToString("N"));
 				workflowParams.Add("ApprovalProcessStepId", newStep.Id.Value.ToString("N"));
@@ -907,7 +905,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			//non admins - group step type only - need to check if actingUser has already completed the step
 			if (apm.TypeEnum == ApprovalProcessMember.MemberType.Group && !performedByAdmin) {
 				if ((apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Review) ||
-					(apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multiple &&
+					(apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi &&
 						!(ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Single.ToString() ||
 						(ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Number.ToString() &&
 						apm.RejectionRequirementNumber != null && apm.RejectionRequirementNumber < 2)))) {
@@ -962,7 +960,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 					}
 
 					//now check if it is completed
-					if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multiple) { //Approval, not Review
+					if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi) { //Approval, not Review
 						if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.All.ToString()) {
 							//fail if any have not voted
 							foreach (GroupMembership gm in apm.UpToGroupByGroupId.GroupMembershipCollectionByGroupId) {
@@ -1182,7 +1180,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 				#region Workflow Parameters
 
 				// create service command to begin workflow
-				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null);
+				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null, false);
 				Dictionary<string, string> workflowParams = new Dictionary<string, string>();
 				workflowParams.Add("ApprovalProcessId", ApprovalProcessId.Value.ToString("N"));
 				workflowParams.Add("ApprovalProcessStepId", newStep.Id.Value.ToString("N"));
@@ -1242,7 +1240,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 				receivingDocument.CurrentVersionMajor.LoadCurrentMajor(receivingDocument.Id.Value);
 			}
 			string docFileName = receivingDocument.CurrentVersionMajor.DocumentVersionFile.BaseName;
-			if (!Licensing.SignatureSession.IsDocumentSupportedForSignatures(docFileName)) {
+			if (!SignatureSession.IsDocumentSupportedForSignatures(docFileName)) {
 				if (signatureOperation != null) {
 					throw new ApprovalSignatureOperationException(
 						"APPROVAL_SIGNATURE_CONFIGURATION",
@@ -1256,7 +1254,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			// go-back. The final step passes null, so it always signs.
 			if (signatureOperation == null && nextAPMember != null) {
 				ApprovalProcessStepHistoryCollection aheColl = new ApprovalProcessStepHistoryCollection();
-				if (aheColl.LoadByApprovalProcessAndDocument(ApprovalProcessId.Value, DocumentId.Value, enableRejectionsDetails: false)) {
+				if (aheColl.LoadByApprovalProcessAndDocument(ApprovalProcessId.Value, DocumentId.Value, false)) {
 					int currentStage = (int)nextAPMember.Position;
 					bool foundResult = aheColl.Any(x => x.CurrentStage != null && x.CurrentStage.Value == currentStage && x.ActionEnum == ApprovalProcessStepHistory.ActionType.Approved);
 					if (foundResult) {
@@ -1279,19 +1277,21 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			// The session, signatory and signature values commit together. If flattening fails,
 			// nothing is kept.
 			using (DatabaseTransactionScope transScope = new DatabaseTransactionScope()) {
+				// The signature locations come from the definition copied in below, not from a
+				// predefined source.
 				SignatureSession curSignatureSession = SignatureSession.LoadOrCreateSignatureSession(
-					purposeType: Dravobex.ContentCentral.BusinessObjects.Licensing.SignatureSession.SessionPurposeType.ApprovalProcessStep,
-					docId: receivingDocument.Id.Value,
-					userId: actingUser.Id.Value,
-					versionNumber: 0,
-					updateIfAlreadyExists: false,
-					signatureLocationsSourceType: PredefinedSignatureLocationsSourceType.SignatureDefinition,
-					signatureLocationsDefinitionId: null,
-					predefinedSignaturesXml: null,
-					initialsDefinitionId: null,
-					signatureImageFilePath: null,
-					newSessionCreated: out bool newSessionCreated,
-						createUnsavedFinalDocument: signatureOperation != null);
+					sessionPurpose: SignatureSession.SessionPurposeType.SignatureOnProcessApproval,
+					documentId: receivingDocument.Id.Value,
+					currentUserId: actingUser.Id.Value,
+					minimumSignaturesRequiredPerSignatory: null,
+					sendDocToRecipientsWhenSigningComplete: false,
+					predefinedSignatureLocationsSource: PredefinedSignatureLocationsSourceType.None,
+					predefinedSignatureLocationsSourceId: null,
+					customRequestEmailSubject_AlwaysSet: null,
+					customRequestEmailBody_AlwaysSet: null,
+					requestEmailMessageTemplateId_AlwaysSet: null,
+					serverUrl: null,
+					createdNewSession: out bool newSessionCreated);
 
 				SignatureSessionSignatoryCollection ssscoll = curSignatureSession.SignatureSessionSignatoryCollectionBySignatureSessionId;
 				SignatureSessionSignatory sss = curSignatureSession.SignatureSessionSignatoryCollectionBySignatureSessionId.AddNew();
@@ -1302,10 +1302,10 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 				ssscoll.Save();
 
 				bool includeRequiredField = false;
-				Guid[] neededSignatureIdsAndDependents = Licensing.SignatureSession.GetSignaturesAndDependentSignatureIds(includeRequiredField, sds.SignatureDefinitionId.Value, new Guid[] { sds.Id.Value });
+				Guid[] neededSignatureIdsAndDependents = SignatureSession.GetSignaturesAndDependentSignatureIds(includeRequiredField, sds.SignatureDefinitionId.Value, new Guid[] { sds.Id.Value });
 
 				bool allowA4IfLetterRequested = false;  // This is because we never know when sig is coming, so should most generally use the Anomaly setting that would have been used as the source of the Doc Version.
-				Licensing.SignatureSession.CopySignatureDefinitionToSignatureSession(allowA4IfLetterRequested, sds.SignatureDefinitionId.Value, sss.Id.Value, true, neededSignatureIdsAndDependents); // isTemplate=true is more/less arbitrary, because no template controls
+				SignatureSession.CopySignatureDefinitionToSignatureSession(allowA4IfLetterRequested, sds.SignatureDefinitionId.Value, sss.Id.Value, true, neededSignatureIdsAndDependents); // isTemplate=true is more/less arbitrary, because no template controls
 
 				SignatureSessionSignatorySignatureCollection sssc = sss.SignatureSessionSignatorySignatureCollectionBySignatureSessionSignatoryId;
 				Guid dependeeSignatureId = Guid.Empty;
@@ -1421,7 +1421,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			AddToCompletionTable(ApprovalProcessCompletion.TypeOfCompletion.Approved, actingUser, now);
 
 			//insert into the approval process step history
-			AddToHistoryTable(ApprovalProcessStepHistory.ActionType.FinalApprove, null, actingUser, now, note);
+			AddToHistoryTable(ApprovalProcessStepHistory.ActionType.Completed, null, actingUser, now, note);
 
 			// update the approval process step status
 			UpdateStatusTable(ApprovalProcessStatus.TypeOfStatus.Approved, ApprovalProcessMemberId.Value, now);
@@ -1455,7 +1455,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			#region Workflow Parameters
 			if (ccEdition == ContentCentralEdition.Enterprise || ccEdition == ContentCentralEdition.Hosting) {
 				// create service command to begin workflow
-				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null);
+				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null, false);
 				Dictionary<string, string> workflowParams = new Dictionary<string, string>();
 				workflowParams.Add("ApprovalProcessId", approvalProcessId.ToString("N"));
 				workflowParams.Add("ApprovalProcessStageChangeType", WorkflowTrigger.TriggerType.StageChangeEvaluationType.Completions.ToString());
@@ -1539,17 +1539,17 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			switch (removalType) {
 				case RemovalType.Administrator:
 					AddToCompletionTable(ApprovalProcessCompletion.TypeOfCompletion.Removed, actingUser, now);
-					AddToHistoryTable(ApprovalProcessStepHistory.ActionType.Removed, null, actingUser, now, note);
+					AddToHistoryTable(ApprovalProcessStepHistory.ActionType.RemovedByAdmin, null, actingUser, now, note);
 					UpdateStatusTable(ApprovalProcessStatus.TypeOfStatus.Removed, ApprovalProcessMemberId.Value, now);
 					break;
 				case RemovalType.RemoveOnOtherAssignment:
 					AddToCompletionTable(ApprovalProcessCompletion.TypeOfCompletion.Removed, actingUser, now);
-					AddToHistoryTable(ApprovalProcessStepHistory.ActionType.RemovedOnAssign, null, actingUser, now, note);
+					AddToHistoryTable(ApprovalProcessStepHistory.ActionType.RemovedByOtherAssignment, null, actingUser, now, note);
 					UpdateStatusTable(ApprovalProcessStatus.TypeOfStatus.Removed, ApprovalProcessMemberId.Value, now);
 					break;
 				case RemovalType.FirstRejection:
 					AddToCompletionTable(ApprovalProcessCompletion.TypeOfCompletion.Rejected, actingUser, now);
-					AddToHistoryTable(ApprovalProcessStepHistory.ActionType.FinalReject, null, actingUser, now, note);
+					AddToHistoryTable(ApprovalProcessStepHistory.ActionType.RemovedByFirstRejection, null, actingUser, now, note);
 					UpdateStatusTable(ApprovalProcessStatus.TypeOfStatus.Rejected, ApprovalProcessMemberId.Value, now);
 					break;
 			}
@@ -1579,7 +1579,7 @@ namespace Dravobex.ContentCentral.BusinessObjects {
 			#region Workflow Parameters
 			if (ccEdition == ContentCentralEdition.Enterprise || ccEdition == ContentCentralEdition.Hosting) {
 				// create service command to begin workflow
-				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null);
+				WorkflowTrigger.ApprovalProcessQuery.StageChange trigEventStageChange = new WorkflowTrigger.ApprovalProcessQuery.StageChange(null, false);
 				Dictionary<string, string> workflowParams = new Dictionary<string, string>();
 				workflowParams.Add("ApprovalProcessId", approvalProcessId.ToString("N"));
 				// A removal caused by another assignment sets no stage-change type, and only a

@@ -9,7 +9,7 @@ using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
 using System.Text;
-using Dravobex.ContentCentral.BusinessObjects.Types;
+using QueryType = EntitySpaces.Interfaces.esQueryType;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

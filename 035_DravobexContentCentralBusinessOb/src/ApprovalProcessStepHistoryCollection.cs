@@ -270,7 +270,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				{
 					// Only DocumentCreationDate is handled. Other system field keys open the
 					// brackets but add no condition.
-					case ReportTemplate.ReportFilterSystemFieldKeyType.DocumentCreationDate:
+					case ReportTemplate.ReportFilterSystemFieldKeyType.DateCreated:
 						// The document join must exist before QueryDocument.CreatedUtc can be
 						// compared.
 						query.JoinDocument();
@@ -767,7 +767,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 									{
 										foreach (ApprovalProcessStepHistory methodApprovalProcessStepHistory_rejectionOnFirstStage in approvalProcessStepsHistoryCollection_rejectionOnFirstStage)
 										{
-											if (methodApprovalProcessStepHistory_rejectionOnFirstStage.ActionEnum != null && methodApprovalProcessStepHistory_rejectionOnFirstStage.ActionEnum == ApprovalProcessStepHistory.ActionType.Created)
+											if (methodApprovalProcessStepHistory_rejectionOnFirstStage.ActionEnum != null && methodApprovalProcessStepHistory_rejectionOnFirstStage.ActionEnum == ApprovalProcessStepHistory.ActionType.New)
 											{
 												approvalProcessStepHistory_rejectionOnFirstStage = methodApprovalProcessStepHistory_rejectionOnFirstStage;
 												approvalProcessStepHistory_rejectionOnFirstStageFound = true;

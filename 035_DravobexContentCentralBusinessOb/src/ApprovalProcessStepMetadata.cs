@@ -195,6 +195,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
 		public class PropertyNames
 		{ 
             public const string Id = "Id";
+            // Sort key of the approval queue deadline, not a table column.
+            public const string OrderByMemberDeadline = "OrderByMemberDeadline";
             public const string DocumentId = "DocumentId";
             public const string ApprovalProcessId = "ApprovalProcessId";
             public const string ApprovalProcessMemberId = "ApprovalProcessMemberId";

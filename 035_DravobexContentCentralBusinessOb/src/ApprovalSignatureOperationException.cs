@@ -1,7 +1,6 @@
 using System;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.EntitySpaces.Provider;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -7,7 +7,6 @@ using System.Text;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Support;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
@@ -49,9 +48,9 @@ namespace Dravobex.ContentCentral.BusinessObjects
         // and only that one claimed row is then materialized.
         public static WorkflowExportQueueItem LoadNextDue()
         {
-            const int statusPending = (int)Enums.WorkflowExportQueueItemStatus.Pending;
-            const int statusFailed = (int)Enums.WorkflowExportQueueItemStatus.Failed;
-            const int statusInProgress = (int)Enums.WorkflowExportQueueItemStatus.InProgress;
+            const int statusPending = (int)WorkflowExportQueueItem.QueueStatus.Pending;
+            const int statusFailed = (int)WorkflowExportQueueItem.QueueStatus.Failed;
+            const int statusInProgress = (int)WorkflowExportQueueItem.QueueStatus.InProgress;
 
             WorkflowExportQueueItemCollection probe = new WorkflowExportQueueItemCollection();
 
@@ -111,8 +110,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
         // LastError are not touched: nothing was delivered.
         private static void ReleaseClaimToPending(Guid id)
         {
-            const int statusPending = (int)Enums.WorkflowExportQueueItemStatus.Pending;
-            const int statusInProgress = (int)Enums.WorkflowExportQueueItemStatus.InProgress;
+            const int statusPending = (int)WorkflowExportQueueItem.QueueStatus.Pending;
+            const int statusInProgress = (int)WorkflowExportQueueItem.QueueStatus.InProgress;
 
             WorkflowExportQueueItemCollection release = new WorkflowExportQueueItemCollection();
             StringBuilder sql = new StringBuilder();
@@ -148,10 +147,10 @@ namespace Dravobex.ContentCentral.BusinessObjects
             if (idList.Count == 0)
                 return 0;
 
-            const int statusPending = (int)Enums.WorkflowExportQueueItemStatus.Pending;
-            const int statusFailed = (int)Enums.WorkflowExportQueueItemStatus.Failed;
-            const int statusPermanentlyFailed = (int)Enums.WorkflowExportQueueItemStatus.PermanentlyFailed;
-            const int statusOutcomeUnknown = (int)Enums.WorkflowExportQueueItemStatus.OutcomeUnknown;
+            const int statusPending = (int)WorkflowExportQueueItem.QueueStatus.Pending;
+            const int statusFailed = (int)WorkflowExportQueueItem.QueueStatus.Failed;
+            const int statusPermanentlyFailed = (int)WorkflowExportQueueItem.QueueStatus.PermanentlyFailed;
+            const int statusOutcomeUnknown = (int)WorkflowExportQueueItem.QueueStatus.OutcomeUnknown;
 
             int total = 0;
             // 1,000-id chunks stay well under SQL Server's 2,100-parameter
@@ -263,8 +262,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
             if (idList.Count == 0)
                 return 0;
 
-            const int statusInProgress = (int)Enums.WorkflowExportQueueItemStatus.InProgress;
-            const int statusOutcomeUnknown = (int)Enums.WorkflowExportQueueItemStatus.OutcomeUnknown;
+            const int statusInProgress = (int)WorkflowExportQueueItem.QueueStatus.InProgress;
+            const int statusOutcomeUnknown = (int)WorkflowExportQueueItem.QueueStatus.OutcomeUnknown;
 
             int total = 0;
             // 1,000-id chunks stay well under SQL Server's 2,100-parameter
@@ -336,8 +335,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
         // reconciles it.
         public static int MarkOutcomeUnknownIfInProgress(Guid id, string fullError, DateTime nowUtc)
         {
-            const int statusInProgress = (int)Enums.WorkflowExportQueueItemStatus.InProgress;
-            const int statusOutcomeUnknown = (int)Enums.WorkflowExportQueueItemStatus.OutcomeUnknown;
+            const int statusInProgress = (int)WorkflowExportQueueItem.QueueStatus.InProgress;
+            const int statusOutcomeUnknown = (int)WorkflowExportQueueItem.QueueStatus.OutcomeUnknown;
 
             WorkflowExportQueueItemCollection probe = new WorkflowExportQueueItemCollection();
             StringBuilder sql = new StringBuilder();
@@ -390,9 +389,9 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 throw new ArgumentException("The reconciliation timestamp must be UTC.", "reconciledUtc");
             List<Guid> idList = NormalizeMutationIds(ids);
             if (idList.Count == 0) return 0;
-            const int unknown = (int)Enums.WorkflowExportQueueItemStatus.OutcomeUnknown;
-            const int movedToHistory = (int)Enums.WorkflowExportQueueItemStatus.MovedToHistory;
-            const int pending = (int)Enums.WorkflowExportQueueItemStatus.Pending;
+            const int unknown = (int)WorkflowExportQueueItem.QueueStatus.OutcomeUnknown;
+            const int movedToHistory = (int)WorkflowExportQueueItem.QueueStatus.Succeeded;
+            const int pending = (int)WorkflowExportQueueItem.QueueStatus.Pending;
             // The resolution text is built once and shared by every chunk, so all rows resolved by
             // one call carry identical wording.
             string resolution = string.Format(
@@ -513,7 +512,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             ApplyPaging(pageNumber, pageSize);
             // This status filter must match CountWhere(…, true). Otherwise the reported total and
             // the pages shown would disagree.
-            this.Query.Where(this.Query.Status != (int)Enums.WorkflowExportQueueItemStatus.MovedToHistory);
+            this.Query.Where(this.Query.Status != (int)WorkflowExportQueueItem.QueueStatus.Succeeded);
             ApplyIntegrationApplicationFilter(integrationApplicationIds);
             this.Query.OrderBy(this.Query.CreatedUtc.Descending);
             return this.Query.Load();
@@ -527,7 +526,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
             ApplyPaging(pageNumber, pageSize);
             // This status filter must match CountWhere(…, false), for the same reason.
-            this.Query.Where(this.Query.Status == (int)Enums.WorkflowExportQueueItemStatus.MovedToHistory);
+            this.Query.Where(this.Query.Status == (int)WorkflowExportQueueItem.QueueStatus.Succeeded);
             ApplyIntegrationApplicationFilter(integrationApplicationIds);
             this.Query.OrderBy(this.Query.LastAttemptUtc.Descending);
             return this.Query.Load();
@@ -554,7 +553,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             sql.Append(" WHERE [Status] ");
             // True counts every status except MovedToHistory; false counts only MovedToHistory.
             sql.Append(inProgressOrPendingOrFailedOrPermFailed ? "<> " : "= ");
-            sql.Append((int)Enums.WorkflowExportQueueItemStatus.MovedToHistory);
+            sql.Append((int)WorkflowExportQueueItem.QueueStatus.Succeeded);
 
             esParameters parms = new esParameters();
             // An empty or null set adds no filter, the same rule ApplyIntegrationApplicationFilter

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Entities;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -9,6 +9,7 @@ using System.Text;
 using System.Xml.Serialization;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
+using Columns = Dravobex.ContentCentral.BusinessObjects.CaptureJobSinglePageImageItemMetadata.ColumnNames;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.Constants;
 using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.BusinessObjects

@@ -42,28 +42,28 @@ namespace Dravobex.ContentCentral.BusinessObjects
 		static public CatalogAdminPermissionWCFPacket CreateCatalogAdminPermissionWCFPacket(CatalogAdminPermission entity)
 		{
 		    CatalogAdminPermissionWCFPacket packet = new CatalogAdminPermissionWCFPacket();
-			packet.Id = entity.Id;
-            packet.AllowDocView = entity.AllowDocView;
-            packet.AllowDocSearch = entity.AllowDocSearch;
-            packet.AllowDocBrowse = entity.AllowDocBrowse;
-            packet.AllowDocAdd = entity.AllowDocAdd;
-            packet.AllowDocEdit = entity.AllowDocEdit;
-            packet.AllowDocMetaEdit = entity.AllowDocMetaEdit;
-            packet.AllowDocDelete = entity.AllowDocDelete;
-            packet.AllowApprovalProcessAssign = entity.AllowApprovalProcessAssign;
-            packet.AllowWorkQueueAssign = entity.AllowWorkQueueAssign;
-            packet.AllowRetentionOverride = entity.AllowRetentionOverride;
-            packet.AllowDocTypeAdmin = entity.AllowDocTypeAdmin;
-            packet.AllowApprovalProcessAdmin = entity.AllowApprovalProcessAdmin;
-            packet.AllowWorkQueueAdmin = entity.AllowWorkQueueAdmin;
-            packet.AllowDocShare = entity.AllowDocShare;
-            packet.AllowDocViewInApprovalQueue = entity.AllowDocViewInApprovalQueue;
-            packet.AllowAnnotationWrite = entity.AllowAnnotationWrite;
-            packet.AllowAnnotationPrint = entity.AllowAnnotationPrint;
-            packet.AllowDocDownload = entity.AllowDocDownload;
-            packet.AllowApprovalProcessReview = entity.AllowApprovalProcessReview;
-            packet.AllowDocEditInApprovalQueue = entity.AllowDocEditInApprovalQueue;
-            packet.AllowFieldEditInApprovalQueue = entity.AllowFieldEditInApprovalQueue;
+			packet.Id = entity.Id.Value;
+            packet.AllowDocView = entity.AllowDocView.GetValueOrDefault();
+            packet.AllowDocSearch = entity.AllowDocSearch.GetValueOrDefault();
+            packet.AllowDocBrowse = entity.AllowDocBrowse.GetValueOrDefault();
+            packet.AllowDocAdd = entity.AllowDocAdd.GetValueOrDefault();
+            packet.AllowDocEdit = entity.AllowDocEdit.GetValueOrDefault();
+            packet.AllowDocMetaEdit = entity.AllowDocMetaEdit.GetValueOrDefault();
+            packet.AllowDocDelete = entity.AllowDocDelete.GetValueOrDefault();
+            packet.AllowApprovalProcessAssign = entity.AllowApprovalProcessAssign.GetValueOrDefault();
+            packet.AllowWorkQueueAssign = entity.AllowWorkQueueAssign.GetValueOrDefault();
+            packet.AllowRetentionOverride = entity.AllowRetentionOverride.GetValueOrDefault();
+            packet.AllowDocTypeAdmin = entity.AllowDocTypeAdmin.GetValueOrDefault();
+            packet.AllowApprovalProcessAdmin = entity.AllowApprovalProcessAdmin.GetValueOrDefault();
+            packet.AllowWorkQueueAdmin = entity.AllowWorkQueueAdmin.GetValueOrDefault();
+            packet.AllowDocShare = entity.AllowDocShare.GetValueOrDefault();
+            packet.AllowDocViewInApprovalQueue = entity.AllowDocViewInApprovalQueue.GetValueOrDefault();
+            packet.AllowAnnotationWrite = entity.AllowAnnotationWrite.GetValueOrDefault();
+            packet.AllowAnnotationPrint = entity.AllowAnnotationPrint.GetValueOrDefault();
+            packet.AllowDocDownload = entity.AllowDocDownload.GetValueOrDefault();
+            packet.AllowApprovalProcessReview = entity.AllowApprovalProcessReview.GetValueOrDefault();
+            packet.AllowDocEditInApprovalQueue = entity.AllowDocEditInApprovalQueue.GetValueOrDefault();
+            packet.AllowFieldEditInApprovalQueue = entity.AllowFieldEditInApprovalQueue.GetValueOrDefault();
 			return packet;
 		}
 

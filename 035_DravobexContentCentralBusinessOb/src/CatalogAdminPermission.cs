@@ -12,7 +12,7 @@ using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 namespace Dravobex.ContentCentral.BusinessObjects
 {
 	[Serializable]
-	public class CatalogAdminPermission : esCatalogAdminPermission
+	public partial class CatalogAdminPermission : esCatalogAdminPermission
 	{
 		/// <summary>
 		/// Stays false except on the temporary instance in Load, which makes AddNew a no-op

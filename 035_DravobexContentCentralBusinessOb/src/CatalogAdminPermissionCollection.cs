@@ -13,7 +13,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 {
 	[Serializable]
 	[System.Xml.Serialization.XmlType("CatalogAdminPermissionCollection")]
-	public class CatalogAdminPermissionCollection : esCatalogAdminPermissionCollection, System.Collections.Generic.IEnumerable<CatalogAdminPermission>
+	public partial class CatalogAdminPermissionCollection : esCatalogAdminPermissionCollection, System.Collections.Generic.IEnumerable<CatalogAdminPermission>
 	{
 		private CatalogAdminPermissionQuery query;
 

@@ -46,7 +46,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             {
                 RuleDateNode condition = (RuleDateNode)columnFilter.Condition;
                 RuleDateNode2 condition2 = new RuleDateNode2("MM/dd/yyyy");
-                condition2.Rule = condition.Rule;
+                condition2.Rule = (DateTimeFilterRules2)condition.Rule;
                 condition2.Value = condition.Value;
                 cf.Condition = condition2;
                 cf.DataType = GridColumn.TypeOfData.Date;
@@ -55,7 +55,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             {
                 RuleNumberNode condition = (RuleNumberNode)columnFilter.Condition;
                 RuleNumberNode2 condition2 = new RuleNumberNode2();
-                condition2.Rule = condition.Rule;
+                condition2.Rule = (NumericFilterRules2)condition.Rule;
                 condition2.Value = (decimal)condition.Value;
                 cf.Condition = condition2;
                 cf.DataType = GridColumn.TypeOfData.Numeric;
@@ -64,7 +64,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             {
                 RuleTextNode condition = (RuleTextNode)columnFilter.Condition;
                 RuleTextNode2 condition2 = new RuleTextNode2();
-                condition2.Rule = condition.Rule;
+                condition2.Rule = (TextFilterRules2)condition.Rule;
                 condition2.Value = condition.Value;
                 cf.Condition = condition2;
                 cf.DataType = GridColumn.TypeOfData.Text;
@@ -89,19 +89,19 @@ namespace Dravobex.ContentCentral.BusinessObjects
             if (this.Condition is RuleDateNode2)
             {
                 RuleDateNode2 condition = (RuleDateNode2)this.Condition;
-                RuleDateNode condition2 = new RuleDateNode() { Rule = condition.Rule, Value = condition.Value };
+                RuleDateNode condition2 = new RuleDateNode() { Rule = (DateTimeFilterRules)condition.Rule, Value = condition.Value };
                 columnFilter.Condition = condition2;
             }
             else if (this.Condition is RuleNumberNode2)
             {
                 RuleNumberNode2 condition = (RuleNumberNode2)this.Condition;
-                RuleNumberNode condition2 = new RuleNumberNode() { Rule = condition.Rule, Value = (double)condition.Value };
+                RuleNumberNode condition2 = new RuleNumberNode() { Rule = (NumericFilterRules)condition.Rule, Value = (double)condition.Value };
                 columnFilter.Condition = condition2;
             }
             else if (this.Condition is RuleTextNode2)
             {
                 RuleTextNode2 condition = (RuleTextNode2)this.Condition;
-                RuleTextNode condition2 = new RuleTextNode() { Rule = condition.Rule, Value = condition.Value };
+                RuleTextNode condition2 = new RuleTextNode() { Rule = (TextFilterRules)condition.Rule, Value = condition.Value };
                 columnFilter.Condition = condition2;
             }
             else

@@ -13,8 +13,6 @@ using Dravobex;
 using Dravobex.NetExt;
 using Dravobex.NetExt.Security;
 using Dravobex.NetExt.Security.Cryptography;
-using Dravobex.NetExt.BCL;
-using Dravobex.NetExt.BCL.IO;
 
 using Nini.Config;
 using Microsoft.SqlServer.Management.Common;

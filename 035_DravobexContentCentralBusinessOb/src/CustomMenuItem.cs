@@ -15,7 +15,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	/// external application named by its first source row.
 	/// </summary>
 	[Serializable]
-	public class CustomMenuItem : esCustomMenuItem
+	public partial class CustomMenuItem : esCustomMenuItem
 	{
 		public enum ItemType { LaunchURL, ExternalApplicationRun }
 		/// <summary>

@@ -12,7 +12,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	[XmlType("CustomMenuItemCollection")]
 
-	public class CustomMenuItemCollection : esCustomMenuItemCollection, IEnumerable<CustomMenuItem>
+	public partial class CustomMenuItemCollection : esCustomMenuItemCollection, IEnumerable<CustomMenuItem>
 	{
 		public CustomMenuItemCollection()
 		{

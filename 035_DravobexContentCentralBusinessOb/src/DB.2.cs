@@ -451,7 +451,7 @@ namespace            Dravobex.ContentCentral.BusinessObjects
 					dbVersion < appVersion
 						? SchemaUpdateOutcome.Upgraded
 						: (accessPathRepairApplied
-							? SchemaUpdateOutcome.AlreadyCurrentAccessPathRepaired
+							? SchemaUpdateOutcome.Repaired
 							: SchemaUpdateOutcome.AlreadyCurrent),
 					dbVersion,
 					appVersion,

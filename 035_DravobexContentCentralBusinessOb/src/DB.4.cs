@@ -5,7 +5,6 @@ using System.Text;
 
 using Dravobex.NetExt.Security.Cryptography;
 
-using Dravobex.ContentCentral.BusinessObjects.Entities;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;

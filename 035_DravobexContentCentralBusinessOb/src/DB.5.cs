@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Text;
 using System.Xml;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt.Security.Cryptography;
 using EntitySpaces.Interfaces;
 using Trace = System.Diagnostics.Trace;

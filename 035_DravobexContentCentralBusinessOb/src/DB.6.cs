@@ -13,7 +13,6 @@ using HtmlAgilityPack;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
-	[System.Serializable()]
 	public partial class DB
 	{
 		#region Long-running optional-search repair

@@ -6,8 +6,7 @@ using System.Web;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
-	[Serializable()]
-	public class DB
+	public partial class DB
 	{
 		/// <summary>
 		/// Immutable progress snapshot of a schema update.

@@ -5,13 +5,9 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using Dravobex.ContentCentral.BusinessObjects.EpicorIntegration;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.BusinessObjects.DynamicSearch;
-using Dravobex.ContentCentral.BusinessObjects.QdfBin.DSEx;
 using Dravobex.NetExt;
-using Dravobex.ContentCentral.BusinessObjects.QBO;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 
 namespace Dravobex.ContentCentral.BusinessObjects

@@ -922,7 +922,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 								Document.CaptureElectronicDocument( null, dtcf.DocTypeId.Value, "form.pdf",
 									newOutputStream, dFields, docTypeAprovalProcessIdsByDocApprovalId, docApprovalIdDapIdByDocApprovalId,
 									captureUser, ipAddressOrSource, null, null, newOutputStream.Length,
-									WorkflowTrigger.TriggerType.CaptureSourceType.CaptureForm, false,
+									WorkflowTrigger.TriggerType.CaptureSourceType.CaptureFormSubmission, false,
 									LogEntry.CaptureActionType.CaptureForm, codingTime, Licensing.ContentCentralEdition.None,
 									true, outputDocument.Pages.Count, dtcf.Id.Value, true, null );
 								// A flattened capture returns here, so no capture-form record is

@@ -302,7 +302,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         {
             // A guest asking for view permission takes the shared-document path instead. That path
             // ignores the catalog, doc type id, name term and timeout arguments.
-            if (user.IsGuest && permission == DocType.ColumnNames.AllowDocView)
+            if (user.IsGuest && permission == DocTypePermission.ColumnNames.AllowDocView)
             {
                 return LoadForGuestBySharedDocuments(user);
             }
@@ -557,7 +557,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             // The doc type id column is aliased as Id, and the doc type name is taken from the
             // same view, so the derived rows look like doc type rows.
             commonJoinClauses.AppendFormat("SELECT DISTINCT [{0}].[{1}] AS [{2}], [{0}].[{3}] FROM [{0}]", documentVersionFileEntity.es.Source,
-                DocumentVersionFileCB.ColumnNames.DocTypeId, DocumentVersionFileCB.ColumnNames.Id,
+                DocumentVersionFileCB.ColumnNames.DocTypeId, DocType.ColumnNames.Id,
                 DocumentVersionFileCB.ColumnNames.DocTypeName);
             // The document table is joined only for the creator branch, which needs
             // CreatedByUserId.
@@ -667,7 +667,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             Common.AddUserIdInClauseParamValues(bidParms, userIds);
             // Grid filters may add joins and predicates. They append to the same builders and
             // parameters, after the permission WHERE.
-            GridColumn.CreateFilterClauses(GridColumn.TypeOfGrid.CodingQueue, columnFilters, false, ref joinClauses, ref whereClause, ref bidParms);
+            GridColumn.CreateFilterClauses(GridColumn.TypeOfGrid.CodingQueue, columnFilters, false, ref joinClauses, ref whereClause, ref bidParms, null);
 
             StringBuilder query = new StringBuilder();
             query.Append(selectClause);
@@ -732,7 +732,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
             esParameters bidParms = new esParameters();
             Common.AddUserIdInClauseParamValues(bidParms, userIds);
-            GridColumn.CreateFilterClauses(GridColumn.TypeOfGrid.AdminCodingQueue, columnFilters, false, ref joinClauses, ref whereClause, ref bidParms);
+            GridColumn.CreateFilterClauses(GridColumn.TypeOfGrid.AdminCodingQueue, columnFilters, false, ref joinClauses, ref whereClause, ref bidParms, null);
 
             StringBuilder finalQuery = new StringBuilder();
             finalQuery.Append(query);

@@ -1,6 +1,5 @@
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.NetExt.Attributes;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Web;
 using EntitySpaces.Core;
 using EntitySpaces.DynamicQuery;
-using Dravobex.ContentCentral.BusinessObjects.FieldProcessing.DefaultValue;
-using Dravobex.ContentCentral.BusinessObjects.FieldProcessing.Validation.JsonExpression;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -25,7 +25,7 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.Base.Resource_Management.Interfaces;
-using XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
@@ -559,7 +559,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                         Enum serviceOperation;
                         ServiceClientBase serviceClient;
 
-                        Util.GetWorkdaysServiceFromAttributes(dtflw.IntegrationApplicationId.Value, (IntegrationApplication.Workday.ServiceType)dtflw.ServiceType, dtflw.Service, dtflw.ServiceOperation, out serviceOperation, out serviceClient);
+                        Integration.Workday.API.Util.GetWorkdaysServiceFromAttributes(dtflw.IntegrationApplicationId.Value, (IntegrationApplication.Workday.ServiceType)dtflw.ServiceType, dtflw.Service, dtflw.ServiceOperation, out serviceOperation, out serviceClient);
 
                         if (serviceOperation is IntegrationApplication.Workday.Services.Resource_ManagementOperation) {
                             switch ((IntegrationApplication.Workday.Services.Resource_ManagementOperation)serviceOperation) {

@@ -8,20 +8,14 @@ using System.Data;
 using System.IO;
 using System.Globalization;
 using Dravobex.Selmetec.BarVision;
-using Dravobex.Security.Cryptography;
-using Dravobex.ContentCentral.BusinessObjects.Util;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Workday_Desktop;
-using Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooks.Desktop;
-using Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooks.Online;
 using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
 using HtmlAgilityPack;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
-	[Serializable]
 	public partial class DocTypeField : esDocTypeField
 	{
 		static void RefreshSelectiveIntegrationFieldChoicesCache(Guid docTypeFieldId, Guid selectiveFieldChoicesId, Guid integrationApplicationId, IntegrationApplication.ApplicationType integrationType, IntegrationFilterParametersData filterParams, string parentFieldValue)
@@ -225,7 +219,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					{
 						if (!Guid.TryParse(Convert.ToString(cache["Service"]), out var reportId))
 							return null;
-						routeKeys = routeKeys.Concat(new[] { Workday.GetCustomReportSettingKey(reportId) }).ToArray();
+						routeKeys = routeKeys.Concat(new[] { Integration.Workday.Workday.GetCustomReportSettingKey(reportId) }).ToArray();
 					}
 					break;
 				default: throw new ArgumentOutOfRangeException(nameof(type));

@@ -9,7 +9,7 @@ using O2S.Components.PDF4NET.Forms;
 using Dravobex.ContentCentral.BusinessObjects.Integration;
 using System.Data;
 using Dravobex.ContentCentral.BusinessObjects.Google;
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
+using static Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
 
 
 namespace Dravobex.ContentCentral.BusinessObjects
@@ -369,11 +369,14 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				{
 					// For standard tasks the cache entry id is passed where the refresh methods
 					// above pass the data-source id.
+					// The same value caps as the direct refreshes: Workday 1000, the others none.
 					return RefreshCanonicalIntegrationFieldChoices(
 						task.CacheEntryId,
 						integrationType,
 						null,
-						integrationApplicationId);
+						integrationApplicationId,
+						integrationType == IntegrationApplication.ApplicationType.Workday ? 1000 : int.MaxValue,
+						null);
 				}
 				else
 				{
@@ -674,7 +677,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 						// they are not the global field's own values.
 						Copy(globalField, localField,
 							false, false, false,
-							copyBaseFieldDataOnly: true, copyServerQueryFields: true, copyFieldChoices: true);
+							copyFieldChoices: true, copyTemplateFieldOrder: false, copyAutoIncrement: false);
 						localField.DocTypeId = docTypeId;
 						localField.GlobalDocTypeFieldId = globalField.Id.Value;
 

@@ -758,7 +758,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                         textBox.Mask = _dtf.Format;
                         break;
                     default:
-                        textBox.MaskType = TextBox.MaskTypeType.None;
+                        textBox.MaskType = TextBox.MaskTypeType.Text;
                         CatalogTextFieldFormat format = Format2TextEnum(_dtf.Format);
                         if (_dtf.UseCustomMask.Value) // _dtf.Lenth should never be set if format is custom mask
                         {

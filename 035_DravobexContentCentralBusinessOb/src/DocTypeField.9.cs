@@ -4,14 +4,10 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Collections.Generic;
-using Dravobex.Globalization;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.BusinessObjects.Entities;
-using Dravobex.ContentCentral.BusinessObjects.LINQ;
-using DataAccess.Common;
 using TextBox = Dravobex.ASPNET.Controls.MaterialDesign.Components.TextBox;
 
 namespace Dravobex.ContentCentral.BusinessObjects
@@ -135,8 +131,6 @@ namespace Dravobex.ContentCentral.BusinessObjects
             }
         }
 
-        public delegate void GetParentChoicesByParentTriggerValueHandler(bool parentFieldHasSingleChoiceList, string parentTriggerValue, string triggerValue);
-
         /// <summary>
         /// StandardField is 0 and SelectiveField is 1; these numbers are what is stored, so
         /// reordering changes what saved values mean.
@@ -151,29 +145,29 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// order, so insert new members only at the end.
         /// </summary>
         public enum OutlookFieldType : int {
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_SenderName")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_SenderName")]
             SenderName,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_SenderAddress")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_SenderAddress")]
             SenderAddress,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_RecipientName")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_RecipientName")]
             RecipientName,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_RecipientAddress")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_RecipientAddress")]
             RecipientAddress,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_Subject")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_Subject")]
             Subject,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_Body")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_Body")]
             Body,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_CCName")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_CCName")]
             CCName,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_CCAddress")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_CCAddress")]
             CCAddress,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_BCCName")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_BCCName")]
             BCCName,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_BCCAddress")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_BCCAddress")]
             BCCAddress,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_SentDateTime")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_SentDateTime")]
             SentDateTime,
-            [Dravobex.Globalization.EnumLocalizationAttribute("SR_DocTypeField_OutlookFieldType_ReceivedDateTime")]
+            [EnumLocalization("SR_DocTypeField_OutlookFieldType_ReceivedDateTime")]
             ReceivedDateTime
         }
 

@@ -6,16 +6,13 @@ using System.Data;
 using System.Linq;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.BusinessObjects.BusinessRule;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using System.Collections.Generic;
-using Dravobex.ContentCentral.BusinessObjects.Workflow;
 
 using System.DirectoryServices.ActiveDirectory;
 using System.Net.NetworkInformation;
 using System.Security.AccessControl;
 using System.Web;
-using Dravobex.ContentCentral.BusinessObjects.BusinessRule.CaptureProfile.Search;
 using Dravobex.Selmetec.BarVision;
 using Dravobex.Selmetec.BarVision.Restoration;
 

@@ -342,22 +342,22 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			// The property drops the underscore that the metadata column name uses
 			// (QBFieldMapping_Vendor); keep the property and metadata names paired when renaming.
 			// The same holds for the three mapping columns that follow.
-			get { return new esQueryItem(this, DocTypeFieldMetadata.ColumnNames.QBFieldMapping_Vendor, esSystemType.String); }
+			get { return new esQueryItem(this, DocTypeFieldMetadata.ColumnNames.QBFieldMappingVendor, esSystemType.String); }
 		}
 
 		public esQueryItem QBFieldMappingRefNumber
 		{
-			get { return new esQueryItem(this, DocTypeFieldMetadata.ColumnNames.QBFieldMapping_RefNumber, esSystemType.String); }
+			get { return new esQueryItem(this, DocTypeFieldMetadata.ColumnNames.QBFieldMappingRefNumber, esSystemType.String); }
 		}
 
 		public esQueryItem QBFieldMappingTxnDate
 		{
-			get { return new esQueryItem(this, DocTypeFieldMetadata.ColumnNames.QBFieldMapping_TxnDate, esSystemType.String); }
+			get { return new esQueryItem(this, DocTypeFieldMetadata.ColumnNames.QBFieldMappingTxnDate, esSystemType.String); }
 		}
 
 		public esQueryItem QBFieldMappingAmount
 		{
-			get { return new esQueryItem(this, DocTypeFieldMetadata.ColumnNames.QBFieldMapping_Amount, esSystemType.String); }
+			get { return new esQueryItem(this, DocTypeFieldMetadata.ColumnNames.QBFieldMappingAmount, esSystemType.String); }
 		}
 
 		public esQueryItem FieLineItemContext

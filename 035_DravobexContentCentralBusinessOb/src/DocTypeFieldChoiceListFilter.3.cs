@@ -8,7 +8,6 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	/// Encapsulates the 'DocTypeFieldChoiceListFilter' table
 	/// </summary>
 
-	[Serializable]
 	public partial class DocTypeFieldChoiceListFilter : esDocTypeFieldChoiceListFilter
 	{
 	}

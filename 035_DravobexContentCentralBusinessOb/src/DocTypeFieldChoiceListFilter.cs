@@ -8,7 +8,7 @@ using EntitySpaces.Interfaces;
 namespace Dravobex.ContentCentral.BusinessObjects
 {
 	[Serializable]
-	public class DocTypeFieldChoiceListFilter : esDocTypeFieldChoiceListFilter
+	public partial class DocTypeFieldChoiceListFilter : esDocTypeFieldChoiceListFilter
 	{
 		private DocTypeFieldChoiceListFilterQuery		query;
 

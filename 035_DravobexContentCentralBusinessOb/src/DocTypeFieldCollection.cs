@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using EntitySpaces.Interfaces;
 using EntitySpaces.Core;
 using System.Linq;
-using Dravobex.NetExt.Logging;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
@@ -181,7 +180,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     // the one that applies under the imported parent and trigger values.
                     string choices = field.GetLocalOrSharedFieldChoices(
                         parentTrigger, trigger,
-                        effectiveFieldValues: effectiveLegacy);
+                        sourceFieldValues: effectiveLegacy);
                     var allowed = field.GetFieldChoicesAsList(choices);
                     // The match ignores case under the current culture. "Red" passes against a
                     // stored "red", and the result can change with the thread culture.
@@ -1523,7 +1522,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 		{
 			string raw = field.GetLocalOrSharedFieldChoices(
 				parentTriggerValue, triggerValue,
-				effectiveFieldValues: effectiveFieldValues);
+				sourceFieldValues: effectiveFieldValues);
 			// Matching ignores case, so "Red" is not added when "red" exists. Duplicates within
 			// the input are also added once.
 			var list = field.GetFieldChoicesAsSortedList(
@@ -1601,7 +1600,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				string configuredChoices = field.GetLocalOrSharedFieldChoices(
 					parentTriggerValue,
 					triggerValue,
-					effectiveFieldValues: effectiveFieldValuesByFieldId) ?? string.Empty;
+					sourceFieldValues: effectiveFieldValuesByFieldId) ?? string.Empty;
 
 				var availableChoices = field.GetFieldChoicesAsList(
 					configuredChoices);

@@ -4,7 +4,7 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomRepo
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using Dravobex.NetExt.Data.Odbc;
-using DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using System;

@@ -2,7 +2,6 @@ using System;
 
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.NetExt.Extensions;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

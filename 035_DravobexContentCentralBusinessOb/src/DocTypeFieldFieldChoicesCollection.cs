@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.NetExt.Extensions;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

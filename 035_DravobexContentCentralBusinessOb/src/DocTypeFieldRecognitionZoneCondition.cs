@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.NetExt.Extensions;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -115,7 +115,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     var selectedParts = docTypeFolderBuildItemColl.Cast<DocTypeFolderBuildItem>().Select(
                         fbi => new FilingRuleEvaluator.Part
                         {
-                            Kind = fbi.ItemTypeEnum == DocTypeFolderBuildItemType.DocumentTypeName
+                            Kind = fbi.ItemTypeEnum == DocTypeFolderBuildItemType.DocumentType
                                 ? "document-type"
                                 : fbi.ItemTypeEnum == DocTypeFolderBuildItemType.Field
                                     ? "field"

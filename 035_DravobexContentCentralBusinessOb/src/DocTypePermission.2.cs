@@ -258,7 +258,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 groupMembership.es.Source,
                 user.es.Source,
                 UserMetadata.ColumnNames.Id,
-                GroupMemberMetadata.ColumnNames.UserId);
+                GroupMembershipMetadata.ColumnNames.UserId);
             sql.AppendFormat(" INNER JOIN [{0}] ON [{1}].[{2}] = [{0}].[{3}]",
                 group.es.Source,
                 groupMembership.es.Source,
@@ -463,13 +463,13 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 groupMembership.es.Source,
                 docTypePermission.es.Source,
                 DocTypePermissionMetadata.ColumnNames.GroupId,
-                GroupMemberMetadata.ColumnNames.GroupId);
+                GroupMembershipMetadata.ColumnNames.GroupId);
             // A permission row is matched either through a direct user grant, a group the user
             // belongs to, or, when includeCreator is set, a document of this type that the user
             // created; the three UNION branches each test one of these.
             join.AppendFormat("  AND [{0}].[{1}] IS NOT NULL",
                 groupMembership.es.Source,
-                GroupMemberMetadata.ColumnNames.GroupId);
+                GroupMembershipMetadata.ColumnNames.GroupId);
             if (includeCreator)
             {
                 join.AppendFormat(" LEFT OUTER JOIN [{0}] ON [{1}].[{2}] = [{0}].[{3}]",
@@ -513,7 +513,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 DocTypePermissionMetadata.ColumnNames.Type,
                 GuidType.Group.ToString(),
                 groupMembership.es.Source,
-                GroupMemberMetadata.ColumnNames.UserId);
+                GroupMembershipMetadata.ColumnNames.UserId);
 
             if (includeCreator)
             {
@@ -652,10 +652,10 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 groupMembership.es.Source,
                 docTypePermissions.es.Source,
                 DocTypePermissionMetadata.ColumnNames.GroupId,
-                GroupMemberMetadata.ColumnNames.GroupId);
+                GroupMembershipMetadata.ColumnNames.GroupId);
             join.AppendFormat("  AND [{0}].[{1}] IS NOT NULL",
                 groupMembership.es.Source,
-                GroupMemberMetadata.ColumnNames.GroupId);
+                GroupMembershipMetadata.ColumnNames.GroupId);
             join.AppendFormat(" LEFT OUTER JOIN [{0}] ON [{1}].[{2}] = [{0}].[{3}]",
                 document.es.Source,
                 docTypePermissions.es.Source,
@@ -688,7 +688,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 DocTypePermissionMetadata.ColumnNames.Type,
                 GuidType.Group.ToString(),
                 groupMembership.es.Source,
-                GroupMemberMetadata.ColumnNames.UserId);
+                GroupMembershipMetadata.ColumnNames.UserId);
 
             sql.AppendFormat(" UNION {0} ", join.ToString());
             sql.AppendFormat(" {0} ", where.ToString());

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.BusinessObjects.Data;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using System.Xml.Linq;
 using System.IO;
@@ -10,12 +9,10 @@ using Dravobex.ASPNET.Controls;
 using Newtonsoft.Json;
 using System.Xml.Serialization;
 using System.Data;
-using DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using Dravobex.NetExt;
 using System.Web.UI.WebControls;
 using System.Web.UI;
-using BarcodeCommon;
-using Xdr;
 using System.Web;
 using System.Web.Configuration;
 #pragma warning disable CS0105
@@ -336,7 +333,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                             string.Join(", ", detachedApprovalGroups) + ".";
                     }
 
-                    dv.XmlKeyValuePairs = this.DetailsToXml(moveDetails);
+                    dv.XmlKeyValuePairs = DetailsToXml(moveDetails);
                     dv.Save();
                 }
 
@@ -418,7 +415,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
                 if (oldDocTypeId != newDocTypeId)
                 {
-                    var eventEntry = new WorkflowTrigger.ContentDocTypeChange.DocType(null);
+                    var eventEntry = new WorkflowTrigger.ContentDocTypeChange.DocType(null, false);
 
                     var buildProps = new Dictionary<string, string>();
                     // Read after DocTypeId was updated, so these ids describe the new catalog and
@@ -436,7 +433,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     Dictionary<Guid, Guid> approvalProcessUsers;
                     var approvalProcesses = this.GetApprovalProcesses(out approvalProcessUsers);
 
-                    buildProps.Add("ApprovalProcesses", this.ApprovalProcessesToXml(
+                    buildProps.Add("ApprovalProcesses", ApprovalProcessesToXml(
                         approvalProcesses, approvalProcessUsers));
 
                     eventEntry.CreateServiceCommand(Id.Value, true, false, buildProps);

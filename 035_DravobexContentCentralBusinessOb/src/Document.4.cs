@@ -6,34 +6,23 @@ using System.Data;
 using EntitySpaces.Interfaces;
 using EntitySpaces.DynamicQuery;
 using EntitySpaces.LoaderProvider;
-using Dravobex.Email;
 using Dravobex.NetExt;
 using Intuit.Ipp.LinqExtender;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using System.IO;
 using System.Security.Cryptography;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using Transaction = Intuit.Ipp.Data.Transaction;
 using System.Net;
-using Dravobex.ContentCentral.BusinessObjects.Settings;
 using Newtonsoft.Json;
-using XmlKeyedSection = BusinessObjects.XmlSettings.XmlKeyedSection;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Dravobex.ContentCentral.BusinessObjects.Google;
-using Dravobex.ContentCentral.BusinessObjects.Emailing;
-using Dravobex.ContentCentral.BusinessObjects.SensitiveInfo;
-using ServicesLib;
-using Dravobex.ContentCentral.BusinessObjects.Integrations;
 using System.DirectoryServices;
-using ContentCentral;
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph.FileConverters;
+using static Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf;
 using Dravobex.ContentCentral.BusinessObjects.Imaging;
-using Dravobex.ContentCentral.BusinessObjects.Auditing;
-using Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf.WordToPdf;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
@@ -721,12 +710,12 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				// The override is only honoured when its directory lies under one of the catalog's
 				// root folders. A trailing backslash is added to both sides so "C:\Docs" does not
 				// match "C:\Docs2".
-				string fullDestDirOverride = Path.GetFullPath(NetExt.IO.FilePath.GetDirectory(fullPathOverride));
+				string fullDestDirOverride = Path.GetFullPath(FilePath.GetDirectory(fullPathOverride));
 				string fullDestFileOverride = Path.GetFileName(fullPathOverride);
 				fileName = fullDestFileOverride;
 				// The path is made unique before the bounds check. When the override is rejected,
 				// both fileName and fullDestPath are overwritten by the built path below.
-				fullDestPath = NetExt.IO.FilePath.ConstructFilePath(Path.Combine(fullDestDirOverride, fullDestFileOverride), 1);
+				fullDestPath = FilePath.ConstructFilePath(Path.Combine(fullDestDirOverride, fullDestFileOverride), 1);
 
 				//Check to see that this directory is within Catalog bounds
 				//if not then this is an unauthorized destination PATH
@@ -763,7 +752,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				string builtUpFileName = DocTypeFileBuildItemCollection.BuildFileName(
 											upToDocTypeByDocTypeId.Id.Value, docFieldsAndValues, inputFileNameWithoutPath, null);
 				fileName = builtUpFileName;
-				fullDestPath = NetExt.IO.FilePath.ConstructFilePath(Path.Combine(builtUpFolder, builtUpFileName)
+				fullDestPath = FilePath.ConstructFilePath(Path.Combine(builtUpFolder, builtUpFileName)
 																, upToDocTypeByDocTypeId.UpToCatalogByCatalogId.CaptureBaseDestinationPath, 1);
 			}
 			#endregion

@@ -8,7 +8,7 @@ using System.Drawing;
 
 using EntitySpaces.Interfaces;
 using EntitySpaces.Core;
-using DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using Dravobex.Selmetec.BarVision;
 
 namespace Dravobex.ContentCentral.BusinessObjects

@@ -724,16 +724,23 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// <summary>
         /// Returns the document folder's segments below the matching catalog root. When the catalog
         /// has several roots, the root's last folder name is prepended, optionally with its full
-        /// path.
+        /// path. With nullSafe, a document whose folder is unset or under no catalog root gives an
+        /// empty path instead of an exception.
         /// </summary>
-        public string[] GetLogicalRelativeFolderPathStartingBelowRoot(bool includeFolderPathInRootWhenMultipleRoots)
+        public string[] GetLogicalRelativeFolderPathStartingBelowRoot(bool includeFolderPathInRootWhenMultipleRoots = false, bool nullSafe = false)
         {
             string docFolder = DocumentS.DocFolder;
 
             CatalogFolderToCatalogCollection catalogFolders = DocumentS.UpToCatalogByCatalogId.CatalogFolderToCatalogCollectionByCatalogId;
-            // The first root that prefixes the folder case-insensitively is used; First throws
-            // InvalidOperationException if no root matches.
-            CatalogFolderToCatalog catalogFolder = catalogFolders.First(x => docFolder.StartsWith(x.Folder, StringComparison.InvariantCultureIgnoreCase));
+            // The first root that prefixes the folder case-insensitively is used; unless nullSafe,
+            // First throws InvalidOperationException if no root matches.
+            if (nullSafe && docFolder == null)
+                return new string[0];
+            CatalogFolderToCatalog catalogFolder = nullSafe
+                ? catalogFolders.FirstOrDefault(x => docFolder.StartsWith(x.Folder, StringComparison.InvariantCultureIgnoreCase))
+                : catalogFolders.First(x => docFolder.StartsWith(x.Folder, StringComparison.InvariantCultureIgnoreCase));
+            if (catalogFolder == null)
+                return new string[0];
             string rootFolder = catalogFolder.Folder;
             string relative = FilePath.GetRelativePath(rootFolder, docFolder);
             // Empty segments are dropped. For example, root C:\Docs and folder C:\Docs\A\B give

@@ -184,7 +184,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
         public string FieldsAndSelectionsByIdToXml()
         {
-            return FieldSelectionXml.AddById(this.FieldsByIdToXml(this.GetFieldsAndValues(DocTypeFieldLineItemType.Both)), this.GetFieldSelectionValues());
+            return FieldSelectionXml.AddById(FieldsByIdToXml(this.GetFieldsAndValues(DocTypeFieldLineItemType.Both)), this.GetFieldSelectionValues());
         }
 
         public Dictionary<string, FieldSelectionValue> GetFieldSelectionValuesByName()

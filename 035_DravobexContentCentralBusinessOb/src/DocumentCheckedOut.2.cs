@@ -5,11 +5,6 @@ using System.Data;
 using System.Text;
 using System.Web;
 using EntitySpaces.Interfaces;
-using Dravobex.Data;
-using Dravobex.Grid;
-using Dravobex.Drawing;
-using Dravobex.Globalization;
-using Dravobex.IO;
 using BarVision = Dravobex.Selmetec.BarVision;
 using EntitySpaces.Core;
 

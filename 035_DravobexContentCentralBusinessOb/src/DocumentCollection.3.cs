@@ -525,28 +525,5 @@ namespace Dravobex.ContentCentral.BusinessObjects
         {
             return LoadForContentQueryWorkflow(scope, docTypeId, catalogId, docTypeFieldEvalType, docTypeFieldId, docTypeFieldValueType, docTypeFieldValues, workflowRuleId, processDateTime, rowStart, rowEnd, scheduleResetIntervalAsDatePart, scheduleResetMultiplier, returnType, fileExtensions, false);
         }
-
-        /// <summary>
-        /// Keeps only letters, so the value cannot close the quoted DATEADD argument or add SQL.
-        /// Null or empty input comes back unchanged and gives an empty or "" date part, which SQL
-        /// Server rejects. A string made of letters that is not a valid date part is also passed
-        /// through and fails at execution.
-        /// </summary>
-        private static string SanitizeDatePart(string datePart)
-        {
-            if (string.IsNullOrEmpty(datePart))
-            {
-                return datePart;
-            }
-            StringBuilder clean = new StringBuilder();
-            foreach (char ch in datePart)
-            {
-                if (char.IsLetter(ch))
-                {
-                    clean.Append(ch);
-                }
-            }
-            return clean.ToString();
-        }
     }
 }

@@ -445,28 +445,5 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
             return this.Load(esQueryType.SQL, sqlBuilder.ToString(), esParams);
         }
-
-        /// <summary>
-        /// DATEADD does not accept its datepart as a parameter, so the datepart is spliced into the
-        /// SQL text. Only letters are kept, which means the result can never end the quoted
-        /// datepart or add SQL. For example "day" stays "day", and "d-ay;" becomes "day". A null
-        /// input returns null, and an empty input returns an empty string.
-        /// </summary>
-        private static string ToSafeDatePart(string datePart)
-        {
-            if (datePart == null)
-            {
-                return null;
-            }
-            StringBuilder safeDatePart = new StringBuilder(datePart.Length);
-            foreach (char ch in datePart)
-            {
-                if (char.IsLetter(ch))
-                {
-                    safeDatePart.Append(ch);
-                }
-            }
-            return safeDatePart.ToString();
-        }
     }
 }

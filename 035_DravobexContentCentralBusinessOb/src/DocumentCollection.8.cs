@@ -218,7 +218,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 {
                     // Only the document creation date is handled. Any other key opens the groups
                     // but adds no condition.
-                    case ReportTemplate.ReportFilterSystemFieldKeyType.Document_CreatedUtc:
+                    case ReportTemplate.ReportFilterSystemFieldKeyType.DateCreated:
                     {
                         foreach (ReportFilterSystemFieldMatch docSysFieldMatch in reportFilter.ReportFilterSystemFieldMatchCollectionByReportFilterSystemFieldId)
                         {
@@ -649,7 +649,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
                 switch (reportFilter.SystemFieldKeyEnum)
                 {
-                    case ReportTemplate.ReportFilterSystemFieldKeyType.Document_CreatedUtc:
+                    case ReportTemplate.ReportFilterSystemFieldKeyType.DateCreated:
                         {
                             foreach (ReportFilterSystemFieldMatch docSysFieldMatch in reportFilter.ReportFilterSystemFieldMatchCollectionByReportFilterSystemFieldId)
                             {

@@ -12,8 +12,6 @@ using GdPicture14;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using EntitySpaces.DynamicQuery;
-using Dravobex.Encrypt;
-using Dravobex.Hosting;
 using Newtonsoft.Json;
 
 namespace Dravobex.ContentCentral.BusinessObjects

@@ -519,13 +519,13 @@ namespace Dravobex.ContentCentral.BusinessObjects
         // the current row.
         return selectionState ??
             (selectionState = new FieldSelectionOwnerState(
-                allowRetainedLegacy: true,
-                getOwnerKey: () => Id,
-                isAdded: () => es.IsAdded,
-                getLegacyText: () => base.FieldText,
+                staged: true,
+                id: () => Id,
+                isNew: () => es.IsAdded,
+                readProjection: () => base.FieldText,
                 readRevision: ReadSelectionRevision,
                 hasStructuredHeader: HasStructuredSelectionHeader,
-                setLegacyText: text => base.FieldText = text,
+                writeProjection: text => base.FieldText = text,
                 writeHeader: WriteSelectionHeader));
       }
     }

@@ -12,16 +12,11 @@ using Dravobex.NetExt.IO;
 using System.IO;
 using System.Linq;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
-using Dravobex.ContentCentral.BusinessObjects.Permissions.Principals;
-using Dravobex.NetExt.Api;
 using System.Xml;
-using Dravobex.NetExt.Xml;
-using Dravobex.NetExt.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Dravobex.NetExt;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using Dravobex.ContentCentral.BusinessObjects.DataExport;
 using System.Runtime.Serialization.Json;
 
 
@@ -925,7 +920,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				LoadEntitiesIntoTree();
 
 			return from fe in GetSubFolderEntitiesFromTree(parent, false)
-						 select fe.DocFolder.GetLastFolderOrFile();
+						 select PathUtility.GetLastFolderOrFile(fe.DocFolder, fe.DocFolder);
 		}
 
 		public IEnumerable<DocumentFolder> GetSubFolderEntitiesFromTree(string parent, bool recursive)

@@ -98,6 +98,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocumentRetentionPolicy : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentRetentionPolicyMetadata.ColumnNames { }
 
 	    /// <summary>
 	    /// Returns null here. LoadByPrimaryKeyDynamic calls Where on the result, so a derived class

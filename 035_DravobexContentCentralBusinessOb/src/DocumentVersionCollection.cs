@@ -313,7 +313,7 @@ WHERE [SemanticVersion].[{3}] = 0",
                     aps.es.Source, doc.es.Source,
                     DocumentMetadata.ColumnNames.Id,
                     ApprovalProcessStatusMetadata.ColumnNames.DocumentId,
-                    DocumentVersionMetadata.ColumnNames.ApprovalProcessId
+                    ApprovalProcessStatusMetadata.ColumnNames.ApprovalProcessId
                 );
 			else if (orderColumnIsPacketCompletion)
 				sbJoin.Append(PacketCompletion.GetPacketCompletionJoin(parms, orderCustom));

@@ -876,7 +876,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 }
                 switch (reportFilterSystemField.SystemFieldKeyEnum)
                 {
-                    case ReportTemplate.ReportFilterSystemFieldKeyType.DocumentCreationDate:
+                    case ReportTemplate.ReportFilterSystemFieldKeyType.DateCreated:
                         foreach (ReportFilterSystemFieldMatch reportFilterSystemFieldMatch in reportFilterSystemField.ReportFilterSystemFieldMatchCollectionByReportFilterSystemFieldId)
                         {
                             dvfcQuery = ReportGenerator.AddDateMatchToQuery(
@@ -934,7 +934,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                                         DocumentFieldQuery docFieldQry = new DocumentFieldQuery();
                                         docCount++;
                                         dvfcQuery = ReportGenerator.AddDocTypeFieldToQuery(
-                                                docCount, reportColumn.DocTypeFieldId.Value, docTypeField.DocTypeId, dvfcQuery, dvfcQuery.DocumentId, dvfcQuery.DocTypeId, ref docFieldQry)
+                                                docCount, reportColumn.DocTypeFieldId.Value, docTypeField.DocTypeId, dvfcQuery, dvfcQuery.DocumentId, dvfcQuery.DocTypeId, ref docFieldQry, false)
                                             as DocumentVersionFileCBQuery;
                                         dvfcQuery.Select(docFieldQry.IndexFieldText.As(ReportGenerator.colSegment_DocTypeFieldText + docFieldQry.es.JoinAlias));
                                         docTypeFieldIdToDocumentFieldQueryMappings.Add(reportColumn.DocTypeFieldId.Value, docFieldQry);
@@ -949,7 +949,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                             (ReportTemplate.ReportColumnReportTypeDocumentsTypeRequired)Enum.Parse(typeof(ReportTemplate.ReportColumnReportTypeDocumentsTypeRequired), reportColumn.ReportTypeKey);
                         switch (reportTypeReq)
                         {
-                            case ReportTemplate.ReportColumnReportTypeDocumentsTypeRequired.Filename:
+                            case ReportTemplate.ReportColumnReportTypeDocumentsTypeRequired.DocumentName:
                                 dvfcQuery.Select(dvfcQuery.BaseName.As(DocumentVersionFileCBQuery.colReportType_DocumentName));
                                 break;
                         }
@@ -1108,7 +1108,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                                         (ReportTemplate.ReportColumnReportTypeDocumentsTypeRequired)Enum.Parse(typeof(ReportTemplate.ReportColumnReportTypeDocumentsTypeRequired), reportColumn.ReportTypeKey);
                                     switch (reportTypeReq)
                                     {
-                                        case ReportTemplate.ReportColumnReportTypeDocumentsTypeRequired.Filename:
+                                        case ReportTemplate.ReportColumnReportTypeDocumentsTypeRequired.DocumentName:
                                             colData.Add(dvf.GetColumn(DocumentVersionFileCBQuery.colReportType_DocumentName).ToString());
                                             break;
                                     }
@@ -1250,7 +1250,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                         if (reportTemplate.CreateSegmentHeaders.Value && writeSegmentHeaders)
                         {
                             reportWriter.WriteSegmentHeader(reportTemplate.ReportSegmentCollectionByReportTemplateId, lastSegmentValues);
-                            reportWriter.WriteCSVHeader(headers);
+                            reportWriter.WriteCSVHeader(headers, false);
                         }
                         reportWriter.WriteCSVRecord(colData);
                     }

@@ -50,7 +50,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
             return value.ToString();
         }
-        public static T Parse<T>(string value)
+        public static T Parse<T>(this string value)
         {
             return (T)Enum.Parse(typeof(T), value);
         }
@@ -79,6 +79,15 @@ namespace Dravobex.ContentCentral.BusinessObjects
             if (!typeof(TEnum).IsEnum)
                 throw new ArgumentException("Type TEnum must be a System.Enum");
 
+            return value.ToLocalizedString(plural);
+        }
+
+        /// <summary>
+        /// The display text named by the member's EnumLocalization attribute (its plural key when
+        /// plural is set), or the member name when there is none.
+        /// </summary>
+        public static string ToLocalizedString(this Enum value, bool plural)
+        {
             Type type = value.GetType();
 
             //try to get field info
@@ -111,6 +120,11 @@ namespace Dravobex.ContentCentral.BusinessObjects
             return value.ToLocalizedString<TEnum>(false);
         }
 
+        public static string ToLocalizedString(this Enum value)
+        {
+            return value.ToLocalizedString(false);
+        }
+
         /// <summary>
         /// Returns false with a null result instead of throwing.
         /// </summary>
@@ -120,6 +134,20 @@ namespace Dravobex.ContentCentral.BusinessObjects
             try
             {
                 result = value.ToLocalizedString<TEnum>(plural);
+            }
+            catch
+            {
+                result = null;
+                return false;
+            }
+            return true;
+        }
+
+        public static bool TryToLocalizedString(this Enum value, bool plural, out string result)
+        {
+            try
+            {
+                result = value.ToLocalizedString(plural);
             }
             catch
             {

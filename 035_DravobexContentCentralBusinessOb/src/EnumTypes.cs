@@ -1,4 +1,3 @@
-using Dravobex.ContentCentral.BusinessObjects.Resources;
 using EntitySpaces.Core;
 using System;
 using System.Collections.Generic;
@@ -216,6 +215,12 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// </summary>
         ddMMyy_dash = 24
     }
+
+    /// <summary>
+    /// Actions of capture service commands (ServiceCommand.CaptureCommand), stored by name. No
+    /// capture command is issued yet, so no action is defined.
+    /// </summary>
+    public enum CaptureServiceCommandAction { }
 
     public enum CatalogServiceCommandAction { AddAndUpdate = 0, AddAndUpdateListed = 1, RemoveListed = 2, Compress = 3, Clear = 4, Verify = 5, UpdateModified = 6 }
 

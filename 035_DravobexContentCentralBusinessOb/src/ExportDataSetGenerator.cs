@@ -74,7 +74,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     docTypeId,
                     DocTypeFieldType.All,
                     includeLineItems
-                        ? DocTypeFieldLineItemType.All
+                        ? DocTypeFieldLineItemType.Both
                         : DocTypeFieldLineItemType.NonLineItem);
 
                 foreach (DocTypeField docTypeField in docTypeFieldCollection)
@@ -2015,8 +2015,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
             Guid stepId = (Guid)aps.Id;
             ApprovalProcessStepCompletion.DirectionType expectedDirection = isRejection
-                ? ApprovalProcessStepCompletion.DirectionType.Reject
-                : ApprovalProcessStepCompletion.DirectionType.Approve;
+                ? ApprovalProcessStepCompletion.DirectionType.Rejection
+                : ApprovalProcessStepCompletion.DirectionType.Approval;
 
             if (!firstCompletionDirection.TryGetValue(stepId, out string firstDir)
                 || string.IsNullOrEmpty(firstDir))

@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

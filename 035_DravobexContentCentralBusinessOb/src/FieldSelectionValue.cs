@@ -8,9 +8,6 @@ using System.Web.Script.Serialization;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
-	public enum FieldSelectionRepresentation { LegacyRaw, SelectionsV1 }
-	public enum FieldSelectionEntryKind { Literal = 0, RetainedLegacySegment = 1 }
-
 	/// <summary>
 	/// An immutable entry of a repeated-selection field value: either a literal
 	/// choice or a retained legacy segment holding the complete saved content.

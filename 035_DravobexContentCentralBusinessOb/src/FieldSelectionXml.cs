@@ -87,8 +87,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 entryElement.NamespaceURI != NativeNamespace ||
                 !int.TryParse(entryElement.GetAttribute("kind"), NumberStyles.None,
                    CultureInfo.InvariantCulture, out kind) ||
-                (kind != (byte)FieldSelectionEntryKind.Single &&
-                 kind != (byte)FieldSelectionEntryKind.Range) ||
+                (kind != (byte)FieldSelectionEntryKind.Literal &&
+                 kind != (byte)FieldSelectionEntryKind.RetainedLegacySegment) ||
                 !entryElement.HasAttribute("value") || entryElement.HasChildNodes)
             {
                throw new FormatException("The native collection snapshot contains an invalid entry.");
@@ -280,8 +280,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
             if (element == null || element.Name != "Entry" ||
                 !int.TryParse(element.GetAttribute("Kind"), NumberStyles.None,
                    CultureInfo.InvariantCulture, out kind) ||
-                (kind != (byte)FieldSelectionEntryKind.Single &&
-                 kind != (byte)FieldSelectionEntryKind.Range))
+                (kind != (byte)FieldSelectionEntryKind.Literal &&
+                 kind != (byte)FieldSelectionEntryKind.RetainedLegacySegment))
             {
                throw new FormatException("The collection snapshot contains an invalid entry.");
             }

@@ -79,6 +79,19 @@ namespace Dravobex.ContentCentral.BusinessObjects
             new ConcurrentDictionary<string, string>();
 
         /// <summary>
+        /// The collations of DocumentField's IndexFieldText and MemoFieldText, the columns the
+        /// index and memo checksums are computed from.
+        /// </summary>
+        private static string[] Initialize()
+        {
+            return new[]
+            {
+                ColumnCollation("DocumentField", "IndexFieldText"),
+                ColumnCollation("DocumentField", "MemoFieldText")
+            };
+        }
+
+        /// <summary>
         /// Keyed by connection string, so each database keeps its own collation pair.
         /// </summary>
         private static string[] GetCollations()

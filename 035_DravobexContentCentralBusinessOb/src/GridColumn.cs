@@ -43,7 +43,9 @@ namespace Dravobex.ContentCentral.BusinessObjects
             EventViewer,
             Capture,
             SignatureQueue,
-            SignatureQueueDocsAwaitingSignatures
+            SignatureQueueDocsAwaitingSignatures,
+            ScheduledWorkQueue,
+            All
         }
 
 		public enum TypeOfData

@@ -18,7 +18,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	/// </summary>
 	[Serializable]
 	[System.Xml.Serialization.XmlType("GridResultsFieldCollection")]
-	public class GridResultsFieldCollection : esGridResultsFieldCollection, IGridResultsFieldCollection<GridResultsField>, IEnumerable<GridResultsField>, IEnumerable
+	public partial class GridResultsFieldCollection : esGridResultsFieldCollection, IGridResultsFieldCollection<GridResultsField>, IEnumerable<GridResultsField>, IEnumerable
 	{
         private GridResultsFieldQuery query;
 
@@ -136,29 +136,29 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     GridColumn.GetMasterGridColumnInfoByGridType(this[0].GridTypeEnum);
                 GridColumn.ColumnInfoCollection systemColumn =
                     SystemField.MasterColumnInfo;
-                foreach (GridResultsField field in this)
+                foreach (GridResultsField @field in this)
                 {
                     // DisplayInGrid is read through Value, so a null stored there throws here.
-                    if ( field.DisplayInGrid.Value )
+                    if ( @field.DisplayInGrid.Value )
                     {
                         GridColumn.ColumnInfo cd = null;
                         GridColumn.ColumnInfo ci = null;
                         DocTypeFieldDataType ft = DocTypeFieldDataType.Text;
-                        switch ( field.FieldTypeEnum )
+                        switch ( @field.FieldTypeEnum )
                         {
                             case GridColumn.TypeOfField.Grid:
-                                ci = masterColumn.FromKey(field.GridColumnKey);
+                                ci = masterColumn.FromKey(@field.GridColumnKey);
                                 break;
                             case GridColumn.TypeOfField.System:
-                                ci = systemColumn.FromKey(field.GridColumnKey);
+                                ci = systemColumn.FromKey(@field.GridColumnKey);
                                 break;
                         }
                         // A key missing from the master or system list still yields a plain text
                         // column under that key rather than being dropped.
                         if (ci == null)
                         {
-                            cd = new GridColumn.ColumnInfo(field.FieldTypeEnum,
-                                field.GridColumnKey, GridColumn.TypeOfData.Text,
+                            cd = new GridColumn.ColumnInfo(@field.FieldTypeEnum,
+                                @field.GridColumnKey, GridColumn.TypeOfData.Text,
                                 null, false, false, null, null, null);
                         }
                         else

@@ -6,8 +6,6 @@ using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {	
-	[Serializable]
-	[XmlType("GridResultsFieldCollection")]
 	public partial class GridResultsFieldCollection : esGridResultsFieldCollection
 	{}
 }

@@ -94,6 +94,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esGroup : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : GroupMetadata.ColumnNames { }
 		/// <summary>
 		/// Returns null here, so a derived class must override it before the dynamic SQL path of
 		/// LoadByPrimaryKey can run. Otherwise the Where call throws NullReferenceException.

@@ -8,8 +8,6 @@ using System.Xml.Serialization;
 using Dravobex.ContentCentral.BusinessObjects.Integration;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.NucleusOne;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50.API;
-using Dravobex.ContentCentral.BusinessObjects.Integration.SageX3.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomReports;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
@@ -2204,7 +2202,12 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				FieldLookup = 0b_0010, //2
 				FieldListAndLookup = FieldList | FieldLookup, //3
 
-				ExportData = 0b_0100 //4
+				ExportData = 0b_0100, //4
+
+				// The names the field details control uses: a field's choice list filters on the
+				// data, a lookup populates field data.
+				FilterData = FieldList,
+				PopulateFieldData = FieldLookup
 			}
 
 			public enum ServiceType

@@ -27,6 +27,14 @@ namespace Dravobex.ContentCentral.BusinessObjects
         }
 
         /// <summary>
+        /// Whether the value has been created.
+        /// </summary>
+        public bool IsValueCreated
+        {
+            get { return isValueCreated; }
+        }
+
+        /// <summary>
         /// Gets the lazily initialized value of the current 
         /// <see cref="Lazy{T}"/> instance.
         /// </summary>

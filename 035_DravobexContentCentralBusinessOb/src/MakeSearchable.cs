@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             this.ElectronicCaptureDocumentName = null;
             this.ExistingDocumentId = null;
             this.FieldsXml = null;
-            this.MakeSearchableAction = MakeSearchableAction.CaptureAsIs.ToString();
+            this.MakeSearchableAction = global::Dravobex.ContentCentral.BusinessObjects.MakeSearchableAction.CaptureAsIs.ToString();
             this.UserId = null;
             this.CreatedUtc = DateTime.UtcNow;
 		}
@@ -350,11 +350,11 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
                 // Only these two actions can be converted. Any other action, including the
                 // CaptureAsIs default set in AddNew, is deleted from the queue below.
-                if (msTop.MakeSearchableActionEnum == MakeSearchableAction.MakeSearchablePdf)
+                if (msTop.MakeSearchableActionEnum == global::Dravobex.ContentCentral.BusinessObjects.MakeSearchableAction.MakeSearchablePdf)
                 {
                     qcDoc.SetMakeSearchablePdfAtomic(userDefault.Id.Value, docTypeId, existingDoc.Id.Value, true, false);
                 }
-                else if (msTop.MakeSearchableActionEnum == MakeSearchableAction.StoreOcrInDbCaptureAsIs)
+                else if (msTop.MakeSearchableActionEnum == global::Dravobex.ContentCentral.BusinessObjects.MakeSearchableAction.StoreOcrInDbCaptureAsIs)
                 {
                     qcDoc.SetMakeSearchableAsIsStoreOcrAtomic(userDefault.Id.Value, docTypeId, existingDoc.Id.Value, true, false);
                 }

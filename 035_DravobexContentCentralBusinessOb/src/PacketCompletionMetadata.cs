@@ -80,6 +80,8 @@ namespace Dravobex.ContentCentral.BusinessObjects {
         public class ColumnNames
         {
             public const string Id = "Id";
+            // Sort key of the packet completion grid column, not a table column.
+            public const string OrderByPacketCompletion = "OrderByPacketCompletion";
             public const string PacketTemplateId = "PacketTemplateId";
             public const string PacketTemplateKeyFieldValue = "PacketTemplateKeyFieldValue";
             public const string CompletionType = "CompletionType";

@@ -1408,7 +1408,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 }
                 switch (rptSysFld.SystemFieldKeyEnum)
                 {
-                    case ReportTemplate.ReportFilterSystemFieldKeyType.DocumentCreationDate:
+                    case ReportTemplate.ReportFilterSystemFieldKeyType.DateCreated:
                         foreach (ReportFilterSystemFieldMatch rptSysFldMatch in
                                  rptSysFld.ReportFilterSystemFieldMatchCollectionByReportFilterSystemFieldId)
                         {

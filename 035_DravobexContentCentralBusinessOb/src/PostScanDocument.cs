@@ -149,7 +149,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			}
 			// Legacy values are stored as plain text, so the ordinary field path handles them,
 			// including the auto-increment bookkeeping.
-			if (value.Representation == FieldSelectionRepresentation.Legacy)
+			if (value.Representation == FieldSelectionRepresentation.LegacyRaw)
 			{
 				SetFieldData(localId, value.RawValue);
 				return;
@@ -210,7 +210,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			// readers see a value that matches. Values that cannot be projected are cleared rather
 			// than left stale.
 			FieldSelectionSnapshotTransfer.UpdateScalarProjection(
-				row, field, value, clearWhenUnmappable: true);
+				row, field, value, onlySetValueIfFieldDataHasContent: false);
 			row.SetFieldSelectionSnapshot(value);
 			row.ModifiedUtc = DateTime.UtcNow;
 		}
@@ -659,7 +659,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					DocumentPropertiesCommon.SetIndexFieldData(
 						postScanDocumentField,
 						postScanDocumentField.UpToDocTypeFieldByDocTypeFieldId,
-						fieldData);
+						fieldData, false, true);
 					postScanDocumentField.ModifiedUtc = DateTime.UtcNow;
 				}
 				else
@@ -680,7 +680,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 						DocumentPropertiesCommon.SetIndexFieldData(postScanDocumentField,
 							postScanDocumentField.UpToDocTypeFieldByDocTypeFieldId,
-							fieldData);
+							fieldData, true, true);
 
 						postScanDocumentField.ModifiedUtc = DateTime.UtcNow;
 					}

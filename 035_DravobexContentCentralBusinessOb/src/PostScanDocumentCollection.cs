@@ -10,8 +10,7 @@ using System.Xml.Serialization;
 using EntitySpaces.DynamicQuery;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using XmlKeyedSection;
-using Dravobex.EntitySpaces;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -110,6 +110,12 @@ namespace Dravobex.ContentCentral.BusinessObjects {
             public const string FieldDate = "FieldDate";
             public const string ModifiedUtc = "ModifiedUtc";
             public const string LineItems = "LineItems";
+            public const string ValueRepresentation = "ValueRepresentation";
+            public const string ValueRevision = "ValueRevision";
+            public const string ValueEntryCount = "ValueEntryCount";
+            public const string ValueLiteralCount = "ValueLiteralCount";
+            public const string HasRetainedLegacy = "HasRetainedLegacy";
+            public const string ValueDigest = "ValueDigest";
         }
         #endregion
 

@@ -351,7 +351,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             SetActionSpecificPropertiesToDefault();
 
             // Specific
-            this.ActionEnum = insertAtBeginningOfDoc ? QCardAction.InsertStart : QCardAction.Append;
+            this.ActionEnum = insertAtBeginningOfDoc ? QCardAction.Prepend : QCardAction.Append;
             this.UserId = userId;
             this.DocTypeId = docTypeId;
             this.DocumentId = documentId;

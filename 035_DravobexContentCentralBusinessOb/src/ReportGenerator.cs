@@ -1010,22 +1010,22 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 // a filter. A left join keeps every document and yields null values for the field.
                 if (useAsFilter)
                 {
-                    queryToEdit.InnerJoin(queryTempDTF).On(queryTempDTF.GlobalDocTypeFieldId == "'" + docTypeFieldId.ToString() + "'" & queryTempDTF.DocTypeId == docTypeQueryId);
+                    queryToEdit.InnerJoin(queryTempDTF).On(queryTempDTF.GlobalDocTypeFieldId == docTypeFieldId & queryTempDTF.DocTypeId == docTypeQueryId);
                 }
                 else
                 {
-                    queryToEdit.LeftJoin(queryTempDTF).On(queryTempDTF.GlobalDocTypeFieldId == "'" + docTypeFieldId.ToString() + "'" & queryTempDTF.DocTypeId == docTypeQueryId);
+                    queryToEdit.LeftJoin(queryTempDTF).On(queryTempDTF.GlobalDocTypeFieldId == docTypeFieldId & queryTempDTF.DocTypeId == docTypeQueryId);
                 }
             }
             else
             {
                 if (useAsFilter)
                 {
-                    queryToEdit.InnerJoin(queryTempDTF).On(queryTempDTF.Id == "'" + docTypeFieldId.ToString() + "'" & queryTempDTF.DocTypeId == docTypeQueryId);
+                    queryToEdit.InnerJoin(queryTempDTF).On(queryTempDTF.Id == docTypeFieldId & queryTempDTF.DocTypeId == docTypeQueryId);
                 }
                 else
                 {
-                    queryToEdit.LeftJoin(queryTempDTF).On(queryTempDTF.Id == "'" + docTypeFieldId.ToString() + "'" & queryTempDTF.DocTypeId == docTypeQueryId);
+                    queryToEdit.LeftJoin(queryTempDTF).On(queryTempDTF.Id == docTypeFieldId & queryTempDTF.DocTypeId == docTypeQueryId);
                 }
             }
 

@@ -12,7 +12,7 @@ using System.Text;
 using EntitySpaces.Interfaces;
 using EntitySpaces.Core;
 using EntitySpaces.DynamicQuery;
-using XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
@@ -383,6 +383,20 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			[EnumLocalizationAttribute("SR_Report_ReportColumnReportTypeRequired_DocumentsCaptured_Total")]
 			Total = 0
 		}; // 0-Total
+        // The documents, captured documents, captured pages and incomplete packets reports have
+        // no optional report-type columns; only their required columns below.
+        public enum ReportColumnReportTypeDocumentsType
+        {
+        };
+        public enum ReportColumnReportTypeDocumentsCapturedType
+        {
+        };
+        public enum ReportColumnReportTypePagesCapturedType
+        {
+        };
+        public enum ReportColumnReportTypeIncompletePacketsType
+        {
+        };
         public enum ReportColumnReportTypeDocumentsTypeRequired
         {
 			[EnumLocalizationAttribute("SR_Report_ReportColumnReportTypeRequired_Documents_DocumentName")]

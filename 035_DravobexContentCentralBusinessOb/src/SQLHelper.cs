@@ -57,14 +57,14 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
             if (sql == null) throw (new ArgumentNullException("sql"));
 
-            SqlConnection con = null;
+            Microsoft.Data.SqlClient.SqlConnection con = null;
             Server svr = null;
 
             try
             {
                 // The connection is not opened here; ServerConnection opens it on demand, and the
                 // finally block closes it either way.
-                con = new SqlConnection(ConnectionString);
+                con = new Microsoft.Data.SqlClient.SqlConnection(ConnectionString);
 
                 if (infoMessage != null)
                 {
@@ -73,7 +73,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     // message is forwarded on its own.
                     con.InfoMessage += (sender, e) =>
                     {
-                        foreach (SqlError err in e.Errors)
+                        foreach (Microsoft.Data.SqlClient.SqlError err in e.Errors)
                         {
                             infoMessage(err.Message);
                         }

@@ -6,7 +6,7 @@ using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using System.Linq;
 using System.Xml.Linq;
-using XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

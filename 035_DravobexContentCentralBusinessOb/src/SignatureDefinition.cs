@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.EntitySpaces.Provider;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -6,10 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Security.AccessControl;
 using System.Xml.Serialization;
-using Dravobex.ContentCentral.Extensions;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf;
-using Dravobex.ContentCentral.BusinessObjects.PlatformCommon;
-using Dravobex.ContentCentral.BusinessObjects.Web.XmlHandlers;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
@@ -582,7 +579,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     sigDefSig.SignatureType = sigSessionSigSig.SignatureType;
                     sigDefSig.Name = sigSessionSigSig.Name;
 
-                    if (sigSessionSigSig.SignatureType == (int)PredefinedSignatureLocation.SignatureType.Text)
+                    if (sigSessionSigSig.SignatureType == (int)SignatureSessionSignatorySignature.SignatureTypeType.Other)
                     {
                         sigDefSig.DefaultValue = sigSessionSigSig.Value;
                     }

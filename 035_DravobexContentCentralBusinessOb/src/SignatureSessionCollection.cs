@@ -288,7 +288,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			// The purpose value is an internal enum, inlined as a number rather than passed as a
 			// parameter.
 			callerTableWhere.AppendFormat("   AND [t1].[{0}] = {1}",
-				SignatureSession.ColumnNames.SessionPurpose, (int)SignatureSessionPurpose.Signatures);
+				SignatureSession.ColumnNames.SessionPurpose, (int)SignatureSession.SessionPurposeType.Regular);
 			callerTableWhere.AppendFormat("   AND [t1].[{0}] = 0",
 				SignatureSession.ColumnNames.Complete);
 			/* We only want to count incomplete sessions whose doc version
@@ -298,7 +298,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			callerTableWhere.AppendFormat("     FROM [{0}] AS [t2]", es.Source);
 			callerTableWhere.AppendFormat("     WHERE [t1].[{0}] = [t2].[{0}]", SignatureSession.ColumnNames.DocumentId);
 			callerTableWhere.AppendFormat("       AND [t2].[{0}] = {1}",
-				SignatureSession.ColumnNames.SessionPurpose, (int)SignatureSessionPurpose.Signatures);
+				SignatureSession.ColumnNames.SessionPurpose, (int)SignatureSession.SessionPurposeType.Regular);
 			callerTableWhere.AppendFormat("       AND [t2].[{0}] = 0", SignatureSession.ColumnNames.Complete);
 			callerTableWhere.AppendFormat("     ORDER BY [t2].[{0}] DESC)", SignatureSession.ColumnNames.CreatedUtc);
 			callerTableWhere.AppendFormat("  AND [t3].[{0}] = (", DocumentVersion.ColumnNames.VersionMajor);

@@ -141,7 +141,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			}
 
 			var sbWhere = new StringBuilder();
-			sbWhere.AppendFormat(" WHERE [t1].[{0}] = {1}", SignatureSession.ColumnNames.SessionPurpose, (int)SignatureSession.SessionPurposeType.Signature);
+			sbWhere.AppendFormat(" WHERE [t1].[{0}] = {1}", SignatureSession.ColumnNames.SessionPurpose, (int)SignatureSession.SessionPurposeType.Regular);
 			sbWhere.AppendFormat("   AND [t1].[{0}] = 0", SignatureSession.ColumnNames.Complete);
 			sbWhere.AppendFormat("   AND [{0}].[{1}] = (", this.es.Source, SignatureSessionSignatory.ColumnNames.Id);
 			sbWhere.AppendFormat("     SELECT TOP 1 [SignatureSessionSignatory2].[{0}]", SignatureSessionSignatory.ColumnNames.Id);
@@ -149,7 +149,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			sbWhere.AppendFormat("     INNER JOIN [{0}] AS [t2] ON [SignatureSessionSignatory2].[{1}] = [t2].[{2}]", sss.es.Source, SignatureSessionSignatory.ColumnNames.SignatureSessionId, SignatureSession.ColumnNames.Id);
             sbWhere.AppendFormat("      LEFT OUTER JOIN [{0}] [t3] ON [t3].[{1}] = [SignatureSessionSignatory2].[{2}]", ssss.es.Source, SignatureSessionSignatorySignature.ColumnNames.SignatureSessionSignatoryId, SignatureSessionSignatory.ColumnNames.Id);
             sbWhere.AppendFormat("     WHERE [t1].[{0}] = [t2].[{0}]", SignatureSession.ColumnNames.DocumentId);
-			sbWhere.AppendFormat("       AND [t2].[{0}] = {1}", SignatureSession.ColumnNames.SessionPurpose, (int)SignatureSession.SessionPurposeType.Signature);
+			sbWhere.AppendFormat("       AND [t2].[{0}] = {1}", SignatureSession.ColumnNames.SessionPurpose, (int)SignatureSession.SessionPurposeType.Regular);
 			sbWhere.AppendFormat("       AND [t2].[{0}] = 0", SignatureSession.ColumnNames.Complete);
 			sbWhere.AppendFormat("       AND [SignatureSessionSignatory2].[{0}] = 0", SignatureSessionSignatory.ColumnNames.Submitted);
 			sbWhere.AppendFormat("       AND [SignatureSessionSignatory2].[{0}] IN ({1})", SignatureSessionSignatory.ColumnNames.UserId, userSql);

@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     case SystemField.TypeOfField.ApprovalProcessStatus:
                         // Casts assume the linked approval process exists and has a DocTypeId; a
                         // null there throws InvalidCastException or NullReferenceException.
-                        if ((userId == null || DocTypePermissionCollection.UserIsMemberOfDocType((Guid)userId, (Guid)fieldToAdd.UpToApprovalProcessByApprovalProcessId.DocTypeId, null)))
+                        if ((userId == null || DocTypePermissionCollection.UserIsMemberOfDocType((Guid)userId, (Guid)fieldToAdd.UpToApprovalProcessByApprovalProcessId.DocTypeId, null, false)))
                         {
                             cieToAdd = new GridColumn.ColumnInfo(systemFieldType, fieldToAdd.FieldTypeEnum, GridColumn.TypeOfData.Text, new ApprovalProcessStatus().es.Source, ApprovalProcessStatus.ColumnNames.OrderByApprovalProcessStatus, (bool)fieldToAdd.AllowUserAccess);
                             // Several approval or packet fields can share one field type;

@@ -9,9 +9,9 @@ using System.IO;
 namespace Dravobex.ContentCentral.BusinessObjects
 {
 	/// <summary>
-	/// Signature for the application's event-log writer; a message plus a numeric event id.
+	/// Signature for the application's event-log writer; a message plus an event log entry type.
 	/// </summary>
-	public delegate void WriteEventLogEntryDelegate(string message, int eventID);
+	public delegate void WriteEventLogEntryDelegate(string message, System.Diagnostics.EventLogEntryType eventType);
 	
 	/// <summary>
 	/// TheSystem is used to store application-wide information.

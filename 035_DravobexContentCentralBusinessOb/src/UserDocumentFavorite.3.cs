@@ -444,6 +444,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
     [Serializable]
     abstract public class esUserDocumentFavorite : EntitySpaces.Core.esEntity, System.ComponentModel.INotifyPropertyChanged
     {
+        public class ColumnNames : UserDocumentFavoriteMetadata.ColumnNames { }
         #region Auto generated code (PLEASE DO NOT MODIFY)
         protected virtual esUserDocumentFavoriteQuery GetDynamicQuery()
         {

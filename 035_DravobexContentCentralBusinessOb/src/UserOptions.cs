@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
+using Enums = Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
@@ -214,7 +215,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             get
             {
                 // The stored text is converted to the enum with case ignored.
-                return AutoPrintQCard.ToEnum<Dravobex.ContentCentral.Enums.AutoPrintQCardOnOpen>(true);
+                return AutoPrintQCard.ToEnum<Enums.AutoPrintQCardOnOpen>(true);
             }
             set
             {

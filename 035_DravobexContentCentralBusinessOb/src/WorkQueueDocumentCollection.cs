@@ -1258,7 +1258,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 				switch (rfSystemField.SystemFieldKeyEnum)
 				{
-					case ReportTemplate.ReportFilterSystemFieldKeyType.DocumentVersionCreatedUtc:
+					case ReportTemplate.ReportFilterSystemFieldKeyType.DateCreated:
 						documentsInWorkQueueQuery.JoinDocument();
 						foreach (ReportFilterSystemFieldMatch rfFieldMatch in rfSystemField.ReportFilterSystemFieldMatchCollectionByReportFilterSystemFieldId)
 						{
@@ -1304,7 +1304,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 				switch (rfWorkQueueArrival.WorkQueueArrivalKeyEnum)
 				{
-					case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.CreatedUtc:
+					case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 						foreach (ReportFilterWorkQueueArrivalMatch rfArrivalMatch in rfWorkQueueArrival.ReportFilterWorkQueueArrivalMatchCollectionByReportFilterWorkQueueArrivalId)
 						{
 							documentsInWorkQueueQuery = ReportGenerator.AddTimeMatchToQuery(rfArrivalMatch.MatchType, rfArrivalMatch.MatchValue, rfArrivalMatch.MatchValue2, documentsInWorkQueueQuery, documentsInWorkQueueQuery.CreatedUtc) as WorkQueueDocumentQuery;
@@ -1406,7 +1406,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 						ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType reportColumnReportTypeWorkQueueDocumentsType = (ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType) Enum.Parse(typeof(ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType), rCol.ReportTypeKey);
 						switch ( reportColumnReportTypeWorkQueueDocumentsType )
 						{
-							case ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType.ArrivalDate:
+							case ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType.Arrival:
 								documentsInWorkQueueQuery.Select(documentsInWorkQueueQuery.CreatedUtc.As(WorkQueueDocumentQuery.colReportType_ArrivalDateTime));
 								break;
 						}
@@ -1649,7 +1649,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 									ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType reportColumnReportTypeWorkQueueDocumentsType = (ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType) Enum.Parse(typeof(ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType), reportColumn.ReportTypeKey);
 									switch ( reportColumnReportTypeWorkQueueDocumentsType )
 									{
-										case ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType.ArrivalDate:
+										case ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType.Arrival:
 											// Dates are stored in UTC and shown in the server's
 											// local time.
 											sColRow.Add(((DateTime)wqDocument.GetColumn(WorkQueueDocumentQuery.colReportType_ArrivalDateTime)).ToLocalTime().ToString(ReportGenerator.FullDateTimeFormat));

@@ -14,22 +14,11 @@ using Microsoft.Xrm.Sdk.Query;
 using Dravobex.ContentCentral.BusinessObjects.Google;
 using EpicorRestAPI;
 using Dravobex.ContentCentral.BusinessObjects;
-using UtilityLibrary = Dravobex.ContentCentral.Utils.Library;
 using Object = System.Object;
-using static Dravobex.ContentCentral.BusinessObjects.DocTypeMDCRMField;
-using static Dravobex.ContentCentral.BusinessObjects.IntegrationWorkdayField;
-using static Dravobex.ContentCentral.BusinessObjects.IntegrationMDCRMField;
-using static Dravobex.ContentCentral.BusinessObjects.FolderDocTypeMapping;
 using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication;
-using static Dravobex.ContentCentral.WebObjects.Library;
-using GenericCollection = Dravobex.ContentCentral.BusinessObjects.Google.GenericCollection;
 using Google = Dravobex.ContentCentral.BusinessObjects.Google;
-using Sheet = Dravobex.ContentCentral.BusinessObjects.Google.Sheet;
-using Workspace = Dravobex.ContentCentral.BusinessObjects.Google.Workspace;
-using UtilityClasses = Dravobex.ContentCentral.Utils;
 using EntitySpaces.Core;
 using static System.Net.Mime.MediaTypeNames;
-using wds = Dravobex.Workday.Data.Schemas;
 
 
 namespace Dravobex.ContentCentral.BusinessObjects

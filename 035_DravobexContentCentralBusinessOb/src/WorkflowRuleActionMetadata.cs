@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 
-using Dravobex.ContentCentral.Application;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -1,7 +1,5 @@
 using System;
-using BusinessObjectsServices;
 using System.Collections.Generic;
-using NetExt.Diagnostics;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using EntitySpaces.DynamicQuery;

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Xml;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.NetExt.DotNetFrameworkExtensions;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
@@ -245,7 +244,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 XmlDocument xml = GenerateXml();
                 // Doc type field details, age, schedule options and selected users and groups all
                 // go into one new document that replaces Trigger.Xml.
-                SaveDocTypeFieldDetailsToXml(xml, UI, includeUsersAndGroupsEvaluations: true);
+                SaveDocTypeFieldDetailsToXml(xml, UI, docTypeFieldIsOptional: true);
                 SaveAgeToXml(xml, UI);
                 SaveScheduleOptionsToXml(xml, UI);
                 SaveUsersAndGroupsSelected(xml, UI);
@@ -720,7 +719,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 XmlDocument xml = GenerateXml();
                 // Unlike the age trigger, no age or schedule options are saved; only doc type
                 // field details and the selected users and groups are written.
-                SaveDocTypeFieldDetailsToXml(xml, UI, includeUsersAndGroupsEvaluations: true);
+                SaveDocTypeFieldDetailsToXml(xml, UI, docTypeFieldIsOptional: true);
                 SaveUsersAndGroupsSelected(xml, UI);
 
                 Trigger.Xml = xml.OuterXml;

@@ -7,7 +7,6 @@ using System.Web;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {
-	[Serializable]
 	public partial class WorkflowTrigger : esWorkflowTrigger
 	{
 		#region class TriggerType
@@ -263,7 +262,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			}
 
 			/// <summary>
-			/// The "CaptureSource" parameter must be present even when the setting is Any. The
+			/// The "CaptureSource" parameter must be present even when the setting is All. The
 			/// comparison uses the enum name and is case-sensitive.
 			/// </summary>
 			protected bool CaptureSourcePasses(Dictionary<string, string> parameters)
@@ -271,7 +270,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				if (!parameters.ContainsKey("CaptureSource"))
 					return false;
 
-				if (CaptureSource != CaptureSourceType.Any)
+				if (CaptureSource != CaptureSourceType.All)
 				{
 					if (parameters["CaptureSource"] != CaptureSource.ToString())
 						return false;
@@ -282,11 +281,11 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 			/// <summary>
 			/// Checks the user from the "UserId" parameter against the users and groups attached to
-			/// this trigger. A missing or malformed id fails; None ignores users entirely.
+			/// this trigger. A missing or malformed id fails; All ignores users entirely.
 			/// </summary>
 			protected bool UserGroupEvaluationPasses(Dictionary<string, string> parameters)
 			{
-				if (UserGroupEvaluation != UserGroupEvaluationType.None)
+				if (UserGroupEvaluation != UserGroupEvaluationType.All)
 				{
 					if (!parameters.ContainsKey("UserId"))
 						return false;
@@ -347,7 +346,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			/// </summary>
 			protected bool WorkQueueUserGroupEvaluationPasses(Dictionary<string, string> parameters)
 			{
-				if (UserGroupEvaluation == UserGroupEvaluationType.None)
+				if (UserGroupEvaluation == UserGroupEvaluationType.All)
 					return true; // Ignore user/group IDs
 
 				if (parameters.ContainsKey("WorkQueueDocumentUserId")
@@ -633,7 +632,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			{
 				if (Trigger.Type == typeof(ContentQuery).Name && ObjectType == WorkflowRule.ObjectType.Document &&
 					Trigger.DocTypeFieldId.HasValue &&
-					(ContentQuery == ContentQueryType.None
+					(ContentQuery == ContentQueryType.All
 						|| ContentQuery == ContentQueryType.AllLimited
 						|| ContentQuery == ContentQueryType.FieldValue
 						|| ContentQuery == ContentQueryType.FieldValueLimited
@@ -660,9 +659,9 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				{
 					// NEVER RETURN ALL - case 45902
 					DocumentCollection documents = new DocumentCollection();
-					// The last argument is true only for None and FieldValue, which separates the
+					// The last argument is true only for All and FieldValue, which separates the
 					// unlimited query types from the Limited ones.
-					if (ContentQuery == ContentQueryType.None
+					if (ContentQuery == ContentQueryType.All
 						|| ContentQuery == ContentQueryType.AllLimited
 						|| ContentQuery == ContentQueryType.FieldValue
 						|| ContentQuery == ContentQueryType.FieldValueLimited)
@@ -673,7 +672,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 							GetDatePartFromAgeInterval(ScheduleResetInterval.Value), ScheduleResetMultiplier.Value,
 							ContentQueryReturn,
 							CaptureFormat == CaptureFormatType.Selected ? CaptureFormats : new List<string>(), // can be empty
-							ContentQuery == ContentQueryType.None || ContentQuery == ContentQueryType.FieldValue
+							ContentQuery == ContentQueryType.All || ContentQuery == ContentQueryType.FieldValue
 							);
 					}
 					else if (ContentQuery == ContentQueryType.FullText)
@@ -690,7 +689,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					PostScanDocumentCollection postScanDocuments = new PostScanDocumentCollection();
 					// Post-scan documents have no full-text branch, so FullText returns an empty
 					// collection.
-					if (ContentQuery == ContentQueryType.None
+					if (ContentQuery == ContentQueryType.All
 						|| ContentQuery == ContentQueryType.AllLimited
 						|| ContentQuery == ContentQueryType.FieldValue
 						|| ContentQuery == ContentQueryType.FieldValueLimited)

@@ -8,12 +8,7 @@ using System.Web.UI.WebControls;
 
 using EntitySpaces.DynamicQuery;
 using Infragistics.Web.UI.EditorControls;
-using Dravobex.ContentCentral.BusinessObjects.FileManagement;
-using CI = Dravobex.ContentCentral.BusinessObjects.RuleActions.ConfigurationItems;
-using Dravobex.ContentCentral.BusinessObjects.RuleActions;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using y = Dravobex.ContentCentral.BusinessObjects.Config;
-using static Dravobex.ContentCentral.BusinessObjects.FullTextSearch.FTSSQLBuilder;
 
 namespace Dravobex.ContentCentral.BusinessObjects;
 

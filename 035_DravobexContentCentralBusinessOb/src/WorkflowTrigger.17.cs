@@ -5,6 +5,7 @@ using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 
+using Infragistics.Web.UI.EditorControls;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 
 namespace Dravobex.ContentCentral.BusinessObjects
@@ -40,7 +41,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				bool multiMembersExist = false;
 				// The member count is read only for a single approval process. In group mode the
 				// flag stays false, so the approval process is never loaded here.
-				if (apEvalType == APGroupEvaluationType.SingleApprovalProcess)
+				if (apEvalType == APGroupEvaluationType.Single)
 				{
 					multiMembersExist =
 						Trigger.UpToApprovalProcessByApprovalProcessId.ApprovalProcessMemberCollectionByApprovalProcessId.Count > 1;
@@ -76,31 +77,31 @@ namespace Dravobex.ContentCentral.BusinessObjects
 							text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderStageChangeTypeDropDown_AllRejectionsExceptFirst;
 							break;
 						case StageChangeEvaluationType.Approve:
-							if (multiMembersExist && (apEvalType == APGroupEvaluationType.SingleApprovalProcess))
+							if (multiMembersExist && (apEvalType == APGroupEvaluationType.Single))
 							{
 								text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderStageChangeTypeDropDown_Approve;
 							}
 							break;
 						case StageChangeEvaluationType.Reject:
-							if (multiMembersExist && (apEvalType == APGroupEvaluationType.SingleApprovalProcess))
+							if (multiMembersExist && (apEvalType == APGroupEvaluationType.Single))
 							{
 								text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderStageChangeTypeDropDown_RejectDestination;
 							}
 							break;
 						case StageChangeEvaluationType.RejectSource:
-							if (multiMembersExist && (apEvalType == APGroupEvaluationType.SingleApprovalProcess))
+							if (multiMembersExist && (apEvalType == APGroupEvaluationType.Single))
 							{
 								text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderStageChangeTypeDropDown_RejectSource;
 							}
 							break;
 						case StageChangeEvaluationType.ArrivalToStage:
-							if (apEvalType == APGroupEvaluationType.SingleApprovalProcess)
+							if (apEvalType == APGroupEvaluationType.Single)
 							{
 								text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderStageChangeTypeDropDown_ArrivalToStage;
 							}
 							break;
 						case StageChangeEvaluationType.AdminRemoval:
-							if (apEvalType == APGroupEvaluationType.SingleApprovalProcess)
+							if (apEvalType == APGroupEvaluationType.Single)
 							{
 								text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderStageChangeTypeDropDown_AdminRemoval;
 							}
@@ -295,10 +296,10 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			}
 			
 			/// <summary>
-			/// Despite its name, this builds the approval process evaluation drop-down, single
-			/// process or group. It auto-posts so the dependent controls can be rebuilt.
+			/// Builds the approval process evaluation drop-down, single process or group. It
+			/// auto-posts so the dependent controls can be rebuilt.
 			/// </summary>
-			protected DropDownList RenderGlobalFieldScopeTypeDropDown(NameValueCollection postBackData, Control UI)
+			protected DropDownList RenderAPGroupEvaluationTypeDropDown(NameValueCollection postBackData, Control UI)
 			{
 				Label labelIdAPGroupEvaluationType = new Label();
 				labelIdAPGroupEvaluationType.ID = "labelIdAPGroupEvaluationType";
@@ -316,7 +317,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					string text;
 					switch (evalType)
 					{
-						case APGroupEvaluationType.SingleApprovalProcess:
+						case APGroupEvaluationType.Single:
 							text = LocalizedResources.SR_WorkflowTrigger_SingleApprovalProcess;
 							break;
 						case APGroupEvaluationType.Group:
@@ -343,6 +344,377 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				UI.Controls.Add(dropDownIdAPGroupEvaluationType);
 
 				return dropDownIdAPGroupEvaluationType;
+			}
+
+			/// <summary>
+			/// Builds the auto-posting drop-down that picks all approval processes or selected
+			/// ones. Returns the drop-down so the caller can read its selection.
+			/// </summary>
+			protected DropDownList RenderApprovalProcessEvaluationTypeDropDown(NameValueCollection postBackData, Control UI)
+			{
+				Label labelApprovalProcessEvaluationType = new Label();
+				labelApprovalProcessEvaluationType.ID = "labelIdApprovalProcessEvaluationType";
+				labelApprovalProcessEvaluationType.CssClass = "labelMedium";
+				labelApprovalProcessEvaluationType.Text = LocalizedResources.SR_WorkflowTrigger_ProcessEvaluationColon + "&nbsp;";
+				UI.Controls.Add(labelApprovalProcessEvaluationType);
+
+				DropDownList dropDownApprovalProcessEvaluationType = new DropDownList();
+				dropDownApprovalProcessEvaluationType.ID = IdApprovalProcessEvaluationType;
+				dropDownApprovalProcessEvaluationType.CssClass = "dropDownNoMargin";
+				dropDownApprovalProcessEvaluationType.EnableViewState = false;
+				dropDownApprovalProcessEvaluationType.AutoPostBack = true;
+				dropDownApprovalProcessEvaluationType.Items.Add(new ListItem(
+					LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderApprovalProcessEvaluationTypeDropDown_All,
+					ApprovalProcessEvaluationType.All.ToString()));
+				dropDownApprovalProcessEvaluationType.Items.Add(new ListItem(
+					LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderApprovalProcessEvaluationTypeDropDown_Selected,
+					ApprovalProcessEvaluationType.Selected.ToString()));
+				dropDownApprovalProcessEvaluationType.SelectedValue = ApprovalProcessEvaluation.ToString();
+
+				if (postBackData[IdApprovalProcessEvaluationType] != null)
+				{
+					dropDownApprovalProcessEvaluationType.SelectedValue = postBackData[IdApprovalProcessEvaluationType];
+				}
+				UI.Controls.Add(dropDownApprovalProcessEvaluationType);
+
+				return dropDownApprovalProcessEvaluationType;
+			}
+
+			/// <summary>
+			/// Lists the approval processes of the trigger's document type and writes the chosen
+			/// id back to Trigger.ApprovalProcessId. If none exist, it shows a message, clears the
+			/// stored id and returns false.
+			/// </summary>
+			protected bool RenderApprovalProcessSelector(NameValueCollection postBackData, Control UI, bool autoPostBack)
+			{
+				ApprovalProcessCollection processes = new ApprovalProcessCollection();
+				bool processesExist = Trigger.DocTypeId.HasValue && processes.LoadByDocType(Trigger.DocTypeId.Value);
+
+				Label labelApprovalProcess = new Label();
+				labelApprovalProcess.ID = "labelIdApprovalProcess";
+				labelApprovalProcess.CssClass = "labelMedium";
+				UI.Controls.Add(labelApprovalProcess);
+
+				if (!processesExist)
+				{
+					labelApprovalProcess.Text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderApprovalProcessSelector_NoAP;
+					Trigger.ApprovalProcessId = null;
+					return false;
+				}
+				labelApprovalProcess.Text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderApprovalProcessSelector_AP + ":&nbsp;";
+
+				DropDownList dropDownApprovalProcess = new DropDownList();
+				dropDownApprovalProcess.ID = IdApprovalProcess;
+				dropDownApprovalProcess.CssClass = "dropDownNoMargin";
+				dropDownApprovalProcess.EnableViewState = false;
+				dropDownApprovalProcess.AutoPostBack = autoPostBack;
+
+				foreach (ApprovalProcess process in processes)
+				{
+					dropDownApprovalProcess.Items.Add(new ListItem(process.Name, process.Id.Value.ToString("N")));
+				}
+
+				if (Trigger.ApprovalProcessId != null &&
+					dropDownApprovalProcess.Items.FindByValue(Trigger.ApprovalProcessId.Value.ToString("N")) != null)
+				{
+					dropDownApprovalProcess.SelectedValue = Trigger.ApprovalProcessId.Value.ToString("N");
+				}
+
+				if (postBackData[IdApprovalProcess] != null)
+				{
+					dropDownApprovalProcess.SelectedValue = postBackData[IdApprovalProcess];
+				}
+				UI.Controls.Add(dropDownApprovalProcess);
+
+				// With nothing saved or posted, the first process in the list becomes the
+				// trigger's process.
+				Trigger.ApprovalProcessId = new Guid(dropDownApprovalProcess.SelectedValue);
+				return true;
+			}
+
+			/// <summary>
+			/// Lists the approval process groups of the trigger's document type and writes the
+			/// chosen id back to Trigger.ApprovalProcessGroupId. If none exist, it shows a message,
+			/// clears the stored id and returns false.
+			/// </summary>
+			protected bool RenderApprovalProcessGroupSelector(NameValueCollection postBackData, Control UI, bool autoPostBack)
+			{
+				ApprovalProcessGroupCollection groups = new ApprovalProcessGroupCollection();
+				bool groupsExist = Trigger.DocTypeId.HasValue && groups.LoadByDocType(Trigger.DocTypeId.Value);
+
+				Label labelApprovalProcessGroup = new Label();
+				labelApprovalProcessGroup.ID = "labelIdApprovalProcessGroup";
+				labelApprovalProcessGroup.CssClass = "labelMedium";
+				UI.Controls.Add(labelApprovalProcessGroup);
+
+				if (!groupsExist)
+				{
+					labelApprovalProcessGroup.Text = LocalizedResources.SR_WorkflowTrigger_NoAvailableAPGroupsInDocType;
+					Trigger.ApprovalProcessGroupId = null;
+					return false;
+				}
+				labelApprovalProcessGroup.Text = LocalizedResources.SR_WorkflowTrigger_ApprovalProcessGroupColon + "&nbsp;";
+
+				DropDownList dropDownApprovalProcessGroup = new DropDownList();
+				dropDownApprovalProcessGroup.ID = IdApprovalProcessGroup;
+				dropDownApprovalProcessGroup.CssClass = "dropDownNoMargin";
+				dropDownApprovalProcessGroup.EnableViewState = false;
+				dropDownApprovalProcessGroup.AutoPostBack = autoPostBack;
+
+				foreach (ApprovalProcessGroup group in groups)
+				{
+					dropDownApprovalProcessGroup.Items.Add(new ListItem(group.Name, group.Id.Value.ToString("N")));
+				}
+
+				if (Trigger.ApprovalProcessGroupId != null &&
+					dropDownApprovalProcessGroup.Items.FindByValue(Trigger.ApprovalProcessGroupId.Value.ToString("N")) != null)
+				{
+					dropDownApprovalProcessGroup.SelectedValue = Trigger.ApprovalProcessGroupId.Value.ToString("N");
+				}
+
+				if (postBackData[IdApprovalProcessGroup] != null)
+				{
+					dropDownApprovalProcessGroup.SelectedValue = postBackData[IdApprovalProcessGroup];
+				}
+				UI.Controls.Add(dropDownApprovalProcessGroup);
+
+				Trigger.ApprovalProcessGroupId = new Guid(dropDownApprovalProcessGroup.SelectedValue);
+				return true;
+			}
+
+			/// <summary>
+			/// Lists the stages (members) of the trigger's approval process in position order and
+			/// writes the chosen member id back to Trigger.ApprovalProcessMemberId.
+			/// </summary>
+			protected void RenderApprovalProcessStageSelector(NameValueCollection postBackData, Control UI)
+			{
+				Label labelStage = new Label();
+				labelStage.ID = "labelIdApprovalProcessStage";
+				labelStage.CssClass = "labelMedium";
+				labelStage.Text = LocalizedResources.SR_WorkflowTrigger_StageColon + "&nbsp;";
+				UI.Controls.Add(labelStage);
+
+				DropDownList dropDownStage = new DropDownList();
+				dropDownStage.ID = IdApprovalProcessStage;
+				dropDownStage.CssClass = "dropDownNoMargin";
+				dropDownStage.EnableViewState = false;
+
+				ApprovalProcessMemberCollection coll =
+					Trigger.UpToApprovalProcessByApprovalProcessId.ApprovalProcessMemberCollectionByApprovalProcessId;
+				coll.Query.OrderBy(coll.Query.Position.Ascending);
+				coll.Query.Load();
+
+				foreach (ApprovalProcessMember approvalProcessMember in coll)
+				{
+					// Positions are padded to the digit count of the member total, as in the
+					// stage-change selector.
+					var text = approvalProcessMember.Position.Value.ToString().PadLeft(coll.Count.ToString().Length, '0') + ": ";
+					if (approvalProcessMember.UpToApprovalProcessByApprovalProcessId.AllowMemberNameOverride.Value &&
+						!string.IsNullOrEmpty(approvalProcessMember.MemberNameOverride))
+					{
+						text += approvalProcessMember.MemberNameOverride;
+					}
+					else
+					{
+						text += approvalProcessMember.MemberName;
+					}
+					if (approvalProcessMember.TypeEnum == ApprovalProcessMember.MemberType.Group)
+					{
+						text += " " + LocalizedResources.SR_WorkflowTrigger_GroupParens;
+					}
+					dropDownStage.Items.Add(new ListItem(text, approvalProcessMember.Id.Value.ToString("N")));
+				}
+
+				if (Trigger.ApprovalProcessMemberId != null &&
+					dropDownStage.Items.FindByValue(Trigger.ApprovalProcessMemberId.Value.ToString("N")) != null)
+				{
+					dropDownStage.SelectedValue = Trigger.ApprovalProcessMemberId.Value.ToString("N");
+				}
+
+				if (postBackData[IdApprovalProcessStage] != null)
+				{
+					dropDownStage.SelectedValue = postBackData[IdApprovalProcessStage];
+				}
+				UI.Controls.Add(dropDownStage);
+
+				// A process without members leaves the list empty and the stored stage cleared.
+				Trigger.ApprovalProcessMemberId = dropDownStage.Items.Count > 0
+					? new Guid(dropDownStage.SelectedValue)
+					: (Guid?)null;
+			}
+
+			/// <summary>
+			/// Builds the schedule inputs: how often the rule is processed (with the day, hour and
+			/// minute the interval allows), and whether it also runs when the workflow service
+			/// starts. With includeAdvantageFields the window after which counted items reset is
+			/// added. The interval and start values are written back to the trigger's columns;
+			/// the run and reset choices are read by SaveScheduleOptionsToXml.
+			/// </summary>
+			protected void RenderScheduleSelector(NameValueCollection postBackData, Control UI, bool includeAdvantageFields)
+			{
+				Label labelProcessInterval = new Label();
+				labelProcessInterval.ID = "labelIdProcessInterval";
+				labelProcessInterval.CssClass = "labelMedium";
+				labelProcessInterval.Text = LocalizedResources.SR_ProcessIntervalColon + "&nbsp;";
+				UI.Controls.Add(labelProcessInterval);
+
+				DropDownList dropDownProcessInterval = new DropDownList();
+				dropDownProcessInterval.ID = IdProcessInterval;
+				dropDownProcessInterval.CssClass = "dropDownNoMargin";
+				dropDownProcessInterval.EnableViewState = false;
+				dropDownProcessInterval.AutoPostBack = true;
+				foreach (WorkflowRule.ProcessIntervalType intervalType in Enum.GetValues(typeof(WorkflowRule.ProcessIntervalType)))
+				{
+					string text;
+					switch (intervalType)
+					{
+						case WorkflowRule.ProcessIntervalType.Minute: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_EveryMinute; break;
+						case WorkflowRule.ProcessIntervalType.FiveMinutes: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_Every5Minutes; break;
+						case WorkflowRule.ProcessIntervalType.QuarterHour: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_Every15Minutes; break;
+						case WorkflowRule.ProcessIntervalType.HalfHour: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_Every30Minutes; break;
+						case WorkflowRule.ProcessIntervalType.Hour: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_EveryHour; break;
+						case WorkflowRule.ProcessIntervalType.Day: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_EveryDay; break;
+						case WorkflowRule.ProcessIntervalType.Week: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OncePerWeek; break;
+						case WorkflowRule.ProcessIntervalType.Month: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OncePerMonth; break;
+						case WorkflowRule.ProcessIntervalType.Quarter: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OncePerQuarter; break;
+						default: text = LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OncePerYear; break;
+					}
+					dropDownProcessInterval.Items.Add(new ListItem(text, intervalType.ToString()));
+				}
+				if (dropDownProcessInterval.Items.FindByValue(Trigger.ProcessInterval ?? "") != null)
+				{
+					dropDownProcessInterval.SelectedValue = Trigger.ProcessInterval;
+				}
+				if (postBackData[IdProcessInterval] != null)
+				{
+					dropDownProcessInterval.SelectedValue = postBackData[IdProcessInterval];
+				}
+				UI.Controls.Add(dropDownProcessInterval);
+
+				WorkflowRule.ProcessIntervalType interval = (WorkflowRule.ProcessIntervalType)Enum.Parse(
+					typeof(WorkflowRule.ProcessIntervalType), dropDownProcessInterval.SelectedValue);
+				Trigger.ProcessInterval = interval.ToString();
+
+				// Hour allows a minute; Day allows an hour and a minute; Week, Month, Quarter and
+				// Year allow a day, an hour and a minute.
+				int daysInInterval = 0;
+				switch (interval)
+				{
+					case WorkflowRule.ProcessIntervalType.Week: daysInInterval = 7; break;
+					case WorkflowRule.ProcessIntervalType.Month: daysInInterval = 31; break;
+					case WorkflowRule.ProcessIntervalType.Quarter: daysInInterval = 92; break;
+					case WorkflowRule.ProcessIntervalType.Year: daysInInterval = 366; break;
+				}
+				bool hasHour = daysInInterval > 0 || interval == WorkflowRule.ProcessIntervalType.Day;
+				bool hasMinute = hasHour || interval == WorkflowRule.ProcessIntervalType.Hour;
+
+				Trigger.ProcessStartDay = daysInInterval > 0
+					? RenderScheduleStartList(postBackData, UI, IdProcessDay,
+						LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OnDay, 1, daysInInterval,
+						interval == WorkflowRule.ProcessIntervalType.Week, Trigger.ProcessStartDay)
+					: null;
+				Trigger.ProcessStartHour = hasHour
+					? RenderScheduleStartList(postBackData, UI, IdProcessHour,
+						LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OnHour, 0, 23, false, Trigger.ProcessStartHour)
+					: null;
+				Trigger.ProcessStartMinute = hasMinute
+					? RenderScheduleStartList(postBackData, UI, IdProcessMinute,
+						LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OnMinute, 0, 59, false, Trigger.ProcessStartMinute)
+					: null;
+
+				GenerateRule(UI);
+
+				DropDownList dropDownScheduleRun = new DropDownList();
+				dropDownScheduleRun.ID = IdScheduleRun;
+				dropDownScheduleRun.CssClass = "dropDownNoMargin";
+				dropDownScheduleRun.EnableViewState = false;
+				dropDownScheduleRun.Items.Add(new ListItem(
+					LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OnFirstInterval,
+					ScheduleRunType.ScheduleOnly.ToString()));
+				dropDownScheduleRun.Items.Add(new ListItem(
+					LocalizedResources.SR_WorkflowTrigger_TriggerType_RenderScheduleSelector_OnWorkflowServiceStart,
+					ScheduleRunType.ServiceStartAndSchedule.ToString()));
+				dropDownScheduleRun.SelectedValue = ScheduleRun.ToString();
+				if (postBackData[IdScheduleRun] != null)
+				{
+					dropDownScheduleRun.SelectedValue = postBackData[IdScheduleRun];
+				}
+				UI.Controls.Add(dropDownScheduleRun);
+
+				if (!includeAdvantageFields)
+				{
+					return;
+				}
+
+				WebNumericEditor numericEditorResetMultiplier = new WebNumericEditor();
+				numericEditorResetMultiplier.ClientIDMode = ClientIDMode.Static;
+				numericEditorResetMultiplier.ID = IdScheduleResetMultiplier;
+				numericEditorResetMultiplier.CssClass = "textBoxNoMargin";
+				numericEditorResetMultiplier.EnableViewState = false;
+				numericEditorResetMultiplier.DataMode = NumericDataMode.Int;
+				numericEditorResetMultiplier.MaxLength = 3;
+				numericEditorResetMultiplier.MinValue = 1;
+				numericEditorResetMultiplier.MaxValue = 999;
+				numericEditorResetMultiplier.ValueInt = ScheduleResetMultiplier ?? 1;
+				numericEditorResetMultiplier.Width = 25;
+				numericEditorResetMultiplier.Height = 22;
+				numericEditorResetMultiplier.Style.Add(HtmlTextWriterStyle.MarginLeft, "2px");
+				if (postBackData[IdScheduleResetMultiplier] != null)
+				{
+					numericEditorResetMultiplier.ValueInt = int.Parse(postBackData[IdScheduleResetMultiplier]);
+				}
+				UI.Controls.Add(numericEditorResetMultiplier);
+
+				DropDownList dropDownResetInterval = new DropDownList();
+				dropDownResetInterval.ID = IdScheduleResetInterval;
+				dropDownResetInterval.CssClass = "dropDownNoMargin";
+				dropDownResetInterval.EnableViewState = false;
+				dropDownResetInterval.Attributes.Add("style", "margin-left:2px");
+				AddAgeIntervalTypesToList(dropDownResetInterval);
+				dropDownResetInterval.SelectedValue = (ScheduleResetInterval ?? WorkflowRule.AgeIntervalType.Day).ToString();
+				if (postBackData[IdScheduleResetInterval] != null)
+				{
+					dropDownResetInterval.SelectedValue = postBackData[IdScheduleResetInterval];
+				}
+				UI.Controls.Add(dropDownResetInterval);
+			}
+
+			/// <summary>
+			/// One labelled drop-down of the numbers first..last (week days by name) for a schedule
+			/// start value; returns the shown selection.
+			/// </summary>
+			private int RenderScheduleStartList(NameValueCollection postBackData, Control UI, string id, string labelText,
+				int first, int last, bool weekDays, int? stored)
+			{
+				Label label = new Label();
+				label.ID = "label" + id;
+				label.CssClass = "labelMedium";
+				label.Text = "&nbsp;" + labelText + "&nbsp;";
+				UI.Controls.Add(label);
+
+				DropDownList list = new DropDownList();
+				list.ID = id;
+				list.CssClass = "dropDownNoMargin";
+				list.EnableViewState = false;
+				for (int value = first; value <= last; value++)
+				{
+					// Week days run 1..7 from Sunday, as the workflow service counts them.
+					string text = weekDays
+						? System.Globalization.CultureInfo.CurrentUICulture.DateTimeFormat.DayNames[value - 1]
+						: value.ToString();
+					list.Items.Add(new ListItem(text, value.ToString()));
+				}
+				if (stored.HasValue && stored.Value >= first && stored.Value <= last)
+				{
+					list.SelectedValue = stored.Value.ToString();
+				}
+				if (postBackData[id] != null)
+				{
+					list.SelectedValue = postBackData[id];
+				}
+				UI.Controls.Add(list);
+
+				return int.Parse(list.SelectedValue);
 			}
 
 			protected void RenderNoFieldsMessage(Control UI)

@@ -7,7 +7,6 @@ using System.Data.SqlTypes;
 using System.Web.UI.WebControls;
 using System.Xml.Serialization;
 
-using Dravobex.ASPNET.Common;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

@@ -539,7 +539,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 						APGroupEvaluationType evaluationType = (TriggerType.APGroupEvaluationType)Enum.Parse(typeof(TriggerType.APGroupEvaluationType), ddl.SelectedValue);
 						switch (evaluationType)
 						{
-							case APGroupEvaluationType.ApprovalProcess:
+							case APGroupEvaluationType.Single:
 								SelectorRenderedOk = RenderApprovalProcessSelector(postBackData, UI, false);
 								break;
 							case APGroupEvaluationType.Group:
@@ -580,7 +580,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					AddAPGroupEvaluationTypeToDetails(details);
 					switch (APGroupEvaluation)
 					{
-						case APGroupEvaluationType.ApprovalProcess:
+						case APGroupEvaluationType.Single:
 							AddApprovalProcessNameToDetails(details);
 							break;
 						case APGroupEvaluationType.Group:
@@ -619,7 +619,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 					// A document passes only when the stored query returns at least one row; zero
 					// rows means it has not yet reached the configured age.
-					int rowCount = DocumentCollection.CheckApprovalProcessAgeForSecondaryWorkflowTrigger(docId, this.Trigger.ApprovalProcessId, this.Trigger.ApprovalProcessGroupId, processDateTime, GetDatePartFromAgeInterval((int) this.AgeInterval), (int) this.AgeMultiplier);
+					int rowCount = DocumentCollection.CheckApprovalProcessAgeForSecondaryWorkflowTrigger(docId, this.Trigger.ApprovalProcessId, this.Trigger.ApprovalProcessGroupId, processDateTime, GetDatePartFromAgeInterval(this.AgeInterval.Value), (int) this.AgeMultiplier);
 					if (rowCount == 0)
 					{
 						return false;
@@ -648,10 +648,10 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					// Both the age and the reset window are converted to minutes counted back from
 					// the process time using business hours, so the query below is always given
 					// the unit "mi".
-					int minutes = GetMinutesInPastUsingBusinessHours(processDateTime, (int) this.AgeMultiplier, (int) this.AgeInterval);
+					int minutes = GetMinutesInPastUsingBusinessHours(processDateTime, (int) this.AgeMultiplier, this.AgeInterval.Value);
 					// The reset window uses the same business-hours conversion as the age, so both
 					// thresholds share one unit and reference time.
-					int resetMinutes = GetMinutesInPastUsingBusinessHours(processDateTime, (int) this.ScheduleResetMultiplier, (int) this.ScheduleResetInterval);
+					int resetMinutes = GetMinutesInPastUsingBusinessHours(processDateTime, (int) this.ScheduleResetMultiplier, this.ScheduleResetInterval.Value);
 
 					DocumentCollection coll = new DocumentCollection();
 					// Only rows from rowStart to rowEnd are loaded, so a caller pages through
@@ -813,7 +813,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 						// process or a whole group.
 						switch (evaluationType)
 						{
-							case APGroupEvaluationType.ApprovalProcess:
+							case APGroupEvaluationType.Single:
 								SelectorRenderedOk = RenderApprovalProcessSelector(postBackData, UI, false);
 								totalItemsLabel = LocalizedResources.SR_WorkflowTrigger_MinimumItemsOnProcess;
 								break;
@@ -850,7 +850,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					AddAPGroupEvaluationTypeToDetails(details);
 					switch (APGroupEvaluation)
 					{
-						case APGroupEvaluationType.ApprovalProcess:
+						case APGroupEvaluationType.Single:
 							AddApprovalProcessNameToDetails(details);
 							break;
 						case APGroupEvaluationType.Group:

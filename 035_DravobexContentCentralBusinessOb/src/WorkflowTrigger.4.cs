@@ -7,10 +7,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml;
 using Dravobex.ASPNET.Controls;
-using Dravobex.ASPNET.GeneralForms;
-using Dravobex.ContentCentral.BusinessObjects.HelperClasses;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.DotNetExtensions;
 using Dravobex.NetExt;
 
 namespace Dravobex.ContentCentral.BusinessObjects;
@@ -284,7 +281,7 @@ public partial class WorkflowTrigger : esWorkflowTrigger
           // Enum.Parse throws if the selected value is not an APGroupEvaluationType name, so the
           // drop-down must only offer enum names.
           APGroupEvaluationType groupEvaluation = (APGroupEvaluationType)Enum.Parse(typeof(APGroupEvaluationType), groupEvaluationList.SelectedValue);
-          if (groupEvaluation == APGroupEvaluationType.Process)
+          if (groupEvaluation == APGroupEvaluationType.Single)
           {
             processSelected = RenderApprovalProcessSelector(postBackData, UI, false);
           }
@@ -356,7 +353,7 @@ public partial class WorkflowTrigger : esWorkflowTrigger
         Dictionary<string, string> details = new();
 
         AddAPGroupEvaluationTypeToDetails(details);
-        if (APGroupEvaluation == APGroupEvaluationType.Process)
+        if (APGroupEvaluation == APGroupEvaluationType.Single)
         {
           AddApprovalProcessNameToDetails(details);
         }
@@ -487,7 +484,7 @@ public partial class WorkflowTrigger : esWorkflowTrigger
         }
 
         // process or process group
-        if (APGroupEvaluation == APGroupEvaluationType.Process)
+        if (APGroupEvaluation == APGroupEvaluationType.Single)
         {
           if (!parameters.ContainsKey("ApprovalProcessId"))
           {

@@ -8,13 +8,7 @@ using System.Web.UI.WebControls;
 
 using Intuit.Ipp.QueryFilter;
 
-using Dravobex.ContentCentral.BusinessObjects.CaptureModule;
-using Dravobex.ContentCentral.BusinessObjects.Helpers;
-using Dravobex.ContentCentral.BusinessObjects.StandardObjects;
-using Dravobex.ContentCentral.BusinessObjects.UserAccountModule;
 using Dravobex.NetExt;
-using Dravobex.ContentCentral.BusinessObjects.LicenseModule;
-using Dravobex.ContentCentral.BusinessObjects.LogModule;
 using System.Xml;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 

@@ -11,7 +11,6 @@ using EntitySpaces.DynamicQuery;
 using Dravobex.NetExt;
 using System.Security.Policy;
 using System.Resources;
-using Dravobex.ContentCentral.BusinessObjects.ClientScripts;
 using System.Collections.Specialized;
 
 namespace Dravobex.ContentCentral.BusinessObjects

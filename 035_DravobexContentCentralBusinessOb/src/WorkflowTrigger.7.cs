@@ -464,16 +464,16 @@ namespace Dravobex.ContentCentral.BusinessObjects
 				doc = this.GenerateXml();
 
 				// Content Query
-				queryTypeControl = UI.FindControl(this.IdContentQueryType) as DropDownList;
+				queryTypeControl = UI.FindControl(IdContentQueryType) as DropDownList;
 				if (queryTypeControl != null)
 				{
-					this.UpdateXml(doc, this.IdContentQueryType, queryTypeControl.SelectedValue,
+					this.UpdateXml(doc, IdContentQueryType, queryTypeControl.SelectedValue,
 						new Dictionary<string, string>());
 
-					returnTypeControl = UI.FindControl(this.IdContentQueryReturnType) as DropDownList;
+					returnTypeControl = UI.FindControl(IdContentQueryReturnType) as DropDownList;
 					if (returnTypeControl != null)
 					{
-						this.UpdateXml(doc, this.IdContentQueryReturnType, returnTypeControl.SelectedValue,
+						this.UpdateXml(doc, IdContentQueryReturnType, returnTypeControl.SelectedValue,
 							new Dictionary<string, string>());
 					}
 
@@ -484,30 +484,30 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					switch (queryType)
 					{
 						case ContentQueryType.AllLimited:
-							maxRecordsControl = UI.FindControl(this.IdMaxRecordsToProcess) as WebNumericEditor;
+							maxRecordsControl = UI.FindControl(IdMaxRecordsToProcess) as WebNumericEditor;
 							if (maxRecordsControl != null)
 							{
-								this.UpdateXml(doc, this.IdMaxRecordsToProcess,
+								this.UpdateXml(doc, IdMaxRecordsToProcess,
 									maxRecordsControl.ValueInt.ToString(), new Dictionary<string, string>());
 							}
 							break;
 
 						case ContentQueryType.FullText:
-							fullTextStringControl = UI.FindControl(this.IdContentQueryFullTextString) as TextBox;
+							fullTextStringControl = UI.FindControl(IdContentQueryFullTextString) as TextBox;
 							if (fullTextStringControl != null)
 							{
 								// A full-text query with no text is rejected by throwing, which
 								// stops the save before the trigger XML is replaced.
 								if (string.IsNullOrEmpty(fullTextStringControl.Text))
 									throw new Exception(LocalizedResources.SR_WorkflowTrigger_ContentQuery_SaveUIDetails_SpecifyFullTextQuery);
-								this.UpdateXml(doc, this.IdContentQueryFullTextString, fullTextStringControl.Text,
+								this.UpdateXml(doc, IdContentQueryFullTextString, fullTextStringControl.Text,
 									new Dictionary<string, string>());
 							}
 
-							maxRecordsControl = UI.FindControl(this.IdMaxRecordsToProcess) as WebNumericEditor;
+							maxRecordsControl = UI.FindControl(IdMaxRecordsToProcess) as WebNumericEditor;
 							if (maxRecordsControl != null)
 							{
-								this.UpdateXml(doc, this.IdMaxRecordsToProcess,
+								this.UpdateXml(doc, IdMaxRecordsToProcess,
 									maxRecordsControl.ValueInt.ToString(), new Dictionary<string, string>());
 							}
 							break;
@@ -518,10 +518,10 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 						case ContentQueryType.FieldValueLimited:
 							this.SaveDocTypeFieldDetailsToXml(doc, UI, false);
-							maxRecordsControl = UI.FindControl(this.IdMaxRecordsToProcess) as WebNumericEditor;
+							maxRecordsControl = UI.FindControl(IdMaxRecordsToProcess) as WebNumericEditor;
 							if (maxRecordsControl != null)
 							{
-								this.UpdateXml(doc, this.IdMaxRecordsToProcess,
+								this.UpdateXml(doc, IdMaxRecordsToProcess,
 									maxRecordsControl.ValueInt.ToString(), new Dictionary<string, string>());
 							}
 							break;
@@ -557,7 +557,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 				details = new Dictionary<string, string>();
 				// Content Query
-				queryType = this.LoadPropertyFromXml(this.Trigger.Xml, this.IdContentQueryType,
+				queryType = this.LoadPropertyFromXml(this.Trigger.Xml, IdContentQueryType,
 					out parameters);
 				if (!string.IsNullOrEmpty(queryType))
 				{
@@ -568,7 +568,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					switch (enumQueryType)
 					{
 						case ContentQueryType.FullText:
-							queryString = this.LoadPropertyFromXml(this.Trigger.Xml, this.IdContentQueryFullTextString,
+							queryString = this.LoadPropertyFromXml(this.Trigger.Xml, IdContentQueryFullTextString,
 								out parameters);
 							if (!string.IsNullOrEmpty(queryString))
 								details.Add(LocalizedResources.SR_WorkflowTrigger_Query, queryString);
@@ -580,7 +580,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 							break;
 					}
 				}
-				returnType = this.LoadPropertyFromXml(this.Trigger.Xml, this.IdContentQueryReturnType,
+				returnType = this.LoadPropertyFromXml(this.Trigger.Xml, IdContentQueryReturnType,
 					out parameters);
 				if (!string.IsNullOrEmpty(returnType))
 				{

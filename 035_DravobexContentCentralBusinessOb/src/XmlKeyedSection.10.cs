@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 						SystemFolders sysFolders = new SystemFolders();
 						// Example: with CommonAppPath "C:\Data", the default is
 						// "C:\Data\System\DeletedContent".
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, @"System\DeletedContent");
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, @"System\DeletedContent");
 						sysFolders.DeletedContent = path;
 						sysFolders.SaveSettings();
 						this.deletedContent = path;
@@ -49,7 +49,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					if (this.indexes.Length < 1)
 					{
 						SystemFolders sysFolders = new SystemFolders();
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, @"System\Indexes");
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, @"System\Indexes");
 						sysFolders.Indexes = path;
 						sysFolders.SaveSettings();
 						this.indexes = path;
@@ -68,7 +68,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 						SystemFolders sysFolders = new SystemFolders();
 						// The default subfolder name is the XML key constant itself, so renaming
 						// the key also moves the default folder.
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyIncoming);
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyIncoming);
 						sysFolders.Incoming = path;
 						sysFolders.SaveSettings();
 						this.incoming = path;
@@ -85,7 +85,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					if (this.documents.Length < 1)
 					{
 						SystemFolders sysFolders = new SystemFolders();
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyDocuments);
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyDocuments);
 						sysFolders.Documents = path;
 						sysFolders.SaveSettings();
 						this.documents = path;
@@ -102,7 +102,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					if (this.reports.Length < 1)
 					{
 						SystemFolders sysFolders = new SystemFolders();
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyReports);
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyReports);
 						sysFolders.Reports = path;
 						sysFolders.SaveSettings();
 						this.reports = path;
@@ -119,7 +119,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					if (this.thumbnails.Length < 1)
 					{
 						SystemFolders sysFolders = new SystemFolders();
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyThumbnails);
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyThumbnails);
 						sysFolders.Thumbnails = path;
 						sysFolders.SaveSettings();
 						this.thumbnails = path;
@@ -136,7 +136,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					if (this.captureFormTemplates.Length < 1)
 					{
 						SystemFolders sysFolders = new SystemFolders();
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyCaptureFormTemplates);
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyCaptureFormTemplates);
 						sysFolders.CaptureFormTemplates = path;
 						sysFolders.SaveSettings();
 						this.captureFormTemplates = path;
@@ -153,7 +153,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					if (this.workflowExport.Length < 1)
 					{
 						SystemFolders sysFolders = new SystemFolders();
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyWorkflowExport);
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyWorkflowExport);
 						sysFolders.WorkflowExport = path;
 						sysFolders.SaveSettings();
 						this.workflowExport = path;
@@ -170,7 +170,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 					if (this.documentSecondary.Length < 1)
 					{
 						SystemFolders sysFolders = new SystemFolders();
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyDocumentSecondary);
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, XmlKeyedSection.SystemFolders.sXmlKeyDocumentSecondary);
 						sysFolders.DocumentSecondary = path;
 						sysFolders.SaveSettings();
 						this.documentSecondary = path;
@@ -189,7 +189,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 						SystemFolders sysFolders = new SystemFolders();
 						// The viewer cache default is a fixed literal, not an XML key, like
 						// DeletedContent and Indexes.
-						string path = System.IO.Path.Combine(XmlKeyedSection.TheSystem.CommonAppPath, @"System\ViewerCache");
+						string path = System.IO.Path.Combine(TheSystem.CommonAppPath, @"System\ViewerCache");
 						sysFolders.ContentViewerCache = path;
 						sysFolders.SaveSettings();
 						this.contentViewerCache = path;

@@ -1294,38 +1294,6 @@ namespace Dravobex.ContentCentral.BusinessObjects
         }
 
 
-        [Serializable]
-        public partial class ApprovalProcessSettings
-        {
-            private const string sXmlKeyAllowCheckOut = "AllowCheckOut";
-            private const string sXmlKeyHideWhenCheckedOut = "HideWhenCheckedOut";
-            private const string sXmlKeyHideFromSystem = "HideFromSystem";
-            private const string sXmlKeyRequirePINForApproval = "RequirePINForApproval";
-            private const string sXmlKeyPINLength = "PINLength";
-            private const string sXmlKeyAllowFieldEditLimiter = "AllowFieldEditLimiter";
-            private const string sXmlKeyAllowDelete = "AllowDelete";
-            private const string sXmlKeyApproveLabelMode = "ApproveLabelMode";
-            private const string sXmlKeyApproveLabelCustomText = "ApproveLabelCustomText";
-            private const string sXmlKeyRejectLabelMode = "RejectLabelMode";
-            private const string sXmlKeyRejectLabelCustomText = "RejectLabelCustomText";
-
-            private XmlKeyedSection xks;
-
-            private bool allowCheckOut;
-            private bool hideWhenCheckedOut;
-            private bool hideFromSystem;
-            private bool requirePINForApproval;
-            private int pinLength;
-            private bool allowFieldEditLimiter;
-            private bool allowDelete;
-
-            /// <summary>
-            /// The label modes are stored beside optional custom text under separate keys.
-            /// </summary>
-            private XmlKeyedSection.ApprovalProcessSettings.LabelMode approveLabelMode;
-            private XmlKeyedSection.ApprovalProcessSettings.LabelMode rejectLabelMode;
-        }
-
         #endregion
 	}
 }

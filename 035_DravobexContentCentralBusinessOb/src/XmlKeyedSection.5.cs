@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 namespace Dravobex.ContentCentral.BusinessObjects {
-  [Serializable]
   public partial class XmlKeyedSection : esXmlKeyedSection {
     /// <summary>
     /// Approval workflow options kept as one XML document in the keyed section row whose id is

@@ -448,11 +448,11 @@ WHERE [Id] = @id
         {
             get
             {
-                if (EmailServerTypeEnum == OutgoingEmailServerType.Smtp)
+                if (EmailServerTypeEnum == OutgoingEmailServerType.SMTP)
                 {
                     return !string.IsNullOrEmpty(SmtpHost);
                 }
-                else if (OAuth2ProviderEnum == OAuth2ProviderType.Microsoft)
+                else if (OAuth2ProviderEnum == OAuth2ProviderType.Azure)
                 {
                     return (!string.IsNullOrEmpty(OAuth2DirectoryId) &&
                         !string.IsNullOrEmpty(OAuth2ApplicationId) &&

@@ -204,6 +204,10 @@ namespace Dravobex.ContentCentral.BusinessObjects {
             public const string LineItems = "LineItems";
             public const string IndexFieldTextHash = "IndexFieldTextHash";
             public const string MemoFieldTextHash = "MemoFieldTextHash";
+            public const string ValueRepresentation = "ValueRepresentation";
+            public const string ValueRevision = "ValueRevision";
+            public const string IndexFieldTextEqualityChecksum = "IndexFieldTextEqualityChecksum";
+            public const string MemoFieldTextEqualityChecksum = "MemoFieldTextEqualityChecksum";
         }
         #endregion
 

@@ -95,6 +95,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esPacketTemplateDocType : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : PacketTemplateDocTypeMetadata.ColumnNames { }
 		#region Virtual Properties
 		
 		/// <summary>

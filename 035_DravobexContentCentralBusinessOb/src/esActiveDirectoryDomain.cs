@@ -22,6 +22,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esActiveDirectoryDomain : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : ActiveDirectoryDomainMetadata.ColumnNames { }
 		public esActiveDirectoryDomain()
 		{
 

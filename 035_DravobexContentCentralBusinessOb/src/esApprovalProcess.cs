@@ -16,6 +16,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esApprovalProcess : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : ApprovalProcessMetadata.ColumnNames { }
 		/// <summary>
 		/// Related objects cached per foreign key, one field per key column. The key setters below
 		/// reset the matching field to null so that a stale related object is never paired with a

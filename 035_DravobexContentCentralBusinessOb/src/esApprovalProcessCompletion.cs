@@ -18,6 +18,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esApprovalProcessCompletion : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : ApprovalProcessCompletionMetadata.ColumnNames { }
 		/// <summary>
 		/// Cached related DocType. The DocTypeId setter clears it whenever the key changes.
 		/// </summary>

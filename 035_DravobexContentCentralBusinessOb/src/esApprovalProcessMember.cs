@@ -16,6 +16,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	public abstract class esApprovalProcessMember : EntitySpaces.Core.esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : ApprovalProcessMemberMetadata.ColumnNames { }
 		public esApprovalProcessMember()
 		{
 		}

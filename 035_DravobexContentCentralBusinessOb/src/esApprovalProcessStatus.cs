@@ -16,6 +16,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esApprovalProcessStatus : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : ApprovalProcessStatusMetadata.ColumnNames { }
 		#region Virtual Query Methods
 
 		/// <summary>

@@ -11,6 +11,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esApprovalProcessStep : EntitySpaces.Core.esEntity, INotifyPropertyChanged
 	{		
+		public class ColumnNames : ApprovalProcessStepMetadata.ColumnNames { }
 		#region esDynamicQuery
 			
 		/// <summary>

@@ -17,6 +17,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	public abstract class esApprovalProcessStepCompletion : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : ApprovalProcessStepCompletionMetadata.ColumnNames { }
 		/// <summary>
 		/// The base returns null, and LoadByPrimaryKeyDynamic uses the result without a check, so
 		/// the dynamic path needs a derived class that overrides this.

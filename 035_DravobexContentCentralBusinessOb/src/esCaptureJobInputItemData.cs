@@ -20,6 +20,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
     [Serializable]
 	abstract public class esCaptureJobInputItemData : esEntity, System.ComponentModel.INotifyPropertyChanged
     {
+        public class ColumnNames : CaptureJobInputItemDataMetadata.ColumnNames { }
 		/// <summary>
 		/// Returns null here, so dynamic loading at LoadByPrimaryKeyDynamic needs a derived class
 		/// that supplies a query.

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.Constants;
 using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.BusinessObjects

@@ -2,7 +2,6 @@ using System;
 using System.Data.Common;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.Constants;
 using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.BusinessObjects

@@ -15,6 +15,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esCatalog : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : CatalogMetadata.ColumnNames { }
 		/// <summary>
 		/// Returns null here. LoadByPrimaryKeyDynamic dereferences the result, so dynamic-SQL
 		/// loading only works in a subclass that overrides this.

@@ -10,6 +10,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	public abstract class esCatalogGridResultsField : EntitySpaces.Core.esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : CatalogGridResultsFieldMetadata.ColumnNames { }
 		/// <summary>
 		/// Derived classes must override this to return a query. The dynamic load path calls Where
 		/// on the result without checking for null.

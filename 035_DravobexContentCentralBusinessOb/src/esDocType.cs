@@ -17,6 +17,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocType : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : DocTypeMetadata.ColumnNames { }
 		/// <summary>
 		/// Returns null here, so dynamic-SQL loading works only when a subclass overrides this to
 		/// return a query bound to this entity.

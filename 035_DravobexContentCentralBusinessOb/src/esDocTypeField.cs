@@ -8,6 +8,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	public abstract class esDocTypeField : EntitySpaces.Core.esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : DocTypeFieldMetadata.ColumnNames { }
 		/// <summary>
 		/// Each instance holds one DocTypeField row. These fields cache related rows, one per
 		/// foreign key. Each is cleared by the setter of its own key column, so a cached row never

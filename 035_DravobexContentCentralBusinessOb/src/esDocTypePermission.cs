@@ -14,6 +14,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocTypePermission : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : DocTypePermissionMetadata.ColumnNames { }
 		/// <summary>
 		/// Names starting with an underscore are not CLS-compliant. The attribute keeps these
 		/// protected members from raising compliance warnings.

@@ -17,6 +17,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 	public abstract class esDocument : EntitySpaces.Core.esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentMetadata.ColumnNames { }
 		public esDocument()
 		{}
 

@@ -20,6 +20,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocumentCheckedOut : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentCheckedOutMetadata.ColumnNames { }
 		public esDocumentCheckedOut()
 		{
 

@@ -15,6 +15,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocumentField : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentFieldMetadata.ColumnNames { }
 		/// <summary>
 		/// Cached related DocTypeField. It is cleared whenever DocTypeFieldId changes, so it never
 		/// outlives its key.

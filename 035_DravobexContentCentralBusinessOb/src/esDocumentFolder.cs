@@ -15,6 +15,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocumentFolder : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentFolderMetadata.ColumnNames { }
 		/// <summary>
 		/// Cached related DocType. It is cleared whenever DocTypeId changes.
 		/// </summary>

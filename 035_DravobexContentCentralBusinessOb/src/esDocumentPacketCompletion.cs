@@ -12,6 +12,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	public abstract class esDocumentPacketCompletion : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentPacketCompletionMetadata.ColumnNames { }
 		#region Custom Extended Functions
 		
 		/// <summary>

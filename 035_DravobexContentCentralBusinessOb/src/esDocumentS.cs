@@ -12,6 +12,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocumentS : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentSMetadata.ColumnNames { }
 		#region Expandable Properties
 		
 		/// <summary>

@@ -18,6 +18,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocumentVersion : EntitySpaces.Core.esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentVersionMetadata.ColumnNames { }
 		public esDocumentVersion()
 		{
 

@@ -14,6 +14,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocumentVersionFile : EntitySpaces.Core.esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentVersionFileMetadata.ColumnNames { }
 		/// <summary>
 		/// The base returns null, so a subclass must override this; otherwise
 		/// LoadByPrimaryKeyDynamic throws NullReferenceException at query.Where.

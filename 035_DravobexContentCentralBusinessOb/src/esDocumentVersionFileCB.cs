@@ -18,6 +18,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esDocumentVersionFileCB : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : DocumentVersionFileCBMetadata.ColumnNames { }
 		/// <summary>
 		/// The dynamic load path calls this and uses the result without a null check. A concrete
 		/// subclass must return a query here, or LoadByPrimaryKey under DynamicSQL throws a

@@ -8,10 +8,7 @@ using System.ComponentModel;
 
 using EntitySpaces.Interfaces;
 using EntitySpaces.Core;
-using Dravobex.ContentCentral.BusinessObjects.Entity;
-using Dravobex.ContentCentral.BusinessObjects.TargetEntity;
 using Dravobex.NetExt;
-using Dravobex.NetExt.Database;
 using Newtonsoft.Json;
 
 namespace Dravobex.ContentCentral.BusinessObjects 
@@ -23,6 +20,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esGridResultsField : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : GridResultsFieldMetadata.ColumnNames { }
 		/// <summary>
 		/// Returns null here, and LoadByPrimaryKeyDynamic calls members on the result. A subclass
 		/// must override this before dynamic loading can work.

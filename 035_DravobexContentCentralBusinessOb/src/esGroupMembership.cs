@@ -12,6 +12,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esGroupMembership : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : GroupMembershipMetadata.ColumnNames { }
 		/// <summary>
 		/// Cleared whenever GroupId changes, so a Group loaded for the old key is never handed back
 		/// for the new one.

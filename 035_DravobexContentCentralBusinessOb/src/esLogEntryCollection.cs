@@ -5,10 +5,7 @@ using System.Xml.Serialization;
 
 using EntitySpaces.Interfaces;
 using EntitySpaces.Core;
-using Dravobex.ContentCentral.BusinessObjects.Entity;
-using Dravobex.ContentCentral.BusinessObjects.TargetEntity;
 using Dravobex.NetExt;
-using Dravobex.NetExt.Database;
 using Newtonsoft.Json;
 
 namespace Dravobex.ContentCentral.BusinessObjects 

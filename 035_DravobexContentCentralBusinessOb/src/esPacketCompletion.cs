@@ -18,6 +18,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esPacketCompletion : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : PacketCompletionMetadata.ColumnNames { }
 		/// <summary>
 		/// This field is not serialized. str recreates it on first use after deserialization.
 		/// </summary>

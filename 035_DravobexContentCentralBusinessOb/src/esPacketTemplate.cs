@@ -18,6 +18,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esPacketTemplate : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : PacketTemplateMetadata.ColumnNames { }
 		public esPacketTemplate()
 		{}
 	

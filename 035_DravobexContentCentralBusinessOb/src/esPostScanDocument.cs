@@ -16,6 +16,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esPostScanDocument : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : PostScanDocumentMetadata.ColumnNames { }
 		/// <summary>
 		/// Derived classes must override this. The dynamic-SQL load path calls Where on the result
 		/// and would fail on null.

@@ -17,6 +17,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esPostScanDocumentField : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : PostScanDocumentFieldMetadata.ColumnNames { }
 		public esPostScanDocumentField()
 		{	
 	

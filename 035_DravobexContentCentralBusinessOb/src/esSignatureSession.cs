@@ -14,6 +14,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esSignatureSession : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : SignatureSessionMetadata.ColumnNames { }
 		#region Delegate and Events
 
 		#endregion

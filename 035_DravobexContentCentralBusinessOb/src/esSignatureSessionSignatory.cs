@@ -14,6 +14,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esSignatureSessionSignatory : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : SignatureSessionSignatoryMetadata.ColumnNames { }
 		#region UpToSignatureSessionBySignatureSessionId - One To One
 		[System.CLSCompliant(false)]
 		protected internal SignatureSession _UpToSignatureSessionBySignatureSessionId;

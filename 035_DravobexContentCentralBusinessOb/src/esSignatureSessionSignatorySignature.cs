@@ -19,6 +19,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esSignatureSessionSignatorySignature : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : SignatureSessionSignatorySignatureMetadata.ColumnNames { }
 		/// <summary>
 		/// Cached parent signatory. It is cleared whenever SignatureSessionSignatoryId changes, so
 		/// it is never reused against a different key.

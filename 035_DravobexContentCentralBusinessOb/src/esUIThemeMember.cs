@@ -15,6 +15,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esUIThemeMember : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : UIThemeMemberMetadata.ColumnNames { }
 		/// <summary>
 		/// A subclass must override this to return a real query, because the dynamic-SQL load path
 		/// calls members on the result.

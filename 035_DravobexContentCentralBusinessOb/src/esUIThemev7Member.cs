@@ -14,6 +14,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[System.Serializable]
 	public abstract class esUIThemev7Member : esEntity, INotifyPropertyChanged
 	{
+		public class ColumnNames : UIThemev7MemberMetadata.ColumnNames { }
 		/// <summary>
 		/// Returns null here, so a subclass must override it or LoadByPrimaryKeyDynamic throws on
 		/// query.Where.

@@ -19,6 +19,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esUser : esEntity, INotifyPropertyChanged
 	{   
+		public class ColumnNames : UserMetadata.ColumnNames { }
 	    /// <summary>
 	    /// The dynamic-SQL load path calls `Where` on this result, so a subclass must override it
 	    /// to return a query. With this base return, `LoadByPrimaryKeyDynamic` throws

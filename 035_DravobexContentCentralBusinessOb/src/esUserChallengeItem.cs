@@ -18,6 +18,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	abstract public class esUserChallengeItem : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : UserChallengeItemMetadata.ColumnNames { }
 		[System.CLSCompliant(false)]
 		protected internal User _UpToUserByUserId;
 

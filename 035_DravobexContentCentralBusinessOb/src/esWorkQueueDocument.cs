@@ -14,6 +14,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	public abstract class esWorkQueueDocument : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : WorkQueueDocumentMetadata.ColumnNames { }
 		/// <summary>
 		/// Names with a leading underscore on visible members are not CLS-compliant, hence the
 		/// attribute. These fields cache the related objects behind the foreign keys and are
@@ -927,6 +928,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	[Serializable]
 	public abstract class esWorkQueueDocumentCompletion : esEntity, System.ComponentModel.INotifyPropertyChanged
 	{
+		public class ColumnNames : WorkQueueDocumentCompletionMetadata.ColumnNames { }
 		[System.CLSCompliant(false)]
 		protected internal User _UpToUserByUserId;
 		[System.CLSCompliant(false)]

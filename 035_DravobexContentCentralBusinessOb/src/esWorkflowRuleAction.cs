@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.Application;
 using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.BusinessObjects

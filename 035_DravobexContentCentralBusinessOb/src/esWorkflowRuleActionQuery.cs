@@ -1,9 +1,7 @@
 using System;
-using Dravobex.ContentCentral.Application;
 using Dravobex.ContentCentral.BusinessObjects;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.DataAccess;
 
 namespace Dravobex.ContentCentral.BusinessObjects
 {

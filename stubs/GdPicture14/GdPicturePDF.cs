@@ -7,7 +7,7 @@ using Docnet.Core.Models;
 
 namespace GdPicture14
 {
-    public class GdPicturePDF
+    public class GdPicturePDF : IDisposable
     {
         private byte[] _document;
         private int _pageCount;
@@ -26,7 +26,22 @@ namespace GdPicture14
             {
                 return GdPictureStatus.FileNotFound;
             }
-            var bytes = File.ReadAllBytes(filePath);
+            return Load(File.ReadAllBytes(filePath));
+        }
+
+        /// <param name="loadInMemory">Accepted; this stand-in always keeps the whole document in memory.</param>
+        public GdPictureStatus LoadFromStream(Stream stream, bool loadInMemory)
+        {
+            CloseDocument();
+            using (var copy = new MemoryStream())
+            {
+                stream.CopyTo(copy);
+                return Load(copy.ToArray());
+            }
+        }
+
+        private GdPictureStatus Load(byte[] bytes)
+        {
             try
             {
                 using (var reader = DocLib.Instance.GetDocReader(bytes, new PageDimensions(1d)))
@@ -123,6 +138,11 @@ namespace GdPicture14
             _pageCount = 0;
             _selectedPage = 0;
             return GdPictureStatus.OK;
+        }
+
+        public void Dispose()
+        {
+            CloseDocument();
         }
     }
 }

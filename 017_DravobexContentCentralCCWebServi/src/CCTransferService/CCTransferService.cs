@@ -199,10 +199,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCTransferServ
 			var docTypePermission = DocTypePermission.GetUnifiedPermissions(
 				docTypeId: doc.DocTypeId.Value,
 				userId: OperationUser.Id.Value,
-				documentId: req.DocumentId,
-				userGroupId: null,
-				singleSignOnUser: null,
-				apiKey: null);
+				docId: req.DocumentId);
 
 			var docPath = Document.GetDocPathByDocId(req.DocumentId);
 
@@ -239,7 +236,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCTransferServ
 					logEntry.UserId = OperationUser.Id.Value;
 					logEntry.DomainUserName = OperationUser.DomainUserName;
 					logEntry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-					logEntry.Action = LogEntry.ActionType.DocumentDownload.ToString();
+					logEntry.Action = LogEntry.ActionType.View.ToString();
 					logEntry.DocumentPath = docPath;
 					logEntry.Save();
 				}
@@ -341,7 +338,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCTransferServ
 				// deleted.
 				var userDocCheckOutUser = dco.UpToUserByUserId;
 				dco.UpToDocumentByDocumentId.CurrentVersionMajor.LoadCurrentMajor(dco.DocumentId.Value);
-				dco.UpToDocumentByDocumentId.AddVersionMajor(userDocCheckOutUser.DomainUserName, DocumentVersion.ActionEnum.CheckInDoc);
+				dco.UpToDocumentByDocumentId.AddVersionMajor(userDocCheckOutUser.DomainUserName, DocumentVersion.ActionEnum.CheckIn);
 				var docPath = dco.UpToDocumentByDocumentId.CurrentVersionMajor.GetDocPath();
 
 				// The size recorded is the Length stated in the request.
@@ -389,9 +386,9 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCTransferServ
 
 							// extract and store important field values
 							var formFields = DocTypeCaptureForm.GetFormFields(
-								pdf4netDoc: pdf4netDoc,
+								pdfDoc: pdf4netDoc,
 								docTypeId: doc.DocTypeId.Value,
-								formType: dco.UpToDocumentByDocumentId.CurrentVersionMajor.DocumentVersionForm.FormTypeEnum);
+								type: dco.UpToDocumentByDocumentId.CurrentVersionMajor.DocumentVersionForm.FormTypeEnum);
 
 							// make sure safe
 							DocTypeCaptureForm.RejectUnsafeFormFieldValues(formFields);
@@ -403,16 +400,16 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCTransferServ
 
 							// populate and save the document fields
 							var fieldCollection = new DocTypeFieldCollection();
-							// Only non-line-item TextBox fields of the doc type can receive form
+							// Only non-line-item search fields of the doc type can receive form
 							// values.
 							fieldCollection.LoadByDocTypeIdAndFieldType(
 								docTypeId: dco.UpToDocumentByDocumentId.DocTypeId.Value,
-								type: DocTypeFieldType.TextBox,
-								lineItemType: DocTypeFieldLineItemType.NonLineItem);
+								fieldType: DocTypeFieldType.Search,
+								lineItemFieldTypes: DocTypeFieldLineItemType.NonLineItem);
 
 							// Existing values are loaded first, so fields the form does not supply
 							// keep their current values.
-							var docFieldValues = dco.UpToDocumentByDocumentId.GetFieldsAndValues(DocTypeFieldLineItemType.BothLineItemAndNonLineItem);
+							var docFieldValues = dco.UpToDocumentByDocumentId.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
 
 							foreach (var kvp in formFields)
 							{

@@ -53,7 +53,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                 req.Credentials.Domain, req.Credentials.Username, req.Credentials.Password);
 
             TestCredentialsResponse response = new TestCredentialsResponse();
-            if (authResult == AuthenticationResult.Authenticated)
+            if (authResult == AuthenticationResult.Success)
             {
                 response.CredentialsValid = true;
                 response.UserId = BusinessObjects.User.GetId(
@@ -157,7 +157,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
             BusinessObjects.BillingManager bilMgr = new BusinessObjects.BillingManager ();
             BusinessObjects.SubscriptionAccount subAcct = new BusinessObjects.SubscriptionAccount ();
             bilMgr.EnableBilling(req.Enable, req.Email, req.SyncAdmin,
-                ref subAcct,
+                out subAcct,
                 ex =>
                 {
                     throw new FaultException<CCWebServiceFaultException>(
@@ -563,22 +563,22 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                     d.DocTypeId.Value, req.DocumentId, OperationUser.Id.Value);
             switch (checkOutAvailability)
             {
-                case CheckOutAvailability.Locked:
+                case CheckOutAvailability.CheckedOutByDifferentUser:
                     response.Result = DataContracts.CheckOutDocumentResult.CheckedOutByDifferentUser;
                     break;
-                case CheckOutAvailability.AlreadyCheckedOutByUser:
+                case CheckOutAvailability.CheckedOutBySameUser:
                     response.Result = DataContracts.CheckOutDocumentResult.Success;
                     break;
-                case CheckOutAvailability.InputQueued:
+                case CheckOutAvailability.NoPermission:
                     response.Result = DataContracts.CheckOutDocumentResult.NoPermission;
                     break;
                 case CheckOutAvailability.OnApprovalProcess:
                     response.Result = DataContracts.CheckOutDocumentResult.OnApprovalProcess;
                     break;
-                case CheckOutAvailability.UserLockCountExceeded:
+                case CheckOutAvailability.LimitReached:
                     response.Result = DataContracts.CheckOutDocumentResult.LimitReached;
                     break;
-                case CheckOutAvailability.Available:
+                case CheckOutAvailability.Yes:
                     {
                         using (DatabaseTransactionScope ts = new DatabaseTransactionScope())
                         {
@@ -589,7 +589,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                             doCheckedOut.Save();
 
                             doCheckedOut.UpToDocumentByDocumentId.AddVersionMinor(
-                                OperationUser.DomainUserName, DocumentVersion.ActionEnum.CheckedOut);
+                                OperationUser.DomainUserName, DocumentVersion.ActionEnum.CheckOut, false);
 
                             if (Edition == BusinessObjects.Licensing.ContentCentralEdition.Enterprise ||
                                 Edition == BusinessObjects.Licensing.ContentCentralEdition.NonProfitEnterprise)
@@ -618,7 +618,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                             le.UserId = this.OperationUser.Id.Value;
                             le.DomainUserName = this.OperationUser.DomainUserName;
                             le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-                            le.Action = BusinessObjects.LogEntry.ActionType.CheckedOut.ToString();
+                            le.Action = BusinessObjects.LogEntry.ActionType.CheckOut.ToString();
                             le.DocumentPath = Document.GetDocPathByDocId(req.DocumentId);
 
                             le.Save();
@@ -1377,16 +1377,16 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                 {
                     qc.SetCreatePreCaptureAtomic(req.ReservedDocumentId, this.OperationUser.Id.Value,
                         req.DocTypeId, fieldValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), 0, false, false,
-                        BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.CaptureService, req.FolderOverride, req.FileNameOverride, false);
+                        BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.WebService, req.FolderOverride, req.FileNameOverride, false);
                     qc.Save();
                 }
                 else if (req.Destination == DataContracts.CaptureDestination.CodingQueuePersonal ||
                     req.Destination == DataContracts.CaptureDestination.CodingQueueShared)
                 {
                     qc.SetCreateVersatileAtomic(req.ReservedDocumentId, this.OperationUser.Id.Value, req.DocTypeId,
-                        (req.Destination == DataContracts.CaptureDestination.CodingQueueShared) ? QCardQueueType.Public : QCardQueueType.Private,
+                        (req.Destination == DataContracts.CaptureDestination.CodingQueueShared) ? QCardQueueType.Catalog : QCardQueueType.User,
                         fieldValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), 0, false, false,
-                        BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.CaptureService, false);
+                        BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.WebService, false);
                     qc.Save();
                 }
 
@@ -1410,7 +1410,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                     using (MemoryStream ms = new MemoryStream())
                     {
                         BusinessObjects.QCardPdf qcPdf = new BusinessObjects.QCardPdf();
-                        qcPdf.CreateQCardPdf(qc, ms, null, AutoPrintQCardOnOpen.No);
+                        qcPdf.CreateQCardPdf(qc, ms, null, AutoPrintQCardOnOpen.NoPrint);
                         ms.Position = 0;
                         using (BinaryReader reader = new BinaryReader(ms))
                         {
@@ -1442,7 +1442,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                     {
                         // The "end" stub that indicates we're done with this group
                         qc = new QCard();
-                        qc.LoadCustom(QCardReserved.CaptureProcessComplete);
+                        qc.LoadCustom(QCardReserved.SystemStop);
                         item = new CaptureJobInputItem();
                         item.AddNew();
                         item.CaptureJobId = cj.Id;
@@ -1456,7 +1456,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                         using (MemoryStream ms = new MemoryStream())
                         {
                             BusinessObjects.QCardPdf qcPdf = new BusinessObjects.QCardPdf();
-                            qcPdf.CreateQCardPdf(qc, ms, null, AutoPrintQCardOnOpen.No);
+                            qcPdf.CreateQCardPdf(qc, ms, null, AutoPrintQCardOnOpen.NoPrint);
                             ms.Position = 0;
                             using (BinaryReader reader = new BinaryReader(ms))
                             {
@@ -1512,8 +1512,8 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                             fs, fieldValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(),
                             this.OperationUser, HttpContext.Current.Request.UserHostAddress.ToString(),
                             docCatPath, req.FileNameOverride,
-                            fs.Length, BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.CaptureService, false,
-                            BusinessObjects.LogEntry.CaptureActionType.CaptureService, BusinessObjects.QCardCodingTime.BeforeCapture,
+                            fs.Length, BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.WebService, false,
+                            BusinessObjects.LogEntry.CaptureActionType.CaptureWebService, BusinessObjects.QCardCodingTime.PreCapture,
                             this.Edition, true, pgCount);
 
                         foreach (KeyValuePair<Guid, DateTime> kvp in dateFieldValues)
@@ -1557,7 +1557,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                     destFileName = DocTypeFileBuildItemCollection.BuildFileName(req.DocTypeId, fieldValues, destFileName, null);
                     string destPath = FilePath.ConstructFilePath(System.IO.Path.Combine(srcPath, destFileName));
                     BusinessObjects.QCardQueueType queueType = (req.Destination == DataContracts.CaptureDestination.CodingQueueShared) ?
-                        BusinessObjects.QCardQueueType.Public : BusinessObjects.QCardQueueType.Private;
+                        BusinessObjects.QCardQueueType.Catalog : BusinessObjects.QCardQueueType.User;
 
                     LogEntry le;
                     using (DatabaseTransactionScope ts = new DatabaseTransactionScope())
@@ -1577,11 +1577,11 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                         PostScanDocument psd = PostScanDocument.AddDocToPostScanQueue(req.ReservedDocumentId, req.DocTypeId, queueType,
                             this.OperationUser.Id.Value, this.OperationUser.Id.Value,
                             this.OperationUser.DomainUserName, destPath, fieldValues, pgCount,
-                            BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.CaptureService);
+                            BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.WebService);
                         psd.Save();
 
                         BusinessObjects.WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(psd.Id.Value, psd.UpToDocTypeByDocTypeId.CatalogId.Value,
-                            psd.DocTypeId.Value, BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.CaptureService,
+                            psd.DocTypeId.Value, BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.WebService,
                             psd.DocumentPath, fieldValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), psd.UserId.Value, false, this.Edition);
 
                         try
@@ -1605,8 +1605,8 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
 
                     le = new LogEntry ();
                     le.AddNew();
-                    le.Action = LogEntry.CaptureActionType.PostScanQueueed.ToString();
-                    le.CodingTimeEnum = BusinessObjects.QCardCodingTime.AfterCapture;
+                    le.Action = LogEntry.CaptureActionType.CaptureWebService.ToString();
+                    le.CodingTimeEnum = BusinessObjects.QCardCodingTime.PostCapture;
                     le.UserId = this.OperationUser.Id.Value;
                     le.DomainUserName = this.OperationUser.DomainUserName;
                     le.IPAddress = "CaptureService";
@@ -1754,7 +1754,7 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                 if (doc.LoadByPrimaryKey (doc.Id.Value))
                 {
                     doc.AddVersionMinor(OperationUser.DomainUserName,
-                        DocumentVersion.ActionEnum.CancelCheckout);
+                        DocumentVersion.ActionEnum.CheckOutUndo, false);
                 }
 
                 ts.Complete ();
@@ -1768,8 +1768,8 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
                 le.UserId = OperationUser.Id.Value;
                 le.DomainUserName = OperationUser.DomainUserName;
                 le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-                le.Action = ((isForcedCheckIn == true) ? LogEntry.CheckInActionType.ForcedCheckIn :
-                    LogEntry.CheckInActionType.Normal).ToString();
+                le.Action = ((isForcedCheckIn == true) ? LogEntry.CheckInActionType.CheckInForce :
+                    LogEntry.CheckInActionType.CheckInUndo).ToString();
                 le.DocumentPath = BusinessObjects.Document.GetDocPathByDocId(doc.Id.Value);
 
                 le.Save();

@@ -4,7 +4,6 @@ namespace Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService
   using System.ServiceModel;
   using System.ServiceModel.Web;
   using Dravobex.ContentCentral.CCWebServices.Services_20100101.CCWebService.MessageContracts;
-  using Dravobex.ContentCentral.CCWebServices.Services_20100101.FaultContracts;
 
   /// <summary>
   /// The Name and Namespace given here form the wire contract that clients generate proxies from,

@@ -6,16 +6,16 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Base.UploadHelper;
+using static Dravobex.ContentCentral.WebUI.Base.UploadHelper;
 using Dravobex.ContentCentral.WebUI.Properties;
-using Dravobex.ContentCentral.WebUI.SearchDocument;
 using Dravobex.ContentCentral.WebUI.Security;
 
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
+using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {

@@ -9,6 +9,7 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.BusinessObjects.Web;
+using Common = Dravobex.ContentCentral.WebUI.Action.Base.Common;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {

@@ -5,18 +5,16 @@ using System.Linq;
 using System.Web;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Core.Navbar;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Components.Core.PostScan;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {

@@ -10,7 +10,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
     using System.Data;
     using Dravobex.ASPNET.Controls.MaterialDesign;
     using Dravobex.ContentCentral.BusinessObjects;
-    using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+    using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
     using Dravobex.ASPNET.Controls.MaterialDesign.Components;
     using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
     using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
@@ -19,7 +19,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
     using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
     using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
     using Dravobex.ContentCentral.WebUI.PacketList;
-    using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+    using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
     using System.Web.SessionState;
 
     public static class DocumentResultsMd

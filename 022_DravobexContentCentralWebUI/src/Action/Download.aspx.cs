@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Components.ASCX;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.Properties;
 using System.Collections.Specialized;

@@ -1,6 +1,5 @@
 using System;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.File;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Security;
 using System.Web;

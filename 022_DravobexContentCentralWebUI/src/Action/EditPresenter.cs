@@ -4,14 +4,12 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Base.ActionCycle;
-using Dravobex.ContentCentral.WebUI.Base.ContentAccess;
-using Dravobex.ContentCentral.WebUI.Base.Helpers;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Core;
 using System;
 using System.Collections.Specialized;
+using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {

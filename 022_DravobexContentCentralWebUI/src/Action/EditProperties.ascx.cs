@@ -15,7 +15,7 @@ using Dravobex.NetExt.Diagnostics;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
-    public partial class EditProperties : Base.UserControlViewBase, EditPropertiesView_I
+    public partial class EditProperties : WebUI.Base.UserControlViewBase, EditPropertiesView_I
     {
         protected override void OnLoad(EventArgs e)
         {

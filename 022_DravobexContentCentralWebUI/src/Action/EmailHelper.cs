@@ -3,12 +3,11 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Content.DocList;
 using Dravobex.ContentCentral.WebUI.Properties;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.WebUI.Action;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Action

@@ -3,14 +3,8 @@ using System.Collections.Specialized;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using Dravobex.ASPNET.Controls.Base;
-using Dravobex.ASPNET.Controls.Form.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
-using Dravobex.ASPNET.Controls.Form.ASCX;
-using Dravobex.ASPNET.Controls.WebGrid;
-using Dravobex.ASPNET.Controls.AsyncSupport;
-using Dravobex.ASPNET.Controls.Resource;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 

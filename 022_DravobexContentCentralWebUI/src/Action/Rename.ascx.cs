@@ -8,18 +8,16 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
-using Dravobex.ASPNET.Helpers;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.Diagnostics;
 using EntitySpaces.Core;
 
-using ces;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
-    public partial class Rename : Base.UserControlViewBase, RenameView_I
+    public partial class Rename : WebUI.Base.UserControlViewBase, RenameView_I
     {
         protected override void OnLoad(EventArgs e)
         {

@@ -5,13 +5,12 @@ using System.Web;
 using System.Web.SessionState;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.IO;
 using EntitySpaces.Interfaces;
 
-using ces;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {

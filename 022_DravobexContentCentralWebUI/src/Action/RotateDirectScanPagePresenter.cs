@@ -9,7 +9,6 @@ using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.CaptureNew;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ActionBoxHandler;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Utility;
 using System.IO;
 using GdPicture14;

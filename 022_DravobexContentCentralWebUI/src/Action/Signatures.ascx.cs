@@ -2,7 +2,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
-using Dravobex.ContentCentral.BusinessObjects.SignatureSession;
+using static Dravobex.ContentCentral.BusinessObjects.SignatureSession;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.Base;

@@ -15,7 +15,6 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Signatures;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;
-using Dravobex.ContentCentral.BusinessObjects.MessagingUtility;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.Security;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
@@ -245,11 +244,11 @@ namespace Dravobex.ContentCentral.WebUI.Action
 			var docTypeDefinitions = GetSignatureDefinitionsByDocTypeId(currentItemDocTypeId);
 			var docTypeUserDefinitions = GetUserSignatureDefinitionByUserIdAndDocTypeId(userId, currentItemDocTypeId);
 
-			var docTypeDefinitionSettings = docTypeDefinitions.ToDictionary(x => x.Id!.Value, x => Signatures.SignaturesPresenter.GetClientSignatureDefinitionSettingsData(x));
-			var docTypeDefinitionSignatures = docTypeDefinitions.ToDictionary(x => x.Id!.Value, x => x.SignatureDefinitionSignatureCollectionBySignatureDefinitionId.Select(y => Signatures.SignaturesPresenter.BuildClientSignatureDataForSignature(y, false)).ToArray());
+			var docTypeDefinitionSettings = docTypeDefinitions.ToDictionary(x => x.Id!.Value, x => WebUI.Signatures.SignaturesPresenter.GetClientSignatureDefinitionSettingsData(x));
+			var docTypeDefinitionSignatures = docTypeDefinitions.ToDictionary(x => x.Id!.Value, x => x.SignatureDefinitionSignatureCollectionBySignatureDefinitionId.Select(y => WebUI.Signatures.SignaturesPresenter.BuildClientSignatureDataForSignature(y, false)).ToArray());
 
-			var docTypeUserDefinitionSettings = docTypeUserDefinitions.ToDictionary(x => x.Id!.Value, x => Signatures.SignaturesPresenter.GetClientSignatureDefinitionSettingsData(x));
-			var docTypeUserDefinitionSignatures = docTypeUserDefinitions.ToDictionary(x => x.Id!.Value, x => x.UserSignatureDefinitionSignatureCollectionByUserSignatureDefinitionId.Select(y => Signatures.SignaturesPresenter.BuildClientSignatureDataForSignature(y, false)).ToArray());
+			var docTypeUserDefinitionSettings = docTypeUserDefinitions.ToDictionary(x => x.Id!.Value, x => WebUI.Signatures.SignaturesPresenter.GetClientSignatureDefinitionSettingsData(x));
+			var docTypeUserDefinitionSignatures = docTypeUserDefinitions.ToDictionary(x => x.Id!.Value, x => x.UserSignatureDefinitionSignatureCollectionByUserSignatureDefinitionId.Select(y => WebUI.Signatures.SignaturesPresenter.BuildClientSignatureDataForSignature(y, false)).ToArray());
 
 			return new ClientSignatureDefinitionsMetadata(docTypeDefinitionSettings, docTypeDefinitionSignatures, docTypeUserDefinitionSettings, docTypeUserDefinitionSignatures);
 			}
@@ -1383,7 +1382,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 	                // Permission, approval-process and in-use checks all run inside the
 	                // transaction and before MarkAsDeleted. Any of them throwing leaves scope
 	                // uncompleted, so nothing is deleted.
-	                Signatures.SignaturesPresenter.EnsureUserPermissionToCreateOrModifySignatureDefinitions(userId.Value, docTypeId: ((ISignatureDefinition)entity).DocTypeId!.Value, forUserSignatureDefinition: typeIsUser);
+	                WebUI.Signatures.SignaturesPresenter.EnsureUserPermissionToCreateOrModifySignatureDefinitions(userId.Value, docTypeId: ((ISignatureDefinition)entity).DocTypeId!.Value, forUserSignatureDefinition: typeIsUser);
 
 	                if (!typeIsUser)
 		                {
@@ -1438,13 +1437,13 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
 		public class ClientSignatureDefinitionsMetadata
 			{
-			public Dictionary<Guid, Signatures.SignaturesPresenter.ClientSignatureDefinitionSettingsData> docTypeDefinitions;
-			public Dictionary<Guid, Signatures.SignaturesPresenter.ClientSignatureData[]> docTypeDefinitionSignatures;
+			public Dictionary<Guid, WebUI.Signatures.SignaturesPresenter.ClientSignatureDefinitionSettingsData> docTypeDefinitions;
+			public Dictionary<Guid, WebUI.Signatures.SignaturesPresenter.ClientSignatureData[]> docTypeDefinitionSignatures;
 
-			public Dictionary<Guid, Signatures.SignaturesPresenter.ClientSignatureDefinitionSettingsData> docTypeUserDefinitions;
-			public Dictionary<Guid, Signatures.SignaturesPresenter.ClientSignatureData[]> docTypeUserDefinitionSignatures;
+			public Dictionary<Guid, WebUI.Signatures.SignaturesPresenter.ClientSignatureDefinitionSettingsData> docTypeUserDefinitions;
+			public Dictionary<Guid, WebUI.Signatures.SignaturesPresenter.ClientSignatureData[]> docTypeUserDefinitionSignatures;
 
-			public ClientSignatureDefinitionsMetadata(Dictionary<Guid, Signatures.SignaturesPresenter.ClientSignatureDefinitionSettingsData> docTypeDefinitions, Dictionary<Guid, Signatures.SignaturesPresenter.ClientSignatureData[]> docTypeDefinitionSignatures, Dictionary<Guid, Signatures.SignaturesPresenter.ClientSignatureDefinitionSettingsData> docTypeUserDefinitions, Dictionary<Guid, Signatures.SignaturesPresenter.ClientSignatureData[]> docTypeUserDefinitionSignatures)
+			public ClientSignatureDefinitionsMetadata(Dictionary<Guid, WebUI.Signatures.SignaturesPresenter.ClientSignatureDefinitionSettingsData> docTypeDefinitions, Dictionary<Guid, WebUI.Signatures.SignaturesPresenter.ClientSignatureData[]> docTypeDefinitionSignatures, Dictionary<Guid, WebUI.Signatures.SignaturesPresenter.ClientSignatureDefinitionSettingsData> docTypeUserDefinitions, Dictionary<Guid, WebUI.Signatures.SignaturesPresenter.ClientSignatureData[]> docTypeUserDefinitionSignatures)
 				{
 				this.docTypeDefinitions = docTypeDefinitions;
 				this.docTypeDefinitionSignatures = docTypeDefinitionSignatures;

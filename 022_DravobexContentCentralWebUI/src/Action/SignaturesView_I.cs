@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
-using Dravobex.ContentCentral.BusinessObjects.SignatureSession;
+using static Dravobex.ContentCentral.BusinessObjects.SignatureSession;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 
 namespace Dravobex.ContentCentral.WebUI.Action

@@ -8,19 +8,11 @@ using System.Web.UI.WebControls.WebParts;
 using Anthem;
 using IC = Infragistics.WebUI.WebDataInput;
 
-using Dravobex.ASPNET.Controls.Binders;
-using Dravobex.ASPNET.Controls.Tools;
 using Dravobex.NetExt;
-using Dravobex.NetExt.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Account;
-using Dravobex.ContentCentral.BusinessObjects.SyncRequest;
 using Dravobex.ContentCentral.WebUI.AppCode;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaScript;
-using Dravobex.ContentCentral.WebUI.AppCode.ServerControlWrappers;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.AppCode.BusinessRulesWrappers;
-using Dravobex.ContentCentral.BusinessRules.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 
 using O2S.Components.PDF4NET;

@@ -1,4 +1,3 @@
-using Dravobex.ASPNET.Controls.UE.SingleUploadControl;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.Base;
 using System;

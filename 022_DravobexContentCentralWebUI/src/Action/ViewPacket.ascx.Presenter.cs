@@ -5,7 +5,7 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using System.Collections.Specialized;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 
 namespace Dravobex.ContentCentral.WebUI.Action

@@ -7,7 +7,7 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;

@@ -12,7 +12,6 @@ using System.Web.UI.HtmlControls;
 using Brettle.Web.NeatUpload;
 
 using Dravobex;
-using Dravobex.Data;
 using Dravobex.NetExt;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
@@ -26,8 +25,6 @@ using System.Linq;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaApplets;
 using Dravobex.ContentCentral.WebUI.Actions;
 using Infragistics.WebUI.Shared;
-using Dravobex.ContentCentral.Lib.Client;
-using Dravobex.ContentCentral.WebUI.Handlers.Shared;
 using System.Net.Http;
 
 namespace Dravobex.ContentCentral.WebUI.Actions

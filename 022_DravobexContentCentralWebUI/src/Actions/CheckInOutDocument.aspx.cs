@@ -9,7 +9,7 @@ using Infragistics.WebUI;
 using Infragistics.WebUI.Shared;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Brettle.Web.NeatUpload;
 using System.IO;
 

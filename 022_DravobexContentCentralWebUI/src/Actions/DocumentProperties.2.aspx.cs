@@ -10,10 +10,9 @@ using EntitySpaces.Interfaces;
 
 using EntitySpaces.Core;
 using Dravobex.ASPNET.Controls;
-using Dravobex.ASPNET.WebControls;
 using Dravobex.ContentCentral.CCWebServices;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.SQLHelper;
+using static Dravobex.ContentCentral.BusinessObjects.SQLHelper;
 
 namespace Dravobex.ContentCentral.WebUI.Actions
 {

@@ -1,7 +1,6 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.SemanticSearch.Client;
-using Dravobex.ContentCentral.WebUI.Common;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using Dravobex.NetExt;
 using EntitySpaces.Core;

@@ -11,7 +11,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 using Infragistics.Web.UI.GridControls;
 using Infragistics.Web.UI.LayoutControls;

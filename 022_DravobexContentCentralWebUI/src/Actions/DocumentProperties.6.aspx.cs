@@ -458,7 +458,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                     if (validateField)
                                     {
                                         // Security - Cross site scripting checks on field values
-                                        if (!Security.StringIsXssSafe(fieldValue))
+                                        if (!BusinessObjects.Security.StringIsXssSafe(fieldValue))
                                         {
                                             throw new Exception(Dravobex.ContentCentral.WebUI.Properties.Resources.exception_PotentiallyUnsafeFieldValues);
                                         }

@@ -14,64 +14,19 @@ using System.Net.Sockets;
 using System.Xml.Serialization;
 
 using Dravobex.NetExt;
-using Dravobex.NetExt.Extensions.Collections.Generic;
 
 using Dravobex.ASPNET.Controls;
-using Dravobex.ASPNET.CWMasterPage;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 
-using Dravobex.ASPNET.Controls.ASCX.UserControlCalendar;
-using Dravobex.ASPNET.Controls.ASCX.UserControlOuterUI;
 
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 
 
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlAbandoned;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlAccess;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlActions;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlAddresses;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlApprovalProcess;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlAutoIncrementFields;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlCatalog;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlCompany;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlDocType;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlDocument;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlFile;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlFilters;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlForm;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlKeys;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlMetrics;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlMsg;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlNotes;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlPersonal;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlPrint;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlQCard;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlQCardTopics;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlQCardUI;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlRedactions;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlRelationships;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlReport;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlReportArchive;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlRouting;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlService;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlSnapshots;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlStyle;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlSubscriptions;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlTaskBoard;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlTeam;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlTeamUI;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlTemplates;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlUser;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlUserItemSettings;
-using Dravobex.ContentCentral.WebUI.ASCX.UserControlWorkflow;
 
-using Dravobex.ContentCentral.WebUI.ASPXFiles.Dataview;
-using Dravobex.ContentCentral.WebUI.SecurityUI.PageBaseAdmin;
-using Dravobex.ContentCentral.WebUI.SecurityUI.PageBaseGeneral;
 using GdPicture14;
 using Infragistics.WebUI.WebDataInput;
 

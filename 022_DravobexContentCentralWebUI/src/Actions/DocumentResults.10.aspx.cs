@@ -11,9 +11,8 @@ using System.Xml.XPath;
 using Dravobex.ContentCentral.WebUI;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.SearchCriteria;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using EntitySpaces.Interfaces;
 
 namespace Dravobex.ContentCentral.WebUI.Actions

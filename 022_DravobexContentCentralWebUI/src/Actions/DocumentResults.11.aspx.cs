@@ -11,15 +11,13 @@ using System.Xml.Serialization;
 using EntitySpaces.Interfaces;
 using EntitySpaces.DynamicQuery;
 
-using Dravobex.ASPNET.Utilities;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using Dravobex.ContentCentral.SearchEngine;
 using Dravobex.ContentCentral.WebUI;
-using Dravobex.ContentCentral.WebUI.Utilities;
 
 using Infragistics.Web.UI.GridControls;
 using Anthem;

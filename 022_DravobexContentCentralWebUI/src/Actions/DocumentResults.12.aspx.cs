@@ -1,11 +1,6 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.qs;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using Dravobex.ContentCentral.SearchEngine;
-using Dravobex.ContentCentral.WebUI.WebServices;
-using Dravobex.Useful.dtSearch;
-using Dravobex.Useful.General;
-using Dravobex.Useful.RegEx;
 using EntitySpaces.Interfaces;
 using Infragistics.WebUI.UltraWebGrid;
 using Newtonsoft.Json;

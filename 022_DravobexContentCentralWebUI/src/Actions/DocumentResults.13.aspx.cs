@@ -5,16 +5,9 @@ using System.Linq;
 using Infragistics.Web.UI.GridControls;
  
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.FieldEditor;
-using Dravobex.ContentCentral.BusinessObjects.FileTransfer;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.NoConnection;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.Utilities;
-using Dravobex.ContentCentral.WebUI.FileUpload;
-using Dravobex.ContentCentral.WebUI.Docs;
-using Dravobex.ContentCentral.WebUI.Settings;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt;
 using EntitySpaces.Interfaces;
 

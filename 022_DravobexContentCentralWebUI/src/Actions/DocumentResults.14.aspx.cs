@@ -13,7 +13,7 @@ using Dravobex.ContentCentral.WebUI.Base;
 using dtSearch.Engine;
 using Newtonsoft.Json;//Newtonsoft.Json.dll
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Infragistics.Web.UI.GridControls;
 
 

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Infragistics.Web.UI.GridControls;
 using EntitySpaces.Core;
-using Dravobex.ASPNET.WebControls;
 
 namespace Dravobex.ContentCentral.WebUI.Actions
 {

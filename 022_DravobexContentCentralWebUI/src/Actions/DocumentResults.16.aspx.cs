@@ -1,7 +1,6 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.SemanticSearch.Client;
-using Dravobex.ContentCentral.SemanticSearch.Client.Models;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.FolderBrowser;
 using Dravobex.ContentCentral.WebUI.Properties;

@@ -79,7 +79,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             {
                 Key = "";
                 Key = key;
-                Direction = sortDirection;
+                Direction = (SortDirection2)sortDirection;
             }
             public SortedColumn(string key, SortDirection2 sortDirection)
             {

@@ -10,8 +10,6 @@ using EntitySpaces.Interfaces;
 using Dravobex.ASPNET.Controls;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.SystemControls;
-using Dravobex.ContentCentral.WebUI.Utilities;
 
 namespace Dravobex.ContentCentral.WebUI.Actions
 {

@@ -11,20 +11,13 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Common;
 using Dravobex.NetExt;
 using EntitySpaces.Interfaces;
 using Infragistics.Web.UI.NavigationControls;
 using O2S.Components.PDF4NET;
 using O2S.Components.PDF4NET.PDFFile;
-using O2S.Components.PDF4NET.PDFGraph;
-using O2S.Components.PDF4NET.Graph.GraphElements;
-using O2S.Components.PDF4NET.Graph.GraphElements.AxisElements;
-using Dravobex.ContentCentral.WebUI.Common.Menu.SessionUpdater;
 using Anthem;
 
-using Dravobex.ContentCentral.BusinessObjects.J4BAPI;
-using Dravobex.ContentCentral.BusinessObjects.J4BWS;
 
 using Brettle.Web.NeatUpload;
 

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using docMiscellaneous;
 
 namespace Dravobex.ContentCentral.WebUI.Actions
 {

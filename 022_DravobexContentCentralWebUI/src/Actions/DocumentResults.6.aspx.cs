@@ -9,8 +9,8 @@ using System.Web.UI.WebControls;
 using Infragistics.Web.UI.GridControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaScript;
 using Dravobex.ContentCentral.WebUI.Folders;
 using Dravobex.NetExt;

@@ -1,5 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using EntitySpaces.Core;
 using Infragistics.Web.UI.GridControls;
 using Newtonsoft.Json;

@@ -7,10 +7,9 @@ using System.Linq;
 using System.Web;
 using System.Web.UI.WebControls;
 using Infragistics.Web.UI.GridControls;
-using Dravobex.ASPNET.Controls.MasterPageClasses;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.SearchEngine;
 using dtSearch.Engine;
 

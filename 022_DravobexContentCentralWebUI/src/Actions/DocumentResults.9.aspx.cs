@@ -4,9 +4,8 @@ using System.Data;
 using System.Linq;
 using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using DifferenceEngine;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Infragistics.Web.UI.GridControls;
 using EventArgs = System.EventArgs;
 

@@ -9,8 +9,7 @@ using System.Xml.Linq;
 using Infragistics.Web.UI.GridControls;
 using System.Text;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.BusinessObjects.Search;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt;
 
 namespace Dravobex.ContentCentral.WebUI.Actions

@@ -8,15 +8,13 @@ using System.Linq;
 
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.DefaultValueCache;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.SearchEngine;
 using Dravobex.ContentCentral.WebUI.Security;
 using Dravobex.ContentCentral.WebUI.Users;
-using Dravobex.ContentCentral.WebUI.Actions.Actions.SEOpenDocument;
-using Dravobex.ContentCentral.WebUI.Folders.FoldersInput;
+using static Dravobex.ContentCentral.WebUI.Folders.FoldersInput;
 
 using Infragistics.Web.UI.GridControls;
 using Infragistics.Web.UI.NavigationControls;
@@ -579,7 +577,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
             foreach (SortedColumn sortedColumn in this.SortedColumns) {
                 // Feeding the stored sort back into the grid keeps the first user sort from
                 // reversing the direction.
-                this.wgResults1.Behaviors.Sorting.SortedColumns.Add(sortedColumn.Key, sortedColumn.Direction);
+                this.wgResults1.Behaviors.Sorting.SortedColumns.Add(sortedColumn.Key, (Infragistics.Web.UI.SortDirection)sortedColumn.Direction);
             }
 
             // Above the numeric pager limit, the pager switches to first/previous/next/last and
@@ -587,10 +585,10 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
             // 25 pages on index 0, the label gains "1" and "25" formatted into
             // PageNumberOfTotalFormat.
             if (this.GridTotalPages > gridSettings.MaxPagesForNumericPager) {
-                wgResults1.Behaviors.Paging.PagerMode = PagerMode.NextPreviousFirstLast;
+                wgResults1.Behaviors.Paging.PagerMode = Infragistics.Web.UI.GridControls.PagerMode.NextPreviousFirstLast;
                 labelResults.Text += " " + string.Format(GetLocalResourceObject("PageNumberOfTotalFormat").ToString(), (1 + GridPageNumber).ToString("N0"), GridTotalPages.ToString("N0"));
             } else {
-                wgResults1.Behaviors.Paging.PagerMode = PagerMode.Numeric;
+                wgResults1.Behaviors.Paging.PagerMode = Infragistics.Web.UI.GridControls.PagerMode.Numeric;
             }
         }
         #endregion

@@ -14,7 +14,6 @@ namespace Dravobex.ContentCentral.WebUI.Actions
     using Anthem;
     using Infragistics.WebUI.WebDataInput;
 
-    using myNetFrameWork;
 
     using Dravobex.ContentCentral.BusinessObjects;
     #endregion

@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Collections.Specialized;
 
 using Dravobex.ContentCentral.WebUI;
-using Dravobex.ContentCentral.WebUI.BaseClasses;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 

@@ -10,7 +10,6 @@ using System.Net.Mail;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Controls;
-using Dravobex.NetExt.Web;
 using Infragistics.WebUI.WebDataInput;
 
 namespace Dravobex.ContentCentral.WebUI.Actions

@@ -12,8 +12,8 @@ using System.Web.UI.WebControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ASPNET.Controls;
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Controls;
 using Infragistics.Web.UI.EditorControls;
 using Newtonsoft.Json;

@@ -341,7 +341,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 			{
 				// Passed to each share call as the handler for a share that finds no documents; it
 				// logs, refreshes the result grid and closes the window.
-				Action noDocuments = () =>
+				System.Action noDocuments = () =>
 				{
 					LogHelper.Log("No Work Queue documents found to send an email about. Aborting", System.Diagnostics.TraceEventType.Verbose);
 					RefreshGridResults();

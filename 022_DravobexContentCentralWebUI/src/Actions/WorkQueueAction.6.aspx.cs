@@ -14,7 +14,7 @@ using Dravobex.ContentCentral.SearchEngine;
 using System.Linq;
 using System.Web;
 using System.Text.RegularExpressions;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Actions
 {

@@ -6,10 +6,9 @@ using System.Web.UI.HtmlControls;
 
 using Dravobex.NetExt;
 using Dravobex.NetExt.Collections;
-using Dravobex.ASPNET.UI;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 using Infragistics.WebUI.WebDataInput;
 

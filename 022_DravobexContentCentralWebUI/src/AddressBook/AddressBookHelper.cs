@@ -1,6 +1,5 @@
 using System;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Base;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base;

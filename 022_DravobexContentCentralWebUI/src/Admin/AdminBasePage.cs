@@ -7,8 +7,6 @@ using Dravobex.NetExt;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.SearchEngine;
-using Dravobex.ContentCentral.WebUI.CCMaster;
-using Dravobex.ContentCentral.WebUI.SharedCodeBehindClasses;
 using EntitySpaces.Core;
 
 

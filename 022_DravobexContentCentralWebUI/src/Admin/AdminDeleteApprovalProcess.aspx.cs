@@ -10,7 +10,6 @@ using EntitySpaces.Core;
 using Dravobex.NetExt;
 using DataUtil=Dravobex.ContentCentral.BusinessObjects.DataUtil;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ASPNET.Controls.ASCX;
 using Label = System.Web.UI.WebControls.Label;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -4,7 +4,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
     /// Confirmation page for deleting a group. OnLoad hides the confirm buttons whenever a rule
     /// blocks deletion, and the click handler checks that same panel state before deleting.
     /// </summary>
-    public class AdminDeleteGroup : Dravobex.ContentCentral.WebUI.Users.AdminBasePage
+    public class AdminDeleteGroup : Dravobex.ContentCentral.WebUI.Admin.AdminBasePage
     {
         private Dravobex.ContentCentral.BusinessObjects.Group deleteGroup = new Dravobex.ContentCentral.BusinessObjects.Group();
         private Dravobex.ContentCentral.BusinessObjects.User currentUser;

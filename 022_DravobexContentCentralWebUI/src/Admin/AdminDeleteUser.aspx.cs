@@ -5,7 +5,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
     /// users, approval process members, users with documents in the coding queue, and the current
     /// user.
     /// </summary>
-    public class AdminDeleteUser : Dravobex.ContentCentral.WebUI.Users.AdminBasePage
+    public class AdminDeleteUser : Dravobex.ContentCentral.WebUI.Admin.AdminBasePage
     {
         private Dravobex.ContentCentral.BusinessObjects.User deleteUser = new Dravobex.ContentCentral.BusinessObjects.User();
 

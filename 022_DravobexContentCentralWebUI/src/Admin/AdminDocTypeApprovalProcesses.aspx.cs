@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.ContentCentral.WebUI.BasePages;
-using Dravobex.ContentCentral.WebUI.Code;
 using Dravobex.ContentCentral.WebUI.Controls;
 using Dravobex.NetExt;
 using Infragistics.WebUI.Shared;

@@ -9,8 +9,6 @@ using Newtonsoft.Json;
 using Dravobex.ContentCentral.BusinessObjects.Integration;
 using Dravobex.ContentCentral.WebUI;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Code;
-using Dravobex.ContentCentral.WebUI.Code.Authentication;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -14,7 +14,6 @@ using Infragistics.Web.UI.EditorControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Utility;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.Logic;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
    {

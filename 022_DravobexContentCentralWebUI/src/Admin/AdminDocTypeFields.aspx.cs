@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 		private const string sessionDocTypeFieldPageNo = "sessionDocTypeFieldPageNo";
 
-		protected Controls.wucAdminTop WucAdminTop1;
+		protected wucAdminTop WucAdminTop1;
 		protected System.Web.UI.WebControls.Label Label1;
 		protected System.Web.UI.WebControls.Label Label5;
 		protected System.Web.UI.WebControls.Label labelCatalogName;

@@ -13,7 +13,7 @@ using Dravobex.ASPNET.Controls;
 using Dravobex.NetExt;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -10,7 +10,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.WebUI.Controls;
 using Dravobex.NetExt;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Infragistics.WebUI.WebDataInput;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

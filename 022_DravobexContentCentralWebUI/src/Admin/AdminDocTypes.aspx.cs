@@ -4,8 +4,8 @@ using Infragistics.WebUI.WebDataInput;
 using Infragistics.Web.UI.ListControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.NetExt;
 using Infragistics.WebUI.WebDataInput;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@ using EntitySpaces.Core;
 using Infragistics.WebUI.WebDataInput;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.WebUI.Controls;
 
 

@@ -13,7 +13,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.NetExt;
 
 using System.Drawing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 { public class AdminGroupAddUsers : AdminBasePage
@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
     private const string Session_UserState = "Session_UserState";
     private const string VS_GroupUsers = "VS_GroupUsers";
 
-    protected Controls.wucAdminTop WucAdminTop1;
+    protected wucAdminTop WucAdminTop1;
     protected Label labelHeader;
     protected Panel panelUsers;
     protected Label labelUsers;

@@ -20,7 +20,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
     private User currentUser;
     private Group editGroup     = new Group();
 
-    protected Controls.wucAdminTop WucAdminTop1;
+    protected wucAdminTop WucAdminTop1;
     protected Infragistics.Web.UI.WebScriptManager WebScriptManager1;
     protected Label labelTitle;
     protected Label label1;

@@ -2,7 +2,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 {
     public partial class AdminGroupUsers
     {
-        protected global::wucAdminTop WucAdminTop1;
+        protected global::Dravobex.ContentCentral.WebUI.Admin.wucAdminTop WucAdminTop1;
 
         protected global::System.Web.UI.WebControls.Label Label7;
 

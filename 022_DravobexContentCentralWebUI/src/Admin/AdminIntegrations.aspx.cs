@@ -1,5 +1,5 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.Properties;

@@ -11,7 +11,6 @@ using Dravobex.NetExt;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ASPNET.Controls;
-using Dravobex.ASPNET.Controls.ASCX;
 using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

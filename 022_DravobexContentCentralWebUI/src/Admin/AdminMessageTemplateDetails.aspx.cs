@@ -1,7 +1,6 @@
 using System;
 
-using Dravobex.ContentCentral.WebUI.Desktop.Admin.User_Controls;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using System.Web.UI;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -1,7 +1,6 @@
 using System;
 
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
-using Dravobex.ContentCentral.WebUI.Desktop.Admin.User_Controls;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

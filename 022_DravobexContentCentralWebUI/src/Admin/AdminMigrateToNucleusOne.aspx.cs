@@ -9,10 +9,9 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using Dravobex.ASP.Web;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.NucleusOne;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Controls;
 using Dravobex.NetExt.Collections;
 using Dravobex.NucleusOneDotNetSdk;
@@ -392,7 +391,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             NucleusOneApp app = GetAuthenticatededN1App ();
 
-            bool connectSucceeded = await NucleusOne.TestConnection (app.Options.ApiKey);
+            bool connectSucceeded = await BusinessObjects.Integration.NucleusOne.NucleusOne.TestConnection (app.Options.ApiKey);
 
             if (!connectSucceeded)
                 return;
@@ -414,7 +413,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             string apiKey = GetEffectiveApiKey ();
 
-            var app = NucleusOne.GetStandardApp (apiKey);
+            var app = BusinessObjects.Integration.NucleusOne.NucleusOne.GetStandardApp (apiKey);
 
             return app;
         }
@@ -442,7 +441,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected void ibFinalize_Click(object sender, Infragistics.WebUI.WebDataInput.ButtonEventArgs e)
         {
-            NucleusOne.CreateWorkflowRuleForMigrationFinalization(_integrationApplication.Id.Value);
+            BusinessObjects.Integration.NucleusOne.NucleusOne.CreateWorkflowRuleForMigrationFinalization(_integrationApplication.Id.Value);
 
             // Setting the step starts the state machine; the redirect then reloads the page so it
             // shows the new state.
@@ -465,7 +464,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             new ServerInfo ().EnsureWebServerInfoIsInitialized (Context);
 
-            NucleusOne.CreateMigrationWorkflowRules (_integrationApplication.Id.Value);
+            BusinessObjects.Integration.NucleusOne.NucleusOne.CreateMigrationWorkflowRules (_integrationApplication.Id.Value);
 
             _settings.CurrentMigrationStep = "Task_CatalogsAndDocTypes";
 

@@ -2,7 +2,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 {
     public partial class AdminMigrateToNucleusOne
     {
-        protected global::wucAdminTop WucAdminTop1;
+        protected global::Dravobex.ContentCentral.WebUI.Admin.wucAdminTop WucAdminTop1;
         protected global::System.Web.UI.WebControls.Label Label1;
         protected global::System.Web.UI.WebControls.Label lblMigrationNote;
         protected global::System.Web.UI.HtmlControls.HtmlGenericControl divMigrationStatus;

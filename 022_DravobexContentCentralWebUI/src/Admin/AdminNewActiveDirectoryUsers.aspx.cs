@@ -15,16 +15,14 @@ using EntitySpaces.Interfaces;
 using EntitySpaces.DynamicQuery;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.BusinessObjects.GenericToken;
-using dtSearchNet;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Admin {
 	/// <summary>
 	/// Lists directory users of one domain, lets the admin tick users to import, then creates them
 	/// with an optional theme and admin permissions after a licence check.
 	/// </summary>
-	public class AdminNewActiveDirectoryUser : Dravobex.ContentCentral.WebUI.AdminBasePage	{
+	public class AdminNewActiveDirectoryUser : Dravobex.ContentCentral.WebUI.Admin.AdminBasePage	{
 		/// <summary>
 		/// Must stay serializable because the fetched list of these is kept in ViewState between
 		/// postbacks.

@@ -9,14 +9,14 @@ using System.Xml.XPath;
 using Infragistics.Web.UI.ListControls;
 using Infragistics.Web.UI.NavigationControls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Admin {
 	/// <summary>
 	/// Creates a user group by name and description, with optional admin permissions for
 	/// administrators.
 	/// </summary>
-	public class AdminNewGroup : Dravobex.ContentCentral.WebUI.AdminBasePage	{
+	public class AdminNewGroup : Dravobex.ContentCentral.WebUI.Admin.AdminBasePage	{
 		private AdminPermission adminPermission = null;
 		private User currentUser = null;
 		protected wucAdminTop WucAdminTop1;

@@ -5,7 +5,7 @@ using System.Web.UI.WebControls;
 using EntitySpaces.Core;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using System.Collections.Generic;
 using Infragistics.Web.UI.NavigationControls;

@@ -11,7 +11,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Linq;
 using Dravobex.ASPNET.Controls;
-using Dravobex.ASPNET.Controls.ASCX;
 
 namespace Dravobex.ContentCentral.WebUI.Admin {
 	public partial class AdminReportTemplateDetails : AdminBasePage {

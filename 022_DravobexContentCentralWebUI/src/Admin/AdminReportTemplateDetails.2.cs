@@ -14,7 +14,7 @@ using Infragistics.WebUI.WebDataInput;
 using Dravobex.NetExt;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
+using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
 using Dravobex.ContentCentral.SearchEngine;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

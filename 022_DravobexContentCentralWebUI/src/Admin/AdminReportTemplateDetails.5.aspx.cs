@@ -5,7 +5,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
+using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
 using Infragistics.Web.UI.EditorControls;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
-using Dravobex.ContentCentral.CCWebServices.FromClient;
 using System.Linq;
 
 namespace Dravobex.ContentCentral.WebUI.Admin {

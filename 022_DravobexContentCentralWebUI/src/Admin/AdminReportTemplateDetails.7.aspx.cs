@@ -4,8 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Desktop.BasePages;
-using Dravobex.ContentCentral.WebUI.Desktop;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Infragistics.WebUI.WebDataInput;
-using Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
+using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -7,20 +7,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Anthem;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Cache;
-using Dravobex.ContentCentral.BusinessObjects.License;
-using Dravobex.ContentCentral.BusinessObjects.BaseImplementations;
-using Dravobex.ContentCentral.BusinessObjects.BusinessLayer;
-using Dravobex.ContentCentral.BusinessObjects.EsriClientServices;
-using Dravobex.ContentCentral.BusinessObjects.IManage;
-using Dravobex.ContentCentral.BusinessObjects.Nintex;
-using Dravobex.ContentCentral.BusinessObjects.Metadata.SystemFields;
-using Dravobex.ContentCentral.BusinessObjects.SearchResults;
-using Dravobex.ContentCentral.BusinessObjects.UserInterface;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.ContentCentral.BusinessObjects.SearchCommonInterface;
-using Dravobex.ContentCentral.WebUI.Presenters;
-using Dravobex.ContentCentral.WebUI.Presenters.Admin;
 
 using System.Linq.Expressions;
 using Dravobex.ASPNET.Controls;
@@ -33,26 +20,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         /// A report filter held in page state, so it must stay serializable. Only the match list
         /// that fits Type is read when the description is built.
         /// </summary>
-        [Serializable]
-        protected class ReportFilter : IEquatable<ReportFilter>
+        protected partial class ReportFilter : IEquatable<ReportFilter>
         {
-            private Guid _CatalogId;
-            private Guid _DocTypeId;
-            private DocTypeFieldDataType? _DocTypeFieldType;
-            private Guid _DocTypeFieldId;
-            private string _SystemFieldKey;
-            private string _ApprovalProcessTimeframeKey;
-            private string _WorkQueueArrivalKey;
-            private Guid _ApprovalProcessId;
-            private Guid _PacketTemplateId;
-            private string _Details;
-
-            public List<FieldMatch> DocTypeFieldMatches;
-            public List<FieldMatch> SystemFieldMatches;
-            public List<FieldMatch> ApprovalProcessTimeframeMatches;
-            public List<FieldMatch> WorkQueueArrivalMatches;
-
-            public Guid Id { get; set; }
             /// <summary>
             /// Equality is decided by Id alone. Two filters with the same Id count as the same
             /// filter for list lookups, even when their settings differ. A null argument throws.
@@ -63,7 +32,6 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     return true;
                 return false;
             }
-            public ReportTemplate.ReportFilterType Type { get; set; }
             public string Details 
             { 
                 get 

@@ -6,7 +6,7 @@ using System.IO.Compression;
 using System.Runtime.Serialization.Json;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.NetExt;
 

@@ -14,9 +14,7 @@ using System.Xml.Linq;
 using Infragistics.WebUI.WebDataInput;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.MetaDataConfiguration;
-using Dravobex.ContentCentral.BusinessObjects.Resources;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.NetExt;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -8,10 +8,9 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 using Dravobex.ContentCentral.WebUI.Admin;
-using Dravobex.ContentCentral.WebUI.Modules;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.NetExt;
 using Infragistics.WebUI.WebDataInput;

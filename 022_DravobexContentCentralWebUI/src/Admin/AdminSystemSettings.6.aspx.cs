@@ -1,6 +1,6 @@
 namespace Dravobex.ContentCentral.WebUI.Admin
 {
-    public partial class AdminSystemSettings : Dravobex.ContentCentral.WebUI.Users.AdminBasePage
+    public partial class AdminSystemSettings : Dravobex.ContentCentral.WebUI.Admin.AdminBasePage
     {
         Dravobex.ContentCentral.BusinessObjects.CatalogAdminPermission catAdmPermissions = new Dravobex.ContentCentral.BusinessObjects.CatalogAdminPermission();
 

@@ -15,9 +15,7 @@ using Infragistics.Web.UI.NavigationControls;
 using Infragistics.WebUI.WebDataInput;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AppSettings.Core;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.BusinessHoursSettings;
-using Dravobex.ContentCentral.BusinessObjects.SystemProt;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.BusinessHoursSettings;
 
 using Dravobex.ContentCentral.CCWebServices;
 

@@ -3,7 +3,7 @@ using System.Data;
 using System.IO;
 using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.NetExt;
 using Brettle.Web.NeatUpload;
 using Chilkat;

@@ -12,8 +12,6 @@ using System.Xml.Serialization;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.SqlUtils;
-using Dravobex.ContentCentral.BusinessObjects.Sorting;
 using static Dravobex.ContentCentral.BusinessObjects.SystemField;
 using Dravobex.ContentCentral.WebUI.Controls;
 using Dravobex.NetExt;

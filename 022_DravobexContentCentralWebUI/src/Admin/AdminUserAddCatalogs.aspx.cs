@@ -18,7 +18,6 @@ using EntitySpaces.Interfaces;
 using Infragistics.WebUI.WebDataInput;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Resources;
 using Dravobex.NetExt;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using EntitySpaces.Core;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 using Dravobex.NetExt;
 #endregion

@@ -5,7 +5,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
     using System.Linq;
 
     using Dravobex.ContentCentral.BusinessObjects;
-    using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+    using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 
     using Infragistics.WebUI.WebDataInput;
     using Infragistics.Web.UI.LayoutControls;

@@ -10,7 +10,7 @@ using System.Drawing;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -3,7 +3,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
     public partial class AdminUserPermissions
     {
-        protected global::wucAdminTop WucAdminTop1;
+        protected global::Dravobex.ContentCentral.WebUI.Admin.wucAdminTop WucAdminTop1;
 
         protected global::System.Web.UI.ScriptManager scriptManager1;
 

@@ -13,7 +13,6 @@ using Dravobex.NetExt;
 using Infragistics.WebUI.WebDataInput;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Resources;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -8,8 +8,7 @@ using System.Web.UI.HtmlControls;
 
 using Dravobex.NetExt;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.SearchCriteria;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using PermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType;
 
 using MTT = Dravobex.ContentCentral.BusinessObjects.Localization.LocalizationManagerMT;

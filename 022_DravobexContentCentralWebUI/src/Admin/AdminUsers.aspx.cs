@@ -9,9 +9,8 @@ using Dravobex.NetExt;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
-using Dravobex.ContentCentral.BusinessObjects.SearchCriteria;
 using PermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 using MTT = Dravobex.ContentCentral.BusinessObjects.Localization.LocalizationManagerMT;
 

@@ -1,10 +1,4 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Email;
-using Dravobex.ContentCentral.BusinessObjects.Extensions;
-using Dravobex.ContentCentral.BusinessObjects.Reports;
-using Dravobex.ContentCentral.BusinessObjects.SemanticSearch;
-using Dravobex.NetExt.Net.Utilities;
-using Dravobex.UserControls;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using System;

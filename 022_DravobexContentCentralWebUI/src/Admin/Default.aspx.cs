@@ -7,8 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using Dravobex.ASPNET.Controls.ASCX;
-using Dravobex.ASPNET.Controls.ASCX.GridView;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.NetExt;
 

@@ -4,12 +4,9 @@ using System.Web.UI;
 using System.Web.SessionState;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.NetExt;
-using Dravobex.WebExt;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.SearchEngine;
-using Dravobex.ContentCentral.WebUI.CCMaster;
-using Dravobex.ContentCentral.WebUI.SharedCodeBehindClasses;
 using Resources;
 using EntitySpaces.Core;
 

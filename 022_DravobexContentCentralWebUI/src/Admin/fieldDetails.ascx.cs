@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Common;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.NetExt;
 using Infragistics.WebUI.Shared;

@@ -1,6 +1,6 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.CCWebServices;
-using Dravobex.ContentCentral.WebUI.Resources;
+using Resources;
 using Dravobex.NetExt;
 using System;
 using System.Data;

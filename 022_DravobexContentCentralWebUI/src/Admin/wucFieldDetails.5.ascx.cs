@@ -14,7 +14,6 @@ using Infragistics.Web.UI.EditorControls;
 using Infragistics.Web.UI.ListControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Collections;
 using Dravobex.ContentCentral.WebUI.Controls;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -5,8 +5,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.ContextObjects;
-using Dravobex.ContentCentral.WebUI.objects;
 using Infragistics.Web.UI.EditorControls;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -386,7 +386,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
             }
             // A default that fails the check is stored as empty, not rejected.
-            if (!Security.StringIsXssSafe(defaultEntryValue))
+            if (!BusinessObjects.Security.StringIsXssSafe(defaultEntryValue))
             {
                 defaultEntryValue = string.Empty;
             }
@@ -426,7 +426,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             // Field name is form-affecting, so make sure it is only alphanumeric
             string varName = textFieldName.Text.Trim();
-            if (!Security.StringIsXssSafe(varName))
+            if (!BusinessObjects.Security.StringIsXssSafe(varName))
             {
                 // A name that fails the check is saved as "invalid" rather than empty, so the
                 // field still has a name.
@@ -435,7 +435,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             // Display name is rendered to text output, so make sure it is only alphanumeric
             string displayName = textDisplayName.Text.Trim();
-            if (!Security.StringIsXssSafe(displayName))
+            if (!BusinessObjects.Security.StringIsXssSafe(displayName))
             {
                 displayName = string.Empty;
             }

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.QuickBooksOnline.Interface;
 using EntitySpaces.Core;
-using Dravobex.ContentCentral.BusinessObjects.QuickBooksDesktop.Interface;
-using Dravobex.ContentCentral.WebUI.Extensions.Controls;
 using Dravobex.ASPNET.Controls;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
@@ -266,7 +263,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             foreach (string fieldChoice in fieldChoices)
             {
-                if (Security.StringIsXssSafe(fieldChoice))
+                if (BusinessObjects.Security.StringIsXssSafe(fieldChoice))
                 {
                     choicesList.Add(fieldChoice.Trim());
                 }

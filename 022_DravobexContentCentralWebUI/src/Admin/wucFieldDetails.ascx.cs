@@ -8,26 +8,13 @@ using System.Web.UI.WebControls.WebParts;
 using Infragistics.Web.UI.EditorControls;
 using ICSharpCode.SharpZipLib.Zip;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.AppLogic.Common;
-using Dravobex.NetExt.Helpers;
-using Dravobex.ContentCentral.WebUI.Converters;
-using Dravobex.ContentCentral.Enums;
-using Dravobex.ContentCentral.BusinessObjects.EntityCollections.WorkdayImplementation;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.Workday_Integration_Definitions;
 using Dravobex.ContentCentral.WebUI.Admin;
-using static Dravobex.ASPNET.Controls.GridViewDescriptionRow;
-using Dravobex.ContentCentral.BusinessObjects.DocumentQueryFilter;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationCache;
 using Infragistics.Documents.Excel;
-using DravobexClasses;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
-using Dravobex.ContentCentral.WebUI.Flex;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Unit4;
 using System.Web.Services.Protocols;
 using Intuit.Ipp.Exception;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada;
-using Epicor;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor;
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -1,9 +1,5 @@
-using Dravobex.ContentCentral.AdmWebUI;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.UI;
-using Dravobex.ContentCentral.BusinessObjects.TypeSafeEnums;
-using Dravobex.ContentCentral.BusinessObjects.Util;
-using Dravobex.ContentCentral.Util.MultiTenancy;
 using Dravobex.ContentCentral.WebUI;
 using EntitySpaces.Core;
 using Ins = Dravobex.ContentCentral.BusinessObjects.Instance;

@@ -1,7 +1,7 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epicor;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epicor;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,5 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Sage50Canada;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Sage50Canada;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada;
 using System;
 using System.Linq;

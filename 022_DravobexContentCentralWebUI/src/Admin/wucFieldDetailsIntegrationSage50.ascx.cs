@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Sage50;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Sage50;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -5,13 +5,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using Dravobex.NetExt;
-using Dravobex.WebExt;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.EntityMisc;
-using Dravobex.ContentCentral.BusinessObjects.EntitySpacesExt;
 using Dravobex.ContentCentral.SearchEngine;
 using Dravobex.ContentCentral.WebUI.Admin;
-using Dravobex.ContentCentral.WebUI.SharedCodeBehindClasses;
 using Infragistics.WebUI.WebDataInput;
 
 

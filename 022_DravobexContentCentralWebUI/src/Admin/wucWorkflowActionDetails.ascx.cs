@@ -1,13 +1,6 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Email;
-using Dravobex.ContentCentral.BusinessObjects.Extensions;
 using Dravobex.ContentCentral.BusinessObjects.Google;
-using Dravobex.ContentCentral.BusinessObjects.HelpCenter;
-using Dravobex.ContentCentral.BusinessObjects.Index;
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
-using Dravobex.ContentCentral.BusinessObjects.Reports;
-using Dravobex.ContentCentral.BusinessObjects.SemanticSearch;
-using Dravobex.NetExt.Net.Utilities;
+using static Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
 using EntitySpaces.Core;
 using Infragistics.WebUI.Shared;
 using System;

@@ -12,14 +12,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 using EntitySpaces.Core;
-using Dravobex.ASPNET.Authentication.FormsAuthentication;
-using Dravobex.ASPNET.UI;
-using Dravobex.ContentCentral.Common;
-using Dravobex.ContentCentral.Web.UI.Utilities;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Controls;
-using Dravobex.ContentCentral.WebUI.Utilities;
    
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

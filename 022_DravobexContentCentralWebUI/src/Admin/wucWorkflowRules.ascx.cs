@@ -10,7 +10,6 @@ using Infragistics.WebUI.WebDataInput;
 using Dravobex.NetExt;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Controls;
-using Dravobex.ContentCentral.WebUI.HelperClasses;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

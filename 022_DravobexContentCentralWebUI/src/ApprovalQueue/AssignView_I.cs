@@ -1,7 +1,7 @@
 using System;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.BusinessObjects.ApprovalProcessStep;
+using static Dravobex.ContentCentral.BusinessObjects.ApprovalProcessStep;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.Action.Base;

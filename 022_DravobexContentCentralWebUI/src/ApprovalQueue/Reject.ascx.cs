@@ -13,12 +13,13 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using EntitySpaces.Core;
 using System.Collections.Specialized;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt.Security.Cryptography;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
+using OnDemandComboBox = Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBox;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {

@@ -12,7 +12,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.BusinessObjects;
 using EntitySpaces.Core;
 using System.Collections.Specialized;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt.Security.Cryptography;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.BusinessObjects.Web;

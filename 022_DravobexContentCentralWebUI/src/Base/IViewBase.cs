@@ -4,8 +4,8 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentPager;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentPager;
 using IC = Infragistics.WebUI.WebDataInput;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 

@@ -5,16 +5,14 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Extensions;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.Security;
-using Dravobex.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Base
 {

@@ -1,7 +1,6 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandList;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Base;

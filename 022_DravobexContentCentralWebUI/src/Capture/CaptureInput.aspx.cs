@@ -10,7 +10,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.IO;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Infragistics.WebUI.WebDataInput;
 using Infragistics.Web.UI.EditorControls;
 using Brettle.Web.NeatUpload;
@@ -2741,7 +2741,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 									// Any value that fails the check throws and ends the whole
 									// submit, not just this field.
-									if (!Security.StringIsXssSafe(valueToAdd))
+									if (!BusinessObjects.Security.StringIsXssSafe(valueToAdd))
 									{
 										throw new Exception(Dravobex.ContentCentral.WebUI.Properties.Resources.exception_PotentiallyUnsafeFieldValues);
 									}

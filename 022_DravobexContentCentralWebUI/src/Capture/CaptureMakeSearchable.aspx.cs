@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using Dravobex.ContentCentral.WebUI.Base.Business;
-using Dravobex.ContentCentral.WebUI.Base.Capture;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
@@ -15,7 +13,6 @@ using Sustainsys.Saml2.Metadata;
 using O2S.Components.PDF4NET;
 using Dravobex.NetExt.IO;
 using EntitySpaces.Core;
-using Dravobex.ContentCentral.WebUI.Base.Controls;
 
 namespace Dravobex.ContentCentral.WebUI.Capture
 {

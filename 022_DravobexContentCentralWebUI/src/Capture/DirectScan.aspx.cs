@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.NetExt;
-using Dravobex.ContentCentral.WebUI.Base.JavaScript;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaApplets;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaScript;
 using System.Web.Http.Routing;

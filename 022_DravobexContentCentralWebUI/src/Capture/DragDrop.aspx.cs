@@ -3,7 +3,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Infragistics.WebUI.WebDataInput;
-using Dravobex.ASPNET.Controls.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaScript;
 using Dravobex.ContentCentral.WebUI.Folders;

@@ -6,7 +6,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using O2S.Components.PDF4NET;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Specialized;
-using Dravobex.ASPNET.Controls.MaterialDesign.Functionality;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.WebUI.Tour;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using System.Data;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Anthem;
 

@@ -7,12 +7,11 @@ using System.Web;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
-using Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentProperties;
+using static Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentProperties;
 using Dravobex.ContentCentral.WebUI.Properties;
-using static Dravobex.ContentCentral.WebUI.Helpers.BaseModalDataSupplier;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
@@ -125,7 +124,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
                         // Any unsafe value stops the whole capture with an exception instead of a
                         // field error message.
-                        if (!Security.StringIsXssSafe(incomingFieldValue))
+                        if (!BusinessObjects.Security.StringIsXssSafe(incomingFieldValue))
                         {
                             throw new Exception(Resources.exception_PotentiallyUnsafeFieldValues);
                         }
@@ -408,7 +407,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                                 // Fields not on this document type are not validated or saved;
                                 // their safe non-empty values only go into the prior values by
                                 // name, and the first value per name wins.
-                                if (!string.IsNullOrEmpty(incomingFieldValue) && Security.StringIsXssSafe(incomingFieldValue))
+                                if (!string.IsNullOrEmpty(incomingFieldValue) && BusinessObjects.Security.StringIsXssSafe(incomingFieldValue))
                                 {
                                     string lowerCaseKey = newestField.Name.ToLowerInvariant();
                                     if (!allFieldsAndValuesByFieldName.ContainsKey(lowerCaseKey))

@@ -1,6 +1,4 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.QueryParameter;
-using Dravobex.ASPNET.Controls.IO;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 
 using Dravobex.ContentCentral.WebUI.DocumentDetail;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using EntitySpaces.Core;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.RoleFieldPicker;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;

@@ -4,19 +4,16 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Web;
 using System.Web.SessionState;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
+using static Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Base.QueueCardHelpers;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.CaptureNew.Controls;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Queues.Coding;
 using Dravobex.NetExt.IO;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew

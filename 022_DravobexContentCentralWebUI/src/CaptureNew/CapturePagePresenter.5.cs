@@ -14,26 +14,15 @@ using Anthem;
 using Infragistics.WebUI.WebDataInput;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.FieldValues;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
-using Dravobex.ASPNET.Controls.MaterialDesign.ValidationRules;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.DocumentWatermarking;
-using Dravobex.ContentCentral.BusinessObjects.PDF;
-using Dravobex.ContentCentral.BusinessObjects.QCardUtilityBase;
-using Dravobex.ContentCentral.WebUI.ElectronicUpload;
-using Dravobex.ContentCentral.BusinessObjects.SearchEngine;
 using Dravobex.ContentCentral.BusinessObjects.Utility;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.CaptureNew.Controls;
-using Dravobex.ContentCentral.WebUI.GlobalControls.Search;
-using Dravobex.ContentCentral.WebUI.QCardUtilityNew;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.ValidationRules;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Brettle.Web.NeatUpload;
 

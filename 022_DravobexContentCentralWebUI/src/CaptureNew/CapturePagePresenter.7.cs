@@ -2,7 +2,6 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
     #region using statements
 
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.CheckBoxList;
     using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
     using System;
     using System.Collections.Generic;
@@ -17,20 +16,8 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
     using System.Web;
     using Dravobex.ContentCentral.WebUI.DocumentDetail;
     using Dravobex.ASPNET.Controls.MaterialDesign;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Button;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Controls;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.DeleteDocumentButton;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.DocumentAttachmentsList;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Label;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.NameValueRow;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.NameValueRowWithCheckBox;
-    using Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentProperties;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Util;
-    using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-    using Dravobex.ContentCentral.BusinessObjects.DocumentType;
-    using Dravobex.ContentCentral.BusinessObjects.Workflow;
-    using Dravobex.ContentCentral.WebUI.LiteDocumentCoding;
-    using Dravobex.ASPNET.Controls.MaterialDesign.Controls.RelativeDateControl;
+    using static Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentProperties;
+    using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
     using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
     #endregion //using statements
 

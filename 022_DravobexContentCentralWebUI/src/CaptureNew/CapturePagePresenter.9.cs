@@ -9,55 +9,28 @@ using System.Web.UI;
 using System.Collections.Generic;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.ISYS;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.DocumentFilter;
-using Dravobex.ContentCentral.SearchEngine.ISYS.Documents;
-using Dravobex.ContentCentral.SearchEngine.ISYS.Indexing.Writers;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
-using Dravobex.ASPNET.Client;
-using Dravobex.ASPNET.DebugTimer;
-using Dravobex.ASPNET.DebugTimer.Framework;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using Dravobex.ASPNET.Controls.MaterialDesign.JsonData;
 
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using Dravobex.ContentCentral.WebUI.Base;
 
-using Dravobex.ISysUltraSeekScriptWrapper.Framework;
-using Dravobex.ISysUltraSeekScriptWrapper.ViewInterface.OneStep.Response;
 
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Structural.Panel;
 
-using Dravobex.ContentCentral.BusinessObjects.Database.DataSets;
-using Dravobex.ContentCentral.WebUI.DocumentProcessing;
-using Dravobex.ContentCentral.WebUI.Utilities;
 
 
 using Newtonsoft.Json;
-using Dravobex.ContentCentral.BusinessObjects.Database;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.WebBrowserControl;
 
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Multimedia;
-using Dravobex.ContentCentral.BusinessObjects.CloudOCR;
-using Dravobex.ContentCentral.BusinessObjects.Common;
+using static Dravobex.ContentCentral.BusinessObjects.Common;
 using O2S.Components.PDF4NET.PDFFile;
 using System.Text.RegularExpressions;
-using Dravobex.ContentCentral.API;
-using Dravobex.ContentCentral.BusinessObjects.ODataHelpers;
 
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Structural.Table;
 
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.HiddenworkingField;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.DocProps;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Structural.Tab;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Note;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.Indexing;
 
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph.Helpers;
 
 #endregion
 

@@ -14,6 +14,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 	using Dravobex.ContentCentral.WebUI.Base.Utility;
 	using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 	using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
+	using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 
 	/// <summary>
 	/// Handles the scan client's AJAX events: starting a scan, receiving each uploaded page, and

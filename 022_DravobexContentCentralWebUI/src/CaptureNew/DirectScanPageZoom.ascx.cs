@@ -1,5 +1,4 @@
 using System;
-using Dravobex.ContentCentral.BusinessObjects.WebServices_DataContracts;
 using Dravobex.ContentCentral.WebUI.MaterialDesign;
 using System.Collections.Specialized;
 using System.Web.UI;

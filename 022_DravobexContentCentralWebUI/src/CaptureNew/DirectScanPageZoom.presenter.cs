@@ -1,20 +1,14 @@
 using System;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.TitledListGroup;
-using Dravobex.ASPNET.Controls.MaterialDesign.Resources;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.WebServices_DataContracts;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using System.Collections.Specialized;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.TransFilterEdit;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.BusinessObjects.QueryHelpers;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using System.IO;
-using Dravobex.ContentCentral.BusinessObjects.Enums;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {

@@ -1,13 +1,10 @@
 using System;
-using Dravobex.ContentCentral.BusinessObjects.WebServices_DataContracts;
 using Dravobex.ContentCentral.WebUI.MaterialDesign;
 using System.Collections.Specialized;
 using System.Web.UI;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using System.Web.UI.HtmlControls;
-using Dravobex.ASPNET.Controls.MaterialDesign.Base.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.ControlCollection;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;

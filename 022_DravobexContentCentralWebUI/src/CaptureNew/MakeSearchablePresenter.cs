@@ -1,7 +1,6 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Logging;
-using Dravobex.ContentCentral.WebUI.Base.MaterialDesign.MaterialDesign.Controls.Email;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using O2S.Components.PDF4NET;

@@ -4,6 +4,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using System;
 using System.Collections.Specialized;
 using System.Web.UI;
+using Common = Dravobex.ContentCentral.WebUI.Action.Base.Common;
 
 namespace Dravobex.ContentCentral.WebUI.CheckedOut
 {

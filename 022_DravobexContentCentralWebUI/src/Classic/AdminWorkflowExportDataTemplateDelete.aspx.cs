@@ -5,8 +5,7 @@ using System.Web.UI.HtmlControls;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.MetaData;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 
 namespace Dravobex.ContentCentral.WebUI.Classic
 {

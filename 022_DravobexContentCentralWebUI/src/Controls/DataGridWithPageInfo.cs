@@ -4,7 +4,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Data;
 using System.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 
 namespace Dravobex.ContentCentral.WebUI.Controls

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Web.UI.WebControls;
 using System.ComponentModel;
 using System.Web.UI;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 
 namespace Dravobex.ContentCentral.WebUI.Controls

@@ -1,8 +1,6 @@
 using System;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Resources;
 using System.Web.UI;
-using Dravobex.ContentCentral.WebUI.WebControls;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 {

@@ -21,12 +21,12 @@ using EntitySpaces.Interfaces;
 using EntitySpaces.DynamicQuery;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger;
+using static Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger;
 
 using Dravobex.ContentCentral.WebUI.Base;
 
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web.SessionState;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Commit;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.Properties;
@@ -14,16 +13,14 @@ using O2S.Components.PDF4NET;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using System.Web.UI;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using static Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentPropertiesHelper;
 using Newtonsoft.Json.Linq;
-using Dravobex.ContentCentral.BusinessObjects.Reports;
-using Dravobex.ContentCentral.WebUI.Exports.Hybrid;
 using System.Web.UI.WebControls;
-using Dravobex.ContentCentral.BusinessObjects.DocInserter;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Microsoft.Win32;
+using TypeOfField = Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentPropertiesHelper.TypeOfField;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 {

@@ -1,11 +1,8 @@
 using Dravobex.ASPNET.Controls;
-using Dravobex.ASPNET.Controls.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
-using Dravobex.ASPNET.Controls.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.DocumentSearch;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,11 +11,8 @@ using System.Linq;
 using System.Threading;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
-using Dravobex.ContentCentral.BusinessObjects.SystemSettingsManagement;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.AuthenticatedPages;
-using Dravobex.ContentCentral.WebUI.DocumentSelection;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Interfaces;
 

@@ -8,16 +8,10 @@ using System.Web.UI;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.BulkTransfer;
-using Dravobex.ContentCentral.BusinessObjects.BulkTransferSnapshot;
-using Dravobex.ContentCentral.BusinessObjects.DocumentProperties;
-using Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
-using Dravobex.ContentCentral.BusinessObjects.DocumentSearchListManager;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.SearchManager;
-using Dravobex.ContentCentral.BusinessObjects.SystemField;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Filter_launched;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.SystemField;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail

@@ -7,30 +7,22 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Data;
 
-using Dravobex.DotNetExt.Linq;
 using Dravobex.ASPNET.Controls;
-using Dravobex.ContentCentral.SharedCode;
-using Dravobex.ContentCentral.SharedCode.Errors;
 using esReaderConst = Dravobex.ContentCentral.SemanticSearch.Client.esReaderConst;
 using esServices = Dravobex.ContentCentral.SemanticSearch.Client.esServices;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Controls.BasicText;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Constants;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
-using Dravobex.ContentCentral.WebUI.TwainWebControl;
 using Dravobex.ContentCentral.WebUI.CodingQueue;
-using Dravobex.ContentCentral.WebUI.Util;
 using Dravobex.ContentCentral.WebUI.Properties;
-using Dravobex.ContentCentral.WebUI.Ajax;
-using Dravobex.ContentCentral.WebUI.Ajax.DocumentProperties;
+using OnDemandComboBox = Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBox;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
     public partial class DocumentProperties {

@@ -9,9 +9,7 @@ using System.Web.UI.WebControls;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeys;
-using Dravobex.ContentCentral.WebUI.TempFile;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 
 using EntitySpaces.Interfaces;
 
@@ -168,7 +166,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 					bool isLineItem = dtf.IsLineItem.Value;
 
 					// Check for potentially unsafe values
-					if (!Security.StringIsXssSafe(fieldValue))
+					if (!BusinessObjects.Security.StringIsXssSafe(fieldValue))
 					{
 						// Any unsafe value aborts the whole validation with an exception, not a
 						// per-field error.

@@ -3,12 +3,10 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
     #region using directives
 
     using ASPNET.Controls;
-    using ASPNET.CacheStore;
     using Dravobex.ASPNET.Controls.MaterialDesign.Controls;
     using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
     using Dravobex.ContentCentral.BusinessObjects;
     using Dravobex.ContentCentral.BusinessObjects.Licensing;
-    using Dravobex.ContentCentral.BusinessObjects.SmartExtraction;
     using Dravobex.ContentCentral.BusinessObjects.Utility;
     using Dravobex.ContentCentral.WebUI.Properties;
     using Dravobex.NetExt;
@@ -30,6 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
+    using OnDemandComboBox = Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBox;
 
     using Document = Dravobex.ContentCentral.BusinessObjects.Document;
     using Page = System.Web.UI.Page;

@@ -8,7 +8,6 @@ using Dravobex.ASPNET.Controls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.DocumentsInterface;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaScript;
 using Dravobex.ContentCentral.WebUI.FolderBrowser;

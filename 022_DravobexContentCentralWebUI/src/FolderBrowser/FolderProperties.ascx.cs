@@ -6,7 +6,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
 
     using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
     using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-    using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+    using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
     using Dravobex.ContentCentral.WebUI.Base;
     using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
     using Dravobex.ContentCentral.WebUI.Properties;

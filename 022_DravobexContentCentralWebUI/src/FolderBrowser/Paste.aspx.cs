@@ -1,6 +1,6 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.AppCode;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaScript;
 using Dravobex.ContentCentral.WebUI.Base;

@@ -15,7 +15,6 @@ using Anthem;
 using Dravobex.NetExt.IO;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Base.Input;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.Base.Utility.ScriptLibrary;
 

@@ -14,7 +14,7 @@ using Dravobex.NetExt;
 using Dravobex.NetExt.IO;
 using Dravobex.NetExt.Security.Cryptography;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Anthem;
 

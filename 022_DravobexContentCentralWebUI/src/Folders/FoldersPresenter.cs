@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Specialized;
 using System.Web;
-using Dravobex.ASPNET.Controls.MaterialDesign.Attributes;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;

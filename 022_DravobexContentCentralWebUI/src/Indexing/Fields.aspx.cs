@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Exceptions;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Indexing;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
@@ -15,7 +14,6 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Brettle.Web.NeatUpload;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Components;
 
 
 namespace Dravobex.ContentCentral.WebUI.Indexing

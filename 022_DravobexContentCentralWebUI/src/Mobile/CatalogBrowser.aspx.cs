@@ -10,7 +10,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
   using Dravobex.ContentCentral.BusinessObjects;
   using Dravobex.ContentCentral.WebUI.Mobile;
   using Dravobex.NetExt;
-  using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+  using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
   /// <summary>
   /// Mobile page that lists the folders of the catalogs the current user may search. Each row links

@@ -8,8 +8,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.NetExt;
 
 namespace Dravobex.ContentCentral.WebUI.Mobile

@@ -5,7 +5,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Mobile
 {

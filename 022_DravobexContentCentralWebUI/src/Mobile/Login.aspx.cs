@@ -7,14 +7,12 @@ using System.Web.UI.WebControls;
 using System.Web.Security;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI;
 using Dravobex.ContentCentral.WebUI.AppCode;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.Security;
-using Dravobex.ContentCentral.WebUI.Base.Security;
-using Dravobex.ContentCentral.WebUI.Classic.Administration.AuditTrail;
 
 namespace Dravobex.ContentCentral.WebUI.Mobile {
 	public partial class Login : BasePage {

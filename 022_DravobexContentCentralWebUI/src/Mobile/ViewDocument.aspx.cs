@@ -5,17 +5,11 @@ using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Classic.Sendlinks;
-using Dravobex.ContentCentral.WebUI.Classic.Captures;
 using Dravobex.NetExt;
 using EntitySpaces.Core;
-using Dravobex.ContentCentral.WebUI.Classic.Administration.DocTypes;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.WebUI.Classic.Administration.ImageCorrections;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Classic.Document;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Classic;
-using Dravobex.ContentCentral.BusinessObjects.DocumentStorage;
 
 namespace Dravobex.ContentCentral.WebUI.Mobile
 {

@@ -1,8 +1,7 @@
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.WebUI.Base;
 using System;
-using Dravobex.ContentCentral.WebUI.Generated.Intrafind;
 using Dravobex.ContentCentral.WebUI.NewSearch;
 using System.Web;
 using System.Web.Security;
@@ -11,12 +10,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.Http.Results;
-using static Dravobex.ContentCentral.WebUI.NewSearch.Permissions;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.InfoBar;
-using Dravobex.ContentCentral.WebUI.Generated.Intrafind;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.InfoBar;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ASPNET.Controls.MaterialDesign.Dialogs;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Layout;
 
 namespace Dravobex.ContentCentral.WebUI.NewSearch
 {

@@ -1,10 +1,9 @@
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
@@ -25,7 +24,6 @@ using CCCheckBoxWrapper = Dravobex.ASPNET.Controls.MaterialDesign.Components.Che
 using CCWebBase = Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using CCPageBase = Dravobex.ContentCentral.WebUI.Base;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
-using static Dravobex.ContentCentral.BusinessObjects.Web.ApplicationHelper;
 using DocTypeFieldControl = Dravobex.ContentCentral.BusinessObjects.DocTypeField.DocTypeFieldControlOperations;
 using DocumentPropertiesHelper = Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentPropertiesHelper;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;

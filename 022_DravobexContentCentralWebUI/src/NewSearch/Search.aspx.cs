@@ -1,4 +1,4 @@
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.WebUI.Base;
 using System;
@@ -8,16 +8,13 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using Dravobex.ContentCentral.BusinessObjects.Docs;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.InfoBar;
-using Dravobex.ContentCentral.WebUI.Generated.Intrafind;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.InfoBar;
 
 
 
-using static Dravobex.ContentCentral.WebUI.NewSearch.Permissions;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using System.Collections.Specialized;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 
 namespace Dravobex.ContentCentral.WebUI.NewSearch
 {

@@ -8,13 +8,12 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.SearchEngine;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Common;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.WebUI.Search;
 using Dravobex.ContentCentral.WebUI.Base;
 using System.Web.SessionState;
 using System.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.NewSearch
 {

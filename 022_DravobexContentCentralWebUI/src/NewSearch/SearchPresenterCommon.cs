@@ -4,7 +4,6 @@ using System.Linq;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.BusinessObjects.CatalogItems;
 
 namespace Dravobex.ContentCentral.WebUI.NewSearch
 {

@@ -10,8 +10,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
     using System.Web.UI.WebControls.WebParts;
     using Dravobex.ContentCentral.BusinessObjects;
     using Dravobex.ContentCentral.BusinessObjects.Licensing;
-    using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-    using Dravobex.ContentCentral.WebUI.WebServiceSupport;
+    using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
     using EntitySpaces.Core;
     using Infragistics.WebUI.WebDataInput;
 

@@ -1,6 +1,6 @@
 using System;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Infragistics.WebUI.WebDataInput;
 using System.Web;
 

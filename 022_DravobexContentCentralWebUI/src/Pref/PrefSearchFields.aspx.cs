@@ -2,7 +2,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 {
     #region Using Directives
     using Dravobex.ContentCentral.BusinessObjects;
-    using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+    using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
     using EntitySpaces.Interfaces;
     using Infragistics.Web.UI.ListControls;
     using Infragistics.WebUI.WebDataInput;

@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Specialized;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Components.InfoBar;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Components.ContentCards;
 
 namespace Dravobex.ContentCentral.WebUI.RetentionPolicies
 {

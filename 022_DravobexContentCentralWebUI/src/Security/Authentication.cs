@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.Security.SSO;
 using Dravobex.ContentCentral.WebUI.Base;

@@ -5,7 +5,6 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.USERCONTROLS.Operations;
 using System;
 using System.Collections.Specialized;
 

@@ -1,9 +1,8 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.CssSelectors.Classes;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using System;
@@ -12,6 +11,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using Dravobex.ContentCentral.WebUI.Base;
+using ContentContainer = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {

@@ -5,9 +5,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Components;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {

@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using System.Linq;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 
@@ -14,7 +14,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Properties;
 
 

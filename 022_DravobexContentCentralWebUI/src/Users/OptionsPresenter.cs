@@ -6,11 +6,9 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Linq;
 using System.Web;
-using brileNor_Helpers;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.CssSelectors.Classes;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.Properties;
 
@@ -215,9 +213,9 @@ namespace Dravobex.ContentCentral.WebUI.Users
             }
 
             // Signature Options
-            if (!Security.StringIsXssSafe(_localView.Signature_SignatureText)
-                || !Security.StringIsXssSafe(_localView.Signature_PrintedName)
-                || !Security.StringIsXssSafe(_localView.Signature_Initials))
+            if (!BusinessObjects.Security.StringIsXssSafe(_localView.Signature_SignatureText)
+                || !BusinessObjects.Security.StringIsXssSafe(_localView.Signature_PrintedName)
+                || !BusinessObjects.Security.StringIsXssSafe(_localView.Signature_Initials))
             {
                 throw new Exception(Resources.exception_PotentiallyUnsafeValues);
             }

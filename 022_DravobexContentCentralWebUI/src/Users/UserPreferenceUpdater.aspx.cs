@@ -1,6 +1,6 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;

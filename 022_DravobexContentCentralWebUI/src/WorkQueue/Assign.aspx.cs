@@ -10,7 +10,6 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.OnDemandComboBoxData;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.NetExt;
 using Dravobex.ContentCentral.WebUI.Action.Base;

@@ -10,17 +10,16 @@ using System.Data;
 using EntitySpaces.Interfaces;
 using EntitySpaces.Core;
 
-using Dravobex.ContentCentral.Base.Utility;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 
-using Dravobex.ContentCentral.Base.Utility.FrameworkExtensions;
 using Resource = Dravobex.ContentCentral.WebUI.Properties.Resources;
+using Common = Dravobex.ContentCentral.WebUI.Action.Base.Common;
 
 namespace Dravobex.ContentCentral.WebUI.WorkQueue
 {

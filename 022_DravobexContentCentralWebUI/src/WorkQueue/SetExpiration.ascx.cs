@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Dravobex.ASPNET.Controls.ContentView;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
@@ -8,6 +7,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.Model.Utility;
+using Common = Dravobex.ContentCentral.WebUI.Action.Base.Common;
 
 namespace Dravobex.ContentCentral.WebUI.WorkQueue
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 using System.Collections.Specialized;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.js {
 	public class JavaScript : IHttpHandler {

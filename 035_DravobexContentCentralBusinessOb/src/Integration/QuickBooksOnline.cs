@@ -20,6 +20,7 @@ using Newtonsoft.Json;
 
 using System.Security.Cryptography;
 using Security = System.Security;
+using SHA256 = System.Security.Cryptography.SHA256;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration
 {

@@ -7,7 +7,14 @@ namespace Dravobex.ContentCentral.BusinessObjects.Licensing {
         Enterprise,
         Workgroup,
         Corporate,
-        Hosting
+        Hosting,
+        Professional,
+        Professional_Trial,
+        Ultimate,
+        NonProfitEnterprise,
+        NoCPQ,
+        /// <summary>No edition: passed where edition-gated work (workflow events) must not run.</summary>
+        None
     }
 
 }

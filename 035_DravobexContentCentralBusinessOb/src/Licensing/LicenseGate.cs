@@ -3,19 +3,6 @@ using System;
 namespace Dravobex.ContentCentral.BusinessObjects.Licensing
 {
 	/// <summary>
-	/// Runtime license statuses, persisted as strings in
-	/// SB_ADM_LOAValidation.
-	/// </summary>
-	public enum LicenseStatus
-	{
-		Unactivated,
-		TrialActive,
-		TrialExpired,
-		Active,
-		Invalid
-	}
-
-	/// <summary>
 	/// Decision core for runtime license enforcement, kept free of HTTP
 	/// dependencies, plus short-lived in-process caches of the current
 	/// status.

@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Logging
 		{
 			// A non-LogEntry payload leaves logEntry null, and the property reads below then
 			// throw.
-			LogEntry logEntry = data as LogEntry;
+			Microsoft.Practices.EnterpriseLibrary.Logging.LogEntry logEntry = data as Microsoft.Practices.EnterpriseLibrary.Logging.LogEntry;
 
 			Log log = new Log();
 			CategoryCollection categories = new CategoryCollection();

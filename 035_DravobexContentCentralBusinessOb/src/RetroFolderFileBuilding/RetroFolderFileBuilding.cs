@@ -1,15 +1,8 @@
 using System;
 using GdPicture14;
 using Dravobex.ASPNET.Controls;
-using Dravobex.Extensions;
-using Dravobex.Extensions.Data;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.XmlSchemas;
-using Dravobex.IO;
-using Dravobex.Web;
-using Dravobex.ContentCentral.BusinessObjects.DataServices;
-using Dravobex.ContentCentral.BusinessObjects.ScannerServices;
-using Dravobex.ContentCentral.BusinessObjects.WebServices;
 
 namespace Dravobex.ContentCentral.BusinessObjects.RetroFolderFileBuilding
 {

@@ -5,9 +5,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Web;
 using System.Web.SessionState;
-using Dravobex.ContentCentral.Websites.ContentCentral.Common;
-using Dravobex.ContentCentral.Websites.ContentCentral.DownloadHandler;
-using Dravobex.ContentCentral.Websites.ContentCentral.UserControls.Common;
 
 #endregion
 

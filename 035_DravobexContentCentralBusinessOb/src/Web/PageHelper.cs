@@ -3,7 +3,6 @@
 using System;
 using System.Web;
 using System.Web.SessionState;
-using Dravobex.ContentCentral.Websites.ContentCentral.UserControls.Common;
 
 #endregion
 

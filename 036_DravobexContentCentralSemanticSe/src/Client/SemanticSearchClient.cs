@@ -40,6 +40,7 @@ namespace Dravobex.ContentCentral.SemanticSearch.Client
         private readonly SemanticClientConfiguration _configuration;
         private readonly HttpClient _httpClient;
         private readonly Action _ensureServiceRunning;
+        private readonly Func<CancellationToken, Task>? _beforeRequestAsync;
 
         public SemanticSearchClient(SemanticClientConfiguration configuration, TimeSpan? timeout = null, Action? ensureServiceRunning = null)
         {
@@ -54,6 +55,16 @@ namespace Dravobex.ContentCentral.SemanticSearch.Client
             _httpClient = SharedClients.GetOrAdd(key, _ => new Lazy<HttpClient>(
                 () => CreateSharedClient(configuration.Port, effectiveTimeout),
                 LazyThreadSafetyMode.ExecutionAndPublication)).Value;
+        }
+
+        /// <summary>
+        /// requestTimeout is the same as timeout above; beforeRequestAsync, when given, runs before
+        /// each request in place of the service start check.
+        /// </summary>
+        public SemanticSearchClient(SemanticClientConfiguration configuration, TimeSpan? requestTimeout, Func<CancellationToken, Task>? beforeRequestAsync)
+            : this(configuration, requestTimeout)
+        {
+            _beforeRequestAsync = beforeRequestAsync;
         }
 
         public bool Enabled => _configuration.Enabled;
@@ -231,7 +242,14 @@ namespace Dravobex.ContentCentral.SemanticSearch.Client
             }
             try
             {
-                _ensureServiceRunning();
+                if (_beforeRequestAsync != null)
+                {
+                    await _beforeRequestAsync(cancellationToken).ConfigureAwait(false);
+                }
+                else
+                {
+                    _ensureServiceRunning();
+                }
             }
             catch (SemanticSearchServiceException ex)
             {

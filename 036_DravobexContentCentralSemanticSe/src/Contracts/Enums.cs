@@ -14,7 +14,11 @@ namespace Dravobex.ContentCentral.SemanticSearch.Contracts
         Indexing = 3,
         Paused = 4,
         Degraded = 5,
-        Unavailable = 6
+        Unavailable = 6,
+        /// <summary>
+        /// Set by callers, not the service, when the client configuration cannot be used.
+        /// </summary>
+        InvalidConfiguration = 7
     }
 
     /// <summary>

@@ -51,6 +51,10 @@ namespace Dravobex.ContentCentral.SemanticSearch.Contracts
         public Guid PassageId { get; set; }
         public int SemanticRank { get; set; }
         public float Distance { get; set; }
+        /// <summary>
+        /// Distance is a cosine distance, so the similarity is its complement.
+        /// </summary>
+        public double CosineSimilarity => 1d - Distance;
         public int? LexicalRank { get; set; }
         public Guid? LexicalPassageId { get; set; }
         public int CompleteMatchTermCount { get; set; }

@@ -41,6 +41,9 @@ namespace Dravobex.NucleusOneDotNetSdk.ApiModel
 
 		public string Type { get; set; }
 
+		/// <summary>True for a field the project defines on its folders rather than on documents.</summary>
+		public bool IsFolderField { get; set; }
+
 		public bool DisplaySelectionList { get; set; }
 
 		public bool SelectionListIsDependent { get; set; }

@@ -94,6 +94,14 @@ namespace Dravobex.NucleusOneDotNetSdk.Model
 		public FieldCollection(IEnumerable<Field> items, NucleusOneApp app = null) : base(items, app) { }
 	}
 
+	/// <summary>The kinds of field; a field's Type holds the kind's name.</summary>
+	public enum FieldType
+	{
+		Text,
+		Number,
+		Date
+	}
+
 	[Serializable]
 	public class FieldListItem : ApiModel.FieldListItem
 	{

@@ -73,6 +73,23 @@ namespace O2S.Components.PDF4NET.Forms.XFA
 			return data?.Descendants().FirstOrDefault(e => e.Name.LocalName == fieldName && !e.HasElements)?.Value;
 		}
 
+		/// <summary>Writes a field's value into the form data (the first leaf element of that name, added under the data record when missing).</summary>
+		internal void SetValue(string fieldName, string value)
+		{
+			XElement data = Find(_datasets?.Root, "data");
+			if (data == null)
+				throw new InvalidOperationException("The form has no XFA datasets to write into.");
+			XElement element = data.Descendants().FirstOrDefault(e => e.Name.LocalName == fieldName && !e.HasElements);
+			if (element == null)
+			{
+				XElement record = data.Elements().FirstOrDefault() ?? data;
+				element = new XElement(record.Name.Namespace + fieldName);
+				record.Add(element);
+			}
+			element.Value = value ?? string.Empty;
+			_changed = true;
+		}
+
 		internal void MarkChanged()
 		{
 			_changed = true;
@@ -168,7 +185,7 @@ namespace O2S.Components.PDF4NET.Forms.XFA
 
 		public XFASubformCollection Subforms => new XFASubformCollection(_element.Elements().Where(e => e.Name.LocalName == "subform").Select(e => new XFASubform(_form, e)).ToList());
 
-		public XFAField[] Fields => _element.Elements().Where(e => e.Name.LocalName == "field").Select(e => XFAField.Create(_form, e)).ToArray();
+		public XFAField[] Fields => _element.Elements().Where(e => e.Name.LocalName == "field" || e.Name.LocalName == "exclGroup").Select(e => XFAField.Create(_form, e)).ToArray();
 	}
 
 	public class XFAField
@@ -185,14 +202,35 @@ namespace O2S.Components.PDF4NET.Forms.XFA
 
 		public string Name => (string)Element.Attribute("name");
 
-		/// <summary>The field's value in the form data, or null.</summary>
-		public object Value => Name == null ? null : Form.ValueOf(Name);
+		/// <summary>The field's value in the form data, or null; a date is written as yyyy-MM-dd.</summary>
+		public object Value
+		{
+			get { return Name == null ? null : Form.ValueOf(Name); }
+			set { Form.SetValue(Name, value is DateTime date ? date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture)); }
+		}
+
+		/// <summary>The values of the field's items element (the save items when there are two lists).</summary>
+		internal List<XFAListItem> ItemsOf(XElement element)
+		{
+			var lists = element.Elements().Where(e => e.Name.LocalName == "items").ToList();
+			List<string> texts = lists.Count > 0 ? lists[0].Elements().Select(e => e.Value).ToList() : new List<string>();
+			List<string> values = lists.Count > 1 ? lists[1].Elements().Select(e => e.Value).ToList() : texts;
+			return texts.Select((t, i) => new XFAListItem(t, i < values.Count ? values[i] : t)).ToList();
+		}
 
 		internal static XFAField Create(XFAForm form, XElement element)
 		{
+			if (element.Name.LocalName == "exclGroup")
+				return new XFARadioButtonListField(form, element);
 			XElement ui = element.Elements().FirstOrDefault(e => e.Name.LocalName == "ui");
 			if (ui?.Elements().Any(e => e.Name.LocalName == "dateTimeEdit") == true)
 				return new XFADateTimeEditField(form, element);
+			if (ui?.Elements().Any(e => e.Name.LocalName == "textEdit") == true)
+				return new XFATextEditField(form, element);
+			if (ui?.Elements().Any(e => e.Name.LocalName == "choiceList") == true)
+				return new XFAChoiceListField(form, element);
+			if (ui?.Elements().Any(e => e.Name.LocalName == "checkButton") == true)
+				return new XFACheckButtonField(form, element);
 			if (element.Descendants().Any(e => e.Name.LocalName == "submit"))
 				return new XFAHttpSubmitButtonField(form, element);
 			return new XFAField(form, element);
@@ -210,6 +248,91 @@ namespace O2S.Components.PDF4NET.Forms.XFA
 			{
 				string text = Value as string;
 				return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime d) || DateTime.TryParse(text, out d) ? d : DateTime.MinValue;
+			}
+		}
+	}
+
+	public class XFATextEditField : XFAField
+	{
+		internal XFATextEditField(XFAForm form, XElement element) : base(form, element) { }
+
+		public string Text
+		{
+			get { return Value as string; }
+			set { Value = value; }
+		}
+	}
+
+	public class XFAListItem
+	{
+		public XFAListItem(string text, string value)
+		{
+			Text = text;
+			Value = value;
+		}
+
+		public string Text { get; set; }
+
+		public string Value { get; set; }
+	}
+
+	/// <summary>A drop-down or list box; selecting an item writes its value.</summary>
+	public class XFAChoiceListField : XFAField
+	{
+		internal XFAChoiceListField(XFAForm form, XElement element) : base(form, element) { }
+
+		public List<XFAListItem> Items => ItemsOf(Element);
+
+		public XFAListItem SelectedItem
+		{
+			get
+			{
+				string value = base.Value as string;
+				return Items.FirstOrDefault(i => i.Value == value);
+			}
+			set { base.Value = value?.Value; }
+		}
+	}
+
+	public enum XFACheckButtonState
+	{
+		Off,
+		On
+	}
+
+	/// <summary>A check box: its items give the on value then the off value ("1" and "0" when absent).</summary>
+	public class XFACheckButtonField : XFAField
+	{
+		internal XFACheckButtonField(XFAForm form, XElement element) : base(form, element) { }
+
+		private string StateValue(int index, string fallback)
+		{
+			List<XFAListItem> items = ItemsOf(Element);
+			return index < items.Count ? items[index].Value : fallback;
+		}
+
+		public XFACheckButtonState CheckedState
+		{
+			get { return (base.Value as string) == StateValue(0, "1") ? XFACheckButtonState.On : XFACheckButtonState.Off; }
+			set { base.Value = value == XFACheckButtonState.On ? StateValue(0, "1") : StateValue(1, "0"); }
+		}
+	}
+
+	/// <summary>A group of radio buttons (an exclGroup); each button's first item is the value it selects.</summary>
+	public class XFARadioButtonListField : XFAField
+	{
+		internal XFARadioButtonListField(XFAForm form, XElement element) : base(form, element) { }
+
+		public string SelectedValue
+		{
+			get { return base.Value as string; }
+			set
+			{
+				bool known = Element.Elements().Where(e => e.Name.LocalName == "field")
+					.Any(button => ItemsOf(button).FirstOrDefault()?.Value == value);
+				if (!known)
+					throw new ArgumentException("No radio button of " + Name + " has the value " + value + ".");
+				base.Value = value;
 			}
 		}
 	}

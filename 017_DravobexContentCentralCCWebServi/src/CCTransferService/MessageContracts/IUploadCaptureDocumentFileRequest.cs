@@ -1,18 +1,9 @@
 using System;
 using System.ServiceModel.Web;
 
-using Dravobex.ClientServer;
-using Dravobex.ClientServer.Settings;
-using Dravobex.Core;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Documents;
-using Dravobex.ContentCentral.BusinessObjects.Documents.AttachmentStorage;
-using Dravobex.ContentCentral.BusinessObjects.Security;
 using Dravobex.ContentCentral.CCWebServices.Services_20100101.DataContracts;
-using Dravobex.ContentCentral.BusinessObjects.Wizards;
-using Dravobex.ContentCentral.BusinessObjects.Wizards.Fields;
-using Dravobex.ContentCentral.BusinessObjects.Capture;
 
 using System.IO;
 

@@ -4,13 +4,13 @@ using System.IO;
 using Anthem;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Properties;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.NetExt;
 using EntitySpaces.Core;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Action.Base
 {

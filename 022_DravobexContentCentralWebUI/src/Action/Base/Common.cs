@@ -1,12 +1,9 @@
 using System;
 
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.Utility;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using System.ServiceProcess;
-using Dravobex.Logging;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Vendors;
 using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.Action.Base

@@ -6,9 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Dravobex.ASPNET.Extensions;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.AdminASCX;
 using BOCONST = Dravobex.ContentCentral.BusinessObjects.CCConstants;
 using Dravobex.NetExt;
 

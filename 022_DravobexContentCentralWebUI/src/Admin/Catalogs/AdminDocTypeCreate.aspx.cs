@@ -7,7 +7,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BOCONST = Dravobex.ContentCentral.BusinessObjects.CCConstants;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.AdminASCX;
 using Dravobex.NetExt;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs

@@ -10,7 +10,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.UI;
 using Dravobex.ContentCentral.WebUI.Classic;
-using Dravobex.NetExt.Conversion;
 using Dravobex.NetExt.Data.Odbc;
 using Infragistics.WebUI.WebDataInput;
 using EntitySpaces.Core;

@@ -16,7 +16,7 @@ using Infragistics.WebUI.WebDataInput;
 
 using EntitySpaces.Interfaces;
 using Dravobex.NetExt.Data.Odbc;
-using Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;

@@ -2,9 +2,8 @@ using System;
 using System.Web.UI;
 using System.Web;
 using Infragistics.WebUI.WebDataInput;
-using Dravobex.ContentCentral.UserControls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 {

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.Common;
 using Dravobex.ContentCentral.BusinessObjects.Integration.SageX3;
 using EntitySpaces.Interfaces;
 using EntitySpaces.Core;

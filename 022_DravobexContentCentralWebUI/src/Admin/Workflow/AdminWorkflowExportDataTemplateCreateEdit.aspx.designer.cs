@@ -3,7 +3,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 	public partial class AdminWorkflowExportDataTemplateCreateEdit
 	{
 		protected global::Infragistics.Web.UI.WebScriptManager WebScriptManager1;
-		protected global::wucAdminTop WucAdminTop1;
+		protected global::Dravobex.ContentCentral.WebUI.Admin.wucAdminTop WucAdminTop1;
 		protected global::System.Web.UI.WebControls.Label Label1;
 		protected global::System.Web.UI.WebControls.Panel panelContent;
 		protected global::System.Web.UI.WebControls.Label Label3;
@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 		protected global::System.Web.UI.WebControls.DropDownList listFieldToAppend;
 		protected global::System.Web.UI.HtmlControls.HtmlTableRow trSageX3Integration;
 		protected global::System.Web.UI.WebControls.Label labelIntegration;
-		protected global::wucIntegrationApplicationsList integrationApplicationsList;
+		protected global::Dravobex.ContentCentral.WebUI.Admin.wucIntegrationApplicationsList integrationApplicationsList;
 		protected global::System.Web.UI.HtmlControls.HtmlTableRow trSageX3TemplateName;
 		protected global::System.Web.UI.WebControls.Label labelElementDescription;
 		protected global::System.Web.UI.WebControls.TextBox sageX3TemplateName;

@@ -3,7 +3,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 	public partial class AdminWorkflowExportTemplates
 	{
 		protected global::System.Web.UI.ScriptManager scriptManager1;
-		protected global::wucAdminTop WucAdminTop1;
+		protected global::Dravobex.ContentCentral.WebUI.Admin.wucAdminTop WucAdminTop1;
 		protected global::System.Web.UI.WebControls.Label Label1;
 		protected global::System.Web.UI.WebControls.Label labelExportDataTemplate;
 		protected global::Infragistics.Web.UI.ListControls.WebDropDown wddExportDataTemplate1;

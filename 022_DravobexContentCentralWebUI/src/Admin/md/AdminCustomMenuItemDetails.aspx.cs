@@ -8,7 +8,7 @@ using System.Web.UI.WebControls;
 using Infragistics.Web.UI;
 using Dravobex.ContentCentral.WebUI.Classic;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Infragistics.WebUI.WebDataInput;
 using Infragistics.Web.UI.EditorControls;
 #endregion

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls; // Required for ListItem
 using EntitySpaces.Interfaces;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Admin.Controls.General;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ContentCentral.WebUI.Model.Utility;
 

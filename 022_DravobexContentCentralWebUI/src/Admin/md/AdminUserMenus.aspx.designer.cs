@@ -11,7 +11,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md {
         /// <summary>
         /// WucAdminTop1 control.
         /// </summary>
-        protected global::Dravobex.ContentCentral.WebUI.Admin.Controls.General.wucAdminTop WucAdminTop1;
+        protected global::Dravobex.ContentCentral.WebUI.Admin.wucAdminTop WucAdminTop1;
         
         /// <summary>
         /// labelHeader control.

@@ -4,17 +4,15 @@ using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Http;
-using ContentCentral.Api;
 using EntitySpaces.Core;
 using Dravobex.NetExt;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/admin")]
-    public class AdminController : ReactApiController
+    public partial class AdminController : ReactApiController
     {
         /// <summary>
         /// Null flags on the stored row are reported as false, so the response never carries a

@@ -13,7 +13,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     /// ReactUI Admin Modules API
     /// Provides endpoints for all Admin module CRUD operations
     /// </summary>
-    [RoutePrefix("api/react/admin")]
     public partial class AdminController : ReactApiController
     {
         #region Global Metadata Fields

@@ -4,13 +4,8 @@ using System.Net.Http;
 using System.Web.Http;
 using System.Linq;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.QuerySource;
 using Dravobex.ContentCentral.WebUI.Api.Filters;
-using Dravobex.ContentCentral.WebUI.Api.Providers;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.BusinessObjects.Microsoft;
-using Dravobex.ContentCentral.WebUI.Containers;
-using Dravobex.ContentCentral.WebUI.Data.Dto;
 using Infragistics.Web.UI.GridControls;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

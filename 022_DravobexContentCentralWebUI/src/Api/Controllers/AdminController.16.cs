@@ -6,10 +6,8 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.DocTypeCustomization.OutputSettings;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.Api.Filters;
-using Dravobex.ContentCentral.Api.Models.Integrations;
 using CCDataType = Dravobex.ContentCentral.BusinessObjects.DataType;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

@@ -8,12 +8,11 @@ using System.Text.RegularExpressions;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Api.DTOs.Request;
-using Dravobex.ContentCentral.WebUI.Api.DTOs.Response;
+using Group = Dravobex.ContentCentral.BusinessObjects.Group;
+using GroupCollection = Dravobex.ContentCentral.BusinessObjects.GroupCollection;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/admin")]
     public partial class AdminController : ReactApiController
     {
         #region Message Templates

@@ -15,6 +15,7 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomReports;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada;
+using Util = Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.Util;
 
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

@@ -1,12 +1,10 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
-using Dravobex.ContentCentral.WebUI.Api.Models.Admin;
 using Dravobex.ContentCentral.BusinessObjects.Integration.MDCRM;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada;
 using Dravobex.ContentCentral.BusinessObjects.Integration.SageX3;
 using Dravobex.ContentCentral.WebUI.Model.Utility;
-using Dravobex.ContentCentral.WebUI.Utility.Security;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -10,11 +10,7 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
-using Dravobex.ContentCentral.WebUI.Api.Models.Admin;
-using Dravobex.ContentCentral.WebUI.Api.Models.Users;
-using Dravobex.ContentCentral.WebUI.Api.Requests;
-using Dravobex.ContentCentral.WebUI.Api.Utils;
+using static Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
 using EntitySpaces.Interfaces;
 using Environment = Dravobex.ContentCentral.WebUI.Api.Models.Env.Environment;
 

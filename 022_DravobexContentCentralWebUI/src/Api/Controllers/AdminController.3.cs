@@ -8,7 +8,7 @@ using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using AdminPermission = Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

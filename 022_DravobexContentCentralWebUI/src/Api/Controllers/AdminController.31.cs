@@ -13,8 +13,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 	/// Admin endpoints for report templates. Every public action applies the same user, permission
 	/// and edition checks before doing any work.
 	/// </summary>
-	[RoutePrefix("api/react/admin")]
-	public class AdminController : ReactApiController
+	public partial class AdminController : ReactApiController
 	{
 		#region Report Templates
 

@@ -10,7 +10,6 @@ using System.Web.Http;
 using System.Web.Hosting;
 using System.Web.UI;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Audit;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.WebUI.Base;

@@ -6,14 +6,13 @@ using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Auth;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.Security;
+using static Dravobex.ContentCentral.BusinessObjects.Security;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.NetExt.Data.Odbc;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/admin")]
-    public class AdminController : ReactApiController
+    public partial class AdminController : ReactApiController
     {
         #region External Data Sources
 

@@ -6,9 +6,8 @@ using System.Reflection;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.CCWebServices;
-using Dravobex.ContentCentral.WebUI.Api.Controllers.ReactApiBaseClasses;
 using Dravobex.NetExt;
 using Newtonsoft.Json;
 

@@ -6,7 +6,6 @@ using System.Web.UI;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.SearchEngine;
-using Dravobex.ContentCentral.WebUI.Api.Models.Admin;
 using Dravobex.ContentCentral.CCWebServices;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

@@ -7,7 +7,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using System.Xml;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
-using Dravobex.ContentCentral.WebUI.Api.Infrastructure;
 using Dravobex.ContentCentral.WebUI.Api.Models;
 using Newtonsoft.Json.Linq;
 using EntitySpaces.Core;

@@ -8,18 +8,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EntitySpaces.Interfaces;
 using Anthem;
-using Dravobex.ContentCentral.WebUI.UI.User;
-using Dravobex.ContentCentral.WebUI.BusinessRule;
-using Dravobex.ContentCentral.WebUI.Utility;
-using Dravobex.ContentCentral.WebUI.ViewModels;
-using Dravobex.ContentCentral.WebUI.ViewModels.Admin;
-using Dravobex.ContentCentral.WebUI.Api.DTOs;
-using Dravobex.ContentCentral.WebUI.Api.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.ConfigModels.Epicor;
 using Dravobex.ContentCentral.SemanticSearch.Client;
-using Dravobex.ContentCentral.SemanticSearch.Client.Models;
-using Dravobex.ContentCentral.WebUI.Common;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

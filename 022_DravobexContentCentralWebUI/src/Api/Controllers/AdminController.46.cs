@@ -13,17 +13,8 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Google;
-using Dravobex.ContentCentral.BusinessObjects.Integration.MicrosoftGraph;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomReports;
-using Dravobex.ContentCentral.CCWebServices.Classes;
-using Dravobex.ContentCentral.WebUI.Classes;
-using Dravobex.ContentCentral.WebUI.Integration;
-using Dravobex.ContentCentral.WebUI.Integration.Epicor;
-using Dravobex.ContentCentral.WebUI.Integration.MicrosoftGraph;
-using Dravobex.ContentCentral.WebUI.Integration.MicrosoftGraph.SharePointOnline;
-using Dravobex.ContentCentral.WebUI.Integration.Workday;
 using Dravobex.NetExt;
 using WorkdayApi = Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API;
 

@@ -4,8 +4,7 @@ using System.Linq;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
-using Dravobex.ContentCentral.WebUI.Functions;
+using static Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
 using EntitySpaces.Interfaces;
 using Newtonsoft.Json.Linq;
 

@@ -8,16 +8,9 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 
-using Dravobex.ContentCentral.BusinessObjects.Permissions;
-using Dravobex.ContentCentral.BusinessObjects.JsonClasses;
-using Dravobex.ContentCentral.BusinessObjects.FileSystem;
-using Dravobex.ContentCentral.BusinessObjects.Conversion;
 using Dravobex.ContentCentral.WebUI;
 using Dravobex.ContentCentral.WebUI.Api.Models;
 using Newtonsoft.Json;
-using Dravobex.ContentCentral.WebUI.Tasks;
-using Dravobex.ContentCentral.WebUI.Logic.SecurityProvider.Unified;
-using Dravobex.ContentCentral.BusinessObjects.Workflow;
 using System.Web.Http.Routing;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
@@ -28,7 +21,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     /// <remarks>
     /// Each action checks the specific permission it needs (e.g. GetWorkflowRules requires ViewWorkflowRules).
     /// </remarks>
-    [RoutePrefix("api/react/admin")]
     public partial class AdminController : ReactApiController
     {
         #region Workflow Rules

@@ -6,9 +6,6 @@ using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.WebUI.Api.Dto;
-using Dravobex.ContentCentral.WebUI.Api.Extensions;
-using Dravobex.ContentCentral.WebUI.Classes;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

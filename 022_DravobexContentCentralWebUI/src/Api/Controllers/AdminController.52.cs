@@ -20,7 +20,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     /// <summary>
     /// Admin controller for administrative data CRUD operations.
     /// </summary>
-    [RoutePrefix("api/react/admin")]
     public partial class AdminController : ReactApiController
     {
         #region Public Endpoints

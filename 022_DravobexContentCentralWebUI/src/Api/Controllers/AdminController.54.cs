@@ -6,7 +6,6 @@ using AD = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionTyp
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-	[RoutePrefix("api/react/admin")]
 	public partial class AdminController : ReactApiController
 	{
 		[HttpPut]

@@ -9,8 +9,7 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.SageX3;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/admin")]
-    public class AdminController : ReactApiController
+    public partial class AdminController : ReactApiController
     {
         // ==================== Export Templates ====================
 

@@ -7,7 +7,6 @@ using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.WebUI.Model.Utility;
-using Dravobex.ContentCentral.WebUI.Service.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

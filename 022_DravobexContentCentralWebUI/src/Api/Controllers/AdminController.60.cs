@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationApplication;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

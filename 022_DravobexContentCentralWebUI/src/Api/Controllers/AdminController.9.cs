@@ -12,8 +12,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     /// <summary>
     /// Admin-area endpoints.
     /// </summary>
-    [RoutePrefix("api/react/admin")]
-    public class AdminController : ReactApiController
+    public partial class AdminController : ReactApiController
     {
         #region Groups
 

@@ -9,7 +9,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     using Dravobex.ContentCentral.WebUI;
     using Dravobex.ContentCentral.WebUI.Api.Models;
     using Dravobex.ContentCentral.WebUI.Properties;
-    using DataTables;
     using StringDictionary = System.Collections.Specialized.StringDictionary;
     using System.Linq;
 

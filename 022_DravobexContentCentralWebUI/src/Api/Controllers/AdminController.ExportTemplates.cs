@@ -7,7 +7,6 @@ using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Integration.SageX3;
-using Dravobex.ContentCentral.BusinessObjects.Utilities;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

@@ -7,7 +7,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
+using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
 using Newtonsoft.Json;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

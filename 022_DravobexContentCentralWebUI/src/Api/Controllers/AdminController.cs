@@ -7,15 +7,11 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.GlobalFields;
 using Dravobex.ContentCentral.WebUI.Api.Filters;
-using Dravobex.ASPNET.Extensions;
-using Dravobex.Core.DataStructures;
 using Dravobex.ContentCentral.BusinessObjects.Integration;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 using Dravobex.ContentCentral.BusinessObjects.Logging;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.WebUI.TableDefinitions;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

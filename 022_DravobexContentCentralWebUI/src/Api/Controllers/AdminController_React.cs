@@ -9,7 +9,6 @@ using System.Web.Http;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/admin")]
     public partial class AdminController : ReactApiController
     {
         [HttpPut]

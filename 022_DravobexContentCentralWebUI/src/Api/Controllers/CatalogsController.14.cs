@@ -1,7 +1,4 @@
-using Dravobex.ASPNET.Controls.Common;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.Logging;
-using Dravobex.ContentCentral.WebUI.Common;
 using Dravobex.NetExt.Data;
 using Dravobex.NetExt.Data.Odbc;
 using System;

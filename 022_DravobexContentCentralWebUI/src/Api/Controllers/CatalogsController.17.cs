@@ -12,13 +12,13 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomReports;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.Services;
 using Dravobex.ContentCentral.WebUI;
 using Dravobex.ContentCentral.WebUI.Api;
 using Dravobex.NetExt.Data.Odbc;
+using Util = Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.Util;
+using ServiceOperationPropertyMetadata = Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.ServiceOperationPropertyMetadata;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
-    [RoutePrefix("api/react/catalogs")]
     public partial class CatalogsController : ReactApiController {
 
         /// <summary>

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.WebUI.Attributes;
-using Dravobex.ContentCentral.WebUI.Helpers;
 using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

@@ -7,9 +7,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.WebUI.Models;
-using Dravobex.ContentCentral.WebUI.Api.ApiModels.Responses;
-using Dravobex.ContentCentral.WebUI.Api.ApiModels.Requests;
 using Dravobex.ContentCentral.WebUI.Signatures;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.WebUI.Api.ReactUsers;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

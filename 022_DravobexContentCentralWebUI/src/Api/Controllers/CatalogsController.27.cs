@@ -7,13 +7,11 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Collections;
-using Dravobex.ContentCentral.BusinessObjects.CustomSql;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Api.Contracts;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Models;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
+using Group = Dravobex.ContentCentral.BusinessObjects.Group;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Api.Projections;
-using Dravobex.ContentCentral.WebUI.Api.Results;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

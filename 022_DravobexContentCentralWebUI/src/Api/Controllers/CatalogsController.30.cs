@@ -1,5 +1,4 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Services;
 using Dravobex.ContentCentral.WebUI.Controls;
 using System;
 using System.Collections.Generic;

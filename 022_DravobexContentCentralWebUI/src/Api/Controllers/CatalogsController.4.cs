@@ -5,16 +5,12 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Configuration;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.ExternalDataSources;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Common;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using Dravobex.NucleusOneDotNetSdk.Utilities;
-using Dravobex.ContentCentral.BusinessObjects.SqlClauses;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

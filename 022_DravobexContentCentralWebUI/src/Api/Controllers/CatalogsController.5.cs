@@ -1,9 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Caching;
-using Dravobex.ContentCentral.RichClient;
-using Dravobex.ContentCentral.SecureIntegrations.Services;
 using Dravobex.ContentCentral.WebUI.Api.Filters;
-using Dravobex.ContentCentral.WebUI.Api.ViewModels;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using System;
@@ -12,10 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Http;
-using static Dravobex.ContentCentral.BusinessObjects.CatalogList;
-using static Dravobex.ContentCentral.WebUI.CatalogAdmin.CatalogAdminCommon;
 using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
-using static Dravobex.ContentCentral.BusinessObjects.ECM_ACL.ACLData;
 using Ibiz = Dravobex.ContentCentral.BusinessObjects;
 using SI = Dravobex.ContentCentral.SecureIntegrations;
 
@@ -23,11 +16,8 @@ using SI = Dravobex.ContentCentral.SecureIntegrations;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-	[RoutePrefix("api/react/catalogs")]
-	public class CatalogsController : ReactApiController
+	public partial class CatalogsController : ReactApiController
 	{
-		private const int DocTypeNameMaxLength = 50;
-
 		[HttpPost]
 		[Route("doctypes/{docTypeId:guid}/fields")]
 		[FilingConfigurationLockFilter]

@@ -10,8 +10,7 @@ using Dravobex.ContentCentral.WebUI.Api.Helpers;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/catalogs")]
-    public class CatalogsController : ReactApiController
+    public partial class CatalogsController : ReactApiController
     {
         #region Document Type Fields
 

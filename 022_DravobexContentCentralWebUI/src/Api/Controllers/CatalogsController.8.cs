@@ -4,7 +4,6 @@ using System.Net;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.WebUI.App_Code;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

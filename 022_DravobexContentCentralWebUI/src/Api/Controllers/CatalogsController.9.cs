@@ -7,7 +7,6 @@ using Dravobex.ContentCentral.WebUI.Api.Filters;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.WebUI.Api.Shared;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 

@@ -6,7 +6,7 @@ using System.Net;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

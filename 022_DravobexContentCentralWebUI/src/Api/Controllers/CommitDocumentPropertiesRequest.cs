@@ -1,8 +1,4 @@
-using Dravobex.ContentCentral.BusinessObjects.DocumentLineItems;
-using Dravobex.ContentCentral.BusinessObjects.Fields;
-using Dravobex.ContentCentral.CCAppException;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Classes;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

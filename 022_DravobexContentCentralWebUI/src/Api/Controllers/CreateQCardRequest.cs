@@ -1,5 +1,4 @@
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Classes;
 using System.Collections.Generic;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

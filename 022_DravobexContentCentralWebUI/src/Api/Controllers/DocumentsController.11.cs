@@ -8,7 +8,7 @@ using System.Web;
 using System.Web.Http;
 using System.Web.SessionState;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using O2S.Components.PDF4NET;

@@ -6,7 +6,7 @@ using System.Net.Http;
 using System.Security.Claims;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Services;
 using Newtonsoft.Json.Linq;
 

@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.WebUI.Api.DesktopParityTypes;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using EntitySpaces.Core;
 using Newtonsoft.Json;

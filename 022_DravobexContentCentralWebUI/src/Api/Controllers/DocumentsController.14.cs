@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType;
+using static Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

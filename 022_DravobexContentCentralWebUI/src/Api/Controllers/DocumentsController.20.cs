@@ -6,16 +6,14 @@ using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.Utilities;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/documents")]
-    public class DocumentsController : ReactApiController
+    public partial class DocumentsController : ReactApiController
     {
         // ====================================================================
         // POST /api/react/documents/{id}/retention

@@ -8,15 +8,13 @@ using System.Web.Http;
 using System.Threading.Tasks;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.SearchUtilities;
-using Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-using Dravobex.ContentCentral.WebUI.Base.UploadHelper;
+using static Dravobex.ContentCentral.WebUI.Base.UploadHelper;
 using EntitySpaces.Interfaces;
-using GdPicture;
 using HtmlAgilityPack;
 using O2S.Components.PDF4NET;
 

@@ -1,17 +1,13 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.Extensions;
-using Dravobex.ContentCentral.BusinessObjects.Utilities;
 using Dravobex.ContentCentral.CCWebServices;
 using Dravobex.ContentCentral.WebUI.Api.Models;
-using Dravobex.ContentCentral.WebUI.Api.Queries;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Mail;
 using System.Web;
-using Dravobex.ContentCentral.WebUI.Utilities;
 using System.Web.Http;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

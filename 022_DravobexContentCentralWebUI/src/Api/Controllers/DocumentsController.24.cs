@@ -100,7 +100,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Notifications are collected as deferred actions and run only after the
                     // transaction completes, so no message goes out for signatories whose rows
                     // were rolled back.
-                    var notifications = new List<Action>();
+                    var notifications = new List<System.Action>();
                     var count = 0;
                     using (var transaction = new DatabaseTransactionScope())
                     {
@@ -274,7 +274,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     HttpStatusCode.Conflict
                 );
 
-            var notifications = new List<Action>();
+            var notifications = new List<System.Action>();
             // The message is distributed inside a transaction and its notifications run only after
             // completion, the same as when signatories are created.
             using (var transaction = new DatabaseTransactionScope())

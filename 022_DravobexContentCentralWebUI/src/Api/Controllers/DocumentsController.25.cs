@@ -10,15 +10,11 @@ using System.Threading;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.GoogleEnterpriseSearchClient;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Mobile.Shared;
-using Dravobex.ContentCentral.WebUI.TransactionalSearchHelpers.Settings;
 using ADRXmlSettings=Dravobex.XmlSettings;
 using Newtonsoft.Json;
 using EntitySpaces.Core;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.ClientStorage;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt;
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

@@ -11,7 +11,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.FileConversion;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using O2S.Components.PDF4NET;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;

@@ -25,7 +25,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     /// <summary>
     /// React API controller for document management (upload)
     /// </summary>
-    [RoutePrefix("api/react/documents")]
     public partial class DocumentsController : ReactApiController
     {
         /// <summary>

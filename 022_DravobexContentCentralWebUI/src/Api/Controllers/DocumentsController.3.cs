@@ -23,7 +23,7 @@ using EntitySpaces.Interfaces;
 using Brettle.Web.NeatUpload;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using BrettleHttpPostedFileEx = Brettle.Web.NeatUpload.HttpPostedFileEx;

@@ -1,12 +1,5 @@
-using Dravobex.ContentCentral.API;
-using Dravobex.ContentCentral.BusinessObjects.Constants;
-using Dravobex.ContentCentral.BusinessObjects.Documents;
-using Dravobex.ContentCentral.BusinessObjects.DocumentTransferJobs;
-using Dravobex.ContentCentral.BusinessObjects.DocTypes;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentTransferJobs;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Classes;
-using Dravobex.ContentCentral.WebUI.Config;
-using Dravobex.ContentCentral.WebUI.Handlers;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -6,9 +6,8 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Api.Models.Common;
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
     /// <summary>

@@ -10,15 +10,13 @@ using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Model.Utility;
 using Dravobex.ContentCentral.WebUI.Action;
-using Dravobex.ContentCentral.WebUI.Chanel_Classes;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
     /// <summary>
     /// React API controller for document operations.
     /// </summary>
-    [RoutePrefix("api/react/documents")]
-    public class DocumentsController : ReactApiController
+    public partial class DocumentsController : ReactApiController
     {
         /// <summary>
         /// Maps a ContentCentral data type to a React API data type.

@@ -14,8 +14,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     /// <summary>
     /// REST API Controller for Documents
     /// </summary>
-    [RoutePrefix("api/react/documents")]
-    public class DocumentsController : ReactApiController
+    public partial class DocumentsController : ReactApiController
     {
 
         #region Bulk Operations

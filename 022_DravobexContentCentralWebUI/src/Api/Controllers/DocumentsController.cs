@@ -9,12 +9,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     using System.Web.Http;
     using System.Web.UI;
     using Dravobex.ContentCentral.BusinessObjects;
-    using Dravobex.ContentCentral.BusinessObjects.FilingRules;
     using Dravobex.ContentCentral.WebUI.Api.Helpers;
-    using Dravobex.ContentCentral.WebUI.Api.Models.Common;
     using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
     using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-    using Dravobex.NetExt.EntitySpaces.QueryExtensions;
 
     /// <summary>
     /// API controller for documents - supports grids and dashboard widgets.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web.Http;
 using System.Web.UI;
-using Dravobex.ContentCentral.WebUI.Api.Support;
 using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

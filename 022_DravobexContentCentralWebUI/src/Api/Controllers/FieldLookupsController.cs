@@ -4,7 +4,6 @@ using System.Data.Odbc;
 using System.Net.Http;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Api.Extensions;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

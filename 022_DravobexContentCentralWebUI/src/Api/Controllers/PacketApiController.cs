@@ -7,7 +7,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-using Dravobex.ContentCentral.WebUI.Api.Utilities;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using EntitySpaces.Interfaces;

@@ -3,7 +3,6 @@ using System.Net.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-using Dravobex.ContentCentral.WebUI.Api.Utilities;
 using EntitySpaces.Interfaces;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

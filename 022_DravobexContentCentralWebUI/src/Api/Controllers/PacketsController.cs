@@ -183,7 +183,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         "Use {0} characters or fewer for the reason.", 1000));
                 }
 
-                if (!string.IsNullOrEmpty(reason) && !Security.StringIsXssSafe(reason))
+                if (!string.IsNullOrEmpty(reason) && !BusinessObjects.Security.StringIsXssSafe(reason))
                 {
                     return Error("PACKET_DOWNLOAD_REASON_INVALID", "Enter the reason as plain text.");
                 }

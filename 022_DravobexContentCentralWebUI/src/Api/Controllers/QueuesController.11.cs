@@ -1,6 +1,4 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.UploadMapping;
-using Dravobex.ContentCentral.BusinessObjects.Documents.Retention;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using System;
 using System.Linq;
@@ -11,7 +9,7 @@ using Dravobex.ContentCentral.WebUI;
 using Dravobex.ContentCentral.WebUI.Api;
 using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using DocTypeCollection = Dravobex.ContentCentral.BusinessObjects.DocTypeCollection;
 using MicrosoftGraphClient = Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph.MicrosoftGraphClient;
 

@@ -6,15 +6,13 @@ using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.CCWebServices.Shared;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using Dravobex.ContentCentral.WebUI.WorkQueue;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers;
 
-[RoutePrefix("api/react/queues")]
-public class QueuesController : ReactApiController
+public partial class QueuesController : ReactApiController
 {
     /// <summary>
     /// Loads paginated, filtered, sorted queue items visible to the given user, enriched with full

@@ -1,8 +1,7 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.BusinessObjects.Loader;
-using Dravobex.ContentCentral.BusinessObjects.WorkflowRule;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.WorkflowRule;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using Dravobex.ContentCentral.WebUI.ApprovalQueue;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;

@@ -6,16 +6,11 @@ using System.Web.Http;
 using System.Web.Script.Serialization;
 using System.Web.UI;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Messaging;
-using Dravobex.ContentCentral.BusinessObjects.MultiValueKey;
+using static Dravobex.ContentCentral.BusinessObjects.Messaging;
 using Dravobex.ContentCentral.BusinessObjects.Utility;
-using Dravobex.ContentCentral.BusinessObjects.Utility.Query;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.Core;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Models;
-using Dravobex.ContentCentral.WebUI.DocumentCoding;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
-using Dravobex.ContentCentral.WebUI.Helpers;
 using HtmlAgilityPack;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers

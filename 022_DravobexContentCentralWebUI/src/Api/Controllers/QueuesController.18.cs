@@ -6,17 +6,12 @@ using System.Web.Http;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Api.Hydration;
 using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using Dravobex.ContentCentral.WebUI.CodingQueue;
-using Dravobex.ContentCentral.WebUI.ContentCentralWebServices;
-using Dravobex.ContentCentral.WebUI.Helpers;
-using Dravobex.ContentCentral.WebUI.WorkflowProvider.ActivityItemData;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/queues")]
     public partial class QueuesController : ReactApiController
     {
         private List<QueueItemDto> LoadSignatureQueueItems(User user, int pageIndex, int pageSize, QueueQuery query, IEnumerable<SignatureSessionSignatory> suppliedSignatories, bool includeFieldValues = false)

@@ -9,7 +9,6 @@ using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/queues")]
     public partial class QueuesController : ReactApiController
     {
         private static Dictionary<Guid, List<FieldValueDto>> LoadCodingQueueFieldValues(IEnumerable<PostScanDocument> sourceDocuments, User user)

@@ -8,7 +8,7 @@ using System.Net.Http.Headers;
 using System.Web.Http;
 using System.Web.Security;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Security;
+using static Dravobex.ContentCentral.BusinessObjects.Security;
 using Dravobex.ContentCentral.WebUI.Api.Controllers;
 using Dravobex.ContentCentral.WebUI.Api.Filters;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;

@@ -1,6 +1,6 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Signatures;
 using Dravobex.NetExt.Security.Cryptography;
@@ -12,7 +12,6 @@ using System.Web.Http;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-    [RoutePrefix("api/react/queues")]
     public partial class QueuesController : ReactApiController
     {
         /// <summary>

@@ -8,15 +8,15 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Web;
 using System.Web.Http;
-using Dravobex.NetExt.Net;
 using Dravobex.NetExt.Security.Cryptography;
 using Dravobex.ContentCentral.WebUI.Api.Models;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.IO;
 using ValidationResult = Dravobex.ContentCentral.WebUI.Api.Models.ValidationResult;
+using Group = Dravobex.ContentCentral.BusinessObjects.Group;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

@@ -7,7 +7,7 @@ using System.Net.Http;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.CodingQueue;
 using EntitySpaces.Core;
 using WtWorkflowTrigger = Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger;

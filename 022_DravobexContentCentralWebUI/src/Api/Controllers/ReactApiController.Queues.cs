@@ -8,27 +8,18 @@ using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Http;
-using AdmKeyedSections;
-using Dravobex.ContentCentral.Base.Diagnostics.Abstractions;
-using Dravobex.ContentCentral.Base.Executors;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.Controls.Util;
-using Dravobex.ContentCentral.Data;
-using Dravobex.ContentCentral.FileSystem;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.WorkQueue;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using Newtonsoft.Json;
-using Dravobex.ContentCentral.Email;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Brettle.Web.NeatUpload;
 using Infragistics.WebUI.UltraWebGrid;
 using Dravobex.ContentCentral.WebUI.Api.Models;
 using bQPW = Dravobex.ContentCentral.Controls.Util.QuickPromptWindow;
 using Infragistics.WebUI.WebDataInput;
-using Dravobex.ContentCentral.Core.LicenseManagement;
-using Dravobex.ContentCentral.Core.LicenseManagement.Abstractions;
 
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers {

@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Querying;
 using Dravobex.ContentCentral.SemanticSearch.Contracts;
 using Dravobex.ContentCentral.SemanticSearch.Core;
 using Dravobex.ContentCentral.SemanticSearch.Client;
@@ -23,7 +22,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     /// or another user's permissions, so semantic results preserve the same
     /// authorization boundary as the React metadata search.
     /// </summary>
-    [RoutePrefix("api/react/search")]
     public partial class SearchController : ReactApiController
     {
         // The module endpoint keeps the hybrid laneMetrics the hosted React

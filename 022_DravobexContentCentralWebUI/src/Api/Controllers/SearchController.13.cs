@@ -453,7 +453,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             .ToList();
                         var distanceByDocument = orderedCandidates.ToDictionary(
                             candidate => candidate.DocumentId,
-                            candidate => candidate.BestDistance);
+                            candidate => candidate.Distance);
                         // Only the primary intent ranks by meaning; other intents keep
                         // their own distances.
                         var intentRankings = semanticResponse.IntentRankings ?? Array.Empty<SemanticIntentRanking>();

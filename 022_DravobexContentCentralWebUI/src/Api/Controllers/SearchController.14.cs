@@ -12,7 +12,7 @@ using Dravobex.ContentCentral.WebUI;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.AppCode;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
@@ -309,7 +309,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         }
     }
 
-    [RoutePrefix("api/react/search")]
     public partial class SearchController : ReactApiController
     {
         /// <summary>

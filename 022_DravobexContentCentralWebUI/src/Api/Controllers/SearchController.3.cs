@@ -16,7 +16,7 @@ using Dravobex.ContentCentral.WebUI.Api.Services;
 using Dravobex.ContentCentral.WebUI.AppCode;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.SearchEngine;
 using Dravobex.ContentCentral.SemanticSearch.Core;
 using Newtonsoft.Json;

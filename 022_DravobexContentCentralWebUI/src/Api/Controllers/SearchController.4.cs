@@ -6,7 +6,7 @@ using System.Web;
 using System.Web.Http;
 using Newtonsoft.Json;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.SemanticSearch.Core;
 using Dravobex.ContentCentral.SemanticSearch.Embedding;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
@@ -248,7 +248,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         executionQuery,
         wantsExact,
         fieldConditions != null && fieldConditions.Count > 0);
-      return decision.Route == SearchRoute.Semantic;
+      return decision.Route == SearchRoute.Hybrid;
     }
 
     /// <summary>

@@ -10,13 +10,11 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.SemanticSearch.Core;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-using Dravobex.ContentCentral.WebUI.Controllers;
-using Dravobex.RequestLogger.Attributes;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

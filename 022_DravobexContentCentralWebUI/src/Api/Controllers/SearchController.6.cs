@@ -11,11 +11,9 @@ using System.Web.Http;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.CCWebServices;
 using Dravobex.ContentCentral.SemanticSearch.Core;
-using Dravobex.ContentCentral.WebUI.BusinessLogic;
-using Dravobex.ContentCentral.WebUI.Extensions;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using dtSearch.Engine;
 

@@ -7,7 +7,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.SemanticSearch.Client;
 using Dravobex.ContentCentral.SemanticSearch.Core;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;

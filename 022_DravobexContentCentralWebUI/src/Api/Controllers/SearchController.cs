@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Web.Http;
 using System.Web.Caching;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.SemanticSearch.Client;
 using Dravobex.ContentCentral.SemanticSearch.Contracts;
 using Dravobex.ContentCentral.SemanticSearch.Core;
@@ -136,10 +136,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     case SemanticServiceState.Ready:
                                         smartSearchServiceState = "ready";
                                         break;
-                                    case SemanticServiceState.BuildingIndex:
+                                    case SemanticServiceState.Indexing:
                                         smartSearchServiceState = "building";
                                         break;
-                                    case SemanticServiceState.BuildPaused:
+                                    case SemanticServiceState.Paused:
                                         smartSearchServiceState = "paused";
                                         break;
                                     default:

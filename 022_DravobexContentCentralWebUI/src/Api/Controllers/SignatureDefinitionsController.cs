@@ -1,7 +1,7 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Thumbnails;
-using Dravobex.ContentCentral.BusinessObjects.SignatureDefinitionLayout;
+using static Dravobex.ContentCentral.BusinessObjects.SignatureDefinitionLayout;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Signatures;
 using System;

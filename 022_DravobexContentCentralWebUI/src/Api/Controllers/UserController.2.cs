@@ -4,11 +4,11 @@ using System.Globalization;
 using System.Linq;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
@@ -297,7 +297,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Apply updates to in-memory collection
-                var postSaveActions = new List<Action>();
+                var postSaveActions = new List<System.Action>();
 
                 // Stored rows whose substitute is not in the request are marked deleted, whether
                 // or not substitution is enabled. A delete is logged only when it is enabled, so

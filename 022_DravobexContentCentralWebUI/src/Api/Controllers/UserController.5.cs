@@ -385,9 +385,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var lastName = request.LastName ?? user.LastName;
                     var email = request.Email ?? user.Email;
 
-                    if (!Security.StringIsXssSafe(firstName) ||
-                        !Security.StringIsXssSafe(lastName) ||
-                        !Security.StringIsXssSafe(email))
+                    if (!BusinessObjects.Security.StringIsXssSafe(firstName) ||
+                        !BusinessObjects.Security.StringIsXssSafe(lastName) ||
+                        !BusinessObjects.Security.StringIsXssSafe(email))
                         return Error("INVALID_REQUEST", "Potentially unsafe values were detected", HttpStatusCode.BadRequest);
 
                     // The user object is changed in memory before the password checks. A password

@@ -1,5 +1,4 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Api.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,13 +3,13 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt.Security.Cryptography;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
     [RoutePrefix("api/react/user")]
-    public class UserController : ReactApiController
+    public partial class UserController : ReactApiController
     {
         [HttpGet]
         [Route("grid-display-settings")]

@@ -8,10 +8,7 @@ using System.Web.Http.Metadata;
 using System.Runtime.Serialization.Json;
 
 using Dravobex.NetExt;
-using Dravobex.ContentCentral.WebUI.AppCode.ServiceExceptions;
 using Dravobex.ContentCentral.WebUI.AppCode;
-using Dravobex.ContentCentral.BusinessObjects.Login;
-using Dravobex.ContentCentral.WebUI.Service.Workflow;
 using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Filters

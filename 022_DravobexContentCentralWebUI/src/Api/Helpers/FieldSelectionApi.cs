@@ -1,6 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
-using Dravobex.ContentCentral.WebUI.DocumentDetail.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -192,14 +191,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
                 {
                     // A capture baseline may not be combined with an expected revision, and is
                     // capped at 100000 characters.
-                    if (revision != null || request.BaselineValue.Length > 100000 || !Security.StringIsXssSafe(request.BaselineValue))
+                    if (revision != null || request.BaselineValue.Length > 100000 || !BusinessObjects.Security.StringIsXssSafe(request.BaselineValue))
                         throw Invalid(id, field.Name, "INVALID_SELECTIONS", "The capture baseline is invalid.");
                     plan.CaptureBaselines[id] = request.BaselineValue;
                     // The supplied baseline replaces the stored value as the starting point for
                     // the change.
                     existing = FieldSelectionValue.FromRaw(request.BaselineValue);
                 }
-                if (request.Items.Any(item => !Security.StringIsXssSafe(item))) throw Invalid(id, field.Name, "FIELD_VALUE_INVALID", "Selections cannot contain markup or scripting.");
+                if (request.Items.Any(item => !BusinessObjects.Security.StringIsXssSafe(item))) throw Invalid(id, field.Name, "FIELD_VALUE_INVALID", "Selections cannot contain markup or scripting.");
                 FieldSelectionValue next;
                 try
                 {

@@ -69,7 +69,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
 				value = now.ToString(string.IsNullOrEmpty(format) ? "MM/dd/yyyy" : format, CultureInfo.CurrentCulture);
 				// The result is also capped because culture-specific names can make it longer than
 				// the pattern.
-				return value.Length <= 256 && Security.StringIsXssSafe(value);
+				return value.Length <= 256 && BusinessObjects.Security.StringIsXssSafe(value);
 			}
 			catch (FormatException)
 			{
@@ -193,7 +193,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
 					return Reject("Choose a supported signature type, font and text size.",
 						out proposedSlots, out error);
 				}
-				if ((slot.Name ?? string.Empty).Length > 50 || !Security.StringIsXssSafe(slot.Name ?? string.Empty))
+				if ((slot.Name ?? string.Empty).Length > 50 || !BusinessObjects.Security.StringIsXssSafe(slot.Name ?? string.Empty))
 					return Reject("Signature names allow up to 50 safe characters.", out proposedSlots, out error);
 				string generatedDate;
 				if (!TryFormatDate(now, slot.DateFormat, out generatedDate))
@@ -234,7 +234,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
 				// slot copies its target's final value whatever the dictionary order.
 				if (slot.SignatureType == 2 && slot.DependsOnId != null)
 					slot.Value = result[slot.DependsOnId.Value].Value;
-				if (string.IsNullOrWhiteSpace(slot.Value) || slot.Value.Length > 256 || !Security.StringIsXssSafe(slot.Value))
+				if (string.IsNullOrWhiteSpace(slot.Value) || slot.Value.Length > 256 || !BusinessObjects.Security.StringIsXssSafe(slot.Value))
 					return Reject("Fill every signature with safe text of up to 256 characters.",
 						out proposedSlots, out error);
 				// Initials are checked after trimming, so " AB " passes with two characters.

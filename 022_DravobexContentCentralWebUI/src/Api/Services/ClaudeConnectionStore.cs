@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.ClaudeConnect;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Services

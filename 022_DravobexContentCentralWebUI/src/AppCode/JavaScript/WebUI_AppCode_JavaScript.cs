@@ -5,7 +5,7 @@ using System.Text;
 using System.Globalization;
 
 using Dravobex.ContentCentral.WebUI.js;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaApplets;
 using Dravobex.ContentCentral.BusinessObjects;
 

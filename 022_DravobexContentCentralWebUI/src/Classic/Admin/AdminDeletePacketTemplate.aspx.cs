@@ -6,9 +6,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Dravobex.ContentCentral.WebUI.Admin;
-using Dravobex.ContentCentral.Core;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Serialization;
+using static Dravobex.ContentCentral.BusinessObjects.Serialization;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 {

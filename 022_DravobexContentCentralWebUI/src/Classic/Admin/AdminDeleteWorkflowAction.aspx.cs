@@ -5,11 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using EntitySpaces.Core;
 using Infragistics.WebUI.WebDataInput;
-using Dravobex.DataAccess;
-using Dravobex.Collections.Specialized;
-using Dravobex.Diagnostics;
-using Dravobex.Text;
-using Dravobex.Web;
 using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -16,6 +16,8 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Controls;
 
 using myUtil = Dravobex.ContentCentral.WebUI.Util;
+using Group = Dravobex.ContentCentral.BusinessObjects.Group;
+using GroupCollection = Dravobex.ContentCentral.BusinessObjects.GroupCollection;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 {

@@ -9,12 +9,10 @@ using System.Web.SessionState;
 using Infragistics.WebUI.WebDataInput;
 using Infragistics.WebUI.WebDataInput.DesignTime;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.DocumentMetadata;
+using static Dravobex.ContentCentral.BusinessObjects.DocumentMetadata;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using Dravobex.ContentCentral.Common;
 using System.Collections.Generic;
 using Dravobex.NetExt;
-using Dravobex.ASPNET.Web;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Dravobex.ContentCentral.WebUI.Controls;
 

@@ -11,7 +11,6 @@ using System.Data;
 using System.Globalization;
 using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Utility;
-using Dravobex.ContentCentral.BusinessObjects.Imaging.ImageManipulation;
 using Dravobex.ContentCentral.WebUI.Admin;
 using EntitySpaces;
 using Infragistics.WebUI.Shared;

@@ -6,7 +6,6 @@ using System.IO;
 
 using Dravobex.ContentCentral.WebUI.Admin;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.UserControls;
 using Infragistics.WebUI.WebDataInput;
 using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.WebUI.Controls;

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Dravobex.ASPNET.Controls;
-using Dravobex.ASPNET.Controls.ASCX.Admin;
 using Infragistics.WebUI.WebDataInput;
 using System.Collections.Generic;
 using Dravobex.ContentCentral.BusinessObjects;

@@ -10,7 +10,6 @@ using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.NetExt;
 using Dravobex.NetExt.Data.Odbc;
-using Dravobex.NetExt.Web.UI;
 
 using EntitySpaces.Core;
 

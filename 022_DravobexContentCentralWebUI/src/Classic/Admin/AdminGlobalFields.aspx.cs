@@ -8,7 +8,6 @@ using Infragistics.WebUI.WebDataInput;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.NetExt;
-using Dravobex.NetExt.Web.UI;
 
 using EntitySpaces.Core;
 

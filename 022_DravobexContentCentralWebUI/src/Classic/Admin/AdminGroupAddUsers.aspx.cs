@@ -7,14 +7,11 @@ using System.Data;
 using Infragistics.WebUI.WebDataInput;
 using Infragistics.WebUI.WebSchedule;
 using Dravobex.NetExt;
-using Dravobex.IO;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
-using Dravobex.ContentCentral.WebUI.Controls.ASCX;
-using Dravobex.ContentCentral.WebUI.Classic.Controls;
 using Dravobex.ContentCentral.WebUI.Admin;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -4,7 +4,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
         protected global::System.Web.UI.HtmlControls.HtmlForm Form1;
 
-        protected global::wucAdminTop WucAdminTop1;
+        protected global::Dravobex.ContentCentral.WebUI.Classic.Admin.wucAdminTop WucAdminTop1;
 
         protected global::System.Web.UI.WebControls.Label labelHeader;
 

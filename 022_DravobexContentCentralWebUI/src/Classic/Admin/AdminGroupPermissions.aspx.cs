@@ -385,7 +385,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             foreach (string p in Permissions)
             {
-                Admin.AdminGroupPermissions.GridViewCheckboxTemplate checkBoxTemplate = new Admin.AdminGroupPermissions.GridViewCheckboxTemplate();
+                AdminGroupPermissions.GridViewCheckboxTemplate checkBoxTemplate = new AdminGroupPermissions.GridViewCheckboxTemplate();
                 checkBoxTemplate.Permission = p;
 
                 TemplateField tf = new TemplateField();

@@ -9,9 +9,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.WebUI.Admin;
-using Dravobex.ContentCentral.WebUI.Documents;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -9,7 +9,7 @@ using EntitySpaces.Interfaces;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Dravobex.ContentCentral.WebUI.Controls;
 

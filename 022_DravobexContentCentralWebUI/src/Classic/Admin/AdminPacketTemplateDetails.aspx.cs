@@ -10,9 +10,8 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Text.RegularExpressions;
 using Infragistics.WebUI.WebDataInput;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Utilities;
 using Dravobex.ContentCentral.WebUI.Controls;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -10,7 +10,6 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     using System.Security.Cryptography;
     using System.Data.SqlTypes;
     using System.Runtime.Serialization.Json;
-    using Dravobex.NetExt.Web;
     using System.Web.UI.HtmlControls;
     using Infragistics.WebUI.WebDataInput;
     using Infragistics.WebUI.Shared;
@@ -19,7 +18,6 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 	using Dravobex.NetExt;
 	using Dravobex.ContentCentral.BusinessObjects;
 	using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-	using Dravobex.ContentCentral.WebUI.Util;
 	using Dravobex.ContentCentral.WebUI.Controls;
 
 

@@ -12,7 +12,6 @@ using Dravobex.NetExt.Text;
 using Dravobex.ASPNET.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Admin;
-using Dravobex.ContentCentral.BusinessObjects.Collections;
 using EntitySpaces.Interfaces;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Data;
 using System.Drawing;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Constants;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.ContentCentral.WebUI.Controls;
 using Dravobex.ContentCentral.WebUI.Admin;

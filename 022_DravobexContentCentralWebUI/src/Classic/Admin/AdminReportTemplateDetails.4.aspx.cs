@@ -1,7 +1,7 @@
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 {
     using Dravobex.ContentCentral.BusinessObjects;
-    using Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
+    using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
     using Infragistics.Web.UI.EditorControls;
     using System;
     using System.Collections.Generic;
@@ -15,72 +15,37 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
         #region Members
 
-        private ReportFilter _reportFilter;
-        private bool isDocTypeFilterLoad;
 
         #endregion
 
         #region Constants
 
-        private const string Session_ScrollY = "Session_ScrollY";
 
-        private const String dtfMatchTypePrefix              = "dtfMatchType_";
-        private const String dtfMatchInputPrefix             = "dtfMatchInput_";
-        private const String dtfMatchInput2Prefix            = "dtfMatchInput2_";
 
-        private const String sfMatchTypePrefix               = "sfMatchType_";
-        private const String sfMatchInputPrefix              = "sfMatchInput_";
-        private const String sfMatchInput2Prefix             = "sfMatchInput2_";
 
-        private const String aptfMatchTypePrefix             = "aptfMatchType_";
-        private const String aptfMatchInputPrefix            = "aptfMatchInput_";
-        private const String aptfMatchInput2Prefix           = "aptfMatchInput2_";
 
-        private const String wqaMatchTypePrefix              = "wqaMatchType_";
-        private const String wqaMatchInputPrefix             = "wqaMatchInput_";
-        private const String wqaMatchInput2Prefix            = "wqaMatchInput2_";
 
         #endregion
 
-        protected HtmlInputHidden scrollY;
 
-        protected MultiView mvMain;
-        protected View viewReport;
         #region viewReport
 
-        protected DropDownList listFilterCatalogs;
 
         // Doc. Type
-        protected DropDownList listFilterDocTypes;
 
         // System Field Filter
-        protected DropDownList listFilterSystemFields;
-        protected Panel panelSystemFieldMatches;
 
         // Dynamic Doc. Specific
-        protected DropDownList listFilterDocTypeFields;
-        protected Panel panelDocTypeFieldMatches;
 
         // Approval Processes
-        protected DropDownList listFilterApprovalProcesses;
 
-        protected DropDownList listFilterApprovalProcessTimeframes;
-        protected Panel panelApprovalProcessTimeframeMatches;
 
         // Work Queues
-        protected DropDownList listFilterWorkQueueArrivals;
-        protected Panel panelWorkQueueArrivalMatches;
 
         // Errors
-        protected Panel panelMatchError;
-        protected Label labelMatchError;
 
         #endregion
 
-        /// <summary>
-        /// List of Report Filters
-        /// </summary>
-        private List<ReportFilter> _reportFilters;
         
         // ************************************************************************
         // Filters

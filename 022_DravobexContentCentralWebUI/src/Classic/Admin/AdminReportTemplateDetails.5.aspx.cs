@@ -9,8 +9,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.Services;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.UserManagement;
-using Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
+using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Infragistics.Web.UI.EditorControls;
 
@@ -20,23 +19,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 	{
         #region Fields
 
-        private ReportFilter _reportFilter;
 
         #region FieldMatch Control Identifiers
 
         // Document Type Field
-        private const string dtfMatchRemovePrefix = "dtfMatchRemove_";
-        private const string dtfMatchTypePrefix = "dtfMatchType_";
-        private const string dtfMatchInputPrefix = "dtfMatchInput_";
-        private const string dtfMatchInput2Prefix = "dtfMatchInput2_";
-        private const string dtfEventRemoveFieldMatch = "dtfEventRemoveFieldMatch";
 
         // Approval Process Timeframe
-        private const string aptfMatchRemovePrefix = "aptfMatchRemove_";
-        private const string aptfMatchTypePrefix = "aptfMatchType_";
-        private const string aptfMatchInputPrefix = "aptfMatchInput_";
-        private const string aptfMatchInput2Prefix = "aptfMatchInput2_";
-        private const string aptfEventRemoveFieldMatch = "aptfEventRemoveFieldMatch";
 
         #endregion
 
@@ -46,19 +34,13 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         #region Document Types and Fields
 
-        DropDownList listFilterDocTypeFieldMatch;
 
-        DropDownList listFilterApprovalProcessTimeframeMatch;
 
         #endregion
 
         #region ApprovalProcessTimeframe
 
-        protected DropDownList listFilterApprovalProcesses;
-        protected DropDownList listFilterApprovalProcessTimeframes;
 
-        protected HtmlGenericControl hrApprovalProcessTimeframeMatches;
-        protected Panel panelApprovalProcessTimeframeMatches;
 
         #endregion
 

@@ -10,7 +10,6 @@ using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Utility;
 using Dravobex.ContentCentral.WebUI.Admin;
-using Dravobex.ContentCentral.WebUI.CommonLibrary;
 using Dravobex.ContentCentral.WebUI.Controls;
 using Infragistics.Web.UI.EditorControls;
 using Newtonsoft.Json;

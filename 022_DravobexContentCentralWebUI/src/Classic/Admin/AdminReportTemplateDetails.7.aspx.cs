@@ -1,5 +1,4 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.Resource.WebUI.Web.Admin;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Infragistics.WebUI.WebDataInput;
 using System;

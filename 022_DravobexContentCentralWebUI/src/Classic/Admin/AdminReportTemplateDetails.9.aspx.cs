@@ -5,7 +5,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Dravobex.ContentCentral.WebUI.Classic.Admin;
-using Dravobex.NetExt.Web;
 using Infragistics.WebUI.WebDataInput;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -1,8 +1,7 @@
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 {
     using Dravobex.ContentCentral.BusinessObjects;
-    using Dravobex.ContentCentral.BusinessObjects.ProcessManagement;
-    using Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
+    using static Dravobex.ContentCentral.BusinessObjects.ReportTemplate;
     using Dravobex.ContentCentral.WebUI.Admin;
     using EntitySpaces.Interfaces;
     using Infragistics.Web.UI.EditorControls;

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using Dravobex.ASPNET.Controls;
 using Dravobex.NetExt;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Common.CommonFunctions;
 using EntitySpaces.Core;
 using Infragistics.WebUI.WebDataInput;
 using Infragistics.WebUI;

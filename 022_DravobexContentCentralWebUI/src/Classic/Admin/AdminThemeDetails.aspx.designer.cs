@@ -4,7 +4,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 	{
 		protected global::System.Web.UI.HtmlControls.HtmlForm form1;
 		protected global::Infragistics.Web.UI.WebScriptManager WebScriptManager1;
-		protected global::wucAdminTop WucAdminTop1;
+		protected global::Dravobex.ContentCentral.WebUI.Classic.Admin.wucAdminTop WucAdminTop1;
 		protected global::System.Web.UI.WebControls.MultiView mainView;
 		protected global::System.Web.UI.WebControls.View viewTheme;
 		protected global::System.Web.UI.WebControls.Label Label2;

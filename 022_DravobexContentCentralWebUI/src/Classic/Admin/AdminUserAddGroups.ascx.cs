@@ -12,7 +12,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Dravobex.ContentCentral.WebUI.Controls;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 using Dravobex.NetExt;
 

@@ -3,7 +3,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
   public partial class AdminUserDetails
   {
     protected global::System.Web.UI.HtmlControls.HtmlForm Form1;
-    protected global::wucAdminTop WucAdminTop1;
+    protected global::Dravobex.ContentCentral.WebUI.Classic.Admin.wucAdminTop WucAdminTop1;
     protected global::Infragistics.Web.UI.WebScriptManager WebScriptManager1;
     protected global::System.Web.UI.WebControls.MultiView mainView;
     protected global::System.Web.UI.WebControls.View viewUserDetails;

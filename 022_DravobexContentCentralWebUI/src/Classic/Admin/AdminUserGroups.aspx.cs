@@ -11,7 +11,7 @@ using Dravobex.NetExt;
 using Infragistics.WebUI.WebDataInput;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Admin;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -7,8 +7,7 @@ using System.Linq;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Dravobex.ContentCentral.WebUI.Search;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
-using Dravobex.ContentCentral.BusinessObjects.Navigation;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -5,9 +5,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusLayer;
 using Dravobex.ContentCentral.WebUI.Admin;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

@@ -6,7 +6,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
   using Dravobex.ContentCentral.BusinessObjects;
-  using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+  using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
   using Dravobex.ContentCentral.WebUI.Admin;
 
   /// <summary>

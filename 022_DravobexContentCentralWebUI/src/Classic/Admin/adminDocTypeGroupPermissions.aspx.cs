@@ -14,7 +14,7 @@ using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Admin;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using System.Collections.Generic;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin

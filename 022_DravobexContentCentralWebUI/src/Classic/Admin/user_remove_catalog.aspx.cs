@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		private CatalogAdminMembership editCAM = new CatalogAdminMembership();
 
 		protected System.Web.UI.HtmlControls.HtmlForm Form2;
-		protected Classic.wucAdminTop WucAdminTop2;
+		protected wucAdminTop WucAdminTop2;
 		protected System.Web.UI.WebControls.Label labelHeader;
 		protected System.Web.UI.WebControls.Label labelUserName;
 		protected System.Web.UI.WebControls.Label Label8;

@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt;
 using Infragistics.WebUI.WebDataInput;
 
@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		private GroupMembership editGM = new GroupMembership();
 
 		protected System.Web.UI.HtmlControls.HtmlForm Form2;
-		protected Classic.wucAdminTop WucAdminTop2;
+		protected wucAdminTop WucAdminTop2;
 		protected System.Web.UI.WebControls.Label labelHeader;
 		protected System.Web.UI.WebControls.Label labelUserName;
 		protected System.Web.UI.WebControls.Label Label8;

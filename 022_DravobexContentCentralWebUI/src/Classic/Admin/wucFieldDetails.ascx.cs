@@ -13,8 +13,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.ClassHelpers;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt.Collections;
 using Dravobex.NetExt.Data.Odbc;
 using Resources;
@@ -1481,7 +1480,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 }
             }
             // A default value that fails the check is saved as empty instead of blocking the save.
-            if (!Security.StringIsXssSafe(defaultEntryStringValue))
+            if (!BusinessObjects.Security.StringIsXssSafe(defaultEntryStringValue))
             {
                 defaultEntryStringValue = String.Empty;
             }
@@ -1509,7 +1508,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 // A choice that fails the check is silently omitted rather than rejected, so the
                 // saved list can be shorter than what was typed.
-                if (Security.StringIsXssSafe(fieldChoice))
+                if (BusinessObjects.Security.StringIsXssSafe(fieldChoice))
                 {
                     fieldChoices.Add(fieldChoice.Trim());
                 }
@@ -1530,7 +1529,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
 
             String name = textFieldName.Text.Trim();
-            if (!(Security.StringIsXssSafe(name)))
+            if (!(BusinessObjects.Security.StringIsXssSafe(name)))
             {
                 // A name that fails the check is stored as the literal "invalid".
                 // ValidateAndGatherSettings has already checked the untrimmed name for uniqueness
@@ -1538,7 +1537,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 name = "invalid";
             }
             String displayName = textDisplayName.Text.Trim();
-            if (!(Security.StringIsXssSafe(displayName)))
+            if (!(BusinessObjects.Security.StringIsXssSafe(displayName)))
             {
                 displayName = string.Empty;
             }

@@ -7,7 +7,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using System.Linq;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Dashboard.Widgets.ApprovalQueue;
 using Dravobex.ContentCentral.WebUI.Dashboard.Widgets.Base;
 using EntitySpaces.Interfaces;

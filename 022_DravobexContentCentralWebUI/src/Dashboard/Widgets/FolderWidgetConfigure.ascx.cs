@@ -14,7 +14,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.BusinessObjects.UserDashboardItem;
+using static Dravobex.ContentCentral.BusinessObjects.UserDashboardItem;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Dashboard.Widgets.Base;
 

@@ -1,5 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.DocTypeField;
+using static Dravobex.ContentCentral.BusinessObjects.DocTypeField;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Dashboard.Widgets.Base;
 using Dravobex.ContentCentral.WebUI.Properties;

@@ -1,7 +1,7 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.DocTypeField;
+using static Dravobex.ContentCentral.BusinessObjects.DocTypeField;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Dashboard.Widgets.Base;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;

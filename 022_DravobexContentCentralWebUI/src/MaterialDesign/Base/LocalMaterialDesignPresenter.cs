@@ -1,17 +1,12 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using Dravobex.ASPNET.Controls.MaterialDesign.Infobar;
-using Dravobex.ASPNET.Controls.MaterialDesign.Infobar.ASCX;
-using Dravobex.ASPNET.Controls.MaterialDesign.Sidebar;
-using Dravobex.ASPNET.Controls.MaterialDesign.Toolbar;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
-using Dravobex.ContentCentral.WebUI.Path;
 using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Specialized;

@@ -1,14 +1,10 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ActionBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using Dravobex.ASPNET.Controls.MaterialDesign.Infobar;
-using Dravobex.ASPNET.Controls.MaterialDesign.Sidebar;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Path;
 using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;

@@ -8,9 +8,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using System.Web.UI.HtmlControls;
-using Dravobex.ASPNET.Controls.DataAccess;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
-using Dravobex.ContentCentral.WebUI.Presenters.SearchSource.MaterialDesign;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.Base;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls

@@ -4,19 +4,14 @@ using System.Linq;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.UI;
-using Dravobex.ASPNET.Controls.Base;
-using Dravobex.ASPNET.Controls.Grid;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Constants;
 using Dravobex.ContentCentral.WebUI.Action;
 using Dravobex.ContentCentral.WebUI.CodingQueue;
-using Dravobex.ContentCentral.WebUI.Helpers;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility.Enums;
 using CC = Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {

@@ -8,7 +8,7 @@ using System.Web.UI;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.Action;
 using Dravobex.ContentCentral.WebUI.CodingQueue;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;

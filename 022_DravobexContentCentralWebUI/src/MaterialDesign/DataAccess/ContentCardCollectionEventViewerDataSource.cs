@@ -1,10 +1,10 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.FilterPresenter;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortPresenter;
+using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.FilterPresenter;
+using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortPresenter;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Model.Utility;

@@ -9,7 +9,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
@@ -17,6 +17,7 @@ using Dravobex.ContentCentral.WebUI.Messages;
 using Dravobex.ContentCentral.WebUI.Properties;
 
 using EntitySpaces.Core;
+using Common = Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base.Common;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 {

@@ -9,15 +9,11 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls;
 using System.Xml.Serialization;
 using System.Web.UI.HtmlControls;
-using Dravobex.ContentCentral.BusinessObjects.FileUpload;
 using System.Web.SessionState;
-using Dravobex.ASPNET.Controls.HelperClasses.Enumerations;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls;
-using static Dravobex.ContentCentral.BusinessObjects.Search.SearchLabelValueClause;
-using Dravobex.ContentCentral.BusinessObjects.Search;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Page = System.Web.UI.Page;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess

@@ -1,7 +1,7 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.Admin.Integration.MDCRM;
 using Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50Canada;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;

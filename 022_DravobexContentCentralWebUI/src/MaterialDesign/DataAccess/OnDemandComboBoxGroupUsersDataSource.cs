@@ -5,7 +5,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.NetExt;
 using EntitySpaces.Interfaces;
-using Dravobex.ContentCentral.Managers;
+using OnDemandComboBox = Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBox;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 {

@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Xml;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBox;
-using static Dravobex.ContentCentral.BusinessObjects.Search.SearchLabelValueClause;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 {

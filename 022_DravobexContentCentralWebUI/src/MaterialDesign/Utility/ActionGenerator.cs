@@ -3,7 +3,7 @@ using System.Linq;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Action;
 using System.Web;

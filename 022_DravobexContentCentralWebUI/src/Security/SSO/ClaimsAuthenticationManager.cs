@@ -5,7 +5,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;
 using System.Web;
 using System;
-using Dravobex.ContentCentral.BusinessObjects.Security.Utility;
 using System.Web.SessionState;
 
 namespace Dravobex.ContentCentral.WebUI.Security.SSO

@@ -1,6 +1,6 @@
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.Properties;
@@ -257,9 +257,9 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
                 {
                     // Allow Update Profile:
                     {
-                        if (!(Security.StringIsXssSafe(_localView.FirstName)) ||
-                            !(Security.StringIsXssSafe(_localView.LastName)) ||
-                            !(Security.StringIsXssSafe(_localView.Email)))
+                        if (!(BusinessObjects.Security.StringIsXssSafe(_localView.FirstName)) ||
+                            !(BusinessObjects.Security.StringIsXssSafe(_localView.LastName)) ||
+                            !(BusinessObjects.Security.StringIsXssSafe(_localView.Email)))
                         {
                             throw new Exception(Resources.exception_PotentiallyUnsafeValues);
                         }

@@ -6,7 +6,6 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility.NotificationMessageBox;
 using System.Web;
 
 namespace Dravobex.ContentCentral.WebUI.Users.Management

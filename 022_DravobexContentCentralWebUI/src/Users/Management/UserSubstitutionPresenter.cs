@@ -7,7 +7,7 @@ using Dravobex.ASPNET.Controls;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using System.Collections.Specialized;
 using System.Web;
 using Dravobex.ContentCentral.CCWebServices;

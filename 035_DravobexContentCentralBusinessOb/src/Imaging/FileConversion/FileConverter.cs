@@ -28,7 +28,6 @@ using System.Drawing;
 
 using GdPicture14;
 
-using Dravobex.DataFramework.LogProviders.Logging;
 using Dravobex.ContentCentral.BusinessObjects.Imaging;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf;
 using Dravobex.ContentCentral.BusinessObjects.Properties;

@@ -214,7 +214,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf
                         // That's why after splitting the first page, we immediately convert it to
                         // whatever final bitdepth is desired. This effectively fixes the problem.
                         GdImage.Status  i2b = GdImage.ConvertImageToBitonalForOcr( _gdImg, imageId );
-                        if ( i2b != GdImage.Status.Success )
+                        if ( i2b != GdImage.Status.OK )
                             {
                             string unprocessedFile = SendToUnprocessed( _filePath,
                                 "PDFSplitter.SplitToBlackWhiteTiff - ConvertToBitonal error: " + i2b.ToString() );

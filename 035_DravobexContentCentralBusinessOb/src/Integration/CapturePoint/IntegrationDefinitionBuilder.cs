@@ -1,5 +1,3 @@
-using Dravobex.ContentCentral.BusinessObjects.Documents;
-using Dravobex.NetExt.CommonOperations;
 using EntitySpaces.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using Dravobex.ContentCentral.BusinessObjects.Data.Entities;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint
 {

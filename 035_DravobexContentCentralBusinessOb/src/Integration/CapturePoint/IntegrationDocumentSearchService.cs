@@ -6,7 +6,6 @@ using System.Data.SqlTypes;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using Dravobex.ContentCentral.BusinessObjects.Data.Entities;
 using Newtonsoft.Json.Linq;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint

@@ -10,6 +10,14 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API;
 using resources = Dravobex.ContentCentral.BusinessObjects.ResourceFiles.LocalizedResources;
 
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes;
+using Erp_BO_APInvoiceSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
+using Erp_BO_APInvGrpSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvGrpSvc;
+using Erp_BO_TermsSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_TermsSvc;
+using Erp_BO_POSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_POSvc;
+using Erp_BO_VendorSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_VendorSvc;
+using Erp_BO_InvoiceReceiptMatchSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_InvoiceReceiptMatchSvc;
+using Erp_BO_RcvDtlSearchSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_RcvDtlSearchSvc;
+using Erp_BO_ReceiptSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_ReceiptSvc;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor
 {
@@ -43,7 +51,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor
 			// Defaults are written after Save, since the record needs its Id before settings can
 			// be attached.
 			rv.UpdateSettingByKey(IntegrationApplication.Epicor.Key.ApiVersion, EpicorRestAPI.EpicorRestVersion.V1.ToString());
-			rv.UpdateSettingByKey(IntegrationApplication.Epicor.Key.LicenseType, EpicorRestAPI.EpicorLicenseType.Default.ToString());
+			rv.UpdateSettingByKey(IntegrationApplication.Epicor.Key.License, EpicorRestAPI.EpicorLicenseType.Default.ToString());
 			return rv.Id.Value;
 		}
 

@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.NucleusOne
 
             await EnsureCacheIsCurrentInternal (CCConflictingLocalAndGlobalDTFsCacheKey,
                 CCConflictingLocalAndGlobalDTFsCacheDurationMinutes,
-                LoadData);
+                LoadData, false);
         }
 
         public static void InvalidateConflictingLocalAndGlobalDTFsCache ()

@@ -10,6 +10,8 @@ using System.Threading.Tasks;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.NucleusOne
 {
+    using DocumentFolder = Dravobex.NucleusOneDotNetSdk.Model.DocumentFolder;
+
     internal class DocumentFolderCacheEntry
     {
         public DocumentFolder Folder;

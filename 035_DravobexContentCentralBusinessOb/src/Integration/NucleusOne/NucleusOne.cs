@@ -8,8 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using System.Linq;
-using Dravobex.Extensions;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.NucleusOne;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.NucleusOne;
 using Dravobex.NucleusOneDotNetSdk;
 using Dravobex.NucleusOneDotNetSdk.Model;
 using Dravobex.NucleusOneDotNetSdk.Hierarchy;
@@ -852,7 +851,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.NucleusOne
 			{
 				// Under the ReturnError setting, a missing or unreadable file fails the document.
 				// Otherwise a placeholder is uploaded and the log says so.
-				if (_settings.MissingDocumentFileHandlingEnum == Settings.MissingDocumentFileHandling.ReturnErrorCompleteMigrationWithoutDocument) throw;
+				if (_settings.MissingDocumentFileHandlingEnum == MissingDocumentFileHandling.Error) throw;
 				usedPlaceholderDocument = true;
 				var placeholderBuffer = Properties.Resources.N1MigrationMissingDocPlaceholder;
 				return new MemoryStream(placeholderBuffer);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Schema = Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Sage50
 {

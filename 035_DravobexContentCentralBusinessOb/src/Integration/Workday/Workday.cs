@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday
         {
             // Reads the stored string and parses it into the enum, so a stored value that is not
             // an enum member makes this getter fail.
-            get { return ApiVersion.Parse<API.Versions>(); }
+            get { return EnumExtensions.Parse<API.Versions>(ApiVersion); }
             // The enum is boxed so the object overload of UpdateSettingByKey is chosen instead of
             // the string one.
             set { _app.UpdateSettingByKey(IntegrationApplication.Workday.Key.ApiVersion, (object)value); }

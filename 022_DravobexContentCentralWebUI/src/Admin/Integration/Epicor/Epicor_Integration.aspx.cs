@@ -5,16 +5,16 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Lib;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epicor;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epicor;
 using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using EpicorRestAPI;
+using ContentContainer = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Epicor
 {

@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Lib;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Properties;
@@ -12,11 +11,11 @@ using System.Collections.Specialized;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor;
-using Dravobex.ContentCentral.BusinessObjects.Models;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using EntitySpaces.Core;
 using System.Web.UI.HtmlControls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
+using ContentContainer = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Epicor
 {

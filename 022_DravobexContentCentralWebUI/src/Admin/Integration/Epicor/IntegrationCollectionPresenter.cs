@@ -4,7 +4,6 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor;
-using Dravobex.ContentCentral.BusinessObjects.Models;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;

@@ -3,7 +3,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API;
-using Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epicor;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epicor;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;

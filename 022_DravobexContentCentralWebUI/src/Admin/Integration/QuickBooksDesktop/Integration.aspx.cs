@@ -1,9 +1,7 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Toolbar;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.Infobar;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration;

@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using EntitySpaces.Core;
-using Dravobex.ASPNET.Controls.Factory;
 using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline

@@ -5,10 +5,10 @@ using System.Web.UI.HtmlControls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
-using Dravobex.ContentCentral.BusinessObjects.AdminPermission;
+using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Admin.Integration;
 using Dravobex.ContentCentral.WebUI.Base;
@@ -16,6 +16,8 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Properties;
+using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
+using ContentPager = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentPager;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline
 {

@@ -1,4 +1,4 @@
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentCard;
+using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentCard;
 using Dravobex.ContentCentral.WebUI.Base;
 using Infragistics.WebUI.Shared;
 

@@ -1,6 +1,5 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.BusinessObjects.SelectionCriteria;
 using Dravobex.ContentCentral.WebUI.Base;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.SageX3

@@ -3,7 +3,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
     public partial class AdminCatalogCreate
     {
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
-        protected global::wucAdminTop WucAdminTop1;
+        protected global::Dravobex.ContentCentral.WebUI.Classic.Admin.wucAdminTop WucAdminTop1;
         protected global::System.Web.UI.WebControls.Label Label1;
         protected global::System.Web.UI.WebControls.Label Label3;
         protected global::System.Web.UI.WebControls.TextBox uxName;

@@ -4,12 +4,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Dravobex;
-using Dravobex.Imaging;
-using Dravobex.Data;
 using Dravobex.ContentCentral;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.Reporting;
-using Dravobex.Serialization;
 using Dravobex.ContentCentral.WebUI.Admin;
 
 using EntitySpaces.Core;
@@ -179,7 +175,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
     /// Auto-generated field.
     /// To modify move field declaration from designer file to code-behind file.
     /// </remarks>
-    protected global::Dravobex.ContentCentral.WebUI.Controls.wucAdminTop WucAdminTop1;
+    protected global::Dravobex.ContentCentral.WebUI.Classic.Admin.wucAdminTop WucAdminTop1;
 
     /// <summary>
     /// Label1 control.

@@ -5,7 +5,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
     {
         protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
-        protected global::wucAdminTop WucAdminTop1;
+        protected global::Dravobex.ContentCentral.WebUI.Classic.Admin.wucAdminTop WucAdminTop1;
         protected global::Infragistics.Web.UI.WebScriptManager WebScriptManager1;
         protected global::System.Web.UI.WebControls.Label Label4;
         protected global::System.Web.UI.WebControls.Label Label6;

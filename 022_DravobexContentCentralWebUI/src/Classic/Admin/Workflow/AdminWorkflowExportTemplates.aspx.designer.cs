@@ -4,7 +4,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
     {
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
         protected global::System.Web.UI.ScriptManager scriptManager1;
-        protected global::wucAdminTop WucAdminTop1;
+        protected global::Dravobex.ContentCentral.WebUI.Classic.Admin.wucAdminTop WucAdminTop1;
         protected global::System.Web.UI.WebControls.Label Label1;
         protected global::System.Web.UI.WebControls.Label labelExportDataTemplate;
         protected global::Infragistics.Web.UI.ListControls.WebDropDown wddExportDataTemplate1;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortPresenter;
+using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortPresenter;
 using ColumnInfo = Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base

@@ -1,7 +1,7 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.FolderBrowser;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.FilterPresenter;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortPresenter;
+using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.FilterPresenter;
+using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortPresenter;
 using BusinessObjects = Dravobex.ContentCentral.BusinessObjects;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Dravobex.ContentCentral.BusinessObjects.GridColumn;
+using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
 {

@@ -6,10 +6,8 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using System.Net.Http;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.ErpBpmDynEventSvc;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
 using System.Drawing.Design;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.BaqSvc;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API
 {

@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
-using EpicorWebAPI.Client.DataAccess.ODataWrappers;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API {
     public partial class RestClient : IDisposable {

@@ -1,6 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes;
-using Dravobex.ContentCentral.BusinessObjects.Vertex.CalculationsQ;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Object_Instances;
+using Erp_BO_APInvoiceSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -7,9 +7,8 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API
 
 
 	using System.Net.Http;
-	using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.ExcelAdfHandler.RestApi.RestApiModels;
 	using EpicorRestAPI;
-	using IntegrationApplication.Epicor;
+	using static IntegrationApplication.Epicor;
 	using Microsoft.SqlServer.Server;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;

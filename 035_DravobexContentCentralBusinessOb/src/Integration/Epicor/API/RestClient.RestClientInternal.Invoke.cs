@@ -28,6 +28,17 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API
             {
             }
 
+            public RestApiException(string apiSvc, string apiSvcMethod, HttpMethod httpMethod, object inputData, EpicorResponseObject response)
+                : base(BuildMessage(apiSvc, apiSvcMethod, httpMethod, inputData, response, out string inputDataAsString, out string epicorErrorMessage))
+            {
+                ApiSvc = apiSvc;
+                ApiSvcMethod = apiSvcMethod;
+                HttpMethod = httpMethod;
+                InputData = inputDataAsString;
+                Response = response;
+                ErrorMessageFromEpicor = epicorErrorMessage;
+            }
+
             /// <summary>
             /// Restores the custom fields written by GetObjectData; the keys must match the names
             /// used there.
@@ -65,7 +76,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API
             /// and, when present, the input data as JSON. Both out values are set on every path.
             /// </summary>
             private static string BuildMessage(string apiSvc, string apiSvcMethod, HttpMethod httpMethod,
-                object inputData, object response, out string inputDataAsString, out string epicorErrorMessage)
+                object inputData, EpicorResponseObject response, out string inputDataAsString, out string epicorErrorMessage)
             {
                 string respAsStr = RestClientInternal.ExtractErrorMessageFromResponse(response, false, out epicorErrorMessage);
                 try

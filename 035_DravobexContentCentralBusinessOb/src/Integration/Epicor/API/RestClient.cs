@@ -4,7 +4,7 @@ using System.Linq;
 using System.Web;
 using System.Dynamic;
 using HtmlAgilityPack;
-using IntegrationApplication.Epicor;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epicor;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API

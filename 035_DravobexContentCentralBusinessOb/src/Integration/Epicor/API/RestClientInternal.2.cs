@@ -4,9 +4,6 @@ using Dravobex;
 using Dravobex.ASPNET;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_Tablesets_APInvoiceTableset;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_Tablesets_XapiAPInvoiceTableset;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_Proc_XapiAPInvoiceUpdateSOsDataSet;
 using Erp_BO_POSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_POSvc;
 
 using EntitySpaces.Core;

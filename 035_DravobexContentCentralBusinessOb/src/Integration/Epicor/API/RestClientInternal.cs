@@ -4,12 +4,11 @@ using System.Globalization;
 using System.Linq;
 using System.Dynamic;
 using System.Net;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Infrastructure.API;
 using HtmlAgilityPack;
 using EpicorRestAPI;
 using System.ServiceModel.Description;
 using Erp_BO_APInvoiceSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
-using IntegrationApplication.Epicor;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epicor;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API
 {

@@ -7,9 +7,9 @@ using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomReports;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
-using IntegrationApplication.Workday;
-using IntegrationApplication.Workday.Services;
-using IntegrationApplication.Workday.Reports;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Workday;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Workday.Services;
+using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Workday.Reports;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.UI {
     
@@ -783,7 +783,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.UI {
             // For reports, the service value must parse as a Guid, or Guid.Parse throws
             // FormatException. For services, null is passed.
             Guid? reportId = !radioServiceTypeReport.Checked ? (Guid?)null : Guid.Parse(uxWorkdayService.SelectedValue);
-            return Util.GetPropertiesForServiceObject(_integrationApplicationId, serviceType, uxWorkdayService.SelectedValue, uxServiceOperation.SelectedValue, _operationUsage, _apiVersionEnumName, reportId);
+            return API.Util.GetPropertiesForServiceObject(_integrationApplicationId, serviceType, uxWorkdayService.SelectedValue, uxServiceOperation.SelectedValue, _operationUsage, _apiVersionEnumName, reportId);
         }
 
         /// <summary>

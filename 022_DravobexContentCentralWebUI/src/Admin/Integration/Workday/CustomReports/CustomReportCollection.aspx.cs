@@ -13,6 +13,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
+using ContentContainer = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday.CustomReports
 {

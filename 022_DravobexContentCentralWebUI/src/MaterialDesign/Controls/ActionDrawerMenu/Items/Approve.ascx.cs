@@ -3,8 +3,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.ASCX;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.Web.UTIL;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu.Items;
@@ -15,7 +14,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.BusinessObjects.AccessNoTable;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu.Items

@@ -12,8 +12,6 @@ using System.Web;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.XPath;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.v29_1.Human_Resources;
-using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.v29_1.Staffing;
 using Microsoft.VisualBasic.FileIO;
 using static System.FormattableString;
 
@@ -374,7 +372,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.Custom
         /// </summary>
         public static ReportRestMetadata GetReportMetadataFromWsdl(Guid integrationApplicationId, string reportRelativeUrlWithPlaceholders)
         {
-            var workdayIntegrationSettings = new Base.Workday(integrationApplicationId);
+            var workdayIntegrationSettings = new Workday(integrationApplicationId);
             ReportRestMetadata ret = null;
             ExecuteWebClient(
                 workdayIntegrationSettings,
@@ -589,7 +587,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.Custom
         /// </summary>
         private static CsvReportOutput ExecuteCsvReportInternal(Guid integrationApplicationId, Report report, IEnumerable<KeyValuePair<string, ServiceOperationFieldValue>> inputFieldNamesAndValues)
         {
-            var workdayIntegrationSettings = new Base.Workday(integrationApplicationId);
+            var workdayIntegrationSettings = new Workday(integrationApplicationId);
             var ret = new CsvReportOutput();
             ExecuteWebClient(
                 workdayIntegrationSettings,
@@ -698,7 +696,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.Custom
         /// Sends Basic credentials and resolves the URL placeholders, then turns a WebException
         /// into an HttpException carrying the URL; every exception is logged and rethrown.
         /// </summary>
-        private static void ExecuteWebClient(Base.Workday workdayIntegrationSettings, string reportRelativeUrlWithPlaceholders, Action<WebClient, string> action)
+        private static void ExecuteWebClient(Workday workdayIntegrationSettings, string reportRelativeUrlWithPlaceholders, Action<WebClient, string> action)
         {
             try
             {

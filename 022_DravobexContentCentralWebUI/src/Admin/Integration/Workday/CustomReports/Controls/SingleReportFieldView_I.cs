@@ -1,4 +1,3 @@
-using Dravobex.ASPNET.Controls.Binders;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomReports;

@@ -1,4 +1,3 @@
-using System = global::System;
 using Newtonsoft.Json;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc

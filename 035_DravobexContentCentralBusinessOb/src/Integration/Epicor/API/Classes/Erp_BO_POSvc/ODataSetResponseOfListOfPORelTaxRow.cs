@@ -1,4 +1,3 @@
-using System = global::System;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_POSvc
 {

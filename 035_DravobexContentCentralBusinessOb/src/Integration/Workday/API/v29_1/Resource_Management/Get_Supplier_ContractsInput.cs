@@ -10,6 +10,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.v29_1.
         public Workday_Common_HeaderType Workday_Common_Header;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:com.workday/bsvc", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(Namespace="urn:com.workday/bsvc")]
         public Get_Supplier_Contracts_RequestType Get_Supplier_Contracts_Request;
         
         /// <remarks/>

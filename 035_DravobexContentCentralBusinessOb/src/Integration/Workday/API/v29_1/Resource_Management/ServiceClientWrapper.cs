@@ -50,7 +50,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.v29_1.
 
 			#region Response Groups
 
-			object responseGroup = new TResponseGroupType();
+			dynamic responseGroup = new TResponseGroupType();
 			((dynamic)responseGroup).Include_Reference = false;
 			((dynamic)responseGroup).Include_ReferenceSpecified = true;
 
