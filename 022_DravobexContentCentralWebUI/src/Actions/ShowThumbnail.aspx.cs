@@ -8,7 +8,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
   /// <summary>
   /// Serves a grid thumbnail by id from the session's thumbnail map, with a 1x1 GIF as fallback.
   /// </summary>
-  public class ShowThumbnail : Base.SecurityBasePage
+  public class ShowThumbnail : SecurityBasePage
   {
 
     protected override void OnLoad(EventArgs e)

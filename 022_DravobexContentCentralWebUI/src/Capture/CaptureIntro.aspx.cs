@@ -6,7 +6,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 	/// Intro page of the capture area; on load it applies the signed-in user's stored UI theme
 	/// stylesheet, if the user has one.
 	/// </summary>
-	public class CaptureIntro : Dravobex.ContentCentral.WebUI.Capture.CaptureBasePage
+	public class CaptureIntro : Dravobex.ContentCentral.WebUI.CaptureBasePage
 	{
 		protected System.Web.UI.HtmlControls.HtmlForm form1;
 		protected System.Web.UI.WebControls.Localize Localize1;

@@ -10,7 +10,7 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using System.Web;
 using System.Web.SessionState;
-using DocInfoList = System.Collections.Generic.List<Dravobex.ContentCentral.WebUI.DocumentDetail.DocInfo>;
+using DocInfoList = System.Collections.Generic.List<Dravobex.ContentCentral.WebUI.DocInfo>;
 using System.IO;
 using System.Web.UI;
 using Dravobex.ContentCentral.WebUI.AppCode;

@@ -8,7 +8,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.NewSearch;
-using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
+using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.InfoBar;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 

@@ -13,7 +13,7 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-using static Dravobex.ContentCentral.WebUI.Base.UploadHelper;
+using Dravobex.ContentCentral.WebUI.Base;
 using EntitySpaces.Interfaces;
 using HtmlAgilityPack;
 using O2S.Components.PDF4NET;
