@@ -122,14 +122,14 @@ namespace Dravobex.ContentCentral.BusinessObjects
 		}	
 		
 		/// <summary>
-		/// Copies only CustomMenuItemID and Name. Any other entity state stays behind, so the
+		/// Copies only Id and Title (as CustomMenuItemID and Name). Any other entity state stays behind, so the
 		/// packet is a detached snapshot.
 		/// </summary>
 		static public CustomMenuItemWCFPacket CreateCustomMenuItemWCFPacket(CustomMenuItem entity)
 		{
 			CustomMenuItemWCFPacket packet = new CustomMenuItemWCFPacket();
-            packet.CustomMenuItemID = entity.CustomMenuItemID;
-            packet.Name = entity.Name;
+            packet.CustomMenuItemID = entity.Id;
+            packet.Name = entity.Title;
 			
             return packet;
 		}
@@ -148,7 +148,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	    /// </summary>
 	    [DataMember]
         [XmlElement(IsNullable = true)]
-        public Int32? CustomMenuItemID;
+        public Guid? CustomMenuItemID;
 
 	    [DataMember]
         public String Name;

@@ -14,7 +14,8 @@ namespace Dravobex.ContentCentral.BusinessObjects.Licensing {
         NonProfitEnterprise,
         NoCPQ,
         /// <summary>No edition: passed where edition-gated work (workflow events) must not run.</summary>
-        None
+        None,
+        Invalid
     }
 
 }

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Web.UI;
+using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
+
+namespace Dravobex.ContentCentral.BusinessObjects
+{
+	public partial class WorkflowAction : esWorkflowAction
+	{
+		/// <summary>
+		/// Sends the action's message template as a fax through the fax server's email gateway, to the
+		/// fax numbers in the template's recipient list, with the document attached as the action's
+		/// attachment type says.
+		/// </summary>
+		public class FaxSend : ActionType
+		{
+			public FaxSend(WorkflowAction action, bool setActionToThisType)
+				: base(action, setActionToThisType)
+			{
+				this.ActionDescription = LocalizedResources.SR_WorkflowAction_FaxSend_ActionDescription;
+				this.ObjectType = WorkflowRule.ObjectType.Any;
+				this.ScopeType = WorkflowRule.ScopeType.Any;
+				this.AllowPacket = true;
+			}
+
+			public override void RenderUIDetails(Control UI, bool isDocType, NameValueCollection postBackData)
+			{
+				RenderMessagingDetails(UI, postBackData, MessageTemplate.MessageType.Fax, true);
+			}
+
+			public override void SaveUIDetails(Control UI)
+			{
+				SaveMessagingDetails(UI, true);
+			}
+
+			public override Dictionary<string, string> GetAbstractDetails()
+			{
+				return GetMessagingAbstractDetails(true);
+			}
+
+			public override void PerformAction(ref object objectToProcess, WorkflowRule.ObjectType objectType, WorkflowRuleTrigger callingRuleTrigger, Dictionary<string, string> parameters)
+			{
+				SendMessage(MessageTemplate.MessageType.Fax, objectToProcess, objectType, parameters);
+			}
+		}
+	}
+}
