@@ -6,7 +6,6 @@ using System.Web;
 using System.Web.SessionState;
 using System.Web.UI;
 
-using Resources = Dravobex.ContentCentral.WebUI.Properties.Resources;
 
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
@@ -26,6 +25,7 @@ using ActionDrawerMenuItemContainer = Dravobex.ASPNET.Controls.MaterialDesign.Co
 
 namespace Dravobex.ContentCentral.WebUI
 {
+    using Resources = Dravobex.ContentCentral.WebUI.Properties.Resources;
     public class ActionDrawerMenuPresenter : LocalUserControlMaterialDesignPresenter
     {
         #region "constructors, destructors, instance-level variables"

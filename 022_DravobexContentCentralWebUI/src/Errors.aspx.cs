@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI
 {

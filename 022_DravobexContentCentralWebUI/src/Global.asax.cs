@@ -23,6 +23,7 @@ using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.WebUI.AppCode;
 using Dravobex.ContentCentral.WebUI.Api.Filters;
 using Dravobex.ContentCentral.WebUI.Security;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI
 {

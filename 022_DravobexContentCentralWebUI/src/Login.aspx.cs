@@ -69,7 +69,7 @@ namespace Dravobex.ContentCentral.WebUI
 			SetThemeProperties();
 
             // Prevent the login page from being shown in a frame
-			Base.Utility.ClientScripts.FrameScripts.BreakContentCentralFrames(this);
+			myUtil.ClientScripts.FrameScripts.BreakContentCentralFrames(this);
 
             //Set the Regular Expression Validator and Regular Expression error message
 			RegularExpressionValidatorUserName.ValidationExpression = User.regxUserName;

@@ -470,7 +470,7 @@ namespace Dravobex.ContentCentral.WebUI
                 }
                 if (!validLogin)
                 {
-                    global::Utility udb = new global::Utility();
+                    Base.Utility.Utility udb = new Base.Utility.Utility();
                     udb.Logout();
                     throw new Exception(ContentCentral.WebUI.Properties.Resources.exception_Login_InvalidUserOrPass);
                 }

@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.Services;
 using System.IO;
 using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI
 {

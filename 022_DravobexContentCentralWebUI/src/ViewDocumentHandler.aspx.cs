@@ -8,11 +8,12 @@ using System.Web.Services;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.FileConversion;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Provides the content for viewing PDF documents in the browser.  The document ID is specifed as the file name.
     /// For example, http://127.0.0.1/handlers/viewdocument.aspx/{00000000-0000-0000-0000-000000000123}

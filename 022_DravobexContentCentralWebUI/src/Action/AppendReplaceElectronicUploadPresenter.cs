@@ -9,7 +9,6 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using O2S.Components.PDF4NET;
 using System;
 using System.Collections.Generic;
@@ -19,6 +18,7 @@ using System.Linq;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class AppendReplaceElectronicUploadPresenter : LocalUserControlMaterialDesignPresenter
     {
         #region Constructors

@@ -4,7 +4,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt;
 using EntitySpaces.Core;
 using System;
@@ -13,6 +12,7 @@ using System.IO;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class AppendReplaceQCardPresenter
         : LocalUserControlMaterialDesignPresenter
     {

@@ -10,7 +10,6 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.Base;
 using static Dravobex.ContentCentral.WebUI.Base.UploadHelper;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.Security;
 
 using EntitySpaces.Core;
@@ -19,6 +18,7 @@ using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Shared rules for check-out, check-in and undo. Every public entry point runs the same
     /// permission check first, so a caller cannot skip it.

@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Action.Base;
@@ -13,6 +12,7 @@ using Common = Dravobex.ContentCentral.WebUI.Action.Base.Common;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Chooses the check-out view for each action item and handles the Undo, RequestCheckIn and
     /// check-out submits.

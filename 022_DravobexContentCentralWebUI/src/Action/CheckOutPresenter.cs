@@ -11,7 +11,6 @@ using Dravobex.ContentCentral.WebUI.CC;
 using Dravobex.ContentCentral.WebUI.MaterialDesign;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
@@ -20,6 +19,7 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Components.Core.PostScan;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Summary description for CheckOutPresenter.
     /// </summary>

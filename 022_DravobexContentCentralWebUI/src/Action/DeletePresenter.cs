@@ -9,7 +9,6 @@ using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Action.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
@@ -18,6 +17,7 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Summary description for DeletePresenter.
     /// </summary>

@@ -77,7 +77,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             }
 
             // 5. Verify ownership (download user must match session user)
-            Guid? sessionUserId = (Guid?)context.Session[Base.WebSessionKeys.WebSession_AuthenticatedUser_Id_Guid_nullable];
+            Guid? sessionUserId = (Guid?)context.Session[WebUI.Base.WebSessionKeys.WebSession_AuthenticatedUser_Id_Guid_nullable];
 
             if (!sessionUserId.HasValue)
             {

@@ -10,10 +10,11 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Core;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Action {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Static helper for the two-step download. PrepareDownload validates the selection and stores
     /// a ticket in the session, and ProcessDownload redeems that ticket once and streams the file

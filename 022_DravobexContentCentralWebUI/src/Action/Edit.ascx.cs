@@ -1,11 +1,11 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Web.UI;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// View for the edit action. It renders nothing except the launch script set by the presenter.
 	/// </summary>

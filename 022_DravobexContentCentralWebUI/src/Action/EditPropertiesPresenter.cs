@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                         ContentItemHelper.AddContentItemToDocInfoList(guid, ref docList, this._localView.ContentLocation, this._formData);
                     }
 
-                    session.Add(Base.WebSessionKeys.WebSession_DocInfoList, docList);
+                    session.Add(WebUI.Base.WebSessionKeys.WebSession_DocInfoList, docList);
 
                     this._localView.RedirectToDocumentDetail(firstContentItemId.Value, firstDocId, (cardList.Count() > 1));
                 }

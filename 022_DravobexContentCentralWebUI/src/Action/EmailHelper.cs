@@ -3,7 +3,6 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ContentCentral.WebUI.Action;
@@ -12,6 +11,7 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Adds the email action to content cards when an email server is configured.
     /// </summary>

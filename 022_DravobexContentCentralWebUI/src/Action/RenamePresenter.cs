@@ -7,13 +7,13 @@ using System.Web.SessionState;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.IO;
 using EntitySpaces.Interfaces;
 
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Default presenter for the Action/Rename control.
     /// </summary>

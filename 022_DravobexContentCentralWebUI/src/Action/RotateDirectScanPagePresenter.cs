@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Web;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.CaptureNew;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
@@ -16,6 +15,7 @@ using System.Drawing;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class RotateDirectScanPagePresenter : LocalUserControlMaterialDesignPresenter
     {
         /// <summary>

@@ -7,7 +7,6 @@ using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt;
 using System.Collections.Specialized;
 using System.IO;
@@ -15,6 +14,7 @@ using BT = Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Sets, changes or removes one document's retention policy per action box cycle; items not
     /// allowed are skipped on display and rejected on submit.

@@ -198,7 +198,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
         {
             set
             {
-                var update = Utility.Utility.FindControlRecursive(this, "button_update");
+                var update = Utility.FindControlRecursive(this, "button_update");
                 if (update != null) update.Visible = value;
             }
         }
@@ -207,7 +207,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
         {
             set
             {
-                var submitAll = Utility.Utility.FindControlRecursive(this, "button_submitAll");
+                var submitAll = Utility.FindControlRecursive(this, "button_submitAll");
                 if (submitAll != null) submitAll.Visible = value;
             }
         }

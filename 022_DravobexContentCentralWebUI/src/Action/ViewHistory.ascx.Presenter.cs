@@ -2,12 +2,12 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Specialized;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Resolves the current action item to a document and redirects to its history; an item that
     /// cannot be resolved throws.

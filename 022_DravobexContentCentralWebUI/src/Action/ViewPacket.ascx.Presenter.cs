@@ -3,13 +3,13 @@ using System;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using System.Collections.Specialized;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Finds the first packet template of the document's type whose key field has a value on this
     /// document and redirects to that packet.

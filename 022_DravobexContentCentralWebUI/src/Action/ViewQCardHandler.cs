@@ -5,6 +5,7 @@ using System.Web.SessionState;
 using System.IO;
 
 using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Action
 {

@@ -3,7 +3,6 @@ using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.SemanticSearch.Client;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.FolderBrowser;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Anthem;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
@@ -18,6 +17,7 @@ using System.Web.UI.WebControls;
 
 namespace Dravobex.ContentCentral.WebUI.Actions
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class DocumentResults : SecurityBasePage
     {
         protected void wgResults1_PreRender(object sender, EventArgs e)

@@ -592,10 +592,10 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             object itemTypeFound = Enum.Parse(defaultTypeToLoad, uiMenuItem.UserMenuItemType);
                             // The Custom check must come before the File check. Custom items are
                             // only handled in the second pass, so they follow the standard items.
-                            if (itemTypeFound.ToString().EndsWith(UserMenuFileType.Custom.ToString()))
+                            if (itemTypeFound.ToString().EndsWith(UserMenuFileType.CustomMenuItem.ToString()))
                             {                     
                              }//No custom menu items to process here..
-                            else if (itemTypeFound.ToString().EndsWith(UserMenuFileType.File.ToString()))
+                            else if (itemTypeFound.ToString().EndsWith(UserMenuFileType.SubMenuItem.ToString()))
                             {
                                 //the item is a path for sub menu items.. split the path into a list
                                 List<string> pathList = uiMenuItem.SubMenuPath.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
@@ -631,7 +631,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         {
                             //check which type of item should be created by the information in UserMeuItemType
                             object itemTypeFound = Enum.Parse(defaultTypeToLoad, uiMenuItem.UserMenuItemType);
-                            if (itemTypeFound.ToString().EndsWith(UserMenuFileType.Custom.ToString()))
+                            if (itemTypeFound.ToString().EndsWith(UserMenuFileType.CustomMenuItem.ToString()))
                             {
                                 CreateCustomMenuItemAndAddToMenuItems(uiMenuItem.UpToCustomMenuItemByCustomMenuItemId, itemsToAdd,
                                     ref customMenuItemScript);
@@ -649,13 +649,13 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             //create all items that have not been disabled or customized
             foreach (object menuEnumType in Enum.GetValues(defaultTypeToLoad))
             {
-                if (menuEnumType.ToString().EndsWith(UserMenuFileType.Custom.ToString()))
+                if (menuEnumType.ToString().EndsWith(UserMenuFileType.CustomMenuItem.ToString()))
                 {
                     //the item is a custom menu item, we don't need to create it here, it will be looped through later.
                 }
                 else
                 {
-                    if (menuEnumType.ToString().EndsWith(UserMenuFileType.File.ToString()))
+                    if (menuEnumType.ToString().EndsWith(UserMenuFileType.SubMenuItem.ToString()))
                     {
                         //since there was no customized menu database entrites for this group we should make the 
                         //sub menu root available.

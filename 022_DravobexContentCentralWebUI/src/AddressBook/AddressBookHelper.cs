@@ -5,10 +5,10 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.AddressBook
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	internal static class AddressBookHelper
 	{
 		// Ensures that the UserAddressBookItem belongs to the current User, and if so,

@@ -11,10 +11,10 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.AddressBook
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 
 	public class UploadFromCsv : UserControlViewBase, UploadFromCsvView_I
 	{

@@ -2,12 +2,12 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Specialized;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	public partial class AdminIntegrations : ViewBase, AdminIntegrationsView_I
 	{
 		#region Initialization

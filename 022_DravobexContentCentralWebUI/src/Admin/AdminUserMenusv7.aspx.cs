@@ -158,7 +158,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     // Custom and submenu members are compared by name against UserMenuFileType's
                     // members. Any menu enum member with those names is therefore left out here,
                     // because such rows are built from the custom items further down.
-                    if (enumItem.ToString() != UserMenuFileType.MenuCustom.ToString() && enumItem.ToString() != UserMenuFileType.MenuSubmenu.ToString())
+                    if (enumItem.ToString() != UserMenuFileType.CustomMenuItem.ToString() && enumItem.ToString() != UserMenuFileType.SubMenuItem.ToString())
                     {
                         MenuItem menuItem = new MenuItem()
                         {
@@ -205,7 +205,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // menu type.
             if (subMenuItems.LoadByParentMenuAndHasSubMenuPath(type.Name))
             {
-                string subMenuItemKey = UserMenuFileType.MenuSubmenu.ToString();
+                string subMenuItemKey = UserMenuFileType.SubMenuItem.ToString();
                 List<string> addedItemsByName = new List<string>();
                 foreach (var cmi in subMenuItems)
                 {                    
@@ -283,7 +283,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // by the path passed in (null for the top level).
             if (subMenuItems.LoadByParentMenuAndOptionalSubMenuPath(type.Name, optionalSubMenuPath))
             {
-                string customMenuItemKey = UserMenuFileType.MenuCustom.ToString();
+                string customMenuItemKey = UserMenuFileType.CustomMenuItem.ToString();
                 foreach (var cmi in subMenuItems)
                 {
                     MenuItem menuItem = new MenuItem()
@@ -371,8 +371,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
 
                 // Keys are built as the type name followed by the member name, so removing the
-                // prefix leaves the member name. For example, "UserMenuFileTypeMenuCustom" becomes
-                // "MenuCustom".
+                // prefix leaves the member name. For example, "UserMenuFileTypeCustomMenuItem" becomes
+                // "CustomMenuItem".
                 string userMenuItemTypeName = hiddenKey.Value.Remove(0, type.Name.Length);
                 // Enum.Parse throws when the name is not a member of the type.
                 Enum userMenuItemType = (Enum)Enum.Parse(type, userMenuItemTypeName);

@@ -5,12 +5,12 @@ using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
-using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Core;
 using IntegrationApplication = Dravobex.ContentCentral.BusinessObjects.IntegrationApplication;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Lists the available integration applications.
     /// </summary>

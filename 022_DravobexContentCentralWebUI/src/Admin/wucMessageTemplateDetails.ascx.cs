@@ -15,6 +15,7 @@ using Infragistics.WebUI.WebDataInput;
 using EntitySpaces.Core;
 
 using PDFLibrary = O2S.Components.PDF4NET;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 
 namespace Dravobex.ContentCentral.WebUI.Admin

@@ -9,6 +9,7 @@ using System.Security.Principal;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Infragistics.WebUI.WebDataInput;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -14,6 +14,7 @@ using System.Xml.Linq;
 using EntitySpaces.Core;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Controls;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
    
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -5,6 +5,7 @@ using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.BusinessObjects;
 using Infragistics.WebUI.WebDataInput;
 using System.Collections.Specialized;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {

@@ -14,10 +14,10 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Admin page for the approval queue. A full page load builds its presenter in OnLoad; AJAX
     /// paging instead builds a fresh view and presenter from the posted form data through

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Helper class for resolving customized approve/reject labels and icons
     /// </summary>

@@ -11,11 +11,11 @@ using Dravobex.ContentCentral.WebUI.ApprovalQueue;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Main approval queue page. Approve and reject links from e-mails are turned into a redirect
     /// to the document detail page.

@@ -10,10 +10,10 @@ using System.Text.RegularExpressions;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Presenter for the Assign user control.
     /// </summary>

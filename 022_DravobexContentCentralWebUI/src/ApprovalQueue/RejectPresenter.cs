@@ -8,7 +8,6 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -22,6 +21,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Presenter class for Reject.ascx user control.
     /// </summary>

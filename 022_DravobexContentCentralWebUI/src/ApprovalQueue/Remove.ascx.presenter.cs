@@ -11,7 +11,6 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.Security.Cryptography;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
@@ -20,6 +19,7 @@ using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class RemovePresenter : LocalUserControlMaterialDesignPresenter
     {
         // private methods

@@ -8,7 +8,6 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Action.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.Security.Cryptography;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
@@ -18,6 +17,7 @@ using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class SetPriorityPresenter : LocalUserControlMaterialDesignPresenter
     {
         // private methods

@@ -4,11 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Web.SessionState;
 using System.Configuration;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Brettle.Web.NeatUpload;
 
 namespace Dravobex.ContentCentral.WebUI.Base
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	internal static class UploadHelper
 	{
 		/// <summary>

@@ -247,7 +247,7 @@ namespace Dravobex.ContentCentral.WebUI.Base
 
 		public bool VerifyLogin()
 		{
-			return Common.VerifyLogin(AuthenticatedUser_Id, Context.Session, Context.Request, RequireAdmin, AdminPermission);
+			return Utility.Common.VerifyLogin(AuthenticatedUser_Id, Context.Session, Context.Request, RequireAdmin, AdminPermission);
 		}
 
 		public void AddControl(Control control)

@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Base
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			Common.SetupAutomaticLogoutTimer(this);
+			Utility.Common.SetupAutomaticLogoutTimer(this);
 
 			// MFA enrolment gate: while the session flag is true, every page except
 			// AccountSecurity.aspx redirects there. The flag is only read here; a missing flag is
@@ -243,7 +243,7 @@ namespace Dravobex.ContentCentral.WebUI.Base
 		{
 			// Both the admin flag and the permission must be set before OnInit, because
 			// VerifyLogin runs there.
-			return Common.VerifyLogin(AuthenticatedUser_Id, Context.Session, Context.Request, RequireAdmin, AdminPermission);
+			return Utility.Common.VerifyLogin(AuthenticatedUser_Id, Context.Session, Context.Request, RequireAdmin, AdminPermission);
 		}
 		//-------------------------------
 		public MaterialDesignPage GetPage()

@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 			}
 			catch (Exception ex)
 			{
-				Utility.LogException(new Exception("[CaptureFormUpload] Error processing fieldsJson", ex), EventLogEntryType.Error);
+				Base.Utility.Utility.LogException(new Exception("[CaptureFormUpload] Error processing fieldsJson", ex), EventLogEntryType.Error);
 			}
 
 			this._presenter = new CaptureFormUploadPresenter(this, uploadedStream, this.Request.UserHostAddress, this.Request.QueryString);

@@ -11,10 +11,10 @@ using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using static Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentProperties;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class CapturePagePresenter : LocalMaterialDesignPresenter
     {
         private bool AreAllFieldsValid(CaptureType captureType, AjaxEventType eventType, out Dictionary<Guid, string> dFieldsAndValues, out Dictionary<Guid, LineItemsFieldValues> dLineItemFieldsAndValues, out bool lineItemsLoaded, Guid docTypeId, bool validateFieldValues, ref string scriptContent)

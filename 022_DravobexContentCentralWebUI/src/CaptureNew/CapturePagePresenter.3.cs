@@ -424,7 +424,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             }
             catch (System.Exception exp)
             {
-                Utility.LogException(exp);
+                Base.Utility.Utility.LogException(exp);
                 throw new Exception(Properties.Resources.exception_DirectScanFinalizeError);
             }
 

@@ -4,7 +4,6 @@ using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Core;
 using O2S.Components.PDF4NET;
 using System;
@@ -18,6 +17,7 @@ using static Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentPropertiesHelp
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class CapturePagePresenter : LocalMaterialDesignPresenter
     {
         #region methods

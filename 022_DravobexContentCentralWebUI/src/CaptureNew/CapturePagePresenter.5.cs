@@ -23,11 +23,11 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Brettle.Web.NeatUpload;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class CapturePagePresenter : LocalMaterialDesignPresenter
     {
         #region Public/Protected/Private/Internal Methods

@@ -7,7 +7,6 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
-using Dravobex.ContentCentral.WebUI.Properties;
 using O2S.Components.PDF4NET.PDFFile;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
@@ -21,6 +20,7 @@ using System.Web.UI;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class CapturePagePresenter : LocalMaterialDesignPresenter
     {
         /// <summary>

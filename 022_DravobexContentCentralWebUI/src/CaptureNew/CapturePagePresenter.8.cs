@@ -13,7 +13,6 @@ using Dravobex.ContentCentral.WebUI.Controls;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using static Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentProperties;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.Services;
 using Dravobex.NetExt;
 
@@ -24,6 +23,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class CapturePagePresenter : LocalMaterialDesignPresenter
     {
         #region 

@@ -10,7 +10,6 @@ using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Action;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 
 using Dravobex.ContentCentral.WebUI.Base.Utility;
@@ -25,6 +24,7 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class CapturePagePresenter : LocalMaterialDesignPresenter
     {
         bool _quickLinksExistForSettingAtLeastOneFieldValue = false;
@@ -491,7 +491,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 // Backslashes are escaped before single quotes, so the backslashes added for
                 // quotes are not doubled. For example, a'b becomes a\'b, which is valid inside the
                 // single-quoted script string.
-                scriptContent += $"ReplaceOutputContentPrimary('{Utility.GetNewObjectControlForDocumentDisplayAsString(queryString.Url, mimeType, string.Format("width:100%;")).Replace(@"\", @"\\").Replace("'", @"\'")}');";
+                scriptContent += $"ReplaceOutputContentPrimary('{Base.Utility.Utility.GetNewObjectControlForDocumentDisplayAsString(queryString.Url, mimeType, string.Format("width:100%;")).Replace(@"\", @"\\").Replace("'", @"\'")}');";
             }
 
             // Previous values are kept during a preview, so a submit that follows is still

@@ -3,7 +3,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Utility;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.IO;
 using System.Threading;
@@ -11,6 +10,7 @@ using EntitySpaces.Interfaces;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Helper methods for direct scan functionality
     /// </summary>

@@ -5,7 +5,6 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -17,6 +16,7 @@ using System.Runtime.Serialization.Json;
 
 namespace Dravobex.ContentCentral.WebUI.CaptureNew
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Presenter for the direct scan options control. It builds client script that loads the device
     /// list and capabilities, and it stores the user's preferred scan settings.

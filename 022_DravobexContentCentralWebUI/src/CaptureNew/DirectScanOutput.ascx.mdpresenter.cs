@@ -199,7 +199,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 			{
 				// Any failure while parsing, decoding, writing or creating the thumbnail cancels
 				// the capture instead of adding a card.
-				Utility.LogException(ex);
+				Base.Utility.Utility.LogException(ex);
 
                 return (DirectScanHelper.GetScriptContentToCancelTwainCaptureAndShowError(sessionId, Properties.Resources.exception_DirectScanWriteIssue));
 			}

@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 }
                 catch (Exception ex)
                 {
-                    Utility.LogException(ex);
+                    Base.Utility.Utility.LogException(ex);
                 }
             });
 

@@ -11,7 +11,6 @@ using Dravobex.ContentCentral.WebUI.Dashboard.Widgets;
 using Dravobex.ContentCentral.WebUI.Dashboard.Widgets.Base;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.Tour;
 using Dravobex.ContentCentral.WebUI.Users.Management;
 using EntitySpaces.Core;
@@ -23,6 +22,7 @@ using System.Web.UI.HtmlControls;
 
 namespace Dravobex.ContentCentral.WebUI.Dashboard
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	public partial class Dashboard : ViewBase, DashboardView_I
 	{
 		/* page events */

@@ -57,14 +57,14 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 			// The catalog and doc type combo boxes are bound to empty tables; their items are
 			// loaded on demand from the client.
-			Control control = Utility.FindControlRecursive(this, "odcb_catalog");
+			Control control = Base.Utility.Utility.FindControlRecursive(this, "odcb_catalog");
 			if (control != null)
 			{
 				(control as OnDemandComboBox).DataSource = new OnDemandComboBox2dDataTableDataSource(new DataTable());
 				(control as OnDemandComboBox).DataBind();
 			}
 
-			control = Utility.FindControlRecursive(this, "odcb_docType");
+			control = Base.Utility.Utility.FindControlRecursive(this, "odcb_docType");
 			if (control != null)
 			{
 				BusinessObjects.XmlKeyedSection.DocPropsSettings docPropSettings = new BusinessObjects.XmlKeyedSection.DocPropsSettings();
@@ -109,7 +109,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 		public void AddContentToDocTypeFields1Container(string content)
 		{
-			Control dtfContainer = Utility.FindControlRecursive(this, "docProp_DocTypeFields1");
+			Control dtfContainer = Base.Utility.Utility.FindControlRecursive(this, "docProp_DocTypeFields1");
 			if (dtfContainer != null)
 			{
 				dtfContainer.Controls.Add(new LiteralControl(content));
@@ -118,7 +118,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 		public void AddContentToDocTypeFields2Container(string content)
 		{
-			Control dtfContainer = Utility.FindControlRecursive(this, "docProp_DocTypeFields2");
+			Control dtfContainer = Base.Utility.Utility.FindControlRecursive(this, "docProp_DocTypeFields2");
 			if (dtfContainer != null)
 			{
 				dtfContainer.Controls.Add(new LiteralControl(content));
@@ -127,7 +127,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 		public void AddContentToSystemFieldsContainer(string content)
 		{
-			Control sfContainer = Utility.FindControlRecursive(this, "docProp_SystemFields");
+			Control sfContainer = Base.Utility.Utility.FindControlRecursive(this, "docProp_SystemFields");
 			if (sfContainer != null)
 			{
 				sfContainer.Controls.Add(new LiteralControl(content));
@@ -146,7 +146,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 		private ContentPager GetPacketTabContentPager()
 		{
-			Control control = Utility.FindControlRecursive(Page, "__detailRight_Tab_Packet_ContentPager");
+			Control control = Base.Utility.Utility.FindControlRecursive(Page, "__detailRight_Tab_Packet_ContentPager");
 			if (control == null)
 			{
 				return null;
@@ -175,7 +175,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 		public void SetHiddenOriginalDocTypeId(Guid docTypeId)
 		{
-			Control docTypeHiddenField = Utility.FindControlRecursive(Page, "_docTypeId_original");
+			Control docTypeHiddenField = Base.Utility.Utility.FindControlRecursive(Page, "_docTypeId_original");
 			if (docTypeHiddenField != null)
 			{
 				(docTypeHiddenField as HtmlInputHidden).Value = docTypeId.ToString();
@@ -196,7 +196,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 		public void SetHiddenPacketDocumentId(Guid docId)
 		{
-			Control packetDocIdHiddenField = Utility.FindControlRecursive(Page, "_packetDocumentId");
+			Control packetDocIdHiddenField = Base.Utility.Utility.FindControlRecursive(Page, "_packetDocumentId");
 			if (packetDocIdHiddenField != null)
 			{
 				(packetDocIdHiddenField as HtmlInputHidden).Value = docId.ToString();
@@ -205,7 +205,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 		public void SetHiddenPacketTemplateId(Guid packetTemplateId)
 		{
-			Control control = Utility.FindControlRecursive(Page, "input_packetTemplate");
+			Control control = Base.Utility.Utility.FindControlRecursive(Page, "input_packetTemplate");
 			if (control != null)
 			{
 				// The control is renamed so the posted value arrives under _packetTemplateId. The
@@ -219,7 +219,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 		public void SetPacketTemplateDataSource(IOnDemandComboBoxDataSource dataSource, OnDemandComboBoxValue selectedValue)
 		{
-			Control control = Utility.FindControlRecursive(Page, "odcb_packetTemplate");
+			Control control = Base.Utility.Utility.FindControlRecursive(Page, "odcb_packetTemplate");
 			if (control != null)
 			{
 				control.ID = "_packetTemplateId";
@@ -363,7 +363,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 		{
 			get
 			{
-				Control checkBox = Utility.FindControlRecursive(this, GetIdForUseFilingRulesCheckbox());
+				Control checkBox = Base.Utility.Utility.FindControlRecursive(this, GetIdForUseFilingRulesCheckbox());
 				if (checkBox == null)
 				{
 					return null;
@@ -377,7 +377,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 			set
 			{
 				// The button only becomes visible when a URL is assigned.
-				Button button = (Button)Utility.FindControlRecursive(this, "button_downloadAttachments");
+				Button button = (Button)Base.Utility.Utility.FindControlRecursive(this, "button_downloadAttachments");
 				if (button != null)
 				{
 					button.Visible = true;

@@ -4,7 +4,6 @@ using System.Web.SessionState;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System.Linq;
 using System.IO;
 using Dravobex.NetExt;
@@ -24,6 +23,7 @@ using TypeOfField = Dravobex.ContentCentral.WebUI.DocumentDetail.DocumentPropert
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class DocumentProperties
     {
         #region OnDemandComboBox
@@ -123,7 +123,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                 }
                 catch (Exception ex)
                 {
-                    Utility.LogException(ex);
+                    Base.Utility.Utility.LogException(ex);
                     throw new Exception(Resources.exception_CannotCreateWorkFolder);
                 }
             }

@@ -13,11 +13,11 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Interfaces;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class DocumentProperties
     {
         /// <summary>

@@ -12,10 +12,10 @@ using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using static Dravobex.ContentCentral.BusinessObjects.SystemField;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class DocumentProperties
     {
         /// <summary>

@@ -21,10 +21,10 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 using Dravobex.ContentCentral.WebUI.CodingQueue;
-using Dravobex.ContentCentral.WebUI.Properties;
 using OnDemandComboBox = Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBox;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class DocumentProperties {
         #region create and return ap group component control
         private ControlCollection CreateAndReturnAPGroupControls(

@@ -7,7 +7,6 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Specialized;
 using System.Web.UI;
@@ -15,6 +14,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentHistory
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class DocumentHistory : ViewBase, DocumentHistoryView_I
     {
         protected override void OnLoad(EventArgs e)

@@ -7,7 +7,6 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Specialized;
 using System.Web.UI;
@@ -15,6 +14,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 
 namespace Dravobex.ContentCentral.WebUI.Favorites
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Page showing the current user's favourite documents as paged cards.
 	/// </summary>

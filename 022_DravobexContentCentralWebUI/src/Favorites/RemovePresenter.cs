@@ -1,7 +1,6 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +18,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign;
 
 namespace Dravobex.ContentCentral.WebUI.Favorites
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Confirms and removes one favourite, or every selected card, and saves all removals together
     /// in one collection save.

@@ -9,10 +9,10 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.NetExt.IO;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.FolderBrowser
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Presenter for the folder properties dialog. Construction validates the request and loads the
     /// folder. The Ajax path then saves the edited values.

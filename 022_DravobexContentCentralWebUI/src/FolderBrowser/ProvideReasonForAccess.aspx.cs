@@ -5,7 +5,6 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -13,6 +12,7 @@ using System.Web;
 
 namespace Dravobex.ContentCentral.WebUI.FolderBrowser
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class ProvideReasonForAccess : ViewBase, ProvideReasonForAccessView_I
     {
         #region Page Functions

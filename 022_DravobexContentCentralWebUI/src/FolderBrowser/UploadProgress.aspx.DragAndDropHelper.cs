@@ -9,11 +9,11 @@ using System.Web.UI.HtmlControls;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaScript;
 
 namespace Dravobex.ContentCentral.WebUI.FolderBrowser
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     internal static class DragAndDropHelper
     {
         public static string GetDragAndDropUploadSettingsScript(

@@ -16,7 +16,6 @@ using Dravobex.NetExt.IO;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.Base.Utility.ScriptLibrary;
 
 namespace Dravobex.ContentCentral.WebUI.Folders
 {

@@ -11,6 +11,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
   using Dravobex.ContentCentral.WebUI.Mobile;
   using Dravobex.NetExt;
   using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+  using Dravobex.ContentCentral.WebUI.Base.Utility;
 
   /// <summary>
   /// Mobile page that lists the folders of the catalogs the current user may search. Each row links

@@ -7,7 +7,6 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,6 +30,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.NewSearch
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
 	/// Presenter for PowerSearchPage
 	/// </summary>

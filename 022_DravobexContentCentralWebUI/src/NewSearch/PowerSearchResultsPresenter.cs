@@ -13,12 +13,12 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.SearchEngine;
 using dtSearch.Engine;
 
 namespace Dravobex.ContentCentral.WebUI.NewSearch
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Presenter for the power search results page. It picks full-text or field-only search, fills
 	/// the session with results, and hands the first page of content cards to the view.

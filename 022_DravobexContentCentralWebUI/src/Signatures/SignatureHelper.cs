@@ -17,10 +17,10 @@ using Dravobex.ContentCentral.BusinessObjects.Imaging.FileConversion;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.Signatures
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public static class SignatureHelper
     {
         #region Private Member Variables

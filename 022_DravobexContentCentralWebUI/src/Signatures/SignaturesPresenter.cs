@@ -9,13 +9,13 @@ using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Utility = Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Signatures
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	public class SignaturesPresenter : MaterialDesignPresenter
 	{
 		private SignaturesView_I _localView { get; set; }
@@ -455,7 +455,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 			var httpContext = HttpContext.Current;
 			authenticatedUser_Id = Dravobex.ContentCentral.WebUI.Security.Authentication.GetAuthenticatedUser_Id(httpContext);
 
-			return Common.VerifyLogin(authenticatedUser_Id, httpContext.Session, httpContext.Request, false);
+			return Base.Utility.Common.VerifyLogin(authenticatedUser_Id, httpContext.Session, httpContext.Request, false);
 		}
 
 		private static void EnsureSharedDefinitionEditAuthority(Guid actorId, Guid definitionId)

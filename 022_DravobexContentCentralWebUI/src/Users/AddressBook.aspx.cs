@@ -46,7 +46,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 			// MenuKey tells the master page's action drawer which menu to show, so the master must
 			// be an MDMaster.
 			_presenter = new AddressBookPresenter(this, Request.QueryString);
-            ((ActionDrawer)((MaterialDesign.Master.MDMaster)this.Master).ActionDrawer).MenuKey = "AddressBook";
+            ((Master)this.Master).ActionDrawer.MenuKey = "AddressBook";
         }
 
         /// <summary>

@@ -10,7 +10,6 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Specialized;
 using System.Web.UI.HtmlControls;
@@ -18,6 +17,7 @@ using System.Web.UI.WebControls;
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Page where the user picks, for each catalog they may add documents to, the document type
 	/// offered first.

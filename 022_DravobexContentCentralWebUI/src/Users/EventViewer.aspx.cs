@@ -13,7 +13,6 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortPresenter;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -24,6 +23,7 @@ using System.Web.SessionState;
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Event log page; the filter and sort live in session rather than in the standard grid
 	/// settings.

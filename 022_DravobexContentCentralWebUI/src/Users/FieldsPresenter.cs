@@ -15,11 +15,11 @@ using System.Web.UI.WebControls;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Builds and saves the user's document grid column list: system columns first, then named
     /// document type columns the user can view, each with its visibility and an optional width.

@@ -9,12 +9,12 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Specialized;
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Page listing messages sent to the signed-in user as a table.
 	/// </summary>

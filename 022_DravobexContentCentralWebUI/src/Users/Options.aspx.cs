@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
@@ -16,6 +15,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Code-behind for the user options page. Getters read posted form data through _formData
 	/// rather than control state, so they work for Ajax requests where the page is built fresh and

@@ -10,10 +10,10 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class OptionsPresenter : LocalMaterialDesignPresenter
     {
         public OptionsPresenter(OptionsView_I view,

@@ -13,10 +13,10 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.WorkQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     //  ==============================
     //  == Administrative Work Queue ==
     //  ==============================

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
@@ -18,6 +17,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 
 namespace Dravobex.ContentCentral.WebUI.WorkQueue
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     //  =================================
     //  == Action - Assign (View class) ==
     //  =================================

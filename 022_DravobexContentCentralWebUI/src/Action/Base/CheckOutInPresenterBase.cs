@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.IO;
 using Anthem;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Properties;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.NetExt;
@@ -14,6 +13,7 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.WebUI.Action.Base
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public abstract class CheckOutInPresenterBase<TView>
         : LocalUserControlMaterialDesignPresenter
         where TView : CheckOutInView_I

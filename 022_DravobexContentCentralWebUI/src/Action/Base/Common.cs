@@ -4,10 +4,10 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using System.ServiceProcess;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.Action.Base
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     static public class Common
     {
         #region Private Constants

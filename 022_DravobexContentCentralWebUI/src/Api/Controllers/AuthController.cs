@@ -17,6 +17,7 @@ using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.AppCode;
 
 using System.Net;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

@@ -8,11 +8,11 @@ using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using PathUtility = Dravobex.NetExt.IO.PathUtility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// API controller for Document operations (get, list, download, checkout, checkin, share).
     /// </summary>

@@ -14,6 +14,7 @@ using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using DocumentVersionFileCB = Dravobex.ContentCentral.BusinessObjects.DocumentVersionFileCB;
 using Dravobex.ContentCentral.WebUI.FolderBrowser;
 using EntitySpaces.Interfaces;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

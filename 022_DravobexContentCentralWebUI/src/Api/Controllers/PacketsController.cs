@@ -14,6 +14,7 @@ using Dravobex.ContentCentral.WebUI.Action;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using EntitySpaces.Core;
 using EntitySpaces.Interfaces;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

@@ -8,10 +8,10 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.ApprovalQueue;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// API controller for Queues functionality.
     /// </summary>

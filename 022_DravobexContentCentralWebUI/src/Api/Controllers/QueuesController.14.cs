@@ -5,7 +5,6 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using Dravobex.ContentCentral.WebUI.ApprovalQueue;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +13,7 @@ using System.Web.Http;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Queues Controller for WorkQueue and ApprovalQueue operations
     /// </summary>

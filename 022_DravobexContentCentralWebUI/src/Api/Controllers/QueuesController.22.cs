@@ -18,6 +18,7 @@ using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using EntitySpaces.Interfaces;
 using SvcTask = Dravobex.ContentCentral.BusinessObjects.WorkflowServiceTask;
 using GridType = Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 #nullable disable
 

@@ -13,13 +13,13 @@ using Dravobex.ContentCentral.WebUI.Api.Models;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.IO;
 using ValidationResult = Dravobex.ContentCentral.WebUI.Api.Models.ValidationResult;
 using Group = Dravobex.ContentCentral.BusinessObjects.Group;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// API Controller for Queue operations (approval bulk actions).
     /// </summary>

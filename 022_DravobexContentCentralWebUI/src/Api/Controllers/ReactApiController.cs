@@ -13,6 +13,7 @@ using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models;
 using Dravobex.ContentCentral.WebUI.AppCode;
 using Dravobex.ContentCentral.WebUI.Security;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

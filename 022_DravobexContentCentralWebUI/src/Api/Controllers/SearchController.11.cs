@@ -15,6 +15,7 @@ using EntitySpaces.Interfaces;
 using Dravobex.ContentCentral.SemanticSearch.Contracts;
 using Dravobex.ContentCentral.SemanticSearch.Core;
 using Newtonsoft.Json;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

@@ -3,6 +3,7 @@ using Resources;
 using System;
 using System.Web;
 using System.Web.Http;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {

@@ -9,10 +9,10 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class UserController : ReactApiController
     {
         [HttpGet]

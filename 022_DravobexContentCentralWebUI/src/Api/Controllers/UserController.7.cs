@@ -1,6 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,9 +8,11 @@ using System.Net;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public partial class UserController : ReactApiController
     {
         #region Utility (matching Ext.Direct order)

@@ -158,7 +158,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 {
                     // Custom and Subfile are placeholders for custom items and submenus, which are
                     // added from the database further down, so they are skipped here.
-                    if( enumItem.ToString() == UserMenuFileType.Custom.ToString() || enumItem.ToString() == UserMenuFileType.Subfile.ToString() )
+                    if( enumItem.ToString() == UserMenuFileType.CustomMenuItem.ToString() || enumItem.ToString() == UserMenuFileType.SubMenuItem.ToString() )
                     {
                         continue;
                     }
@@ -208,7 +208,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             if( cmiColl.LoadByParentMenuAndHasSubMenuPath( userMenuType.Name ) )
             {
-                string subMenuItemKey = UserMenuFileType.Subfile.ToString();
+                string subMenuItemKey = UserMenuFileType.SubMenuItem.ToString();
                 List<string> subMenuNamesAlreadyAdded = new List<string>();
 
                 foreach( CustomMenuItem cmi in cmiColl )
@@ -287,7 +287,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             if( cmiColl.LoadByParentMenuAndOptionalSubMenuPath( userMenuType.Name, optionalSubMenuPath ) )
             {
-                string customMenuItemKey = UserMenuFileType.Custom.ToString();
+                string customMenuItemKey = UserMenuFileType.CustomMenuItem.ToString();
 
                 foreach( CustomMenuItem cmi in cmiColl )
                 {

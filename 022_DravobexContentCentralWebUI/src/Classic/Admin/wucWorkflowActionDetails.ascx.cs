@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
 
 using System.Web.SessionState;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 {

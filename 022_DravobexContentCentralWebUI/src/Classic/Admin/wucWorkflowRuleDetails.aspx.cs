@@ -13,6 +13,7 @@ using Dravobex.ContentCentral.WebUI.Controls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Infragistics.WebUI.WebDataInput;
 using System.Web.UI.WebControls;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 {

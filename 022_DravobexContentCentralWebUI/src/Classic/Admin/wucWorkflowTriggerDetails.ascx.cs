@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Collections.Specialized;
 using Dravobex.ContentCentral.BusinessObjects;
 using EntitySpaces.Core;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 {

@@ -2,11 +2,11 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Dashboard.Widgets.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 
 namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class ApprovalProcessStageTotalsWidgetConfigurePresenter : WidgetPresenter
     {
         private ApprovalProcessStageTotalsWidgetConfigureView_I _localView { get; set; }

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
@@ -20,6 +19,7 @@ using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Drives the folder widget settings: one combo box per folder level, with the deepest level's
     /// control id tracked on the client and sent back in the hidden field named by

@@ -5,7 +5,6 @@ using static Dravobex.ContentCentral.BusinessObjects.DocTypeField;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Dashboard.Widgets.Base;
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -13,6 +12,7 @@ using System.Linq;
 
 namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class GlobalFieldSearchWidgetPresenter : WidgetPresenter
     {
         #region Constructor

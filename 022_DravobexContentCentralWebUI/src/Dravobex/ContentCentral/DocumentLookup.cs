@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral
     /// </summary>
     public class DocumentLookup
     {
-        private WebUI.Utility myUtil;
+        private WebUI.Base.Utility.Utility myUtil;
         private DocInfo DocInfo;
         public User CurrentUser { get; set; }
         private ContentCentralEdition edition;
@@ -174,7 +174,7 @@ namespace Dravobex.ContentCentral
 
         private void Initialize()
         {
-            myUtil = new WebUI.Utility();
+            myUtil = new WebUI.Base.Utility.Utility();
             CurrentUser = myUtil.GetCurrentUser(Context.Session);
             InitializeCulture();
 

@@ -5,7 +5,6 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +14,7 @@ using System.Web.SessionState;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Presenter for action-box user controls: walks the cards selected in the posted form one at a
 	/// time, tracking the current and next item on the view, then builds the script that ends each

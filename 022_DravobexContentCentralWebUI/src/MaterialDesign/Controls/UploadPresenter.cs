@@ -7,11 +7,11 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.AppCode.JavaScript;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
-using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class UploadPresenter : LocalUserControlMaterialDesignPresenter
     {
         private UploadView_I _localView { get; set; }

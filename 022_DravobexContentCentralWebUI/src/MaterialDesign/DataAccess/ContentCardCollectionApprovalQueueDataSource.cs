@@ -19,10 +19,10 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.Action;
 using Dravobex.ContentCentral.WebUI.Favorites;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Data source for the current user's approval queue: counts, pages and lists document types of
     /// pending approval steps, building one content card per step.

@@ -10,7 +10,6 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Model.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -22,6 +21,7 @@ using Dravobex.ContentCentral.BusinessObjects.Utility;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Card data source for one document's version history, scoped to the current user, with one
 	/// card per recorded version.

@@ -19,11 +19,11 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.PacketList;
-using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Interfaces;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class ContentCardCollectionFolderBrowserDataSource : ContentCardCollectionDocumentDataSource
     {
         #region Members

@@ -14,13 +14,13 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Messages;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 using EntitySpaces.Core;
 using Common = Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base.Common;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class ContentCardCollectionMessagesDataSource : LocalContentCardCollectionDataSource, ISortableDataSource
     {
         private TypeOfGrid _contentLocation;

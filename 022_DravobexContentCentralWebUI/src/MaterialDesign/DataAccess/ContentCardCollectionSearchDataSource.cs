@@ -6,7 +6,6 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.NewSearch;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.PacketList;
 using Dravobex.ContentCentral.SearchEngine;
 using Dravobex.ContentCentral.SemanticSearch.Core;
@@ -31,6 +30,7 @@ using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.FilterPresent
 using static Dravobex.ContentCentral.WebUI.MaterialDesign.Utility.ComponentHelper;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class ContentCardCollectionSearchDataSource : ContentCardCollectionDocumentDataSource {
 
         [Serializable]

@@ -7,7 +7,6 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.UserControlWrappers;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +16,7 @@ using System.Web.UI;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Cards for incomplete signature sessions on documents whose type the user may access, one
     /// card per session rather than per document.

@@ -1,8 +1,8 @@
 using System;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Utility
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	internal static class DateTimeHelper
 	{
 		public static string GetDateInLocalTimeAsString(DateTimeOffset date)

@@ -3,7 +3,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.NetExt.Security.Cryptography;
 using EntitySpaces.Core;
 using System;
@@ -14,6 +13,7 @@ using System.Web.SessionState;
 
 namespace Dravobex.ContentCentral.WebUI.Users.Management
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class AddEditUserPresenter : LocalMaterialDesignPresenter
     {
         #region ctor

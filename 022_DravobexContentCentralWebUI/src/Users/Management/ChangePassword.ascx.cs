@@ -4,7 +4,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.Security;
 using System;
 using System.Collections.Specialized;
@@ -14,6 +13,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
 
 namespace Dravobex.ContentCentral.WebUI.Users.Management
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public interface ChangePasswordView_I : IUserControlViewBase
     {
         string Purpose { set; }

@@ -3,7 +3,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ContentCentral.WebUI.Security;
 using System;
 using System.Collections.Specialized;
@@ -13,6 +12,7 @@ using EntitySpaces.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Users.Management
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class ChangePasswordPresenter : LocalUserControlMaterialDesignPresenter
     {
         public ChangePasswordPresenter(ChangePasswordView_I view, NameValueCollection formData = null, bool isAjax = false) : base(view, formData, isAjax) 

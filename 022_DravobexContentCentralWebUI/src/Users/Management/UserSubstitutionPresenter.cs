@@ -11,7 +11,6 @@ using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using System.Collections.Specialized;
 using System.Web;
 using Dravobex.ContentCentral.CCWebServices;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System.Globalization;
 using System.Security;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
@@ -20,6 +19,7 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 
 namespace Dravobex.ContentCentral.WebUI.Users.Management
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     public class UserSubstitutionPresenter : LocalUserControlMaterialDesignPresenter
     {
         private static readonly Guid _substituteUserListSelectionDataSourceCallbackId

@@ -6,7 +6,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using System.Collections.Specialized;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
@@ -19,6 +18,7 @@ using ContentContainer = Dravobex.ASPNET.Controls.MaterialDesign.Components.Cont
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Epicor
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Lists the Epicor connections as content cards and offers the add button.
 	/// </summary>

@@ -7,7 +7,6 @@ using static Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Epic
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using EntitySpaces.Core;
 using System;
 using System.Collections.Specialized;
@@ -15,6 +14,7 @@ using System.Web;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Epicor
 {
+	using Dravobex.ContentCentral.WebUI.Properties;
 	/// <summary>
 	/// Loads, saves, tests and removes one connection, which is identified by the integration
 	/// application id in the form data.

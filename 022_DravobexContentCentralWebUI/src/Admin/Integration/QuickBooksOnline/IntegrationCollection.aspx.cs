@@ -15,12 +15,12 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using ContentPager = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentPager;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// Only the hint visibility is page-specific; card handling comes from the base view.
     /// </summary>

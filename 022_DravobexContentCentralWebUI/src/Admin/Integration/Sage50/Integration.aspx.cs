@@ -15,11 +15,11 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects.Web;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// The view contract the presenter drives, so the presenter can also run against a page
     /// instance built only to serve Ajax calls.

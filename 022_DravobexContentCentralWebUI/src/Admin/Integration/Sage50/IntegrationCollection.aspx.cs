@@ -15,12 +15,12 @@ using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
-using Dravobex.ContentCentral.WebUI.Properties;
 using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
 using ContentPager = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentPager;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50
 {
+    using Dravobex.ContentCentral.WebUI.Properties;
     /// <summary>
     /// The collection page reports only whether to show the "no items" hint; the card list is added
     /// through the base view.

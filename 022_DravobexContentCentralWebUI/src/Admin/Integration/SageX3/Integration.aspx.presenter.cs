@@ -8,9 +8,9 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using System;
 using System.Collections.Specialized;
 using System.Web;
-using Dravobex.ContentCentral.WebUI.Properties;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.SageX3 {
+  using Dravobex.ContentCentral.WebUI.Properties;
   /// <summary>
   /// Presenter for one Sage X3 connection: it loads the settings, saves and tests them, and handles
   /// removal.
