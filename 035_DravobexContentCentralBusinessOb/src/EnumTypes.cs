@@ -87,7 +87,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         Low = 3
     }
 
-    public enum CaptureProcessingType { Image = 0, Electronic = 1 }
+    public enum CaptureProcessingType { Image = 0, Electronic = 1, Batch = 2, OcrOnly = 3, Direct = 4, Express = 5 }
 
     /// <summary>
     /// Values start at 1: 1 to 12 use slashes and 13 to 24 use dashes, in the same order of
@@ -528,7 +528,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
     /// and Append.
     /// </summary>
     public enum QCardAction
-    { Create = 0, Stop = 1, Replace = 2, Append = 3, MakeSearchablePdf = 4, MakeSearchableAsIsStoreOcr = 5, SystemStop = 6, ChangeDocType = 7, Prepend = 8 }
+    { Create = 0, Stop = 1, Replace = 2, Append = 3, MakeSearchablePdf = 4, MakeSearchableAsIsStoreOcr = 5, SystemStop = 6, ChangeDocType = 7, Prepend = 8, ValidActionInvalidQCard = 9, File = 10, None = 11 }
 
     public enum QCardCodingTime { PreCapture = 0, PostCapture = 1, PostCaptureDS = 2, Versatile = 3, OcrOnly = 4 }
 
@@ -540,13 +540,15 @@ namespace Dravobex.ContentCentral.BusinessObjects
         User = 0,
 
         [EnumLocalization("SR_QCardQueueType_Catalog")]
-        Catalog = 1
+        Catalog = 1,
+
+        None = 2
     }
 
     /// <summary>
     /// These values sit well above the QCardAction numbers.
     /// </summary>
-    public enum QCardReserved { Stop = 101, SystemStop = 102 }
+    public enum QCardReserved { Stop = 101, SystemStop = 102, NoQCard = 103, UserDefinedContentCard = 104 }
 
     public enum RecognitionZoneConditionOperator { Equals = 0, Contains = 1 }
 
@@ -582,7 +584,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
     public enum ThumbnailServiceCommandAction { CreateMissing = 0, CreateAll = 1 }
 
-    public enum UnprocessedType { InvalidFileType = 0, NoQCard = 1, InvalidEOD = 2, CheckedOut = 3, NotPDF = 4, NoZonal = 5, EmptyPDF = 6, InvalidFieldLookup = 7, PDFBuildError = 8, XmlDescriptorError = 9, CannotFindExistingFileForAppendOrReplace = 10 }
+    public enum UnprocessedType { InvalidFileType = 0, NoQCard = 1, InvalidEOD = 2, CheckedOut = 3, NotPDF = 4, NoZonal = 5, EmptyPDF = 6, InvalidFieldLookup = 7, PDFBuildError = 8, XmlDescriptorError = 9, CannotFindExistingFileForAppendOrReplace = 10, InvalidQCard = 11, SplitPageFailed = 12, CaptureJob = 13, CaptureProcessingError = 14, General = 15 }
 
     /// <summary>
     /// The first two members carry no localization key, unlike the built-in actions from 2 up.

@@ -273,7 +273,9 @@ namespace Dravobex.ContentCentral.BusinessObjects
             entConElem.CommandTimeout = ctnCxn.EsCommandTimeout;
             // The connection string is taken from the file's login info; the true argument is
             // passed to GetUserLoginInfo as it stands.
-            entConElem.ConnectionString = ctnCxn.GetUserLoginInfo(true).ConnectionString;
+            entConElem.ConnectionString = ctnCxn.GetUserLoginInfo(true).ConnectionString
+                // SMO writes these two keywords as Microsoft.Data.SqlClient does; System.Data.SqlClient knows them unspaced.
+                .Replace("Multiple Active Result Sets=", "MultipleActiveResultSets=").Replace("Trust Server Certificate=", "TrustServerCertificate=");
             entConElem.DatabaseVersion = ctnCxn.EsDatabaseVersion;
             // Suffixing the current connection count gives every reload a new, unique name. For
             // example, with two existing connections the name ends in "2". Old entries are never

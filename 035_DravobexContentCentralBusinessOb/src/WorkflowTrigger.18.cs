@@ -73,7 +73,10 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 QCard,
                 CaptureJobXml,
                 Zonal,
-                WebService
+                WebService,
+                SharedFolder,
+                EmailImport,
+                FlatFile
             }
 
             public enum ContentQueryType
@@ -82,7 +85,9 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 AllLimited,
                 FullText,
                 FieldValue,
-                FieldValueLimited
+                FieldValueLimited,
+                ModifiedDateRange,
+                ModifiedDateRangeForUniqueValues
             }
 
             public enum ContentQueryReturnType

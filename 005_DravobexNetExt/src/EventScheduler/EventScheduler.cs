@@ -10,8 +10,8 @@ namespace Dravobex.NetExt.EventScheduler
 	public enum ScheduleType
 	{
 		ONETIME,
-		INTERVAL,
-		DAILY,
+		Interval,
+		Daily,
 		WEEKLY,
 		MONTHLY,
 	}

@@ -115,9 +115,9 @@ namespace Dravobex.NetExt.EventScheduler {
         /// </summary>
         /// <returns>True or False (if any day is active).</returns>
         protected bool IsAnyDayActive() {
-            // Only DAILY and INTERVAL schedules use weekdays; every other type counts as having an
+            // Only Daily and Interval schedules use weekdays; every other type counts as having an
             // active day.
-            if ((Type != ScheduleType.DAILY) && (Type != ScheduleType.INTERVAL))
+            if ((Type != ScheduleType.Daily) && (Type != ScheduleType.Interval))
                 return true;
 
             var isActive = false;

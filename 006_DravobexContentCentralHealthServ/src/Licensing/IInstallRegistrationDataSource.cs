@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.InstallClient;
 
 namespace Dravobex.ContentCentral.HealthService.Licensing {
     /// <summary>

@@ -124,12 +124,12 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
         {
             try
             {
-                  // Only TrustExpired, NeedsRegistration and Trial poll. Any settled status leaves
+                  // Only TrialExpired, Unactivated and TrialActive poll. Any settled status leaves
                   // the server alone.
                   LicenseStatus status = _licenseSync.CurrentSnapshot().LicenseStatus;
-                  return status == LicenseStatus.TrustExpired ||
-                      status == LicenseStatus.NeedsRegistration ||
-                      status == LicenseStatus.Trial;
+                  return status == LicenseStatus.TrialExpired ||
+                      status == LicenseStatus.Unactivated ||
+                      status == LicenseStatus.TrialActive;
             }
             catch (Exception ex)
             {
@@ -269,7 +269,7 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
                 // Both reads fail safe to false: a read failure must never reset a
                 // healthy install.
                 bool hasRegistration = SafeHasRegistration();
-                bool hardRevoked = SafeLocalStatus() == LicenseStatus.TrustExpired;
+                bool hardRevoked = SafeLocalStatus() == LicenseStatus.TrialExpired;
 
                 // Either signal alone is enough to reset. Neither means the install never
                 // registered, so no reset happens.
@@ -377,7 +377,7 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
             if (string.Equals(status, "TrialActive", StringComparison.OrdinalIgnoreCase))
             {
                 // Deliver the trial state to the host unless local trust has expired.
-                if (SafeLocalStatus() != LicenseStatus.TrustExpired)
+                if (SafeLocalStatus() != LicenseStatus.TrialExpired)
                 {
                     try { _licenseSync.HandleTokenResponse(200, body, null); }
                     catch (Exception ex)
@@ -465,10 +465,10 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
         // Guarded local-state readers for the 404 not_registered branch above.
         private LicenseStatus SafeLocalStatus()
         {
-            // NeedsRegistration is never TrustExpired, so a read failure cannot trigger the
+            // Unactivated is never TrialExpired, so a read failure cannot trigger the
             // hard-revoke reset.
             try { return _licenseSync.CurrentSnapshot().LicenseStatus; }
-            catch { return LicenseStatus.NeedsRegistration; }  // fail safe: never reset on a read failure
+            catch { return LicenseStatus.Unactivated; }  // fail safe: never reset on a read failure
         }
 
         private bool SafeHasRegistration()

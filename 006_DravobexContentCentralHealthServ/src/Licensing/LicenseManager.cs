@@ -756,9 +756,9 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
                 httpClient: _httpClient,
                 baseUrl: _baseUrl,
                 deviceId: _deviceIdentity.DeviceId,
-                appId: "content-central",
-                appName: GetAppVersion(),
-                machineName: Environment.MachineName,
+                productId: "content-central",
+                ccVersion: GetAppVersion(),
+                machineHostname: Environment.MachineName,
                 licenseSync: _licenseSync,
                 onEntitlementInstalled: OnEntitlementInstalledAsync);
         }

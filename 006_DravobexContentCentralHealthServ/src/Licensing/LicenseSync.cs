@@ -15,9 +15,9 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
     public sealed class LicenseSync
     {
         /// <summary>
-        /// Trial window: how long a <see cref="LicenseStatus.Trial"/> with a
+        /// Trial window: how long a <see cref="LicenseStatus.TrialActive"/> with a
         /// <see cref="LicenseStateSnapshot.TrialStartedUtc"/> stays usable before
-        /// <see cref="EvaluateTrial"/> flips it to <see cref="LicenseStatus.Expired"/>. 7 days.
+        /// <see cref="EvaluateTrial"/> flips it to <see cref="LicenseStatus.TrialExpired"/>. 7 days.
         /// </summary>
         public static readonly TimeSpan TrialDuration = TimeSpan.FromDays(7);
 
@@ -137,7 +137,7 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
         /// <summary>
         /// Re-evaluate trial-window expiry. If the current state is Trial and
         /// <see cref="TrialDuration"/> has elapsed since <see cref="LicenseStateSnapshot.TrialStartedUtc"/>,
-        /// flip status to <see cref="LicenseStatus.Expired"/> and persist. No-op when the trial is still in window,
+        /// flip status to <see cref="LicenseStatus.TrialExpired"/> and persist. No-op when the trial is still in window,
         /// status is not Trial, or no trial start has been observed.
         /// </summary>
         public LicenseStateSnapshot EvaluateTrial()
@@ -145,7 +145,7 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
             var prior = ReadOrEmpty();
             // Only Trial with a known start can expire; every other state is returned as read,
             // without a write.
-            if (prior.LicenseStatus != LicenseStatus.Trial) return prior;
+            if (prior.LicenseStatus != LicenseStatus.TrialActive) return prior;
             if (!prior.TrialStartedUtc.HasValue) return prior;
 
             var now = _utcNow();
@@ -155,7 +155,7 @@ namespace Dravobex.ContentCentral.HealthService.Licensing
 
             var updated = prior.With(b =>
             {
-                b.LicenseStatus = LicenseStatus.Expired;
+                b.LicenseStatus = LicenseStatus.TrialExpired;
             });
 
             _writer.Write(updated);

@@ -4,7 +4,7 @@ using System.IO;
 using System.ServiceProcess;
 using System.Threading;
 using System.Threading.Tasks;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 namespace Dravobex.ContentCentral.HealthService.Monitoring {
     // Aligns the diagnostics service status with the machine-local

@@ -5,7 +5,8 @@ using System.Linq;
 using System.Management;
 using System.ServiceProcess;
 using Dravobex.ContentCentral.HealthService.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using EventLog = System.Diagnostics.EventLog;
 
 namespace Dravobex.ContentCentral.HealthService.Monitoring
 {

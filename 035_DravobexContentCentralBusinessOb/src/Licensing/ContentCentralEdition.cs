@@ -15,7 +15,9 @@ namespace Dravobex.ContentCentral.BusinessObjects.Licensing {
         NoCPQ,
         /// <summary>No edition: passed where edition-gated work (workflow events) must not run.</summary>
         None,
-        Invalid
+        Invalid,
+        Trial,
+        Standard
     }
 
 }

@@ -6,6 +6,10 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using Org.BouncyCastle.Asn1.X9;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Crypto.Signers;
+using Org.BouncyCastle.Security;
 
 namespace Dravobex.ContentCentral.BusinessObjects.Licensing
 {
@@ -400,42 +404,36 @@ namespace Dravobex.ContentCentral.BusinessObjects.Licensing
         }
 
         //======================================================================
-        //SECTION: ECDsaCng public key holder
+        //SECTION: ECDSA P-256 public key holder (BouncyCastle: Mono has no CNG)
         //======================================================================
         private sealed class PublicKeyMaterial
         {
-            private readonly byte[] _publicBlob;
+            private static readonly ECDomainParameters P256 = new ECDomainParameters(ECNamedCurveTable.GetByName("P-256"));
+            private readonly ECPublicKeyParameters _publicKey;
 
-            private PublicKeyMaterial(byte[] publicBlob)
+            private PublicKeyMaterial(ECPublicKeyParameters publicKey)
             {
-                // The blob is copied so a later change to the caller's array cannot alter the
-                // stored key.
-                _publicBlob = (byte[])publicBlob.Clone();
+                _publicKey = publicKey;
             }
 
             //*************************************************************
             internal static PublicKeyMaterial FromParameters(ECParameters parameters)
             {
-                // Validate throws on inconsistent parameters, and the caller's catch turns that
-                // into a skipped key.
+                // Validate and ValidatePoint throw on inconsistent parameters or a point off the
+                // curve, and the caller's catch turns that into a skipped key.
                 parameters.Validate();
-                using (ECDsaCng tmp = new ECDsaCng())
-                {
-                    tmp.ImportParameters(parameters);
-                    return new PublicKeyMaterial(tmp.Key.Export(CngKeyBlobFormat.EccPublicBlob));
-                }
+                Org.BouncyCastle.Math.EC.ECPoint q = P256.Curve.ValidatePoint(
+                    new Org.BouncyCastle.Math.BigInteger(1, parameters.Q.X), new Org.BouncyCastle.Math.BigInteger(1, parameters.Q.Y));
+                return new PublicKeyMaterial(new ECPublicKeyParameters(q, P256));
             }
 
             //*************************************************************
             internal bool VerifyData(byte[] input, byte[] signature)
             {
-                // The key is imported fresh for each call and disposed afterwards, so no CNG
-                // handle is kept between verifications.
-                using (CngKey key = CngKey.Import(_publicBlob, CngKeyBlobFormat.EccPublicBlob))
-                using (ECDsaCng verifier = new ECDsaCng(key))
-                {
-                    return verifier.VerifyData(input, signature, HashAlgorithmName.SHA256);
-                }
+                ECDsaSigner verifier = new ECDsaSigner();
+                verifier.Init(false, _publicKey);
+                return verifier.VerifySignature(DigestUtilities.CalculateDigest("SHA-256", input),
+                    new Org.BouncyCastle.Math.BigInteger(1, signature, 0, 32), new Org.BouncyCastle.Math.BigInteger(1, signature, 32, 32));
             }
         }
     }

@@ -14,6 +14,7 @@ namespace Dravobex.NetExt.Data.Odbc {
         //----- ODBC constants -----------------------------------------------
 
         public const ushort SQL_HANDLE_ENV = 1;
+        public const ushort SQL_HANDLE_DBC = 2;
 
         public const short SQL_SUCCESS = 0;
         public const short SQL_SUCCESS_WITH_INFO = 1;
@@ -35,6 +36,11 @@ namespace Dravobex.NetExt.Data.Odbc {
         /// with info.
         /// </summary>
         public const int MAX_DSN_LENGTH = 32;
+
+        public const ushort SQL_DBMS_NAME = 17;
+        public const ushort SQL_DBMS_VER = 18;
+        public const short SQL_NTS = -3;
+        public const ushort SQL_DRIVER_NOPROMPT = 0;
 
         //----- imports ------------------------------------------------------
 
@@ -62,6 +68,37 @@ namespace Dravobex.NetExt.Data.Odbc {
             ushort HandleType,
             IntPtr InputHandle
         );
+
+        [DllImport("odbc32.dll", CharSet = CharSet.Unicode)]
+        private static extern short SQLAllocHandle(
+            ushort HandleType,
+            IntPtr InputHandle,
+            out IntPtr OutputHandle
+        );
+
+        [DllImport("odbc32.dll", CharSet = CharSet.Unicode)]
+        private static extern short SQLDriverConnectW(
+            IntPtr ConnectionHandle,
+            IntPtr WindowHandle,
+            string InConnectionString,
+            short StringLength1,
+            System.Text.StringBuilder OutConnectionString,
+            short BufferLength,
+            out short StringLength2Ptr,
+            ushort DriverCompletion
+        );
+
+        [DllImport("odbc32.dll", CharSet = CharSet.Unicode)]
+        private static extern short SQLGetInfoW(
+            IntPtr ConnectionHandle,
+            ushort InfoType,
+            System.Text.StringBuilder InfoValue,
+            short BufferLength,
+            out short StringLengthPtr
+        );
+
+        [DllImport("odbc32.dll")]
+        private static extern short SQLDisconnect(IntPtr ConnectionHandle);
 
         [DllImport("odbc32.dll", SetLastError = true)]
         private static extern short SQLSetEnvAttr(
@@ -158,6 +195,50 @@ namespace Dravobex.NetExt.Data.Odbc {
             }
 
             return retList;
+        }
+
+        /// <summary>
+        /// The "DataSourceInformation" schema row (product name and version), asked of the driver
+        /// directly: Mono's System.Data carries no ODBC metadata, so OdbcConnection.GetSchema fails
+        /// there.
+        /// </summary>
+        public static System.Data.DataTable GetDataSourceInformation(string connectionString)
+        {
+            IntPtr hEnv = IntPtr.Zero;
+            IntPtr hDbc = IntPtr.Zero;
+            bool connected = false;
+            try
+            {
+                short ret = SQLAllocHandle(SQL_HANDLE_ENV, 0, out hEnv);
+                if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
+                    ret = SQLSetEnvAttr(hEnv, SQL_ATTR_ODBC_VERSION, (IntPtr)SQL_OV_ODBC3, 0);
+                if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
+                    ret = SQLAllocHandle(SQL_HANDLE_DBC, hEnv, out hDbc);
+                short outLength;
+                if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
+                    ret = SQLDriverConnectW(hDbc, IntPtr.Zero, connectionString, SQL_NTS, null, 0, out outLength, SQL_DRIVER_NOPROMPT);
+                if((ret != SQL_SUCCESS) && (ret != SQL_SUCCESS_WITH_INFO))
+                {
+                    throw new Exception("Could not connect to the ODBC data source");
+                }
+                connected = true;
+
+                System.Data.DataTable dt = new System.Data.DataTable("DataSourceInformation");
+                dt.Columns.Add("DataSourceProductName", typeof(string));
+                dt.Columns.Add("DataSourceProductVersion", typeof(string));
+                System.Text.StringBuilder name = new System.Text.StringBuilder(256);
+                System.Text.StringBuilder version = new System.Text.StringBuilder(256);
+                SQLGetInfoW(hDbc, SQL_DBMS_NAME, name, (short)(name.Capacity * 2), out outLength);
+                SQLGetInfoW(hDbc, SQL_DBMS_VER, version, (short)(version.Capacity * 2), out outLength);
+                dt.Rows.Add(name.ToString(), version.ToString());
+                return dt;
+            }
+            finally
+            {
+                if(connected) SQLDisconnect(hDbc);
+                if(hDbc != IntPtr.Zero) SQLFreeHandle(SQL_HANDLE_DBC, hDbc);
+                if(hEnv != IntPtr.Zero) SQLFreeHandle(SQL_HANDLE_ENV, hEnv);
+            }
         }
     }
 }

@@ -53,6 +53,11 @@ namespace Dravobex.NetExt.Data.Odbc
 
                 //NOTE: con.Open() is REQUIRED for accessing "DataSourceInformation"
                 con.Open();
+                // Mono has no ODBC schema metadata; the driver is asked for this one directly.
+                if(col == "DataSourceInformation" && System.Type.GetType("Mono.Runtime") != null)
+                {
+                    return Odbc.GetDataSourceInformation(this._connectionString);
+                }
                 // A null restriction array uses the overload with no restrictions.
                 if(restrictions == null)
                 {

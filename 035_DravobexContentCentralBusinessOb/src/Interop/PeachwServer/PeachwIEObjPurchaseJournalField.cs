@@ -3,10 +3,9 @@ namespace Interop.PeachwServer {
     
     
     /// <summary>
-    /// The GUID and full name let the runtime treat this embedded interop enum as equivalent to the
-    /// same type in other assemblies. The member values must stay identical for that to hold.
+    /// The purchase journal fields of the Sage 50 import. Public and not marked as an embedded interop type, so the
+    /// Sage 50 back-end assembly uses this very type (an embedded copy is hidden from other assemblies' compilers).
     /// </summary>
-    [TypeIdentifierAttribute("E1569358-C79A-4985-9C91-62D229A3DEF3", "Interop.PeachwServer.PeachwIEObjPurchaseJournalField")]
     public enum PeachwIEObjPurchaseJournalField {
         
         /// <summary>
