@@ -12,7 +12,7 @@ using System.Data;
 using System.Threading;
 using System.Threading.Tasks;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt.IO;
 
 using Dravobex.ContentCentral.BusinessObjects.Utility;
@@ -727,7 +727,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
 
             UnprocessedFileMessenger.SendMessage(
                 UnprocessedType.SplitPageFailed,
-                unprocessedFile);
+                unprocessedFile, null);
 
 
             // A restart is only requested when splitting ran in-process, that is when the item's
@@ -978,7 +978,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
                     ocrQueuePageIds.Add(spi.Id.Value);
                 }
 
-                if (descriptorType == CaptureDescriptorType.Qcards)
+                if (descriptorType == CaptureDescriptorType.QCard)
                 {
                     if (spi.QCardCheckComplete.Value == false)
                     {
@@ -1067,7 +1067,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
                             QCard qcard = new QCard();
                             if (qcard.LoadByPrimaryKey(cjii.QCardId.Value))
                             {
-                                shouldExtractDigitalContent = qcard.ActionEnum != QCardAction.File && qcard.ActionEnum != QCardAction.Redact;
+                                shouldExtractDigitalContent = qcard.ActionEnum != QCardAction.File && qcard.ActionEnum != QCardAction.Replace;
                             }
                         }
 
@@ -1282,7 +1282,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
                             ocrProcessor.AddImageToQueue(spi.Id.Value, jobProcessor.CaptureJob.Id.Value);
                         }
 
-                        if (descriptorType == CaptureDescriptorType.Qcards)
+                        if (descriptorType == CaptureDescriptorType.QCard)
                         {
                             if (spi.QCardCheckComplete.Value == false)
                             {
@@ -1500,7 +1500,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
                                 ocrProcessor.AddImageToQueue(spi.Id.Value, jobProcessor.CaptureJob.Id.Value);
                             }
 
-                            if (descriptorType == CaptureDescriptorType.Qcards)
+                            if (descriptorType == CaptureDescriptorType.QCard)
                             {
                                 if (spi.QCardCheckComplete.Value == false)
                                 {

@@ -4,7 +4,7 @@ using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders;
 using Dravobex.ContentCentral.CaptureService.JobProcessors.Importers;
 using Dravobex.ContentCentral.CaptureService.ResourceFiles;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using System.IO;
 using Dravobex.ContentCentral.OcrPlugins;
 using Dravobex.NetExt.IO;
@@ -252,7 +252,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
 					CaptureJobSinglePageImageItemCollection workingImageItems = new CaptureJobSinglePageImageItemCollection();
 					// Zonal-aware loading applies only to shared-folder jobs using QCard or
 					// QCard-with-zonal descriptors; email jobs always load with false.
-					bool tempImageItemTestRecognizeZonals = ((this._captureJob.InputSourceEnum == CaptureInputSource.SharedFolder) && (this._captureJob.DescriptorTypeEnum == CaptureDescriptorType.QCard || this._captureJob.DescriptorTypeEnum == CaptureDescriptorType.QCardWithZonalFieldRecognition));
+					bool tempImageItemTestRecognizeZonals = ((this._captureJob.InputSourceEnum == CaptureInputSource.Folder) && (this._captureJob.DescriptorTypeEnum == CaptureDescriptorType.QCard || this._captureJob.DescriptorTypeEnum == CaptureDescriptorType.Zonal));
 					// Nothing to build when no items load; the zonal cleanup and BuildDocuments
 					// below still run, since only this try block is left.
 					if (workingImageItems.LoadByCaptureJobForBuildOrder(this.CaptureJob.Id.Value, tempImageItemTestRecognizeZonals) == false)
@@ -404,7 +404,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
 				{
 					//Recognize any qcards that need it
 					//識別任何需要它的qcard
-					if (this.CaptureJob.DescriptorTypeEnum == CaptureDescriptorType.QCardWithZonalFieldRecognition)
+					if (this.CaptureJob.DescriptorTypeEnum == CaptureDescriptorType.Zonal)
 					{
 						DocTypeFieldRecognitionZoneCollection docTypeFieldRecognitionZoneCollection = new DocTypeFieldRecognitionZoneCollection();
 						// Zonal detection runs only when the job's doc type has recognition zones

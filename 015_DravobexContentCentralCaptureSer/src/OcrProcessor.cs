@@ -6,7 +6,6 @@ using GdPicture14;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.Installation;
 using Dravobex.ContentCentral.OcrPlugins;
-using Dravobex.NetExt.Extensions;
 using System.IO;
 using System.Xml.Linq;
 

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
-using Dravobex.NetExt.Imaging;
 using Dravobex.ContentCentral.BusinessObjects;
 using GdPicture14;
 using Dravobex.ContentCentral.OcrPlugins;
-using Dravobex.NetExt.Extensions;
 
 namespace Dravobex.ContentCentral.CaptureService.JobProcessors
 {

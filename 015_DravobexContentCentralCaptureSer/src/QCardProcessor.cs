@@ -435,7 +435,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
 				var qcard = new QCard();
 				SimpleTimer qcardTimer = new SimpleTimer();
 				QCardDetectBarcodeResult barcodeResult = qcard.LoadCustomDetectBarcode(new MemoryStream(spi.CaptureJobSinglePageImageItemData.ItemDataCcittGroup4), this.WriteEvent);
-				if (barcodeResult == QCardDetectBarcodeResult.Found)
+				if (barcodeResult == QCardDetectBarcodeResult.IsQCard)
 				{
 					LogHelper.Log("It took a total of " + qcardTimer.GetElapsedSeconds().ToString() + " seconds to detect this QCard", System.Diagnostics.TraceEventType.Verbose, "QCard");
 					spi.QCardId = qcard.Id;

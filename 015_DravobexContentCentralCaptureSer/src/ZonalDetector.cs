@@ -1,6 +1,6 @@
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Barcoding;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.CaptureService.JobProcessors.ZonalRecognition;
 using System;
 using System.Diagnostics;
@@ -105,7 +105,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors
 								_jobProcessor.WriteEvent(despite, System.Diagnostics.EventLogEntryType.Error);
 							}
 						}
-						else if (z.RecognitionType == ZonalRecognitionType.OCR.ToString())
+						else if (z.RecognitionType == ZonalRecognitionType.Ocr.ToString())
 						{
 							try
 							{

@@ -5,7 +5,10 @@ using System.Diagnostics;
 using System.Linq;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using HealthMonitorStats = Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.HealthMonitorStats;
+using IndexFragmentationInfo = Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.IndexFragmentationInfo;
+using AppLogEntry = Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.AppLogEntry;
+using EventLogEntryInfo = Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.EventLogEntryInfo;
 
 namespace Dravobex.ContentCentral.WorkflowService
 {

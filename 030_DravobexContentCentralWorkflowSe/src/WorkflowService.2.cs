@@ -7,11 +7,7 @@ using System.Collections.Generic;
 using Dravobex.NetExt.EventScheduler;
 using EntitySpaces.Core;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Application.WorkflowService;
-using Dravobex.ContentCentral.BusinessObjects.Application.WorkflowService.Native;
-using Dravobex.ContentCentral.BusinessObjects.Installation;
 using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
-using Dravobex.ContentCentral.BusinessObjects.Integration.OmniPage;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 
 namespace Dravobex.ContentCentral.WorkflowService
@@ -401,27 +397,27 @@ namespace Dravobex.ContentCentral.WorkflowService
                             ScheduleType thisScheduleType = ScheduleType.Daily;
                             long thisInterval = 0;
 
-                            // The interval is in seconds. Example: Every10Minutes maps to 10
-                            // minutes, giving 600. Daily-family types leave the interval at 0 and
+                            // The interval is in seconds. Example: QuarterHour maps to 15
+                            // minutes, giving 900. Daily-family types leave the interval at 0 and
                             // compare by tag only.
                             switch (thisProcessIntervalType)
                             {
-                                case WorkflowRule.ProcessIntervalType.EveryMinute:
-                                case WorkflowRule.ProcessIntervalType.Every5Minutes:
-                                case WorkflowRule.ProcessIntervalType.Every10Minutes:
-                                case WorkflowRule.ProcessIntervalType.Every30Minutes:
-                                case WorkflowRule.ProcessIntervalType.EveryHour:
+                                case WorkflowRule.ProcessIntervalType.Minute:
+                                case WorkflowRule.ProcessIntervalType.FiveMinutes:
+                                case WorkflowRule.ProcessIntervalType.QuarterHour:
+                                case WorkflowRule.ProcessIntervalType.HalfHour:
+                                case WorkflowRule.ProcessIntervalType.Hour:
                                     {
                                         thisInterval = 60 * WorkflowRule.ProcessIntervalTypesInMinutes[thisProcessIntervalType];
                                         thisScheduleType = ScheduleType.Interval;
                                         break;
                                     }
 
-                                case WorkflowRule.ProcessIntervalType.Daily:
-                                case WorkflowRule.ProcessIntervalType.Weekly:
-                                case WorkflowRule.ProcessIntervalType.WeeklyWeekDays:
-                                case WorkflowRule.ProcessIntervalType.Monthly:
-                                case WorkflowRule.ProcessIntervalType.Yearly:
+                                case WorkflowRule.ProcessIntervalType.Day:
+                                case WorkflowRule.ProcessIntervalType.Week:
+                                case WorkflowRule.ProcessIntervalType.Quarter:
+                                case WorkflowRule.ProcessIntervalType.Month:
+                                case WorkflowRule.ProcessIntervalType.Year:
                                     {
                                         thisScheduleType = ScheduleType.Daily;
                                         break;
@@ -476,20 +472,20 @@ namespace Dravobex.ContentCentral.WorkflowService
                             int thisMinute = DateTime.Now.Minute;
                             int thisHour = DateTime.Now.Hour;
 
-                            if (thisProcessIntervalType == WorkflowRule.ProcessIntervalType.EveryHour)
+                            if (thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Hour)
                             {
-                                // EveryHour starts in the next hour at the current minute unless a
+                                // Hour starts in the next hour at the current minute unless a
                                 // start hour or start minute overrides it. Example: at 14:20 with
                                 // no settings it starts at 15:20.
                                 thisHour = DateTime.Now.AddHours(1).Hour;
                             }
 
-                            if (thisProcessIntervalType == WorkflowRule.ProcessIntervalType.EveryHour || 
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Daily || 
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Weekly || 
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.WeeklyWeekDays || 
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Monthly || 
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Yearly)
+                            if (thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Hour || 
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Day || 
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Week || 
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Quarter || 
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Month || 
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Year)
                             {
                                 ////  Optional settings
                                 if (trigger.UpToWorkflowTriggerByWorkflowTriggerId.ProcessStartMinute.HasValue)
@@ -507,11 +503,11 @@ namespace Dravobex.ContentCentral.WorkflowService
                             // without being rolled forward.
                             DateTime thisDateTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, thisHour, thisMinute, 0);
 
-                            if (thisProcessIntervalType == WorkflowRule.ProcessIntervalType.EveryMinute ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Every5Minutes ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Every10Minutes ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Every30Minutes ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.EveryHour)
+                            if (thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Minute ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.FiveMinutes ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.QuarterHour ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.HalfHour ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Hour)
                             {
                                 ////  Add it as an interval
                                 Dravobex.NetExt.EventScheduler.Schedule s = new IntervalSchedule(trigger.Id.Value.ToString(), thisDateTime, 60 * WorkflowRule.ProcessIntervalTypesInMinutes[thisProcessIntervalType], TimeSpan.Zero, TimeSpan.FromDays(1));
@@ -549,17 +545,17 @@ namespace Dravobex.ContentCentral.WorkflowService
                             }
 
                             ////  Run now option
-                            if (thisProcessIntervalType == WorkflowRule.ProcessIntervalType.EveryHour ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Daily ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Weekly ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.WeeklyWeekDays ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Monthly ||
-                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Yearly)
+                            if (thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Hour ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Day ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Week ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Quarter ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Month ||
+                                thisProcessIntervalType == WorkflowRule.ProcessIntervalType.Year)
                             {
-                                // EveryBatchRun triggers also run once right away whenever their
+                                // ServiceStartAndSchedule triggers also run once right away whenever their
                                 // schedule is created or recreated, not just at the scheduled
                                 // time.
-                                if (trigger.UpToWorkflowTriggerByWorkflowTriggerId.ActiveTriggerType.ScheduleRun == WorkflowTrigger.TriggerType.ScheduleRunType.EveryBatchRun)
+                                if (trigger.UpToWorkflowTriggerByWorkflowTriggerId.ActiveTriggerType.ScheduleRun == WorkflowTrigger.TriggerType.ScheduleRunType.ServiceStartAndSchedule)
                                 {
                                     ProcessWorkflowRuleTriggerFromSchedule(trigger.Id.Value.ToString());
                                 }

@@ -509,8 +509,8 @@ namespace Dravobex.ContentCentral.WorkflowService
             }
 
             GridColumn.TypeOfGrid _gridType;
-            // An unknown grid type name falls back to DocumentsGrid instead of failing.
-            if (!Enum.TryParse(gridType, out _gridType)) _gridType = GridColumn.TypeOfGrid.DocumentsGrid;
+            // An unknown grid type name falls back to Search instead of failing.
+            if (!Enum.TryParse(gridType, out _gridType)) _gridType = GridColumn.TypeOfGrid.Search;
             var masterColumnInfoCollection = GridColumn.GetMasterGridColumnInfoByGridType(_gridType);
             var masterColumnsByKey = new Dictionary<string, GridColumn.ColumnInfo>(StringComparer.OrdinalIgnoreCase);
             foreach (GridColumn.ColumnInfo ci in masterColumnInfoCollection.Items)

@@ -111,11 +111,11 @@ namespace Dravobex.ContentCentral.WorkflowService
             // not logged in those cases.
             if (!string.IsNullOrEmpty(stdOutput))
             {
-                LogHelper.Log("DoTask_ProvisionSSLInIIS: StdOutput: " + stdOutput);
+                LogHelper.Log("DoTask_ProvisionSSLInIIS: StdOutput: " + stdOutput, TraceEventType.Information);
             }
             if (!string.IsNullOrEmpty(stdError))
             {
-                LogHelper.Log("DoTask_ProvisionSSLInIIS: StdError: " + stdError);
+                LogHelper.Log("DoTask_ProvisionSSLInIIS: StdError: " + stdError, TraceEventType.Warning);
             }
         }
 
@@ -158,7 +158,7 @@ namespace Dravobex.ContentCentral.WorkflowService
                 // Errors come back in errorMessage and are not thrown, so the caller must check
                 // it; a failure before CommitChanges leaves the IIS configuration unchanged.
                 errorMessage = ex.Message;
-                LogHelper.Log("DoTask_SetIISSiteBindingHostname: Exception: " + ex.Message);
+                LogHelper.Log("DoTask_SetIISSiteBindingHostname: Exception: " + ex.Message, TraceEventType.Error);
             }
         }
 
@@ -213,7 +213,7 @@ namespace Dravobex.ContentCentral.WorkflowService
             catch (Exception ex)
             {
                 errorMessage = ex.Message;
-                LogHelper.Log("DoTask_RemoveIISSiteBindingByProtocolAndPort: Exception: " + ex.Message);
+                LogHelper.Log("DoTask_RemoveIISSiteBindingByProtocolAndPort: Exception: " + ex.Message, TraceEventType.Error);
             }
         }
 
@@ -257,12 +257,12 @@ namespace Dravobex.ContentCentral.WorkflowService
                     attempt++;
 
                     // Resolving the grid type inside the loop lets a retry reuse the same value;
-                    // an unknown or null GridType falls back to SearchDocs, which
+                    // an unknown or null GridType falls back to Search, which
                     // GetExportLocationName names "Search".
                     GridColumn.TypeOfGrid gridType;
                     if (!Enum.TryParse(request.GridType, out gridType))
                     {
-                        gridType = GridColumn.TypeOfGrid.SearchDocs;
+                        gridType = GridColumn.TypeOfGrid.Search;
                     }
 
                     // Once the file and token exist, a retry skips regenerating the dataset and
@@ -366,7 +366,7 @@ namespace Dravobex.ContentCentral.WorkflowService
                     task.TaskComplete = true;
                     task.Save();
 
-                    LogHelper.Log($"{logSource} - Completed export for user {user.UserName}: {safeFileName}");
+                    LogHelper.Log($"{logSource} - Completed export for user {user.UserName}: {safeFileName}", TraceEventType.Information);
                     return; // done
                 }
                 catch (OutOfMemoryException)
@@ -400,7 +400,7 @@ namespace Dravobex.ContentCentral.WorkflowService
                 task.TaskComplete = true;
                 task.Save();
 
-                LogHelper.Log($"{logSource} - Export was already delivered on a prior attempt; finalizing task as success for user {user.UserName}: {safeFileName}");
+                LogHelper.Log($"{logSource} - Export was already delivered on a prior attempt; finalizing task as success for user {user.UserName}: {safeFileName}", TraceEventType.Information);
                 return;
             }
 
@@ -417,9 +417,9 @@ namespace Dravobex.ContentCentral.WorkflowService
                 message.UserId = request.UserId;
                 message.ReceivedUtc = DateTime.UtcNow;
                 message.FromName = "Content Central System";
-                var gridType = GridColumn.TypeOfGrid.ReviewQueue;
+                var gridType = GridColumn.TypeOfGrid.ApprovalQueue;
                 // If parsing fails, TryParse sets gridType to the enum default, not to
-                // ReviewQueue, so the initial value does not survive a failed parse.
+                // ApprovalQueue, so the initial value does not survive a failed parse.
                 Enum.TryParse<GridColumn.TypeOfGrid>(request.GridType, out gridType);
                 string exportLocationName = GetExportLocationName(gridType);
                 message.Subject = $"{exportLocationName} Export Failed";
@@ -525,40 +525,40 @@ namespace Dravobex.ContentCentral.WorkflowService
             switch (gridType)
             {
                 // Approval queues
-                case GridColumn.TypeOfGrid.ReviewQueue:
+                case GridColumn.TypeOfGrid.ApprovalQueue:
                     return "Approval Queue";
-                case GridColumn.TypeOfGrid.AdminQueue:
+                case GridColumn.TypeOfGrid.AdminApprovalQueue:
                     return "Admin Approval Queue";
-                case GridColumn.TypeOfGrid.ReviewerQueue:
+                case GridColumn.TypeOfGrid.ReviewApprovalQueue:
                     return "Review Approval Queue";
-                case GridColumn.TypeOfGrid.HistoryQueue:
+                case GridColumn.TypeOfGrid.HistoryApprovalQueue:
                     return "Approval History";
 
                 // Coding queues
-                case GridColumn.TypeOfGrid.WorkQueue:
+                case GridColumn.TypeOfGrid.CodingQueue:
                     return "Coding Queue";
-                case GridColumn.TypeOfGrid.AdminWorkQueue:
+                case GridColumn.TypeOfGrid.AdminCodingQueue:
                     return "Admin Coding Queue";
 
                 // Work queues
-                case GridColumn.TypeOfGrid.DocWorkQueue:
+                case GridColumn.TypeOfGrid.WorkQueue:
                     return "Work Queue";
-                case GridColumn.TypeOfGrid.AdminDocWorkQueue:
+                case GridColumn.TypeOfGrid.AdminWorkQueue:
                     return "Admin Work Queue";
 
                 // Signature queues
                 case GridColumn.TypeOfGrid.SignatureQueue:
                     return "Signature Queue";
-                case GridColumn.TypeOfGrid.SignatureAwaiting:
+                case GridColumn.TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                     return "Signature Queue - Docs Awaiting Signatures";
 
                 // Other grids
-                case GridColumn.TypeOfGrid.DocCheckOuts:
+                case GridColumn.TypeOfGrid.CheckedOut:
                     return "Checked Out";
-                case GridColumn.TypeOfGrid.DocFavorites:
+                case GridColumn.TypeOfGrid.Favorites:
                     return "Favorites";
-                case GridColumn.TypeOfGrid.SearchDocs:
-                case GridColumn.TypeOfGrid.DocumentResult:
+                case GridColumn.TypeOfGrid.Search:
+                case GridColumn.TypeOfGrid.Searchv7:
                     return "Search";
 
                 default:

@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WorkflowService
             pop3.UnlockComponent("CHILKAT_UNLOCK_CODE");
             pop3.MailHost = faxSettings.ConfirmationPop3Host;
             pop3.MailPort = faxSettings.ConfirmationPort;
-            pop3.PopSsl = (faxSettings.ConfirmationEncryption == EmailEncryptionType.SSL_TLS);
+            pop3.PopSsl = (faxSettings.ConfirmationEncryption == EmailEncryptionType.SslTls);
             pop3.Pop3SPA = faxSettings.ConfirmationUseSPA;
             pop3.PopUsername = faxSettings.ConfirmationUsername;
             pop3.PopPassword = faxSettings.ConfirmationPasswordClearText;
@@ -365,7 +365,7 @@ namespace Dravobex.ContentCentral.WorkflowService
                     (Guid)adminUser.Id);
 
                 var oldDocVersion = wqd.UpToDocumentByDocumentId.AddVersionMinor(adminUser.DomainUserName,
-                    DocumentVersion.ActionEnum.System_DocumentDepartsWorkQueue, true);
+                    DocumentVersion.ActionEnum.WorkQueueExpiration, true);
                 oldDocVersion.XmlKeyValuePairs = WorkQueueDocument.DetailsToXml(string.Format(
                     LocalizedResources.SR_WorkQueueDocument_Expiration,
                     wqd.TypeEnum == WorkQueueDocument.MemberType.Group

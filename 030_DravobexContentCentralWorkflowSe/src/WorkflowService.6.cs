@@ -129,7 +129,7 @@ namespace Dravobex.ContentCentral.WorkflowService {
                 // the state at the moment of the event.
                 currentValues = Document.XmlToFieldsById(Parameters["DocTypeFieldValues"]);
             } else if (docFound) {
-                currentValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.Indexing);
+                currentValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
             } else {
                 return;
             }
@@ -274,13 +274,13 @@ namespace Dravobex.ContentCentral.WorkflowService {
 
             // now see if it's configured for a time interval we should run at
             switch (procIntervalType) {
-                case WorkflowRule.ProcessIntervalType.Weekly:
+                case WorkflowRule.ProcessIntervalType.Week:
                     // Interval cases not listed here, such as shorter intervals, fall through the
                     // switch with no day check.
                     if (GetDayOfWeek(localTimeNow) != (int)workflowTrigger.ProcessStartDay)
                         return;
                     break;
-                case WorkflowRule.ProcessIntervalType.Monthly:
+                case WorkflowRule.ProcessIntervalType.Month:
                     // A start day that does not exist this month still runs on the last day. For
                     // example, a start day of 31 in a 30-day month runs on the 30th, because 30 is
                     // below the configured monthly day count and today is the 30th.
@@ -288,26 +288,26 @@ namespace Dravobex.ContentCentral.WorkflowService {
                         // If the day we are set to run on this month is less than what
                         // the month allows or the current day is the last day of the month
                         // then let it go thru, it will run on the last day of the month.
-                        if ((GetEndDayOfMonth(localTimeNow).Day < (int)WorkflowRule.ProcessIntervalTypesInDays[WorkflowRule.ProcessIntervalType.Monthly])
+                        if ((GetEndDayOfMonth(localTimeNow).Day < (int)WorkflowRule.ProcessIntervalTypesInDays[WorkflowRule.ProcessIntervalType.Month])
                             && ((localTimeNow.Day) == (GetEndDayOfMonth(localTimeNow).Day)))
                             break;
                         else
                             return;
                     }
                     break;
-                case WorkflowRule.ProcessIntervalType.Quarterly:
+                case WorkflowRule.ProcessIntervalType.Quarter:
                     if (GetDayOfQuarter(localTimeNow) != (int)workflowTrigger.ProcessStartDay) {
                         // If the day we are set to run on this quarter is less than what
                         // the quarter allows or the current day is the last day of the quarter
                         // then let it go thru, it will run on the last day of the quarter.
-                        if ((GetDayOfQuarter(GetEndDayOfQuarter(localTimeNow)) < (int)WorkflowRule.ProcessIntervalTypesInDays[WorkflowRule.ProcessIntervalType.Quarterly])
+                        if ((GetDayOfQuarter(GetEndDayOfQuarter(localTimeNow)) < (int)WorkflowRule.ProcessIntervalTypesInDays[WorkflowRule.ProcessIntervalType.Quarter])
                             && ((localTimeNow.Day) == (GetEndDayOfQuarter(localTimeNow).Day)))
                             break;
                         else
                             return;
                     }
                     break;
-                case WorkflowRule.ProcessIntervalType.Yearly:
+                case WorkflowRule.ProcessIntervalType.Year:
                     if (localTimeNow.DayOfYear != (int)workflowTrigger.ProcessStartDay)
                         return;
                     break;
@@ -343,7 +343,7 @@ namespace Dravobex.ContentCentral.WorkflowService {
                     // Process this trigger's packets
                     ProcessPacketsForSchedule(ScheduleName, ruleTrigger, utcTimeNow);
                     break;
-                case WorkflowRule.ObjectType.Miscellaneous:
+                case WorkflowRule.ObjectType.Report:
                     // Run the rule's actions directly
                     ProcessWorkflowRuleActions(ruleTrigger, null, new Dictionary<string, string>());
 
@@ -351,7 +351,7 @@ namespace Dravobex.ContentCentral.WorkflowService {
                     // and stamp it with this run's time.
                     WorkflowRuleCompletion comp1 = new WorkflowRuleCompletion();
                     // This gets or creates one completion row per rule, and each run overwrites
-                    // ModifiedUtc. A Miscellaneous rule stamps it unconditionally after its
+                    // ModifiedUtc. A Report rule stamps it unconditionally after its
                     // actions run.
                     if (!comp1.LoadByWorkflowRuleForSingleValueType(ruleTrigger.WorkflowRuleId.Value)) {
                         comp1.AddNew();
@@ -361,7 +361,7 @@ namespace Dravobex.ContentCentral.WorkflowService {
                     comp1.Save();
                     break;
 
-                case WorkflowRule.ObjectType.Database:
+                case WorkflowRule.ObjectType.Integer:
                     damagedDocCount =
                         (int)workflowTrigger.ActiveTriggerType.GetObjectForScheduledEvent(
                             ruleTrigger.WorkflowRuleId.Value, 0, 0, utcTimeNow);
@@ -374,7 +374,7 @@ namespace Dravobex.ContentCentral.WorkflowService {
 
                         // Under an OR rule the primary trigger alone is enough. Only AND rules
                         // require every other trigger of the rule to pass as well.
-                        if (ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.TriggerBoolean == WorkflowRule.BooleanType.And.ToString()) {
+                        if (ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.TriggerBoolean == WorkflowRule.BooleanType.AND.ToString()) {
                             // We care about the secondary triggers, so evaluate them
                             foreach (WorkflowRuleTrigger secondaryWorkflowRuleTrigger in ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.WorkflowRuleTriggerCollectionByWorkflowRuleId) {
                                 if (secondaryWorkflowRuleTrigger.Id != ruleTrigger.Id) {
@@ -404,14 +404,14 @@ namespace Dravobex.ContentCentral.WorkflowService {
                     }
                     break;
 
-                case WorkflowRule.ObjectType.Security:
-                    // The primary Security trigger reports whether it fired
+                case WorkflowRule.ObjectType.Boolean:
+                    // The primary Boolean trigger reports whether it fired
                     if ((bool)workflowTrigger.ActiveTriggerType.GetObjectForScheduledEvent(
                             ruleTrigger.WorkflowRuleId.Value, 0, 0, utcTimeNow)) {
                         // Now loop thru this rule's AND/OR triggers and see if the rule should really execute
                         bool allSecondaryTriggersEvaluateTrue = true;
 
-                        if (ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.TriggerBoolean == WorkflowRule.BooleanType.And.ToString()) {
+                        if (ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.TriggerBoolean == WorkflowRule.BooleanType.AND.ToString()) {
                             // We care about the secondary triggers, so evaluate them
                             foreach (WorkflowRuleTrigger secondaryWorkflowRuleTrigger in ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.WorkflowRuleTriggerCollectionByWorkflowRuleId) {
                                 if (secondaryWorkflowRuleTrigger.Id != ruleTrigger.Id) {
@@ -474,7 +474,7 @@ namespace Dravobex.ContentCentral.WorkflowService {
                 return false;
             }
 
-            if (ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.TriggerBoolean == WorkflowRule.BooleanType.And.ToString()) {
+            if (ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.TriggerBoolean == WorkflowRule.BooleanType.AND.ToString()) {
                 // We care about the secondary triggers, so evaluate them
                 foreach (WorkflowRuleTrigger secondaryWorkflowRuleTrigger in ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.WorkflowRuleTriggerCollectionByWorkflowRuleId) {
                     // The trigger under test is skipped, because it has already passed as the
@@ -503,7 +503,7 @@ namespace Dravobex.ContentCentral.WorkflowService {
             // A disabled rule yields no actions, so it never counts as message related and is
             // never held back by business hours.
             foreach (WorkflowRuleAction workflowRuleAction in GetWorkflowRuleActionsOnlyIfWorkflowRuleIsEnabled(rule)) {
-                actionType = workflowRuleAction.UpToWorkflowActionByWorkflowActionId.ActiveActionType.GetType();
+                actionType = workflowRuleAction.UpToWorkflowActionByWorkflowActionId.ActiveActionType?.GetType();
                 // Only an exact type match counts. A subclass of these action types would not be
                 // recognized.
                 if (actionType == typeof(WorkflowAction.MessageSend)

@@ -106,7 +106,7 @@ namespace Dravobex.ContentCentral.WorkflowService
 						// Under an AND rule, every other trigger of the same rule must also pass
 						// for this document. The current trigger is excluded because the fetch
 						// already matched it.
-						if (((esWorkflowRule)RuleTrigger.UpToWorkflowRuleByWorkflowRuleId).TriggerBoolean == WorkflowRule.BooleanType.And.ToString())
+						if (((esWorkflowRule)RuleTrigger.UpToWorkflowRuleByWorkflowRuleId).TriggerBoolean == WorkflowRule.BooleanType.AND.ToString())
 						{
 							foreach (WorkflowRuleTrigger workflowRuleTrigger in RuleTrigger.UpToWorkflowRuleByWorkflowRuleId.WorkflowRuleTriggerCollectionByWorkflowRuleId)
 							{
@@ -230,7 +230,7 @@ namespace Dravobex.ContentCentral.WorkflowService
 					}
 					CheckForPauseEvent();
 					Boolean flag = true;
-					if (((esWorkflowRule)RuleTrigger.UpToWorkflowRuleByWorkflowRuleId).TriggerBoolean == WorkflowRule.BooleanType.And.ToString())
+					if (((esWorkflowRule)RuleTrigger.UpToWorkflowRuleByWorkflowRuleId).TriggerBoolean == WorkflowRule.BooleanType.AND.ToString())
 					{
 						foreach (WorkflowRuleTrigger workflowRuleTrigger in RuleTrigger.UpToWorkflowRuleByWorkflowRuleId.WorkflowRuleTriggerCollectionByWorkflowRuleId)
 						{
@@ -554,11 +554,11 @@ namespace Dravobex.ContentCentral.WorkflowService
 			{
 				sb.AppendFormat(
 					"ServiceCommand (workflow): {0} pending",
-					CountPendingServiceCommands(ServiceEnum.XMLProcessor));
+					CountPendingServiceCommands(ServiceEnum.Workflow));
 				sb.AppendLine();
 				sb.AppendFormat(
 					"ServiceCommand (packet completion): {0} pending",
-					CountPendingServiceCommands(ServiceEnum.PacketCompletion));
+					CountPendingServiceCommands(ServiceEnum.PacketCompletionUpdate));
 				sb.AppendLine();
 				sb.AppendFormat(
 					"ServiceCommand (signature session completion): {0} pending",

@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.WorkflowService
 
                 // Only an And rule needs every other trigger's secondary check to pass. For any
                 // other boolean type, the primary trigger alone admits the document.
-                if (ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.TriggerBoolean == WorkflowRule.BooleanType.And.ToString())
+                if (ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.TriggerBoolean == WorkflowRule.BooleanType.AND.ToString())
                 {
                     foreach (WorkflowRuleTrigger otherTrigger in ruleTrigger.UpToWorkflowRuleByWorkflowRuleId.WorkflowRuleTriggerCollectionByWorkflowRuleId)
                     {
@@ -218,7 +218,7 @@ namespace Dravobex.ContentCentral.WorkflowService
                     WorkflowActionLongRunningOperationBreakException breakException = null;
                     if (ex is WorkflowActionLongRunningOperationBreakException ||
                         (ex is AggregateException aggregateException &&
-                         WorkflowAction.IsAggregateExceptionWorkflowActionLongRunningOperationBreakException(aggregateException, ref breakException)))
+                         WorkflowAction.IsAggregateExceptionWorkflowActionLongRunningOperationBreakException(aggregateException, out breakException)))
                     {
                         actionsCompleted = false;
                     }

@@ -148,9 +148,9 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     return;
                 }
 
-                if (!trimmedString.EndsWith("\\", StringComparison.InvariantCulture))
+                if (!trimmedString.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString(), StringComparison.InvariantCulture))
                 {
-                    trimmedString += "\\";
+                    trimmedString += System.IO.Path.DirectorySeparatorChar;
                 }
 
                 base.Folder = trimmedString;

@@ -19,7 +19,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 	{
         public partial class WebControlOperations
         {
-            public bool IsInputValid(ref string validationError, Nullable<bool> isMultiDocAndWithAllValues)
+            public bool IsInputValid(ref string validationError, Nullable<bool> isMultiDocAndWithAllValues = null)
             {
                 validationError = "";
                 // Search entries are never validated, so any text, including an empty one, is

@@ -21,7 +21,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// reusing it, or earlier filters will still apply. A null enabled loads both enabled and
         /// disabled zones.
         /// </summary>
-        public bool LoadZonesByDocType(Guid docTypeId, bool? enabled) {
+        public bool LoadZonesByDocType(Guid docTypeId, bool? enabled = null) {
             Query.Where(Query.DocTypeId.Equal(docTypeId));
             if (enabled.HasValue) Query.Where(Query.Enabled.Equal(enabled.Value));
             Query.OrderBy(Query.ItemOrder.Ascending);

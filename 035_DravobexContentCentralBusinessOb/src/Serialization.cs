@@ -10,7 +10,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// json must not be null, because Encoding.UTF8.GetBytes throws on null. T must be a type
         /// DataContractJsonSerializer can read.
         /// </summary>
-        public static T ClientDataFromJson<T>(string json)
+        public static T ClientDataFromJson<T>(this string json)
         {
             var serializer = new DataContractJsonSerializer(typeof(T));
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
@@ -19,7 +19,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             }
         }
 
-        public static string ClientDataToJson<T>(T clientData)
+        public static string ClientDataToJson<T>(this T clientData)
         {
             var serializer = new DataContractJsonSerializer(typeof(T));
             using (var stream = new MemoryStream())

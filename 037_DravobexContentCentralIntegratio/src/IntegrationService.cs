@@ -1548,7 +1548,7 @@ namespace Dravobex.ContentCentral.IntegrationService
 							{
 								result = qbd.ExportAccountBasedBillAndReturnStatusCode
 								(
-									ref statusMessage,
+									out statusMessage,
 									exportSingleExpenseAccountBasedBillRequest.VendorName,
 									new System.Collections.Generic.List<string>() { exportSingleExpenseAccountBasedBillRequest.Account },
 									new System.Collections.Generic.List<double>() { exportSingleExpenseAccountBasedBillRequest.TotalAmount },
@@ -1568,7 +1568,7 @@ namespace Dravobex.ContentCentral.IntegrationService
 							{
 								result = qbd.ExportItemLineAccountBasedBillAndReturnStatusCode
 								(
-									ref statusMessage,
+									out statusMessage,
 									exportSingleExpenseAccountBasedBillRequest.VendorName,
 									new System.Collections.Generic.List<string>() { exportSingleExpenseAccountBasedBillRequest.Account },
 									new System.Collections.Generic.List<double>() { exportSingleExpenseAccountBasedBillRequest.TotalAmount },
@@ -1616,7 +1616,7 @@ namespace Dravobex.ContentCentral.IntegrationService
 							{
 								result = qbd.ExportAccountBasedBillAndReturnStatusCode
 								(
-									ref statusMessage,
+									out statusMessage,
 									exportMultiLineAccountBasedBillRequest.VendorName,
 									exportMultiLineAccountBasedBillRequest.Accounts,
 									exportMultiLineAccountBasedBillRequest.Amounts,
@@ -1636,7 +1636,7 @@ namespace Dravobex.ContentCentral.IntegrationService
 							{
 								result = qbd.ExportItemLineAccountBasedBillAndReturnStatusCode
 								(
-									ref statusMessage,
+									out statusMessage,
 									exportMultiLineAccountBasedBillRequest.VendorName,
 									exportMultiLineAccountBasedBillRequest.Accounts,
 									exportMultiLineAccountBasedBillRequest.Amounts,
@@ -1684,7 +1684,7 @@ namespace Dravobex.ContentCentral.IntegrationService
 							{
 								result = qbd.ExportAccountBasedCheckAndReturnStatusCode
 								(
-									ref statusMessage,
+									out statusMessage,
 									exportSingleExpenseAccountBasedBillRequest.BankAccountName,
 									new System.Collections.Generic.List<string>() { exportSingleExpenseAccountBasedBillRequest.AccountName },
 									exportSingleExpenseAccountBasedBillRequest.PayeeEntityName,
@@ -1704,7 +1704,7 @@ namespace Dravobex.ContentCentral.IntegrationService
 							{
 								result = qbd.ExportItemLineAccountBasedCheckAndReturnStatusCode
 								(
-									ref statusMessage,
+									out statusMessage,
 									exportSingleExpenseAccountBasedBillRequest.BankAccountName,
 									exportSingleExpenseAccountBasedBillRequest.PayeeEntityName,
 									new System.Collections.Generic.List<double>() { exportSingleExpenseAccountBasedBillRequest.Amount },
@@ -1749,7 +1749,7 @@ namespace Dravobex.ContentCentral.IntegrationService
 							{
 								result = qbd.ExportAccountBasedCheckAndReturnStatusCode
 								(
-									ref statusMessage,
+									out statusMessage,
 									exportMultiLineAccountBasedBillRequest.BankAccountName,
 									exportMultiLineAccountBasedBillRequest.AccountNames,
 									exportMultiLineAccountBasedBillRequest.PayeeEntityName,
@@ -1768,7 +1768,7 @@ namespace Dravobex.ContentCentral.IntegrationService
 							{
 								result = qbd.ExportItemLineAccountBasedCheckAndReturnStatusCode
 								(
-									ref statusMessage,
+									out statusMessage,
 									exportMultiLineAccountBasedBillRequest.BankAccountName,
 									exportMultiLineAccountBasedBillRequest.PayeeEntityName,
 									exportMultiLineAccountBasedBillRequest.Amount,

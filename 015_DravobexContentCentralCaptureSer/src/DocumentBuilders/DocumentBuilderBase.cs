@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Imaging.ImageConversion;
 using Dravobex.ContentCentral.CaptureService.JobProcessors.ZonalRecognition;
-using ChilkatSafeFtp = Dravobex.ContentCentral.BusinessObjects.ChilkatHelpers.SafeFtp;
 
 namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 {
@@ -53,7 +51,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                 case CaptureDescriptorType.None:
                     switch (jobProcessor.CaptureJob.ProcessingTypeEnum.Value)
                     {
-                        case CaptureProcessingType.Images: return new NoDescriptorImageDocumentBuilder(jobProcessor);
+                        case CaptureProcessingType.Image: return new NoDescriptorImageDocumentBuilder(jobProcessor);
                         case CaptureProcessingType.Electronic: return new ElectronicDocumentBuilder(jobProcessor);
                     }
                     // A processing type other than Images or Electronic falls through here, and

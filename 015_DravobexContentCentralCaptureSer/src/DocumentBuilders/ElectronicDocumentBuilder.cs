@@ -7,7 +7,6 @@ using System.IO;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.FileConversion;
-using Dravobex.ContentCentral.CaptureService.JobProcessors.JobProcessors;
 using Dravobex.ContentCentral.CaptureService.JobProcessors.Importers;
 
 using O2S.Components.PDF4NET;
@@ -58,7 +57,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                 // Get the date only doctype fields
                 var dateFields = new DocTypeFieldCollection();
-                dateFields.LoadByDocTypeIdAndFieldType((Guid)_jobProcessor.CaptureJob.DocTypeId, DocTypeFieldType.DoctypeSpecific, DocTypeFieldLineItemType.NonLineItem);
+                dateFields.LoadByDocTypeIdAndFieldType((Guid)_jobProcessor.CaptureJob.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 
                 // Set their values to the current date
                 foreach (DocTypeField dateField in dateFields)
@@ -76,7 +75,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                 // This loads the same field set as the date fields. An auto-increment value
                 // overwrites a date value stored under the same field id.
-                if (incFields.LoadByDocTypeIdAndFieldType((Guid)_jobProcessor.CaptureJob.DocTypeId, DocTypeFieldType.DoctypeSpecific, DocTypeFieldLineItemType.NonLineItem))
+                if (incFields.LoadByDocTypeIdAndFieldType((Guid)_jobProcessor.CaptureJob.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem))
                 {
                     foreach (DocTypeField incField in incFields)
                     {
@@ -134,7 +133,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                         _documentInputItem.ItemDataToFile(invalidFieldLookupFilePath, true);
                         _documentInputItem.MarkAsDeleted();
                         _documentInputItem.Save();
-                        UnprocessedFileMessenger.SendMessage(UnprocessedType.ExternalFieldLookupFailure,
+                        UnprocessedFileMessenger.SendMessage(UnprocessedType.InvalidFieldLookup,
                             invalidFieldLookupFilePath, ex.Message);
                     }
                     catch (Exception moveEx)
@@ -222,7 +221,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                 DocTypeFieldCollection requiredFields = new DocTypeFieldCollection();
                 // A single required field that is missing or empty is enough to send the document
                 // to the coding queue, even when skipping coding is turned off for the job.
-                if (requiredFields.LoadByDocTypeIdAndFieldType((Guid)_jobProcessor.CaptureJob.DocTypeId, DocTypeFieldType.KeyedAndCustomList, DocTypeFieldLineItemType.NonLineItem))
+                if (requiredFields.LoadByDocTypeIdAndFieldType((Guid)_jobProcessor.CaptureJob.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem))
                 {
                     foreach (DocTypeField requiredField in requiredFields)
                     {
@@ -246,9 +245,9 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             Document.CaptureElectronicDocument(null, (Guid)_jobProcessor.CaptureJob.DocTypeId, _documentInputItem.Name,
                                 itemStream, dFields, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), user, "CaptureService",
                                 null, null, _documentInputItem.CaptureJobInputItemData.ItemData.Length,
-                                WorkflowTrigger.TriggerType.CaptureSourceType.CaptureService,
+                                WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobNoDescriptor,
                                 (bool)_jobProcessor.CaptureJob.DisableXmlWorkflowProcessing,
-                                LogEntry.CaptureActionType.LocalSaved, QCardCodingTime.Now, _jobProcessor.Edition,
+                                LogEntry.CaptureActionType.CaptureJobElectronic, QCardCodingTime.PreCapture, _jobProcessor.Edition,
                                 true, null, null, true, null);
                         }
                     }
@@ -258,7 +257,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                         string filePath = this.GetDestinationFilePath(dFields, true, out var folderTracker);
 
                         // Save the electronic to disk
-                        filePath = FilePath.ConstructFilePath(filePath, _jobProcessor.CaptureJob.UpToDocTypeByDocTypeId.UpToCatalogByCatalogId.CaptureBaseDestinationPath, true);
+                        filePath = FilePath.ConstructFilePath(filePath, _jobProcessor.CaptureJob.UpToDocTypeByDocTypeId.UpToCatalogByCatalogId.CaptureBaseDestinationPath, 1, true);
                         // The path is shortened to a length-compliant form before anything is
                         // written, so the queue entry, file and log entry all use the same final
                         // path.
@@ -296,7 +295,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             }
 
                             // Save a post scan queue entry for coding
-                            var postScanDocument = PostScanDocument.AddDocToPostScanQueue(null, (Guid)_jobProcessor.CaptureJob.DocTypeId, QCardQueueType.Coding, (Guid)user.Id, (Guid)user.Id, user.DomainUserName, filePath, dFields, pageCount, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureService, null);
+                            var postScanDocument = PostScanDocument.AddDocToPostScanQueue(null, (Guid)_jobProcessor.CaptureJob.DocTypeId, QCardQueueType.User, (Guid)user.Id, (Guid)user.Id, user.DomainUserName, filePath, dFields, pageCount, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobNoDescriptor, null);
                             postScanDocument.Save();
 
                             // Write the file to the destination path
@@ -323,7 +322,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                 (Guid)postScanDocument.Id,
                                 postScanDocument.UpToDocTypeByDocTypeId.CatalogId,
                                 postScanDocument.DocTypeId,
-                                WorkflowTrigger.TriggerType.CaptureSourceType.CaptureService,
+                                WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobNoDescriptor,
                                 postScanDocument.DocumentPath,
                                 dFields,
                                 new Dictionary<Guid, Guid>(),
@@ -340,8 +339,8 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                         // Log the capture event - Oddly, we don't have the file name here so we are making sure the path is here
                         var logEntry = new LogEntry();
                         logEntry.AddNew();
-                        logEntry.Action = LogEntry.CaptureActionType.LocalSaved.ToString();
-                        logEntry.CodingTimeEnum = QCardCodingTime.Today;
+                        logEntry.Action = LogEntry.CaptureActionType.CaptureJobElectronic.ToString();
+                        logEntry.CodingTimeEnum = QCardCodingTime.PreCapture;
                         logEntry.UserId = user.Id;
                         logEntry.DomainUserName = user.DomainUserName;
                         logEntry.IPAddress = "CaptureService";
@@ -436,18 +435,18 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                 // Now build the file name
                 string fileName = DocTypeFileBuildItemCollection.BuildFileName((Guid)docType.Id,
-                    dFields, this._documentInputItem.Name);
+                    dFields, this._documentInputItem.Name, null);
                 return Path.Combine(postScanQueuePath, fileName);
             }
             else
             {
                 // For given doc type - Build default destination path using the catalog's base destination path
                 string filePath = DocTypeFolderBuildItemCollection.BuildFolderPath((Guid)docType.Id, dFields,
-                    docType.UpToCatalogByCatalogId.CaptureBaseDestinationPath, folderTracker: out folderTracker);
+                    docType.UpToCatalogByCatalogId.CaptureBaseDestinationPath, null, true, out folderTracker);
 
                 // Now build the file name
                 string fileName = DocTypeFileBuildItemCollection.BuildFileName((Guid)docType.Id,
-                    dFields, this._documentInputItem.Name);
+                    dFields, this._documentInputItem.Name, null);
                 return Path.Combine(filePath, fileName);
             }
         }

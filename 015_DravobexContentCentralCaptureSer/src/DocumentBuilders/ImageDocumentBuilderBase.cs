@@ -14,16 +14,8 @@ using Dravobex.ContentCentral.CaptureService.ResourceFiles;
 using O2S.Components.PDF4NET;
 using O2S.Components.PDF4NET.Graphics;
 using O2S.Components.PDF4NET.Graphics.Shapes;
-using Dravobex.NetExt.Extensions.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using System.Xml.XPath;
-
-using ChilkatFtp = Chilkat.Ftp2;
-using ChilkatSocket = Chilkat.Socket;
-using ChilkatSsh = Chilkat.Ssh;
-using ChilkatStringBuilder = Chilkat.StringBuilder;
-using ChilkatGlobal = Chilkat.Global;
-using ChilkatFileAccess = Chilkat.FileAccess;
 
 namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 {
@@ -110,7 +102,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                     // firstFile is the first page's copy and stays null when the collection is
                     // empty; the alert carries the build error, not a recovery error.
-                    UnprocessedFileMessenger.SendMessage(UnprocessedType.UnprocessableFile, firstFile, ex.Message);
+                    UnprocessedFileMessenger.SendMessage(UnprocessedType.PDFBuildError, firstFile, ex.Message);
                 }
                 catch (Exception recoveryException)
                 {
@@ -193,7 +185,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             pagelessPath = Path.ChangeExtension(pagelessPath, ".pdf");
                             pagelessPath = FilePath.ConstructFilePath(pagelessPath, true);
                             File.Copy(pdfFilePath, pagelessPath, true);
-                            UnprocessedFileMessenger.SendMessage(UnprocessedType.PageLess, pagelessPath, null);
+                            UnprocessedFileMessenger.SendMessage(UnprocessedType.EmptyPDF, pagelessPath, null);
                         }
                         else if (_jobProcessor.GeneratePDFA)
                         {

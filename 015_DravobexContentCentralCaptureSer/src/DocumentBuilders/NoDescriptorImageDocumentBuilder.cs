@@ -78,7 +78,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             {
                 // Use the DocType's Folder Builder settings to determine the destination folder path.
                 destinationFolderPath = DocTypeFolderBuildItemCollection.BuildFolderPath(docType.Id.Value, dFields,
-                    docType.UpToCatalogByCatalogId.CaptureBaseDestinationPath, null, true, ref folderTracker);
+                    docType.UpToCatalogByCatalogId.CaptureBaseDestinationPath, null, true, out folderTracker);
             }
             else
             {
@@ -148,7 +148,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             DocTypeFieldCollection autoDateFields = new DocTypeFieldCollection();
 
             if (autoDateFields.LoadByDocTypeIdAndFieldType(_jobProcessor.CaptureJob.DocTypeId.Value,
-                DocTypeFieldType.NonLineItem, DocTypeFieldLineItemType.NotApplicable))
+                DocTypeFieldType.Search, DocTypeFieldLineItemType.Both))
             {
                 foreach (DocTypeField field in autoDateFields)
                 {
@@ -169,7 +169,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             DocTypeFieldCollection autoIncFields = new DocTypeFieldCollection();
 
             if (autoIncFields.LoadByDocTypeIdAndFieldType(_jobProcessor.CaptureJob.DocTypeId.Value,
-                DocTypeFieldType.NonLineItem, DocTypeFieldLineItemType.NotApplicable))
+                DocTypeFieldType.Search, DocTypeFieldLineItemType.Both))
             {
                 foreach (DocTypeField field in autoIncFields)
                 {
@@ -228,7 +228,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                         // return the same input item on the next cycle.
                         documentPages.Save();
 
-                        UnprocessedFileMessenger.SendMessage(UnprocessedType.CaptureInvalidFieldLookup,
+                        UnprocessedFileMessenger.SendMessage(UnprocessedType.InvalidFieldLookup,
                             unprocessedFilePath, xmlLookupEx.Message);
                     }
                     catch (Exception cleanupEx)
@@ -258,7 +258,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             DocTypeFieldCollection nonLineItemFields = new DocTypeFieldCollection();
 
             if (nonLineItemFields.LoadByDocTypeIdAndFieldType(_jobProcessor.CaptureJob.DocTypeId.Value,
-                DocTypeFieldType.Captured, DocTypeFieldLineItemType.NotApplicable))
+                DocTypeFieldType.Search, DocTypeFieldLineItemType.Both))
             {
                 foreach (DocTypeField nlif in nonLineItemFields)
                 {
@@ -369,7 +369,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             d.Id.Value,
                             d.UpToDocTypeByDocTypeId.CatalogId,
                             d.DocTypeId,
-                            Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.EmailMonitor,
+                            Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobNoDescriptor,
                             destinationPath,
                             dFields,
                             new Dictionary<Guid, Guid>(),
@@ -433,8 +433,8 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                     logEntry = new LogEntry();
                     logEntry.AddNew();
-                    logEntry.Action = LogEntry.CaptureActionType.CaptureSuccessful.ToString();
-                    logEntry.CodingTimeEnum = QCardCodingTime.DuringCapture;
+                    logEntry.Action = LogEntry.CaptureActionType.CaptureJobImage.ToString();
+                    logEntry.CodingTimeEnum = QCardCodingTime.PreCapture;
                     logEntry.UserId = user.Id;
                     logEntry.DomainUserName = user.DomainUserName;
                     logEntry.IPAddress = "CaptureService";
@@ -491,9 +491,9 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                     PostScanDocument psd = PostScanDocument.AddDocToPostScanQueue(
                         null, _jobProcessor.CaptureJob.DocTypeId.Value,
-                        QCardQueueType.Coding, user.Id.Value, user.Id.Value,
+                        QCardQueueType.User, user.Id.Value, user.Id.Value,
                         user.DomainUserName, destinationPath, dFields, totalPages,
-                        Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.EmailMonitor,
+                        Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobNoDescriptor,
                         null);
 
                     psd.Save();
@@ -502,7 +502,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                         psd.Id.Value,
                         psd.UpToDocTypeByDocTypeId.CatalogId,
                         psd.DocTypeId,
-                        Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.EmailMonitor,
+                        Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobNoDescriptor,
                         psd.DocumentPath,
                         dFields,
                         new Dictionary<Guid, Guid>(),
@@ -557,7 +557,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                 logEntry = new LogEntry();
                 logEntry.AddNew();
-                logEntry.Action = LogEntry.CaptureActionType.CaptureSuccessful.ToString();
+                logEntry.Action = LogEntry.CaptureActionType.CaptureJobImage.ToString();
                 logEntry.CodingTimeEnum = QCardCodingTime.PostCapture;
                 logEntry.UserId = user.Id;
                 logEntry.DomainUserName = user.DomainUserName;

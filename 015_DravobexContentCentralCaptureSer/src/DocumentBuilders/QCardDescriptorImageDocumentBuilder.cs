@@ -4,12 +4,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.IOcrPluginInterface;
 using Dravobex.ContentCentral.CaptureService.JobProcessors.ZonalRecognition;
 using O2S.Components.PDF4NET;
 using dtSearch.Engine;
 using Dravobex.NetExt.IO;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using System.Linq;
 using System.Globalization;
 
@@ -199,7 +198,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                     // overwritten.
                     unprocessableFilePath = FilePath.ConstructFilePath(unprocessableFilePath);
 
-                    item.ItemDataToFile(unprocessableFilePath);
+                    item.ItemDataToFile(unprocessableFilePath, false);
                     // The notice is sent once per input item. An input file can give many pages
                     // without a QCard, and the flag saved below keeps the administrators from
                     // getting one message for each page.
@@ -226,14 +225,14 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                     // The file is always written as a CCITT Group 4 tif, whatever the source
                     // format, so it gets the .tif extension set above.
-                    item.ItemDataCcittGroup4ToFile(invalidQCardFilePath);
+                    item.ItemDataCcittGroup4ToFile(invalidQCardFilePath, false);
 
                     UnprocessedFileMessenger.SendMessage(UnprocessedType.InvalidQCard, invalidQCardFilePath, null);
 
                     item.MarkAsDeleted();
                     item.Save();
                 }
-                else if (item.UpToQCardByQCardId.ActionEnum == QCardAction.EndOfDocument)
+                else if (item.UpToQCardByQCardId.ActionEnum == QCardAction.Stop)
                 {
                     // An end of document QCard at the top has no pages before it that still need
                     // it, so it is simply dropped.
@@ -259,7 +258,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             invalidQCardFilePath = Path.ChangeExtension(invalidQCardFilePath, ".tif");
                             invalidQCardFilePath = FilePath.ConstructFilePath(invalidQCardFilePath);
 
-                            item.ItemDataCcittGroup4ToFile(invalidQCardFilePath);
+                            item.ItemDataCcittGroup4ToFile(invalidQCardFilePath, false);
 
                             item.MarkAsDeleted();
                             item.Save();
@@ -289,7 +288,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
         private Dictionary<Guid, string> DeterminePreZonalDocumentFields(Guid docTypeId, QCard qcard, Dictionary<Guid, string> emailFields)
         {
             // if the qcard is not for a new document, we do not alter user data.
-            if (qcard.ActionEnum != QCardAction.ValidAction)
+            if (qcard.ActionEnum != QCardAction.Create)
             {
                 return new Dictionary<Guid, string>();
             }
@@ -297,7 +296,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             Dictionary<Guid, string> documentFields = GrabFieldData(qcard.FieldsXml, docTypeId);
 
             DocTypeFieldCollection fieldCollection = new DocTypeFieldCollection();
-            fieldCollection.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.NonCapture, DocTypeFieldLineItemType.NonLineItemField);
+            fieldCollection.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
             foreach (DocTypeField field in fieldCollection)
             {
                 // An auto capture date field gets the current local time in the field's own
@@ -318,7 +317,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                 }
                 else if (this._fixedPageCountDocumentNumber.HasValue && this._fixedPageCountDocumentNumber.Value > 1) //increment field values if needed on fixed page count
                 {
-                    if ((qcard.FixedPageCount.HasValue) && (qcard.FixedPageCount.Value > 0) && (qcard.CodingTimeEnum.HasValue) && (qcard.CodingTimeEnum.Value == QCardCodingTime.BeforeScanning) && (field.AutoIncrement.HasValue) && field.AutoIncrement.Value)
+                    if ((qcard.FixedPageCount.HasValue) && (qcard.FixedPageCount.Value > 0) && (qcard.CodingTimeEnum.HasValue) && (qcard.CodingTimeEnum.Value == QCardCodingTime.PreCapture) && (field.AutoIncrement.HasValue) && field.AutoIncrement.Value)
                     {
                         if (documentFields.ContainsKey(field.Id.Value))
                         {
@@ -358,28 +357,28 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             {
                 // Use existing document's destination path as the destination path.
                 // Path already has invalid characters failsafe replacement.
-                case QCardAction.CheckInVersion:
-                case QCardAction.CheckInIgnoreOK:
-                case QCardAction.Redaction:
+                case QCardAction.Append:
+                case QCardAction.Prepend:
+                case QCardAction.Replace:
                     filePath = Document.GetDocPathByDocId(qcard.DocumentId.Value);
                     break;
-                case QCardAction.ConvertToPDF:
+                case QCardAction.MakeSearchablePdf:
                     // With later coding, the document goes to the coding queue instead of
                     // replacing the existing file, so a queue path is built.
-                    if (qcard.CodingTimeEnum == QCardCodingTime.LaterCodingZoning || qcard.CodingTimeEnum == QCardCodingTime.LaterCodingNoZoning)
+                    if (qcard.CodingTimeEnum == QCardCodingTime.PostCapture || qcard.CodingTimeEnum == QCardCodingTime.Versatile)
                         filePath = GetNewDocumentFilePath(docTypeId, qcard, dFields, out folderTracker);
                     else
                         filePath = Path.ChangeExtension(Document.GetDocPathByDocId(qcard.DocumentId.Value), ".pdf");
                     break;
-                case QCardAction.RestampPDF:
-                    if (qcard.CodingTimeEnum == QCardCodingTime.LaterCodingZoning || qcard.CodingTimeEnum == QCardCodingTime.LaterCodingNoZoning)
+                case QCardAction.MakeSearchableAsIsStoreOcr:
+                    if (qcard.CodingTimeEnum == QCardCodingTime.PostCapture || qcard.CodingTimeEnum == QCardCodingTime.Versatile)
                         filePath = GetNewDocumentFilePath(docTypeId, qcard, dFields, out folderTracker);
                     else
                         filePath = Document.GetDocPathByDocId(qcard.DocumentId.Value);
                     break;
 
                 // Calculate the path of a new document.
-                case QCardAction.ValidAction:
+                case QCardAction.Create:
                 default:
                     filePath = GetNewDocumentFilePath(docTypeId, qcard, dFields, out folderTracker);
                     break;
@@ -394,7 +393,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
         private string GetNewDocumentFilePath(Guid docTypeId, QCard qcard, Dictionary<Guid, string> dFields, out DocTypeFolderBuildItemCollection.FolderBuilderDocTypeTracker folderTracker)
         {
             folderTracker = null;
-            if (qcard.CodingTimeEnum == QCardCodingTime.LaterCodingZoning || qcard.CodingTimeEnum == QCardCodingTime.LaterCodingNoZoning)
+            if (qcard.CodingTimeEnum == QCardCodingTime.PostCapture || qcard.CodingTimeEnum == QCardCodingTime.Versatile)
             {
                 // We need to make sure our queue has somewhere to save the document. If we don't remove invalid chars
                 // we will throw an error while trying to move from work to here, then to where it belongs.
@@ -410,7 +409,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                 }
                 // Calculate a file path to where the post scan document will be placed.
                 string tmpFileName = Path.ChangeExtension(this._documentQCard.UpToCaptureJobInputItemByCaptureJobInputItemId.Name, ".pdf");
-                tmpFileName = DocTypeFileBuildItemCollection.BuildFileName(docTypeId, dFields, tmpFileName);
+                tmpFileName = DocTypeFileBuildItemCollection.BuildFileName(docTypeId, dFields, tmpFileName, null);
                 return FilePath.ConstructFilePath(Path.Combine(queuePath, tmpFileName));
             }
 
@@ -428,7 +427,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                 folderOverride = qcard.FolderOverride.Trim().Trim(new char[] { '/', '\\' }).Trim();//get rid of leading spaces and slashes
                 folderOverride = Path.Combine(catalog.CaptureBaseDestinationPath, folderOverride);
             }
-            string folderPath = DocTypeFolderBuildItemCollection.BuildFolderPath(docTypeId, dFields, docType.UpToCatalogByCatalogId.CaptureBaseDestinationPath, folderOverride, true, ref folderTracker);
+            string folderPath = DocTypeFolderBuildItemCollection.BuildFolderPath(docTypeId, dFields, docType.UpToCatalogByCatalogId.CaptureBaseDestinationPath, folderOverride, true, out folderTracker);
             string fileName = Path.ChangeExtension(this._documentQCard.UpToCaptureJobInputItemByCaptureJobInputItemId.Name, ".pdf");
             fileName = DocTypeFileBuildItemCollection.BuildFileName(docTypeId, dFields, fileName, qcard.BaseNameOverride);
             return Path.Combine(folderPath, fileName);
@@ -511,11 +510,11 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             Guid docTypeId;
             // Zonal later coding on a folder or flat file source always uses the job's document
             // type. Other sources use the QCard's type and fall back to the job's type.
-            if (qcard.CodingTimeEnum != QCardCodingTime.LaterCodingZoning)
+            if (qcard.CodingTimeEnum != QCardCodingTime.PostCapture)
             {
                 docTypeId = qcard.DocTypeId.Value;
             }
-            else if (_jobProcessor.CaptureJob.InputSourceEnum == CaptureInputSource.FlatFile || _jobProcessor.CaptureJob.InputSourceEnum == CaptureInputSource.FolderWatchPath)
+            else if (_jobProcessor.CaptureJob.InputSourceEnum == CaptureInputSource.Folder)
             {
                 docTypeId = _jobProcessor.CaptureJob.DocTypeId.Value;
             }
@@ -534,12 +533,12 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             Dictionary<Guid, string> dFields = DeterminePreZonalDocumentFields(docTypeId, qcard, emailFields);
 
             bool wrackedByDocViewer = false;
-            if (qcard.ActionEnum == QCardAction.ValidAction) 
+            if (qcard.ActionEnum == QCardAction.Create) 
             {
                 // When the coding is done right away, a failed zone sends the document to later
                 // coding without zoning, so it is not filed with bad values. When coding is done
                 // later, failed zones are left for the operator.
-                bool stopZonalProcessingOnFail = qcard.CodingTimeEnum.Value != QCardCodingTime.LaterCodingZoning && qcard.CodingTimeEnum.Value != QCardCodingTime.LaterCodingNoZoning;
+                bool stopZonalProcessingOnFail = qcard.CodingTimeEnum.Value != QCardCodingTime.PostCapture && qcard.CodingTimeEnum.Value != QCardCodingTime.Versatile;
                 RecognitionZoneCollection results = PerformZonalRecognition(docTypeId, documentPages, dFields, stopZonalProcessingOnFail); 
                 // Values read from zones are new input, so the ODBC lookup runs again even when
                 // the QCard asked to skip it.
@@ -552,7 +551,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                 if (stopZonalProcessingOnFail && !results.AllResultsValid)
                 {
-                    qcard.CodingTimeEnum = QCardCodingTime.LaterCodingNoZoning;
+                    qcard.CodingTimeEnum = QCardCodingTime.Versatile;
                     qcard.QueueTypeEnum = QCardQueueType.None;
                     // The card owner is told after the destination path is known, because the
                     // message holds the document's file name.
@@ -560,7 +559,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                 }
             }
 
-            if (qcard.ActionEnum == QCardAction.ValidAction)
+            if (qcard.ActionEnum == QCardAction.Create)
             {
                 try
                 {
@@ -617,7 +616,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             }
 
             Dictionary<Guid, Guid> approvalProcessUserGroups = new Dictionary<Guid, Guid>();
-            Dictionary<Guid, Guid> docTypeApprovalProcesses = Document.XmlToApprovalProcesses(qcard.ApprovalProcessesXml, ref approvalProcessUserGroups);
+            Dictionary<Guid, Guid> docTypeApprovalProcesses = Document.XmlToApprovalProcesses(qcard.ApprovalProcessesXml, out approvalProcessUserGroups);
 
             LogHelper.Log("QCard Action = " + qcard.ActionEnum.ToString(), TraceEventType.Verbose, "Capture Service");
 
@@ -637,8 +636,8 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                         // operator. Check if the document has been checked out. If checked out by somebody
                         // else, send to the unprocessable folder. The captured pages are added to the end
                         // of the existing document, or to its beginning for CheckInIgnoreOK.
-                        case QCardAction.CheckInVersion:
-                        case QCardAction.CheckInIgnoreOK:
+                        case QCardAction.Append:
+                        case QCardAction.Prepend:
                         {
                             DocumentCheckedOut documentCheckedOut = new DocumentCheckedOut();
                             // A document that nobody has checked out, or that the QCard's own user
@@ -669,7 +668,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                 notPdfFilePath = FilePath.ConstructFilePath(notPdfFilePath);
                                 File.Copy(tmpPdfFilePath, notPdfFilePath, true);
 
-                                UnprocessedFileMessenger.SendMessage(UnprocessedType.NotPdf, notPdfFilePath, null);
+                                UnprocessedFileMessenger.SendMessage(UnprocessedType.NotPDF, notPdfFilePath, null);
                             }
                             else
                             {
@@ -681,7 +680,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                     string mergedPdfFilePath = Path.GetTempFileName();
                                     // CheckInIgnoreOK puts the new pages at the front of the
                                     // document. CheckInVersion adds them at the end.
-                                    bool insertAtBeginningOfDoc = qcard.ActionEnum == QCardAction.CheckInIgnoreOK;
+                                    bool insertAtBeginningOfDoc = qcard.ActionEnum == QCardAction.Prepend;
 
                                     // Merge the captured pages into the existing document.
                                     try
@@ -742,7 +741,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                     }
 
                                     // Actually check in the document which will insert a new document version.
-                                    postScanDocument.AddVersionMajor(qcard.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.CaptureCheckin);
+                                    postScanDocument.AddVersionMajor(qcard.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.CheckIn);
                                     ApplyQCardFieldValues(qcard, postScanDocument);
 
                                     // The path of the new version is read after AddVersionMajor,
@@ -797,8 +796,8 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                                 tmpDocument1.SerialNumber = Pdf4NetSerialNumber;
                                                 Dictionary<string, string> formFields = DocTypeCaptureForm.GetFormFields(tmpDocument1, postScanDocument.DocTypeId.Value, postScanDocument.CurrentVersionMajor.DocumentVersionForm.FormTypeEnum);
                                                 DocTypeFieldCollection nlffields = new DocTypeFieldCollection();
-                                                nlffields.LoadByDocTypeIdAndFieldType(postScanDocument.DocTypeId.Value, DocTypeFieldType.NonCapture, DocTypeFieldLineItemType.NonLineItemField);
-                                                Dictionary<Guid, string> fieldValues = postScanDocument.GetFieldsAndValues(DocTypeFieldLineItemType.All);
+                                                nlffields.LoadByDocTypeIdAndFieldType(postScanDocument.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
+                                                Dictionary<Guid, string> fieldValues = postScanDocument.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
                                                 foreach (KeyValuePair<string, string> kvp in formFields)
                                                 {
                                                     DocTypeField field = nlffields.FirstOrDefault(x=>string.Compare(x.Name, kvp.Key, StringComparison.InvariantCultureIgnoreCase) == 0);
@@ -843,7 +842,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                         // Replace the content of the existing document with the captured document, keeping the
                         // existing document information.
-                        case QCardAction.Redaction:
+                        case QCardAction.Replace:
                         {
                             // Only a PDF takes the old document information. If the existing file
                             // is not a PDF, the capture replaces it without that information.
@@ -957,7 +956,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             {
 
                                 // Actually check in the document which will insert a new document version.
-                                redactedDocument.AddVersionMajor(qcard.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.CaptureRedaction);
+                                redactedDocument.AddVersionMajor(qcard.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.Replace);
                                 ApplyQCardFieldValues(qcard, redactedDocument);
 
                                 // The new version always gets a .pdf extension, since the redacted
@@ -976,8 +975,8 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                             tmpDocument1.SerialNumber = Pdf4NetSerialNumber;
                                             Dictionary<string, string> formFields = DocTypeCaptureForm.GetFormFields(tmpDocument1, redactedDocument.DocTypeId.Value, redactedDocument.CurrentVersionMajor.DocumentVersionForm.FormTypeEnum);
                                             DocTypeFieldCollection nlffields = new DocTypeFieldCollection();
-                                            nlffields.LoadByDocTypeIdAndFieldType(redactedDocument.DocTypeId.Value, DocTypeFieldType.NonCapture, DocTypeFieldLineItemType.NonLineItemField);
-                                            Dictionary<Guid, string> fieldValues = redactedDocument.GetFieldsAndValues(DocTypeFieldLineItemType.All);
+                                            nlffields.LoadByDocTypeIdAndFieldType(redactedDocument.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
+                                            Dictionary<Guid, string> fieldValues = redactedDocument.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
                                             foreach (KeyValuePair<string, string> kvp in formFields)
                                             {
                                                 DocTypeField field = nlffields.FirstOrDefault(x=>string.Compare(x.Name, kvp.Key, StringComparison.InvariantCultureIgnoreCase) == 0);
@@ -1012,7 +1011,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                         }
 
                         // Store the captured document as a new PDF version of the existing document.
-                        case QCardAction.ConvertToPDF:
+                        case QCardAction.MakeSearchablePdf:
                             // This scope is nested inside the outer transaction scope. The
                             // version, the field stamping and the copy commit together with the
                             // outer scope.
@@ -1025,7 +1024,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                 {
                                     if( convertedDocument.LoadByPrimaryKey(qcard.DocumentId.Value))
                                     {
-                                        convertedDocument.AddVersionMajor(qcard.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.CaptureConvertToPDF);
+                                        convertedDocument.AddVersionMajor(qcard.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.MakeSearchable);
 
                                         string extension = ".pdf";
                                         string convertedDocumentName = convertedDocument.CurrentVersionMajor.GetDocPath();
@@ -1044,7 +1043,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                         convertedDocument.CurrentVersionMajor.Save();
                                         convertedDocument.Save();
 
-                                        Dictionary<string, string> fieldsAndValuesByName = convertedDocument.GetFieldNamesAndValues(DocTypeFieldLineItemType.All, null);
+                                        Dictionary<string, string> fieldsAndValuesByName = convertedDocument.GetFieldNamesAndValues(DocTypeFieldLineItemType.Both, null);
                                         // The fields are written into the temporary PDF before it
                                         // is copied, so the stored file carries the document's
                                         // current field values.
@@ -1071,7 +1070,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             break;
                             
                         // Rebuild the stored search text of the current version from the captured document.
-                        case QCardAction.RestampPDF:
+                        case QCardAction.MakeSearchableAsIsStoreOcr:
                             DatabaseTransactionScope cinrewdts = new DatabaseTransactionScope();
 
                             try
@@ -1112,12 +1111,12 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             }
                             break;
 
-                        case QCardAction.ValidAction:
+                        case QCardAction.Create:
                         default:
                             LogHelper.Log("QCard Coding Time = " + qcard.CodingTimeEnum.Value.ToString(), TraceEventType.Verbose, "Capture Service");
                             switch (qcard.CodingTimeEnum.Value)
                             {
-                                case QCardCodingTime.LaterCodingFull:
+                                case QCardCodingTime.OcrOnly:
                                     // Store captured document into database, do not put in post scan queue.
                                     using( DatabaseTransactionScope bsdbts = new DatabaseTransactionScope() )
                                     {
@@ -1162,7 +1161,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                     }
                                     break;
                                 // Store document in post scan queue.
-                                case QCardCodingTime.LaterCodingZoning:
+                                case QCardCodingTime.PostCapture:
                                     using( DatabaseTransactionScope lcdbts = new DatabaseTransactionScope() )
                                     {
                                         // Zonal later coding uses the resolved docTypeId, because
@@ -1178,7 +1177,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                         lcdbts.Complete();
                                     }
                                     break;
-                                case QCardCodingTime.LaterCodingNoZoning:
+                                case QCardCodingTime.Versatile:
                                     using( DatabaseTransactionScope lcndbts = new DatabaseTransactionScope() )
                                     {
                                         PostScanDocument postScanDocument = PostScanDocument.AddDocToPostScanQueue(qcard.ReservedDocumentId, qcard.DocTypeId.Value, qcard.QueueTypeEnum.Value, qcard.UserId.Value, qcard.UserId.Value, qcard.UpToUserByUserId.DomainUserName, documentPath, dFields, pageCount, qcard.CaptureSourceEnum, qCardSelections);
@@ -1201,7 +1200,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                         lcndbts.Complete();
                                     }
                                     break;
-                                case QCardCodingTime.BeforeScanning:
+                                case QCardCodingTime.PreCapture:
                                 default:
                                     using( DatabaseTransactionScope lcfdbts = new DatabaseTransactionScope() )
                                     {
@@ -1277,7 +1276,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                             if(topItem.QCardId != null )
                             {
                                 if( topItem.UpToQCardByQCardId.ActionEnum == QCardAction.ValidActionInvalidQCard || 
-                                    topItem.UpToQCardByQCardId.ActionEnum == QCardAction.EndOfDocument)
+                                    topItem.UpToQCardByQCardId.ActionEnum == QCardAction.Stop)
                                 {
                                     topItem.MarkAsDeleted();
                                     topItem.Save();
@@ -1300,7 +1299,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                 this._fixedPageCountDocumentNumber = null; //reset after all documents are built
 
                                 if (secondItem.UpToQCardByQCardId.ActionEnum == QCardAction.ValidActionInvalidQCard ||
-                                    secondItem.UpToQCardByQCardId.ActionEnum == QCardAction.EndOfDocument)
+                                    secondItem.UpToQCardByQCardId.ActionEnum == QCardAction.Stop)
                                 {
                                     secondItem.MarkAsDeleted();
                                     secondItem.Save();
@@ -1324,21 +1323,21 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                     {
                         switch (qcard.ActionEnum)
                         {
-                            case QCardAction.CheckInVersion:
-                            case QCardAction.CheckInIgnoreOK:
-                            case QCardAction.Redaction:
+                            case QCardAction.Append:
+                            case QCardAction.Prepend:
+                            case QCardAction.Replace:
                                 if (File.Exists(backupPath))
                                 {
                                     File.Copy(backupPath, documentPath, true);
                                 }
                                 break;
-                            case QCardAction.ValidAction:
+                            case QCardAction.Create:
                                 switch (qcard.CodingTimeEnum.Value)
                                 {
-                                    case QCardCodingTime.BeforeScanning:
-                                    case QCardCodingTime.LaterCodingZoning:
-                                    case QCardCodingTime.LaterCodingNoZoning:
-                                    case QCardCodingTime.LaterCodingFull:
+                                    case QCardCodingTime.PreCapture:
+                                    case QCardCodingTime.PostCapture:
+                                    case QCardCodingTime.Versatile:
+                                    case QCardCodingTime.OcrOnly:
                                         File.Delete(documentPath);
                                         break;
                                 }
@@ -1378,24 +1377,24 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             logEntryCO.DocumentPath = documentPath;
             switch (qcard.ActionEnum)
             {
-                case QCardAction.CheckInVersion:
-                case QCardAction.CheckInIgnoreOK:
-                    logEntryCO.Action = LogEntry.ActionType.CheckInPostScan.ToString();
+                case QCardAction.Append:
+                case QCardAction.Prepend:
+                    logEntryCO.Action = LogEntry.ActionType.CheckIn.ToString();
                     break;
-                case QCardAction.Redaction:
-                    logEntryCO.Action = LogEntry.ActionType.Redaction.ToString();
+                case QCardAction.Replace:
+                    logEntryCO.Action = LogEntry.ActionType.Replace.ToString();
                     break;
                 default:
                     switch (qcard.CaptureSourceEnum)
                     {
                         case WorkflowTrigger.TriggerType.CaptureSourceType.EmailImport:
-                            logEntryCO.Action = LogEntry.CaptureActionType.EmailImport.ToString();
+                            logEntryCO.Action = LogEntry.CaptureActionType.CaptureJobQCard.ToString();
                             break;
                         case WorkflowTrigger.TriggerType.CaptureSourceType.FlatFile:
-                            logEntryCO.Action = LogEntry.CaptureActionType.FlatFileImport.ToString();
+                            logEntryCO.Action = LogEntry.CaptureActionType.CaptureJobQCard.ToString();
                             break;
                         default:
-                            logEntryCO.Action = LogEntry.CaptureActionType.Scan.ToString();
+                            logEntryCO.Action = LogEntry.CaptureActionType.CaptureJobQCard.ToString();
                             break;
                     }
                     break;
@@ -1469,7 +1468,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                     SetQCardFieldData(doc, kvp.Key, kvp.Value, ex);
                 }
 
-                Dictionary<Guid, string> fieldValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.All);
+                Dictionary<Guid, string> fieldValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
                 Document.StoreFieldsInDocumentVersionForTracking(fieldValues, doc.UpToDocTypeByDocTypeId, doc);
             }
         }

@@ -2,9 +2,6 @@ using System.Text;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Imaging;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.FileConversion;
-using ChilkatSafeFtp = Dravobex.ContentCentral.BusinessObjects.ChilkatHelpers.SafeFtp;
-using ChilkatStringBuilder = Chilkat.StringBuilder;
-using Dravobex.NetExt.Extensions.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 
 namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders

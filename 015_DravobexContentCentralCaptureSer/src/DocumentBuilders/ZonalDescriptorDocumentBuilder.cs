@@ -156,7 +156,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
             if (sendToCodingQueue == false)
             {
-                string baseDestinationPath = DocTypeFolderBuildItemCollection.BuildFolderPath((Guid)docType.Id, dFields, docType.UpToCatalogByCatalogId.CaptureBaseDestinationPath, null, true, ref folderTracker);
+                string baseDestinationPath = DocTypeFolderBuildItemCollection.BuildFolderPath((Guid)docType.Id, dFields, docType.UpToCatalogByCatalogId.CaptureBaseDestinationPath, null, true, out folderTracker);
 
                 fileName = Path.ChangeExtension(fileName, ".pdf");
                 fileName = DocTypeFileBuildItemCollection.BuildFileName((Guid)(docType.Id), dFields, fileName, null);
@@ -214,7 +214,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             RemoveZonalPages(tmpPdfFilePath, zcResults, documentPages[0].UpToCaptureJobInputItemByCaptureJobInputItemId.Name);
 
             DocTypeFieldCollection dSCF = new DocTypeFieldCollection();
-            dSCF.LoadByDocTypeIdAndFieldType(this._jobProcessor.CaptureJob.DocTypeId.Value, DocTypeFieldType.Additional, DocTypeFieldLineItemType.No);
+            dSCF.LoadByDocTypeIdAndFieldType(this._jobProcessor.CaptureJob.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 
             foreach (DocTypeField scField in dSCF)
             {
@@ -227,7 +227,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             }
 
             DocTypeFieldCollection dSCFC = new DocTypeFieldCollection();
-            if (dSCFC.LoadByDocTypeIdAndFieldType(this._jobProcessor.CaptureJob.DocTypeId.Value, DocTypeFieldType.Additional, DocTypeFieldLineItemType.No) == true)
+            if (dSCFC.LoadByDocTypeIdAndFieldType(this._jobProcessor.CaptureJob.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem) == true)
             {
                 foreach (DocTypeField scField in dSCFC)
                 {
@@ -255,7 +255,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                 {
                     DocTypeFieldExternalLookupCollection externalLookups = new DocTypeFieldExternalLookupCollection();
                     externalLookups.LoadNonWorkflowByDocTypeId(this._jobProcessor.CaptureJob.DocTypeId.Value, true);
-                    List<Dictionary<Guid, string>> result = externalLookups.PerformLookupsNoLineItems(emailFieldsPlusZonaldData, false, false, true);
+                    Dictionary<Guid, string>[] result = externalLookups.PerformLookupsNoLineItems(emailFieldsPlusZonaldData, false, false, true);
                     // The lookup result replaces the whole field set, so any field the lookup
                     // leaves out is lost from here on.
                     emailFieldsPlusZonaldData = result[0];
@@ -293,7 +293,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
             //  make sure required document non-line-item attribute fields have non-empty values, or abort non-coding send
             //
             DocTypeFieldCollection dCFC = new DocTypeFieldCollection();
-            if (dCFC.LoadByDocTypeIdAndFieldType(this._jobProcessor.CaptureJob.DocTypeId.Value, DocTypeFieldType.Attribute, DocTypeFieldLineItemType.No) == true)
+            if (dCFC.LoadByDocTypeIdAndFieldType(this._jobProcessor.CaptureJob.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem) == true)
             {
                 foreach (DocTypeField scField in dCFC)
                 {
@@ -409,7 +409,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                                                          doc.CurrentVersionMajor.DocumentVersionFile.BaseName, doc.Id.Value);
 
                         WorkflowTrigger.CreateContentCaptureServiceCommand(doc.Id.Value, doc.UpToDocTypeByDocTypeId.CatalogId.Value, 
-                                                                doc.DocTypeId.Value, WorkflowTrigger.TriggerType.CaptureSourceType.ContentCaptureServiceDescriptor,
+                                                                doc.DocTypeId.Value, WorkflowTrigger.TriggerType.CaptureSourceType.Zonal,
                                                                 destinationFilePath, emailFieldsPlusZonaldData,
                                                                 new Dictionary<Guid, Guid>(),   // line item field ids/temp ids
                                                                 new Dictionary<Guid, Guid>(), // line item temp id/line item ids
@@ -447,13 +447,13 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                     //****************    CAPTURE ACTION LOG ENTRY   ***************
                     logEntry = new LogEntry();
                     logEntry.AddNew();
-                    if (this._jobProcessor.CaptureJob.InputSourceEnum == CaptureInputSource.EMailDirect)
+                    if (this._jobProcessor.CaptureJob.InputSourceEnum == CaptureInputSource.Email)
                     {
-                        logEntry.Action = LogEntry.CaptureActionType.Ingestion.ToString();
+                        logEntry.Action = LogEntry.CaptureActionType.CaptureJobZonal.ToString();
                     }
                     else
                     {
-                        logEntry.Action = LogEntry.CaptureActionType.ContentCaptureService.ToString();
+                        logEntry.Action = LogEntry.CaptureActionType.CaptureJobZonal.ToString();
                     }
                     logEntry.CodingTimeEnum = _qCardCodingTimeForLogEntry;
                     logEntry.UserId = owningUser.Id.Value;
@@ -497,13 +497,13 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
 
                     // The owning user is passed both as the queue user and as the submitting user.
                     PostScanDocument postScanDocument = PostScanDocument.AddDocToPostScanQueue(null, this._jobProcessor.CaptureJob.DocTypeId.Value,
-                                QCardQueueType.ContentCaptureCoding, owningUser.Id.Value,
+                                QCardQueueType.User, owningUser.Id.Value,
                                 owningUser.Id.Value, owningUser.DomainUserName, destinationFilePath, emailFieldsPlusZonaldData,
-                                pageCount, WorkflowTrigger.TriggerType.CaptureSourceType.ContentCaptureServiceDescriptor, null);
+                                pageCount, WorkflowTrigger.TriggerType.CaptureSourceType.Zonal, null);
                     postScanDocument.Save();
 
                     WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(postScanDocument.Id.Value, postScanDocument.UpToDocTypeByDocTypeId.CatalogId.Value,
-                                                                postScanDocument.DocTypeId.Value, WorkflowTrigger.TriggerType.CaptureSourceType.ContentCaptureServiceDescriptor,
+                                                                postScanDocument.DocTypeId.Value, WorkflowTrigger.TriggerType.CaptureSourceType.Zonal,
                                                                 postScanDocument.DocumentPath, emailFieldsPlusZonaldData,
                                                                 new Dictionary<Guid, Guid>(),   // line item field ids/temp ids
                                                                 new Dictionary<Guid, Guid>(), // line item temp id/line item ids
@@ -546,13 +546,13 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                 //****************    CAPTURE ACTION LOG ENTRY   ***************
                 logEntry = new LogEntry();
                 logEntry.AddNew();
-                if (this._jobProcessor.CaptureJob.InputSourceEnum == CaptureInputSource.EMailDirect)
+                if (this._jobProcessor.CaptureJob.InputSourceEnum == CaptureInputSource.Email)
                 {
-                    logEntry.Action = LogEntry.CaptureActionType.Ingestion.ToString();
+                    logEntry.Action = LogEntry.CaptureActionType.CaptureJobZonal.ToString();
                 }
                 else
                 {
-                    logEntry.Action = LogEntry.CaptureActionType.ContentCaptureService.ToString();
+                    logEntry.Action = LogEntry.CaptureActionType.CaptureJobZonal.ToString();
                 }
                 logEntry.CodingTimeEnum = _qCardCodingTimeForLogEntry;
                 logEntry.UserId = owningUser.Id.Value;
@@ -618,7 +618,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.DocumentBuilders
                     unprocessableFilePath = FilePath.ConstructFilePath(unprocessableFilePath, true);
 
                     pageItem.ItemDataToFile(unprocessableFilePath, true);
-                    UnprocessedFileMessenger.SendMessage(UnprocessedType.ZonalNoImageHasZone, unprocessableFilePath, null);
+                    UnprocessedFileMessenger.SendMessage(UnprocessedType.NoZonal, unprocessableFilePath, null);
 
                     pageItem.MarkAsDeleted();
                     pageItem.Save();

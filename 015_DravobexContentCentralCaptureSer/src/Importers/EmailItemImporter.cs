@@ -592,11 +592,11 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
         {
             switch (_jobProcessor.CaptureJob.EmailServerTypeEnum)
             {
-                case EmailServerType.Pop3:
+                case EmailServerType.POP3:
                     ImportPop3Items(captureThrottlingEnabled, throttleSizeInMB);
                     break;
 
-                case EmailServerType.Imap:
+                case EmailServerType.IMAP:
                     ImportImapItems(captureThrottlingEnabled, throttleSizeInMB);
                     break;
 
@@ -901,7 +901,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                     QCard userDefinedContentCard = new QCard();
                                     bool exists = userDefinedContentCard.LoadCustom(QCardReserved.UserDefinedContentCard);
                                     QCardPdf qcardPdf = new QCardPdf();
-                                    qcardPdf.CreateQCardPdf(userDefinedContentCard, memStream, null, AutoPrintQCardOnOpen.DoNotPrint);
+                                    qcardPdf.CreateQCardPdf(userDefinedContentCard, memStream, null, AutoPrintQCardOnOpen.NoPrint);
                                     // The PDF was just written into the stream, so it must be
                                     // rewound or the capture item would read nothing.
                                     memStream.Position = 0; // move back to the beginning
@@ -1005,7 +1005,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
             AddEmailFieldIfMapped(captureJob.EmailCcAddressDocTypeFieldId, CaptureJobEmailFieldType.CcAddress, emailField, advFieldMappings, fields);
 
             emailField = CombineEmailAddressField(e.NumCC, i => e.GetCC(i));
-            AddEmailFieldIfMapped(captureJob.EmailCcDocTypeFieldId, CaptureJobEmailFieldType.CcFull, emailField, advFieldMappings, fields);
+            AddEmailFieldIfMapped(captureJob.EmailCcDocTypeFieldId, CaptureJobEmailFieldType.Cc, emailField, advFieldMappings, fields);
 
             emailField = CombineEmailAddressField(e.NumCC, i => e.GetCcName(i));
             AddEmailFieldIfMapped(captureJob.EmailCcNameDocTypeFieldId, CaptureJobEmailFieldType.CcName, emailField, advFieldMappings, fields);
@@ -1019,7 +1019,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 
                 DocTypeField docTypeField = new DocTypeField();
                 if (docTypeField.LoadByPrimaryKey(docTypeFieldId) &&
-                    docTypeField.DataTypeEnum == DocTypeFieldDataType.DateTime)
+                    docTypeField.DataTypeEnum == DocTypeFieldDataType.Date)
                 {
                     try
                     {
@@ -1041,15 +1041,15 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
             AddEmailFieldIfMapped(captureJob.EmailDateTimeDocTypeFieldId, CaptureJobEmailFieldType.DateTime, dateGetter, advFieldMappings, fields);
 
             AddEmailFieldIfMapped(captureJob.EmailFromAddressDocTypeFieldId, CaptureJobEmailFieldType.FromAddress, e.FromAddress, advFieldMappings, fields);
-            AddEmailFieldIfMapped(captureJob.EmailFromDocTypeFieldId, CaptureJobEmailFieldType.FromFull, e.From, advFieldMappings, fields);
+            AddEmailFieldIfMapped(captureJob.EmailFromDocTypeFieldId, CaptureJobEmailFieldType.From, e.From, advFieldMappings, fields);
             AddEmailFieldIfMapped(captureJob.EmailFromNameDocTypeFieldId, CaptureJobEmailFieldType.FromName, e.FromName, advFieldMappings, fields);
             AddEmailFieldIfMapped(captureJob.EmailSubjectDocTypeFieldId, CaptureJobEmailFieldType.Subject, e.Subject, advFieldMappings, fields);
 
             emailField = CombineEmailAddressField(e.NumTo, i => e.GetToAddr(i));
-            AddEmailFieldIfMapped(captureJob.EmailToAddressDocTypeFieldId, CaptureJobEmailFieldType.ToEmail, emailField, advFieldMappings, fields);
+            AddEmailFieldIfMapped(captureJob.EmailToAddressDocTypeFieldId, CaptureJobEmailFieldType.ToAddress, emailField, advFieldMappings, fields);
 
             emailField = CombineEmailAddressField(e.NumTo, i => e.GetTo(i));
-            AddEmailFieldIfMapped(captureJob.EmailToDocTypeFieldId, CaptureJobEmailFieldType.ToFull, emailField, advFieldMappings, fields);
+            AddEmailFieldIfMapped(captureJob.EmailToDocTypeFieldId, CaptureJobEmailFieldType.To, emailField, advFieldMappings, fields);
 
             emailField = CombineEmailAddressField(e.NumTo, i => e.GetToName(i));
             AddEmailFieldIfMapped(captureJob.EmailToNameDocTypeFieldId, CaptureJobEmailFieldType.ToName, emailField, advFieldMappings, fields);

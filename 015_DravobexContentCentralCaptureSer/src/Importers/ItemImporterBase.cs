@@ -30,19 +30,19 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                     switch (jobProcessor.CaptureJob.DescriptorTypeEnum)
                     {
                         case CaptureDescriptorType.None:
-                        case CaptureDescriptorType.Index:
-                        case CaptureDescriptorType.DocumentAddressing:
+                        case CaptureDescriptorType.Zonal:
+                        case CaptureDescriptorType.QCard:
                             return new EmailItemImporter(jobProcessor);
                         case CaptureDescriptorType.Xml:
                             return new XmlDescriptorEmailItemImporter(jobProcessor);
                     }
                     break;
-                case CaptureInputSource.LocalDirectory:
+                case CaptureInputSource.Folder:
                     switch (jobProcessor.CaptureJob.DescriptorTypeEnum)
                     {
                         case CaptureDescriptorType.None:
-                        case CaptureDescriptorType.Index:
-                        case CaptureDescriptorType.DocumentAddressing:
+                        case CaptureDescriptorType.Zonal:
+                        case CaptureDescriptorType.QCard:
                             return new FolderItemImporter(jobProcessor);
                         case CaptureDescriptorType.Xml:
                             return new XmlDescriptorFolderItemImporter(jobProcessor);

@@ -7,8 +7,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
     using System.Threading.Tasks;
     using Dravobex.ContentCentral.BusinessObjects;
     using Dravobex.ContentCentral.BusinessObjects.Imaging.FileConversion;
-    using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-    using Dravobex.ContentCentral.IOcrPluginInterface;
+    using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
     using Dravobex.NetExt.Collections;
     using Dravobex.NetExt.IO;
     using Chilkat;
@@ -321,7 +320,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                     xmlFileToSend: xmlFileNameOnly.FullName,
                                     attachedFilesToSend: new List<string>(),
                                     unprocessableFolderBase: this._jobProcessor.UnprocessableFolderBase,
-                                    unprocessedType: UnprocessedType.XML_List_Parsing_Error,
+                                    unprocessedType: UnprocessedType.XmlDescriptorError,
                                     xmlDescriptor: null,
                                     errorReason: errMessage );
 
@@ -342,7 +341,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                             xmlFileToSend: xmlFileNameOnly.FullName,
                                             attachedFilesToSend: new List<string>(),
                                             unprocessableFolderBase: this._jobProcessor.UnprocessableFolderBase,
-                                            unprocessedType: UnprocessedType.XML_List_Parsing_Error,
+                                            unprocessedType: UnprocessedType.XmlDescriptorError,
                                             xmlDescriptor: null,
                                             errorReason: Dravobex.ContentCentral.BusinessObjects.ResourceFiles.LocalizedResources.SR_UnprocessedFileMessenger_CatalogDocTypeMissingOrMismatchedInXML );
 
@@ -433,7 +432,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                 xmlFileToSend: xmlFile,
                                 attachedFilesToSend: outputItems,
                                 unprocessableFolderBase: this._jobProcessor.UnprocessableFolderBase,
-                                unprocessedType: UnprocessedType.XML_List_Parsing_Error,
+                                unprocessedType: UnprocessedType.XmlDescriptorError,
                                 xmlDescriptor: curXmlDescriptor,
                                 errorReason: ex.Message );
 
@@ -469,7 +468,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 
                             #endregion
 
-                            if( curXmlDescriptor.ProcessingType == CaptureProcessingType.CreateQCardStart )
+                            if( curXmlDescriptor.ProcessingType == CaptureProcessingType.Direct )
                             {
                                 #region AUTO INCREMENT FIELD
                                 // Auto-Increment any auto-incrementing fields...if it doesn't supply a value.
@@ -477,7 +476,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                 DocTypeFieldCollection autoIncrementFields;
                                 autoIncrementFields = new DocTypeFieldCollection();
 
-                                if( autoIncrementFields.LoadByDocTypeIdAndFieldType( curXmlDescriptor.DocTypeId, DocTypeFieldType.DocumentMetadata, DocTypeFieldLineItemType.ANY ) )
+                                if( autoIncrementFields.LoadByDocTypeIdAndFieldType( curXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.Both ) )
                                 {
                                     // only auto increment fields
                                     foreach( DocTypeField f in autoIncrementFields )
@@ -497,21 +496,21 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                 QCard card = new QCard();
 
                                 card.AddNew();
-                                if( curXmlDescriptor.Destination == XmlDescriptor.DestinationType.PreScan )
+                                if( curXmlDescriptor.Destination == XmlDescriptor.DestinationType.Catalog )
                                 {
                                     card.SetCreatePreCaptureAtomic(
-                                        sourceDocumentId: null,
-                                        operatorId: batchUser.Id.Value,
-                                        docTypeId: curXmlDescriptor.DocTypeId,
-                                        fields: postCaptureFields,
-                                        redactionItemsToCreateByProfileId: new Dictionary<Guid, Guid>(),
-                                        redactionItemsToCreateByTemplateId: new Dictionary<Guid, Guid>(),
-                                        captureSheetJogAfter: 0,
-                                        disableXmlOdbcLookup: this._jobProcessor.CaptureJob.DisableXmlOdbcLookup.Value,
-                                        disableXmlWorkflowProcessing: this._jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value,
-                                        capturedFrom: WorkflowTrigger.TriggerType.CaptureSourceType.Automation,
-                                        folderOverride: curXmlDescriptor.FolderOverride,
-                                        documentNameOverride: curXmlDescriptor.FileNameOverride,
+                                        null,
+                                        batchUser.Id.Value,
+                                        curXmlDescriptor.DocTypeId,
+                                        postCaptureFields,
+                                        new Dictionary<Guid, Guid>(),
+                                        new Dictionary<Guid, Guid>(),
+                                        0,
+                                        this._jobProcessor.CaptureJob.DisableXmlOdbcLookup.Value,
+                                        this._jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value,
+                                        WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml,
+                                        curXmlDescriptor.FolderOverride,
+                                        curXmlDescriptor.FileNameOverride,
                                         false );
 
                                     card.Save();
@@ -519,18 +518,18 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                 else if( curXmlDescriptor.Destination == XmlDescriptor.DestinationType.PostScan )
                                 {
                                     card.SetCreateVersatileAtomic(
-                                        batchId: null,
-                                        operatorId: batchUser.Id.Value,
-                                        docTypeId: curXmlDescriptor.DocTypeId,
-                                        QCardQueueType: curXmlDescriptor.PostScanQueue,
-                                        fields: postCaptureFields,
-                                        redactionItemsToCreateByProfileId: new Dictionary<Guid, Guid>(),
-                                        redactionItemsToCreateByTemplateId: new Dictionary<Guid, Guid>(),
-                                        captureSheetJogAfter: 0,
-                                        disableXmlOdbcLookup: this._jobProcessor.CaptureJob.DisableXmlOdbcLookup.Value,
-                                        disableXmlWorkflowProcessing: this._jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value,
-                                        capturedFrom: WorkflowTrigger.TriggerType.CaptureSourceType.Automation,
-                                        useQCardfolderPath: false );
+                                        null,
+                                        batchUser.Id.Value,
+                                        curXmlDescriptor.DocTypeId,
+                                        curXmlDescriptor.PostScanQueue,
+                                        postCaptureFields,
+                                        new Dictionary<Guid, Guid>(),
+                                        new Dictionary<Guid, Guid>(),
+                                        0,
+                                        this._jobProcessor.CaptureJob.DisableXmlOdbcLookup.Value,
+                                        this._jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value,
+                                        WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml,
+                                        false );
 
                                     card.Save();
                                 }
@@ -549,23 +548,23 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                     {
                                         // Create the QCard pdf...
                                         var cardPdf = new QCardPdf();
-                                        cardPdf.CreateQCardPdf( card, contentStream );
+                                        cardPdf.CreateQCardPdf( card, contentStream, null, AutoPrintQCardOnOpen.NoPrint );
 
                                         contentStream.Position = 0;
                                         string contentFileName = Path.GetFileNameWithoutExtension( xmlFile ) + ".pdf";
 
                                         this._bytesAddedToDB += contentStream.Length;
                                         AddStreamCaptureItem(
-                                            fileName: contentFileName,
-                                            date: e.EmailDate,
-                                            jobId: captureJob.Id.Value,
-                                            batchId: batchId,
-                                            restoredFile: false,
-                                            qcardId: card.Id,
-                                            isQCard: false,
-                                            fileStream: contentStream,
+                                            contentFileName,
+                                            e.EmailDate,
+                                            captureJob.Id.Value,
+                                            batchId,
+                                            false,
+                                            card.Id,
+                                            false,
+                                            contentStream,
                                             postCaptureCellSpacedFields,
-                                            priority: captureJob.Priority.Value );
+                                            captureJob.Priority.Value );
                                     }
                                     #endregion
 
@@ -576,15 +575,15 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                     {
                                         this._bytesAddedToDB += new FileInfo( file ).Length;
                                         AddFileCaptureItem(
-                                            localPath: file,
-                                            date: e.EmailDate,
-                                            jobId: captureJob.Id.Value,
-                                            batchId: batchId,
-                                            restoredFile: false,
-                                            qcardId: null,
-                                            isQCard: false,
+                                            file,
+                                            e.EmailDate,
+                                            captureJob.Id.Value,
+                                            batchId,
+                                            false,
+                                            null,
+                                            false,
                                             postCaptureCellSpacedFields,
-                                            priority: captureJob.Priority.Value );
+                                            captureJob.Priority.Value );
                                     }
                                     #endregion
 
@@ -595,11 +594,11 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                     {
                                         // supply the client with the actual QCard...
                                         var xmlCard = new QCard();
-                                        xmlCard.LoadCustom( QCardReserved.AcknowledgeXMLFile );
+                                        xmlCard.LoadCustom( QCardReserved.SystemStop );
 
                                         // Create the QCard pdf...
                                         var xmlQCardPdf = new QCardPdf();
-                                        xmlQCardPdf.CreateQCardPdf( xmlCard, contentStream );
+                                        xmlQCardPdf.CreateQCardPdf( xmlCard, contentStream, null, AutoPrintQCardOnOpen.NoPrint );
 
                                         contentStream.Position = 0;
 
@@ -607,16 +606,16 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 
                                         this._bytesAddedToDB += contentStream.Length;
                                         AddStreamCaptureItem(
-                                            fileName: contentFileName,
-                                            date: e.EmailDate,
-                                            jobId: captureJob.Id.Value,
-                                            batchId: batchId,
-                                            restoredFile: true,
-                                            qcardId: xmlCard.Id,
-                                            isQCard: false,
-                                            fileStream: contentStream,
-                                            fields: null,
-                                            priority: captureJob.Priority.Value );
+                                            contentFileName,
+                                            e.EmailDate,
+                                            captureJob.Id.Value,
+                                            batchId,
+                                            true,
+                                            xmlCard.Id,
+                                            false,
+                                            contentStream,
+                                            null,
+                                            captureJob.Priority.Value );
                                     }
                                     #endregion
 
@@ -626,13 +625,13 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                 }
                                 #endregion
                             }
-                            else if( curXmlDescriptor.ProcessingType == CaptureProcessingType.CreateDocumentComplete )
+                            else if( curXmlDescriptor.ProcessingType == CaptureProcessingType.Express )
                             {
                                 #region AUTO INCREMENT FIELD
                                 // Auto-Increment any auto-incrementing fields.
                                 // Adds an incremented value when none was supplied
                                 DocTypeFieldCollection autoIncrementFields = new DocTypeFieldCollection();
-                                if( autoIncrementFields.LoadByDocTypeIdAndFieldType( curXmlDescriptor.DocTypeId, DocTypeFieldType.DocumentMetadata, DocTypeFieldLineItemType.ANY ) )
+                                if( autoIncrementFields.LoadByDocTypeIdAndFieldType( curXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.Both ) )
                                 {
                                     // which fields are auto incrementing
                                     foreach( DocTypeField f in autoIncrementFields )
@@ -650,7 +649,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 
                                 // add supplied values as new field choices
                                 DocTypeFieldCollection autoIncrementFields2 = new DocTypeFieldCollection();
-                                autoIncrementFields2.LoadByDocTypeIdAndFieldType( curXmlDescriptor.DocTypeId, DocTypeFieldType.DocumentMetadata, DocTypeFieldLineItemType.ANY );
+                                autoIncrementFields2.LoadByDocTypeIdAndFieldType( curXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.Both );
                                 // which fields exist
                                 foreach( DocTypeField f in autoIncrementFields2 )
                                 {
@@ -677,7 +676,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 
                                 #endregion
 
-                                if( curXmlDescriptor.Destination == XmlDescriptor.DestinationType.PreScan )
+                                if( curXmlDescriptor.Destination == XmlDescriptor.DestinationType.Catalog )
                                 {
                                     #region CAPTURE THE DOCUMENT
                                     // capture the first linked file as a document, through its capture form when one is named...
@@ -710,8 +709,8 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                             var docTypeFields = new DocTypeFieldCollection();
                                             docTypeFields.LoadByDocTypeIdAndFieldType(
                                                 docTypeId: curXmlDescriptor.DocTypeId,
-                                                fieldType: DocTypeFieldType.DocumentMetadata,
-                                                lineItemType: DocTypeFieldLineItemType.ANY );
+                                                fieldType: DocTypeFieldType.Search,
+                                                lineItemFieldTypes: DocTypeFieldLineItemType.Both );
 
                                             // Get cscMaps and remove form fields from postCaptureFields
                                             var cscMaps = new Dictionary<string, string>();
@@ -720,27 +719,27 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 
                                             MemoryStream revStream =
                                                 DocTypeCaptureForm.ProcessExistingCaptureFormUpload( 
-                                                    docTypeId: curXmlDescriptor.DocTypeId, 
-                                                    formType: docTypeCaptureForm.FormTypeEnum, 
-                                                    form: fileStream,
-                                                    imageOnlySubstitute: Stream.Null,
-                                                    fields: docTypeFields, 
-                                                    cscMaps: ref cscMaps, 
-                                                    postCaptureFields: ref postCaptureFields, 
-                                                    submitButtonName: docTypeCaptureForm.SubmitButtonName,
-                                                    allowRevisionsByAnnotationsOnly: docTypeCaptureForm.AllowRevisionsByAnnotationsOnly.Value,
-                                                    minimumAnnotations: docTypeCaptureForm.MinimumAnnotations,
-                                                    minimumAnnotationsSatisfied: ref minimumAnnotations,
-                                                    disableQCardsIfMinimumAnnotationsNotSatisfied: ref disableQCard );
+                                                    curXmlDescriptor.DocTypeId, 
+                                                    docTypeCaptureForm.FormTypeEnum, 
+                                                    fileStream,
+                                                    Stream.Null,
+                                                    docTypeFields, 
+                                                    ref cscMaps, 
+                                                    ref postCaptureFields, 
+                                                    docTypeCaptureForm.SubmitButtonName,
+                                                    docTypeCaptureForm.AllowRevisionsByAnnotationsOnly.Value,
+                                                    docTypeCaptureForm.MinimumAnnotations,
+                                                    ref minimumAnnotations,
+                                                    ref disableQCard );
                                                 {
                                                     Dictionary<Guid, Guid> redactionItemsToCreateByProfileId = new Dictionary<Guid, Guid>();
                                                     Dictionary<Guid, Guid> redactionItemsToCreateByTemplateId = new Dictionary<Guid, Guid>();
 
                                                     // store the file in the Document Archive and assign Capture Form Values
                                                     Document.CaptureFormDocument(
-                                                        sourceDocumentId: null,
-                                                        docTypeCaptureFormId: docTypeCaptureForm.Id.Value,
-                                                        fileName: docTypeCaptureForm.NameAsFilename,
+                                                        null,
+                                                        docTypeCaptureForm.Id.Value,
+                                                        docTypeCaptureForm.NameAsFilename,
                                                         revStream,
                                                         postCaptureFields,
                                                         redactionItemsToCreateByProfileId,
@@ -750,9 +749,9 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                                         batchUser,
                                                         "CaptureService",
                                                         null,
-                                                        QCardCodingTime.InIndex,
+                                                        QCardCodingTime.PreCapture,
                                                         totalPages,
-                                                        databaseOverrideFields: null );
+                                                        null );
                                                 }
                                             }
                                             else
@@ -770,10 +769,10 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                                     folderOverride,
                                                     curXmlDescriptor.FileNameOverride,
                                                     fileStream.Length,
-                                                    WorkflowTrigger.TriggerType.CaptureSourceType.Automation,
+                                                    WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml,
                                                     this._jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value,
-                                                    LogEntry.CaptureActionType.Electronic,
-                                                    QCardCodingTime.InIndex,
+                                                    LogEntry.CaptureActionType.CaptureJobXML,
+                                                    QCardCodingTime.PreCapture,
                                                     this._jobProcessor.Edition,
                                                     true,
                                                     totalPages,
@@ -830,30 +829,30 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                         }
 
                                         var pscDoc = PostScanDocument.AddDocToPostScanQueue(
-                                            workflowExecutionId: null,
-                                            docTypeId: curXmlDescriptor.DocTypeId,
-                                            qCardQueueType: curXmlDescriptor.PostScanQueue,
-                                            ownerUserId: batchUser.Id.Value,
-                                            operatorUserId: batchUser.Id.Value, 
-                                            operatorDomainUserName: batchUser.DomainUserName,
-                                            documentFile: operatorFileName,
-                                            fields: postCaptureFields,
-                                            totalPages: totalPages,
-                                            triggerSource: WorkflowTrigger.TriggerType.CaptureSourceType.Automation,
-                                            databaseOverrideFields: null );
+                                            null,
+                                            curXmlDescriptor.DocTypeId,
+                                            curXmlDescriptor.PostScanQueue,
+                                            batchUser.Id.Value,
+                                            batchUser.Id.Value, 
+                                            batchUser.DomainUserName,
+                                            operatorFileName,
+                                            postCaptureFields,
+                                            totalPages,
+                                            WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml,
+                                            null );
 
                                         pscDoc.Save();
 
                                         // Queue the coding queue arrival command for the document
                                         WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(
-                                            objectId: pscDoc.Id.Value,
-                                            catalogId: pscDoc.UpToDocTypeByDocTypeId.CatalogId.Value,
-                                            docTypeId: pscDoc.DocTypeId.Value,
-                                            triggerSource: WorkflowTrigger.TriggerType.CaptureSourceType.Automation,
-                                            documentPath: pscDoc.DocumentPath,
+                                            pscDoc.Id.Value,
+                                            pscDoc.UpToDocTypeByDocTypeId.CatalogId.Value,
+                                            pscDoc.DocTypeId.Value,
+                                            WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml,
+                                            pscDoc.DocumentPath,
                                             postCaptureFields,
-                                            redactionItemsToCreateByProfileId: new Dictionary<Guid, Guid>(),
-                                            redactionItemsToCreateByTemplateId: new Dictionary<Guid, Guid>(),
+                                            new Dictionary<Guid, Guid>(),
+                                            new Dictionary<Guid, Guid>(),
                                             pscDoc.UserId.Value,
                                             this._jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value,
                                             this._jobProcessor.Edition );
@@ -885,8 +884,8 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                     #region LOG THIN ENTRY
                                     postEntry = new LogEntry();
                                     postEntry.AddNew();
-                                    postEntry.Action = LogEntry.CaptureActionType.Electronic.ToString();
-                                    postEntry.CodingTimeEnum = QCardCodingTime.InReview;
+                                    postEntry.Action = LogEntry.CaptureActionType.CaptureJobXML.ToString();
+                                    postEntry.CodingTimeEnum = QCardCodingTime.PostCapture;
                                     postEntry.UserId = batchUser.Id.Value;
                                     postEntry.DomainUserName = batchUser.DomainUserName;
                                     postEntry.IPAddress = "CaptureService";
@@ -910,7 +909,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
                                 xmlFileToSend: xmlFile,
                                 attachedFilesToSend: outputItems,
                                 unprocessableFolderBase: this._jobProcessor.UnprocessableFolderBase,
-                                unprocessedType: UnprocessedType.XML_List_Parsing_Error,
+                                unprocessedType: UnprocessedType.XmlDescriptorError,
                                 xmlDescriptor: curXmlDescriptor,
                                 errorReason: ex.Message );
                         }

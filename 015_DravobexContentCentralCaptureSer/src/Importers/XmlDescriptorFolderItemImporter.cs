@@ -78,7 +78,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 						string errorMessage = null;
 						if (!XmlDescriptor.IsSchemaValid(fileInfo.FullName, out errorMessage))
 						{
-							SendXmlAndFilesToUnprocessed(fileInfo.FullName, new List<string>(), _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlFileProcessingIssue, null, errorMessage);
+							SendXmlAndFilesToUnprocessed(fileInfo.FullName, new List<string>(), _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlDescriptorError, null, errorMessage);
 							continue;
 						}
 
@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 						{
 							if (_jobProcessor.CaptureJob.RejectXmlCatalogOrDocTypeMismatch.Value && !descriptor.CatalogAndDocTypeProvidedAndExist)
 							{
-								SendXmlAndFilesToUnprocessed(fileInfo.FullName, new List<string>(), _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlFileProcessingIssue, null, LocalizedResources.SR_UnprocessedFileMessenger_CatalogDocTypeMissingOrMismatchedInXML);
+								SendXmlAndFilesToUnprocessed(fileInfo.FullName, new List<string>(), _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlDescriptorError, null, LocalizedResources.SR_UnprocessedFileMessenger_CatalogDocTypeMissingOrMismatchedInXML);
 								continue;
 							}
 						}
@@ -126,7 +126,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 					}
 					catch (InvalidPathException ex)
 					{
-						SendXmlAndFilesToUnprocessed(fileInfo.FullName, new List<string>(), _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlFileProcessingIssue, null, ex.Message);
+						SendXmlAndFilesToUnprocessed(fileInfo.FullName, new List<string>(), _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlDescriptorError, null, ex.Message);
 						continue;
 					}
 					catch (Exception ex)
@@ -163,7 +163,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 					}
 					catch (Exception ex)
 					{
-						SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlFileProcessingIssue, tmpXmlDescriptor, ex.Message);
+						SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlDescriptorError, tmpXmlDescriptor, ex.Message);
 						continue;
 					}
 
@@ -187,7 +187,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 						{
 							// Handle auto-increment here so we don't increment before potential validation / load errors.
 							DocTypeFieldCollection autoIncFields = new DocTypeFieldCollection();
-							if (autoIncFields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.FileField, DocTypeFieldLineItemType.NotLineItem))
+							if (autoIncFields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem))
 							{
 								foreach (DocTypeField autoIncField in autoIncFields)
 								{
@@ -209,7 +209,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 							GetIsDocumentAppendOrReplace(tmpXmlDescriptor, out isAppend, out isReplace, out isAppendReplaceByName, out isAppendToBeginning);
 							if ((isAppend || isReplace) && !GetExistingDocumentVersionByNameOrDocumentId(tmpXmlDescriptor, isAppendReplaceByName, isAppend, appendReplaceDocVersionFileCB))
 							{
-								SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlUnableToDetermineAppendReplaceDocument, tmpXmlDescriptor, null);
+								SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.CannotFindExistingFileForAppendOrReplace, tmpXmlDescriptor, null);
 								continue;
 							}
 							using (DatabaseTransactionScope transaction = new DatabaseTransactionScope())
@@ -220,7 +220,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 								if (!isAppend && !isReplace)
 								{
 									DocTypeFieldCollection fields = new DocTypeFieldCollection();
-									fields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.FileField, DocTypeFieldLineItemType.NotLineItem);
+									fields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 									UpdateImportedFieldChoices(fields, effectiveValues, selections);
 								}
 
@@ -241,13 +241,13 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 								}
 								else if (tmpXmlDescriptor.Destination == XmlDescriptor.DestinationType.Catalog)
 								{
-									qCard.SetCreatePreCaptureAtomic(null, user.Id.Value, tmpXmlDescriptor.DocTypeId, effectiveValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), 0, _jobProcessor.CaptureJob.DisableXmlOdbcLookup.Value, _jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureServiceXml, tmpXmlDescriptor.FolderOverride, tmpXmlDescriptor.FileNameOverride, false);
+									qCard.SetCreatePreCaptureAtomic(null, user.Id.Value, tmpXmlDescriptor.DocTypeId, effectiveValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), 0, _jobProcessor.CaptureJob.DisableXmlOdbcLookup.Value, _jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml, tmpXmlDescriptor.FolderOverride, tmpXmlDescriptor.FileNameOverride, false);
 									qCard.SetFieldSelectionSnapshots(selections);
 									qCard.Save();
 								}
 								else if (tmpXmlDescriptor.Destination == XmlDescriptor.DestinationType.PostScan)
 								{
-									qCard.SetCreateVersatileAtomic(null, user.Id.Value, tmpXmlDescriptor.DocTypeId, tmpXmlDescriptor.PostScanQueue, effectiveValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), 0, _jobProcessor.CaptureJob.DisableXmlOdbcLookup.Value, _jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureServiceXml, false);
+									qCard.SetCreateVersatileAtomic(null, user.Id.Value, tmpXmlDescriptor.DocTypeId, tmpXmlDescriptor.PostScanQueue, effectiveValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), 0, _jobProcessor.CaptureJob.DisableXmlOdbcLookup.Value, _jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml, false);
 									qCard.SetFieldSelectionSnapshots(selections);
 									qCard.Save();
 								}
@@ -258,7 +258,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 								using (MemoryStream qcardPdfStream = new MemoryStream())
 								{
 									QCardPdf qCardPdf = new QCardPdf();
-									qCardPdf.CreateQCardPdf(qCard, qcardPdfStream, null, AutoPrintQCardOnOpen.Default);
+									qCardPdf.CreateQCardPdf(qCard, qcardPdfStream, null, AutoPrintQCardOnOpen.NoPrint);
 									qcardPdfStream.Position = 0;
 
 									string fileName = Path.GetFileNameWithoutExtension(tmpXmlFilePath) + ".pdf";
@@ -278,10 +278,10 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 								using (MemoryStream dividerStream = new MemoryStream())
 								{
 									QCard dividerQCard = new QCard();
-									dividerQCard.LoadCustom(QCardReserved.Divider);
+									dividerQCard.LoadCustom(QCardReserved.SystemStop);
 
 									QCardPdf dividerQCardPdf = new QCardPdf();
-									dividerQCardPdf.CreateQCardPdf(dividerQCard, dividerStream, null, AutoPrintQCardOnOpen.Default);
+									dividerQCardPdf.CreateQCardPdf(dividerQCard, dividerStream, null, AutoPrintQCardOnOpen.NoPrint);
 									dividerStream.Position = 0;
 
 									string fileName = Path.GetFileNameWithoutExtension(tmpXmlFilePath) + ".pdf";
@@ -315,7 +315,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 								{
 									if (!GetExistingDocumentVersionByNameOrDocumentId(tmpXmlDescriptor, isAppendReplaceByName, isAppend, appendReplaceDocVersionFileCB))
 									{
-										SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlUnableToDetermineAppendReplaceDocument, tmpXmlDescriptor, null);
+										SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.CannotFindExistingFileForAppendOrReplace, tmpXmlDescriptor, null);
 										continue;
 									}
 									appendReplaceDocument.LoadByPrimaryKey(appendReplaceDocVersionFileCB.DocumentId.Value);
@@ -325,7 +325,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 									{
 										if (Path.GetExtension(sourceFileExtension).ToLowerInvariant() != ".pdf" || Path.GetExtension(tmpFilePath).ToLowerInvariant() != ".pdf")
 										{
-											SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlFileProcessingIssue, tmpXmlDescriptor, LocalizedResources.SR_UnprocessedFileMessenger_BothFilesMustBePDF);
+											SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlDescriptorError, tmpXmlDescriptor, LocalizedResources.SR_UnprocessedFileMessenger_BothFilesMustBePDF);
 											continue;
 										}
 
@@ -372,7 +372,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 										catch (Exception ex)
 										{
 											try { File.Delete(finalTmpFilePath); } catch { }
-											SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlFileProcessingIssue, tmpXmlDescriptor, ex.Message);
+											SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlDescriptorError, tmpXmlDescriptor, ex.Message);
 											continue;
 										}
 										finally
@@ -465,7 +465,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 										document.SetFieldSelectionSnapshot(pair.Key, pair.Value);
 									}
 
-									Dictionary<Guid, string> effectiveFieldValues = document.GetFieldsAndValues(DocTypeFieldLineItemType.NotLineItemOrFirstLineItem);
+									Dictionary<Guid, string> effectiveFieldValues = document.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
 									Document.StoreFieldsInDocumentVersionForTracking(effectiveFieldValues, docType, document);
 
 									document.CurrentVersionMajor.DocumentVersionFile.FileSize = fileSize;
@@ -502,9 +502,9 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 								{
 									using (FileStream fileStream = new FileStream(tmpFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
 									{
-										// Process all DocTypeFieldType.FileField fields defined in the DocType for AutoIncrement & AutoCaptureDate.
+										// Process all DocTypeFieldType.Search fields defined in the DocType for AutoIncrement & AutoCaptureDate.
 										DocTypeFieldCollection fields = new DocTypeFieldCollection();
-										fields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.FileField, DocTypeFieldLineItemType.NotLineItem);
+										fields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 										foreach (DocTypeField field in fields)
 										{
 											if (field.AutoCaptureDate.Value)
@@ -523,9 +523,9 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 											}
 										}
 										DocTypeFieldCollection fields2 = new DocTypeFieldCollection();
-										fields2.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.FileField, DocTypeFieldLineItemType.NotLineItem);
+										fields2.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 										DocTypeFieldCollection fields3 = new DocTypeFieldCollection();
-										if (fields3.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.FileField, DocTypeFieldLineItemType.NotLineItem))
+										if (fields3.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem))
 										{
 											foreach (DocTypeField field in fields3)
 											{
@@ -559,7 +559,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 										{
 											fileStream.Close();
 											// On failure to connect, send to unprocessed with message.
-											SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderInvalidFieldLookup, UnprocessedType.XmlFailedExternalLookup, tmpXmlDescriptor, ex.Message);
+											SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderInvalidFieldLookup, UnprocessedType.InvalidFieldLookup, tmpXmlDescriptor, ex.Message);
 											continue;
 										}
 										DocTypeFieldCollection.AddDefaultNonLineItemFieldValuesIfNotExists(tmpXmlDescriptor.DocTypeId, effectiveValues, false);
@@ -586,7 +586,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 										if (!String.IsNullOrEmpty(tmpXmlDescriptor.CaptureForm) && captureForm.LoadByDocTypeAndName(tmpXmlDescriptor.DocTypeId, tmpXmlDescriptor.CaptureForm))
 										{
 											DocTypeFieldCollection captureFormfields = new DocTypeFieldCollection();
-											captureFormfields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.FileField, DocTypeFieldLineItemType.NotLineItem);
+											captureFormfields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 
 											Dictionary<string, string> captureValues = new Dictionary<string, string>();
 											int minimumAnnotations = 0;
@@ -600,14 +600,14 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 											Dictionary<Guid, Guid> documentLineItemIdReferenceTable = new Dictionary<Guid, Guid>();
 											Dictionary<Guid, Guid> documentFieldLineItemIdReferenceTable = new Dictionary<Guid, Guid>();
 
-											Document.CaptureFormDocument(null, captureForm.Id.Value, captureForm.NameAsFilename, resultStream, effectiveValues, documentLineItemIdReferenceTable, documentFieldLineItemIdReferenceTable, captureValues, minimumAnnotations, user, "CaptureService", null, QCardCodingTime.Electronic, totalPages, selections);
+											Document.CaptureFormDocument(null, captureForm.Id.Value, captureForm.NameAsFilename, resultStream, effectiveValues, documentLineItemIdReferenceTable, documentFieldLineItemIdReferenceTable, captureValues, minimumAnnotations, user, "CaptureService", null, QCardCodingTime.PreCapture, totalPages, selections);
 										}
 										else
 										{
 											selections = tmpXmlDescriptor.GetValidatedFieldSelections(effectiveValues, true, true);
 											UpdateImportedFieldChoices(fields2, effectiveValues, selections);
 
-											Document.CaptureElectronicDocument(null, tmpXmlDescriptor.DocTypeId, Path.GetFileName(tmpXmlDescriptor.FilePaths[0]), fileStream, effectiveValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), user, "CaptureService", destinationBasedir, tmpXmlDescriptor.FileNameOverride, fileStream.Length, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureServiceXml, _jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value, LogEntry.CaptureActionType.DocFile, QCardCodingTime.Electronic, _jobProcessor.Edition, true, totalPages, null, true, selections);
+											Document.CaptureElectronicDocument(null, tmpXmlDescriptor.DocTypeId, Path.GetFileName(tmpXmlDescriptor.FilePaths[0]), fileStream, effectiveValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(), user, "CaptureService", destinationBasedir, tmpXmlDescriptor.FileNameOverride, fileStream.Length, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml, _jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value, LogEntry.CaptureActionType.CaptureJobXML, QCardCodingTime.PreCapture, _jobProcessor.Edition, true, totalPages, null, true, selections);
 										}
 
 										transaction.Complete();
@@ -657,7 +657,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 									// Update the choices appropriately.
 									selections = tmpXmlDescriptor.GetValidatedFieldSelections(effectiveValues, true, true);
 									DocTypeFieldCollection fields = new DocTypeFieldCollection();
-									fields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.FileField, DocTypeFieldLineItemType.NotLineItem);
+									fields.LoadByDocTypeIdAndFieldType(tmpXmlDescriptor.DocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 									fields.UpdateFieldChoicesForSubmittedSelections(selections, effectiveValues);
 
 									PostScanDocument postScanDocument = PostScanDocument.AddDocToPostScanQueue(
@@ -670,11 +670,11 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 										full,
 										effectiveValues,
 										pageCount,
-										WorkflowTrigger.TriggerType.CaptureSourceType.CaptureServiceXml,
+										WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml,
 										selections);
 									postScanDocument.Save();
 
-									WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(postScanDocument.Id.Value, postScanDocument.UpToDocTypeByDocTypeId.CatalogId, postScanDocument.DocTypeId, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureServiceXml,
+									WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(postScanDocument.Id.Value, postScanDocument.UpToDocTypeByDocTypeId.CatalogId, postScanDocument.DocTypeId, WorkflowTrigger.TriggerType.CaptureSourceType.CaptureJobXml,
 										postScanDocument.DocumentPath, effectiveValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(),
 										postScanDocument.UserId, _jobProcessor.CaptureJob.DisableXmlWorkflowProcessing.Value, _jobProcessor.Edition);
 
@@ -704,7 +704,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 
 								LogEntry logEntry = new LogEntry();
 								logEntry.AddNew();
-								logEntry.Action = LogEntry.CaptureActionType.DocFile.ToString();
+								logEntry.Action = LogEntry.CaptureActionType.CaptureJobXML.ToString();
 								logEntry.CodingTimeEnum = QCardCodingTime.PostCapture;
 								logEntry.UserId = user.Id.Value;
 								logEntry.DomainUserName = user.DomainUserName;
@@ -723,7 +723,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 					catch (Exception ex)
 					{
 						// On any exception during capture, send to unprocessed with message.
-						SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlFileProcessingIssue, tmpXmlDescriptor, ex.Message);
+						SendXmlAndFilesToUnprocessed(tmpXmlFilePath, tmpFilePaths, _jobProcessor.UnprocessableFolderBase, UnprocessedType.XmlDescriptorError, tmpXmlDescriptor, ex.Message);
 					}
 					try
 					{
@@ -878,10 +878,10 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 			fields.UpdateFieldChoicesForSubmittedSelections((IDictionary<Guid, FieldSelectionValue>)selections, effectiveValues);
 		}
 
-		public static void SendXmlAndFilesToUnprocessed(string xmlTmpFilePath, List<string> tmpFilePaths, string unprocessableFolder, UnprocessedType unprocessedType, XmlDescriptor descriptor, string optionalExceptionMessage)
+		public static void SendXmlAndFilesToUnprocessed(string xmlFileToSend, List<string> attachedFilesToSend, string unprocessableFolderBase, UnprocessedType unprocessedType, XmlDescriptor xmlDescriptor, string errorReason)
 		{
 
-			string destinationDirectory = Path.Combine(unprocessableFolder, Path.GetFileNameWithoutExtension(xmlTmpFilePath));
+			string destinationDirectory = Path.Combine(unprocessableFolderBase, Path.GetFileNameWithoutExtension(xmlFileToSend));
 			string destFileName = destinationDirectory;
 			try
 			{
@@ -890,18 +890,18 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 					Directory.CreateDirectory(destinationDirectory);
 				}
 
-				destFileName = Path.Combine(destinationDirectory, Path.GetFileName(xmlTmpFilePath));
+				destFileName = Path.Combine(destinationDirectory, Path.GetFileName(xmlFileToSend));
 				destFileName = FilePath.ConstructFilePath(destFileName, true);
-				File.Copy(xmlTmpFilePath, destFileName, true);
-				File.Delete(xmlTmpFilePath);
+				File.Copy(xmlFileToSend, destFileName, true);
+				File.Delete(xmlFileToSend);
 			}
 			catch { }
 
 			int count = -1;
-			foreach (string tmpFilePath in tmpFilePaths)
+			foreach (string tmpFilePath in attachedFilesToSend)
 			{
 				count++;
-				string fileToUse = Path.Combine(destinationDirectory, Path.GetFileName(descriptor.FilePaths[count]));
+				string fileToUse = Path.Combine(destinationDirectory, Path.GetFileName(xmlDescriptor.FilePaths[count]));
 				fileToUse = FilePath.ConstructFilePath(fileToUse, true);
 				try
 				{
@@ -910,7 +910,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.Importers
 				}
 				catch { }
 			}
-			UnprocessedFileMessenger.SendMessage(unprocessedType, destFileName, optionalExceptionMessage);
+			UnprocessedFileMessenger.SendMessage(unprocessedType, destFileName, errorReason);
 		}
 	}
 #pragma warning restore 1591

@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.ZonalRecognition
                 System.Web.UI.Control nullControl = new System.Web.UI.Control();
                 // The field's web control is built against a throwaway parent so that its own
                 // IsInputValid rules can check the text outside a page.
-                keyTag.WebControl.ControlUsage = IGControlUsage.Bound;
+                keyTag.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
                 keyTag.WebControl.CreateControl(null, nullControl, null, false);
                 keyTag.WebControl.Text = zone.Result;
                 

@@ -62,7 +62,7 @@ namespace Dravobex.ContentCentral.CaptureService.JobProcessors.ZonalRecognition
                        "<body>" + htmlBody + "</body></html>";
 
             //** Email
-            if (user.UserOptions.SendCopyToEmail != true)
+            if (user.UserOptions.SendCopyToEmail == true)
             {
                 // E-mail failures are swallowed so that they cannot stop the in-app message from
                 // being saved.

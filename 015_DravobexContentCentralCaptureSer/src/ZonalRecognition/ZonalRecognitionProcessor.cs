@@ -5,7 +5,7 @@ using System.Linq;
 
 using EntitySpaces.Core;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
 using Dravobex.ContentCentral.CaptureService.ResourceFiles;
 

@@ -17,7 +17,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop
 		#region Constants
 
 		public static readonly IntegrationServiceTask.TaskType[] DeletableExpiredTasks =
-			new[] {IntegrationServiceTask.TaskType.ListData_QuickBooksDesktop, IntegrationServiceTask.TaskType.Lookup_QuickBooksDesktop, IntegrationServiceTask.TaskType.ExportSoftwareSpecificToDatabase};
+			new[] {IntegrationServiceTask.TaskType.RetrieveListData, IntegrationServiceTask.TaskType.PerformLookup};
 		
 		[Flags]
 		public enum OperationUsage
@@ -61,8 +61,8 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop
 
 		public int? ConnectionIdleTimeoutInSeconds
 		{
-			get { return ((IntegrationApplicationKeyValuePair) _app.GetSetting(IntegrationApplication.QuickBooksDesktop_Key.ConnectionIdleTimeout)).ValueInt; }
-			set { _app.UpdateSettingByKey(IntegrationApplication.QuickBooksDesktop_Key.ConnectionIdleTimeout, value); }
+			get { return ((IntegrationApplicationKeyValuePair) _app.GetSetting(IntegrationApplication.QuickBooksDesktop_Key.ConnectionIdleTimeoutInSeconds)).ValueInt; }
+			set { _app.UpdateSettingByKey(IntegrationApplication.QuickBooksDesktop_Key.ConnectionIdleTimeoutInSeconds, value); }
 		}
 
 		public DateTime? LastConnectionRelatedServiceRestartTimeUtc
@@ -157,7 +157,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop
 		/// </summary>
 		private int GetFileOpenTimeoutInMs()
 		{
-			var keyValuePair = _app.GetSetting(IntegrationApplication.QuickBooksDesktop_Key.FileOpenTimeout);
+			var keyValuePair = _app.GetSetting(IntegrationApplication.QuickBooksDesktop_Key.FileOpenTimeoutInSeconds);
 			if (keyValuePair != null && keyValuePair.ValueInt.HasValue && keyValuePair.ValueInt.Value > 0)
 			{
 				return keyValuePair.ValueInt.Value*1000;
@@ -1707,7 +1707,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop
 			if (comparisonOperatorsByMatchPropertyName.ContainsKey(matchProperty))
 			{
 				//..Quickbooks suports ENMatchCriterion { mcEndsWith | mcStartsWith | mcContains }...
-				if (comparisonOperatorsByMatchPropertyName[matchProperty] == DocTypeFieldExternalLookupItem.OperatorType.Contains)
+				if (comparisonOperatorsByMatchPropertyName[matchProperty] == DocTypeFieldExternalLookupItem.OperatorType.LIKE)
 					return ENMatchCriterion.mcContains;
 				else
 					return ENMatchCriterion.mcStartsWith;
@@ -1914,7 +1914,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop
 			{
 				case DocTypeFieldDataType.Date:
 					return new Type[] { typeof(IQBDateTimeType), typeof(IQBDateType) };
-				case DocTypeFieldDataType.Decimal:
+				case DocTypeFieldDataType.Numeric:
 					return new Type[] { typeof(IQBIntType), typeof(IQBAmountType) };
 				case DocTypeFieldDataType.Text:
 					return new Type[] { typeof(IQBBoolType), typeof(IQBDateTimeType), typeof(IQBDateType), typeof(IQBIntType), typeof(IQBAmountType), typeof(IQBStringType) };
@@ -1929,7 +1929,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop
 			{
 				case DocTypeFieldDataType.Date:
 					return new Type[] { typeof(IQBDateTimeType), typeof(IQBDateType) };
-				case DocTypeFieldDataType.Decimal:
+				case DocTypeFieldDataType.Numeric:
 					return new Type[] { typeof(IQBIntType), typeof(IQBAmountType) };
 				case DocTypeFieldDataType.Text:
 					// Lookups also offer references, which AddObjectToResults reads as their

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 #region SERVICE REFERENCE
 using Simply.ConnectionManagerService;
 using Simply.ConnectionManagerServiceClient;
-using NEXTPID = Dravobex.ContentCentral.BusinessObjects.Integration.Sage50CanadaProxy;
+using NEXTPID = Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada.Sage50CanadaProxy;
 #endregion
 
 namespace Dravobex.ContentCentral.BusinessObjects.Integration.Sage50Canada

@@ -561,7 +561,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Web {
             return normalized.PathAndQuery + normalized.Fragment;
         }
 
-        public static string GetEventTypeFromCollection(NameValueCollection collection) {
+        public static string GetEventTypeFromCollection(this NameValueCollection collection) {
             return GetStringFromCollectionByKey(collection, DataKey_EventType);
         }
 

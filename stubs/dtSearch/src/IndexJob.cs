@@ -25,6 +25,9 @@ namespace dtSearch.Engine
         public bool ActionAdd { get; set; }
         public bool ActionCompress { get; set; }
         public bool ActionRemoveDeleted { get; set; }
+        /// <summary>Removes the documents named in the file ToRemoveListName, one name a line.</summary>
+        public bool ActionRemoveListed { get; set; }
+        public string ToRemoveListName { get; set; }
         public bool ActionVerify { get; set; }
         /// <summary>Files, or folders indexed with their subfolders.</summary>
         public StringCollection FoldersToIndex { get; set; }
@@ -42,8 +45,8 @@ namespace dtSearch.Engine
         public IndexingFlags IndexingFlags { get; set; }
 
         /// <summary>
-        /// Runs the job: create or open the index, add the documents, remove those whose files are gone, compress,
-        /// verify. Returns false when the index could not be opened or did not verify.
+        /// Runs the job: create or open the index, add the documents, remove those whose files are gone and those
+        /// listed, compress, verify. Returns false when the index could not be opened or did not verify.
         /// </summary>
         public bool Execute()
         {
@@ -84,6 +87,11 @@ namespace dtSearch.Engine
                         IndexFolders(writer, added);
                     if (ActionRemoveDeleted)
                         RemoveDeleted(writer);
+                    if (ActionRemoveListed && ToRemoveListName != null)
+                    {
+                        foreach (string name in File.ReadAllLines(ToRemoveListName).Where(line => line.Length > 0))
+                            writer.DeleteDocuments(new Term(LuceneIndex.NameField, name));
+                    }
                     if (ActionCompress)
                     {
                         writer.ForceMerge(1);

@@ -15,6 +15,7 @@ namespace Dravobex.NetExt.Data.Odbc {
 
         public const ushort SQL_HANDLE_ENV = 1;
         public const ushort SQL_HANDLE_DBC = 2;
+        public const ushort SQL_HANDLE_STMT = 3;
 
         public const short SQL_SUCCESS = 0;
         public const short SQL_SUCCESS_WITH_INFO = 1;
@@ -41,6 +42,8 @@ namespace Dravobex.NetExt.Data.Odbc {
         public const ushort SQL_DBMS_VER = 18;
         public const short SQL_NTS = -3;
         public const ushort SQL_DRIVER_NOPROMPT = 0;
+        public const short SQL_C_WCHAR = -8;
+        public const long SQL_NULL_DATA = -1;
 
         //----- imports ------------------------------------------------------
 
@@ -99,6 +102,53 @@ namespace Dravobex.NetExt.Data.Odbc {
 
         [DllImport("odbc32.dll")]
         private static extern short SQLDisconnect(IntPtr ConnectionHandle);
+
+        [DllImport("odbc32.dll", CharSet = CharSet.Unicode)]
+        private static extern short SQLTablesW(
+            IntPtr StatementHandle,
+            string CatalogName, short NameLength1,
+            string SchemaName, short NameLength2,
+            string TableName, short NameLength3,
+            string TableType, short NameLength4
+        );
+
+        [DllImport("odbc32.dll", CharSet = CharSet.Unicode)]
+        private static extern short SQLColumnsW(
+            IntPtr StatementHandle,
+            string CatalogName, short NameLength1,
+            string SchemaName, short NameLength2,
+            string TableName, short NameLength3,
+            string ColumnName, short NameLength4
+        );
+
+        [DllImport("odbc32.dll")]
+        private static extern short SQLNumResultCols(IntPtr StatementHandle, out short ColumnCount);
+
+        [DllImport("odbc32.dll", CharSet = CharSet.Unicode)]
+        private static extern short SQLDescribeColW(
+            IntPtr StatementHandle,
+            ushort ColumnNumber,
+            System.Text.StringBuilder ColumnName,
+            short BufferLength,
+            out short NameLength,
+            out short DataType,
+            out UIntPtr ColumnSize,
+            out short DecimalDigits,
+            out short Nullable
+        );
+
+        [DllImport("odbc32.dll")]
+        private static extern short SQLFetch(IntPtr StatementHandle);
+
+        [DllImport("odbc32.dll", CharSet = CharSet.Unicode)]
+        private static extern short SQLGetData(
+            IntPtr StatementHandle,
+            ushort ColumnNumber,
+            short TargetType,
+            System.Text.StringBuilder TargetValue,
+            IntPtr BufferLength,
+            out IntPtr StrLen_or_Ind
+        );
 
         [DllImport("odbc32.dll", SetLastError = true)]
         private static extern short SQLSetEnvAttr(
@@ -204,41 +254,113 @@ namespace Dravobex.NetExt.Data.Odbc {
         /// </summary>
         public static System.Data.DataTable GetDataSourceInformation(string connectionString)
         {
-            IntPtr hEnv = IntPtr.Zero;
-            IntPtr hDbc = IntPtr.Zero;
-            bool connected = false;
+            IntPtr hEnv, hDbc;
+            Connect(connectionString, out hEnv, out hDbc);
             try
             {
-                short ret = SQLAllocHandle(SQL_HANDLE_ENV, 0, out hEnv);
-                if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
-                    ret = SQLSetEnvAttr(hEnv, SQL_ATTR_ODBC_VERSION, (IntPtr)SQL_OV_ODBC3, 0);
-                if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
-                    ret = SQLAllocHandle(SQL_HANDLE_DBC, hEnv, out hDbc);
-                short outLength;
-                if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
-                    ret = SQLDriverConnectW(hDbc, IntPtr.Zero, connectionString, SQL_NTS, null, 0, out outLength, SQL_DRIVER_NOPROMPT);
-                if((ret != SQL_SUCCESS) && (ret != SQL_SUCCESS_WITH_INFO))
-                {
-                    throw new Exception("Could not connect to the ODBC data source");
-                }
-                connected = true;
-
                 System.Data.DataTable dt = new System.Data.DataTable("DataSourceInformation");
                 dt.Columns.Add("DataSourceProductName", typeof(string));
                 dt.Columns.Add("DataSourceProductVersion", typeof(string));
                 System.Text.StringBuilder name = new System.Text.StringBuilder(256);
                 System.Text.StringBuilder version = new System.Text.StringBuilder(256);
-                SQLGetInfoW(hDbc, SQL_DBMS_NAME, name, (short)(name.Capacity * 2), out outLength);
-                SQLGetInfoW(hDbc, SQL_DBMS_VER, version, (short)(version.Capacity * 2), out outLength);
+                short length;
+                SQLGetInfoW(hDbc, SQL_DBMS_NAME, name, (short)(name.Capacity * 2), out length);
+                SQLGetInfoW(hDbc, SQL_DBMS_VER, version, (short)(version.Capacity * 2), out length);
                 dt.Rows.Add(name.ToString(), version.ToString());
                 return dt;
             }
             finally
             {
-                if(connected) SQLDisconnect(hDbc);
+                Disconnect(hEnv, hDbc);
+            }
+        }
+
+        /// <summary>
+        /// The "Tables", "Views" and "Columns" schema collections for Mono (see above), read with the
+        /// ODBC catalog functions. The restrictions are catalog, schema, table (and column).
+        /// </summary>
+        public static System.Data.DataTable GetCatalogSchema(string connectionString, string collection, string[] restrictions)
+        {
+            string[] r = new string[4];
+            if(restrictions != null) Array.Copy(restrictions, r, Math.Min(restrictions.Length, 4));
+            IntPtr hEnv, hDbc, hStmt = IntPtr.Zero;
+            Connect(connectionString, out hEnv, out hDbc);
+            try
+            {
+                SQLAllocHandle(SQL_HANDLE_STMT, hDbc, out hStmt);
+                short ret;
+                if(collection == "Tables" || collection == "Views")
+                    ret = SQLTablesW(hStmt, r[0], Length(r[0]), r[1], Length(r[1]), r[2], Length(r[2]), collection == "Views" ? "VIEW" : "TABLE", SQL_NTS);
+                else if(collection == "Columns")
+                    ret = SQLColumnsW(hStmt, r[0], Length(r[0]), r[1], Length(r[1]), r[2], Length(r[2]), r[3], Length(r[3]));
+                else
+                    throw new NotSupportedException("The schema collection " + collection + " is not available on this runtime.");
+                if((ret != SQL_SUCCESS) && (ret != SQL_SUCCESS_WITH_INFO))
+                {
+                    throw new Exception("Could not read the ODBC catalog");
+                }
+
+                System.Data.DataTable dt = new System.Data.DataTable(collection);
+                short columnCount;
+                SQLNumResultCols(hStmt, out columnCount);
+                for(ushort i = 1; i <= columnCount; i++)
+                {
+                    System.Text.StringBuilder name = new System.Text.StringBuilder(128);
+                    short nameLength, dataType, decimalDigits, nullable;
+                    UIntPtr columnSize;
+                    SQLDescribeColW(hStmt, i, name, (short)name.Capacity, out nameLength, out dataType, out columnSize, out decimalDigits, out nullable);
+                    dt.Columns.Add(name.ToString(), typeof(string));
+                }
+                while(((ret = SQLFetch(hStmt)) == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
+                {
+                    object[] values = new object[columnCount];
+                    for(ushort i = 1; i <= columnCount; i++)
+                    {
+                        System.Text.StringBuilder value = new System.Text.StringBuilder(1024);
+                        IntPtr indicator;
+                        SQLGetData(hStmt, i, SQL_C_WCHAR, value, (IntPtr)(value.Capacity * 2), out indicator);
+                        values[i - 1] = (indicator.ToInt64() == SQL_NULL_DATA) ? (object)DBNull.Value : value.ToString();
+                    }
+                    dt.Rows.Add(values);
+                }
+                return dt;
+            }
+            finally
+            {
+                if(hStmt != IntPtr.Zero) SQLFreeHandle(SQL_HANDLE_STMT, hStmt);
+                Disconnect(hEnv, hDbc);
+            }
+        }
+
+        private static short Length(string value)
+        {
+            return value == null ? (short)0 : SQL_NTS;
+        }
+
+        private static void Connect(string connectionString, out IntPtr hEnv, out IntPtr hDbc)
+        {
+            hDbc = IntPtr.Zero;
+            short ret = SQLAllocHandle(SQL_HANDLE_ENV, 0, out hEnv);
+            if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
+                ret = SQLSetEnvAttr(hEnv, SQL_ATTR_ODBC_VERSION, (IntPtr)SQL_OV_ODBC3, 0);
+            if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
+                ret = SQLAllocHandle(SQL_HANDLE_DBC, hEnv, out hDbc);
+            short outLength;
+            if((ret == SQL_SUCCESS) || (ret == SQL_SUCCESS_WITH_INFO))
+                ret = SQLDriverConnectW(hDbc, IntPtr.Zero, connectionString, SQL_NTS, null, 0, out outLength, SQL_DRIVER_NOPROMPT);
+            if((ret != SQL_SUCCESS) && (ret != SQL_SUCCESS_WITH_INFO))
+            {
                 if(hDbc != IntPtr.Zero) SQLFreeHandle(SQL_HANDLE_DBC, hDbc);
                 if(hEnv != IntPtr.Zero) SQLFreeHandle(SQL_HANDLE_ENV, hEnv);
+                throw new Exception("Could not connect to the ODBC data source");
             }
+        }
+
+        private static void Disconnect(IntPtr hEnv, IntPtr hDbc)
+        {
+            SQLDisconnect(hDbc);
+            SQLFreeHandle(SQL_HANDLE_DBC, hDbc);
+            SQLFreeHandle(SQL_HANDLE_ENV, hEnv);
         }
     }
 }

@@ -53,10 +53,12 @@ namespace Dravobex.NetExt.Data.Odbc
 
                 //NOTE: con.Open() is REQUIRED for accessing "DataSourceInformation"
                 con.Open();
-                // Mono has no ODBC schema metadata; the driver is asked for this one directly.
-                if(col == "DataSourceInformation" && System.Type.GetType("Mono.Runtime") != null)
+                // Mono has no ODBC schema metadata; there the driver is asked directly.
+                if(System.Type.GetType("Mono.Runtime") != null)
                 {
-                    return Odbc.GetDataSourceInformation(this._connectionString);
+                    return col == "DataSourceInformation"
+                        ? Odbc.GetDataSourceInformation(this._connectionString)
+                        : Odbc.GetCatalogSchema(this._connectionString, col, restrictions);
                 }
                 // A null restriction array uses the overload with no restrictions.
                 if(restrictions == null)

@@ -9,7 +9,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint
     /// The Integration Service's side of API document exports: removal of abandoned staged uploads
     /// and the post-capture outbox.
     /// </summary>
-    public sealed class IntegrationDocumentExportService
+    public sealed partial class IntegrationDocumentExportService
     {
         /// <summary>
         /// StagingCleanupLastError is nvarchar(500).

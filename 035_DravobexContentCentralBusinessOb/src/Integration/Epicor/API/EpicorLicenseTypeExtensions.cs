@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API
 		/// Inverse of GetId; every library Guid must have a branch here, or stored settings fail to
 		/// load.
 		/// </summary>
-		public static EpicorLicenseType GetEnumValueFromGuid(Guid value)
+		public static EpicorLicenseType GetEnumValueFromGuid(this Guid value)
 		{
 			if(value == global::EpicorRestAPI.EpicorLicenseType.Default)
 				return EpicorLicenseType.Default;

@@ -1,0 +1,9 @@
+// Stand-in for Microsoft.Web.Administration.BindingCollection: a site's bindings.
+using System.Collections.Generic;
+
+namespace Microsoft.Web.Administration
+{
+    public sealed class BindingCollection : List<Binding>
+    {
+    }
+}
