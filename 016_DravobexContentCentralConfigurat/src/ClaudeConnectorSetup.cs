@@ -17,7 +17,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
       /// </summary>
       internal static async Task ConfigureAsync(string publicUrl, string bridgeUrl, string pool, bool reset)
       {
-         var databaseInfo = new ConnectionInfo(runtime: true).GetUserLoginInfo(true);
+         var databaseInfo = new ConnectionInfo(true).GetUserLoginInfo(true);
          string runtimeConnection = NormalizeRuntimeConnection(databaseInfo.ConnectionString);
          // Checks the schema version before anything is launched. A failure here leaves the
          // connector host unstarted.

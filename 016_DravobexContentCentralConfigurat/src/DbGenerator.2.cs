@@ -1,5 +1,4 @@
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Enums;
 using Dravobex.ContentCentral.BusinessObjects.ResourceFiles;
 using EntitySpaces.Core;
 using System;

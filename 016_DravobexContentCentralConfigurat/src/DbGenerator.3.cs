@@ -7,7 +7,7 @@ using System.ServiceProcess;
 using Microsoft.SqlServer.Management.Common;
 using Microsoft.SqlServer.Management.Smo;
 using Microsoft.SqlServer.Management.Smo.Agent;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
         {
             // Fixed reset schedule of 1 month, used both for the process schedule reset and for
             // each member's master deadline records.
-            WorkflowRule.AgeIntervalType masterDeadlineInterval = WorkflowRule.AgeIntervalType.Months;
+            WorkflowRule.AgeIntervalType masterDeadlineInterval = WorkflowRule.AgeIntervalType.Month;
             int masterDeadlineMultiplier = 1;
 
             if (!docTypesAddedByCatalog.ContainsKey(targetCatalogName))
@@ -83,14 +83,14 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                         ap.Enabled = true;
                         ap.DocTypeId = d.Id.Value;
                         ap.Priority = 5;
-                        ap.ApprovalRequirement = ApprovalProcess.ApprovalRequirementType.Group.ToString();
+                        ap.ApprovalRequirement = ApprovalProcess.ApprovalRequirementType.Single.ToString();
                         ap.EnableDeadlines = true;
                         ap.EnableArrivalMessaging = false;
                         ap.EnableAutoStart = true;
-                        ap.DeadlineType = ApprovalProcess.DeadlineTypeEnum.CreationDate.ToString();
+                        ap.DeadlineType = ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString();
                         ap.DeadlineMultiplier = deadlineMultiplier;
                         ap.DeadlineInterval = deadlineInterval.ToString();
-                        ap.DeadlineMessageType = ApprovalProcess.DeadlineMessageTypeEnum.WarningAndExpiration.ToString();
+                        ap.DeadlineMessageType = ApprovalProcess.DeadlineMessageTypeEnum.MemberOnly.ToString();
                         ap.MembersHaveEqualDeadlines = false;
                         ap.ScheduleResetMultiplier = masterDeadlineMultiplier;
                         ap.ScheduleResetInterval = masterDeadlineInterval.ToString();
@@ -135,15 +135,15 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                         sf.AddNew();
                         sf.ApprovalProcessId = ap.Id.Value;
                         sf.Name = "Approval Status";
-                        sf.FieldTypeEnum = SystemField.TypeOfField.Status;
+                        sf.FieldTypeEnum = SystemField.TypeOfField.ApprovalProcessStatus;
                         sf.AllowUserAccess = true;
                         sf.Save();
                         // The status column is added to both the complex search popup grid and the
                         // basic search grid of the given user, keyed by the process Id.
-                        CreateGridResultsField(SystemField.TypeOfField.Status, GridColumn.TypeOfData.TextBox, ap.Id.Value,
-                          GridColumn.TypeOfGrid.ComplexSearchPopup, userForGridResultsField);
-                        CreateGridResultsField(SystemField.TypeOfField.Status, GridColumn.TypeOfData.TextBox, ap.Id.Value,
-                          GridColumn.TypeOfGrid.BasicSearchFields, userForGridResultsField);
+                        CreateGridResultsField(SystemField.TypeOfField.ApprovalProcessStatus, GridColumn.TypeOfData.Text, ap.Id.Value,
+                          GridColumn.TypeOfGrid.Search, userForGridResultsField);
+                        CreateGridResultsField(SystemField.TypeOfField.ApprovalProcessStatus, GridColumn.TypeOfData.Text, ap.Id.Value,
+                          GridColumn.TypeOfGrid.FieldOnlySearch, userForGridResultsField);
 
                         // Each member is reloaded by primary key so the deadline handling works on
                         // the saved row rather than the in-memory child.
@@ -153,7 +153,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                             if (apmForDataLoad.LoadByPrimaryKey(approvalProcessMember.Id.Value))
                                 apmForDataLoad.HandleMessageTemplateAndWorkflowRecordsForDeadlines(
                                   memberDeadlineMultiplier, memberDeadlineInterval, masterDeadlineMultiplier,
-                                  masterDeadlineInterval, MessageTemplate.MessageType.Warning,
+                                  masterDeadlineInterval, MessageTemplate.MessageType.Internal,
                                   "http://localhost/ContentCentral/ApprovalQueue/ApprovalQueue.aspx?id={!DocId;}", false, false, false, false, false);
                         }
 
@@ -168,7 +168,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                         User authorizingUser = new User();
                         authorizingUser.LoadByOptionalDomainAndUsername(null, userAdmin);
                         ApprovalProcessStep aps = ApprovalProcessStep.Assign("", null, authorizingUser, doc, ap,
-                          ap.Priority.Value, null, Licensing.ContentCentralEdition.Unlicensed, false, apSettings);
+                          ap.Priority.Value, null, BusinessObjects.Licensing.ContentCentralEdition.None, false, apSettings);
                         // Backdates the first step 30 minutes before the second, e.g. an offset of
                         // 2 days gives steps at now-2d-30m and now-2d, so their order by creation
                         // time stays fixed.
@@ -184,7 +184,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                         // userUser, the position 1 member, approves; the process then moves on to
                         // the next step, which is loaded and backdated below.
                         aps.Approve(workflowStepNote, null, authorizingUser, false,
-                          Licensing.ContentCentralEdition.Unlicensed, false, apSettings);
+                          BusinessObjects.Licensing.ContentCentralEdition.None, false, apSettings);
 
                         ApprovalProcessStep aps2 = new ApprovalProcessStep();
                         aps2.LoadCurrentStepInProcess(ap.Id.Value, doc.Id.Value);
@@ -233,7 +233,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                 wqd.UserId = u.Id.Value;
                 wqd.CreatedUtc = DateTime.UtcNow.Subtract(creationOffset);
                 wqd.ExpirationMultiplier = 7;
-                wqd.ExpirationInterval = WorkQueueIntervalType.Days.ToString();
+                wqd.ExpirationInterval = WorkQueueIntervalType.Day.ToString();
                 wqd.Save();
             }
         }
@@ -323,7 +323,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
             GridResultsFieldCollection gridResultsFields = new GridResultsFieldCollection();
             if (!gridResultsFields.LoadByGridType(user.Id.Value, gridType, true))
                 gciCollection = GridColumn.GetMasterGridColumnInfoByGridType(gridType);
-            GridColumn.ColumnInfo gci = new GridColumn.ColumnInfo(GridColumn.TypeOfField.SystemField,
+            GridColumn.ColumnInfo gci = new GridColumn.ColumnInfo(GridColumn.TypeOfField.System,
               fieldType.ToString(), dataType, null, null, null);
             gci.SystemFieldType = fieldType;
             gci.CustomGuid = id;

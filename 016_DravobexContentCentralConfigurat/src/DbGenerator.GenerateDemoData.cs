@@ -22,8 +22,8 @@ namespace Dravobex.ContentCentral.ConfigurationManager
         /// </summary>
         private void GenerateDemoDataCore(string docsPath, out string errorMessage)
         {
-            // Passed by ref to ProcessForm when the capture form is built near the end. It is
-            // initialised here because the method reads it only through that ref.
+            // Passed as out to ProcessForm when the capture form is built near the end, which
+            // sets it.
             DocTypeCaptureForm.VisibilityType result = default(DocTypeCaptureForm.VisibilityType);
 
             errorMessage = "";
@@ -434,7 +434,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                 if (!studentIdField.LoadGlobalField("Student ID"))
                 {
                     studentIdField = globalFields.AddNew();
-                    studentIdField.SetTextAtomic(null, null, null, null, "Student ID", "Student ID", DocTypeField.TextEnum2Format(CatalogTextFieldFormat.SocialSecurityNumber), false, false, "", false, "", 0, false, 3, false, false, null, false, false, false, false, null, false, false, false, false, true, true, 2, "", true, null, null, false, null, false, false, false, false);
+                    studentIdField.SetTextAtomic(null, null, null, null, "Student ID", "Student ID", DocTypeField.TextEnum2Format(CatalogTextFieldFormat.SSN), false, false, "", false, "", 0, false, 3, false, false, null, false, false, false, false, null, false, false, false, false, true, true, 2, "", true, null, null, false, null, false, false, false, false);
                 }
                 DocTypeField mrnField = new DocTypeField();
                 if (!mrnField.LoadGlobalField("MRN"))
@@ -481,7 +481,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                     poDateField = globalFields.AddNew();
                     // Because this is MonthDayYear, the sample PO dates are written as
                     // "05/18/2026".
-                    poDateField.SetDateAtomic(null, null, null, null, "PODate", "PODate", DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MonthDayYear), false, true, false, null, false, false, false, false, false, false, false, false, true, true, 4, "", false, null, false, null, false, false, false, false);
+                    poDateField.SetDateAtomic(null, null, null, null, "PODate", "PODate", DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MMddyyyy_slash), false, true, false, null, false, false, false, false, false, false, false, false, true, true, 4, "", false, null, false, null, false, false, false, false);
                 }
                 DocTypeField invoiceField = new DocTypeField();
                 if (!invoiceField.LoadGlobalField("Invoice"))
@@ -507,13 +507,13 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                     statementDateField = globalFields.AddNew();
                     // Because this is YearMonthDay, the bank statement date is written as
                     // "2026/03/31".
-                    statementDateField.SetDateAtomic(null, null, null, null, "Statement Date", "Statement Date", DocTypeField.DateEnum2Format(CatalogDateFieldFormat.YearMonthDay), false, false, false, null, false, false, false, false, false, false, false, false, true, true, 2, "", true, null, false, null, false, false, false, false);
+                    statementDateField.SetDateAtomic(null, null, null, null, "Statement Date", "Statement Date", DocTypeField.DateEnum2Format(CatalogDateFieldFormat.yyyyMMdd_slash), false, false, false, null, false, false, false, false, false, false, false, false, true, true, 2, "", true, null, false, null, false, false, false, false);
                 }
                 DocTypeField scanDateField = new DocTypeField();
                 if (!scanDateField.LoadGlobalField("ScanDate"))
                 {
                     scanDateField = globalFields.AddNew();
-                    scanDateField.SetDateAtomic(null, null, null, null, "ScanDate", "ScanDate", DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MonthDayYear), false, true, false, null, false, false, false, false, false, false, false, false, false, true, 3, "", false, null, false, null, false, false, false, false);
+                    scanDateField.SetDateAtomic(null, null, null, null, "ScanDate", "ScanDate", DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MMddyyyy_slash), false, true, false, null, false, false, false, false, false, false, false, false, false, true, 3, "", false, null, false, null, false, false, false, false);
                 }
                 // All new global fields are saved in one batch. This must come before the
                 // per-doc-type copies below, which read each global field's Id.Value.
@@ -1577,11 +1577,11 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                     folderBankStatement.DocTypeId = doc.Id;
                                     folderBankStatement.ItemOrder = 1;
                                     folderBankStatement.ItemText = "Bank Statements";
-                                    folderBankStatement.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentText;
+                                    folderBankStatement.ItemTypeEnum = DocTypeFolderBuildItemType.Text;
                                     DocTypeFolderBuildItem folderBankCompany = folderBuildItems.AddNew();
                                     folderBankCompany.DocTypeId = doc.Id;
                                     folderBankCompany.ItemOrder = 2;
-                                    folderBankCompany.ItemTypeEnum = DocTypeFolderBuildItemType.FolderSeparator;
+                                    folderBankCompany.ItemTypeEnum = DocTypeFolderBuildItemType.NewFolder;
                                     subName = "Company";
                                     nameSequence = 3;
                                     break;
@@ -1592,11 +1592,11 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                     folderReceivables.DocTypeId = doc.Id;
                                     folderReceivables.ItemOrder = 1;
                                     folderReceivables.ItemText = "Receivables";
-                                    folderReceivables.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentText;
+                                    folderReceivables.ItemTypeEnum = DocTypeFolderBuildItemType.Text;
                                     DocTypeFolderBuildItem folderCustomer = folderBuildItems.AddNew();
                                     folderCustomer.DocTypeId = doc.Id;
                                     folderCustomer.ItemOrder = 2;
-                                    folderCustomer.ItemTypeEnum = DocTypeFolderBuildItemType.FolderSeparator;
+                                    folderCustomer.ItemTypeEnum = DocTypeFolderBuildItemType.NewFolder;
                                     subName = "Customer";
                                     nameSequence = 3;
                                     break;
@@ -1606,11 +1606,11 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                     folderReports.DocTypeId = doc.Id;
                                     folderReports.ItemOrder = 1;
                                     folderReports.ItemText = "Expense Reports";
-                                    folderReports.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentText;
+                                    folderReports.ItemTypeEnum = DocTypeFolderBuildItemType.Text;
                                     DocTypeFolderBuildItem folderEmployee = folderBuildItems.AddNew();
                                     folderEmployee.DocTypeId = doc.Id;
                                     folderEmployee.ItemOrder = 2;
-                                    folderEmployee.ItemTypeEnum = DocTypeFolderBuildItemType.FolderSeparator;
+                                    folderEmployee.ItemTypeEnum = DocTypeFolderBuildItemType.NewFolder;
                                     subName = "Name";
                                     nameSequence = 3;
                                     break;
@@ -1628,16 +1628,16 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                 DocTypeFolderBuildItem folderPO = folderBuildItems.AddNew();
                                 folderPO.DocTypeId = doc.Id;
                                 folderPO.ItemOrder = 2;
-                                folderPO.ItemTypeEnum = DocTypeFolderBuildItemType.FolderSeparator;
+                                folderPO.ItemTypeEnum = DocTypeFolderBuildItemType.NewFolder;
                                 DocTypeFolderBuildItem folderPONum = folderBuildItems.AddNew();
                                 folderPONum.DocTypeId = doc.Id;
                                 folderPONum.ItemOrder = 3;
                                 folderPONum.ItemText = "PO ";
-                                folderPONum.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentText;
+                                folderPONum.ItemTypeEnum = DocTypeFolderBuildItemType.Text;
                                 DocTypeFolderBuildItem folderPOField = folderBuildItems.AddNew();
                                 folderPOField.DocTypeId = doc.Id;
                                 folderPOField.ItemOrder = 4;
-                                folderPOField.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentField;
+                                folderPOField.ItemTypeEnum = DocTypeFolderBuildItemType.Field;
                                 folderPOField.DocTypeFieldId = doctypeFieldPOAP.Id.Value;
                             }
                             subName = "Vendor";
@@ -1676,7 +1676,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                     folderQuality.DocTypeId = doc.Id;
                                     folderQuality.ItemOrder = 1;
                                     folderQuality.ItemText = "Quality System";
-                                    folderQuality.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentText;
+                                    folderQuality.ItemTypeEnum = DocTypeFolderBuildItemType.Text;
                                     break;
 
                                 default:
@@ -1686,16 +1686,16 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                         DocTypeFolderBuildItem folderPO = folderBuildItems.AddNew();
                                         folderPO.DocTypeId = doc.Id;
                                         folderPO.ItemOrder = 2;
-                                        folderPO.ItemTypeEnum = DocTypeFolderBuildItemType.FolderSeparator;
+                                        folderPO.ItemTypeEnum = DocTypeFolderBuildItemType.NewFolder;
                                         DocTypeFolderBuildItem folderPONum = folderBuildItems.AddNew();
                                         folderPONum.DocTypeId = doc.Id;
                                         folderPONum.ItemOrder = 3;
                                         folderPONum.ItemText = "PO ";
-                                        folderPONum.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentText;
+                                        folderPONum.ItemTypeEnum = DocTypeFolderBuildItemType.Text;
                                         DocTypeFolderBuildItem folderPOField = folderBuildItems.AddNew();
                                         folderPOField.DocTypeId = doc.Id;
                                         folderPOField.ItemOrder = 4;
-                                        folderPOField.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentField;
+                                        folderPOField.ItemTypeEnum = DocTypeFolderBuildItemType.Field;
                                         folderPOField.DocTypeFieldId = doctypeFieldPOMQ.Id.Value;
                                     }
                                     subName = "Vendor";
@@ -1718,7 +1718,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                         folderName.DocTypeFieldId = doctypeFieldName.Id.Value;
                         folderName.DocTypeId = doc.Id;
                         folderName.ItemOrder = nameSequence;
-                        folderName.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentField;
+                        folderName.ItemTypeEnum = DocTypeFolderBuildItemType.Field;
                     }
                     DocTypeField doctypeFieldCatalog = new DocTypeField();
                     // File naming rules are added only when the doc type has the field that names
@@ -1736,13 +1736,13 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                     fileCheckType.DocTypeFieldId = null;
                                     fileCheckType.DocTypeId = doc.Id;
                                     fileCheckType.ItemOrder = 1;
-                                    fileCheckType.ItemTypeEnum = DocTypeFileBuildItemType.DocTypeName;
+                                    fileCheckType.ItemTypeEnum = DocTypeFileBuildItemType.DocumentType;
                                     DocTypeFileBuildItem fileCheckSpace = fileBuildItems.AddNew();
                                     fileCheckSpace.DocTypeFieldId = null;
                                     fileCheckSpace.DocTypeId = doc.Id;
                                     fileCheckSpace.ItemOrder = 2;
                                     fileCheckSpace.ItemText = " ";
-                                    fileCheckSpace.ItemTypeEnum = DocTypeFileBuildItemType.DocumentText;
+                                    fileCheckSpace.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                                     DocTypeField doctypeFieldCheck = new DocTypeField();
                                     if (doctypeFieldCheck.LoadByDocTypeAndName(doc.Id.Value, "Check"))
                                     {
@@ -1750,19 +1750,19 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                         fileCheckNumber.DocTypeFieldId = doctypeFieldCheck.Id.Value;
                                         fileCheckNumber.DocTypeId = doc.Id;
                                         fileCheckNumber.ItemOrder = 3;
-                                        fileCheckNumber.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                                        fileCheckNumber.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                                     }
                                     DocTypeFileBuildItem fileCheckBreak = fileBuildItems.AddNew();
                                     fileCheckBreak.DocTypeFieldId = null;
                                     fileCheckBreak.DocTypeId = doc.Id;
                                     fileCheckBreak.ItemOrder = 4;
                                     fileCheckBreak.ItemText = " - ";
-                                    fileCheckBreak.ItemTypeEnum = DocTypeFileBuildItemType.DocumentText;
+                                    fileCheckBreak.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                                     DocTypeFileBuildItem fileCheckVendor = fileBuildItems.AddNew();
                                     fileCheckVendor.DocTypeFieldId = doctypeFieldCatalog.Id.Value;
                                     fileCheckVendor.DocTypeId = doc.Id;
                                     fileCheckVendor.ItemOrder = 5;
-                                    fileCheckVendor.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                                    fileCheckVendor.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                                     break;
 
                                 case "Purchase Order":
@@ -1774,13 +1774,13 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                     filePOType.DocTypeFieldId = null;
                                     filePOType.DocTypeId = doc.Id;
                                     filePOType.ItemOrder = 1;
-                                    filePOType.ItemTypeEnum = DocTypeFileBuildItemType.DocTypeName;
+                                    filePOType.ItemTypeEnum = DocTypeFileBuildItemType.DocumentType;
                                     DocTypeFileBuildItem filePOSpace = fileBuildItems.AddNew();
                                     filePOSpace.DocTypeFieldId = null;
                                     filePOSpace.DocTypeId = doc.Id;
                                     filePOSpace.ItemOrder = 2;
                                     filePOSpace.ItemText = " ";
-                                    filePOSpace.ItemTypeEnum = DocTypeFileBuildItemType.DocumentText;
+                                    filePOSpace.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                                     DocTypeField doctypeFieldPO = new DocTypeField();
                                     if (doctypeFieldPO.LoadByDocTypeAndName(doc.Id.Value, "PO"))
                                     {
@@ -1788,19 +1788,19 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                         filePONumber.DocTypeFieldId = doctypeFieldPO.Id.Value;
                                         filePONumber.DocTypeId = doc.Id;
                                         filePONumber.ItemOrder = 3;
-                                        filePONumber.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                                        filePONumber.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                                     }
                                     DocTypeFileBuildItem filePOBreak = fileBuildItems.AddNew();
                                     filePOBreak.DocTypeFieldId = null;
                                     filePOBreak.DocTypeId = doc.Id;
                                     filePOBreak.ItemOrder = 4;
                                     filePOBreak.ItemText = " - ";
-                                    filePOBreak.ItemTypeEnum = DocTypeFileBuildItemType.DocumentText;
+                                    filePOBreak.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                                     DocTypeFileBuildItem filePOVendor = fileBuildItems.AddNew();
                                     filePOVendor.DocTypeFieldId = doctypeFieldCatalog.Id.Value;
                                     filePOVendor.DocTypeId = doc.Id;
                                     filePOVendor.ItemOrder = 5;
-                                    filePOVendor.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                                    filePOVendor.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                                     break;
 
                                 case "Invoice":
@@ -1813,24 +1813,24 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                     fileVendor.DocTypeFieldId = doctypeFieldCatalog.Id.Value;
                                     fileVendor.DocTypeId = doc.Id;
                                     fileVendor.ItemOrder = 1;
-                                    fileVendor.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                                    fileVendor.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                                     DocTypeFileBuildItem fileVendorBreak = fileBuildItems.AddNew();
                                     fileVendorBreak.DocTypeFieldId = null;
                                     fileVendorBreak.DocTypeId = doc.Id;
                                     fileVendorBreak.ItemOrder = 2;
                                     fileVendorBreak.ItemText = " - ";
-                                    fileVendorBreak.ItemTypeEnum = DocTypeFileBuildItemType.DocumentText;
+                                    fileVendorBreak.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                                     DocTypeFileBuildItem fileVendorType = fileBuildItems.AddNew();
                                     fileVendorType.DocTypeFieldId = null;
                                     fileVendorType.DocTypeId = doc.Id;
                                     fileVendorType.ItemOrder = 3;
-                                    fileVendorType.ItemTypeEnum = DocTypeFileBuildItemType.DocTypeName;
+                                    fileVendorType.ItemTypeEnum = DocTypeFileBuildItemType.DocumentType;
                                     DocTypeFileBuildItem fileVendorSpace = fileBuildItems.AddNew();
                                     fileVendorSpace.DocTypeFieldId = null;
                                     fileVendorSpace.DocTypeId = doc.Id;
                                     fileVendorSpace.ItemOrder = 4;
                                     fileVendorSpace.ItemText = " ";
-                                    fileVendorSpace.ItemTypeEnum = DocTypeFileBuildItemType.DocumentText;
+                                    fileVendorSpace.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                                     if (doc.Name == "Quote")
                                     {
                                         DocTypeField doctypeFieldQuote = new DocTypeField();
@@ -1840,7 +1840,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                             fileQuote.DocTypeFieldId = doctypeFieldQuote.Id.Value;
                                             fileQuote.DocTypeId = doc.Id;
                                             fileQuote.ItemOrder = 5;
-                                            fileQuote.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                                            fileQuote.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                                         }
                                     }
                                     else
@@ -1852,7 +1852,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                             fileInvoice.DocTypeFieldId = doctypeFieldInvoice.Id.Value;
                                             fileInvoice.DocTypeId = doc.Id;
                                             fileInvoice.ItemOrder = 5;
-                                            fileInvoice.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                                            fileInvoice.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                                         }
                                     }
                                     break;
@@ -1866,18 +1866,18 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                             fileTypeNum.DocTypeFieldId = doctypeFieldCatalog.Id.Value;
                             fileTypeNum.DocTypeId = doc.Id;
                             fileTypeNum.ItemOrder = 1;
-                            fileTypeNum.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                            fileTypeNum.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                             DocTypeFileBuildItem fileTypeBreak = fileBuildItems.AddNew();
                             fileTypeBreak.DocTypeFieldId = null;
                             fileTypeBreak.DocTypeId = doc.Id;
                             fileTypeBreak.ItemOrder = 2;
                             fileTypeBreak.ItemText = " - ";
-                            fileTypeBreak.ItemTypeEnum = DocTypeFileBuildItemType.DocumentText;
+                            fileTypeBreak.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                             DocTypeFileBuildItem fileTypeName = fileBuildItems.AddNew();
                             fileTypeName.DocTypeFieldId = null;
                             fileTypeName.DocTypeId = doc.Id;
                             fileTypeName.ItemOrder = 3;
-                            fileTypeName.ItemTypeEnum = DocTypeFileBuildItemType.DocTypeName;
+                            fileTypeName.ItemTypeEnum = DocTypeFileBuildItemType.DocumentType;
                             if (doc.UpToCatalogByCatalogId.Name == "Accounting"
                                 && doc.Name == "Check")
                             {
@@ -1891,12 +1891,12 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                     fileCheckSpace.DocTypeId = doc.Id;
                                     fileCheckSpace.ItemOrder = 4;
                                     fileCheckSpace.ItemText = " ";
-                                    fileCheckSpace.ItemTypeEnum = DocTypeFileBuildItemType.DocumentText;
+                                    fileCheckSpace.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                                     DocTypeFileBuildItem fileCheckNum = fileBuildItems.AddNew();
                                     fileCheckNum.DocTypeFieldId = doctypeFieldCheckNum.Id.Value;
                                     fileCheckNum.DocTypeId = doc.Id;
                                     fileCheckNum.ItemOrder = 5;
-                                    fileCheckNum.ItemTypeEnum = DocTypeFileBuildItemType.DocumentField;
+                                    fileCheckNum.ItemTypeEnum = DocTypeFileBuildItemType.Field;
                                 }
                             }
                         }
@@ -1923,17 +1923,17 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                 string poFile = Path.Combine(Path.Combine(docsPath, "Accounts Payable"), string.Format("{0}{1}{2}{3}{1}{4} {3} - {0}.pdf", bowmanFab, Path.DirectorySeparatorChar, "PO ", pos[bowmanFab], "Purchase Order"));
                 // The last argument is an age. TimeSpan(5, 8, 0, 0) is 5 days 8 hours. The six POs
                 // step down to 16 hours, so the approvals show staggered ages.
-                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minutes, 1, WorkflowRule.AgeIntervalType.Minutes, new TimeSpan(5, 8, 0, 0));
+                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minute, 1, WorkflowRule.AgeIntervalType.Minute, new TimeSpan(5, 8, 0, 0));
                 poFile = Path.Combine(Path.Combine(docsPath, "Accounts Payable"), string.Format("{0}{1}{2}{3}{1}{4} {3} - {0}.pdf", jonesEngineering, Path.DirectorySeparatorChar, "PO ", pos[jonesEngineering], "Purchase Order"));
-                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minutes, 1, WorkflowRule.AgeIntervalType.Minutes, new TimeSpan(4, 14, 0, 0));
+                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minute, 1, WorkflowRule.AgeIntervalType.Minute, new TimeSpan(4, 14, 0, 0));
                 poFile = Path.Combine(Path.Combine(docsPath, "Accounts Payable"), string.Format("{0}{1}{2}{3}{1}{4} {3} - {0}.pdf", martinezLogistics, Path.DirectorySeparatorChar, "PO ", pos[martinezLogistics], "Purchase Order"));
-                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minutes, 1, WorkflowRule.AgeIntervalType.Minutes, new TimeSpan(3, 6, 0, 0));
+                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minute, 1, WorkflowRule.AgeIntervalType.Minute, new TimeSpan(3, 6, 0, 0));
                 poFile = Path.Combine(Path.Combine(docsPath, "Accounts Payable"), string.Format("{0}{1}{2}{3}{1}{4} {3} - {0}.pdf", potterChemicals, Path.DirectorySeparatorChar, "PO ", pos[potterChemicals], "Purchase Order"));
-                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minutes, 1, WorkflowRule.AgeIntervalType.Minutes, new TimeSpan(2, 10, 0, 0));
+                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minute, 1, WorkflowRule.AgeIntervalType.Minute, new TimeSpan(2, 10, 0, 0));
                 poFile = Path.Combine(Path.Combine(docsPath, "Accounts Payable"), string.Format("{0}{1}{2}{3}{1}{4} {3} - {0}.pdf", powersAndAssoc, Path.DirectorySeparatorChar, "PO ", pos[powersAndAssoc], "Purchase Order"));
-                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minutes, 1, WorkflowRule.AgeIntervalType.Minutes, new TimeSpan(1, 8, 0, 0));
+                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minute, 1, WorkflowRule.AgeIntervalType.Minute, new TimeSpan(1, 8, 0, 0));
                 poFile = Path.Combine(Path.Combine(docsPath, "Accounts Payable"), string.Format("{0}{1}{2}{3}{1}{4} {3} - {0}.pdf", troyAerospace, Path.DirectorySeparatorChar, "PO ", pos[troyAerospace], "Purchase Order"));
-                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minutes, 1, WorkflowRule.AgeIntervalType.Minutes, new TimeSpan(0, 16, 0, 0));
+                AddApprovalProcessToDemoData(apSettings, "Accounts Payable", "Purchase Order", "PO Approval", "", demoUser, customDocTypes, poFile, 2, WorkflowRule.AgeIntervalType.Minute, 1, WorkflowRule.AgeIntervalType.Minute, new TimeSpan(0, 16, 0, 0));
 
                 // checked-out documents
                 AddCheckedOutDocumentsToDemoData("Human Resources", customerNames[0], "Performance Review", docsPath);
@@ -2011,12 +2011,12 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                 psVendor.AddNew();
                 psVendor.PacketTemplateId = newPT.Id.Value;
                 psVendor.Name = "Packet Status";
-                psVendor.FieldTypeEnum = SystemField.TypeOfField.PacketStatus;
+                psVendor.FieldTypeEnum = SystemField.TypeOfField.PacketCompletionStatus;
                 psVendor.AllowUserAccess = true;
                 psVendor.Save();
-                CreateGridResultsField(SystemField.TypeOfField.PacketStatus, GridColumn.TypeOfData.Text, newPT.Id.Value, GridColumn.TypeOfGrid.QueueGrid, demoUser);
-                CreateGridResultsField(SystemField.TypeOfField.PacketStatus, GridColumn.TypeOfData.Text, newPT.Id.Value, GridColumn.TypeOfGrid.WorkflowAdminGrid, demoUser);
-                CreateGridResultsField(SystemField.TypeOfField.PacketStatus, GridColumn.TypeOfData.Text, newPT.Id.Value, GridColumn.TypeOfGrid.AdvancedSearch, demoUser);
+                CreateGridResultsField(SystemField.TypeOfField.PacketCompletionStatus, GridColumn.TypeOfData.Text, newPT.Id.Value, GridColumn.TypeOfGrid.WorkQueue, demoUser);
+                CreateGridResultsField(SystemField.TypeOfField.PacketCompletionStatus, GridColumn.TypeOfData.Text, newPT.Id.Value, GridColumn.TypeOfGrid.AdminWorkQueue, demoUser);
+                CreateGridResultsField(SystemField.TypeOfField.PacketCompletionStatus, GridColumn.TypeOfData.Text, newPT.Id.Value, GridColumn.TypeOfGrid.Search, demoUser);
 
                 // packet template for students
                 newPT = new PacketTemplate();
@@ -2092,7 +2092,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager
                                 fileBytes = br.ReadBytes(Convert.ToInt32(fs.Length));
                             // ProcessForm may replace fileBytes through ref. The returned bytes,
                             // not the file's original bytes, are stored as the form data.
-                            newCaptureForm.FormTypeEnum = DocTypeCaptureForm.ProcessForm(ref fileBytes, newCaptureForm.SubmitButtonName, ref result);
+                            newCaptureForm.FormTypeEnum = DocTypeCaptureForm.ProcessForm(ref fileBytes, newCaptureForm.SubmitButtonName, out result);
                             newCaptureForm.DocTypeCaptureFormData.ItemData = fileBytes;
                             newCaptureForm.Save();
                         }

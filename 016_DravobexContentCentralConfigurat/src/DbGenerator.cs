@@ -392,19 +392,19 @@ namespace Dravobex.ContentCentral.ConfigurationManager
             switch (result.Outcome)
             {
                 case Dravobex.ContentCentral.BusinessObjects.DB
-                    .SchemaUpdateOutcome.Failed:
+                    .SchemaUpdateOutcome.UpgradeFailed:
                     message = result.RepairStepFailure == null
                         ? "The database migration or required schema repair did not complete. Completed migration steps are retained for the next attempt."
                         : DescribeRepairStepFailure(result.RepairStepFailure);
                     break;
 
                 case Dravobex.ContentCentral.BusinessObjects.DB
-                    .SchemaUpdateOutcome.SqlConnectionFailed:
+                    .SchemaUpdateOutcome.AdminConnectionFailed:
                     message = SqlAdminConnectionFailed;
                     break;
 
                 case Dravobex.ContentCentral.BusinessObjects.DB
-                    .SchemaUpdateOutcome.SchemaTooNew:
+                    .SchemaUpdateOutcome.DatabaseNewerThanApplication:
                     message = "The configured database requires a newer Content Central installer.";
                     break;
 
@@ -435,12 +435,12 @@ namespace Dravobex.ContentCentral.ConfigurationManager
             switch (failure.Kind)
             {
                 case Dravobex.ContentCentral.BusinessObjects.DB
-                    .RepairStepFailureKind.SqlCommandTimeout:
+                    .RepairStepFailureKind.TimedOut:
                     cause = "reached the SQL command time limit after " +
                         DescribeDuration(failure.Elapsed);
                     break;
                 case Dravobex.ContentCentral.BusinessObjects.DB
-                    .RepairStepFailureKind.SqlLockTimeout:
+                    .RepairStepFailureKind.Blocked:
                     cause = "waited too long for a lock held by another database session (" +
                         DescribeDuration(failure.Elapsed) +
                         "). Stop Content Central services and close other connections to the database before retrying";

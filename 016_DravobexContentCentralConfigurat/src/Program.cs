@@ -10,7 +10,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using SystemFolders = Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.SystemFolders;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
 using Dravobex.ContentCentral.ConfigurationManager.Forms;
 using Dravobex.ContentCentral.Installation;

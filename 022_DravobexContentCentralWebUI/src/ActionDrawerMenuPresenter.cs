@@ -71,7 +71,7 @@ namespace Dravobex.ContentCentral.WebUI
                     {
                         // This cast assumes every item in the Send and Route group carries a value
                         // of that enum type.
-                        if ((ActionDrawerActionSendAndRouteType)localmenuitem.ActionDrawerActionEnumValue == ActionDrawerActionSendAndRouteType.PrintMerge)
+                        if ((ActionDrawerActionSendAndRouteType)localmenuitem.ActionDrawerActionEnumValue == ActionDrawerActionSendAndRouteType.Print)
                         {
                             localmenuitem.Visible = false;
                             break;
@@ -665,8 +665,8 @@ namespace Dravobex.ContentCentral.WebUI
         /// Item type names ending with these strings mark custom entries and sub menus in the user
         /// menu records.
         /// </summary>
-        private static readonly string CustomMenuItemTypeString = ActionDrawerActionSendAndRouteType.CustomMenuGroup.ToString();
-        private static readonly string SubMenuItemTypeString = ActionDrawerActionSendAndRouteType.SubMenu.ToString();
+        private static readonly string CustomMenuItemTypeString = ActionDrawerActionSendAndRouteType.CustomMenuItem.ToString();
+        private static readonly string SubMenuItemTypeString = ActionDrawerActionSendAndRouteType.SubMenuItem.ToString();
 
         #endregion
     }

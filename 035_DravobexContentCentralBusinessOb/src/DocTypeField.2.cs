@@ -98,6 +98,15 @@ namespace Dravobex.ContentCentral.BusinessObjects
         }
 
         /// <param name="mapToOutlookField">for the sake of older & not yet updated clients that use this atomic model, which predate the ability to map a doctype field to an email element</param>
+		/// <summary>
+		/// Stages the selective field choices that the next Save writes, replacing those the field
+		/// has; the rows are written after the field row, so a new field gets its Id first.
+		/// </summary>
+		public void SaveSelectiveFieldChoices(Dictionary<string, Dictionary<string, SelectiveFieldChoices>> selectiveFieldChoices)
+		{
+			_selectiveFieldChoicesToPersist = selectiveFieldChoices;
+		}
+
 		public void SetTextAtomic(Guid? DocTypeId, Guid? GlobalDocTypeFieldId, Guid? RequiredEntryDependsOnDocTypeFieldId, string RequiredEntryDependsOnValue, string FieldName, string DisplayName, string TextFormat, bool UseCustomMask, bool LeftPad, string LeftPadChar, bool RightPad, string RightPadChar, int TextLength, bool MultiLineText, int MultiLineTextHeight, bool MultiLineTextWrap, bool CheckForDuplicateValue, Guid? DuplicateValueDependsOnDocTypeFieldId, bool RequireUniqueValue, bool UseFreeTextSearchInput, bool UseEntryList, bool AllowMultiSelect, Guid? FieldChoicesDependOnDocTypeFieldId, bool AllowNewEntry, bool AddNewEntry, bool RequiredEntry, bool HideFieldInUI, bool PrintEntry, bool TemplateField, int TemplateFieldOrder, string DefaultEntryValue, bool KeepFieldChoicesSorted, List<string> FieldChoices, Dictionary<string, Dictionary<string, SelectiveFieldChoices>> SelectiveFieldChoices, bool mapToOutlookField, OutlookFieldType? outlookField, bool IsLineItem, bool FiePredictable = false, bool FieContextField = false, bool FieLineItemContext = false)
 		{
             SetTypeSpecificPropertiesToDefault();

@@ -18,6 +18,29 @@ namespace Dravobex.ContentCentral.BusinessObjects
 {
 	public partial class DocTypeField : esDocTypeField
 	{
+		/// <summary>
+		/// Refreshes now, whatever their last refresh time, the cached integration choices of the
+		/// given selective choice rows of this field. Rows without an integration or filter
+		/// parameters are skipped.
+		/// </summary>
+		public void RefreshSelectiveIntegrationFieldChoicesCache(IEnumerable<Guid> selectiveFieldChoicesIds)
+		{
+			foreach (Guid selectiveFieldChoicesId in selectiveFieldChoicesIds)
+			{
+				DocTypeFieldSelectiveFieldChoices selectiveFieldChoices = new DocTypeFieldSelectiveFieldChoices();
+				if (!selectiveFieldChoices.LoadByPrimaryKey(selectiveFieldChoicesId) || selectiveFieldChoices.IntegrationApplicationId == null)
+					continue;
+
+				IntegrationFilterParametersData filterParams = selectiveFieldChoices.GetIntegrationFilterParameters();
+				IntegrationApplication integrationApplication = new IntegrationApplication();
+				if (filterParams == null || !integrationApplication.LoadByPrimaryKey(selectiveFieldChoices.IntegrationApplicationId.Value))
+					continue;
+
+				RefreshSelectiveIntegrationFieldChoicesCache(this.Id.Value, selectiveFieldChoicesId, integrationApplication.Id.Value,
+					integrationApplication.ApplicationEnum, filterParams, selectiveFieldChoices.ParentTriggerValue);
+			}
+		}
+
 		static void RefreshSelectiveIntegrationFieldChoicesCache(Guid docTypeFieldId, Guid selectiveFieldChoicesId, Guid integrationApplicationId, IntegrationApplication.ApplicationType integrationType, IntegrationFilterParametersData filterParams, string parentFieldValue)
 		{
 			// We want to mark all queued up items complete - even though one of the early returns in this method leaves the

@@ -383,6 +383,14 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			N1Migration,
 			[EnumLocalizationAttribute("SR_LogEntry_ActionType_UserAdministration")]
 			UserAdministration,
+			// Actions of earlier versions, still read by the classic event viewer.
+			PrintDoc,
+			DownloadDoc,
+			ExportDoc,
+			EmailDocs,
+			EmailZip,
+			CodeDocument,
+			MultiCodeSimple,
 		}
 		#endregion
 		#region enum CaptureActionType

@@ -39,6 +39,19 @@ namespace Dravobex.ContentCentral.BusinessObjects
 		
 		#endregion
 		
+		#region AssemblyVersions
+		
+		/// <summary>
+		/// Section counts for <see cref="GetVersion"/> that each program shows, e.g. in its title bar.
+		/// </summary>
+		public class AssemblyVersions
+		{
+			/// <summary>Major, minor and build, e.g. 2.5.9170.</summary>
+			public const int CatalogManager = 3;
+		}
+		
+		#endregion
+		
 		#region GetVersion
 		
 		#region Public

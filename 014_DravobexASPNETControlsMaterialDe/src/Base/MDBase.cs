@@ -19,9 +19,9 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Base
         /// </summary>
         public static String Ajax_GetContentByUserControl(
             Func<Page, MaterialDesignUserControl> userControlGetter,
-            String targetTypeOptional,
-            Boolean fullRender,
-            String formDataUrlEncoded)
+            String targetTypeOptional = null,
+            Boolean fullRender = false,
+            String formDataUrlEncoded = "")
         {
             // Any failure, including one from the render, is turned into a client script that
             // shows a message box instead of throwing.

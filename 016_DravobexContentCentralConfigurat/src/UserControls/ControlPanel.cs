@@ -1,5 +1,6 @@
 using Dravobex.ContentCentral.ConfigurationManager.Forms;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 using System;
 using System.Windows.Forms;
 

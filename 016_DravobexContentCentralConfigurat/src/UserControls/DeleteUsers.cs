@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Dravobex.ContentCentral.ConfigurationManager.Properties;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 
 namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 
 
 namespace Dravobex.ContentCentral.ConfigurationManager.UserControls

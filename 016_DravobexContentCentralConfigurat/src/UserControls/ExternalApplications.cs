@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 
 using EntitySpaces.Interfaces;
 

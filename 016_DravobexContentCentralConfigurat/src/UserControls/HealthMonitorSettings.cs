@@ -1,4 +1,5 @@
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,6 +7,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.ConfigurationManager.Forms;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 using Newtonsoft.Json.Linq;
 
 namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
@@ -281,10 +282,10 @@ namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
 
             switch (status)
             {
-                case LicenseStatus.Trial: return "Trial";
+                case LicenseStatus.TrialActive: return "Trial";
                 case LicenseStatus.TrialExpired: return "Trial Expired (Contact Dravobex Support)";
                 case LicenseStatus.Suspended: return "Suspended (contact support to reactivate)";
-                case LicenseStatus.Expired: return "Expired (Contact Dravobex Support)";
+                case LicenseStatus.MaintenanceExpired: return "Expired (Contact Dravobex Support)";
                 case LicenseStatus.Unactivated: return "Unactivated (Contact Dravobex Support)";
                 // Other statuses show their enum name with spaces inserted by SplitCamelCase.
                 default: return SplitCamelCase(status.ToString());

@@ -13,6 +13,7 @@ using Microsoft.SqlServer.Management.Smo;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.ConfigurationManager.UserControls;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 using Dravobex.ContentCentral.ConfigurationManager.Forms;
 
 namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
@@ -692,12 +693,12 @@ namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
             conInfo.SqlAdminName = uxAdminUserName.Text.Trim();
             conInfo.SqlAdminPass = uxAdminPassword.Text;
             // The auth type is stored as the enum name. ShowControl compares against
-            // SQLAuthenticationType.SQLServer.ToString() and treats any other value as Windows.
-            conInfo.SqlAdminAuthType = uxAdminSqlAuthRadio.Checked ? SQLAuthenticationType.SQLServer.ToString() : SQLAuthenticationType.Windows.ToString();
+            // SQLAuthenticationType.SQL.ToString() and treats any other value as Windows.
+            conInfo.SqlAdminAuthType = uxAdminSqlAuthRadio.Checked ? SQLAuthenticationType.SQL.ToString() : SQLAuthenticationType.Windows.ToString();
 
             conInfo.SqlUserName = uxUserUserName.Text.Trim();
             conInfo.SqlUserPass = uxUserPassword.Text;
-            conInfo.SqlUserAuthType = uxUserSqlAuthRadio.Checked ? SQLAuthenticationType.SQLServer.ToString() : SQLAuthenticationType.Windows.ToString(); 
+            conInfo.SqlUserAuthType = uxUserSqlAuthRadio.Checked ? SQLAuthenticationType.SQL.ToString() : SQLAuthenticationType.Windows.ToString(); 
 
             return conInfo;
         }
@@ -806,7 +807,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
 			// Admin stuff
 			uxAdminUserName.Text = connInfo.SqlAdminName;
 			uxAdminPassword.Text = connInfo.SqlAdminPass;
-			if (connInfo.SqlAdminAuthType == SQLAuthenticationType.SQLServer.ToString())
+			if (connInfo.SqlAdminAuthType == SQLAuthenticationType.SQL.ToString())
 			{
 				// The text boxes start enabled, which suits SQL auth. Only switching to Windows
 				// auth disables them.
@@ -824,7 +825,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
 			// User stuff
 			uxUserUserName.Text = connInfo.SqlUserName;
 			uxUserPassword.Text = connInfo.SqlUserPass;
-			if (connInfo.SqlUserAuthType == SQLAuthenticationType.SQLServer.ToString())
+			if (connInfo.SqlUserAuthType == SQLAuthenticationType.SQL.ToString())
 			{
 				uxUserSqlAuthRadio.Checked = true;
 			}
@@ -924,7 +925,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
 			connInfo.SqlAdminPass = uxAdminPassword.Text;
 			if (uxAdminSqlAuthRadio.Checked)
 			{
-				connInfo.SqlAdminAuthType = SQLAuthenticationType.SQLServer.ToString();
+				connInfo.SqlAdminAuthType = SQLAuthenticationType.SQL.ToString();
 			}
 			else
 			{
@@ -936,7 +937,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
 
 			if (uxUserSqlAuthRadio.Checked)
 			{
-				connInfo.SqlUserAuthType = SQLAuthenticationType.SQLServer.ToString();
+				connInfo.SqlUserAuthType = SQLAuthenticationType.SQL.ToString();
 			}
 			else
 			{
@@ -989,7 +990,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
 		/// </summary>
 		private void InitializeComponent()
 		{
-            System.Resources.ComponentResourceManager resources = new System.Resources.ComponentResourceManager( typeof( SqlSettings ) );
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager( typeof( SqlSettings ) );
             this.label1 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
             this.label3 = new System.Windows.Forms.Label();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 using IO = System.IO;
 using FolderSettings = Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.SystemFolders;
 

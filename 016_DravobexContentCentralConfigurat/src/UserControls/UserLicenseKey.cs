@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.ConfigurationManager.ResourceFiles;
+using Dravobex.ContentCentral.ConfigurationManager.UserControls.Interfaces;
 using Dravobex.ContentCentral.ConfigurationManager.UserControls;
 using EntitySpaces.Core;
 using Dravobex.ContentCentral.ConfigurationManager.Forms;
@@ -197,7 +198,7 @@ namespace Dravobex.ContentCentral.ConfigurationManager.UserControls
                 // reused. Only the concurrent-user model is checked against the enabled-user
                 // count.
                 UserLicense license = new UserLicense();
-                if (license.UserModel == UserModel.ConcurrentUser)
+                if (license.UserModel == UserModel.Concurrent)
                 {
                     int licensedCount = license.NumberOfUsers;
                     int totalEnabled = User.TotalLicensableUserCount();

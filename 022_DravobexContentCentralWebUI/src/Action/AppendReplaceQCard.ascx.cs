@@ -49,7 +49,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             if (defaultAction != null)
             {
                 odcb_pdfAppendPosition.SetSelectedValue(new OnDemandComboBoxValue(
-                    defaultAction.ToString(), isForCreateNewValue: false));
+                    defaultAction.ToString(), valueIsAlsoDisplayText: false));
             }
         }
 

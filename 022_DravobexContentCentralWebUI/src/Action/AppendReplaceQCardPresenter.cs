@@ -127,7 +127,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             {
                 qcard.SetReplaceAtomic(_currentUser.Id.Value,
                     currentDocument.DocTypeId.Value,
-                    docId);
+                    docId, false);
             }
             qcard.Save();
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Web;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
@@ -121,10 +120,10 @@ namespace Dravobex.ContentCentral.WebUI.Action
             }
 
             // Increment the minor version of the document and add a versions history record
-            docCheckedOut.UpToDocumentByDocumentId.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.CheckOut);
+            docCheckedOut.UpToDocumentByDocumentId.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.CheckOut, false);
 
             // Add "Content Check Out" workflow process step
-            var triggerType = new Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.ContentCheckOut.DocType();
+            var triggerType = new Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.ContentCheckOut.DocType(null, false);
             // Ids are passed in "N" format, 32 hex digits with no dashes. The values must be
             // non-null, since .Value throws otherwise.
             triggerType.CreateServiceCommand(documentId, true, false, new Dictionary<string, string>()
@@ -188,7 +187,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             // ReplaceDocument.
             Document.ReplaceDocument_CustomAction<DocumentCheckedOut> createServiceCommand = (dcoLocal, docId, docTypeId, catalogId) =>
             {
-                var triggerType = new Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.ContentCheckIn.DocType();
+                var triggerType = new Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.ContentCheckIn.DocType(null, false);
                 triggerType.CreateServiceCommand(docId, true, false, new Dictionary<string, string>()
                 {
                     { "CatalogId", catalogId.ToString("N") },

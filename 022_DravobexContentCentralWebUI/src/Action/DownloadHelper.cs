@@ -224,7 +224,7 @@ namespace Dravobex.ContentCentral.WebUI.Action {
                     string fileNameForLookup = Path.GetFileName(docPathForLookup);
                     if (!DocumentLookup.CanView(new DocIdDocInfo(currentDocument.DocTypeId.Value,
                             docVersionId, docVersionIdForLookup),
-                        permissions, currentUser, contentLocation)) {
+                        permissions, currentUser, contentLocation, permissions.Edition)) {
                         erroredFileNameList.Add(fileNameForLookup);
                     } else if (!File.Exists(docPathForLookup)) {
                         (zipFileName == null ? erroredFileNameList : erroredPermissionNames).Add(fileNameForLookup);
@@ -268,7 +268,7 @@ namespace Dravobex.ContentCentral.WebUI.Action {
                 string fileNameForLookup = Path.GetFileName(docPathForLookup);
                 if (!DocumentLookup.CanView(new DocIdDocInfo(currentDocument.DocTypeId.Value,
                         docVersionId, docVersionIdForLookup),
-                    permissions, currentUser, contentLocation)) {
+                    permissions, currentUser, contentLocation, permissions.Edition)) {
                     errorMessage = Resources.action_download_NoPermissionDocs;
                     erroredFileList = new string[] { Path.GetFileName(docPathForLookup) };
                     return false;
@@ -686,7 +686,7 @@ namespace Dravobex.ContentCentral.WebUI.Action {
                 // set fails.
                 if (permissions == null || permissions.AllowDocDownload != true
                     || !DocumentLookup.CanView(new DocIdDocInfo(docTypeId, documentId, docVersionId),
-                        permissions, user, entry.ContentLocation))
+                        permissions, user, entry.ContentLocation, permissions.Edition))
                     return false;
 
                 // This list holds document ids, not version ids.

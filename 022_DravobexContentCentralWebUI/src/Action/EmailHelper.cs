@@ -36,7 +36,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 "~/Action/ActionRouter.ascx" +
                     ActionRouterHelper.GetQueryStringForActionRouterAction(ActionRouterHelper.ActionRouterAction.email),
                     
-                extraFormData: formData);
+                passThroughFormDataUrlEncoded: formData);
 
             contentCard.AddDynamicAction(new ContentCardAction(
                 "~/images/md/icons/action_email.svg",

@@ -16,7 +16,6 @@ using Dravobex.ContentCentral.BusinessObjects.Web;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.CCWebServices;
 using EntitySpaces.Interfaces;
-using Logger = Dravobex.ContentCentral.BusinessObjects.Logger;
 using TypeOfGrid = Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid;
 
 namespace Dravobex.ContentCentral.WebUI.Action

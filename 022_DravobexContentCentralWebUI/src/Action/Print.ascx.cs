@@ -89,10 +89,10 @@ namespace Dravobex.ContentCentral.WebUI.Action
             {
                 // Since most mobile browsers won't directly load an embedded PDF in an iframe, we'll just
                 // trigger a download instead
-                returnScript = Components.Core.Ajax_GetHideActionBoxString() +
-                    Components.Core.Ajax_GetLoadActionBoxUserControlString
+                returnScript = ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetHideActionBoxString() +
+                    ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetLoadActionBoxUserControlString
                         ("~/Action/ActionRouter.ascx?__actionRouterAction=download", string.Empty) +
-                    Components.Core.Ajax_GetShowInfoMessageBoxScriptContent(WebUI.Properties.Resources.md_MessageBox_Title_Success,
+                    ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetShowInfoMessageBoxScriptContent(WebUI.Properties.Resources.md_MessageBox_Title_Success,
                         WebUI.Properties.Resources.msg_MobilePrintPdfDocDownloaded, string.Empty, WebUI.Properties.Resources.button_CLOSE);
             }
             else

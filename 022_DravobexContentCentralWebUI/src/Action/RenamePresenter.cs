@@ -111,10 +111,10 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 DocTypePermission docTypePermission = DocTypePermission.GetUnifiedPermissions(
                     docTypeId: docTypeId, 
                     userId: userId,
-                    primaryDocId: docId,
-                    secondaryDocId: null,
-                    cachedPermission: null,
-                    roleId: null
+                    docId: docId,
+                    postScanDocId: null,
+                    preloadedCreatorPermission: null,
+                    preloadedDocCreatedByUserId: null
                 );
 
                 bool hasRenamePermission = ((this._localView.ContentLocation == TypeOfGrid.ApprovalQueue
@@ -215,7 +215,8 @@ namespace Dravobex.ContentCentral.WebUI.Action
                     cleanedNewFileName,
                     this._currentUser.Id.Value,
                     new Dictionary<Guid, string>(),
-                    this._currentUser.DomainUserName
+                    this._currentUser.DomainUserName,
+                    null, true, true, true, false
                 );
 
                 // Log everything
@@ -241,10 +242,10 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
             return this.GetContentForContentItemEndCycle(
                 jsAfterClose,
-                cleanUp: true,
-                emailSend: false,
-                modalClose: true,
-                cancelSendEmail: false
+                currentActionItemWasSuccessfullyProcessed: true,
+                removeCardOnProcessSuccess: false,
+                advanceDocumentDetailOnProcessSuccess: true,
+                actionSourceWasContentCard: false
             );
         }
         #endregion Ajax_GetContent

@@ -11,7 +11,6 @@ using Dravobex.ContentCentral.WebUI.Properties;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects.Imaging.Utility;
 using GdPicture14;
-using MessageBoxIcon = Dravobex.ASPNET.Controls.MaterialDesign.Components.ActionBoxHandler.MessageBoxIcon;
 using Dravobex.ContentCentral.WebUI.CaptureNew;
 
 namespace Dravobex.ContentCentral.WebUI.Action

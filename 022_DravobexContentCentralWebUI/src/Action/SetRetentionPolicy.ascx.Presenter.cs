@@ -313,16 +313,16 @@ namespace Dravobex.ContentCentral.WebUI.Action
             if (_localView.SkippedActionItemId != null)
             {
                 // an item was skipped, just reload the actionbox (don't carry out batch function, add to output queue, etc.)
-                return GetContentForContentItemEndCycle(reloadBoxFunctionality, actionOccurred: false, shouldReload: false,
-                ignoreJobController: true);
+                return GetContentForContentItemEndCycle(reloadBoxFunctionality, currentActionItemWasSuccessfullyProcessed: false, removeCardOnProcessSuccess: false,
+                advanceDocumentDetailOnProcessSuccess: true);
             }
             else
             {
                 SetRetentionPolicyOnItem();
 
                 // end batch cycle:
-                return GetContentForContentItemEndCycle(reloadBoxFunctionality, actionOccurred: true, shouldReload: false,
-                    ignoreJobController: true);
+                return GetContentForContentItemEndCycle(reloadBoxFunctionality, currentActionItemWasSuccessfullyProcessed: true, removeCardOnProcessSuccess: false,
+                    advanceDocumentDetailOnProcessSuccess: true);
             }
         }
     }

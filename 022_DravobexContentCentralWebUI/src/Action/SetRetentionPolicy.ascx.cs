@@ -90,7 +90,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
         {
             get
             {
-                return ComponentHelper.GetTextBoxValue(_formData, textbox_timeMultiplier, "textbox_timeMultiplier", isNullWhenNotEntered: false);
+                return ComponentHelper.GetTextBoxValue(_formData, textbox_timeMultiplier, "textbox_timeMultiplier", returnTrimmed: false);
             }
             set
             {

@@ -95,9 +95,9 @@ namespace Dravobex.ContentCentral.WebUI.Action
 				docTypeId: doc.DocTypeId!.Value,
 				userId: _currentUser.Id!.Value,
 				docId: doc.Id,
-				workflowActionId: null,
-				docTypePermission: null,
-				docTypePermissionParent: null);
+				postScanDocId: null,
+				preloadedCreatorPermission: null,
+				preloadedDocCreatedByUserId: null);
 
 			if (!docTypePermission.AllowDocShare!.Value)
 				{
@@ -433,7 +433,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 		private void GenerateSignatureSessionAndDistributeDocuments(List<Document> documents, bool useUserLocations)
 			{
 			// Do our own independent filtering, and then check to make sure that the caller did not pass a differently-filtered set.
-			var documentsFilteredToDocumentsWithDocType = (documents ?? new()).Where(document => document is { Id.HasValue: true, DocTypeId.HasValue: true }).ToList();
+			var documentsFilteredToDocumentsWithDocType = (documents ?? new()).Where(document => document is { Id: not null, DocTypeId: not null }).ToList();
 			var allowedDocumentIds = DocumentLimitingFieldAccessPolicy.GetAllowedDocumentIds(_currentUser,
 				documentsFilteredToDocumentsWithDocType.Select(document => new DocumentLimitingFieldAccessPolicy.DocumentTarget(document!.Id!.Value, document!.DocTypeId!.Value)));
 
@@ -553,7 +553,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 						}
 					else
 						{
-						SignatureSession.CopySignatureDefinitionToSignatureSession(useUserLocations, signatureDefinition!.Id!.Value, signatory!.Id!.Value);
+						SignatureSession.CopySignatureDefinitionToSignatureSession(useUserLocations, signatureDefinition!.Id!.Value, signatory!.Id!.Value, true);
 						}
 					}
 				});
@@ -965,7 +965,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 						signatory.Save();
 
 						if (addSpecificLocationsToAllSignatories)
-							SignatureSession.CopySignatureDefinitionToSignatureSession(useUserLocations, definition.Id!.Value, signatory.Id!.Value);
+							SignatureSession.CopySignatureDefinitionToSignatureSession(useUserLocations, definition.Id!.Value, signatory.Id!.Value, true);
 
 						DistributeInternalMessage(new[] { signatory }, userId);
 						}
@@ -995,7 +995,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 						signatory.Save();
 
 						if (addSpecificLocationsToAllSignatories)
-							SignatureSession.CopySignatureDefinitionToSignatureSession(useUserLocations, definition.Id!.Value, signatory.Id!.Value);
+							SignatureSession.CopySignatureDefinitionToSignatureSession(useUserLocations, definition.Id!.Value, signatory.Id!.Value, true);
 
 						DistributeEmail(new[] { signatory }, email);
 						}
@@ -1382,7 +1382,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 	                // Permission, approval-process and in-use checks all run inside the
 	                // transaction and before MarkAsDeleted. Any of them throwing leaves scope
 	                // uncompleted, so nothing is deleted.
-	                WebUI.Signatures.SignaturesPresenter.EnsureUserPermissionToCreateOrModifySignatureDefinitions(userId.Value, docTypeId: ((ISignatureDefinition)entity).DocTypeId!.Value, forUserSignatureDefinition: typeIsUser);
+	                WebUI.Signatures.SignaturesPresenter.EnsureUserPermissionToCreateOrModifySignatureDefinitions(userId.Value, docTypeId: ((ISignatureDefinition)entity).DocTypeId!.Value, useUserLocations: typeIsUser);
 
 	                if (!typeIsUser)
 		                {

@@ -128,7 +128,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
         }
 
         /// <summary>
-        /// Only NoSkip is handled; any other value throws NotSupportedException.
+        /// Only UploadRevision is handled; any other value throws NotSupportedException.
         /// </summary>
         public UploadRevisionViewType ViewType
         {
@@ -136,7 +136,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             {
                 switch (value)
                 {
-                    case UploadRevisionViewType.NoSkip:
+                    case UploadRevisionViewType.UploadRevision:
                         var submitButton = ((ButtonGroup)__actionbox_buttons).GetButtonById("button_submit");
 
                         // Without a submit button the skip message and upload panel are left as

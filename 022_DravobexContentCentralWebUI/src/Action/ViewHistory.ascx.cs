@@ -36,7 +36,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 			string redirectUrl = KeyValueUtility.GetQueryStringForDocumentHistory(docId);
 			redirectScriptPlaceHolder.Controls.Add(
 				HtmlHelper.GetScriptAsControl(
-					Core.Ajax_GetRedirectFunctionString("~/DocumentHistory/DocumentHistory.aspx" + redirectUrl, showInLightbox: true)));
+					Core.Ajax_GetRedirectFunctionString("~/DocumentHistory/DocumentHistory.aspx" + redirectUrl, hideDrawerBackingAnimation: false)));
 		}
 	}
 }

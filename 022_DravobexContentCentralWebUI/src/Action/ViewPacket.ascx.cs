@@ -49,7 +49,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 				HtmlHelper.GetScriptAsControl(
 					Core.Ajax_GetRedirectFunctionString(
 					"~/Packet/Packet.aspx" + redirectUrl,
-					showInLightbox: true)));
+					hideDrawerBackingAnimation: false)));
 		}
 	}
 }

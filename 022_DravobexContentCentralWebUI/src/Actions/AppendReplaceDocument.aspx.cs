@@ -81,7 +81,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
             // An unknown or missing action stops here with no controls built, and only the generic
             // error header is shown.
-            if (!ADC.TryToEnum(actionString, true, out _action))
+            if (!EnumExtensions.TryToEnum(actionString, true, out _action))
                 return;
 
             // Only the upload page takes the themed sidebar, because the scan and cover sheet

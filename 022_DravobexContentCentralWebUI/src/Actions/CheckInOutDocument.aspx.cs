@@ -232,7 +232,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             checkedOut.UpToDocumentByDocumentId.AddVersionMinor(currentUser.DomainUserName,
                 DocumentVersion.ActionEnum.CheckOut, false);
 
-            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.SaaS)
+            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
             {
                 // start the Content Check Out workflow trigger
                 WorkflowTrigger.ContentCheckOut.DocType docTypeCommandArgs = new WorkflowTrigger.ContentCheckOut.DocType((WorkflowTrigger)null, false);
@@ -380,7 +380,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 // create the current version thumbnail
                 checkedOut.UpToDocumentByDocumentId.CurrentVersionMajor.DocumentVersionFile.CreateThumbnail(docPath, false);
 
-                if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.SaaS)
+                if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
                 {
                     // start the Content Check In workflow trigger
                     WorkflowTrigger.ContentCheckIn.DocType docTypeCommandArgs = new WorkflowTrigger.ContentCheckIn.DocType((WorkflowTrigger)null, false);

@@ -205,10 +205,10 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     DocTypePermission dtPermissions = DocTypePermission.GetUnifiedPermissions(
                             docTypeId: docTypeId
                         , userId: currentUser.Id.Value
-                        , documentId: docId
-                        , selectedDocumentCheckedInOutUserId: null
-                        , givenPermissions:null
-                        , docTypeFieldLimitingUser:null);
+                        , docId: docId
+                        , postScanDocId: null
+                        , preloadedCreatorPermission:null
+                        , preloadedDocCreatedByUserId:null);
 
 					// Any single document with doc type admin rights switches on the Force Check
 					// In button for the whole section.
@@ -1575,7 +1575,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 								// Invoke all workflow timer triggers listening for Content CheckIn events (the trigger will automatically
 								// check the permissions before adding the service command).
 
-								if ((Licensing.ContentCentralEdition.EMF == this._edition) || (Licensing.ContentCentralEdition.Pro == this._edition))
+								if ((BusinessObjects.Licensing.ContentCentralEdition.Enterprise == this._edition) || (BusinessObjects.Licensing.ContentCentralEdition.Hosting == this._edition))
 								{
 									WorkflowTrigger.ContentCheckIn.DocType wtci = new WorkflowTrigger.ContentCheckIn.DocType(null, false);
 									Dictionary<string, string> wtciParms = new Dictionary<string, string>();
@@ -2004,9 +2004,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 			dco.UpToDocumentByDocumentId.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.CheckOut, false);
 
 
-			// Workflow check-out triggers run only in the EMF and Pro editions. The catalog and
+			// Workflow check-out triggers run only in the Enterprise and Hosting editions. The catalog and
 			// doc type IDs come from the doc type loaded above.
-			if ((Licensing.ContentCentralEdition.EMF == this._edition) || (Licensing.ContentCentralEdition.Pro == this._edition))
+			if ((BusinessObjects.Licensing.ContentCentralEdition.Enterprise == this._edition) || (BusinessObjects.Licensing.ContentCentralEdition.Hosting == this._edition))
 			{
 				WorkflowTrigger.ContentCheckOut.DocType wtco = new WorkflowTrigger.ContentCheckOut.DocType(null, false);
 				Dictionary<string, string> wtcoParms = new Dictionary<string, string>();

@@ -425,6 +425,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
             // Stored documents; for a checked-out document the values go to its checked-out copy,
             // except empty fields being cleared, which are written to the document itself.
+            // UpdateDocList stands twice: rd.CommitDocumentEdits (DocumentProperties.7) is built instead.
+#if false
             Action<Document> UpdateDocList = (doc) =>
             {
                 Guid persistedDtId = doc.DocTypeId.Value;
@@ -619,6 +621,21 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 }
                 catch { }
             };
+#endif
+            rd commitValues = new rd
+            {
+                cwq = this,
+                docTypeIdSelected = docTypeIdSelected,
+                dtSelected = dtSelected,
+                dFieldsFromUi = dFieldsFromUi,
+                fieldsToBeCleared = fieldsToBeCleared,
+                clearedFldList = clearedFldList,
+                dApprovalProcessesFromUi = dApprovalProcessesFromUi,
+                dApprovalProcessUsersFromUi = dApprovalProcessUsersFromUi,
+                clearedApgList = clearedApgList,
+                useFilingRules = useFilingRules
+            };
+            Action<Document> UpdateDocList = commitValues.CommitDocumentEdits;
 
             // Post-scan documents take the PostScanDocument route; everything else, checked out or
             // not, takes the Document route.

@@ -502,7 +502,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             )
                         {
                             d.Move(d.DocTypeId.Value, docTypeIdSelected, sJpgPath, newName,
-                               cwq._currentUser.Id, dCurrentFields, cwq._currentUser.DomainUserName, fbdtt);
+                               cwq._currentUser.Id, dCurrentFields, cwq._currentUser.DomainUserName, fbdtt, true, true, true, false);
                         }
                         else
                         {
@@ -522,7 +522,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             || cwq._edition == ContentCentralEdition.Enterprise
                             )
                         {
-                            WorkflowTrigger.ContentField.Update trigCFU = new WorkflowTrigger.ContentField.Update(null);
+                            WorkflowTrigger.ContentField.Update trigCFU = new WorkflowTrigger.ContentField.Update(null, false);
                             Dictionary<string, string> dicParams = new Dictionary<string, string>();
                             dicParams.Add("OriginalDocTypeFieldValues", Document.FieldsByIdToXml(dOriginalFieldsAndValues));
                             dicParams.Add("DocTypeFieldValues", Document.FieldsByIdToXml(dCurrentFields));
@@ -544,7 +544,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             dicParams.Add("UserId", cwq._currentUser.Id.Value.ToString("N"));
                             trigCFU.CreateServiceCommand(d.Id.Value, true, false, dicParams);
 
-                            WorkflowTrigger.ApprovalProcessQuery.AssignmentUpdate trigAPAU = new WorkflowTrigger.ApprovalProcessQuery.AssignmentUpdate(null);
+                            WorkflowTrigger.ApprovalProcessQuery.AssignmentUpdate trigAPAU = new WorkflowTrigger.ApprovalProcessQuery.AssignmentUpdate(null, false);
                             dicParams = new Dictionary<string, string>();
                             dicParams.Add("ApprovalProcesses", Document.ApprovalProcessesToXml(dApprovalProcessesFromUi, dApprovalProcessUsersFromUi));
                             Dictionary<Guid, Guid> dicAPNew = new Dictionary<Guid, Guid>();

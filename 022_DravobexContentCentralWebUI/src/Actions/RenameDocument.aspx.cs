@@ -111,7 +111,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 					}
 					// Renaming is a Move into the same directory with the same source and target
 					// document type and no field changes.
-					doc.Move(docTypeId, docTypeId, dir, newName, _currentUser.Id.Value, new Dictionary<Guid, string>(), _currentUser.DomainUserName);
+					doc.Move(docTypeId, docTypeId, dir, newName, _currentUser.Id.Value, new Dictionary<Guid, string>(), _currentUser.DomainUserName, null, true, true, true, false);
 
 					LogEntry auditLog = new LogEntry();
 					auditLog.AddNew();

@@ -9,7 +9,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
   /// Streams one or more documents the current user may view: a single file directly or as a zip,
   /// several always as one zip, logging a ViewDocument entry for each file sent.
   /// </summary>
-  public class SaveDocument : Base.SecurityBasePage
+  public class SaveDocument : SecurityBasePage
   {
 
     #region " controls "

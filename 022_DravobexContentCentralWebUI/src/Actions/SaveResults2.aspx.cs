@@ -8,7 +8,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
   /// Exports every row of the chosen result grid, page by page, as one XML download named after the
   /// grid type and the UTC time.
   /// </summary>
-  public class SaveResults2 : Base.ActionsBasePage
+  public class SaveResults2 : ActionsBasePage
   {
 
     #region " controls "

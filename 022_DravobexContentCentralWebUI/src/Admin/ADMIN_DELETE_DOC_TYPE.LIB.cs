@@ -43,7 +43,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.EditDocTypes;
+            this.PagePermissionType = AdminPermission.PermissionType.Catalogs;
             base.OnInit(e);
             if (Session["parmAdminCatalogs_DocTypeId_string"] != null)
             {

@@ -97,7 +97,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             }
             // Templates flagged DisableUIEdit, or with Provided scope, are treated as system
             // templates and cannot be deleted.
-            if (Template.DisableUIEdit.Value == true || Template.Scope == MessageTemplate.ScopeType.Provided.ToString())
+            if (Template.DisableUIEdit.Value == true || Template.Scope == MessageTemplate.ScopeType.Global.ToString())
 			{
 				labelError.Text = GetLocalResourceObject("SR_IsSystemTemplate").ToString();
                 bError = true;

@@ -56,12 +56,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				{
 					switch (PagePermissionType)
 					{
-						case AdminPermission.PermissionType.WriteMessage:
-							// WriteMessage is never granted through admin permissions here; such a
+						case AdminPermission.PermissionType.NotAllowed:
+							// NotAllowed is never granted through admin permissions here; such a
 							// user passes only through the doc type admin redirect.
 							hasMatch = false;
 							break;
-						case AdminPermission.PermissionType.Any:
+						case AdminPermission.PermissionType.MainMenu:
 							if (_user.HasPermissionForAdminMenu)
 							{	// user has any assigned admin permission.
 								hasMatch = true;
@@ -81,7 +81,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 				// users with doctype admin permission are sent to the doctype admin page
 				if (!hasMatch && _user.HasSpecifiedPermissionForAnyDocType("AllowDocTypeAdmin", false) 
-					&& _edition != ContentCentralEdition.CatalogAdministratorEdition)
+					&& _edition != ContentCentralEdition.Workgroup)
 				{
 					hasMatch = true;
 					Response.Redirect("~/Admin/Catalogs/AdminDocTypes.aspx");

@@ -34,7 +34,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = PermissionType.ThemeChangeCustomMenu;
+            PagePermissionType = PermissionType.CustomMenuItems;
             base.OnInit(e);
         }
 

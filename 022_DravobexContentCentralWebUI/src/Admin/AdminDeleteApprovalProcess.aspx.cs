@@ -8,7 +8,6 @@ using Infragistics.WebUI.WebDataInput;
 using EntitySpaces.Core;
 
 using Dravobex.NetExt;
-using DataUtil=Dravobex.ContentCentral.BusinessObjects.DataUtil;
 using Dravobex.ContentCentral.BusinessObjects;
 using Label = System.Web.UI.WebControls.Label;
 

@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.ManageExternalDataSources;
+            PagePermissionType = AdminPermission.PermissionType.ExternalDataSources;
             base.OnInit(e);
         }
 

@@ -45,7 +45,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		// == EVENTS ==============================================================================
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.ManageFields;
+            PagePermissionType = AdminPermission.PermissionType.GlobalFields;
             base.OnInit(e);
         }
         

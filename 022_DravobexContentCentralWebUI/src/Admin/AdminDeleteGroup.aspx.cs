@@ -165,7 +165,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             this.deleteGroup.MarkAsDeleted();
             this.deleteGroup.Save();
 
-            Dravobex.ContentCentral.BusinessObjects.LogEntry.WriteUserAdminEvent(Dravobex.ContentCentral.BusinessObjects.LogEntry.ActionType.AdministratorAction, this.currentUser, this.Request.UserHostAddress, string.Format("Deleted group: {0}", groupName));
+            Dravobex.ContentCentral.BusinessObjects.LogEntry.WriteUserAdminEvent(Dravobex.ContentCentral.BusinessObjects.LogEntry.ActionType.UserAdministration, this.currentUser, this.Request.UserHostAddress, string.Format("Deleted group: {0}", groupName));
 
             this.Response.Redirect("~/Admin/AdminGroups.aspx");
         }

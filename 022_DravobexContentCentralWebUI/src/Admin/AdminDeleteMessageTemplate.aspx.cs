@@ -47,7 +47,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.ManageMessageTemplates;
+            PagePermissionType = AdminPermission.PermissionType.MessageTemplates;
             base.OnInit(e);
 
             // Only the exact value "1" keeps the workflow flag; any other value returns to the

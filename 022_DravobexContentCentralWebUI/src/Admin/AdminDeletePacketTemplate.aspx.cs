@@ -19,7 +19,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         private PacketTemplate _deleteItem = new PacketTemplate();
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.Packets;
+            this.PagePermissionType = AdminPermission.PermissionType.PacketTemplates;
 
             base.OnInit(e);
         }

@@ -36,7 +36,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         protected override void OnInit(EventArgs e)
         {
             // Set before base.OnInit so the base page checks this permission for the request.
-            PagePermissionType = PermissionType.ThemeChangeTheme;
+            PagePermissionType = PermissionType.Themes;
             base.OnInit(e);
         }
 

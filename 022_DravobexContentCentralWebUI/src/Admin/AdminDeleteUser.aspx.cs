@@ -173,7 +173,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             string domainUsername = deleteUser.DomainUserName;
             deleteUser.MarkAsDeleted();
             deleteUser.Save();
-            Dravobex.ContentCentral.BusinessObjects.LogEntry.WriteUserAdminEvent(Dravobex.ContentCentral.BusinessObjects.LogEntry.ActionType.AdministratorAction, myUtil.GetCurrentUser(this), this.Request.UserHostAddress, string.Format("Deleted user: {0}", domainUsername));
+            Dravobex.ContentCentral.BusinessObjects.LogEntry.WriteUserAdminEvent(Dravobex.ContentCentral.BusinessObjects.LogEntry.ActionType.UserAdministration, myUtil.GetCurrentUser(this), this.Request.UserHostAddress, string.Format("Deleted user: {0}", domainUsername));
 
             this.Response.Redirect("~/Admin/AdminUsers.aspx");
         }

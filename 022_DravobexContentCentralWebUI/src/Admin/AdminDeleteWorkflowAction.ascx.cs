@@ -62,7 +62,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         ////////////////////////////////////////////////////////////////////////////////
         protected override void OnInit( EventArgs e )
         {
-            this.PagePermissionType = AdminPermission.PermissionType.ViewWorkflowActions;
+            this.PagePermissionType = AdminPermission.PermissionType.Workflow;
 
             base.OnInit(e);
 

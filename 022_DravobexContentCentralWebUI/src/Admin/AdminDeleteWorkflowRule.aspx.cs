@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		protected override void OnInit(EventArgs e)
 		{
 			this.PagePermissionType =
-				AdminPermission.PermissionType.AllowWorkflow;
+				AdminPermission.PermissionType.Workflow;
 
 			base.OnInit(e);
 

@@ -318,9 +318,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                     switch (deadlineType)
                     {
-                        case ApprovalProcess.DeadlineTypeEnum.ApprovalProcessOnly: itemText = GetLocalResourceObject("SR_ApprovalProcessOnly").ToString(); break;
-                        case ApprovalProcess.DeadlineTypeEnum.BothAPAndMembers: itemText = GetLocalResourceObject("SR_ApprovalProcessAndMembers").ToString(); break;
-                        case ApprovalProcess.DeadlineTypeEnum.MembersOnly: itemText = GetLocalResourceObject("SR_MembersOnly").ToString(); break;
+                        case ApprovalProcess.DeadlineTypeEnum.Process: itemText = GetLocalResourceObject("SR_ApprovalProcessOnly").ToString(); break;
+                        case ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers: itemText = GetLocalResourceObject("SR_ApprovalProcessAndMembers").ToString(); break;
+                        case ApprovalProcess.DeadlineTypeEnum.Members: itemText = GetLocalResourceObject("SR_MembersOnly").ToString(); break;
                     }
 
                     if (!String.IsNullOrEmpty(itemText))
@@ -364,7 +364,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 
                 // Messaging Message Type
-                listMessagingMessageType.Items.Add(new ListItem(MessageTemplate.MessageType.SystemMessage.ToLocalizedString<MessageTemplate.MessageType>(), MessageTemplate.MessageType.SystemMessage.ToString()));
+                listMessagingMessageType.Items.Add(new ListItem(MessageTemplate.MessageType.Internal.ToLocalizedString<MessageTemplate.MessageType>(), MessageTemplate.MessageType.Internal.ToString()));
                 listMessagingMessageType.Items.Add(new ListItem(MessageTemplate.MessageType.Email.ToLocalizedString<MessageTemplate.MessageType>(), MessageTemplate.MessageType.Email.ToString()));
 
                 if (!isNew)
@@ -380,10 +380,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                     switch (reqType)
                     {
-                        case ApprovalProcess.ApprovalRequirementType.SingleUserInGroup: itemText = GetLocalResourceObject("SR_SingleUserInGroup").ToString(); break;
-                        case ApprovalProcess.ApprovalRequirementType.MajorityOfUsersInGroup: itemText = GetLocalResourceObject("SR_MajorityOfUsersInGroup").ToString(); break;
-                        case ApprovalProcess.ApprovalRequirementType.SpecifiedNumberOfUsersInGroup: itemText = GetLocalResourceObject("SR_SpecifiedNumberOfUsersInGroup").ToString(); break;
-                        case ApprovalProcess.ApprovalRequirementType.AllUsersInGroup: itemText = GetLocalResourceObject("SR_AllUsersInGroup").ToString(); break;
+                        case ApprovalProcess.ApprovalRequirementType.Single: itemText = GetLocalResourceObject("SR_SingleUserInGroup").ToString(); break;
+                        case ApprovalProcess.ApprovalRequirementType.Majority: itemText = GetLocalResourceObject("SR_MajorityOfUsersInGroup").ToString(); break;
+                        case ApprovalProcess.ApprovalRequirementType.Number: itemText = GetLocalResourceObject("SR_SpecifiedNumberOfUsersInGroup").ToString(); break;
+                        case ApprovalProcess.ApprovalRequirementType.All: itemText = GetLocalResourceObject("SR_AllUsersInGroup").ToString(); break;
                     }
 
                     if (!String.IsNullOrEmpty(itemText))
@@ -404,10 +404,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                     switch (reqType)
                     {
-                        case ApprovalProcess.RejectionRequirementType.AllUsersInGroup: itemText = GetLocalResourceObject("SR_AllUsersInGroup").ToString(); break;
-                        case ApprovalProcess.RejectionRequirementType.SpecifiedNumberOfUsersInGroup: itemText = GetLocalResourceObject("SR_SpecifiedNumberOfUsersInGroup").ToString(); break;
-                        case ApprovalProcess.RejectionRequirementType.MajorityOfUsersInGroup: itemText = GetLocalResourceObject("SR_MajorityOfUsersInGroup").ToString(); break;
-                        case ApprovalProcess.RejectionRequirementType.SingleUserInGroup: itemText = GetLocalResourceObject("SR_SingleUserInGroup").ToString(); break;
+                        case ApprovalProcess.RejectionRequirementType.All: itemText = GetLocalResourceObject("SR_AllUsersInGroup").ToString(); break;
+                        case ApprovalProcess.RejectionRequirementType.Number: itemText = GetLocalResourceObject("SR_SpecifiedNumberOfUsersInGroup").ToString(); break;
+                        case ApprovalProcess.RejectionRequirementType.Majority: itemText = GetLocalResourceObject("SR_MajorityOfUsersInGroup").ToString(); break;
+                        case ApprovalProcess.RejectionRequirementType.Single: itemText = GetLocalResourceObject("SR_SingleUserInGroup").ToString(); break;
                     }
 
                     if (!String.IsNullOrEmpty(itemText))
@@ -464,7 +464,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                     if (editProcess.DeadlineIntervalInMinutes == ApprovalProcess.MaxIntervalInMinutes)
                     {
-                        listProcessDeadlineInterval.SelectedValue = WorkflowRule.AgeIntervalType.Days.ToString();
+                        listProcessDeadlineInterval.SelectedValue = WorkflowRule.AgeIntervalType.Day.ToString();
                     }
                     else
                     {
@@ -535,9 +535,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     cbEnableProcess.Checked = true;
                     cbAllowFirstRejection.Checked = true;
                     wneProcessDeadlineMultiplier.ValueInt = 1;
-                    listProcessDeadlineInterval.SelectedValue = WorkflowRule.AgeIntervalType.Days.ToString();
+                    listProcessDeadlineInterval.SelectedValue = WorkflowRule.AgeIntervalType.Day.ToString();
                     wneScheduleResetMultiplier.ValueInt = 1;
-                    listScheduleResetInterval.SelectedValue = WorkflowRule.AgeIntervalType.Days.ToString();
+                    listScheduleResetInterval.SelectedValue = WorkflowRule.AgeIntervalType.Day.ToString();
                     cbEnableArrivalMessage.Checked = false;
                     cbEnableAutoStart.Checked = false;
                     cbRemoveOnOtherAssignment.Checked = false;
@@ -572,7 +572,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 panelDeadlines.Visible = false; 
             }
 
-            if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.BothAPAndMembers.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ApprovalProcessOnly.ToString())
+            if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Process.ToString())
             {
                 panelProcessDeadline.Visible = true; 
             }
@@ -581,12 +581,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 panelProcessDeadline.Visible = false; 
             }
 
-            if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.MembersOnly.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ApprovalProcessOnly.ToString())
+            if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Members.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Process.ToString())
             {
                 cbMembersHaveEqualDeadlines.Checked = false;
             }
 
-            if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.BothAPAndMembers.ToString())
+            if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString())
             {
                 cbMembersHaveEqualDeadlines.Visible = true; 
             }
@@ -608,7 +608,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             // Without member deadlines, "member only" messaging is disabled. The combined options
             // are relabelled to name only administrators, while their stored values stay the same.
-            if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.MembersOnly.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.BothAPAndMembers.ToString())
+            if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Members.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString())
             {
                 listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MemberOnly.ToString()).Enabled = true;
                 listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MemberAndDocTypeAdmins.ToString()).Text = MemberAndDocTypeAdminsLabel;
@@ -877,7 +877,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         private void SetMemberDeadlines()
         {
             int equalMultiplier = 1;
-            WorkflowRule.AgeIntervalType equalInterval = WorkflowRule.AgeIntervalType.Days;
+            WorkflowRule.AgeIntervalType equalInterval = WorkflowRule.AgeIntervalType.Day;
 
             if (cbMembersHaveEqualDeadlines.Checked)
             {
@@ -930,7 +930,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             {
                 if (cbEnableDeadlines.Checked)
                 {
-                    if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.BothAPAndMembers.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.MembersOnly.ToString())
+                    if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Members.ToString())
                     {
                         return true;
                     }
@@ -1055,7 +1055,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             int equalMultiplier = 1;
             // With no members, the result is multiplier 1 in minutes.
-            WorkflowRule.AgeIntervalType equalInterval = WorkflowRule.AgeIntervalType.Minutes;
+            WorkflowRule.AgeIntervalType equalInterval = WorkflowRule.AgeIntervalType.Minute;
 
             if (ApprovalProcessMembers.Count > 0)
             {
@@ -1063,33 +1063,33 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                 switch (deadlineType)
                 {
-                    case WorkflowRule.AgeIntervalType.Weeks:
+                    case WorkflowRule.AgeIntervalType.Week:
 
                         int minutesUsingWeeksInAWeek = 7 * wneProcessDeadlineMultiplier.ValueInt;
                         // Floor can give 0 when there are more members than finer units. For
                         // example, 1 minute over 3 members gives 0 minutes.
                         equalMultiplier = (int)Math.Floor(((Decimal)minutesUsingWeeksInAWeek / (Decimal)ApprovalProcessMembers.Count));
-                        equalInterval = WorkflowRule.AgeIntervalType.Days;
+                        equalInterval = WorkflowRule.AgeIntervalType.Day;
                         break;
 
-                    case WorkflowRule.AgeIntervalType.Days:
+                    case WorkflowRule.AgeIntervalType.Day:
 
                         int minutesUsingDaysInADay = 24 * wneProcessDeadlineMultiplier.ValueInt;
                         equalMultiplier = (int)Math.Floor(((Decimal)minutesUsingDaysInADay / (Decimal)ApprovalProcessMembers.Count));
-                        equalInterval = WorkflowRule.AgeIntervalType.Hours;
+                        equalInterval = WorkflowRule.AgeIntervalType.Hour;
                         break;
 
-                    case WorkflowRule.AgeIntervalType.Hours:
+                    case WorkflowRule.AgeIntervalType.Hour:
 
                         int minutesUsingHoursInAHour = 60 * wneProcessDeadlineMultiplier.ValueInt;
                         equalMultiplier = (int)Math.Floor(((Decimal)minutesUsingHoursInAHour / (Decimal)ApprovalProcessMembers.Count));
-                        equalInterval = WorkflowRule.AgeIntervalType.Minutes;
+                        equalInterval = WorkflowRule.AgeIntervalType.Minute;
                         break;
 
-                    case WorkflowRule.AgeIntervalType.Minutes:
+                    case WorkflowRule.AgeIntervalType.Minute:
 
                         equalMultiplier = (int)Math.Floor(((Decimal)wneProcessDeadlineMultiplier.ValueInt / (Decimal)ApprovalProcessMembers.Count));
-                        equalInterval = WorkflowRule.AgeIntervalType.Minutes;
+                        equalInterval = WorkflowRule.AgeIntervalType.Minute;
                         break;
 
                     // An interval of None yields multiplier 0 with interval None.
@@ -1251,11 +1251,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     }
                     if (dcf.HeaderText == GetLocalResourceObject("SR_ApprovalReq").ToString())
                     {
-                        dcf.Visible = (listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.SpecifiedNumberOfUsersInGroup.ToString());
+                        dcf.Visible = (listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.Number.ToString());
                     }
                     if (dcf.HeaderText == GetLocalResourceObject("SR_RejectionReq").ToString())
                     {
-                        dcf.Visible = (listRejectionRequirement.SelectedValue == ApprovalProcess.RejectionRequirementType.SpecifiedNumberOfUsersInGroup.ToString());
+                        dcf.Visible = (listRejectionRequirement.SelectedValue == ApprovalProcess.RejectionRequirementType.Number.ToString());
                     }
                     if (dcf.HeaderText == GetLocalResourceObject("SR_RejectTo").ToString())
                     {
@@ -1459,7 +1459,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         // two memberships.
                         if (ApprovalProcessMembers[index].UpToGroupByMemberId.GroupMembershipCollectionByGroupId.Count != 2)
                         {
-                            listGroupType.Items.Remove(listGroupType.Items.FindByValue(ApprovalProcessMember.GroupRoutingType.SharedEqual.ToString())); 
+                            listGroupType.Items.Remove(listGroupType.Items.FindByValue(ApprovalProcessMember.GroupRoutingType.Review.ToString())); 
                         }
                     }
 
@@ -1470,10 +1470,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                 if (listRequirement != null)
                 {
-                    listRequirement.Visible = (ApprovalProcessMembers[index].TypeEnum == ApprovalProcessMember.MemberType.Group && ApprovalProcessMembers[index].GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.EachUser);
+                    listRequirement.Visible = (ApprovalProcessMembers[index].TypeEnum == ApprovalProcessMember.MemberType.Group && ApprovalProcessMembers[index].GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi);
                     listRequirement.Items.Clear();
 
-                    if (listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.SpecifiedNumberOfUsersInGroup.ToString())
+                    if (listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.Number.ToString())
                     {
                         // The vote count choices run from 1 to the group's current membership
                         // count.
@@ -1495,10 +1495,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                 if (listRejectionRequirement != null)
                 {
-                    listRejRequirement.Visible = (ApprovalProcessMembers[index].TypeEnum == ApprovalProcessMember.MemberType.Group && ApprovalProcessMembers[index].GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.EachUser);
+                    listRejRequirement.Visible = (ApprovalProcessMembers[index].TypeEnum == ApprovalProcessMember.MemberType.Group && ApprovalProcessMembers[index].GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi);
                     listRejRequirement.Items.Clear();
 
-                    if (listRejectionRequirement.SelectedValue == ApprovalProcess.RejectionRequirementType.SpecifiedNumberOfUsersInGroup.ToString())
+                    if (listRejectionRequirement.SelectedValue == ApprovalProcess.RejectionRequirementType.Number.ToString())
                     {
                         GroupMembershipCollection members = GroupMembershipCollection.LoadByGroupOrderedByName(ApprovalProcessMembers[index].MemberId);
 
@@ -1596,8 +1596,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                             if (signatureMemberOptions == null)
                             {
                                 signatureMemberOptions = Dravobex.ASPNET.Controls.MaterialDesign.DataAccess.OnDemandComboBoxSignatureDefinitionSignaturesDataSource.GetSignatureDefinitionSignaturesNameValueDataTable(signatureDefinition.Id.Value, new[] {
-                                SignatureSessionSignatorySignature.SignatureTypeType.Member,
-                                SignatureSessionSignatorySignature.SignatureTypeType.SessionAdmin
+                                SignatureSessionSignatorySignature.SignatureTypeType.Full,
+                                SignatureSessionSignatorySignature.SignatureTypeType.Initial
                             }, true);
                                 // When signing goes through a packet template, only slots with no
                                 // dependency on another signature remain eligible.
@@ -1648,10 +1648,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             {
                 switch (approvalProcessMember.GroupMemberRoutingTypeEnum)
                 {
-                    case ApprovalProcessMember.GroupRoutingType.EachUser:
-                        return listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.SingleUserInGroup.ToString();
+                    case ApprovalProcessMember.GroupRoutingType.Multi:
+                        return listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.Single.ToString();
 
-                    case ApprovalProcessMember.GroupRoutingType.SharedOpen:
+                    case ApprovalProcessMember.GroupRoutingType.Single:
                         return true;
                 }
 
@@ -1974,7 +1974,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             // The document creator is added with an empty MemberId. Its name and description come
             // from resources.
-            ApprovalProcessMembers.Add(new Member(Guid.Empty, ApprovalProcessMember.MemberType.DocumentCreator, _editDocTypeId));
+            ApprovalProcessMembers.Add(new Member(Guid.Empty, ApprovalProcessMember.MemberType.Creator, _editDocTypeId));
             BindGrid(gvMembers, ApprovalProcessMembers);
         }
 
@@ -2410,7 +2410,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                 // The requirement counts are kept only when the process uses "specified number".
                 // Every other rule clears them to null.
-                if (editProcess.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.SpecifiedNumberOfUsersInGroup.ToString())
+                if (editProcess.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString())
                 {
                     if (member.Requirement.HasValue)
                     {
@@ -2426,7 +2426,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     apMember.ApprovalRequirementNumber = null;
                 }
 
-                if (editProcess.RejectionRequirement == ApprovalProcess.RejectionRequirementType.SpecifiedNumberOfUsersInGroup.ToString())
+                if (editProcess.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Number.ToString())
                 {
                     if (member.RejRequirement.HasValue)
                     {
@@ -2522,8 +2522,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 sField.ApprovalProcessId = editProcess.Id.Value;
 
                 sField.Name = textSystemFieldName.Text.Trim();
-                // The system field is always created as a single line of text.
-                sField.FieldTypeEnum = SystemField.TypeOfField.SingleLineOfText;
+                // The system field is always created as an approval process status field.
+                sField.FieldTypeEnum = SystemField.TypeOfField.ApprovalProcessStatus;
 
                 sField.Save();
             }
@@ -2588,7 +2588,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             }
             catch
             {
-                messageType = MessageTemplate.MessageType.SystemMessage;
+                messageType = MessageTemplate.MessageType.Internal;
             }
 
             // Process-level deadline messages are skipped for "None" and "MemberOnly", since
@@ -2596,7 +2596,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             if (cbEnableDeadlines.Checked && MessageType != ApprovalProcess.DeadlineMessageTypeEnum.None && MessageType != ApprovalProcess.DeadlineMessageTypeEnum.MemberOnly)
             {
                 // Only deadline types that include a process deadline keep process-level records.
-                if (DeadlineType == ApprovalProcess.DeadlineTypeEnum.ApprovalProcessOnly || DeadlineType == ApprovalProcess.DeadlineTypeEnum.BothAPAndMembers)
+                if (DeadlineType == ApprovalProcess.DeadlineTypeEnum.Process || DeadlineType == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers)
                 {
                     editProcess.HandleMessageTemplateAndWorkflowRecordsForDeadlines(wneProcessDeadlineMultiplier.ValueInt, DeadlineInterval, wneScheduleResetMultiplier.ValueInt, ScheduleResetInterval, messageType, href, SendMessageToAPAdmins,
                         SendMessageToDocTypeAdmins, SendMessageToSystemAdmins, SendMessageToAllAdmins, cbUseCustomMessageTemplates.Checked);
@@ -2656,7 +2656,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // than None.
                 if (cbEnableDeadlines.Checked && MessageType != ApprovalProcess.DeadlineMessageTypeEnum.None)
                 {
-                    if (DeadlineType == ApprovalProcess.DeadlineTypeEnum.MembersOnly || DeadlineType == ApprovalProcess.DeadlineTypeEnum.BothAPAndMembers)
+                    if (DeadlineType == ApprovalProcess.DeadlineTypeEnum.Members || DeadlineType == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers)
                     {
                         if (fieldMember.DeadlineInterval != WorkflowRule.AgeIntervalType.None)
                         {
@@ -2760,7 +2760,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             get
             {
-                ApprovalProcess.DeadlineTypeEnum type = ApprovalProcess.DeadlineTypeEnum.ApprovalProcessOnly;
+                ApprovalProcess.DeadlineTypeEnum type = ApprovalProcess.DeadlineTypeEnum.Process;
 
                 try
                 {
@@ -2804,7 +2804,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             get
             {
-                WorkflowRule.AgeIntervalType unit = WorkflowRule.AgeIntervalType.Days;
+                WorkflowRule.AgeIntervalType unit = WorkflowRule.AgeIntervalType.Day;
 
                 try
                 {
@@ -2823,7 +2823,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             get
             {
-                WorkflowRule.AgeIntervalType unit = WorkflowRule.AgeIntervalType.Days;
+                WorkflowRule.AgeIntervalType unit = WorkflowRule.AgeIntervalType.Day;
 
                 try
                 {
@@ -2920,7 +2920,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             string _NameOverride = "";
             string _Description = "";
 
-            WorkflowRule.AgeIntervalType _DeadlineInterval = WorkflowRule.AgeIntervalType.Days;
+            WorkflowRule.AgeIntervalType _DeadlineInterval = WorkflowRule.AgeIntervalType.Day;
             int _DeadlineMultiplier = 1;
 
             ApprovalProcessMember.GroupRoutingType _GroupMemberRoutingTypeEnum;
@@ -2947,7 +2947,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 TypeEnum = type;
 
                 DocTypeFieldCollection fields = new DocTypeFieldCollection();
-                if (fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Standard, DocTypeFieldLineItemType.SingleLineText))
+                if (fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
                 {
                     foreach (DocTypeField field in fields)
                     {
@@ -3017,7 +3017,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                 _Name = group.Name;
                                 break;
 
-                            case ApprovalProcessMember.MemberType.DocumentCreator:
+                            case ApprovalProcessMember.MemberType.Creator:
 
                                 _Name = BusinessObjects.ResourceFiles.LocalizedResources.SR_Creator;
                                 break;
@@ -3062,7 +3062,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                 _Description = group.Description;
                                 break;
 
-                            case ApprovalProcessMember.MemberType.DocumentCreator:
+                            case ApprovalProcessMember.MemberType.Creator:
 
                                 _Description = BusinessObjects.ResourceFiles.LocalizedResources.SR_AdminDocTypeApprovalProcessDetails_Member_CreatorOfDocOnAP;
                                 break;

@@ -53,7 +53,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             // Hides rows and boxes that belong to one edition only; checkViewUpdateControls may
             // later change the visibility of the download and annotation print boxes again.
-            if (base._edition != ContentCentralEdition.LaserfichERER)
+            if (base._edition != ContentCentralEdition.Professional)
             {
                 eePermissions01.Visible = false;
                 eePermissions02.Visible = false;
@@ -62,7 +62,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 checkDocDownload.Visible = false;
             }
 
-            if (base._edition == ContentCentralEdition.ERer)
+            if (base._edition == ContentCentralEdition.Workgroup)
             {
                 eecePermissions01.Visible = false;
             }
@@ -256,8 +256,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // The dependency rules only run for these two editions; in any other edition every box
             // stays as loaded and only the catalog admin limits below are applied on OnLoad, not
             // here.
-            if (_edition == ContentCentralEdition.LaserfichERER ||
-                _edition == ContentCentralEdition.ERELite)
+            if (_edition == ContentCentralEdition.Professional ||
+                _edition == ContentCentralEdition.Corporate)
             {
                 // Approval queue view is only offered when full view is off, since full view
                 // covers it, and is cleared when view is on.
@@ -282,7 +282,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                 // With the content viewer in this edition, editing depends on download instead of
                 // view; for example view on and download off leaves edit disabled and unchecked.
-                if (_edition == ContentCentralEdition.LaserfichERER && cvs.UseContentViewer)
+                if (_edition == ContentCentralEdition.Professional && cvs.UseContentViewer)
                 {
                     checkEdit.Enabled = checkDocDownload.Checked;
                     uncheck = !checkDocDownload.Checked;
@@ -312,7 +312,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                 // Reset so that outside the content viewer case share is left untouched.
                 uncheck = false;
-                if (_edition == ContentCentralEdition.LaserfichERER && cvs.UseContentViewer)
+                if (_edition == ContentCentralEdition.Professional && cvs.UseContentViewer)
                 {
                     checkDocShare.Enabled = checkDocDownload.Checked;
                     uncheck = !checkDocDownload.Checked;

@@ -49,7 +49,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
          // Centimetres are used only when the UI culture shares its two-letter language code with
          // English_AU. Every language that maps to that same code therefore also gets centimetres,
          // and the matching labels are swapped here, before load, so they reflect the unit used.
-         if (Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName == CultureInfo.CreateSpecificCulture(Language.English_AU.ToCultureString()).TwoLetterISOLanguageName)
+         if (Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName == CultureInfo.CreateSpecificCulture(Language.EN_US.ToCultureString()).TwoLetterISOLanguageName)
             {
                useCentimeters = true;
                   label6.Text = GetLocalResourceObject("SR_CmTopEdge").ToString();
@@ -103,9 +103,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                trDocTypeDescription.Visible = false;
                }
 
-            listZoneType.Items.Add(new ListItem(GetLocalResourceObject("SR_CustomBarcode").ToString(),	ZonalRecognitionType.CustomBarcode.ToString()));
-            listZoneType.Items.Add(new ListItem(GetLocalResourceObject("SR_OCR").ToString(),	ZonalRecognitionType.OCR.ToString()));
-            listZoneType.SelectedValue = ZonalRecognitionType.OCR.ToString();
+            listZoneType.Items.Add(new ListItem(GetLocalResourceObject("SR_CustomBarcode").ToString(),	ZonalRecognitionType.Barcode.ToString()));
+            listZoneType.Items.Add(new ListItem(GetLocalResourceObject("SR_OCR").ToString(),	ZonalRecognitionType.Ocr.ToString()));
+            listZoneType.SelectedValue = ZonalRecognitionType.Ocr.ToString();
 
             AddCustomBarcodeTypesToList();
             listCustomBarcodeType.SelectedValue = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Any);
@@ -115,7 +115,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             listConditionOperator.SelectedValue = RecognitionZoneConditionOperator.Equals.ToString();
 
             DocTypeFieldCollection dtfCollection = new DocTypeFieldCollection();
-            dtfCollection.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Standard, DocTypeFieldLineItemType.Header);
+            dtfCollection.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             dtfCollection.Query.Load();
             listDocTypeFieldName.DataSource = dtfCollection;
             listDocTypeFieldName.DataTextField = "Name";
@@ -215,7 +215,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
          labelError.Visible = false;
 
          panelCondition.Visible = checkEnableCondition.Checked;
-         panelCustomBarcodeSettings.Visible = String.Compare(listZoneType.SelectedValue, ZonalRecognitionType.CustomBarcode.ToString(),
+         panelCustomBarcodeSettings.Visible = String.Compare(listZoneType.SelectedValue, ZonalRecognitionType.Barcode.ToString(),
 			StringComparison.InvariantCultureIgnoreCase) == 0;
          labelConditionDoesNotApply.Visible = panelCustomBarcodeSettings.Visible;
 
@@ -239,7 +239,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             }
          // OCR zones use width and height, while every other type uses the tolerances instead. The
          // hidden values are still saved.
-         if (listZoneType.SelectedValue.Equals(ZonalRecognitionType.OCR.ToString()))
+         if (listZoneType.SelectedValue.Equals(ZonalRecognitionType.Ocr.ToString()))
          {
          wneWidth.Visible = true;
          label7.Visible = true;
@@ -273,7 +273,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
          FillConditionFieldList();
 
          DocTypeFieldCollection dtfCollection = new DocTypeFieldCollection();
-         dtfCollection.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Standard, DocTypeFieldLineItemType.Header);
+         dtfCollection.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
          foreach (DocTypeField dtf in dtfCollection)
             {
@@ -312,7 +312,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
          listConditionField.Items.Clear();
 
          DocTypeFieldCollection dtfCollection = new DocTypeFieldCollection();
-         dtfCollection.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Standard, DocTypeFieldLineItemType.Header);
+         dtfCollection.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
          // The zone's own field is left out, because a field cannot be conditioned on itself.
          // listDocTypeFieldName must already hold a selection, or the Guid constructor throws.
          dtfCollection.Query.Where(dtfCollection.Query.Id.NotEqual(new Guid(listDocTypeFieldName.SelectedValue)));
@@ -350,11 +350,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
       protected void CreateConditionValueControl()
          {
          DocTypeFieldCollection dtfCollection = new DocTypeFieldCollection();
-         dtfCollection.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Standard, DocTypeFieldLineItemType.Header);
+         dtfCollection.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
          foreach (DocTypeField dtf in dtfCollection)
             {
-            dtf.WebControl.ControlUsage = IGControlUsage.Document;
+            dtf.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
             // Cleared so the editor does not start out with the field's normal default value.
             dtf.DefaultEntryValue = "";
 
@@ -444,7 +444,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             editFZ.CustomBarcodeMaxLength = wneCustomBarcodeMaxLength.ValueInt;
 
                // verify min/max lengths for barcode
-               if( editFZ.RecognitionTypeEnum == ZonalRecognitionType.CustomBarcode )
+               if( editFZ.RecognitionTypeEnum == ZonalRecognitionType.Barcode )
                {
                   if( editFZ.CustomBarcodeMinLength.GetValueOrDefault() > 0 )
                   {
@@ -588,7 +588,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                if (webControl.Visible)
                   {
                   dtf.LoadByPrimaryKey(new Guid(listConditionField.SelectedValue));
-                  dtf.WebControl.ControlUsage = IGControlUsage.Document;
+                  dtf.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
                   dtf.RequiredEntry = true;
                   dtf.WebControl.SetControl(webControl);
                   dtf.WebControl.Text = dtf.WebControl.Text.Trim();
@@ -620,7 +620,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
          listCustomBarcodeType.Items.Add(new ListItem("Any", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Any)));
          listCustomBarcodeType.Items.Add(new ListItem("Codabar", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Codabar)));
          listCustomBarcodeType.Items.Add(new ListItem("Code 128", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code128)));
-         listCustomBarcodeType.Items.Add(new ListItem("Code 3 of 9", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code3of9)));
+         listCustomBarcodeType.Items.Add(new ListItem("Code 3 of 9", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code39)));
          listCustomBarcodeType.Items.Add(new ListItem("EAN-13", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Ean13)));
          listCustomBarcodeType.Items.Add(new ListItem("EAN-8", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Ean8)));
          listCustomBarcodeType.Items.Add(new ListItem("Industrial 2 of 5 (Code 25)", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Industrial2of5)));

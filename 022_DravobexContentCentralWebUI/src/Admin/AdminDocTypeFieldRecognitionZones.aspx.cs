@@ -87,7 +87,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // to centimetres, not just Canadian French.
             if (System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName ==
                 System.Globalization.CultureInfo.
-                    CreateSpecificCulture(Language.French_Canada.ToCultureString()).TwoLetterISOLanguageName)
+                    CreateSpecificCulture(Language.FR_CA.ToCultureString()).TwoLetterISOLanguageName)
             {
                 useCentimeters = true;
             }
@@ -159,10 +159,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // Recognition types other than CustomBarcode and OCR show an empty type name.
                 switch (zone.RecognitionTypeEnum)
                 {
-                    case ZonalRecognitionType.CustomBarcode:
+                    case ZonalRecognitionType.Barcode:
                         zoneTypeName = GetLocalResourceObject("SR_CustomBarcode").ToString();
                         break;
-                    case ZonalRecognitionType.OCR:
+                    case ZonalRecognitionType.Ocr:
                         zoneTypeName = GetLocalResourceObject("SR_OCR").ToString();
                         break;
                 }

@@ -127,8 +127,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		{
 			FieldDataSource.LoadByDocTypeIdAndFieldType
 			(	this._editDocTypeId,
-				DocTypeFieldType.Document,
-				DocTypeFieldLineItemType.None
+				DocTypeFieldType.All,
+				DocTypeFieldLineItemType.Both
 			);
 
 			// filter the collection if the user chose to view only 
@@ -443,7 +443,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			// keeps a stale order value from an earlier save.
 			if (allFields.LoadByDocTypeIdAndFieldType(this._editDocTypeId,
 			                                          DocTypeFieldType.All,
-			                                          DocTypeFieldLineItemType.None))
+			                                          DocTypeFieldLineItemType.Both))
 			{
 				//	reset all fields to having no   TemplateFieldOrder
 				//   b/c fields that have it could have it if they 

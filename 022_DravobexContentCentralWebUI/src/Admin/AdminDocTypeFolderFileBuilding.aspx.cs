@@ -206,7 +206,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 {
                     // Start items are kept out of the type list; they are only added through
                     // ibAddNewFolderItem.
-                    if (type != DocTypeFolderBuildItemType.Start)
+                    if (type != DocTypeFolderBuildItemType.NewFolder)
                     {
                         // The Field type is only offered when the document type has at least one
                         // field, so the field list is never empty for a Field item when the page
@@ -220,7 +220,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
                 // CatalogSelection is always offered, so it is a safe default; the text and field
                 // spans start hidden to match it.
-                dlFolderItemType.Items.FindByValue(DocTypeFolderBuildItemType.CatalogSelection.ToString()).Selected = true;
+                dlFolderItemType.Items.FindByValue(DocTypeFolderBuildItemType.DocumentType.ToString()).Selected = true;
                 spanFolderText.Visible = false;
                 spanFolderField.Visible = false;
                 foreach (DocTypeFileBuildItemType type in
@@ -234,13 +234,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                             type.ToString()));
                     }
                 }
-                dlFileItemType.Items.FindByValue(DocTypeFileBuildItemType.CatalogSelection.ToString()).Selected = true;
+                dlFileItemType.Items.FindByValue(DocTypeFileBuildItemType.DocumentType.ToString()).Selected = true;
                 spanFileText.Visible = false;
                 spanFileField.Visible = false;
 
                 // fields available for folder/file names
                 _fieldDataSource.LoadByDocTypeIdAndFieldType(_editDocType.Id.Value,
-                    DocTypeFieldType.Header, DocTypeFieldLineItemType.NotLineItem);
+                    DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
                 dlFolderFields.DataSource = _fieldDataSource;
                 dlFolderFields.DataTextField = "Name";
                 dlFolderFields.DataValueField = "Id";
@@ -301,13 +301,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 true);
 
             // handle based on the type
-            if (type == DocTypeFolderBuildItemType.CatalogSelection)
+            if (type == DocTypeFolderBuildItemType.DocumentType)
             {
                 // add the item
                 DocTypeFolderBuildItem item = new DocTypeFolderBuildItem();
                 // AddNew marks the item as new, so saving it inserts a row.
                 item.AddNew();
-                item.ItemTypeEnum = DocTypeFolderBuildItemType.CatalogSelection;
+                item.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentType;
                 item.DocTypeId = _editDocType.Id.Value;
                 item.DocTypeFieldId = null;
                 // The catalog item stores the document type name as its display text.
@@ -372,7 +372,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
                 _folderDataSource.Add(item);
             }
-            else if (type == DocTypeFolderBuildItemType.String)
+            else if (type == DocTypeFolderBuildItemType.Text)
             {
                 // make sure no invalid characters are used
                 char[] invalidChars = Path.GetInvalidFileNameChars();
@@ -393,7 +393,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // add the item
                 DocTypeFolderBuildItem item = new DocTypeFolderBuildItem();
                 item.AddNew();
-                item.ItemTypeEnum = DocTypeFolderBuildItemType.String;
+                item.ItemTypeEnum = DocTypeFolderBuildItemType.Text;
                 item.DocTypeId = _editDocType.Id.Value;
                 item.ItemText = textFolderText.Text;
                 item.DocTypeFieldId = null;
@@ -408,7 +408,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             DocTypeFolderBuildItem item = new DocTypeFolderBuildItem();
             // A Start item carries no field or text; it marks where a new folder level begins.
             item.AddNew();
-            item.ItemTypeEnum = DocTypeFolderBuildItemType.Start;
+            item.ItemTypeEnum = DocTypeFolderBuildItemType.NewFolder;
             item.DocTypeId = _editDocType.Id.Value;
             item.DocTypeFieldId = null;
             item.ItemText = "";
@@ -425,12 +425,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 true);
 
             // handle based on the type
-            if (type == DocTypeFileBuildItemType.CatalogSelection)
+            if (type == DocTypeFileBuildItemType.DocumentType)
             {
                 // add the item
                 DocTypeFileBuildItem item = new DocTypeFileBuildItem();
                 item.AddNew();
-                item.ItemTypeEnum = DocTypeFileBuildItemType.CatalogSelection;
+                item.ItemTypeEnum = DocTypeFileBuildItemType.DocumentType;
                 item.DocTypeId = _editDocType.Id.Value;
                 item.DocTypeFieldId = null;
                 item.ItemText = _editDocType.Name;
@@ -476,7 +476,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
                 _fileDataSource.Add(item);
             }
-            else if (type == DocTypeFileBuildItemType.String)
+            else if (type == DocTypeFileBuildItemType.Text)
             {
                 // make sure no invalid characters are used
                 char[] invalidChars = Path.GetInvalidFileNameChars();
@@ -496,7 +496,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // add the item
                 DocTypeFileBuildItem item = new DocTypeFileBuildItem();
                 item.AddNew();
-                item.ItemTypeEnum = DocTypeFileBuildItemType.String;
+                item.ItemTypeEnum = DocTypeFileBuildItemType.Text;
                 item.DocTypeId = _editDocType.Id.Value;
                 item.ItemText = textFileText.Text;
                 item.DocTypeFieldId = null;
@@ -544,7 +544,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             using (FilingConfigurationLock.Acquire(_editDocType.Id.Value))
             {
                 // remove any new folder items left at the end of the folder list
-                while (_folderDataSource.Count > 0 && _folderDataSource[_folderDataSource.Count - 1].ItemTypeEnum == DocTypeFolderBuildItemType.Start)
+                while (_folderDataSource.Count > 0 && _folderDataSource[_folderDataSource.Count - 1].ItemTypeEnum == DocTypeFolderBuildItemType.NewFolder)
                 {
                     _folderDataSource.RemoveAt(_folderDataSource.Count - 1);
                 }
@@ -679,7 +679,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // refresh date controls too
                 dlFolderFields_SelectedIndexChanged(sender, e);
             }
-            else if (type == DocTypeFolderBuildItemType.String)
+            else if (type == DocTypeFolderBuildItemType.Text)
             {
                 // show the text box
                 spanFolderText.Visible = true;
@@ -731,7 +731,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // refresh date controls too
                 dlFileFields_SelectedIndexChanged(sender, e);
             }
-            else if (type == DocTypeFileBuildItemType.String)
+            else if (type == DocTypeFileBuildItemType.Text)
             {
                 // show the text box
                 spanFileText.Visible = true;

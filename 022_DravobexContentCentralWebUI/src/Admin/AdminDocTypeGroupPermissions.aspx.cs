@@ -134,7 +134,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			cbOrder.Add(this.checkFieldEditInApprovalQueue, true);
 			// The ECM and EDMS editions hide every option except the basic document rights. Hidden
 			// boxes are not placed in any cell.
-			if (_edition == ContentCentralEdition.ECM || _edition == ContentCentralEdition.EDMS) {
+			if (_edition == ContentCentralEdition.Workgroup || _edition == ContentCentralEdition.Corporate) {
 				cbOrder[this.checkDocDownload] = false;
 				cbOrder[this.checkDocShare] = false;
 				cbOrder[this.checkDocDownload] = false;
@@ -154,7 +154,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			// Without the content viewer, or in StandardImaging, the annotation and download
 			// options are hidden.
-			if (_edition == ContentCentralEdition.StandardImaging || !cvs.UseContentViewer) {
+			if (_edition == ContentCentralEdition.Hosting || !cvs.UseContentViewer) {
 				cbOrder[this.checkAllowAnnotationWrite] = false;
 				cbOrder[this.checkAllowAnnotationPrint] = false;
 				cbOrder[this.checkDocDownload] = false;
@@ -533,7 +533,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		{
 			// The dependency rules apply only in the Full and StandardImaging editions. In the
 			// other editions every visible box stays independent.
-			if (_edition == ContentCentralEdition.Full || _edition == ContentCentralEdition.StandardImaging) {
+			if (_edition == ContentCentralEdition.Professional || _edition == ContentCentralEdition.Hosting) {
 				// View and View in Approval Queue are mutually exclusive. Checking View clears the
 				// queue option and locks it.
 				this.checkDocViewInApprovalQueue.Enabled = !this.checkView.Checked;
@@ -550,7 +550,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// edit is enabled if view is enabled, or with the content viewer if download is enabled
 				bool cbReset;
 				// CV edition
-				if (_edition == ContentCentralEdition.Full && cvs.UseContentViewer) {
+				if (_edition == ContentCentralEdition.Professional && cvs.UseContentViewer) {
 					// need to allow authorization for edit if doctype has view to be able to view an annotation with highlight/redaction
 					this.checkEdit.Enabled = this.checkDocDownload.Checked;
 					cbReset = !this.checkDocDownload.Checked;
@@ -576,7 +576,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// is.
 				bool? bnv = null;
 				// CV edition
-				if (_edition == ContentCentralEdition.Full && cvs.UseContentViewer) {
+				if (_edition == ContentCentralEdition.Professional && cvs.UseContentViewer) {
 					// need to allow authorization for sharing if email assets is enabled
 					this.checkDocShare.Enabled = this.checkDocDownload.Checked;
 					bnv = !this.checkDocDownload.Checked;
@@ -605,7 +605,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 		private void checkApprovalProcessAdminUpdateControls()
 		{
-			if (_edition == ContentCentralEdition.Full || _edition == ContentCentralEdition.StandardImaging) {
+			if (_edition == ContentCentralEdition.Professional || _edition == ContentCentralEdition.Hosting) {
 				// Checking Approval Process Admin clears Review and locks it, matching the rule
 				// applied on save.
 				this.checkApprovalProcessReview.Enabled = !this.checkApprovalProcessAdmin.Checked;

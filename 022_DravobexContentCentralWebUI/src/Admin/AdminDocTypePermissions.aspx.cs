@@ -262,7 +262,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// Download and the annotation columns appear only in Pro when the content viewer
 				// is on. Share and the approval columns appear in Pro or SBS. Retention override
 				// and doc type admin are left out only for Pro_Sharepoint.
-				if ((_edition == ContentCentralEdition.Pro) && (ContentViewerSettings.UseContentViewer == true))
+				if ((_edition == ContentCentralEdition.Professional) && (ContentViewerSettings.UseContentViewer == true))
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowDocDownload.ToString();
@@ -309,7 +309,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				dgGroups.Columns.Add(col);
 
 				// Use document approval process = Ultimate Edition, Use document approval process = Small Business Server Edition
-				if ((_edition == ContentCentralEdition.Pro) || (_edition == ContentCentralEdition.SBS))
+				if ((_edition == ContentCentralEdition.Professional) || (_edition == ContentCentralEdition.Ultimate))
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowDocShare.ToString();
@@ -329,7 +329,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				dgGroups.Columns.Add(col);
 
 				// Use document approval process = Ultimate Edition, Use document approval process = Small Business Server Edition
-				if ((_edition == ContentCentralEdition.Pro) || (_edition == ContentCentralEdition.SBS))
+				if ((_edition == ContentCentralEdition.Professional) || (_edition == ContentCentralEdition.Ultimate))
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowDocViewInApprovalQueue.ToString();
@@ -396,7 +396,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					dgGroups.Columns.Add(col);
 				}
 
-				if ((_edition == ContentCentralEdition.Pro) && (ContentViewerSettings.UseContentViewer == true))
+				if ((_edition == ContentCentralEdition.Professional) && (ContentViewerSettings.UseContentViewer == true))
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowAnnotationWrite.ToString();
@@ -415,7 +415,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					dgGroups.Columns.Add(col);
 				}
 
-				if (_edition != ContentCentralEdition.Pro_Sharepoint)
+				if (_edition != ContentCentralEdition.Workgroup)
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowRetentionOverride.ToString();
@@ -499,7 +499,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				col.ItemStyle.HorizontalAlign = HorizontalAlign.Center;
 				dgUsers.Columns.Add(col);
 
-				if ((_edition == ContentCentralEdition.Pro) && (ContentViewerSettings.UseContentViewer == true))
+				if ((_edition == ContentCentralEdition.Professional) && (ContentViewerSettings.UseContentViewer == true))
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowDocDownload.ToString();
@@ -545,7 +545,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				col.ItemStyle.HorizontalAlign = HorizontalAlign.Center;
 				dgUsers.Columns.Add(col);
 
-				if ((_edition == ContentCentralEdition.Pro) || (_edition == ContentCentralEdition.SBS))
+				if ((_edition == ContentCentralEdition.Professional) || (_edition == ContentCentralEdition.Ultimate))
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowDocShare.ToString();
@@ -565,7 +565,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				dgUsers.Columns.Add(col);
 
 				// Use document approval process = Ultimate Edition, Use document approval process = Small Business Server Edition
-				if ((_edition == ContentCentralEdition.Pro) || (_edition == ContentCentralEdition.SBS))
+				if ((_edition == ContentCentralEdition.Professional) || (_edition == ContentCentralEdition.Ultimate))
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowDocViewInApprovalQueue.ToString();
@@ -632,7 +632,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					dgUsers.Columns.Add(col);
 				}
 
-				if ((_edition == ContentCentralEdition.Pro) && (ContentViewerSettings.UseContentViewer == true))
+				if ((_edition == ContentCentralEdition.Professional) && (ContentViewerSettings.UseContentViewer == true))
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowAnnotationWrite.ToString();
@@ -651,7 +651,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					dgUsers.Columns.Add(col);
 				}
 
-				if (_edition != ContentCentralEdition.Pro_Sharepoint)
+				if (_edition != ContentCentralEdition.Workgroup)
 				{
 					col = new BoundColumn();
 					col.DataField = coll.Query.AllowRetentionOverride.ToString();
@@ -707,7 +707,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			col.ItemStyle.HorizontalAlign = HorizontalAlign.Center;
 			dgCreator.Columns.Add(col);
 
-			if ((_edition == ContentCentralEdition.Pro) && (ContentViewerSettings.UseContentViewer == true))
+			if ((_edition == ContentCentralEdition.Professional) && (ContentViewerSettings.UseContentViewer == true))
 			{
 				col = new BoundColumn();
 				col.DataField = "AllowDocDownload";
@@ -743,7 +743,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			col.ItemStyle.HorizontalAlign = HorizontalAlign.Center;
 			dgCreator.Columns.Add(col);
 
-			if ((_edition == ContentCentralEdition.Pro) || (_edition == ContentCentralEdition.SBS))
+			if ((_edition == ContentCentralEdition.Professional) || (_edition == ContentCentralEdition.Ultimate))
 			{
 				col = new BoundColumn();
 				col.DataField = "AllowDocShare";
@@ -763,7 +763,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			dgCreator.Columns.Add(col);
 
 			// Use document approval process = Ultimate Edition, Use document approval process = Small Business Server Edition
-			if ((_edition == ContentCentralEdition.Pro) || (_edition == ContentCentralEdition.SBS))
+			if ((_edition == ContentCentralEdition.Professional) || (_edition == ContentCentralEdition.Ultimate))
 			{
 				col = new BoundColumn();
 				col.DataField = "AllowDocViewInApprovalQueue";
@@ -814,7 +814,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				dgCreator.Columns.Add(col);
 			}
 
-			if ((_edition == ContentCentralEdition.Pro) && (ContentViewerSettings.UseContentViewer == true))
+			if ((_edition == ContentCentralEdition.Professional) && (ContentViewerSettings.UseContentViewer == true))
 			{
 				col = new BoundColumn();
 				col.DataField = "AllowAnnotationWrite";
@@ -833,7 +833,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				dgCreator.Columns.Add(col);
 			}
 
-			if (_edition != ContentCentralEdition.Pro_Sharepoint)
+			if (_edition != ContentCentralEdition.Workgroup)
 			{
 				col = new BoundColumn();
 				col.DataField = "AllowRetentionOverride";

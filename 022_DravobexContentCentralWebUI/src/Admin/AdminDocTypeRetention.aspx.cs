@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             base.OnInit(e);
             // Response.Redirect(string) ends the request. Code after it in this method does not
             // run for the excluded edition.
-            if (_edition == ContentCentralEdition.CCOffice)
+            if (_edition == ContentCentralEdition.Workgroup)
             {
                 this.RemoveSessionParms();
                 this.Response.Redirect("~/Admin/Catalogs/AdminDocTypes.aspx");

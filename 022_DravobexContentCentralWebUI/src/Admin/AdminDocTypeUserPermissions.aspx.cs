@@ -147,7 +147,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             cbOrder.Add(checkFieldEditInApprovalQueue, true);
             // Starter and Standard keep only the basic document options: Search, Add, View,
             // Delete, Edit and MetaEdit.
-            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Starter || _edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Standard)
+            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Workgroup || _edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Standard)
             {
                 // these can't be on
                 cbOrder[checkDocDownload] = false;
@@ -169,7 +169,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // Without the content viewer, or in ContentViewerEnterprise, annotation and download
             // options are hidden. This can overlap the edition rule above, which is harmless
             // because it only sets values to false.
-            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.ContentViewerEnterprise || !cvs.UseContentViewer)
+            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Hosting || !cvs.UseContentViewer)
             {
                 // These can't be on
                 cbOrder[checkAllowAnnotationWrite] = false;
@@ -370,7 +370,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         foreach (Dravobex.ContentCentral.BusinessObjects.Group g in groupColl)
                         {
                             Dravobex.ContentCentral.BusinessObjects.DocTypePermission groupDp = new Dravobex.ContentCentral.BusinessObjects.DocTypePermission();
-                            if (groupDp.LoadByDocTypeAndGuid(editDP.DocTypeId.Value, g.Id.Value, Dravobex.ContentCentral.BusinessObjects.GuidType.Group_Guid))
+                            if (groupDp.LoadByDocTypeAndGuid(editDP.DocTypeId.Value, g.Id.Value, Dravobex.ContentCentral.BusinessObjects.GuidType.Group))
                             {
                                 // found a group permission , make sure they have doc type admin permission
                                 if (groupDp.AllowDocTypeAdmin.Value)
@@ -412,7 +412,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     foreach (Dravobex.ContentCentral.BusinessObjects.Group g in groupColl)
                     {
                         Dravobex.ContentCentral.BusinessObjects.DocTypePermission groupDp = new Dravobex.ContentCentral.BusinessObjects.DocTypePermission();
-                        if (groupDp.LoadByDocTypeAndGuid(editDP.DocTypeId.Value, g.Id.Value, Dravobex.ContentCentral.BusinessObjects.GuidType.Group_Guid))
+                        if (groupDp.LoadByDocTypeAndGuid(editDP.DocTypeId.Value, g.Id.Value, Dravobex.ContentCentral.BusinessObjects.GuidType.Group))
                         {
                             // found a group permission
                             groupDocTypePermissionExists = true;
@@ -524,7 +524,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         private void checkViewUpdateControls()
         {
             // This only applies to Enterprise and Content Viewer Enterprise
-            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Enterprise || _edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.ContentViewerEnterprise)
+            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Enterprise || _edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Hosting)
             {
                 // Viewing in the approval queue is offered only when general View is off, because
                 // View already covers it.
@@ -612,7 +612,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         private void checkApprovalProcessAdminUpdateControls()
         {
             // These controls don't apply to ST + SC
-            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Enterprise || _edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.ContentViewerEnterprise)
+            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Enterprise || _edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Hosting)
             {
                 checkApprovalProcessReview.Enabled = !checkApprovalProcessAdmin.Checked;
                 if (!checkApprovalProcessReview.Enabled)

@@ -21,7 +21,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			AdminPermissionSettings apsExt = new AdminPermissionSettings();
 			limitCatalogAdminCatalogAccessByCatalogMembership = apsExt.LimitCatalogAdminCatalogAccessByCatalogMembership;
-			hasCatalogAdminPermission = currentUser.HasSpecifiedAdminPermissions(PermissionType.AdministerCatalog);
+			hasCatalogAdminPermission = currentUser.HasSpecifiedAdminPermissions(PermissionType.Catalogs);
 			isAdminOrHasCatalogAdminPermission = isAdmin || hasCatalogAdminPermission;
 		}
 
@@ -251,9 +251,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 								   "~/Admin/Catalogs/AdminDocTypeFields.aspx",
 								   "../../Classic/images/catalogs_fields.png" );
 
-			// Nav items depend on the edition; Express omits the recognition, lookup, capture and
+			// Nav items depend on the edition; Workgroup omits the recognition, lookup, capture and
 			// retention pages.
-			if ( _edition != Licensing.ContentCentralEdition.Express )
+			if ( _edition != BusinessObjects.Licensing.ContentCentralEdition.Workgroup )
 			{
 				navBuilder.AddNavItem( (string)GetLocalResourceObject( "SR_ZonalRecognition" ),
 									   (string)GetLocalResourceObject( "SR_ZonalRecognitionDesc" ),
@@ -266,7 +266,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 									   "../../Classic/images/catalogs_fieldlookups.png" );
 			}
 
-			if ( ( _edition == Licensing.ContentCentralEdition.Business ) || ( _edition == Licensing.ContentCentralEdition.Enterprise ) )
+			if ( ( _edition == BusinessObjects.Licensing.ContentCentralEdition.Hosting ) || ( _edition == BusinessObjects.Licensing.ContentCentralEdition.Enterprise ) )
 			{
 				navBuilder.AddNavItem( (string)GetLocalResourceObject( "SR_ApprovalProcesses" ),
 									   (string)GetLocalResourceObject( "SR_ApprovalProcessesDesc" ),
@@ -289,7 +289,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 								   "~/Admin/Catalogs/AdminDocTypeFolderFileBuilding.aspx",
 								   "../../Classic/images/catalogs_folderfilebuilding.png" );
 
-			if ( _edition != Licensing.ContentCentralEdition.Express )
+			if ( _edition != BusinessObjects.Licensing.ContentCentralEdition.Workgroup )
 			{
 				navBuilder.AddNavItem( (string)GetLocalResourceObject( "SR_CaptureForms" ),
 									   (string)GetLocalResourceObject( "SR_CaptureFormsDesc" ),

@@ -67,7 +67,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             var replaceGuids = new Dictionary<Guid, Guid>();
             // Both the catalog id and the doc type id pass through unchanged and may be null, so
             // the copy keeps the same scope as the source.
-            BusinessObjects.WorkflowAction.CreateNewFromExisting(Action, Action.CatalogId, Action.DocTypeId, ref replaceGuids);
+            BusinessObjects.WorkflowAction.CreateNewFromExisting(Action, Action.CatalogId, Action.DocTypeId, ref replaceGuids, true, false);
             RemoveSessionParms();
             Response.Redirect("~/Admin/Catalogs/Workflow/AdminDocTypeWorkflowActions.aspx");
         }

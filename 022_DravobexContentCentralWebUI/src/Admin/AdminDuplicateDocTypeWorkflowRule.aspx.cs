@@ -60,7 +60,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             var replaceGuids = new Dictionary<Guid, Guid>();
             // The copy is made under the same doc type as the source, which may be null;
             // replaceGuids starts empty and collects id mappings.
-            BusinessObjects.WorkflowRule.CreateNewFromExisting(Rule, Rule.DocTypeId, ref replaceGuids);
+            BusinessObjects.WorkflowRule.CreateNewFromExisting(Rule, Rule.DocTypeId, ref replaceGuids, true);
             RemoveSessionParms();
             Response.Redirect("~/Admin/Catalogs/Workflow/AdminDocTypeWorkflowRules.aspx");
         }

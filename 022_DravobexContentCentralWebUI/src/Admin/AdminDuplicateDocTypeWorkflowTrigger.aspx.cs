@@ -61,7 +61,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             var replaceGuids = new Dictionary<Guid, Guid>();
             // The copy keeps the source's catalog and doc type. The map starts empty and is passed
             // by ref so the copy can record old-to-new id pairs.
-            BusinessObjects.WorkflowTrigger.CreateNewFromExisting(Trigger, Trigger.CatalogId, Trigger.DocTypeId, ref replaceGuids);
+            BusinessObjects.WorkflowTrigger.CreateNewFromExisting(Trigger, Trigger.CatalogId, Trigger.DocTypeId, ref replaceGuids, true);
             RemoveSessionParms();
             Response.Redirect("~/Admin/Catalogs/Workflow/AdminDocTypeWorkflowTriggers.aspx");
         }

@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             // Access to this page is gated by the Icons permission, not by one tied to message
             // templates.
-            PagePermissionType = BusinessObjects.AdminPermission.PermissionType.Icons;
+            PagePermissionType = BusinessObjects.AdminPermission.PermissionType.MessageTemplates;
 
 
             // The base OnInit runs after PagePermissionType is set, so the base page sees the
@@ -82,7 +82,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             var replaceGuids = new Dictionary<Guid, Guid>();
             // The copy keeps the source's doc type, which may be null. The empty map, passed by
             // ref, collects the old-to-new id pairs.
-            BusinessObjects.MessageTemplate.CreateNewFromExisting(Template, Template.DocTypeId, ref replaceGuids);
+            BusinessObjects.MessageTemplate.CreateNewFromExisting(Template, Template.DocTypeId, ref replaceGuids, true);
             RemoveSessionParms();
             Response.Redirect(RedirectLocation);
         }

@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		#region Event Handlers
 		protected override void OnInit(EventArgs e)
 		{
-			this.PagePermissionType = PermissionType.Users_WorkflowDefinitions;
+			this.PagePermissionType = PermissionType.Workflow;
 
 			base.OnInit(e);
 

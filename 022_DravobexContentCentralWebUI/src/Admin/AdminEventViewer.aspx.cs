@@ -20,7 +20,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             // The permission is set before base.OnInit, presumably so that the base page checks it
             // against this page.
-            PagePermissionType = PermissionType.ViewEventViewer;
+            PagePermissionType = PermissionType.EventViewer;
             base.OnInit(e);
         }
 
@@ -40,8 +40,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         .ToArray());
 
                 string initialAction = HttpContext.Current.Request.QueryString["initialAction"];
-                // With no initialAction in the query string, the page opens on SearchContent.
-                listAction.SelectedValue = string.IsNullOrEmpty(initialAction) ? ActionType.SearchContent.ToString() : initialAction;
+                // With no initialAction in the query string, the page opens on Login.
+                listAction.SelectedValue = string.IsNullOrEmpty(initialAction) ? ActionType.Login.ToString() : initialAction;
 
                 listUserType.Items.Add(new ListItem(GetLocalResourceObject("SR_None").ToString(), "None"));
                 listUserType.Items.Add(new ListItem(GetLocalResourceObject("SR_Username").ToString(), "UserName"));
@@ -135,14 +135,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             //Action Clause
             string actionVal = listAction.SelectedValue;
-            if (actionVal != ActionType.None.ToString())
+            if (actionVal != ActionType.All.ToString())
             {
-                // ViewDocument rows are matched on the QCard name appearing anywhere in Action,
-                // not on the ViewDocument name.
-                if (actionVal == ActionType.ViewDocument.ToString())
+                // View rows are matched on the View name appearing anywhere in Action.
+                if (actionVal == ActionType.View.ToString())
                 {
-                    // Using LIKE since we have additional info added to the end of ViewDocument actions.
-                    lec.Query.Where(lec.Query.Action.Like("%" + ActionType.QCard + "%"));
+                    // Using LIKE since we have additional info added to the end of View actions.
+                    lec.Query.Where(lec.Query.Action.Like("%" + ActionType.View + "%"));
                 }
                 else
                 {
@@ -230,7 +229,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             {
                 // "None" means no action filter, so every optional column is shown, since rows of
                 // any action may appear.
-                case ActionType.None:
+                case ActionType.All:
                     col = new BoundField();
                     col.DataField = lec.Query.LoginStatus;
                     col.HeaderText = GetLocalResourceObject("SR_LoginStatus").ToString();
@@ -279,7 +278,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_Details").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.SearchContent:
+                case ActionType.Login:
                     col = new BoundField();
                     col.DataField = lec.Query.LoginStatus;
                     col.HeaderText = GetLocalResourceObject("SR_LoginStatus").ToString();
@@ -289,7 +288,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_UserAgent").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.RunReport:
+                case ActionType.Search:
                     col = new BoundField();
                     col.DataField = lec.Query.SearchCatalogs;
                     col.HeaderText = GetLocalResourceObject("SR_Catalogs").ToString();
@@ -299,7 +298,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_SearchString").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.EditTemplate:
+                case ActionType.PropertiesUpdate:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
@@ -309,25 +308,25 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_Details").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.DownloadDocument:
+                case ActionType.CheckOut:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.PrintDocument:
+                case ActionType.CheckIn:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.RunCheckup:
+                case ActionType.UploadRevision:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.SavePagesProject:
+                case ActionType.ApprovedWithPIN:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
@@ -337,19 +336,19 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_Details").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.SaveAsPdf:
+                case ActionType.Rename:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.OpenPagesProject:
+                case ActionType.Replace:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.SessionTimeout:
+                case ActionType.Email:
                     col = new BoundField();
                     col.DataField = lec.Query.EmailRcpt;
                     col.HeaderText = GetLocalResourceObject("SR_Recipient_s").ToString();
@@ -371,7 +370,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_Details").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.SessionEnded:
+                case ActionType.Fax:
                     col = new BoundField();
                     col.DataField = lec.Query.EmailRcpt;
                     col.HeaderText = GetLocalResourceObject("SR_Recipient_s").ToString();
@@ -389,19 +388,19 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.ManuallyArchived:
+                case ActionType.Append:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.DeleteDocument:
+                case ActionType.Delete:
                     col = new BoundField();
                     col.DataField = lec.Query.DocumentPath;
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.ViewDocument:
+                case ActionType.View:
                     col = new BoundField();
                     col.DataField = lec.Query.QCardId;
                     col.HeaderText = GetLocalResourceObject("SR_Id").ToString();
@@ -416,7 +415,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.QCard:
+                case ActionType.Capture:
                     col = new BoundField();
                     col.DataField = lec.Query.QCardId;
                     col.HeaderText = GetLocalResourceObject("SR_Id").ToString();
@@ -431,7 +430,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.EmailVerificationReset:
+                case ActionType.PreCapture:
                     col = new BoundField();
                     col.DataField = lec.Query.QCardId;
                     col.HeaderText = GetLocalResourceObject("SR_Id").ToString();
@@ -441,13 +440,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_CodingTime").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.Training:
+                case ActionType.UserSubstitution:
                     col = new BoundField();
                     col.DataField = lec.Query.Details;
                     col.HeaderText = GetLocalResourceObject("SR_Details").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.SearchQueryCorrected:
+                case ActionType.N1Migration:
                     col = new BoundField();
                     col.DataField = lec.Query.Details;
                     col.HeaderText = GetLocalResourceObject("SR_Details").ToString();
@@ -457,7 +456,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     col.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(col);
                     break;
-                case ActionType.FilterChangedManually:
+                case ActionType.UserAdministration:
                     col = new BoundField();
                     col.DataField = lec.Query.Details;
                     col.HeaderText = GetLocalResourceObject("SR_Details").ToString();

@@ -53,7 +53,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 		protected override void OnInit(EventArgs e)
 		{
-			this.PagePermissionType = AdminPermission.PermissionType.AllowWorkflow;
+			this.PagePermissionType = AdminPermission.PermissionType.Workflow;
 
 			base.OnInit( e );
 		}

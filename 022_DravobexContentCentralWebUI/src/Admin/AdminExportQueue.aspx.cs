@@ -81,7 +81,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.WORKFLOW;
+            PagePermissionType = AdminPermission.PermissionType.Workflow;
             base.OnInit(e);
         }
 

@@ -46,7 +46,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.ManageExternalDataSources;
+            PagePermissionType = AdminPermission.PermissionType.ExternalDataSources;
             base.OnInit(e);
         }
 

@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
       protected override void OnInit(EventArgs e)
       {
-         this.PagePermissionType = PermissionType.Lists;
+         this.PagePermissionType = PermissionType.ExternalDataSources;
          base.OnInit(e);
       }
 

@@ -67,7 +67,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
       /// </summary>
       private void BuildFields()
       {
-         GlobalFields.LoadGlobalFields(DocTypeFieldLineItemType.Doc);
+         GlobalFields.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem);
          for (int i = 0; i < GlobalFields.Count; i++)
          {
             DocTypeField dtField = GlobalFields[i];

@@ -47,7 +47,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
     /// The page permission is assigned before base.OnInit runs, so the base page already has it.
     /// </summary>
     protected override void OnInit(EventArgs e)
-    { PagePermissionType = AdminPermission.PermissionType.EditGroupMembers;
+    { PagePermissionType = AdminPermission.PermissionType.Groups;
 
       base.OnInit(e); 
 
@@ -264,7 +264,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 gm.UserId  = gu.Id;
                 gm.Save();
                 // One audit entry is written per user actually added.
-                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.AdministrationTasks, currentUser, this.Request.UserHostAddress,
+                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, this.Request.UserHostAddress,
                                              string.Format("Granted: added user {0} to group {1}", gu.DomainUserName, editGroup.Name));
             } }
           }

@@ -40,7 +40,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
     /// The page permission is set before base.OnInit runs, so the base page already has it.
     /// </summary>
     protected override void OnInit(EventArgs e)
-    { PagePermissionType = AdminPermission.PermissionType.EditGroupProfile;
+    { PagePermissionType = AdminPermission.PermissionType.Groups;
 
       base.OnInit(e);
 
@@ -52,8 +52,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
       base.OnLoad(e);
 
       // Group names are validated with the same pattern and message as user names.
-      this.RegularExpressionValidatorGroupName.ValidationExpression = User.regxUserName;
-      this.RegularExpressionValidatorGroupName.ErrorMessage        = User.regxUserNameAllowedText;
+      this.RegularExpressionValidatorGroupName.ValidationExpression = BusinessObjects.User.regxUserName;
+      this.RegularExpressionValidatorGroupName.ErrorMessage        = BusinessObjects.User.regxUserNameAllowedText;
 
       this.textGroupName.Focus();
 
@@ -165,7 +165,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             desc = "Granted: " + string.Join(", ", grantedPermissions.ToArray());
           if (revokedPermissions.Count > 0)
             desc += (desc.Length > 0? "; ": "") + "Revoked: " + string.Join(", ", revokedPermissions.ToArray());
-          LogEntry.WriteUserAdminEvent(LogEntry.ActionType.AdministrationTasks, currentUser, this.Request.UserHostAddress,
+          LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, this.Request.UserHostAddress,
                                        string.Format("Updated admin permissions for group {0} - {1}", editGroup.Name, desc ));
         }
       }

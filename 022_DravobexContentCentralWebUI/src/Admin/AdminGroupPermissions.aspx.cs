@@ -135,25 +135,25 @@ namespace Dravobex.ContentCentral.WebUI.Admin
       }
 
       //Fill Headers
-      permHeaders.Add(DocTypePermission.PermissionType.Search, GetLocalResourceObject("SR_Search").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.View, GetLocalResourceObject("SR_View").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.Download, GetLocalResourceObject("SR_Download").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.Edit, GetLocalResourceObject("SR_Edit").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.Add, GetLocalResourceObject("SR_Add").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.FieldBypass, GetLocalResourceObject("SR_FieldBrEdit").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.Delete, GetLocalResourceObject("SR_Delete").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.ViewAqDocs, GetLocalResourceObject("SR_ViewAQ").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.EditAqDocs, GetLocalResourceObject("SR_EditAQ").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.EditAqFieldOnly, GetLocalResourceObject("SR_FieldEditAQ").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.Share, GetLocalResourceObject("SR_Share").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.ApWorkFlowBypassAssignment, GetLocalResourceObject("SR_APBrAssign").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.DramWorkFlowBypassAssignment, GetLocalResourceObject("SR_WQBrAssign").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.ApWorkFlowBypassAdmin, GetLocalResourceObject("SR_APBrAdmin").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.ApWorkFlowBypassReview, GetLocalResourceObject("SR_APBrReview").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.DramWorkFlowBypassAdmin, GetLocalResourceObject("SR_WQBrAdmin").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocSearch, GetLocalResourceObject("SR_Search").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocView, GetLocalResourceObject("SR_View").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocDownload, GetLocalResourceObject("SR_Download").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocEdit, GetLocalResourceObject("SR_Edit").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocAdd, GetLocalResourceObject("SR_Add").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocMetaEdit, GetLocalResourceObject("SR_FieldBrEdit").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocDelete, GetLocalResourceObject("SR_Delete").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocViewInApprovalQueue, GetLocalResourceObject("SR_ViewAQ").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocEditInApprovalQueue, GetLocalResourceObject("SR_EditAQ").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.FieldEditInApprovalQueue, GetLocalResourceObject("SR_FieldEditAQ").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocShare, GetLocalResourceObject("SR_Share").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessAssign, GetLocalResourceObject("SR_APBrAssign").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.WorkQueueAssign, GetLocalResourceObject("SR_WQBrAssign").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessAdmin, GetLocalResourceObject("SR_APBrAdmin").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessReview, GetLocalResourceObject("SR_APBrReview").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.WorkQueueAdmin, GetLocalResourceObject("SR_WQBrAdmin").ToString());
       permHeaders.Add(DocTypePermission.PermissionType.RetentionOverride, GetLocalResourceObject("SR_RetentionBrOverride").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.DocTypeAdminBypass, GetLocalResourceObject("SR_DocTypeBrAdmin").ToString());
-      permHeaders.Add(DocTypePermission.PermissionType.AnnotationsWrite, GetLocalResourceObject("SR_AnnotationWrite").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.DocTypeAdmin, GetLocalResourceObject("SR_DocTypeBrAdmin").ToString());
+      permHeaders.Add(DocTypePermission.PermissionType.AnnotationWrite, GetLocalResourceObject("SR_AnnotationWrite").ToString());
       permHeaders.Add(DocTypePermission.PermissionType.AnnotationPrint, GetLocalResourceObject("SR_AnnotationPrint").ToString());
 
 			//Fill Permissions List
@@ -284,67 +284,67 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					else
           {
 						//Add special handling of Search/View
-						if (permission == DocTypePermission.PermissionType.View.ToString())
+						if (permission == DocTypePermission.PermissionType.DocView.ToString())
             {
 							cb.CheckedChanged += cbChanged;
 							cb.AutoPostBack = true;
             }
-						else if (permission == DocTypePermission.PermissionType.Download.ToString())
+						else if (permission == DocTypePermission.PermissionType.DocDownload.ToString())
             {
 							// Download is offered only when View or ViewAqDocs is granted for that
 							// document type.
-							cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.ViewAqDocs.ToString()];
+							cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
 							cb.CheckedChanged += cbChanged;
 							cb.AutoPostBack = true;
             }
-						else if (permission == DocTypePermission.PermissionType.Edit.ToString())
+						else if (permission == DocTypePermission.PermissionType.DocEdit.ToString())
             {
               // In the Workgroup edition with the content viewer, Edit depends on Download.
               // Otherwise it uses the Edit flag kept in PermStateEnabled or EditAqDocs.
               if (_edition == ContentCentralEdition.Workgroup && ContentViewerSettings.UseContentViewer)
               {
-                cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()];
+                cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()];
               }
               else
               {
-                cb.Enabled = PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.EditAqDocs.ToString()];
+                cb.Enabled = PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()];
               }
             }
 						else if (permission == DocTypePermission.PermissionType.AnnotationPrint.ToString())
             {
-              cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.ViewAqDocs.ToString()];
+              cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
             }
-            else if (permission == DocTypePermission.PermissionType.AnnotationsWrite.ToString())
+            else if (permission == DocTypePermission.PermissionType.AnnotationWrite.ToString())
             {
-              cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.ViewAqDocs.ToString()];
+              cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
             }
-            else if (permission == DocTypePermission.PermissionType.Share.ToString())
+            else if (permission == DocTypePermission.PermissionType.DocShare.ToString())
             {
               if (_edition == ContentCentralEdition.Workgroup && ContentViewerSettings.UseContentViewer)
               {
-                cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()];
+                cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()];
               }
             }
-            else if (permission == DocTypePermission.PermissionType.ViewAqDocs.ToString())
+            else if (permission == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString())
             {
               // View and ViewAqDocs exclude each other. ViewAqDocs is usable only while View is
               // off.
-              cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()];
+              cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()];
               cb.CheckedChanged += cbChanged;
               cb.AutoPostBack = true;
             }
-            else if (permission == DocTypePermission.PermissionType.ApWorkFlowBypassAdmin.ToString())
+            else if (permission == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
             {
               cb.CheckedChanged += cbChanged;
               cb.AutoPostBack = true;
             }
-            else if (permission == DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString())
+            else if (permission == DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
             {
               // On first load, Review is disabled when ApWorkFlowBypassAdmin is granted. Later
               // loads keep the enabled state that cbChanged set on the control.
               if (!IsPostBack)
               {
-                cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.ApWorkFlowBypassAdmin.ToString()];
+                cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()];
               }
             }
 					}
@@ -517,25 +517,25 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 						}
 
 						//Add default enabled state
-						if (permission == DocTypePermission.PermissionType.Edit.ToString())
+						if (permission == DocTypePermission.PermissionType.DocEdit.ToString())
             {
 							// Default enabled rules: Edit follows View, ViewAqDocs and EditAqDocs
 							// are the opposite of View and Edit, and Review is the opposite of
 							// ApWorkFlowBypassAdmin. Edit and View come before the dependent names
 							// in this list, so the lookups find them.
-							permStateEnabled.Add(permission, perm[DocTypePermission.PermissionType.View.ToString()]);
+							permStateEnabled.Add(permission, perm[DocTypePermission.PermissionType.DocView.ToString()]);
             }
-						else if (permission == DocTypePermission.PermissionType.ViewAqDocs.ToString())
+						else if (permission == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString())
             {
-							permStateEnabled.Add(permission, !perm[DocTypePermission.PermissionType.View.ToString()]);
+							permStateEnabled.Add(permission, !perm[DocTypePermission.PermissionType.DocView.ToString()]);
 						}
-						else if (permission == DocTypePermission.PermissionType.EditAqDocs.ToString())
+						else if (permission == DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString())
 						{
-							permStateEnabled.Add(permission, !perm[DocTypePermission.PermissionType.Edit.ToString()]);
+							permStateEnabled.Add(permission, !perm[DocTypePermission.PermissionType.DocEdit.ToString()]);
 						}
-						else if (permission == DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString())
+						else if (permission == DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
             {
-							permStateEnabled.Add(permission, !perm[DocTypePermission.PermissionType.ApWorkFlowBypassAdmin.ToString()]);
+							permStateEnabled.Add(permission, !perm[DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()]);
 						}
             else
 						{
@@ -700,8 +700,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			//Add special handling of Search/View
       bool AnyViewPermissions = false;
-      CheckBox cbView = gvr.FindControl("cb" + DocTypePermission.PermissionType.View.ToString()) as CheckBox;
-      CheckBox cbViewAqDocs = gvr.FindControl("cb" + DocTypePermission.PermissionType.ViewAqDocs.ToString()) as CheckBox;
+      CheckBox cbView = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocView.ToString()) as CheckBox;
+      CheckBox cbViewAqDocs = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()) as CheckBox;
       
       if (cbViewAqDocs != null)
       {
@@ -712,7 +712,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         }
       }  
       
-      CheckBox cbDownload = gvr.FindControl("cb" + DocTypePermission.PermissionType.Download.ToString()) as CheckBox;
+      CheckBox cbDownload = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocDownload.ToString()) as CheckBox;
 			if (cbDownload != null)
 			{
 				cbDownload.Enabled = cbView.Checked || cbViewAqDocs.Checked;
@@ -729,7 +729,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         AnyViewPermissions = true;
       }
 			
-      CheckBox cbEdit = gvr.FindControl("cb" + DocTypePermission.PermissionType.Edit.ToString()) as CheckBox;
+      CheckBox cbEdit = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocEdit.ToString()) as CheckBox;
 			if (cbEdit != null)
 			{
         // In the Workgroup edition with the content viewer, Edit, EditAqDocs and Share require
@@ -749,7 +749,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				}
 			}
 
-      CheckBox cbEditAqDocs = gvr.FindControl("cb" + DocTypePermission.PermissionType.EditAqDocs.ToString()) as CheckBox;
+      CheckBox cbEditAqDocs = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()) as CheckBox;
       if (cbEditAqDocs != null)
       {
         if (_edition == ContentCentralEdition.Workgroup && ContentViewerSettings.UseContentViewer)
@@ -767,8 +767,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
       }
 
-      CheckBox cbFieldBypass = gvr.FindControl("cb" + DocTypePermission.PermissionType.FieldBypass.ToString()) as CheckBox;
-      CheckBox cbEditAqFieldOnly = gvr.FindControl("cb" + DocTypePermission.PermissionType.EditAqFieldOnly.ToString()) as CheckBox;
+      CheckBox cbFieldBypass = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocMetaEdit.ToString()) as CheckBox;
+      CheckBox cbEditAqFieldOnly = gvr.FindControl("cb" + DocTypePermission.PermissionType.FieldEditInApprovalQueue.ToString()) as CheckBox;
       if (cbEditAqFieldOnly != null)
       {
         cbEditAqFieldOnly.Enabled = cbViewAqDocs.Checked && !cbFieldBypass.Checked;
@@ -780,7 +780,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
       if (_edition == ContentCentralEdition.Workgroup && ContentViewerSettings.UseContentViewer)
       {
-        CheckBox cbShare = gvr.FindControl("cb" + DocTypePermission.PermissionType.Share.ToString()) as CheckBox;
+        CheckBox cbShare = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocShare.ToString()) as CheckBox;
         if (cbShare != null)
         {
           cbShare.Enabled = AnyViewPermissions;
@@ -790,7 +790,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
           cbShare.Checked = false;
         }
 
-        CheckBox cbAnnotationsWrite = gvr.FindControl("cb" + DocTypePermission.PermissionType.AnnotationsWrite.ToString()) as CheckBox;
+        CheckBox cbAnnotationsWrite = gvr.FindControl("cb" + DocTypePermission.PermissionType.AnnotationWrite.ToString()) as CheckBox;
         if (cbAnnotationsWrite != null)
         {
           cbAnnotationsWrite.Enabled = cbView.Checked || cbViewAqDocs.Checked;
@@ -811,28 +811,28 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         }
 
         PermState[docTypeId][DocTypePermission.PermissionType.AnnotationPrint.ToString()] = cbAnnotationPrint.Checked;
-        PermState[docTypeId][DocTypePermission.PermissionType.AnnotationsWrite.ToString()] = cbAnnotationsWrite.Checked;
-        PermState[docTypeId][DocTypePermission.PermissionType.Share.ToString()] = cbShare.Enabled;
-        PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()] = cbDownload.Checked;
+        PermState[docTypeId][DocTypePermission.PermissionType.AnnotationWrite.ToString()] = cbAnnotationsWrite.Checked;
+        PermState[docTypeId][DocTypePermission.PermissionType.DocShare.ToString()] = cbShare.Enabled;
+        PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()] = cbDownload.Checked;
 
         PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AnnotationPrint.ToString()] = cbAnnotationPrint.Enabled;
-        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AnnotationsWrite.ToString()] = cbAnnotationsWrite.Enabled;
-        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Share.ToString()] = cbShare.Enabled;
-        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Download.ToString()] = cbDownload.Enabled;
+        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AnnotationWrite.ToString()] = cbAnnotationsWrite.Enabled;
+        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocShare.ToString()] = cbShare.Enabled;
+        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()] = cbDownload.Enabled;
 
-        PermState[docTypeId][DocTypePermission.PermissionType.ViewAqDocs.ToString()] = cbViewAqDocs.Checked;
-        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ViewAqDocs.ToString()] = cbViewAqDocs.Enabled;
+        PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbViewAqDocs.Checked;
+        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbViewAqDocs.Enabled;
       }
 
-      PermState[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = cbEdit.Checked;
-      PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] = cbView.Checked;
+      PermState[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = cbEdit.Checked;
+      PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] = cbView.Checked;
 
-      PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = cbEdit.Enabled;
-      PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ViewAqDocs.ToString()] = cbView.Enabled;
+      PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = cbEdit.Enabled;
+      PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbView.Enabled;
 
 
-      CheckBox cbAuthorizations = gvr.FindControl("cb" + DocTypePermission.PermissionType.ApWorkFlowBypassAdmin.ToString()) as CheckBox;
-      CheckBox cbOverride = gvr.FindControl("cb" + DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString()) as CheckBox;
+      CheckBox cbAuthorizations = gvr.FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()) as CheckBox;
+      CheckBox cbOverride = gvr.FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessReview.ToString()) as CheckBox;
 
       // Review and ApWorkFlowBypassAdmin exclude each other. Checking Admin disables and clears
       // Review.
@@ -845,8 +845,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         }
       }
 
-      PermState[docTypeId][DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString()] = cbOverride.Checked;
-      PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString()] = cbOverride.Enabled;
+      PermState[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = cbOverride.Checked;
+      PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = cbOverride.Enabled;
 
 			//Preserve state
 			Session.Add(Session_PermState, PermState);
@@ -875,26 +875,26 @@ namespace Dravobex.ContentCentral.WebUI.Admin
           //Set others to Disabled
           if (gvr.RowIndex > 0)
 					{
-            if (permission == DocTypePermission.PermissionType.View.ToString())
+            if (permission == DocTypePermission.PermissionType.DocView.ToString())
             {
-              if (Permissions.Contains(DocTypePermission.PermissionType.Edit.ToString()))
+              if (Permissions.Contains(DocTypePermission.PermissionType.DocEdit.ToString()))
               {
-                CheckBox cbEditAqDocs = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.Edit.ToString()) as CheckBox;
+                CheckBox cbEditAqDocs = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.DocEdit.ToString()) as CheckBox;
                 cbEditAqDocs.Enabled = cbEdit.Checked;
               }
-              if (Permissions.Contains(DocTypePermission.PermissionType.ViewAqDocs.ToString()))
+              if (Permissions.Contains(DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()))
               {
-                CheckBox cbViewAqDocs = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.ViewAqDocs.ToString()) as CheckBox;
+                CheckBox cbViewAqDocs = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()) as CheckBox;
                 cbViewAqDocs.Enabled = !cbEdit.Checked;
               }
-              if (Permissions.Contains(DocTypePermission.PermissionType.EditAqFieldOnly.ToString()))
+              if (Permissions.Contains(DocTypePermission.PermissionType.FieldEditInApprovalQueue.ToString()))
               {
-                CheckBox cbEditAqFieldOnly = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.EditAqFieldOnly.ToString()) as CheckBox;
+                CheckBox cbEditAqFieldOnly = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.FieldEditInApprovalQueue.ToString()) as CheckBox;
                 cbEditAqFieldOnly.Enabled = !cbEdit.Checked;
               }
-              if (Permissions.Contains(DocTypePermission.PermissionType.EditAqDocs.ToString()))
+              if (Permissions.Contains(DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()))
               {
-                CheckBox cbEditAqDocs = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.EditAqDocs.ToString()) as CheckBox;
+                CheckBox cbEditAqDocs = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()) as CheckBox;
                 cbEditAqDocs.Enabled = !cbEdit.Checked;
               }
             }
@@ -902,11 +902,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             
             if (gvr.RowIndex > 0)
             {
-              if (permission == DocTypePermission.PermissionType.ApWorkFlowBypassAdmin.ToString())
+              if (permission == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
               {
-                if (Permissions.Contains(DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString()))
+                if (Permissions.Contains(DocTypePermission.PermissionType.ApprovalProcessReview.ToString()))
                 {
-                  CheckBox cbOverride = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString()) as CheckBox;
+                  CheckBox cbOverride = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessReview.ToString()) as CheckBox;
                   cbOverride.Enabled = !cbEdit.Checked;
                 }
               }
@@ -914,11 +914,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             if (gvr.RowIndex > 0)
             {
-              if (permission == DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString())
+              if (permission == DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
               {
-                if (Permissions.Contains(DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString()))
+                if (Permissions.Contains(DocTypePermission.PermissionType.ApprovalProcessReview.ToString()))
                 {
-                  CheckBox cbAuthorizations = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.ApWorkFlowBypassAdmin.ToString()) as CheckBox;
+                  CheckBox cbAuthorizations = ((GridViewRow)cbEdit.NamingContainer).FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()) as CheckBox;
                   cbEdit.Enabled = !cbAuthorizations.Checked;
                 }
               }
@@ -948,27 +948,27 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         PermState[docTypeId][permission] = cb.Checked;
 				// Enabled flags are derived again from the new values so that ibApply respects the
 				// same dependencies.
-				if (permission == DocTypePermission.PermissionType.Edit.ToString() || permission == DocTypePermission.PermissionType.View.ToString())
+				if (permission == DocTypePermission.PermissionType.DocEdit.ToString() || permission == DocTypePermission.PermissionType.DocView.ToString())
         {
-					PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()];
+					PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()];
         }
 				
-        if (permission == DocTypePermission.PermissionType.ViewAqDocs.ToString() || permission == DocTypePermission.PermissionType.View.ToString())
+        if (permission == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString() || permission == DocTypePermission.PermissionType.DocView.ToString())
 				{
-					PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ViewAqDocs.ToString()] = !PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()];
+					PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = !PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()];
 				}
 
-        if (permission == DocTypePermission.PermissionType.EditAqDocs.ToString() || permission == DocTypePermission.PermissionType.Edit.ToString())
+        if (permission == DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString() || permission == DocTypePermission.PermissionType.DocEdit.ToString())
         {
-          PermStateEnabled[docTypeId][DocTypePermission.PermissionType.EditAqDocs.ToString()] = !PermState[docTypeId][DocTypePermission.PermissionType.Edit.ToString()];
+          PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()] = !PermState[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()];
         }
-        if (permission == DocTypePermission.PermissionType.EditAqFieldOnly.ToString() || permission == DocTypePermission.PermissionType.FieldBypass.ToString())
+        if (permission == DocTypePermission.PermissionType.FieldEditInApprovalQueue.ToString() || permission == DocTypePermission.PermissionType.DocMetaEdit.ToString())
         {
-          PermStateEnabled[docTypeId][DocTypePermission.PermissionType.EditAqFieldOnly.ToString()] = !PermState[docTypeId][DocTypePermission.PermissionType.FieldBypass.ToString()];
+          PermStateEnabled[docTypeId][DocTypePermission.PermissionType.FieldEditInApprovalQueue.ToString()] = !PermState[docTypeId][DocTypePermission.PermissionType.DocMetaEdit.ToString()];
         }
-        if (permission == DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString() || permission == DocTypePermission.PermissionType.ApWorkFlowBypassAdmin.ToString())
+        if (permission == DocTypePermission.PermissionType.ApprovalProcessReview.ToString() || permission == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
 			  {
-          PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApWorkFlowBypassReview.ToString()] = !PermState[docTypeId][DocTypePermission.PermissionType.ApWorkFlowBypassAdmin.ToString()];
+          PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = !PermState[docTypeId][DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()];
 			  }
 			}
 
@@ -1073,7 +1073,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
           // together, and nothing is logged when nothing changed.
           if (!hasCurrentDocTypePermission && permissionGranted.Count > 0)
           {
-            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.PermissionChanged, currentUser, Request.UserHostAddress,
+            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress,
               String.Format("Granted: {0} for group {1} on {2}",
                 string.Join(", ", permissionGranted.ToArray()),
                 editGroup.Name,
@@ -1090,7 +1090,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             {
               delta += (delta.Length > 0 ? "; " : "") + "Revoked: " + string.Join(", ", permissionRevoked.ToArray());
             }
-            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.PermissionChanged, currentUser, Request.UserHostAddress,
+            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress,
               String.Format("Updated permissions for group {0} on {1} - {2}",
                 editGroup.Name,
                 GetDocTypeDisplayName(docTypeId),
@@ -1117,7 +1117,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // "(none)" is logged when the deleted record held no granted permission.
             string delta = (permissionRevoked.Count > 0 ? string.Join(", ", permissionRevoked.ToArray()) : "(none)");
             
-            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.PermissionChanged, currentUser, Request.UserHostAddress,
+            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress,
               String.Format("Revoked: {0} for group {1} on {2}",
                 delta,
                 editGroup.Name,

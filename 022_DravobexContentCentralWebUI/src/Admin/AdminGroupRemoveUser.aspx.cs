@@ -43,7 +43,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.ManageGroupsAndUsers;
+			PagePermissionType = AdminPermission.PermissionType.Groups;
 
 			base.OnInit(e);
 
@@ -183,7 +183,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			editGM.MarkAsDeleted();
 			editGM.Save();
 
-			LogEntry.WriteUserAdminEvent(LogEntry.ActionType.RevokeUserAccessGroup, currentUser,
+			LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser,
 				 Request.UserHostAddress,
 				 "Revoked: removed user " + userName + " from group " + groupName);
 

@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         protected override void OnInit(EventArgs e)
         {
             // The permission type is set before the base OnInit runs.
-            PagePermissionType = AdminPermission.PermissionType.AdminGroups;
+            PagePermissionType = AdminPermission.PermissionType.Groups;
             base.OnInit(e);
 
             currentUser = myUtil.GetCurrentUser(this);

@@ -49,16 +49,16 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 		protected override void OnInit(EventArgs e)
 		{
-			this.PagePermissionType = AdminPermission.PermissionType.ManageGroups;
+			this.PagePermissionType = AdminPermission.PermissionType.Groups;
 
 			base.OnInit(e);
 
 			this.currentUser = myUtil.GetCurrentUser(this);
 
 			var userIsAdmin = this.currentUser.IsAdministrator();
-			this.hasUserAdminPermission = AdminPermission.UserHasSpecifiedPermissions(this.currentUser.Id.Value, AdminPermission.PermissionType.ManageGroupsAndUsers);
+			this.hasUserAdminPermission = AdminPermission.UserHasSpecifiedPermissions(this.currentUser.Id.Value, AdminPermission.PermissionType.Users);
 			this.hasGroupAccessRestriction = !userIsAdmin && new AdminPermissionSettings().LimitGroupAdminGroupAccessByGroupMembership;
-			this.hasCatalogAdminPermission = AdminPermission.UserHasSpecifiedPermissions(this.currentUser.Id.Value, AdminPermission.PermissionType.ManageDocTypes);
+			this.hasCatalogAdminPermission = AdminPermission.UserHasSpecifiedPermissions(this.currentUser.Id.Value, AdminPermission.PermissionType.Catalogs);
 			this.limitCatalogAdminMemberAccessByGroupMembership = new AdminPermissionSettings().LimitCatalogAdminMemberAccessByGroupMembership;
 			this.canEditDocTypePermissionsForAllGroups = userIsAdmin || !this.limitCatalogAdminMemberAccessByGroupMembership;
 		}

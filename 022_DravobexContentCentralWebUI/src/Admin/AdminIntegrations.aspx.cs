@@ -16,7 +16,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			// enforce everybody is an admin; we'll enforce super users later on
 			RequireAdmin = true;
 			// Beyond being an admin, the user needs the advanced settings permission.
-			AdminPermission = PermissionType.PT_ADVANCED_CONFIGURE_SETTINGS;
+			AdminPermission = PermissionType.Integrations;
 		}
 		#endregion
 
@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		{
 			base.OnLoad(e);
 
-			ContentContainer_ForcedContentMode = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.ContentContainer_Overflow;
+			ContentContainer_ForcedContentMode = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.cards;
 			ContentContainer_CustomThemeCssPath = "~/css/md/theme/integrations";
 			Toolbar_Title = Resources.md_ToolBar_Title_Integrations;
 

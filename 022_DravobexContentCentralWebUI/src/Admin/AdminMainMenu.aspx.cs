@@ -59,10 +59,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // never queried for them.
                 if (!isAdministrator)
                 {
-                    // LoggedIn marks a tile meant for administrators only. A non-administrator
+                    // NotAllowed marks a tile meant for administrators only. A non-administrator
                     // never sees it, even though the permission check would pass for any signed-in
                     // user.
-                    if (permissionRequired == Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.LoggedIn ||
+                    if (permissionRequired == Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.NotAllowed ||
                         !currentUser.HasSpecifiedAdminPermissions(permissionRequired))
                     {
                         return;
@@ -141,8 +141,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         protected override void OnInit(EventArgs e)
         {
             // This must be set before base.OnInit, because the base page's permission check reads
-            // it there. The menu itself needs the Settings permission.
-            this.PagePermissionType = AdminPermission.PermissionType.Settings;
+            // it there. The menu itself needs any admin menu permission (MainMenu).
+            this.PagePermissionType = AdminPermission.PermissionType.MainMenu;
             base.OnInit(e);
         }
 
@@ -161,16 +161,16 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                         GetLocalResourceObject("SR_SystemSettingsDesc").ToString(),
                                         "~/Admin/AdminSystemSettings.aspx", 
                                         "../Classic/images/admin_systemSettings.png", userIsAdministrator, currentUser,
-                                        AdminPermission.PermissionType.LoggedIn);
+                                        AdminPermission.PermissionType.NotAllowed);
             // External data sources appear only in the two repository editions. The same rule
             // later gates Workflow and Message Templates.
-            if (_edition == ContentCentralEdition.FullContentRepository || _edition == ContentCentralEdition.ManagedDocRepository)
+            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
             {
                 navItemBuilder.AddNavItem(GetLocalResourceObject("SR_ExternalDataSources").ToString(),
                                             GetLocalResourceObject("SR_ExternalDataSourcesDesc").ToString(),
                                         "~/Admin/AdminExternalDataSources.aspx", 
                                         "../Classic/images/admin_datasource.png", userIsAdministrator, currentUser,
-                                        AdminPermission.PermissionType.DataSource);
+                                        AdminPermission.PermissionType.ExternalDataSources);
             }
             navItemBuilder.AddNavItem(GetLocalResourceObject("SR_Users").ToString(),
                                         GetLocalResourceObject("SR_UsersDesc").ToString(),
@@ -199,7 +199,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                         AdminPermission.PermissionType.Catalogs);
             // The ConnectedContent edition has no packet templates, and none of the report,
             // export, menu or integration tools further down.
-            if (_edition != ContentCentralEdition.ConnectedContent)
+            if (_edition != ContentCentralEdition.Workgroup)
             {
                 navItemBuilder.AddNavItem(GetLocalResourceObject("SR_PacketTemplates").ToString(),
                                             GetLocalResourceObject("SR_PacketTemplatesDesc").ToString(),
@@ -207,7 +207,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                             "../Classic/images/admin_packets.png", userIsAdministrator, currentUser,
                                             AdminPermission.PermissionType.PacketTemplates);
             }
-            if (_edition == ContentCentralEdition.FullContentRepository || _edition == ContentCentralEdition.ManagedDocRepository)
+            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
             {
                 navItemBuilder.AddNavItem(GetLocalResourceObject("SR_Workflow").ToString(),
                                             GetLocalResourceObject("SR_WorkflowDesc").ToString(),
@@ -220,7 +220,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                             "../Classic/images/admin_messagetemplates.png", userIsAdministrator, currentUser,
                                             AdminPermission.PermissionType.MessageTemplates);
             }
-            if (_edition != ContentCentralEdition.ConnectedContent)
+            if (_edition != ContentCentralEdition.Workgroup)
             {
                 navItemBuilder.AddNavItem(GetLocalResourceObject("SR_ReportTemplates").ToString(),
                                             GetLocalResourceObject("SR_ReportTemplatesDesc").ToString(),
@@ -231,7 +231,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                             GetLocalResourceObject("SR_ExportTemplatesDesc").ToString(),
                                             "~/Admin/Workflow/AdminWorkflowExportTemplates.aspx", 
                                             "../Classic/images/workflowexporttemplates.png", userIsAdministrator, currentUser,
-                                            AdminPermission.PermissionType.ExportTemplates);
+                                            AdminPermission.PermissionType.ExportDataTemplates);
                 navItemBuilder.AddNavItem(GetLocalResourceObject("SR_CustomMenuItems").ToString(),
                                             GetLocalResourceObject("SR_CustomMenuItemsDesc").ToString(),
                                             "~/Admin/AdminCustomMenuItemsv7.aspx", 
@@ -241,7 +241,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                             GetLocalResourceObject("SR_UserMenusDesc").ToString(),
                                             "~/Admin/md/AdminUserActions.aspx", 
                                             "../Classic/images/admin_menuitems.png", userIsAdministrator, currentUser,
-                                            AdminPermission.PermissionType.UserActions);
+                                            AdminPermission.PermissionType.UserMenus);
                 navItemBuilder.AddNavItem(GetLocalResourceObject("SR_Integrations").ToString(),
                                             GetLocalResourceObject("SR_IntegrationsDesc").ToString(),
                                             "~/Admin/AdminIntegrations.aspx", 
@@ -259,7 +259,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                         "../Classic/images/admin_eventlog.png", userIsAdministrator, currentUser,
                                         AdminPermission.PermissionType.EventViewer);
             // The Billing tile appears only when a subscription account loads and is enabled.
-            // Enabled.Value throws if a loaded account has a null Enabled. The LoggedIn permission
+            // Enabled.Value throws if a loaded account has a null Enabled. The NotAllowed permission
             // limits this tile to administrators.
             var subscriptionAccount = new SubscriptionAccount();
 			if (subscriptionAccount.LoadSubscriptionAccount())
@@ -270,7 +270,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                                 GetLocalResourceObject("SR_BillingDesc").ToString(),
                                                 "~/Billing/Billing.aspx",
                                                 "../Classic/images/admin_billing.png", userIsAdministrator, currentUser,
-                                                AdminPermission.PermissionType.LoggedIn);
+                                                AdminPermission.PermissionType.NotAllowed);
 				}
 			}
             // This tile is not gated by edition. It reuses the Integrations permission rather than

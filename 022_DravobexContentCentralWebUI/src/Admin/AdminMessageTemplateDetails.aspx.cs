@@ -18,7 +18,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 		protected override void OnInit(EventArgs e)
 		{												
-			PagePermissionType = PermissionType.AdministerSettings;			
+			PagePermissionType = PermissionType.MessageTemplates;			
 			base.OnInit(e);
 		}
 

@@ -17,7 +17,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		/// </summary>
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = PermissionType.AdministerSettings;
+			PagePermissionType = PermissionType.MessageTemplates;
 			base.OnInit(e);
 
 			wucMessageTemplates1.IsDocType = false;

@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit (EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.Migration;
+            PagePermissionType = AdminPermission.PermissionType.Integrations;
             base.OnInit (e);
         }   
 
@@ -77,7 +77,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     // SelectedValue throws.
                     listDestinationN1Org.SelectedValue = _settings.DestinationN1OrgId;
 
-                    if (_settings.MissingDocumentFileHandlingEnum == IntegrationApplication.NucleusOne.MissingDocumentFileHandling.StopWithError)
+                    if (_settings.MissingDocumentFileHandlingEnum == IntegrationApplication.NucleusOne.MissingDocumentFileHandling.Error)
                     {
                         radioMissingDocumentFileHandlingStopWithError.Checked = true;
                         radioMissingDocumentFileHandlingSubstituteWithPlaceholderFile.Checked = false;
@@ -114,7 +114,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // it is not treated as an error.
             try
             {
-                Response.Redirect($@"~/Admin/AdminEventViewer.aspx?initialAction={LogEntry.ActionType.NucleusOneMigration.ToString()}&initialPerPage=25");
+                Response.Redirect($@"~/Admin/AdminEventViewer.aspx?initialAction={LogEntry.ActionType.N1Migration.ToString()}&initialPerPage=25");
             }
             catch (System.Threading.ThreadAbortException)
             {
@@ -601,7 +601,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             // Both radio buttons use this handler, so the value is read from the stop-with-error
             // button alone.
-            _settings.MissingDocumentFileHandlingEnum = radioMissingDocumentFileHandlingStopWithError.Checked ? IntegrationApplication.NucleusOne.MissingDocumentFileHandling.StopWithError : IntegrationApplication.NucleusOne.MissingDocumentFileHandling.SubstituteWithPlaceholderFile;
+            _settings.MissingDocumentFileHandlingEnum = radioMissingDocumentFileHandlingStopWithError.Checked ? IntegrationApplication.NucleusOne.MissingDocumentFileHandling.Error : IntegrationApplication.NucleusOne.MissingDocumentFileHandling.SubstituteWithPlaceholderFile;
         }
     }
 }

@@ -109,7 +109,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 		/// initialises.
 		/// </summary>
 		protected override void OnInit(EventArgs e) {
-			this.PagePermissionType = AdminPermission.PermissionType.ManageUsersAndGroups;
+			this.PagePermissionType = AdminPermission.PermissionType.Users;
 			base.OnInit(e);
 			currentUser = myUtil.GetCurrentUser(this);
 		}
@@ -321,7 +321,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 			// Only the concurrent model is limited here. Example: 45 licensable users plus 6 new
 			// against 50 licences fails and nothing is created.
 			if (license.UserModel == Dravobex.ContentCentral.BusinessObjects.Licensing.UserModel.Concurrent) {
-				int totalLicensable = User.TotalLicensableUserCount();
+				int totalLicensable = BusinessObjects.User.TotalLicensableUserCount();
 				if ((totalLicensable + usersToAdd.Count) > license.NumberOfUsers) {
 					labelError.Text = string.Format(GetLocalResourceObject("SR_LicensedUsers").ToString(), (object)license.NumberOfUsers, DravobexLink);
 					return;
@@ -351,7 +351,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 				newUser.AllowChangePassword = false;
 				newUser.Save();
 
-				LogEntry.WriteUserAdminEvent(LogEntry.ActionType.Create, currentUser, Request.UserHostAddress,
+				LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress,
 					string.Format("Created Active Directory user: {0}", newUser.DomainUserName));
 
 				//do Theme
@@ -400,7 +400,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 					}
 					// Granted permissions are logged only when at least one was ticked.
 					if (grantedPermissions.Count > 0) {
-						LogEntry.WriteUserAdminEvent(LogEntry.ActionType.Create, currentUser, Request.UserHostAddress,
+						LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress,
 							string.Format("Granted admin permissions: {0} to user {1}", string.Join(", ", grantedPermissions.ToArray()), newUser.DomainUserName));
 					}
 				}

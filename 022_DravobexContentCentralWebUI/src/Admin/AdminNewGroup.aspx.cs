@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 		protected Infragistics.WebUI.WebDataInput.WebImageButton ibCancel;
 		protected System.Web.UI.WebControls.Label labelError;
 		protected override void OnInit(EventArgs e) {
-			this.PagePermissionType = AdminPermission.PermissionType.ManageUsersAndGroups;
+			this.PagePermissionType = AdminPermission.PermissionType.Groups;
 			base.OnInit(e);
 			currentUser = myUtil.GetCurrentUser(this);
 			// When group admin access is limited by membership, non-administrators may not create
@@ -46,8 +46,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 		protected override void OnLoad(EventArgs e) {
 			base.OnLoad(e);
 			// Group names must match the same pattern as user names.
-			RegularExpressionValidatorGroupName.ValidationExpression = User.regxUserName;
-			RegularExpressionValidatorGroupName.ErrorMessage = User.regxUserNameAllowedText;
+			RegularExpressionValidatorGroupName.ValidationExpression = BusinessObjects.User.regxUserName;
+			RegularExpressionValidatorGroupName.ErrorMessage = BusinessObjects.User.regxUserNameAllowedText;
 			textGroupName.Focus();
 			// Rebuilt on every request so the permission checkboxes exist when the apply handler
 			// reads them; adminPermission stays null otherwise.
@@ -87,7 +87,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 			}
 			group.Save();
 
-			LogEntry.WriteUserAdminEvent(LogEntry.ActionType.Create, currentUser, Request.UserHostAddress,
+			LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress,
 				string.Format("Created group: {0}", group.Name));
 
 			// The permission log follows the creation log and is written only when at least one
@@ -101,7 +101,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 					}
 				}
 				if (grantedPermissions.Count > 0) {
-					LogEntry.WriteUserAdminEvent(LogEntry.ActionType.Create, currentUser, Request.UserHostAddress,
+					LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress,
 						string.Format("Granted admin permissions: {0} to group {1}", string.Join(", ", grantedPermissions.ToArray()), group.Name));
 				}
 			}

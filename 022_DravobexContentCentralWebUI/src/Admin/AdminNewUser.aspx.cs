@@ -66,7 +66,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             // Must be assigned before base.OnInit, since the base page reads PagePermissionType
             // during its own init.
-            PagePermissionType = AdminPermission.PermissionType.AddUsers;
+            PagePermissionType = AdminPermission.PermissionType.Users;
             base.OnInit(e);
 
             currentUser = myUtil.GetCurrentUser(this);
@@ -144,7 +144,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // The limit applies only under the counting user model. The check is >= because the
             // new user would be one more; with NumberOfUsers of 10 and 10 users counted, the
             // create is refused.
-            if (license.UserModel == UserModel.CountsLicensableUsers)
+            if (license.UserModel == UserModel.Named)
             {
                 int count = Dravobex.ContentCentral.BusinessObjects.User.TotalLicensableUserCount();
                 if (count >= license.NumberOfUsers)
@@ -178,7 +178,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             user.Save();
             // The user is saved before the theme and permission steps because those steps need
             // user.Id.
-            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.AddUser, this.currentUser, this.Request.UserHostAddress, string.Format("Created user: {0}", string.IsNullOrEmpty(user.DomainUserName) ? user.UserName : user.DomainUserName));
+            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, this.currentUser, this.Request.UserHostAddress, string.Format("Created user: {0}", string.IsNullOrEmpty(user.DomainUserName) ? user.UserName : user.DomainUserName));
 
             // Theme
             UIThemev7 theme = new UIThemev7();
@@ -238,7 +238,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // The grant is logged only when at least one permission is on.
                 if (permissions.Count > 0)
                 {
-                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.AddUser, this.currentUser, this.Request.UserHostAddress, string.Format("Granted admin permissions: {0} to user {1}", string.Join(", ", permissions.ToArray()),  string.IsNullOrEmpty(user.DomainUserName) ? user.UserName : user.DomainUserName));
+                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, this.currentUser, this.Request.UserHostAddress, string.Format("Granted admin permissions: {0} to user {1}", string.Join(", ", permissions.ToArray()),  string.IsNullOrEmpty(user.DomainUserName) ? user.UserName : user.DomainUserName));
                 }
             }
 

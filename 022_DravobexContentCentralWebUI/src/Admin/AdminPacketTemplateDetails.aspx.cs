@@ -118,7 +118,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.AdminPacketTemplate;
+            this.PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.PacketTemplates;
             base.OnInit(e);
         }
 
@@ -153,7 +153,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 ViewState.Remove(VS_TemplateDocTypes);
 
                 DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
-                if (!docTypeFields.LoadGlobalFields(DocTypeFieldLineItemType.Header))
+                if (!docTypeFields.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem))
                 {
                     panelContent.Visible = false;
                     panelNoObject.Visible = true;
@@ -626,7 +626,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             {
                 // Populate primary sort dropdown with header-level fields
                 DocTypeFieldCollection headerFields = new DocTypeFieldCollection();
-                if (headerFields.LoadGlobalFields(DocTypeFieldLineItemType.Header))
+                if (headerFields.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem))
                 {
                     if (headerFields == null || headerFields.Count == 0)
                     {
@@ -997,7 +997,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
                 systemField.PacketTemplateId = _editTemplate.Id.Value;
                 systemField.Name = textSystemFieldName.Text.Trim();
-                systemField.FieldTypeEnum = SystemField.TypeOfField.PacketSystemField;
+                systemField.FieldTypeEnum = SystemField.TypeOfField.PacketCompletionStatus;
                 systemField.Save();
             }
             else

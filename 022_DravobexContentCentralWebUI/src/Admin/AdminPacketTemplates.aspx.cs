@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         protected override void OnInit(EventArgs e)
         {
             // The permission must be set before base.OnInit, which runs with this value.
-            this.PagePermissionType = AdminPermission.PermissionType.PacketTemplatesMaintenance;
+            this.PagePermissionType = AdminPermission.PermissionType.PacketTemplates;
             base.OnInit(e);
         }
 

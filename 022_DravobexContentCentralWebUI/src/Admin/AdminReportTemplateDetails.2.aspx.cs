@@ -58,10 +58,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 			foreach (ReportFilter f in _reportFilters) {
 				// docTypeIds keeps a document type from being loaded twice when several filters
 				// reach it.
-				if (f.Type == ReportTemplate.ReportFilterType.ByDocType && !docTypeIds.Contains(f.DocTypeId)) {
+				if (f.Type == ReportTemplate.ReportFilterType.DocType && !docTypeIds.Contains(f.DocTypeId)) {
 					docTypeIds.Add(f.DocTypeId);
 					DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-					if (dtfc.LoadByDocTypeIdAndFieldType(f.DocTypeId, DocTypeFieldType.IndexingField, DocTypeFieldLineItemType.NonLineItemField)) {
+					if (dtfc.LoadByDocTypeIdAndFieldType(f.DocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem)) {
 						AddDocTypeFieldsToList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
 					}
 				}
@@ -70,14 +70,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 			//This second block of code deals with Catalog filters 
 			if (ReportFiltersHaveCatalogFilter) {
 				foreach (ReportFilter f in _reportFilters) {
-					if (f.Type == ReportTemplate.ReportFilterType.ByCatalog) {
+					if (f.Type == ReportTemplate.ReportFilterType.Catalog) {
 						DocTypeCollection dtc = new DocTypeCollection();
 						if (dtc.LoadByCatalogId(f.CatalogId)) {
 							foreach (DocType dt in dtc) {
 								if (!docTypeIds.Contains(dt.Id.Value)) {
 									docTypeIds.Add(dt.Id.Value);
 									DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-									if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.IndexingField, DocTypeFieldLineItemType.NonLineItemField)) {
+									if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem)) {
 										AddDocTypeFieldsToList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
 									}
 								}
@@ -99,7 +99,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 								if (!docTypeIds.Contains(dt.Id.Value)) {
 									docTypeIds.Add(dt.Id.Value);
 									DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-									if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.IndexingField, DocTypeFieldLineItemType.NonLineItemField)) {
+									if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem)) {
 										AddDocTypeFieldsToList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
 									}
 								}
@@ -158,14 +158,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 				// Only filter rows count when limited this way; a filter repeating an approval
 				// process ID makes the Add on the names dictionary throw on the duplicate key.
 				foreach (ReportFilter f in _reportFilters) {
-					if (f.Type == ReportTemplate.ReportFilterType.ByApprovalProcess) {
+					if (f.Type == ReportTemplate.ReportFilterType.ApprovalProcess) {
 						approvalProcessIds.Add(f.ApprovalProcessId);
 						approvalProcessNames.Add(f.ApprovalProcessId, f.Details);
 					}
 				}
 			} else {
 				foreach (ReportFilter f in _reportFilters) {
-					if (f.Type == ReportTemplate.ReportFilterType.ByDocType && !docTypeIds.Contains(f.DocTypeId)) {
+					if (f.Type == ReportTemplate.ReportFilterType.DocType && !docTypeIds.Contains(f.DocTypeId)) {
 						docTypeIds.Add(f.DocTypeId);
 						ApprovalProcessCollection apc = new ApprovalProcessCollection();
 						if (apc.LoadByDocType(f.DocTypeId)) {
@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
 					foreach (ReportFilter f in _reportFilters) {
 						// A catalog already reached through a document type filter is skipped
 						// entirely, so its other document types add no approval processes.
-						if (f.Type == ReportTemplate.ReportFilterType.ByCatalog && !catalogIds.Contains(f.CatalogId)) {
+						if (f.Type == ReportTemplate.ReportFilterType.Catalog && !catalogIds.Contains(f.CatalogId)) {
 							DocTypeCollection dtc = new DocTypeCollection();
 							if (dtc.LoadByCatalogId(f.CatalogId)) {
 								foreach (DocType dt in dtc) {

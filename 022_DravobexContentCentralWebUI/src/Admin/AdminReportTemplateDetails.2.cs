@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             // The rows are rebuilt from the filter's match list on every call. Clearing the panel
             // first stops controls from an earlier pass being doubled.
-            if (_reportFilter != null && _reportFilter.Type == ReportFilterType.DocTypeFieldMatch)
+            if (_reportFilter != null && _reportFilter.Type == ReportFilterType.DocTypeField)
             {
                 this.panelDocTypeFieldMatches.Controls.Clear();
 
@@ -139,7 +139,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     }
                 }
                     break;
-                case DocTypeFieldDataType.Number:
+                case DocTypeFieldDataType.Numeric:
                 {
                     foreach (ReportFilterNumericMatchType value in
                              Enum.GetValues(typeof(ReportFilterNumericMatchType)))
@@ -156,9 +156,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     {
                         string displayText = value.ToLocalizedString<ReportFilterDateMatchType>();
 
-                        if (value == ReportFilterDateMatchType.DaysAgo ||
-                            value == ReportFilterDateMatchType.MonthsAgo ||
-                            value == ReportFilterDateMatchType.YearsAgo)
+                        if (value == ReportFilterDateMatchType.PrevDays ||
+                            value == ReportFilterDateMatchType.PrevMonths ||
+                            value == ReportFilterDateMatchType.PrevWeeks)
                         {
                             // Only the relative date rules (days, months or years ago) get the
                             // longer label. It is used unless that rule is the one just posted
@@ -215,7 +215,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                             (ReportFilterTextMatchType)Enum.Parse(typeof(ReportFilterTextMatchType), 
                             li.Value);
                         break;
-                    case DocTypeFieldDataType.Number:
+                    case DocTypeFieldDataType.Numeric:
                         docTypeFieldMatch.NumericMatchType = 
                             (ReportFilterNumericMatchType)Enum.Parse(typeof(ReportFilterNumericMatchType), 
                             li.Value);
@@ -235,7 +235,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         li = listFilterDocTypeFieldMatch.Items.FindByValue(
                             docTypeFieldMatch.TextMatchType.ToString());
                         break;
-                    case DocTypeFieldDataType.Number:
+                    case DocTypeFieldDataType.Numeric:
                         li = listFilterDocTypeFieldMatch.Items.FindByValue(
                             docTypeFieldMatch.NumericMatchType.ToString());
                         break;
@@ -265,7 +265,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 case DocTypeFieldDataType.Text:
                     controlWidth = "250px";
                     break;
-                case DocTypeFieldDataType.Number:
+                case DocTypeFieldDataType.Numeric:
                     controlWidth = "100px";
                     break;
                 case DocTypeFieldDataType.Date:
@@ -365,15 +365,15 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     bool useDoubleInput = false;
                     switch (_reportFilter.DocTypeFieldType)
                     {
-                        case DocTypeFieldDataType.Number:
+                        case DocTypeFieldDataType.Numeric:
                             if (docTypeFieldMatch.NumericMatchType ==
-                                ReportFilterNumericMatchType.BetweenTwoValues)
+                                ReportFilterNumericMatchType.Range)
                             {
                                 useDoubleInput = true;
                             }
                             break;
                         case DocTypeFieldDataType.Date:
-                            if (docTypeFieldMatch.DateMatchType == ReportFilterDateMatchType.BetweenTwoDates)
+                            if (docTypeFieldMatch.DateMatchType == ReportFilterDateMatchType.Range)
                             {
                                 useDoubleInput = true;
                             }
@@ -502,14 +502,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         protected void ShowAnyApprovalProcessTimeframeMatchControls()
         {
             if (_reportFilter != null && 
-                _reportFilter.Type == ReportFilterType.ApprovalProcessTimeframeMatch)
+                _reportFilter.Type == ReportFilterType.ApprovalProcessTimeframe)
             {
                 this.panelApprovalProcessTimeframeMatches.Controls.Clear();
 
                 // Timeframe match rows are shown only for the in-time-interval-from-today key. For
                 // any other key the panel stays cleared.
                 if (this.listFilterApprovalProcessTimeframes.SelectedValue == 
-                    ReportFilterApprovalProcessTimeframeKeyType.InTimeIntervalFromToday.ToString())
+                    ReportFilterApprovalProcessTimeframeKeyType.Specific.ToString())
                 {
                     this.hrApprovalProcessTimeframeMatches.Visible = true;
 
@@ -600,9 +600,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             {
                 string displayText = value.ToLocalizedString<ReportFilterDateMatchType>();
 
-                if (value == ReportFilterDateMatchType.DaysAgo ||
-                    value == ReportFilterDateMatchType.MonthsAgo ||
-                    value == ReportFilterDateMatchType.YearsAgo)
+                if (value == ReportFilterDateMatchType.PrevDays ||
+                    value == ReportFilterDateMatchType.PrevMonths ||
+                    value == ReportFilterDateMatchType.PrevWeeks)
                 {
                     // This uses the same labelling rule as the document field date list: the
                     // relative rules get the longer label unless that rule is the row's posted or

@@ -160,7 +160,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 								// throws; only the Time key sets a MatchType.
 								switch (filter.WorkQueueArrivalKeyEnum.Value)
 								{
-									case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.Time:
+									case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 										rfwqam.MatchType = fieldMatch.TimeMatchType.ToString();
 										break;
 								}
@@ -282,7 +282,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		protected void FillFilterTypes()
 		{
 			listFilterType.Items.Clear();
-			bool isPacketLogReport = this.listReportType.SelectedValue == ReportTemplate.ReportType.PacketLog.ToString();
+			bool isPacketLogReport = this.listReportType.SelectedValue == ReportTemplate.ReportType.IncompletePackets.ToString();
 
 			foreach (ReportTemplate.ReportFilterType type in Enum.GetValues(typeof(ReportTemplate.ReportFilterType)))
 			{
@@ -310,21 +310,21 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 						break;
 					case ReportTemplate.ReportFilterType.ApprovalProcess:
 						// For ACR Reports Only
-						if (this.listReportType.SelectedValue != ReportTemplate.ReportType.ApprovalCycle.ToString() || this.ReportColumnsHaveApprovalProcessColumn)
+						if (this.listReportType.SelectedValue != ReportTemplate.ReportType.ApprovalProcessDocuments.ToString() || this.ReportColumnsHaveApprovalProcessColumn)
 						{
 							continue;
 						}
 						break;
 					case ReportTemplate.ReportFilterType.ApprovalProcessTimeframe:
 						// For ACR Reports Only
-						if (this.listReportType.SelectedValue != ReportTemplate.ReportType.ApprovalCycle.ToString())
+						if (this.listReportType.SelectedValue != ReportTemplate.ReportType.ApprovalProcessDocuments.ToString())
 						{
 							continue;
 						}
 						break;
 					case ReportTemplate.ReportFilterType.WorkQueueArrival:
 						// For Work Queue Arrival Reports Only
-						if (this.listReportType.SelectedValue != ReportTemplate.ReportType.WorkQueueArrival.ToString())
+						if (this.listReportType.SelectedValue != ReportTemplate.ReportType.WorkQueueDocuments.ToString())
 						{
 							continue;
 						}

@@ -276,7 +276,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                     typeof(ReportTemplate.ReportFilterTextMatchType), 
                                     reportFilterDocTypeFieldMatch.MatchType);
                                 break;
-                            case DocTypeFieldDataType.Number:
+                            case DocTypeFieldDataType.Numeric:
                                 fieldMatch.NumericMatchType = (ReportTemplate.ReportFilterNumericMatchType)Enum.Parse(
                                     typeof(ReportTemplate.ReportFilterNumericMatchType), 
                                     reportFilterDocTypeFieldMatch.MatchType);
@@ -323,7 +323,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                     typeof(ReportTemplate.ReportFilterTextMatchType),
                                     reportFilterSystemFieldMatch.MatchType);
                                 break;
-                            case SystemFieldDataType.Number:
+                            case SystemFieldDataType.Numeric:
                                 fieldMatch.NumericMatchType = (ReportTemplate.ReportFilterNumericMatchType)Enum.Parse(
                                     typeof(ReportTemplate.ReportFilterNumericMatchType),
                                     reportFilterSystemFieldMatch.MatchType);

@@ -92,7 +92,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					// label.
 					switch (apTimeframeMatch.DateMatchType)
 					{
-						case ReportFilterDateMatchType.MonthYearBetween:
+						case ReportFilterDateMatchType.Range:
 							matchTypeUsesSecondValue = true;
 							break;
 					}
@@ -202,14 +202,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		// -----------------------------------------------------------------------------------------------------------
 		protected void ShowAnyWorkQueueArrivalMatchControls()
 		{
-			if (_reportFilter != null && _reportFilter.Type == ReportFilterType.WorkQueueArrivals)
+			if (_reportFilter != null && _reportFilter.Type == ReportFilterType.WorkQueueArrival)
 			{
 				// The panel is cleared before rebuilding, so rows from an earlier pass in the same
 				// request are not doubled.
 				panelWorkQueueArrivalMatches.Controls.Clear();
 				// Match rows exist only for the hour-received key. For any other key the separator
 				// is hidden and the panel stays empty.
-				if (listFilterWorkQueueArrivals.SelectedValue == ReportFilterWorkQueueArrivalKeyType.TimeHourReceived.ToString())
+				if (listFilterWorkQueueArrivals.SelectedValue == ReportFilterWorkQueueArrivalKeyType.ArrivalHour.ToString())
 				{
 					hrWorkQueueArrivalMatches.Visible = true;
 					if (_reportFilter.WorkQueueArrivalMatches.Count > 0)
@@ -284,7 +284,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
 			{
-				case ReportFilterWorkQueueArrivalKeyType.TimeHourReceived:
+				case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 					// "At"
 					foreach (ReportFilterTimeMatchType item in Enum.GetValues(typeof(ReportFilterTimeMatchType)))
 					{
@@ -306,7 +306,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// the type the user just picked.
 				switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
 				{
-					case ReportFilterWorkQueueArrivalKeyType.TimeHourReceived:
+					case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 						wqArrivalMatch.TimeMatchType = (ReportFilterTimeMatchType)Enum.Parse(typeof(ReportFilterTimeMatchType), selectedWQArrivalMatchItem.Value);
 						break;
 				}
@@ -318,7 +318,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				{
 					switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
 					{
-						case ReportFilterWorkQueueArrivalKeyType.TimeHourReceived:
+						case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 							selectedWQArrivalMatchItem = listFilterWorkQueueArrivalMatch.Items.FindByValue(wqArrivalMatch.TimeMatchType.ToString());
 							break;
 					}
@@ -339,7 +339,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
 			{
-				case ReportFilterWorkQueueArrivalKeyType.TimeHourReceived:
+				case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 					// A 0 to 23 hour needs at most two digits, so the box is narrow.
 					inputSpanWidth = "25px";
 					break;
@@ -356,7 +356,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 				switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
 				{
-					case ReportFilterWorkQueueArrivalKeyType.TimeHourReceived:
+					case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 						// Number box only
 						WebNumericEditor numberPicker = new WebNumericEditor();
 						numberPicker.ClientIDMode = System.Web.UI.ClientIDMode.Static;
@@ -389,11 +389,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				bool matchTypeUsesSecondValue = false;
 				switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
 				{
-					case ReportFilterWorkQueueArrivalKeyType.TimeHourReceived:
+					case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 						switch (wqArrivalMatch.TimeMatchType)
 						{
 							// Only Between takes a second hour.
-							case ReportFilterTimeMatchType.Between:
+							case ReportFilterTimeMatchType.Range:
 								matchTypeUsesSecondValue = true;
 								break;
 						}
@@ -415,7 +415,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 					switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
 					{
-						case ReportFilterWorkQueueArrivalKeyType.TimeHourReceived:
+						case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
 							// Number box only
 							WebNumericEditor numberPicker2 = new WebNumericEditor();
 							numberPicker2.ClientIDMode = System.Web.UI.ClientIDMode.Static;
@@ -574,7 +574,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 						listFilterSystemFieldMatch.Items.Add(new ListItem(((ReportFilterTextMatchType)item).ToLocalizedString(), item.ToString()));
 					}
 					break;
-				case SystemFieldDataType.Number:
+				case SystemFieldDataType.Numeric:
 					foreach (ReportFilterNumericMatchType item in Enum.GetValues(typeof(ReportFilterNumericMatchType)))
 					{
 						listFilterSystemFieldMatch.Items.Add(new ListItem(((ReportFilterNumericMatchType)item).ToLocalizedString(), item.ToString()));
@@ -584,8 +584,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					foreach (ReportFilterDateMatchType item in Enum.GetValues(typeof(ReportFilterDateMatchType)))
 					{
 						string itemText = ((ReportFilterDateMatchType)item).ToLocalizedString();
-						if (item == ReportFilterDateMatchType.Previous
-							|| item == ReportFilterDateMatchType.Current
+						if (item == ReportFilterDateMatchType.PrevDays
+							|| item == ReportFilterDateMatchType.PrevWeeks
 							|| item == ReportFilterDateMatchType.Today
 							)
 						{
@@ -626,7 +626,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					case SystemFieldDataType.Text:
 						systemFieldMatch.TextMatchType = (ReportFilterTextMatchType)Enum.Parse(typeof(ReportFilterTextMatchType), selectedSystemFieldItem.Value);
 						break;
-					case SystemFieldDataType.Number:
+					case SystemFieldDataType.Numeric:
 						systemFieldMatch.NumericMatchType = (ReportFilterNumericMatchType)Enum.Parse(typeof(ReportFilterNumericMatchType), selectedSystemFieldItem.Value);
 						break;
 					case SystemFieldDataType.Date:
@@ -644,7 +644,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 						case SystemFieldDataType.Text:
 							selectedSystemFieldItem = listFilterSystemFieldMatch.Items.FindByValue(systemFieldMatch.TextMatchType.ToString());
 							break;
-						case SystemFieldDataType.Number:
+						case SystemFieldDataType.Numeric:
 							selectedSystemFieldItem = listFilterSystemFieldMatch.Items.FindByValue(systemFieldMatch.NumericMatchType.ToString());
 							break;
 						case SystemFieldDataType.Date:

@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
             Unit SelectValueBoxWidth = Unit.Pixel(250);
 
             switch (_reportFilter.SystemFieldType) {
-                case SystemFieldDataType.String:
+                case SystemFieldDataType.Text:
                     InputsWidth = "250px";
                     break;
                 case SystemFieldDataType.Numeric:
@@ -71,7 +71,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
                     // control is rendered.
                     WebControl textBox = new WebControl(HtmlTextWriterTag.Unknown);
                     switch (_reportFilter.SystemFieldType) {
-                        case SystemFieldDataType.String:
+                        case SystemFieldDataType.Text:
                             Infragistics.Web.UI.EditorControls.WebTextEditor editor = new Infragistics.Web.UI.EditorControls.WebTextEditor();
                             editor.Text = systemFieldMatch.Value;
                             textBox = editor;
@@ -110,11 +110,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
                     bool isMultiValueInput = false;
                     switch (_reportFilter.SystemFieldType) {
                         case SystemFieldDataType.Numeric:
-                            if (systemFieldMatch.NumericMatchType == ReportFilterNumericMatchType.IsBetween)
+                            if (systemFieldMatch.NumericMatchType == ReportFilterNumericMatchType.Range)
                                 isMultiValueInput = true;
                             break;
                         case SystemFieldDataType.Date:
-                            if (systemFieldMatch.DateMatchType == ReportFilterDateMatchType.IsBetween)
+                            if (systemFieldMatch.DateMatchType == ReportFilterDateMatchType.Range)
                                 isMultiValueInput = true;
                             break;
                     }
@@ -130,7 +130,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
                         panel.Style.Add("margin-left", "5px");
                         textBox = new WebControl(HtmlTextWriterTag.Unknown);
                         switch (_reportFilter.SystemFieldType) {
-                            case SystemFieldDataType.String:
+                            case SystemFieldDataType.Text:
                                 Infragistics.Web.UI.EditorControls.WebTextEditor editor = new Infragistics.Web.UI.EditorControls.WebTextEditor();
                                 editor.Text = systemFieldMatch.Value2;
                                 textBox = editor;
@@ -237,9 +237,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
         protected void FillSegmentTypes() {
             listSegmentType.Items.Clear();
             // An audit report only ever offers PacketLogs segments.
-            bool isAuditReport = _report.TypeEnum.Value == ReportTemplate.ReportType.CombinedDocumentLogsAndDocuments;
+            bool isAuditReport = _report.TypeEnum.Value == ReportTemplate.ReportType.IncompletePackets;
             foreach (ReportSegmentType segType in Enum.GetValues(typeof(ReportSegmentType))) {
-                if (isAuditReport && segType != ReportSegmentType.PacketLogs) {
+                if (isAuditReport && segType != ReportSegmentType.PacketTemplate) {
                     continue;
                 }
                 // Catalog, DocType and ApprovalProcess may each appear once. A DocTypeField
@@ -267,12 +267,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin {
                             continue;
                         }
                         // ApprovalProcess is only offered for catalog-and-documents reports.
-                        if (_report.TypeEnum.Value != ReportTemplate.ReportType.CatalogAndDocuments) {
+                        if (_report.TypeEnum.Value != ReportTemplate.ReportType.ApprovalProcessDocuments) {
                             continue;
                         }
                         break;
-                    case ReportSegmentType.PacketLogs:
-                        if (_report.TypeEnum.Value != ReportTemplate.ReportType.CombinedDocumentLogsAndDocuments) {
+                    case ReportSegmentType.PacketTemplate:
+                        if (_report.TypeEnum.Value != ReportTemplate.ReportType.IncompletePackets) {
                             continue;
                         }
                         break;

@@ -18,7 +18,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         /// </summary>
         protected void ForceDocTypeAfterCatalogSegment(ReportSegment reportSegment)
         {
-            if (reportSegment.TypeEnum == ReportTemplate.ReportSegmentType.DocType || reportSegment.TypeEnum == ReportTemplate.ReportSegmentType.CatalogAssociation)
+            if (reportSegment.TypeEnum == ReportTemplate.ReportSegmentType.DocType || reportSegment.TypeEnum == ReportTemplate.ReportSegmentType.Catalog)
             {
                 // Both kinds must be present. Otherwise one of the two references stays null, and
                 // a null would be attached next to the segment that was found.
@@ -35,7 +35,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         {
                             docTypeSegment = segment;
                         }
-                        else if (segment.TypeEnum == ReportTemplate.ReportSegmentType.CatalogAssociation)
+                        else if (segment.TypeEnum == ReportTemplate.ReportSegmentType.Catalog)
                         {
                             catalogSegment = segment;
                         }
@@ -69,7 +69,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         /// </summary>
         protected void ForceCatalogBeforeDocTypeSegment(ReportSegment reportSegment)
         {
-            if (reportSegment.TypeEnum == ReportTemplate.ReportSegmentType.DocType || reportSegment.TypeEnum == ReportTemplate.ReportSegmentType.CatalogAssociation)
+            if (reportSegment.TypeEnum == ReportTemplate.ReportSegmentType.DocType || reportSegment.TypeEnum == ReportTemplate.ReportSegmentType.Catalog)
             {
                 if (ReportSegmentsHaveCatalogSegment && ReportSegmentsHaveDocTypeSegment)
                 {
@@ -82,7 +82,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         {
                             docTypeSegment = segment;
                         }
-                        else if (segment.TypeEnum == ReportTemplate.ReportSegmentType.CatalogAssociation)
+                        else if (segment.TypeEnum == ReportTemplate.ReportSegmentType.Catalog)
                         {
                             catalogSegment = segment;
                         }
@@ -206,7 +206,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					}
 					break;
 
-				case ReportTemplate.ReportType.DocumentsCaptured:
+				case ReportTemplate.ReportType.CapturedDocuments:
 					foreach (ReportTemplate.ReportColumnReportTypeDocumentsCapturedTypeRequired type in Enum.GetValues(typeof(ReportTemplate.ReportColumnReportTypeDocumentsCapturedTypeRequired)))
 					{
 						itemOrder++;
@@ -214,7 +214,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					}
 					break;
 
-				case ReportTemplate.ReportType.PagesCaptured:
+				case ReportTemplate.ReportType.CapturedPages:
 					foreach (ReportTemplate.ReportColumnReportTypePagesCapturedTypeRequired type in Enum.GetValues(typeof(ReportTemplate.ReportColumnReportTypePagesCapturedTypeRequired)))
 					{
 						itemOrder++;
@@ -222,7 +222,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					}
 					break;
 
-				case ReportTemplate.ReportType.ApprovalProcess:
+				case ReportTemplate.ReportType.ApprovalProcessDocuments:
 					foreach (ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsTypeRequired type in Enum.GetValues(typeof(ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsTypeRequired)))
 					{
 						itemOrder++;
@@ -230,7 +230,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					}
 					break;
 
-				case ReportTemplate.ReportType.WorkQueue:
+				case ReportTemplate.ReportType.WorkQueueDocuments:
 					foreach (ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsTypeRequired type in Enum.GetValues(typeof(ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsTypeRequired)))
 					{
 						itemOrder++;
@@ -256,7 +256,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		{
 			ReportColumn reportColumn = new ReportColumn();
 			reportColumn.Id = Guid.NewGuid();
-			reportColumn.TypeEnum = ReportTemplate.ReportColumnType.Type;
+			reportColumn.TypeEnum = ReportTemplate.ReportColumnType.ReportTypeRequired;
 			reportColumn.ReportTypeKey = key;
 			reportColumn.ItemOrder = itemOrder;
 			reportColumn.ReportType = _report.TypeEnum.Value;
@@ -321,7 +321,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			{
 				// Type and Segment columns are added by the page itself, so they are not offered
 				// for manual choice.
-				if (type != ReportTemplate.ReportColumnType.Type && type != ReportTemplate.ReportColumnType.Segment)
+				if (type != ReportTemplate.ReportColumnType.ReportTypeRequired && type != ReportTemplate.ReportColumnType.Segment)
 				{
 					listOutputColumnType.Items.Add(new ListItem(type.ToLocalizedString<ReportTemplate.ReportColumnType>(), type.ToString()));
 				}
@@ -435,8 +435,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // list is always empty for them and the method returns false.
                 switch(_report.TypeEnum)
                 {
-                    case ReportTemplate.ReportType.DocumentsCaptured:
-                    case ReportTemplate.ReportType.PagesCaptured:
+                    case ReportTemplate.ReportType.CapturedDocuments:
+                    case ReportTemplate.ReportType.CapturedPages:
                         continue;
                 }
                 listOutputColumnSystemFields.Items.Add(new ListItem(reportColumnSystemField.ToLocalizedString<ReportTemplate.ReportColumnSystemField>(), reportColumnSystemField.ToString()));
@@ -469,29 +469,29 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // types the list is empty and the method returns false.
             switch (_report.TypeEnum)
             {
-                case ReportTemplate.ReportType.ApprovalProcess:
+                case ReportTemplate.ReportType.ApprovalProcessDocuments:
                     foreach (ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType type in Enum.GetValues(typeof(ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType)))
                     {
                         switch (type)
                         {
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageName:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageDateStarted:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageApproverName:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageDateApproved:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovalStatus:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovalPendingAdditionsDeletions:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovalRejectNotes:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageEmailRecipients:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageEmailSubject:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageEmailBody:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageEmailTriggeredDocuments:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageAdHocFormRecipient:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageAdHocFormSubject:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageAdHocFormBody:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageAdHocFormChoices:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageAdHocFormAnswer:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageAdHocFormDate:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.StageAdHocFormComment:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
                                 // Stage columns are offered only when some approval process has at
                                 // least two stages. Here continue skips to the next enum value,
                                 // not out of the switch.
@@ -505,7 +505,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     }
                     break;
 
-                case ReportTemplate.ReportType.WorkQueue:
+                case ReportTemplate.ReportType.WorkQueueDocuments:
                     foreach (ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType type in Enum.GetValues(typeof(ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType)))
                     {
                         listOutputColumnReportTypeFields.Items.Add(new ListItem(type.ToLocalizedString<ReportTemplate.ReportColumnReportTypeWorkQueueDocumentsType>(), type.ToString()));

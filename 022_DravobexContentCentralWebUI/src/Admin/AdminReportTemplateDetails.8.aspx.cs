@@ -23,9 +23,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             switch (_reportColumn.TypeEnum)
             {
-                case ReportColumnType.ReportTypeField:
+                case ReportColumnType.ReportType:
                     _reportColumn.ReportTypeKey = listOutputColumnReportTypeFields.SelectedValue;
-                    if (_reportColumn.ReportType == ReportType.ApprovalProcess)
+                    if (_reportColumn.ReportType == ReportType.ApprovalProcessDocuments)
                     {
                         // Enum.Parse throws if ReportTypeKey is not a member name or number of the
                         // enum, so the list values for approval-process report types must be enum
@@ -41,24 +41,24 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         // list has no numeric selection.
                         switch (reportTypeKey)
                         {
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApproved:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedReason:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedAndWaitingForUser:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedByUser:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedDate:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedTime:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedDateAndTime:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedElapsedTime:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedElapsedMonthsDays:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedElapsedDays:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedElapsedDaysHours:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedElapsedHours:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedElapsedHoursMinutes:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedElapsedMinutes:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedElapsedMinutesSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedCountUsers:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedCountUsersAndGroups:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.StageApprovedCountGroups:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
                                 _reportColumn.ApprovalProcessStage = int.Parse(listOutputColumnApprovalProcessStage.SelectedValue);
                                 break;
                         }

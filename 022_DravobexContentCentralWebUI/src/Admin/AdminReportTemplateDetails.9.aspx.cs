@@ -76,7 +76,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                             // Value2 is used only for Between; for other numeric
                                             // match types it is ignored even when it holds a
                                             // value.
-                                            if (fm.NumericMatchType == ReportTemplate.ReportFilterNumericMatchType.Between)
+                                            if (fm.NumericMatchType == ReportTemplate.ReportFilterNumericMatchType.Range)
                                                 details += LocalizedResources.SR_ReportTemplate_SpaceAndSpace + fm.Value2;
                                             break;
                                         case DocTypeFieldDataType.Date:
@@ -87,18 +87,18 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                             // AcceptsUserValue).
                                             switch (fm.DateMatchType)
                                             {
-                                                case ReportTemplate.ReportFilterDateMatchType.Between:
+                                                case ReportTemplate.ReportFilterDateMatchType.Range:
                                                     details += " " + fm.Value;
                                                     details += LocalizedResources.SR_ReportTemplate_SpaceAndSpace + fm.Value2;
                                                     break;
 
-                                                case ReportTemplate.ReportFilterDateMatchType.On:
+                                                case ReportTemplate.ReportFilterDateMatchType.Equals:
                                                     details += " " + fm.Value;
                                                     break;
 
-                                                case ReportTemplate.ReportFilterDateMatchType.RollingDay:
-                                                case ReportTemplate.ReportFilterDateMatchType.RollingMonth:
-                                                case ReportTemplate.ReportFilterDateMatchType.RollingYear:
+                                                case ReportTemplate.ReportFilterDateMatchType.PrevDays:
+                                                case ReportTemplate.ReportFilterDateMatchType.PrevMonths:
+                                                case ReportTemplate.ReportFilterDateMatchType.PrevWeeks:
                                                     // Rolling types print the count followed by the unit
                                                     // name, localized through the overload that takes
                                                     // true, for example "within last 3 days".
@@ -132,25 +132,25 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                         case SystemFieldDataType.Numeric:
                                             details += fm.NumericMatchType.ToLocalizedString();
                                             details += " " + fm.Value;
-                                            if (fm.NumericMatchType == ReportTemplate.ReportFilterNumericMatchType.Between)
+                                            if (fm.NumericMatchType == ReportTemplate.ReportFilterNumericMatchType.Range)
                                                 details += LocalizedResources.SR_ReportTemplate_SpaceAndSpace + fm.Value2;
                                             break;
                                         case SystemFieldDataType.Date:
                                             details += fm.DateMatchType.ToLocalizedString();
                                             switch (fm.DateMatchType)
                                             {
-                                                case ReportTemplate.ReportFilterDateMatchType.Between:
+                                                case ReportTemplate.ReportFilterDateMatchType.Range:
                                                     details += " " + fm.Value;
                                                     details += LocalizedResources.SR_ReportTemplate_SpaceAndSpace + fm.Value2;
                                                     break;
 
-                                                case ReportTemplate.ReportFilterDateMatchType.On:
+                                                case ReportTemplate.ReportFilterDateMatchType.Equals:
                                                     details += " " + fm.Value;
                                                     break;
 
-                                                case ReportTemplate.ReportFilterDateMatchType.RollingDay:
-                                                case ReportTemplate.ReportFilterDateMatchType.RollingMonth:
-                                                case ReportTemplate.ReportFilterDateMatchType.RollingYear:
+                                                case ReportTemplate.ReportFilterDateMatchType.PrevDays:
+                                                case ReportTemplate.ReportFilterDateMatchType.PrevMonths:
+                                                case ReportTemplate.ReportFilterDateMatchType.PrevWeeks:
                                                     details += " " + fm.Value + " " + fm.DateMatchType.ToLocalizedString(true);
                                                     break;
                                             }
@@ -174,18 +174,18 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                  details += fm.DateMatchType.ToLocalizedString();
                                  switch (fm.DateMatchType)
                                  {
-                                   case ReportTemplate.ReportFilterDateMatchType.Between:
+                                   case ReportTemplate.ReportFilterDateMatchType.Range:
                                      details += " " + fm.Value;
                                      details += LocalizedResources.SR_ReportTemplate_SpaceAndSpace + fm.Value2;
                                      break;
 
-                                   case ReportTemplate.ReportFilterDateMatchType.On:
+                                   case ReportTemplate.ReportFilterDateMatchType.Equals:
                                      details += " " + fm.Value;
                                      break;
 
-                                   case ReportTemplate.ReportFilterDateMatchType.RollingDay:
-                                   case ReportTemplate.ReportFilterDateMatchType.RollingMonth:
-                                   case ReportTemplate.ReportFilterDateMatchType.RollingYear:
+                                   case ReportTemplate.ReportFilterDateMatchType.PrevDays:
+                                   case ReportTemplate.ReportFilterDateMatchType.PrevMonths:
+                                   case ReportTemplate.ReportFilterDateMatchType.PrevWeeks:
                                      details += " " + fm.Value + " " + fm.DateMatchType.ToLocalizedString(true);
                                      break;
                                  }
@@ -207,13 +207,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                  details += fm.TimeMatchType.ToLocalizedString();
                                  switch (fm.TimeMatchType)
                                  {
-                                   case ReportTemplate.ReportFilterTimeMatchType.FirstNHours: 
-                                   case ReportTemplate.ReportFilterTimeMatchType.ExpiredNHours:
-                                   case ReportTemplate.ReportFilterTimeMatchType.WithinNHours:
+                                   case ReportTemplate.ReportFilterTimeMatchType.Equals: 
+                                   case ReportTemplate.ReportFilterTimeMatchType.GTE:
+                                   case ReportTemplate.ReportFilterTimeMatchType.LTE:
                                      details += " " + fm.Value;
                                      break;
 
-                                   case ReportTemplate.ReportFilterTimeMatchType.OutsideXAndY:
+                                   case ReportTemplate.ReportFilterTimeMatchType.Range:
                                      details += " " + fm.Value;
                                      details += LocalizedResources.SR_ReportTemplate_SpaceAndSpace + fm.Value2;
                                      break;
@@ -365,9 +365,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     bool rval = false;
                     switch (DateMatchType)
                     {
-                        case  ReportTemplate.ReportFilterDateMatchType.RollingDay:
-                        case ReportTemplate.ReportFilterDateMatchType.RollingMonth:
-                        case ReportTemplate.ReportFilterDateMatchType.RollingYear:
+                        case  ReportTemplate.ReportFilterDateMatchType.PrevDays:
+                        case ReportTemplate.ReportFilterDateMatchType.PrevMonths:
+                        case ReportTemplate.ReportFilterDateMatchType.PrevWeeks:
                             rval = true;
                             break;
                     }
@@ -385,8 +385,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     bool rval = true;
                     switch (DateMatchType)
                     {
-                        case ReportTemplate.ReportFilterDateMatchType.YesterdayOnly:
-                        case ReportTemplate.ReportFilterDateMatchType.TodayOnly:
+                        case ReportTemplate.ReportFilterDateMatchType.Yesterday:
+                        case ReportTemplate.ReportFilterDateMatchType.Today:
                         case ReportTemplate.ReportFilterDateMatchType.ThisWeek:
                         case ReportTemplate.ReportFilterDateMatchType.LastWeek:
                         case ReportTemplate.ReportFilterDateMatchType.ThisMonth:

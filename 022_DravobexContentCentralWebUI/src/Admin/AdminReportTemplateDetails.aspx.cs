@@ -253,7 +253,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             // The permission type is assigned before base.OnInit runs, so it is already set while
             // the base class initialises.
-            PagePermissionType = AdminPermission.PermissionType.ADMIN_REPORT_TEMPLATES;
+            PagePermissionType = AdminPermission.PermissionType.ReportTemplates;
 
             base.OnInit(e);
 
@@ -520,7 +520,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // match fields regardless of whether its parent catalog is user selected...
                 DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
                 // Only normal fields that are not line items take part in the comparison.
-                if (docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Normal, DocTypeFieldLineItemType.No))
+                if (docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
                 {
                     // add docTypeFields to matches...
                     this.AddDocTypeFieldsToList(docTypeFields, ref matches, ref docTypeFieldNames);
@@ -566,7 +566,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                     docTypesChecked.Add(docType.Id.Value);
 
                                     DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
-                                    if (docTypeFields.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.Normal, DocTypeFieldLineItemType.No))
+                                    if (docTypeFields.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
                                     {
                                         // add docTypeFields to matches...
                                         this.AddDocTypeFieldsToList(docTypeFields, ref matches, ref docTypeFieldNames);
@@ -603,7 +603,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                         docTypesChecked.Add(docType.Id.Value);
 
                                         DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
-                                        if (docTypeFields.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.Normal, DocTypeFieldLineItemType.No))
+                                        if (docTypeFields.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
                                         {
                                             // add docTypeFields to matches...
                                             this.AddDocTypeFieldsToList(docTypeFields, ref matches, ref docTypeFieldNames);

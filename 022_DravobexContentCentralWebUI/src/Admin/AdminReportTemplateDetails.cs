@@ -547,7 +547,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                 // was.
                                 switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
                                 {
-                                    case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.Time:
+                                    case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                                         fieldMatch.TimeMatchType = (ReportTemplate.ReportFilterTimeMatchType)Enum.Parse(typeof(ReportTemplate.ReportFilterTimeMatchType), Request.Form[controlIDKey]);
                                         break;
                                 }
@@ -559,7 +559,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                 {
                                     switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
                                     {
-                                        case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.Time:
+                                        case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                                             WebNumericEditor webNumericEditor = webControl as WebNumericEditor;
 
                                             // Time values are whole numbers taken from the numeric
@@ -582,7 +582,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                 {
                                     switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
                                     {
-                                        case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.Time:
+                                        case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                                             WebNumericEditor webNumericEditor = webControl as WebNumericEditor;
 
                                             fieldMatch.Value2 = webNumericEditor.ValueInt.ToString();

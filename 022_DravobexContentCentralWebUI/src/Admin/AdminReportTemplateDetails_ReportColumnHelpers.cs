@@ -17,7 +17,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			{
 				// Only add the approval process stages if this is a report column for an
 				//  approval process report.
-				if (_reportColumn.ReportType == ReportTemplate.ReportType.ApprovalProcess
+				if (_reportColumn.ReportType == ReportTemplate.ReportType.ApprovalProcessDocuments
 					&& _reportColumn.TypeEnum == ReportTemplate.ReportColumnType.ReportType)
 				{
 					// Enum.Parse throws when ReportTypeKey is null or is not a name in this enum.
@@ -40,15 +40,15 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 							//  show all of the approval process stages
 							switch (rcrt)
 							{
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_Formatted:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_Formatted:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_Formatted:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_FormattedFirstNameLastName:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_FormattedFirstNameLastName:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_FormattedFirstNameLastName:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
 								{
 									// Show one less row than there are approval process stages since the
 									//  report column being approved does not have a position set.
@@ -59,15 +59,15 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 									break;
 								} // case
 
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_UserFields:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_UserFields:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_UserFields:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_Formatted_UserFields:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_Formatted_UserFields:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_Formatted_UserFields:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_FormattedFirstNameLastName_UserFields:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_FormattedFirstNameLastName_UserFields:
-								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_FormattedFirstNameLastName_UserFields:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+								case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
 								{
 									// Show one less row than there are approval process stages since the
 									//  report column being approved does not have a position set.
@@ -96,15 +96,15 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 								{
 									switch (rcrt)
 									{
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_Formatted:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_Formatted:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_Formatted:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_FormattedFirstNameLastName:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_FormattedFirstNameLastName:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_FormattedFirstNameLastName:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
 										{
 											// Single-process version of the rule above: the member
 											// at position 1 is left out.
@@ -115,15 +115,15 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 											break;
 										} // case
 
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_UserFields:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_UserFields:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_UserFields:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_Formatted_UserFields:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_Formatted_UserFields:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_Formatted_UserFields:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessCurrentMemberName_FormattedFirstNameLastName_UserFields:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessSameMemberName_FormattedFirstNameLastName_UserFields:
-										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PositionInApprovalProcessOriginalAssignedMemberName_FormattedFirstNameLastName_UserFields:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+										case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
 										{
 											// The member whose position equals the member count,
 											// which is the last stage, is left out. This mirrors
@@ -244,12 +244,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// The first column has nothing above it.
 				moveUpButton.Visible = false;
 			}
-			else if (_reportColumns[rowIndex].TypeEnum == ReportTemplate.ReportColumnType.SearchResults)
+			else if (_reportColumns[rowIndex].TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired)
 			{
 				// The SearchResults column stays where it is.
 				moveUpButton.Visible = false;
 			}
-			else if (rowIndex > 0 && _reportColumns[rowIndex-1].TypeEnum == ReportTemplate.ReportColumnType.SearchResults)
+			else if (rowIndex > 0 && _reportColumns[rowIndex-1].TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired)
 			{
 				// No column may move up past the SearchResults column.
 				moveUpButton.Visible = false;
@@ -261,7 +261,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			{
 				moveDownButton.Visible = false;
 			}
-			else if (_reportColumns[rowIndex].TypeEnum == ReportTemplate.ReportColumnType.SearchResults)
+			else if (_reportColumns[rowIndex].TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired)
 			{
 				// The SearchResults column cannot be moved down either.
 				moveDownButton.Visible = false;
@@ -272,8 +272,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			ImageButton deleteButton = e.Row.FindControl ("uxDelete") as ImageButton;
 			deleteButton.CommandArgument = e.Row.RowIndex.ToString ();
 			// SearchResults and Signature columns cannot be deleted from the grid.
-			if (_reportColumns[rowIndex].TypeEnum == ReportTemplate.ReportColumnType.SearchResults
-				|| _reportColumns[rowIndex].TypeEnum == ReportTemplate.ReportColumnType.Signature)
+			if (_reportColumns[rowIndex].TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired
+				|| _reportColumns[rowIndex].TypeEnum == ReportTemplate.ReportColumnType.Segment)
 			{
 				deleteButton.Visible = false;
 			}
@@ -440,7 +440,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					break;
 				} // case
 
-				case ReportTemplate.ReportColumnType.SystemType:
+				case ReportTemplate.ReportColumnType.SystemField:
 				{
 					if (!this.FillOutputColumnSystemFields ())
 					{
@@ -451,7 +451,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					break;
 				} // case
 
-				case ReportTemplate.ReportColumnType.DocType:
+				case ReportTemplate.ReportColumnType.DocTypeField:
 				{
 					if (!this.FillOutputColumnDocTypeFields ())
 					{
@@ -466,7 +466,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		//***************************************************************************************************************
 		protected void listOutputColumnDocTypeFields_SelectedIndexChanged (object sender, EventArgs e)
 		{
-			if (this._reportColumn.TypeEnum == ReportTemplate.ReportColumnType.DocType)
+			if (this._reportColumn.TypeEnum == ReportTemplate.ReportColumnType.DocTypeField)
 			{
 				Guid docTypeFieldId = Guid.Empty;
 				try
@@ -495,7 +495,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		//***************************************************************************************************************
 		protected void listOutputColumnSystemFields_SelectedIndexChanged (object sender, EventArgs e)
 		{
-			if (this._reportColumn.TypeEnum == ReportTemplate.ReportColumnType.SystemType)
+			if (this._reportColumn.TypeEnum == ReportTemplate.ReportColumnType.SystemField)
 			{
 				this._reportColumn.SystemFieldTypeKey = this.listOutputColumnSystemFields.SelectedValue;
 			}
@@ -511,7 +511,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			// The stage list is rebuilt for every approval-process report. For columns that are
 			// not ReportType it just ends up empty and hidden.
-			if (this._reportColumn.ReportType == ReportTemplate.ReportType.ApprovalProcess)
+			if (this._reportColumn.ReportType == ReportTemplate.ReportType.ApprovalProcessDocuments)
 			{
 				this.FillOutputColumnApprovalProcessStages ();
 			}
@@ -525,7 +525,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// True as soon as any column is a DocType column. An empty collection gives false.
 				foreach (ReportColumn rc in _reportColumns)
 				{
-					if (rc.TypeEnum == ReportTemplate.ReportColumnType.DocType)
+					if (rc.TypeEnum == ReportTemplate.ReportColumnType.DocTypeField)
 					{
 						return true;
 					}
@@ -543,7 +543,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				{
 					// Both the column type and the copied report type have to match.
 					if (rc.TypeEnum == ReportTemplate.ReportColumnType.ReportType
-						&& rc.ReportType == ReportTemplate.ReportType.ApprovalProcess)
+						&& rc.ReportType == ReportTemplate.ReportType.ApprovalProcessDocuments)
 					{
 						return true;
 					}

@@ -50,7 +50,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit( EventArgs e )
         {
-            this.PagePermissionType = AdminPermission.PermissionType.ManageReportTemplates;
+            this.PagePermissionType = AdminPermission.PermissionType.ReportTemplates;
 
             base.OnInit( e );
         }

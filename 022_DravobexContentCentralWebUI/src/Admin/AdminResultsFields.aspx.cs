@@ -116,7 +116,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // load all of the remaining DocTypeField records into the lbAvailableFields list box, an A-Z sort
             DocTypeFieldCollection dtfColl = new DocTypeFieldCollection();
 			// Only standard, non line-item fields are offered as result columns.
-			dtfColl.LoadByDocTypeIdAndFieldType( _editDocTypeId, DocTypeFieldType.StandardField, DocTypeFieldLineItemType.NonLineItemField );
+			dtfColl.LoadByDocTypeIdAndFieldType( _editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem );
             foreach ( DocTypeField dtf in dtfColl )
             {
                 // if it is not already in the results list

@@ -19,7 +19,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
     {
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = PermissionType.ThemeChangeTheme;
+            PagePermissionType = PermissionType.Themes;
             base.OnInit(e);
         }
 

@@ -107,7 +107,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             DocTypeFieldCollection dtfColl = new DocTypeFieldCollection();
 			// Search fields include table fields as well as standard ones, unlike the results
 			// page, but still exclude line-item fields.
-			dtfColl.LoadByDocTypeIdAndFieldType( _editDocTypeId, DocTypeFieldType.StandAndTableField, DocTypeFieldLineItemType.NonLineItemField );
+			dtfColl.LoadByDocTypeIdAndFieldType( _editDocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem );
             foreach ( DocTypeField dtf in dtfColl )
             {
                 // if it is not already in the search list

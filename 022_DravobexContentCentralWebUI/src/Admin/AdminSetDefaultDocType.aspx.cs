@@ -41,7 +41,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		protected override void OnInit( EventArgs e )
         {
             // This must be set before base.OnInit, which presumably checks it.
-            PagePermissionType = AdminPermission.PermissionType.DefineCabinetsAndWorkflows;
+            PagePermissionType = AdminPermission.PermissionType.Catalogs;
 			base.OnInit( e );
 
 			// No DocType given.  Nothing to load.

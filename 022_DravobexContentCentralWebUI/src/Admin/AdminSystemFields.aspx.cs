@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         //------------------------------------------------------------------------------------------
         protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.ManageSearchSystemFields;
+			PagePermissionType = AdminPermission.PermissionType.SystemFields;
 
 			base.OnInit(e);
 		}

@@ -228,7 +228,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             this.barSettings.Groups.FromValue("groupContentViewerSettings").Visible = false;
 
             // Every edition except StandardWithFields shows the doc type admin group.
-            if (_edition != ContentCentralEdition.StandardWithFields)
+            if (_edition != ContentCentralEdition.Workgroup)
                 this.barSettings.Groups.FromValue("groupDocTypeAdminSettings").Visible = true;
 
             // On a postback the business hours and holiday lists come back from view state,
@@ -506,7 +506,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 DocTypeFieldCollection docTypeFieldsCollection = new DocTypeFieldCollection();
                 // The list is filled only when the load reports success, and it is left empty
                 // otherwise.
-                if (docTypeFieldsCollection.LoadGlobalFields(DocTypeFieldLineItemType.CaptureForm))
+                if (docTypeFieldsCollection.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem))
                 {
                     DropDownList list2 = (DropDownList)itemDocPropsSettings.FindControl("listGlobalDocTypeFieldIdForLimitingPermissions");
                     // The list may be absent from the markup and is then skipped.
@@ -610,13 +610,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     // The same stored OAuth2DirectoryId value goes into the directory id box for
                     // Google and into the client id box for Microsoft Graph mail. Any other
                     // provider fills neither box.
-                    if (mailSettings.OAuth2ProviderEnum == OAuth2ProviderType.Google)
+                    if (mailSettings.OAuth2ProviderEnum == OAuth2ProviderType.Gmail)
                     {
                         ((TextBox)itemEmailServerSettings.FindControl("textOutgoingEmailServerOAuth2DirectoryId")).Text =
                             mailSettings.OAuth2DirectoryId;
                     }
 
-                    else if (mailSettings.OAuth2ProviderEnum == OAuth2ProviderType.MicrosoftGraphMail)
+                    else if (mailSettings.OAuth2ProviderEnum == OAuth2ProviderType.Azure)
                     {
                         ((TextBox)itemEmailServerSettings.FindControl("textOutgoingEmailServerOAuth2ClientId")).Text =
                             mailSettings.OAuth2DirectoryId;

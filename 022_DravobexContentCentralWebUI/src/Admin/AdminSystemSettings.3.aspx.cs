@@ -61,10 +61,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             switch (encConfType)
             {
                 // Default ports are 110 for plain POP3 and 995 for POP3 over SSL.
-                case EmailEncryptionType.POP3:
+                case EmailEncryptionType.None:
                     ((TextBox)group.FindControl("textConfirmationPort")).Text = "110";
                     break;
-                case EmailEncryptionType.SSL:
+                case EmailEncryptionType.SslTls:
                     ((TextBox)group.FindControl("textConfirmationPort")).Text = "995";
                     break;
             }
@@ -97,7 +97,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // not be a valid enum name.
                 var oAuth2Type = (OAuth2ProviderType)Enum.Parse(typeof(OAuth2ProviderType), selValue);
                 isGmailOAuth2Type = (oAuth2Type == OAuth2ProviderType.Gmail);
-                isAzureOAuth2Type = (oAuth2Type == OAuth2ProviderType.AzureOAuth2);
+                isAzureOAuth2Type = (oAuth2Type == OAuth2ProviderType.Azure);
             }
 
             group.FindControl("trOutgoingEmailServerOAuth2Provider").Visible = isOAuth2Selected;
@@ -131,7 +131,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         protected void ibTestOAuthGmail_Click(object sender, ButtonEventArgs e)
         {
             var emailServerGroup = (ExplorerBarItem)barSettings.Groups.FromValue("groupEmailServerSettings").Items.FromValue("itemEmailServerSettings");
-            var oAuth2Provider = this.GetOAuth2ProviderType(emailServerGroup);
+            var oAuth2Provider = GetOAuth2ProviderType(emailServerGroup);
 
             switch (oAuth2Provider)
             {
@@ -176,7 +176,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     BusinessObjects.Google.Gmail.AuthorizeWebApplication(clientId, clientSecret, redirectUrl, launchAuthPagePopup);
                     return;
 
-                case OAuth2ProviderType.AzureOAuth2:
+                case OAuth2ProviderType.Azure:
                     string azureDirectoryId = ((TextBox)emailServerGroup.FindControl("textOutgoingEmailServerOAuth2DirectoryId")).Text;
                     string azureApplicationId = ((TextBox)emailServerGroup.FindControl("textOutgoingEmailServerOAuth2ApplicationId")).Text;
                     string azureClientSecret = ((TextBox)emailServerGroup.FindControl("textOutgoingEmailServerOAuth2ClientSecret")).Text;

@@ -24,7 +24,6 @@ using Infragistics.Web.UI.NavigationControls;
 using Infragistics.Web.UI.EditorControls;
 using Infragistics.WebUI.UltraWebTab;
 using Anthem;
-using CCWebUIHelper = Dravobex.ContentCentral.WebUI.Helpers.CCWebUIHelper;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {
@@ -106,7 +105,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			// The range validator counts only when SMTP is selected and a host is entered. With
 			// OAuth2, or with SMTP and a blank host, an out-of-range value does not block the
 			// save.
-			bool outgoingUsingSmtp = string.Equals(outgoingServerTypeForValidate, OutgoingEmailServerType.Smtp.ToString(), StringComparison.OrdinalIgnoreCase)
+			bool outgoingUsingSmtp = string.Equals(outgoingServerTypeForValidate, OutgoingEmailServerType.SMTP.ToString(), StringComparison.OrdinalIgnoreCase)
 				&& !string.IsNullOrWhiteSpace(((TextBox)(itemEmailServerSettings.FindControl("textSmtpHost"))).Text);
 			if (!((CompareValidator)(itemEmailServerSettings.FindControl("CompareValidatorPass"))).IsValid ||
 				(outgoingUsingSmtp && !((RangeValidator)(itemEmailServerSettings.FindControl("RangeValidator1"))).IsValid))
@@ -174,7 +173,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				itemEmailServerSettings.Expanded = true;
 				return;
 			}
-			bool isSmtp = currentType == OutgoingEmailServerType.Smtp;
+			bool isSmtp = currentType == OutgoingEmailServerType.SMTP;
 
 			string outgoingOAuthProviderValue = ((DropDownList)(itemEmailServerSettings.FindControl("listOutgoingEmailServerOAuth2Provider"))).SelectedValue;
 			// Stays at its default when the type is SMTP, since the provider is parsed only for
@@ -274,7 +273,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			// When both SSL and TLS are checked, the port must decide the mode. TryFromFlags is
 			// called only in that case, so a single flag or no flag is never checked here.
 			if (smtpHostProvided && useSslFormValue && useTlsFormValue
-				&& !SmtpConnectionSecurityMap.TryFromFlags(true, true, smtpPortCandidate, ref resolvedSecurity))
+				&& !SmtpConnectionSecurityMap.TryFromFlags(true, true, smtpPortCandidate, out resolvedSecurity))
 			{
 				labelError.Text = string.Format(
 					"Both SSL and TLS are enabled, and SMTP port {0} does not identify which mode to use. Select only SSL or only TLS.",

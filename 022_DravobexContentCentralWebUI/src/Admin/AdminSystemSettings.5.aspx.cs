@@ -37,7 +37,7 @@ public partial class AdminSystemSettings : AdminBasePage
 			settings.OAuth2Provider = oauth2ProviderType.ToString();
 			// MicrosoftGraph stores its directory id in this field. Other providers store the
 			// client-id box here instead.
-			settings.OAuth2DirectoryId = oauth2ProviderType == OAuth2ProviderType.MicrosoftGraph ? ((TextBox)ebiEmailServerSettings.FindControl("textOutgoingEmailServerOAuth2DirectoryId")).Text : ((TextBox)ebiEmailServerSettings.FindControl("textOutgoingEmailServerOAuth2ClientId")).Text;
+			settings.OAuth2DirectoryId = oauth2ProviderType == OAuth2ProviderType.Azure ? ((TextBox)ebiEmailServerSettings.FindControl("textOutgoingEmailServerOAuth2DirectoryId")).Text : ((TextBox)ebiEmailServerSettings.FindControl("textOutgoingEmailServerOAuth2ClientId")).Text;
 			settings.OAuth2ApplicationId = ((TextBox)ebiEmailServerSettings.FindControl("textOutgoingEmailServerOAuth2ApplicationId")).Text;
 
 			string secretInput = ((TextBox)ebiEmailServerSettings.FindControl("textOutgoingEmailServerOAuth2ClientSecret")).Text;

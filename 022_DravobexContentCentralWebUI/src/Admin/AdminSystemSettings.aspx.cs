@@ -52,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // The permission type is set before base.OnInit runs, so the base page's
             // initialization can check it; only holders of the system settings permission may open
             // this page.
-            PagePermissionType = AdminPermission.PermissionType.SystemSettings;
+            PagePermissionType = AdminPermission.PermissionType.NotAllowed;
 
             base.OnInit(e);
         }

@@ -44,7 +44,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         override protected void OnInit(System.EventArgs e)
         {
-            PagePermissionType = PermissionType.AdminThemes;
+            PagePermissionType = PermissionType.Themes;
             base.OnInit(e);
         }
 

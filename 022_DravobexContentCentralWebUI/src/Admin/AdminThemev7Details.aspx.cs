@@ -159,7 +159,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.Pages_Edit_UI_Themes;
+            this.PagePermissionType = AdminPermission.PermissionType.Themes;
 
             base.OnInit(e);
         }

@@ -22,7 +22,6 @@ using Infragistics.Web.UI.LayoutControls;
 using Infragistics.Web.UI.GridControls;
 using Infragistics.Web.UI.EditorControls;
 
-using GridEx = Dravobex.ASPNET.Controls.GridEx;
 
 #endregion using
 
@@ -70,7 +69,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             EventArgs e
         )
         {
-            this.PagePermissionType = AdminPermission.PermissionType.AssignUserFields;
+            this.PagePermissionType = AdminPermission.PermissionType.SystemFields;
 
             base.OnInit(e);
         }
@@ -198,7 +197,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             {
                 foreach( TypeOfGrid typeOfGrid in System.Enum.GetValues( typeof( TypeOfGrid ) ) )
                 {
-                    if( typeOfGrid != TypeOfGrid.MetadataGrid )
+                    if( typeOfGrid != TypeOfGrid.All )
                     {
                         GridResultsFieldCollection gridResultsFieldCollection = new GridResultsFieldCollection();
 
@@ -215,7 +214,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                 gridResultsField.UserId = user1.Id.Value;
                                 gridResultsField.FieldOrder = gridResultsFieldOrder++;
                                 gridResultsField.GridTypeEnum = typeOfGrid;
-                                gridResultsField.FieldTypeEnum = TypeOfField.GridColumn;
+                                gridResultsField.FieldTypeEnum = GridColumn.TypeOfField.Grid;
                                 gridResultsField.GridColumnKey = info.Key;
                             }
                         }
@@ -234,7 +233,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                 gridResultsField.GridColumnKey = item.Value;
                                 gridResultsField.UserId = user1.Id.Value;
                                 gridResultsField.GridTypeEnum = typeOfGrid;
-                                gridResultsField.FieldTypeEnum = TypeOfField.SystemField;
+                                gridResultsField.FieldTypeEnum = GridColumn.TypeOfField.System;
                                 gridResultsField.DisplayInGrid = true;
                                 gridResultsField.FieldOrder = upcomingFieldsOrder;
                             }

@@ -104,7 +104,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         //------------------------------------------------------------------------------------------
         protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.ManageCatalogAdminMembership;
+			PagePermissionType = AdminPermission.PermissionType.Catalogs;
 
 			base.OnInit(e);
 
@@ -321,7 +321,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         newMembership.Save();
 
                         // write the event
-                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.AdminDomainAccountManagement,
+                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration,
                             currentUser,
                             Request.UserHostAddress,
                             String.Format("Granted: catalog admin access for user {0} to catalog {1}",

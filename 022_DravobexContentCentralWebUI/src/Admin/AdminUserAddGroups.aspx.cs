@@ -53,7 +53,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.EditUsers;
+            PagePermissionType = AdminPermission.PermissionType.Users;
             base.OnInit(e);
 
             currentUser = myUtil.GetCurrentUser(this);
@@ -318,7 +318,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                             member.GroupId = group.Id;
                             member.UserId = editUser.Id;
                             member.Save();
-                            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.AddUser, this.currentUser, this.Request.UserHostAddress, $"Granted: added user {editUser.DomainUserName} to group {group.Name}");
+                            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, this.currentUser, this.Request.UserHostAddress, $"Granted: added user {editUser.DomainUserName} to group {group.Name}");
                             ++count;
                         }
                     }

@@ -48,9 +48,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             base.OnLoad(e);
 
             // REGEX
-            this.RegularExpressionValidatorUserName.ValidationExpression = User.regxUserName;
-            this.RegularExpressionValidatorUserName.ErrorMessage = User.regxUserNameAllowedText;
-            this.RegularExpressionValidatorEmail.ValidationExpression = User.regxEmail;
+            this.RegularExpressionValidatorUserName.ValidationExpression = BusinessObjects.User.regxUserName;
+            this.RegularExpressionValidatorUserName.ErrorMessage = BusinessObjects.User.regxUserNameAllowedText;
+            this.RegularExpressionValidatorEmail.ValidationExpression = BusinessObjects.User.regxEmail;
 
             this.textUser.Focus();
             this.myUtil.ClientScripts.SetFocus(this.textUser);
@@ -305,16 +305,16 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             if (this.editUser.Id == this.currentUser.Id && !String.IsNullOrEmpty(textPassword.Text))
             {
                 string domain, username;
-                User.SplitDomainUserName(currentUser.DomainUserName, out domain, out username);
+                BusinessObjects.User.SplitDomainUserName(currentUser.DomainUserName, out domain, out username);
 
                 AuthenticationResult ar;
                 if (String.IsNullOrEmpty(textVerifyPassword.Text))
                 {
-                    ar = AuthenticationResult.FailedLogin;
+                    ar = AuthenticationResult.Failure;
                 }
                 else
                 {
-                    ar = User.Authenticate(domain, username, textVerifyPassword.Text);
+                    ar = BusinessObjects.User.Authenticate(domain, username, textVerifyPassword.Text);
                 }
 
                 if (ar != AuthenticationResult.Success)
@@ -325,7 +325,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         case AuthenticationResult.AccountDisabled:
                             errMsg = GetLocalResourceObject("SR_AccountDisabled").ToString() + "<br />" + GetLocalResourceObject("SR_ContactAdministrator").ToString();
                             break;
-                        case AuthenticationResult.FailedLogin:
+                        case AuthenticationResult.Failure:
                             errMsg = GetLocalResourceObject("SR_InvalidPassword").ToString();
                             break;
                         case AuthenticationResult.PasswordExpired:
@@ -417,13 +417,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                             permDesc = "Granted: " + string.Join(", ", grantedList.ToArray());
                         if (revokedList.Count > 0)
                             permDesc += (permDesc.Length > 0 ? "; " : "") + "Revoked: " + string.Join(", ", revokedList.ToArray());
-                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserEdit, currentUser, this.Request.UserHostAddress,
+                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, this.Request.UserHostAddress,
                             $"Updated admin permissions for user {this.editUser.DomainUserName} - {permDesc}");
                     }
                 }
                 if (activeDirectoryIsDisabled != this.checkDisabled.Checked)
                 {
-                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserEdit, currentUser, this.Request.UserHostAddress,
+                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, this.Request.UserHostAddress,
                         this.checkDisabled.Checked ? 
                             $"Disabled user: {this.editUser.DomainUserName}" :
                             $"Enabled user: {this.editUser.DomainUserName}");
@@ -514,7 +514,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             var executeLogoutAllSessions = false;
             if (initialDisabledState != this.editUser.Disabled.Value)
             {
-                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserEdit, this.currentUser, this.Request.UserHostAddress,
+                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, this.currentUser, this.Request.UserHostAddress,
                     this.editUser.Disabled.Value ?
                         $"Disabled user: {this.editUser.DomainUserName}" :
                         $"Enabled user: {this.editUser.DomainUserName}");
@@ -525,7 +525,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             }
             if (password != string.Empty)
             {
-                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserEdit, this.currentUser, this.Request.UserHostAddress,
+                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, this.currentUser, this.Request.UserHostAddress,
                     $"Reset password for user: {this.editUser.DomainUserName}");
             }
 
@@ -591,7 +591,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         permDescLastSave = "Granted: " + string.Join(", ", grantedLastSave.ToArray());
                     if (revokedLastSave.Count > 0)
                         permDescLastSave += (permDescLastSave.Length > 0 ? "; " : "") + "Revoked: " + string.Join(", ", revokedLastSave.ToArray());
-                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserEdit, currentUser, this.Request.UserHostAddress,
+                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, this.Request.UserHostAddress,
                         $"Updated admin permissions for user {this.editUser.DomainUserName} - {permDescLastSave}");
                 }
             }
@@ -738,7 +738,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             userToReset.DisableMfa();
             userToReset.Save();
 
-            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserEdit, this.currentUser, this.Request.UserHostAddress,
+            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, this.currentUser, this.Request.UserHostAddress,
                 $"Reset MFA for user: {userToReset.DomainUserName}");
 
             // The status shown is updated in place, because this handler does not redirect.

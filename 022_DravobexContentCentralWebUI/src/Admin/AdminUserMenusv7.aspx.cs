@@ -41,7 +41,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             // This must be set before base.OnInit so that the base page's permission handling sees
             // the required permission.
-            this.PagePermissionType = AdminPermission.PermissionType.EditUserMenus;
+            this.PagePermissionType = AdminPermission.PermissionType.UserMenus;
             base.OnInit(e);
 
             // The dropdown and the rows are built only on the first request. Postbacks keep the

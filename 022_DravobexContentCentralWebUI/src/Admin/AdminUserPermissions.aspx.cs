@@ -45,7 +45,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.UserAdmin;
+            PagePermissionType = AdminPermission.PermissionType.Users;
 
             base.OnInit(e);
 
@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 panelBackButton.Visible = true;
                 panelPermissions.Visible = false;
             }
-            else if (!currentUser.IsAdministrator() && !currentUser.HasSpecifiedAdminPermissions(AdminPermission.PermissionType.CatalogAdmin))
+            else if (!currentUser.IsAdministrator() && !currentUser.HasSpecifiedAdminPermissions(AdminPermission.PermissionType.Catalogs))
             {
                 labelError.Text = GetLocalResourceObject("SR_NotCatalogAdmin").ToString();
                 panelError.Visible = true;
@@ -73,22 +73,22 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             }
             else
             {
-                permHeaders.Add(DocTypePermission.PermissionType.Search, GetLocalResourceObject("SR_Search").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.View, GetLocalResourceObject("SR_View").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Download, GetLocalResourceObject("SR_Download").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Edit, GetLocalResourceObject("SR_Edit").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Add, GetLocalResourceObject("SR_Add").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.FieldEdit, GetLocalResourceObject("SR_FieldBrEdit").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Delete, GetLocalResourceObject("SR_Delete").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.AntiQuarantineView, GetLocalResourceObject("SR_ViewAQ").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.EditAQ, GetLocalResourceObject("SR_EditAQ").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.FieldEditAQ, GetLocalResourceObject("SR_FieldEditAQ").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Share, GetLocalResourceObject("SR_Share").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.ApprovalAssign, GetLocalResourceObject("SR_APBrAssign").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.WorkflowAssign, GetLocalResourceObject("SR_WQBrAssign").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.ApprovalAdmin, GetLocalResourceObject("SR_APBrAdmin").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.ApprovalReview, GetLocalResourceObject("SR_APBrReview").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.WorkflowAdmin, GetLocalResourceObject("SR_WQBrAdmin").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocSearch, GetLocalResourceObject("SR_Search").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocView, GetLocalResourceObject("SR_View").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocDownload, GetLocalResourceObject("SR_Download").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocEdit, GetLocalResourceObject("SR_Edit").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocAdd, GetLocalResourceObject("SR_Add").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocMetaEdit, GetLocalResourceObject("SR_FieldBrEdit").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocDelete, GetLocalResourceObject("SR_Delete").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocViewInApprovalQueue, GetLocalResourceObject("SR_ViewAQ").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocEditInApprovalQueue, GetLocalResourceObject("SR_EditAQ").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.FieldEditInApprovalQueue, GetLocalResourceObject("SR_FieldEditAQ").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocShare, GetLocalResourceObject("SR_Share").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessAssign, GetLocalResourceObject("SR_APBrAssign").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.WorkQueueAssign, GetLocalResourceObject("SR_WQBrAssign").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessAdmin, GetLocalResourceObject("SR_APBrAdmin").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessReview, GetLocalResourceObject("SR_APBrReview").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.WorkQueueAdmin, GetLocalResourceObject("SR_WQBrAdmin").ToString());
                 permHeaders.Add(DocTypePermission.PermissionType.RetentionOverride, GetLocalResourceObject("SR_RetentionBrOverride").ToString());
                 permHeaders.Add(DocTypePermission.PermissionType.DocTypeAdmin, GetLocalResourceObject("SR_DocTypeBrAdmin").ToString());
                 permHeaders.Add(DocTypePermission.PermissionType.AnnotationWrite, GetLocalResourceObject("SR_AnnotationWrite").ToString());
@@ -212,61 +212,61 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     }
                     else
                     {
-                        if      (Permission == DocTypePermission.PermissionType.View.ToString())
+                        if      (Permission == DocTypePermission.PermissionType.DocView.ToString())
                         {
                             cb.CheckedChanged += new EventHandler(cbChanged);
                             cb.AutoPostBack = true;
                         }
-                        else if (Permission == DocTypePermission.PermissionType.Download.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.DocDownload.ToString())
                         {
-                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.AntiQuarantineView.ToString()];
+                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
                             cb.CheckedChanged += new EventHandler(cbChanged);
                             cb.AutoPostBack = true;
                         }
-                        else if (Permission == DocTypePermission.PermissionType.Share.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.DocShare.ToString())
                         {
                             if (_edition == ContentCentralEdition.Enterprise
                                 && ContentViewerSettings.UseContentViewer)
                             {
-                                cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()];
+                                cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()];
                             }
                         }
-                        else if (Permission == DocTypePermission.PermissionType.Edit.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.DocEdit.ToString())
                         {
                             if (    _edition == ContentCentralEdition.Enterprise
                                 &&  ContentViewerSettings.UseContentViewer)
                             {
-                                cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()];
+                                cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()];
                             }
                             else
                             {
-                                cb.Enabled = PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.EditAQ.ToString()];
+                                cb.Enabled = PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()];
                             }
                         }
                         else if (Permission == DocTypePermission.PermissionType.AnnotationPrint.ToString())
                         {
-                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.AntiQuarantineView.ToString()];
+                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
                         }
                         else if (Permission == DocTypePermission.PermissionType.AnnotationWrite.ToString())
                         {
-                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.AntiQuarantineView.ToString()];
+                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
                         }
-                        else if (Permission == DocTypePermission.PermissionType.AntiQuarantineView.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString())
                         {
-                            cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()];
+                            cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()];
                             cb.CheckedChanged += new EventHandler(cbChanged);
                             cb.AutoPostBack = true;
                         }
-                        else if (Permission == DocTypePermission.PermissionType.ApprovalAdmin.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                         {
                             cb.CheckedChanged += new EventHandler(cbChanged);
                             cb.AutoPostBack = true;
                         }
-                        else if (Permission == DocTypePermission.PermissionType.ApprovalReview.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
                         {
                             if (!IsPostBack)
                             {
-                                cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.ApprovalAdmin.ToString()];
+                                cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()];
                             }
                         }
                     }
@@ -418,7 +418,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     foreach (string Permission in Permissions)
                     {
                         DocTypePermission dtp = new DocTypePermission();
-                        if (dtp.LoadByDocTypeAndGuid(docType.Id.Value, editUser.Id.Value, GuidType.UserId))
+                        if (dtp.LoadByDocTypeAndGuid(docType.Id.Value, editUser.Id.Value, GuidType.User))
                         {
                             perms.Add(Permission, (bool)dtp.GetColumn(DocTypePermission.PermissionObjectPrefix + Permission));
                         }
@@ -428,21 +428,21 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         }
 
                         // Special cases...
-                        if (Permission == DocTypePermission.PermissionType.Edit.ToString())
+                        if (Permission == DocTypePermission.PermissionType.DocEdit.ToString())
                         {
-                            permsEnabled.Add(Permission, perms[DocTypePermission.PermissionType.View.ToString()]);
+                            permsEnabled.Add(Permission, perms[DocTypePermission.PermissionType.DocView.ToString()]);
                         }
-                        else if (Permission == DocTypePermission.PermissionType.EditAQ.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString())
                         {
-                            permsEnabled.Add(Permission, !perms[DocTypePermission.PermissionType.Edit.ToString()]);
+                            permsEnabled.Add(Permission, !perms[DocTypePermission.PermissionType.DocEdit.ToString()]);
                         }
-                        else if (Permission == DocTypePermission.PermissionType.AntiQuarantineView.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString())
                         {
-                            permsEnabled.Add(Permission, !perms[DocTypePermission.PermissionType.View.ToString()]);
+                            permsEnabled.Add(Permission, !perms[DocTypePermission.PermissionType.DocView.ToString()]);
                         }
-                        else if (Permission == DocTypePermission.PermissionType.ApprovalReview.ToString())
+                        else if (Permission == DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
                         {
-                            permsEnabled.Add(Permission, !perms[DocTypePermission.PermissionType.ApprovalAdmin.ToString()]);
+                            permsEnabled.Add(Permission, !perms[DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()]);
                         }
                         else
                         {
@@ -515,7 +515,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                 if (!PermState.ContainsKey(docTypeId))
                 {
-                    if (!dtp.LoadByDocTypeAndGuid(docTypeId, editUser.Id.Value, GuidType.UserId))
+                    if (!dtp.LoadByDocTypeAndGuid(docTypeId, editUser.Id.Value, GuidType.User))
                     {
                         return;
                     }
@@ -569,8 +569,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             // Calculate "View" and affected checkboxes...
             {
-                CheckBox cbView = row.FindControl("cb" + DocTypePermission.PermissionType.View.ToString()) as CheckBox;
-                CheckBox cbAQView = row.FindControl("cb" + DocTypePermission.PermissionType.AntiQuarantineView.ToString()) as CheckBox;
+                CheckBox cbView = row.FindControl("cb" + DocTypePermission.PermissionType.DocView.ToString()) as CheckBox;
+                CheckBox cbAQView = row.FindControl("cb" + DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()) as CheckBox;
 
                 // AQView enabled if View is not checked
                 if (cbAQView != null)
@@ -584,7 +584,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
 
                 // Determined if Download is enabled
-                CheckBox cbDownload = row.FindControl("cb" + DocTypePermission.PermissionType.Download.ToString()) as CheckBox;
+                CheckBox cbDownload = row.FindControl("cb" + DocTypePermission.PermissionType.DocDownload.ToString()) as CheckBox;
 
                 if (cbDownload != null)
                 {
@@ -603,7 +603,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
 
                 // Determined if Edit is enabled
-                CheckBox cbEdit = row.FindControl("cb" + DocTypePermission.PermissionType.Edit.ToString()) as CheckBox;
+                CheckBox cbEdit = row.FindControl("cb" + DocTypePermission.PermissionType.DocEdit.ToString()) as CheckBox;
 
                 if (cbEdit != null)
                 {
@@ -624,7 +624,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
 
                 // Determined if EditAQ is enabled
-                CheckBox cbEditAQ = row.FindControl("cb" + DocTypePermission.PermissionType.EditAQ.ToString()) as CheckBox;
+                CheckBox cbEditAQ = row.FindControl("cb" + DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()) as CheckBox;
 
                 if (cbEditAQ != null)
                 {
@@ -645,8 +645,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 }
 
                 // Determined if FieldEditAQ is enabled
-                CheckBox cbFieldEdit = row.FindControl("cb" + DocTypePermission.PermissionType.FieldEdit.ToString()) as CheckBox;
-                CheckBox cbFieldEditAQ = row.FindControl("cb" + DocTypePermission.PermissionType.FieldEditAQ.ToString()) as CheckBox;
+                CheckBox cbFieldEdit = row.FindControl("cb" + DocTypePermission.PermissionType.DocMetaEdit.ToString()) as CheckBox;
+                CheckBox cbFieldEditAQ = row.FindControl("cb" + DocTypePermission.PermissionType.FieldEditInApprovalQueue.ToString()) as CheckBox;
 
                 if (cbFieldEditAQ != null)
                 {
@@ -663,7 +663,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 {
 
                     // Determined if Share is enabled
-                    CheckBox cbShare = row.FindControl("cb" + DocTypePermission.PermissionType.Share.ToString()) as CheckBox;
+                    CheckBox cbShare = row.FindControl("cb" + DocTypePermission.PermissionType.DocShare.ToString()) as CheckBox;
 
                     if (cbShare != null)
                     {
@@ -703,31 +703,31 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                     PermState[docTypeId][DocTypePermission.PermissionType.AnnotationPrint.ToString()] = cbAnnotationPrint.Checked;
                     PermState[docTypeId][DocTypePermission.PermissionType.AnnotationWrite.ToString()] = cbAnnotationWrite.Checked;
-                    PermState[docTypeId][DocTypePermission.PermissionType.Share.ToString()] = cbShare.Enabled;
+                    PermState[docTypeId][DocTypePermission.PermissionType.DocShare.ToString()] = cbShare.Enabled;
 
-                    PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()] = cbDownload.Checked;
+                    PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()] = cbDownload.Checked;
 
                     PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AnnotationPrint.ToString()] = cbAnnotationPrint.Enabled;
                     PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AnnotationWrite.ToString()] = cbAnnotationWrite.Enabled;
-                    PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Share.ToString()] = cbShare.Enabled;
+                    PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocShare.ToString()] = cbShare.Enabled;
 
-                    PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Download.ToString()] = cbDownload.Enabled;
+                    PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()] = cbDownload.Enabled;
 
-                    PermState[docTypeId][DocTypePermission.PermissionType.AntiQuarantineView.ToString()] = cbAQView.Checked;
-                    PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AntiQuarantineView.ToString()] = cbAQView.Enabled;
+                    PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbAQView.Checked;
+                    PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbAQView.Enabled;
                 }
 
-                PermState[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = cbEdit.Checked;
-                PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] = cbView.Checked;
+                PermState[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = cbEdit.Checked;
+                PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] = cbView.Checked;
 
-                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = cbEdit.Enabled;
-                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AntiQuarantineView.ToString()] = cbView.Enabled;
+                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = cbEdit.Enabled;
+                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbView.Enabled;
             }
 
             // Calculate "ApprovalAdmin" and affected checkboxes...
             {
-                CheckBox cbApprovalAdmin = row.FindControl("cb" + DocTypePermission.PermissionType.ApprovalAdmin.ToString()) as CheckBox;
-                CheckBox cbApprovalReview = row.FindControl("cb" + DocTypePermission.PermissionType.ApprovalReview.ToString()) as CheckBox;
+                CheckBox cbApprovalAdmin = row.FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()) as CheckBox;
+                CheckBox cbApprovalReview = row.FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessReview.ToString()) as CheckBox;
 
                 // Determined if ApprovalReview is enabled
                 if (cbApprovalAdmin != null && cbApprovalReview != null)
@@ -740,8 +740,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     }
                 }
 
-                PermState[docTypeId][DocTypePermission.PermissionType.ApprovalReview.ToString()] = cbApprovalReview.Checked;
-                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApprovalReview.ToString()] = cbApprovalReview.Enabled;
+                PermState[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = cbApprovalReview.Checked;
+                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = cbApprovalReview.Enabled;
             }
 
             Session.Add(Session_PermState, PermState);
@@ -764,17 +764,17 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     if (row.RowIndex > 0)
                     {
                         // View and Edit
-                        if (permission == DocTypePermission.PermissionType.View.ToString())
+                        if (permission == DocTypePermission.PermissionType.DocView.ToString())
                         {
-                            if (Permissions.Contains(DocTypePermission.PermissionType.Edit.ToString()))
+                            if (Permissions.Contains(DocTypePermission.PermissionType.DocEdit.ToString()))
                             {
-                                CheckBox cbEdit = ((cb.NamingContainer as GridViewRow).FindControl("cb" + DocTypePermission.PermissionType.Edit.ToString()) as CheckBox);
+                                CheckBox cbEdit = ((cb.NamingContainer as GridViewRow).FindControl("cb" + DocTypePermission.PermissionType.DocEdit.ToString()) as CheckBox);
                                 cbEdit.Enabled = cb.Checked;
                             }
 
-                            if (Permissions.Contains(DocTypePermission.PermissionType.AntiQuarantineView.ToString()))
+                            if (Permissions.Contains(DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()))
                             {
-                                CheckBox cbAQView = ((cb.NamingContainer as GridViewRow).FindControl("cb" + DocTypePermission.PermissionType.AntiQuarantineView.ToString()) as CheckBox);
+                                CheckBox cbAQView = ((cb.NamingContainer as GridViewRow).FindControl("cb" + DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()) as CheckBox);
                                 cbAQView.Enabled = !cb.Checked;
                             }
                         }
@@ -783,11 +783,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     // Approval Admin and Review
                     if (row.RowIndex > 0)
                     {
-                        if (permission == DocTypePermission.PermissionType.ApprovalAdmin.ToString())
+                        if (permission == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                         {
-                            if (Permissions.Contains(DocTypePermission.PermissionType.ApprovalReview.ToString()))
+                            if (Permissions.Contains(DocTypePermission.PermissionType.ApprovalProcessReview.ToString()))
                             {
-                                CheckBox cbApprovalReview = ((cb.NamingContainer as GridViewRow).FindControl("cb" + DocTypePermission.PermissionType.ApprovalReview.ToString()) as CheckBox);
+                                CheckBox cbApprovalReview = ((cb.NamingContainer as GridViewRow).FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessReview.ToString()) as CheckBox);
                                 cbApprovalReview.Enabled = !cb.Checked;
                             }
                         }
@@ -795,12 +795,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                     if (row.RowIndex > 0)
                     {
-                        if (permission == DocTypePermission.PermissionType.ApprovalReview.ToString())
+                        if (permission == DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
                         {
                             // Calculate "Approval Admin"...
-                            if (Permissions.Contains(DocTypePermission.PermissionType.ApprovalReview.ToString()))
+                            if (Permissions.Contains(DocTypePermission.PermissionType.ApprovalProcessReview.ToString()))
                             {
-                                CheckBox cbApprovalAdmin = ((cb.NamingContainer as GridViewRow).FindControl("cb" + DocTypePermission.PermissionType.ApprovalAdmin.ToString()) as CheckBox);
+                                CheckBox cbApprovalAdmin = ((cb.NamingContainer as GridViewRow).FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()) as CheckBox);
                                 cb.Enabled = !cbApprovalAdmin.Checked;
                             }
                         }
@@ -826,34 +826,34 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                         docType.Value[permission] = cbHeader.Checked;
 
-                        if (permission == DocTypePermission.PermissionType.Edit.ToString()
-                             || permission == DocTypePermission.PermissionType.View.ToString())
+                        if (permission == DocTypePermission.PermissionType.DocEdit.ToString()
+                             || permission == DocTypePermission.PermissionType.DocView.ToString())
                         {
-                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = docType.Value[DocTypePermission.PermissionType.View.ToString()];
+                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = docType.Value[DocTypePermission.PermissionType.DocView.ToString()];
                         }
 
-                        if (permission == DocTypePermission.PermissionType.AntiQuarantineView.ToString()
-                            || permission == DocTypePermission.PermissionType.View.ToString())
+                        if (permission == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()
+                            || permission == DocTypePermission.PermissionType.DocView.ToString())
                         {
-                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AntiQuarantineView.ToString()] = !docType.Value[DocTypePermission.PermissionType.View.ToString()];
+                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = !docType.Value[DocTypePermission.PermissionType.DocView.ToString()];
                         }
 
-                        if (permission == DocTypePermission.PermissionType.EditAQ.ToString()
-                            || permission == DocTypePermission.PermissionType.Edit.ToString())
+                        if (permission == DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()
+                            || permission == DocTypePermission.PermissionType.DocEdit.ToString())
                         {
-                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.EditAQ.ToString()] = !docType.Value[DocTypePermission.PermissionType.Edit.ToString()];
+                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEditInApprovalQueue.ToString()] = !docType.Value[DocTypePermission.PermissionType.DocEdit.ToString()];
                         }
 
-                        if (permission == DocTypePermission.PermissionType.FieldEditAQ.ToString()
-                            || permission == DocTypePermission.PermissionType.FieldEdit.ToString())
+                        if (permission == DocTypePermission.PermissionType.FieldEditInApprovalQueue.ToString()
+                            || permission == DocTypePermission.PermissionType.DocMetaEdit.ToString())
                         {
-                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.FieldEditAQ.ToString()] = !docType.Value[DocTypePermission.PermissionType.FieldEdit.ToString()];
+                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.FieldEditInApprovalQueue.ToString()] = !docType.Value[DocTypePermission.PermissionType.DocMetaEdit.ToString()];
                         }
 
-                        if (permission == DocTypePermission.PermissionType.ApprovalReview.ToString()
-                            || permission == DocTypePermission.PermissionType.ApprovalAdmin.ToString())
+                        if (permission == DocTypePermission.PermissionType.ApprovalProcessReview.ToString()
+                            || permission == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                         {
-                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApprovalReview.ToString()] = !docType.Value[DocTypePermission.PermissionType.ApprovalAdmin.ToString()];
+                            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = !docType.Value[DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()];
                         }
                     }
                 }
@@ -875,7 +875,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 // First, remember the existing permissions for this doctype.  We set all permissions to false
                 // instead of just the ones necessary in case other permission flags got set up out of band (or haven't been updated)
                 DocTypePermission userPermission = new DocTypePermission();
-                bool      dtPermExists = userPermission.LoadByDocTypeAndGuid(docTypeId, editUser.Id.Value, GuidType.UserId);
+                bool      dtPermExists = userPermission.LoadByDocTypeAndGuid(docTypeId, editUser.Id.Value, GuidType.User);
 
                 Dictionary<string, bool> currentPermission = new Dictionary<string, bool>();
 
@@ -901,7 +901,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         {
                             foundUI = true;
 
-                            if (!userPermission.LoadByDocTypeAndGuid(docTypeId, editUser.Id.Value, GuidType.UserId))
+                            if (!userPermission.LoadByDocTypeAndGuid(docTypeId, editUser.Id.Value, GuidType.User))
                             {
                                 userPermission.AddNew();
                                 userPermission.UserId = editUser.Id.Value;
@@ -942,19 +942,19 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                     if (!dtPermExists && grantedPerms.Count > 0)
                     {
-                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.Save, currentUser, Request.UserHostAddress, string.Format("Granted: {0} for user {1} on {2}", string.Join(", ", grantedPerms.ToArray()), editUser.DomainUserName, GetDocTypeDisplayName(docTypeId)));
+                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress, string.Format("Granted: {0} for user {1} on {2}", string.Join(", ", grantedPerms.ToArray()), editUser.DomainUserName, GetDocTypeDisplayName(docTypeId)));
                     }
                     else if (dtPermExists && (grantedPerms.Count > 0 || revokedPerms.Count > 0))
                     {
                         string details = "";
                         if (grantedPerms.Count > 0)  details = "Granted: " + string.Join(", ", grantedPerms.ToArray());
                         if (revokedPerms.Count > 0)  details += (details.Length > 0 ? "; " : "") + "Revoked: " + string.Join(", ", revokedPerms.ToArray());
-                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.Save, currentUser, Request.UserHostAddress, string.Format("Updated permissions for user {0} on {1} - {2}", editUser.DomainUserName, GetDocTypeDisplayName(docTypeId), details));
+                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress, string.Format("Updated permissions for user {0} on {1} - {2}", editUser.DomainUserName, GetDocTypeDisplayName(docTypeId), details));
                     }
                 }
                 else if (!foundUI)    // If no permission is granted for this doctype in the UI...
                 {
-                    if (userPermission.LoadByDocTypeAndGuid(docTypeId, editUser.Id.Value, GuidType.UserId))
+                    if (userPermission.LoadByDocTypeAndGuid(docTypeId, editUser.Id.Value, GuidType.User))
                     {
                         userPermission.MarkAsDeleted();
                         userPermission.Save();
@@ -962,7 +962,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         foreach (string Permission in Permissions)
                             if (currentPermission.ContainsKey(Permission) && currentPermission[Permission]) revokedAll.Add(Permission);
                         string permDesc = revokedAll.Count > 0 ? string.Join(", ", revokedAll.ToArray()) : "(none)";
-                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.Save, currentUser, Request.UserHostAddress, string.Format("Revoked: {0} for user {1} on {2}", permDesc, editUser.DomainUserName, GetDocTypeDisplayName(docTypeId)));
+                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser, Request.UserHostAddress, string.Format("Revoked: {0} for user {1} on {2}", permDesc, editUser.DomainUserName, GetDocTypeDisplayName(docTypeId)));
                     }
                 }
             }

@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         //------------------------------------------------------------------------------------------
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.ManageCatalogAdminMembership;
+            PagePermissionType = AdminPermission.PermissionType.Catalogs;
 
             base.OnInit(e);
 
@@ -100,7 +100,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             
             // write an admin event log entry
             LogEntry.WriteUserAdminEvent(
-                LogEntry.ActionType.AdminDomainAccountManagement,
+                LogEntry.ActionType.UserAdministration,
                 currentUser,
                 Request.UserHostAddress,
                 string.Format(

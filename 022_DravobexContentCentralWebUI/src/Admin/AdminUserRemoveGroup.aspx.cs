@@ -11,7 +11,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using PermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType;
 
-using MTT = Dravobex.ContentCentral.BusinessObjects.Localization.LocalizationManagerMT;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {
@@ -52,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
         {
             // Must be set before base.OnInit so the base page checks the stronger manage
             // permission, not just the view permission.
-            this.PagePermissionType = PermissionType.ManageUsersAndGroups;
+            this.PagePermissionType = PermissionType.Users;
 
             base.OnInit(e);
 
@@ -205,7 +204,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 : ((Guid)this.editGM.GroupId).ToString();
             editGM.MarkAsDeleted();
             editGM.Save();
-            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserGroupMembershipRemove, this.currentUser,
+            LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, this.currentUser,
                     Request.UserHostAddress, "Revoked: removed user " + userName
                     + " from group " + groupName);
             UrlParams parms = new UrlParams("~/Admin/AdminUserGroups.aspx");

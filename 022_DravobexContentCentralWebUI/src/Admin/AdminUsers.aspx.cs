@@ -12,7 +12,6 @@ using Dravobex.ContentCentral.BusinessObjects.Integration.CapturePoint;
 using PermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 
-using MTT = Dravobex.ContentCentral.BusinessObjects.Localization.LocalizationManagerMT;
 
 namespace Dravobex.ContentCentral.WebUI.Admin
 {
@@ -69,7 +68,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = PermissionType.ViewUsersAndGroups;
+            this.PagePermissionType = PermissionType.Users;
             
             base.OnInit(e);
 
@@ -77,9 +76,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             
             this.isAdmin = this.currentUser.IsAdministrator();
             this.hasGroupAdminPermission = AdminPermission.UserHasSpecifiedPermissions(
-                (Guid)this.currentUser.Id, PermissionType.ManageUsersAndGroups);
+                (Guid)this.currentUser.Id, PermissionType.Groups);
             this.hasCatalogAdminPermission = AdminPermission.UserHasSpecifiedPermissions(
-                (Guid)this.currentUser.Id, PermissionType.ManageCatalogAndSecurity);
+                (Guid)this.currentUser.Id, PermissionType.Catalogs);
             // True only for non-administrators whose settings limit group-admin access; BindData
             // uses it to choose a membership-scoped user query.
             this.limitGroupAdminGroupAccessByGroupMembership = !this.isAdmin

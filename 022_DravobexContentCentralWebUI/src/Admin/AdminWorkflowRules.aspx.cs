@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.ADMINPERM_Workflow;
+            this.PagePermissionType = AdminPermission.PermissionType.Workflow;
             base.OnInit(e);
             // Set after base.OnInit so the page permission is applied first; the control reads
             // these in its own later events.

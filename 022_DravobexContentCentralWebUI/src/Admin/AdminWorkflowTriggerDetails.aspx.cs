@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.ADMINPERM_Workflow;
+            this.PagePermissionType = AdminPermission.PermissionType.Workflow;
             base.OnInit(e);
         }
 

@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.ADMINPERM_Workflow;
+            this.PagePermissionType = AdminPermission.PermissionType.Workflow;
             base.OnInit(e);
             this.wucWorkflowTriggers1.IsDocType = false;
             this.wucWorkflowTriggers1.RedirectLocation = this.RedirectLocation;

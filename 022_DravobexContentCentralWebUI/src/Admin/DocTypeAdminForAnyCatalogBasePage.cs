@@ -57,13 +57,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			{
 				bool allowDocTypeAdmin = user.HasSpecifiedPermissionForAnyDocType("AllowDocTypeAdmin", false);
 				bool hasMatch = false;
-				// An Any page is open to any signed-in non-guest user, without any check of admin
+				// A MainMenu page is open to any signed-in non-guest user, without any check of admin
 				// permissions.
-				if (PagePermissionType != null && PagePermissionType.Value == AdminPermission.PermissionType.Any)
+				if (PagePermissionType != null && PagePermissionType.Value == AdminPermission.PermissionType.MainMenu)
 				{
 					hasMatch = true;
 				}
-				else if (user.HasSpecifiedAdminPermissions(AdminPermission.PermissionType.DocTypeAdmin))
+				else if (user.HasSpecifiedAdminPermissions(AdminPermission.PermissionType.Catalogs))
 				{
 					hasMatch = true;
 				}
@@ -72,7 +72,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// never in the catalog administrator edition.
 				if (!hasMatch && allowDocTypeAdmin)
 				{
-					if (_edition == ContentCentralEdition.CatalogAdministratorEdition)
+					if (_edition == ContentCentralEdition.Workgroup)
 					{
 						throw new ApplicationException(LocalizedResources.SR_DocTypeAdminForAnyCatalogBasePage_CatalogAdminEditionError);
 					}

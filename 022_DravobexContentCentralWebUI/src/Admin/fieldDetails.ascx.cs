@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             DocTypeFieldCollection fields = new DocTypeFieldCollection();
             if (this.IsGlobalField)
             {
-                fields.LoadGlobalFields(DocTypeFieldLineItemType.None);
+                fields.LoadGlobalFields(DocTypeFieldLineItemType.Both);
             }
             else if (EditDocTypeId != null)
             {
@@ -398,12 +398,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             var fields = new DocTypeFieldCollection();
             if (this.IsGlobalField)
             {
-                fields.LoadGlobalFields(DocTypeFieldLineItemType.None);
+                fields.LoadGlobalFields(DocTypeFieldLineItemType.Both);
             }
             else
             {
                 // Document-type fields need EditDocTypeId. Value throws if it is null.
-                fields.LoadByDocTypeIdAndFieldType(this.EditDocTypeId.Value, DocTypeFieldType.TextField, DocTypeFieldLineItemType.None);
+                fields.LoadByDocTypeIdAndFieldType(this.EditDocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.Both);
             }
             // An existing field is left out of its own "limit by" list. New fields have no Id yet.
             if (!this.IsNew)
@@ -808,7 +808,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             panelMultiLineOptions.Visible = true;
 
             // Only for text formats
-            if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.Normal.ToString())
+            if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.FreeEntry.ToString())
             {
                 panelMultiLineOptions.Visible = false;
                 panelFieldChoices.Visible = false;
@@ -821,7 +821,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             }
 
             // Only for MASK
-            if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.Mask.ToString())
+            if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.Custom.ToString())
             {
                 // The custom mask and padding apply only to the Mask format. Other formats hide
                 // them.

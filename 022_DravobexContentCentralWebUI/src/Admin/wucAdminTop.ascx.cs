@@ -69,7 +69,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 
 			// add footer item with the current release build
-			divCCVersion.InnerHtml = ("Content Central v" + TheSystem.GetVersion(TheSystem.VersionSegments.ThreeSegments));
+			divCCVersion.InnerHtml = ("Content Central v" + TheSystem.GetVersion(3));
 		}
 
 		private void lb_Command(object sender, System.Web.UI.WebControls.CommandEventArgs e)

@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             if (EditField == null) return true;
 
             var rows = ChoiceListFilterRowsVS;
-            bool modeIsField = EditField.ChoiceListDependencyModeEnum == DocTypeField.ChoiceListDependencyModeType.Field;
+            bool modeIsField = EditField.ChoiceListDependencyModeEnum == DocTypeField.ChoiceListDependencyModeType.Criteria;
             // Filter rows only matter in Field mode; in any other mode the rows are deleted on
             // save, so they are not checked.
             if (!modeIsField) return true;
@@ -212,7 +212,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 ? EditField.GlobalDocTypeFieldId.Value
                 : EditField.Id.GetValueOrDefault();
 
-            bool modeIsField = EditField.ChoiceListDependencyModeEnum == DocTypeField.ChoiceListDependencyModeType.Field;
+            bool modeIsField = EditField.ChoiceListDependencyModeEnum == DocTypeField.ChoiceListDependencyModeType.Criteria;
             bool hasRows = ChoiceListFilterRowsVS != null && ChoiceListFilterRowsVS.Count > 0;
 
             // Early-return ONLY when there is nothing to clean up and nothing to save.
@@ -344,7 +344,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // The sub-options panel follows the dependency control's checked state.
             panelDependencySubOptions.Visible = wucExternalDataSourceFieldDetailsDependsOnField.Checked;
 
-            if (EditField.ChoiceListDependencyModeEnum == DocTypeField.ChoiceListDependencyModeType.Field)
+            if (EditField.ChoiceListDependencyModeEnum == DocTypeField.ChoiceListDependencyModeType.Criteria)
             {
                 // Mode was already Field at load (user edits an existing Field-mode field).
                 // Hide the dependency dropdown, mark the dependency as checked, and

@@ -141,7 +141,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				{
 					// Get the global fields
 					DocTypeFieldCollection captureFieldsGlobalChoiceList = new DocTypeFieldCollection();
-					captureFieldsGlobalChoiceList.LoadGlobalFields(DocTypeFieldLineItemType.LineItemTemplateLineItemField);
+					captureFieldsGlobalChoiceList.LoadGlobalFields(DocTypeFieldLineItemType.Both);
 
 					foreach( DocTypeField dtField in captureFieldsGlobalChoiceList )
 					{
@@ -166,16 +166,16 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					// Query for choice list fields that can be used with the current field's line item type (one query)
 					bool isLineItem = ((esDocTypeField)EditField).IsLineItem ?? false;
 					DocTypeFieldLineItemType fieldType = isLineItem ?
-						DocTypeFieldLineItemType.LineItemTemplateLineItemField :
-						DocTypeFieldLineItemType.NonLineItemTemplateLineItemField;
+						DocTypeFieldLineItemType.LineItem :
+						DocTypeFieldLineItemType.NonLineItem;
 					choiceListFields.LoadChoiceListFieldsByDocTypeId( EditDocTypeId.Value, fieldType );
 				}
 				else
 				{
 					bool isLineItem = ((esDocTypeField)EditField).IsLineItem ?? false;
 					DocTypeFieldLineItemType fieldType = isLineItem ?
-						DocTypeFieldLineItemType.LineItemTemplateLineItemField :
-						DocTypeFieldLineItemType.NonLineItemTemplateLineItemField;
+						DocTypeFieldLineItemType.LineItem :
+						DocTypeFieldLineItemType.NonLineItem;
 					choiceListFields.LoadGlobalChoiceListFields( fieldType);
 				}
 
@@ -361,7 +361,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			}
 			else
 			{
-				if( selectedFieldType == DocTypeFieldDataType.Text && this.wddTextFormat.SelectedValue != CatalogTextFieldFormat.Text.ToString())
+				if( selectedFieldType == DocTypeFieldDataType.Text && this.wddTextFormat.SelectedValue != CatalogTextFieldFormat.FreeEntry.ToString())
 				{
 					//choices, etc. make no sense for non-text formats
 					this.panelFieldChoices.Visible = false;
@@ -475,7 +475,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			{
 				// Multi-line fields are forced to plain Text format, since the other formats hide
 				// the choices panels.
-				this.wddTextFormat.SelectedValue = CatalogTextFieldFormat.Text.ToString();
+				this.wddTextFormat.SelectedValue = CatalogTextFieldFormat.FreeEntry.ToString();
 				this.UpdateFormat();
 			}
 		}
@@ -524,9 +524,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				checkTextSearchInput.Checked = false;
 			}
 
-			// Show balance check checkbox for Select fields (not for line item fields - validation doesn't make sense there)
-			bool isSelectField = listFieldType.SelectedValue == DocTypeFieldDataType.ChoiceList.ToString();
-			// The balance check is offered only for non-line-item choice list fields.
+			// Show balance check checkbox for numeric fields (not for line item fields - validation doesn't make sense there)
+			bool isSelectField = listFieldType.SelectedValue == DocTypeFieldDataType.Numeric.ToString();
+			// The balance check is offered only for non-line-item numeric fields.
 			bool showBalanceCheck = !isLineItem && isSelectField;
 			if( panelBalanceCheck != null )
 			{
@@ -560,17 +560,17 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			// Add "(None)" option
 			listBalanceCheckField.Items.Add( new ListItem( "(None)", "" ) );
 
-			// Query for choice list line item fields
+			// Query for numeric line item fields
 			if( this.IsGlobalField )
 			{
-				// For global fields, show global line item choice list fields
+				// For global fields, show global line item numeric fields
 				DocTypeFieldCollection fields = new DocTypeFieldCollection();
 				DocTypeFieldQuery query = fields.Query;
 				query.Select( query.Id, query.Name, query.DisplayName );
 				// A global field is one with a null DocTypeId.
 				query.Where( query.DocTypeId.IsNull() );
 				query.Where( query.IsLineItem == true );
-				query.Where( query.DataType == DocTypeFieldDataType.ChoiceList.ToString() );
+				query.Where( query.DataType == DocTypeFieldDataType.Numeric.ToString() );
 				query.OrderBy( query.DisplayName.Ascending );
 				query.Load();
 
@@ -584,7 +584,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			}
 			else
 			{
-				// For document type-specific fields, show doc type-specific line item choice list fields
+				// For document type-specific fields, show doc type-specific line item numeric fields
 				if( this.EditDocTypeId.HasValue )
 				{
 					DocTypeFieldCollection fields = new DocTypeFieldCollection();
@@ -592,7 +592,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					query.Select( query.Id, query.Name, query.DisplayName );
 					query.Where( query.DocTypeId == this.EditDocTypeId.Value );
 					query.Where( query.IsLineItem == true );
-					query.Where( query.DataType == DocTypeFieldDataType.ChoiceList.ToString() );
+					query.Where( query.DataType == DocTypeFieldDataType.Numeric.ToString() );
 					query.OrderBy( query.DisplayName.Ascending );
 					query.Load();
 

@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			// padding shape the control.
 			DocTypeField tempField = new DocTypeField();
 			tempField.Id = Guid.NewGuid();
-			tempField.WebControl.ControlUsage = IGControlUsage.DocumentProperties;
+			tempField.WebControl.ControlUsage = IGControlUsage.EditEntry;
 			tempField.CheckForDuplicateValue = false;
 			tempField.RequireUniqueValue = false;
 			tempField.UseFreeTextSearchInput = false;
@@ -50,7 +50,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			{
 				case DocTypeFieldDataType.Text:
 					// if using a custom mask
-					if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.CustomMask.ToString())
+					if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.Custom.ToString())
 					{
 						tempField.UseCustomMask = true;
 						tempField.Format = igtxtCustomMask.Text;

@@ -155,7 +155,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					var formatEnumDate = DocTypeField.Format2DateEnum(fromField.Format);
 					this.wddDateFormat.SelectedValue = formatEnumDate.ToString();
 					break;
-				case DocTypeFieldDataType.Number:
+				case DocTypeFieldDataType.Numeric:
 					break;
 				case DocTypeFieldDataType.Text:
 				default:
@@ -165,7 +165,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					// itself is restored into the custom mask box further down.
 					if (fromField.UseCustomMask == true)
 					{
-						this.wddTextFormat.SelectedValue = CatalogTextFieldFormat.CustomMask.ToString();
+						this.wddTextFormat.SelectedValue = CatalogTextFieldFormat.Custom.ToString();
 					}
 					else
 					{
@@ -450,7 +450,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			{
 				// The balance check applies only to number fields that are not line items; a
 				// missing line-item flag counts as not a line item.
-				bool isDecimalField = fromField.DataTypeEnum == DocTypeFieldDataType.Number;
+				bool isDecimalField = fromField.DataTypeEnum == DocTypeFieldDataType.Numeric;
 				bool isLineItem = fromField.IsLineItem.HasValue ? fromField.IsLineItem.Value : false;
 
 				panelBalanceCheck.Visible = isDecimalField && !isLineItem;

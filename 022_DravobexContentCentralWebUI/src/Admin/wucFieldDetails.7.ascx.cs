@@ -39,12 +39,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             if (!this.IsGlobalField
                 && this.EditDocTypeId != null)
             {
-                DocTypeFieldLineItemType fieldLineItemType = checkIsLineItem.Checked ? DocTypeFieldLineItemType.LineItemsOnly : DocTypeFieldLineItemType.NonLineItemsOnly;
+                DocTypeFieldLineItemType fieldLineItemType = checkIsLineItem.Checked ? DocTypeFieldLineItemType.LineItem : DocTypeFieldLineItemType.NonLineItem;
                 DocTypeFieldCollectionOfAllIntegrationParentFields.LoadChoiceListFieldsByDocTypeId((Guid)this.EditDocTypeId, fieldLineItemType);
             }
             else
             {
-                DocTypeFieldLineItemType fieldLineItemType = checkIsLineItem.Checked ? DocTypeFieldLineItemType.LineItemsOnly : DocTypeFieldLineItemType.NonLineItemsOnly;
+                DocTypeFieldLineItemType fieldLineItemType = checkIsLineItem.Checked ? DocTypeFieldLineItemType.LineItem : DocTypeFieldLineItemType.NonLineItem;
                 DocTypeFieldCollectionOfAllIntegrationParentFields.LoadGlobalChoiceListFields(fieldLineItemType);
             }
 
@@ -535,40 +535,40 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     }
 
                     EditField.SetNumericAtomic(
-                        docTypeId: this.EditDocTypeId,
-                        globalFieldReferenceId: globalFieldReferenceId,
-                        dependeeGuid: dependeeGuid,
-                        dependeeValue: dependeeValue,
-                        varName: varName,
-                        displayName: displayName,
-                        autoIncrement: autoIncrement,
-                        allowIncrementOverride: checkAllowIncrementOverride.Checked,
-                        useNumberGroupSeparator: checkUseNumberGroupSeparator.Checked,
-                        decimalLength: listDecimalLength.SelectedIndex,
-                        zeroFillDecimal: checkZeroFillDecimal.Checked,
-                        checkForDuplicateValue: checkForDuplicateValue,
-                        checkForDuplicateValueWithDependentField: checkForDuplicateValueWithDependentFieldGuid,
-                        requireUniqueValue: requireUniqueValue,
-                        textSearchInput: textSearchInput,
-                        useEntryList: useEntryList,
-                        allowMultiSelect: allowMultiSelect,
-                        allowNewEntry: allowNewEntry,
-                        addNewEntry: addNewEntry,
-                        requiredEntry: requiredEntry,
-                        hideFieldInUI: hideFieldInUI,
-                        printEntry: printEntry,
-                        templateField: templateField,
-                        templateFieldOrder: templateFieldOrder,
-                        defaultEntryValue: defaultEntryValue,
-                        sort: sort,
-                        choices: fieldChoices,
-                        mapToOutlookField: mapToOutlookField,
-                        outlookFieldType: outlookFieldTypeEnum,
-                        fieldIsLineItem: isLineItem,
-                        fieldIsPredictable: fieldIsPredictable,
-                        fieldIsContextField: fieldIsContextField,
-                        balanceCheckFieldId: balanceCheckFieldId,
-                        fieldIsLineItemContext: fieldIsLineItemContext);
+                        this.EditDocTypeId,
+                        globalFieldReferenceId,
+                        dependeeGuid,
+                        dependeeValue,
+                        varName,
+                        displayName,
+                        autoIncrement,
+                        checkAllowIncrementOverride.Checked,
+                        checkUseNumberGroupSeparator.Checked,
+                        listDecimalLength.SelectedIndex,
+                        checkZeroFillDecimal.Checked,
+                        checkForDuplicateValue,
+                        checkForDuplicateValueWithDependentFieldGuid,
+                        requireUniqueValue,
+                        textSearchInput,
+                        useEntryList,
+                        allowMultiSelect,
+                        allowNewEntry,
+                        addNewEntry,
+                        requiredEntry,
+                        hideFieldInUI,
+                        printEntry,
+                        templateField,
+                        templateFieldOrder,
+                        defaultEntryValue,
+                        sort,
+                        fieldChoices,
+                        mapToOutlookField,
+                        outlookFieldTypeEnum,
+                        isLineItem,
+                        fieldIsPredictable,
+                        fieldIsContextField,
+                        balanceCheckFieldId,
+                        fieldIsLineItemContext);
                     break;
 
                 case DocTypeFieldDataType.Date:
@@ -581,37 +581,37 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     string dateFormat = Dravobex.ContentCentral.BusinessObjects.DocTypeField.DateEnum2Format(
                         (CatalogDateFieldFormat)Enum.Parse(typeof(CatalogDateFieldFormat), this.wddDateFormat.SelectedValue));
                     EditField.SetDateAtomic(
-                        docTypeId: this.EditDocTypeId,
-                        globalFieldReferenceId: globalFieldReferenceId,
-                        dependeeGuid: dependeeGuid,
-                        dependeeValue: dependeeValue,
-                        varName: varName,
-                        displayName: displayName,
-                        dateFormat: dateFormat,
-                        autoCaptureDate: checkAutoCaptureDate.Checked,
-                        defaultCurrentDate: defaultCurrentDate,
-                        checkForDuplicateValue: checkForDuplicateValue,
-                        checkForDuplicateValueWithDependentField: checkForDuplicateValueWithDependentFieldGuid,
-                        requireUniqueValue: requireUniqueValue,
-                        textSearchInput: textSearchInput,
-                        useEntryList: useEntryList,
-                        allowMultiSelect: allowMultiSelect,
-                        allowNewEntry: allowNewEntry,
-                        addNewEntry: addNewEntry,
-                        requiredEntry: requiredEntry,
-                        hideFieldInUI: hideFieldInUI,
-                        printEntry: printEntry,
-                        templateField: templateField,
-                        templateFieldOrder: templateFieldOrder,
-                        defaultEntryValue: defaultEntryValue,
-                        sort: sort,
-                        choices: fieldChoices,
-                        mapToOutlookField: mapToOutlookField,
-                        outlookFieldType: outlookFieldTypeEnum,
-                        fieldIsLineItem: isLineItem,
-                        fieldIsPredictable: fieldIsPredictable,
-                        fieldIsContextField: fieldIsContextField,
-                        fieldIsLineItemContext: fieldIsLineItemContext);
+                        this.EditDocTypeId,
+                        globalFieldReferenceId,
+                        dependeeGuid,
+                        dependeeValue,
+                        varName,
+                        displayName,
+                        dateFormat,
+                        checkAutoCaptureDate.Checked,
+                        defaultCurrentDate,
+                        checkForDuplicateValue,
+                        checkForDuplicateValueWithDependentFieldGuid,
+                        requireUniqueValue,
+                        textSearchInput,
+                        useEntryList,
+                        allowMultiSelect,
+                        allowNewEntry,
+                        addNewEntry,
+                        requiredEntry,
+                        hideFieldInUI,
+                        printEntry,
+                        templateField,
+                        templateFieldOrder,
+                        defaultEntryValue,
+                        sort,
+                        fieldChoices,
+                        mapToOutlookField,
+                        outlookFieldTypeEnum,
+                        isLineItem,
+                        fieldIsPredictable,
+                        fieldIsContextField,
+                        fieldIsLineItemContext);
                     break;
 
                 case DocTypeFieldDataType.Text:
@@ -622,7 +622,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     // For any format other than regular text, entry lists, parent choices and new
                     // entries are turned off. This only affects the values passed below, not the
                     // checkboxes.
-                    if (this.wddTextFormat.SelectedValue != CatalogTextFieldFormat.RegularText.ToString())
+                    if (this.wddTextFormat.SelectedValue != CatalogTextFieldFormat.FreeEntry.ToString())
                     {
                         // Special disabling rule... these can only be applied to 'regular text'
                         useEntryList = false;
@@ -632,7 +632,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     }
 
                     bool customMask = false;
-                    if (this.wddTextFormat.SelectedValue == CatalogTextFieldFormat.CustomMask.ToString())
+                    if (this.wddTextFormat.SelectedValue == CatalogTextFieldFormat.Custom.ToString())
                     {
                         customMask = true;
                         // For a custom mask, the typed mask replaces the format derived from the
@@ -657,46 +657,46 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     SetFieldFromControls_HandleUseIntegrationDataSource(fieldDataType);
 
                     EditField.SetTextAtomic(
-                        docTypeId: this.EditDocTypeId,
-                        globalFieldReferenceId: globalFieldReferenceId,
-                        dependeeGuid: dependeeGuid,
-                        dependeeValue: dependeeValue,
-                        varName: varName,
-                        displayName: displayName,
-                        maskFormat: maskFormat,
-                        customMask: customMask,
-                        leftPad: this.checkLeftPad.Checked,
-                        leftPadStr: this.igtxtLeftPad.Value.ToString(),
-                        rightPad: this.checkRightPad.Checked,
-                        rightPadStr: this.igtxtRightPad.Value.ToString(),
-                        padLength: 0,
-                        multiLineText: checkMultiLineText.Checked,
-                        multiLineTextHeight: ignumMultiLineTextHeight.ValueInt,
-                        multiLineTextWrap: checkMultiLineTextWrap.Checked,
-                        checkForDuplicateValue: checkForDuplicateValue,
-                        checkForDuplicateValueWithDependentField: checkForDuplicateValueWithDependentFieldGuid,
-                        requireUniqueValue: requireUniqueValue,
-                        textSearchInput: textSearchInput,
-                        useEntryList: useEntryList,
-                        allowMultiSelect: allowMultiSelect,
-                        fieldChoicesDependOnField: fieldChoicesDependOnField,
-                        allowNewEntry: allowNewEntry,
-                        addNewEntry: addNewEntry,
-                        requiredEntry: requiredEntry,
-                        hideFieldInUI: hideFieldInUI,
-                        printEntry: printEntry,
-                        templateField: templateField,
-                        templateFieldOrder: templateFieldOrder,
-                        defaultEntryValue: defaultEntryValue,
-                        sort: sort,
-                        choices: fieldChoices,
-                        selectiveFieldChoices: this._selectiveFieldChoices,
-                        mapToOutlookField: mapToOutlookField,
-                        outlookFieldType: outlookFieldTypeEnum,
-                        fieldIsLineItem: isLineItem,
-                        fieldIsPredictable: fieldIsPredictable,
-                        fieldIsContextField: fieldIsContextField,
-                        fieldIsLineItemContext: fieldIsLineItemContext);
+                        this.EditDocTypeId,
+                        globalFieldReferenceId,
+                        dependeeGuid,
+                        dependeeValue,
+                        varName,
+                        displayName,
+                        maskFormat,
+                        customMask,
+                        this.checkLeftPad.Checked,
+                        this.igtxtLeftPad.Value.ToString(),
+                        this.checkRightPad.Checked,
+                        this.igtxtRightPad.Value.ToString(),
+                        0,
+                        checkMultiLineText.Checked,
+                        ignumMultiLineTextHeight.ValueInt,
+                        checkMultiLineTextWrap.Checked,
+                        checkForDuplicateValue,
+                        checkForDuplicateValueWithDependentFieldGuid,
+                        requireUniqueValue,
+                        textSearchInput,
+                        useEntryList,
+                        allowMultiSelect,
+                        fieldChoicesDependOnField,
+                        allowNewEntry,
+                        addNewEntry,
+                        requiredEntry,
+                        hideFieldInUI,
+                        printEntry,
+                        templateField,
+                        templateFieldOrder,
+                        defaultEntryValue,
+                        sort,
+                        fieldChoices,
+                        this._selectiveFieldChoices,
+                        mapToOutlookField,
+                        outlookFieldTypeEnum,
+                        isLineItem,
+                        fieldIsPredictable,
+                        fieldIsContextField,
+                        fieldIsLineItemContext);
                     break;
             }
 
@@ -811,12 +811,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             DocTypeFieldCollection eligibleFields = new DocTypeFieldCollection();
             if (IsGlobalField)
             {
-                eligibleFields.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItemsOnly);
+                eligibleFields.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem);
             }
             else if (EditDocTypeId != null)
             {
                 eligibleFields.LoadByDocTypeIdAndFieldType(
-                    EditDocTypeId.Value, DocTypeFieldType.Normal, DocTypeFieldLineItemType.NonLineItemsOnly);
+                    EditDocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             }
             else
             {

@@ -21,11 +21,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
             if (IsGlobalField)
             {
-                docTypeFieldList.LoadGlobalFields(DocTypeFieldLineItemType.Header);
+                docTypeFieldList.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem);
             }
             else if (EditDocTypeId != null)
             {
-                docTypeFieldList.LoadByDocTypeIdAndFieldType(EditDocTypeId.Value, DocTypeFieldType.CatalogField, DocTypeFieldLineItemType.Header);
+                docTypeFieldList.LoadByDocTypeIdAndFieldType(EditDocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             }
             else
             {
@@ -94,7 +94,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
                 // Epicor data types can only be fed by an Epicor integration; any other selected
                 // application makes the method return false without changing the field.
-                bool epicorIntegrationApplicationType = fieldDataType == DocTypeFieldDataType.EpicorNVarchar || fieldDataType == DocTypeFieldDataType.EpicorInt;
+                bool epicorIntegrationApplicationType = fieldDataType.ToString() == "EpicorNVarchar" || fieldDataType.ToString() == "EpicorInt";
 
                 if (epicorIntegrationApplicationType && selectedIntegrationApplicationType != IntegrationApplication.ApplicationType.Epicor)
                 {
@@ -323,7 +323,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                 requiredFieldValidatorLeftPad.Enabled = false;
             if (!checkRightPad.Checked)
                 requiredFieldValidatorRightPad.Enabled = false;
-            if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.CustomMask.ToString())
+            if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.Custom.ToString())
                 requiredFieldValidatorCustomMask.Enabled = false;
 
             // Validation stops here so the checks below only run on input that passed the page
@@ -493,14 +493,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             // fall through to Cascade.
             if (useExternalChoiceListFilter)
             {
-                this.EditField.ChoiceListDependencyModeEnum = DocTypeField.ChoiceListDependencyModeType.Filter;
+                this.EditField.ChoiceListDependencyModeEnum = DocTypeField.ChoiceListDependencyModeType.Criteria;
                 this.EditField.FieldChoicesDependOnDocTypeFieldId = null;
                 return;
             }
 
             if (useEntryListDependency || useIntegrationDependency || useExternalParentChoices)
             {
-                this.EditField.ChoiceListDependencyModeEnum = DocTypeField.ChoiceListDependencyModeType.Cascade;
+                this.EditField.ChoiceListDependencyModeEnum = DocTypeField.ChoiceListDependencyModeType.ParentValue;
                 return;
             }
 

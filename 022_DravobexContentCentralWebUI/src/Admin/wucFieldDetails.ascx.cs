@@ -352,7 +352,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				var applicationType = integrationApplicationsList.SelectedApplicationType;
 				// A missing application type and Usps both end the save without writing a
 				// supporting list or changing IntegrationDataSource.
-				if (applicationType == null || applicationType == IntegrationApplication.ApplicationType.Usps)
+				if (applicationType == null || applicationType.ToString() == "Usps")
 				{
 					return;
 				}
@@ -482,8 +482,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// Document field with QuickBooksOnline selected returns false, and so does one
 				// with no application selected, since null is not Epicor.
 				var fieldIsOfSupportedType =
-					fieldDataType == DocTypeFieldDataType.Document
-					|| fieldDataType == DocTypeFieldDataType.FlexAC;
+					fieldDataType.ToString() == "Document"
+					|| fieldDataType.ToString() == "FlexAC";
 				if (fieldIsOfSupportedType && applicationType != IntegrationApplication.ApplicationType.Epicor)
 				{
 					return false;

@@ -2,7 +2,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.UI;
 using Dravobex.ContentCentral.WebUI;
 using EntitySpaces.Core;
-using Ins = Dravobex.ContentCentral.BusinessObjects.Instance;
 using EntitySpaces.Interfaces;
 using Infragistics.WebUI.WebDataInput;
 using Newtonsoft.Json;

@@ -122,11 +122,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					// and AddRange throws.
 					switch (_operationUsage)
 					{
-						case OperationUsage.ListData:
+						case OperationUsage.FieldList:
 							list = Epicor.GetKnownResourceNamesForListAndLookupData(false);
 							break;
 
-						case OperationUsage.Lookups:
+						case OperationUsage.FieldLookup:
 							list = Epicor.GetKnownResourceNamesForListAndLookupData(true);
 							break;
 					}
@@ -204,7 +204,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			switch (_operationUsage)
 			{
-				case OperationUsage.ListData:
+				case OperationUsage.FieldList:
 					var selectedDataTypeGetter = GetDocTypeFieldDataTypeHandler;
 					// GetDocTypeFieldDataTypeHandler must be set before this path runs; a null
 					// delegate throws here.
@@ -225,7 +225,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 					break;
 
-				case OperationUsage.Lookups:
+				case OperationUsage.FieldLookup:
 					// need to check if we have a line item type or not
 					Type resourceType = Epicor.GetKnownResourceTypeByName(uxEpicorResourceType.SelectedValue);
 					ServiceOperationMetadataAttribute metadata = (ServiceOperationMetadataAttribute)Epicor.GetEpicorClassMetadata<ServiceOperationMetadataAttribute>(resourceType);
@@ -255,13 +255,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			switch (_operationUsage)
 			{
-				case OperationUsage.ListData:
+				case OperationUsage.FieldList:
 					// Text is always passed here, whatever data type the parent field has
 					// selected.
 					propertyNames = Epicor.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(uxEpicorResourceType.SelectedValue, DocTypeFieldDataType.Text);
 					break;
 
-				case OperationUsage.Lookups:
+				case OperationUsage.FieldLookup:
 					propertyNames = Epicor.GetPropertyNamesForLookupResourceByDocTypeFieldDataType(uxEpicorResourceType.SelectedValue, DocTypeFieldDataType.Text);
 					break;
 			}
@@ -354,13 +354,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// make sure relevant stuff is shown based on how you're gonna roll
 				switch (value)
 				{
-					case OperationUsage.ListData:
+					case OperationUsage.FieldList:
 						divAllOtherControls.Style.Remove(HtmlTextWriterStyle.Display);
 						divEpicorLineItemSysRowIDFieldContainer.Style.Add("display", "none");
 						divFieldContainer.Style.Remove(HtmlTextWriterStyle.Display);
 						break;
 
-					case OperationUsage.Lookups:
+					case OperationUsage.FieldLookup:
 						divAllOtherControls.Style.Remove(HtmlTextWriterStyle.Display);
 						// Lookups hides the field picker, and the line item container is left for
 						// the selection handler to show or hide.

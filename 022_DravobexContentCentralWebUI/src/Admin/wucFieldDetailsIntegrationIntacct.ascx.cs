@@ -111,8 +111,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					// throws.
 					switch (_operationUsage)
 					{
-						case OperationUsage.ListData:
-						case OperationUsage.Lookups:
+						case OperationUsage.FieldList:
+						case OperationUsage.FieldLookup:
 							list = Sage50Canada.GetKnownResourceNamesForListAndLookupData();
 							break;
 					}
@@ -216,8 +216,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 					switch (_operationUsage)
 					{
-						case OperationUsage.ListData:
-						case OperationUsage.Lookups:
+						case OperationUsage.FieldList:
+						case OperationUsage.FieldLookup:
 							dropDownListValues = Sage50Canada.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(
 									uxSage50CanadaResourceType.SelectedValue,
 									selectedDataType);
@@ -240,8 +240,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 			switch (_operationUsage)
 			{
-				case OperationUsage.ListData:
-				case OperationUsage.Lookups:
+				case OperationUsage.FieldList:
+				case OperationUsage.FieldLookup:
 					propertyNames = Sage50Canada.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(uxSage50CanadaResourceType.SelectedValue, DocTypeFieldDataType.Text);
 					break;
 			}

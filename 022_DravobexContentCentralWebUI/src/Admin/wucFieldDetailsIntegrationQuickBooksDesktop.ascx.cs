@@ -128,10 +128,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				String[] resourceNames = null;
 				switch (_operationUsage)
 				{
-					case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.ListData:
+					case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.FieldList:
 						resourceNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop.QuickBooksDesktopResourceMetadata.GetKnownResourceNamesForListData();
 						break;
-					case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.Lookups:
+					case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.FieldLookup:
 						resourceNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop.QuickBooksDesktopResourceMetadata.GetKnownResourceNamesForLookups();
 						break;
 				}
@@ -251,12 +251,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					String[] docFieldNames = null;
 					switch (_operationUsage)
 					{
-						case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.ListData:
+						case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.FieldList:
 							docFieldNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop.QuickBooksDesktopResourceMetadata.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(uxQbdResourceType.
 																																																						  SelectedValue,
 																																																					  fieldDataType);
 							break;
-						case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.Lookups:
+						case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.FieldLookup:
 							docFieldNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop.QuickBooksDesktopResourceMetadata.GetPropertyNamesForLookupResourceByDocTypeFieldDataType(uxQbdResourceType.
 																																																						SelectedValue,
 																																																				fieldDataType);
@@ -283,13 +283,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			String[] propNames = null;
 			switch (_operationUsage)
 			{
-				case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.ListData:
+				case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.FieldList:
 					propNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop.QuickBooksDesktopResourceMetadata.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(uxQbdResourceType.
 																																																  SelectedValue,
 																																															  Dravobex.ContentCentral.BusinessObjects.DocTypeFieldDataType.
 																																																  Text);
 					break;
-				case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.Lookups:
+				case Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.QuickBooksDesktop.OperationUsage.FieldLookup:
 					propNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksDesktop.QuickBooksDesktopResourceMetadata.GetPropertyNamesForLookupResourceByDocTypeFieldDataType(uxQbdResourceType.
 																																																SelectedValue,
 																																														Dravobex.ContentCentral.BusinessObjects.DocTypeFieldDataType.

@@ -120,10 +120,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				String[] resourceNames = null;
 				switch (_operationUsage)
 				{
-					case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.ListData:
+					case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.FieldList:
 						resourceNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.GetKnownResourceNamesForListData();
 						break;
-					case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.Lookups:
+					case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.FieldLookup:
 						resourceNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.GetKnownResourceNamesForLookups();
 						break;
 				}
@@ -239,12 +239,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					String[] docFieldNames = null;
 					switch (_operationUsage)
 					{
-						case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.ListData:
+						case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.FieldList:
 							docFieldNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(uxQboResourceType.
 																																													 SelectedValue,
 																																												 fieldDataType);
 							break;
-						case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.Lookups:
+						case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.FieldLookup:
 							docFieldNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.GetPropertyNamesForLookupResourceByDocTypeFieldDataType(uxQboResourceType.
 																																														   SelectedValue,
 																																												   fieldDataType);
@@ -286,13 +286,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			String[] propNames = null;
 			switch (_operationUsage)
 			{
-				case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.ListData:
+				case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.FieldList:
 					propNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(uxQboResourceType.
 																																												 SelectedValue,
 																																											 Dravobex.ContentCentral.BusinessObjects.DocTypeFieldDataType.
 																																												 Text);
 					break;
-				case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.Lookups:
+				case Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.OperationUsage.FieldLookup:
 					propNames = Dravobex.ContentCentral.BusinessObjects.Integration.QuickBooksOnline.GetPropertyNamesForLookupResourceByDocTypeFieldDataType(uxQboResourceType.
 																																													  SelectedValue,
 																																											  Dravobex.ContentCentral.BusinessObjects.DocTypeFieldDataType.

@@ -162,10 +162,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 						string[] resourceFieldNames = null;
 						switch (OperationUsage)
 						{
-							case OperationUsage.ObjectDataForListOfIdsResult:
+							case OperationUsage.FieldList:
 								resourceFieldNames = Sage50ResourceMetadata.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(uxSage50ResourceType.SelectedValue, docTypeFieldDataType);
 								break;
-							case OperationUsage.LookupValuesForSingleId:
+							case OperationUsage.FieldLookup:
 								resourceFieldNames = Sage50ResourceMetadata.GetPropertyNamesForLookupResourceByDocTypeFieldDataType(
 									uxSage50ResourceType.SelectedValue, docTypeFieldDataType);
 								break;
@@ -203,14 +203,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 			string[] resourceFieldNames = null;
 			switch (OperationUsage)
 			{
-				case OperationUsage.ObjectDataForListOfIdsResult:
+				case OperationUsage.FieldList:
 					resourceFieldNames = Sage50ResourceMetadata.GetPropertyNamesForListDataResourceByDocTypeFieldDataType(
-						uxSage50ResourceType.SelectedValue, DocTypeFieldDataType.ShortText);
+						uxSage50ResourceType.SelectedValue, DocTypeFieldDataType.Text);
 					break;
 
-				case OperationUsage.LookupValuesForSingleId:
+				case OperationUsage.FieldLookup:
 					resourceFieldNames = Sage50ResourceMetadata.GetPropertyNamesForLookupResourceByDocTypeFieldDataType(
-						uxSage50ResourceType.SelectedValue, DocTypeFieldDataType.ShortText);
+						uxSage50ResourceType.SelectedValue, DocTypeFieldDataType.Text);
 					break;
 			}
 
@@ -310,11 +310,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				string[] resourceNames = null;
 				switch (OperationUsage)
 				{
-					case OperationUsage.ObjectDataForListOfIdsResult:
+					case OperationUsage.FieldList:
 						resourceNames = Sage50ResourceMetadata.GetKnownResourceNamesForListAndLookupData();
 						break;
 
-					case OperationUsage.LookupValuesForSingleId:
+					case OperationUsage.FieldLookup:
 						resourceNames = Sage50ResourceMetadata.GetKnownResourceNamesForListAndLookupData();
 						break;
 				}

@@ -123,7 +123,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				foreach (MessageTemplate.MessageType mt in Enum.GetValues(typeof(MessageTemplate.MessageType)))
 				{
 					// filter out some items that we don't need to show in the ui
-					if (mt != MessageTemplate.MessageType.DataIn)
+					if (mt.ToString() != "DataIn")
 					{
 						listType.Items.Add(new ListItem(mt.ToLocalizedString<MessageTemplate.MessageType>(), mt.ToString()));
 					}
@@ -154,7 +154,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 				// check if this message template only allows viewing
 				if ((Template.DisableUIEdit != null && (bool)Template.DisableUIEdit) ||
-					(!Template.IsNew && IsDocType && !String.IsNullOrEmpty(Template.Scope) && Template.Scope == MessageTemplate.ScopeType.System.ToString()))
+					(!Template.IsNew && IsDocType && !String.IsNullOrEmpty(Template.Scope) && Template.Scope == MessageTemplate.ScopeType.Global.ToString()))
 				{
 					// remove apply/cancel buttons and add a back button
 					this.panelMainButtons.Visible = false;
@@ -222,7 +222,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 		{
 			// update this the message template has disallowed editing and bounced the user back to the edit page
 			if ((Template.DisableUIEdit != null && (bool)Template.DisableUIEdit) ||
-				(!Template.IsNew && IsDocType && !String.IsNullOrEmpty(Template.Scope) && Template.Scope == MessageTemplate.ScopeType.System.ToString()))
+				(!Template.IsNew && IsDocType && !String.IsNullOrEmpty(Template.Scope) && Template.Scope == MessageTemplate.ScopeType.Global.ToString()))
 			{
 				// Response.Redirect ends the request, so the save below does not run.
 				Response.Redirect(this.RedirectLocation);

@@ -150,7 +150,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 				// setup the dropdown lists
 				foreach (MessageTemplate.MessageType _type in Enum.GetValues(typeof(MessageTemplate.MessageType)))
 				{
-					if (_type != MessageTemplate.MessageType.Unknown)
+					if (_type.ToString() != "Unknown")
 					{
 						// don't want to show unknowns.
 						this.listType.Items.Add(new ListItem(_type.ToLocalizedString<MessageTemplate.MessageType>(), _type.ToString()));
@@ -612,7 +612,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 
 				// only delete is a visible images - for system/global templates, change it to detail
 				if ((_template.DisableUIEdit == true) || 
-					(this.IsDocType && _template.Scope == MessageTemplate.ScopeType.CatalogAndDoc.ToString()))
+					(this.IsDocType && _template.Scope == MessageTemplate.ScopeType.Global.ToString()))
 				{
 					ImageButton ibDetailsConverted = e.Item.FindControl("ibDetails") as ImageButton;
 					if (ibDetailsConverted != null)

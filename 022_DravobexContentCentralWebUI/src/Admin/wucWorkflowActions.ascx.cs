@@ -560,7 +560,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					// All or DocType. Copying any other type would place the copy outside this doc
 					// type.
 					if ( IsDocType
-						&& workflowAction.ActiveActionType.ScopeType != WorkflowRule.ScopeType.All
+						&& workflowAction.ActiveActionType.ScopeType != WorkflowRule.ScopeType.Any
 						&& workflowAction.ActiveActionType.ScopeType != WorkflowRule.ScopeType.DocType
 					)
 					{

@@ -1698,10 +1698,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         // The catalog list order is fixed and other code tests the indexes
                         // directly. Index 0 is global only, index 1 is all catalogs, and index 2
                         // onward are real catalogs whose values are Guid "N" strings.
-                        if (availableTrigger.EventType == Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.EventType.LIVE)
+                        if (availableTrigger.EventType == Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.EventType.Live)
                             continue;
 
-                        if (availableTrigger.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Folder)
+                        if (availableTrigger.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Any)
                         {
                             availableSecondaryTriggers.Add(availableTrigger);
                         }
@@ -1711,7 +1711,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                 continue;
 
                             if (availableTrigger.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType
-                                || (availableTrigger.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Container
+                                || (availableTrigger.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Packet
                                     && PrimaryWorkflowRuleTrigger.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Document))
                             {
                                 switch (PrimaryWorkflowRuleTrigger.ScopeType)
@@ -1723,7 +1723,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                                 && availableTrigger.DocTypeId == PrimaryWorkflowRuleTrigger.DocTypeId)
                                             || (availableTrigger.ScopeType == WorkflowRule.ScopeType.Catalog
                                                 && availableTrigger.CatalogId == PrimaryWorkflowRuleTrigger.CatalogId)
-                                            || availableTrigger.ScopeType == WorkflowRule.ScopeType.Default)
+                                            || availableTrigger.ScopeType == WorkflowRule.ScopeType.Any)
                                         {
                                             availableSecondaryTriggers.Add(availableTrigger);
                                         }
@@ -1731,13 +1731,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                     case ContentCentral.BusinessObjects.WorkflowRule.ScopeType.Catalog:
                                         if ((availableTrigger.ScopeType == WorkflowRule.ScopeType.Catalog
                                                 && availableTrigger.CatalogId == PrimaryWorkflowRuleTrigger.CatalogId)
-                                            || availableTrigger.ScopeType == WorkflowRule.ScopeType.Default)
+                                            || availableTrigger.ScopeType == WorkflowRule.ScopeType.Any)
                                         {
                                             availableSecondaryTriggers.Add(availableTrigger);
                                         }
                                         break;
-                                    case ContentCentral.BusinessObjects.WorkflowRule.ScopeType.Default:
-                                        if (availableTrigger.ScopeType == WorkflowRule.ScopeType.Default)
+                                    case ContentCentral.BusinessObjects.WorkflowRule.ScopeType.Any:
+                                        if (availableTrigger.ScopeType == WorkflowRule.ScopeType.Any)
                                         {
                                             availableSecondaryTriggers.Add(availableTrigger);
                                         }
@@ -1785,7 +1785,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                             || PrimaryWorkflowRuleTrigger.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Packet)
                     {
                         if ((availableAction.ScopeType == WorkflowRule.ScopeType.Global
-                                && availableAction.ObjectType == WorkflowRule.ObjectType.Global)
+                                && availableAction.ObjectType == WorkflowRule.ObjectType.Any)
                             || (availableAction.ScopeType == WorkflowRule.ScopeType.Global
                                 && availableAction.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType)
                             || (availableAction.ScopeType != WorkflowRule.ScopeType.Global
@@ -1804,7 +1804,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                                         availableActions.Add(availableAction);
                                     }
                                     break;
-                                case WorkflowRule.ScopeType.Default:
+                                case WorkflowRule.ScopeType.Any:
                                     availableActions.Add(availableAction);
                                     break;
                                 case WorkflowRule.ScopeType.Catalog:
@@ -1840,10 +1840,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         }
 
                     }
-                    else if (PrimaryWorkflowRuleTrigger.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Container)
+                    else if (PrimaryWorkflowRuleTrigger.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Packet)
                     {
-                        if (availableAction.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Container
-                                || availableAction.ObjectType == Dravobex.ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Global)
+                        if (availableAction.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Packet
+                                || availableAction.ObjectType == Dravobex.ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Any)
                         {
                             availableActions.Add(availableAction);
                         }
@@ -1853,7 +1853,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                         }
                     }
                     else if (availableAction.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType
-                                || availableAction.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Global)
+                                || availableAction.ObjectType == ContentCentral.BusinessObjects.WorkflowRule.ObjectType.Any)
                         availableActions.Add(availableAction);
                 }
 
@@ -2229,7 +2229,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
                     // Under AND, a LIVE trigger is rejected as a secondary.
                     // AvailableSecondaryTriggerList applies the same rule when offering
                     // candidates.
-                    if (CombineMethodIsAND && trigger.EventType == WorkflowTrigger.TriggerType.EventType.LIVE)
+                    if (CombineMethodIsAND && trigger.EventType == WorkflowTrigger.TriggerType.EventType.Live)
                         throw new Exception(this.GetLocalResourceObject("SR_LiveCannotBeSecondary").ToString());
                 }
 

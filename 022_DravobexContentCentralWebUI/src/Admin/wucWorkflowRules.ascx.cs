@@ -560,7 +560,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
 					// trigger type has System scope.
 					if (IsDocType)
 					{
-						if (workflowRule.UpToWorkflowRuleTriggerByPrimaryWorkflowRuleTriggerId.UpToWorkflowTriggerByWorkflowTriggerId.ActiveTriggerType.ScopeType != WorkflowRule.ScopeType.System)
+						if (workflowRule.UpToWorkflowRuleTriggerByPrimaryWorkflowRuleTriggerId.UpToWorkflowTriggerByWorkflowTriggerId.ActiveTriggerType.ScopeType != WorkflowRule.ScopeType.Global)
 						{
 							ImageButton btnDupl = e.Item.FindControl("ibDuplicate") as ImageButton;
 							if (btnDupl != null)

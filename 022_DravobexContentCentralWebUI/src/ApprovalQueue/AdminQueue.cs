@@ -31,11 +31,11 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
             // These view settings are assigned before the presenter is created, because the
             // presenter's constructor renders the first page of cards into this view.
-            ContentContainer_DefaultContentMode = ContentContainer.ContentModeType.Search;
+            ContentContainer_DefaultContentMode = ContentContainer.ContentModeType.table;
             Toolbar_Title = Resources.md_ToolBar_Title_ApprovalQueueAdmin;
             InfoBar_SetCommonOptions();
             ContentContainer_RefreshContentOnBrowserBackButton = true;
-            ContentLocation = TypeOfGrid.AdminApprovalQueueList;
+            ContentLocation = TypeOfGrid.AdminApprovalQueue;
 
             // The query string serves as the form data for a full page load, so an "Id" parameter
             // narrows the list to one approval process.

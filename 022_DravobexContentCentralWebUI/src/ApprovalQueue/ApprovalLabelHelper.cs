@@ -34,10 +34,10 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             // the default label when the text is empty. Every other mode gets the default label.
             switch (settings.ApproveLabelMode)
             {
-                case ApprovalProcessSettings.LabelMode.NextPerson:
+                case ApprovalProcessSettings.LabelMode.MoveTo:
                     return GetMoveToNextLabel(aps, requiresSignature);
 
-                case ApprovalProcessSettings.LabelMode.CustomText:
+                case ApprovalProcessSettings.LabelMode.Custom:
                     var customText = settings.ApproveLabelCustomText;
                     if (string.IsNullOrEmpty(customText))
                         return GetDefaultApproveLabel(requiresSignature);
@@ -64,10 +64,10 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             // Unlike approve, the reject label never has a signing variant.
             switch (settings.RejectLabelMode)
             {
-                case ApprovalProcessSettings.LabelMode.PreviousPerson:
+                case ApprovalProcessSettings.LabelMode.MoveTo:
                     return GetMoveToPreviousLabel(aps);
 
-                case ApprovalProcessSettings.LabelMode.CustomText:
+                case ApprovalProcessSettings.LabelMode.Custom:
                     var customText = settings.RejectLabelCustomText;
                     return string.IsNullOrEmpty(customText)
                         ? Resources.md_ContentCard_Action_Reject
@@ -92,10 +92,10 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
         {
             // SameAsDefault and CustomText ignore the items entirely. Only NextPerson mode below
             // looks at them.
-            if (settings.ApproveLabelMode == ApprovalProcessSettings.LabelMode.SameAsDefault)
+            if (settings.ApproveLabelMode == ApprovalProcessSettings.LabelMode.Default)
                 return GetDefaultApproveLabel(anyRequiresSignature);
 
-            if (settings.ApproveLabelMode == ApprovalProcessSettings.LabelMode.CustomText)
+            if (settings.ApproveLabelMode == ApprovalProcessSettings.LabelMode.Custom)
             {
                 var customText = settings.ApproveLabelCustomText;
                 if (string.IsNullOrEmpty(customText))
@@ -150,10 +150,10 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             ApprovalProcessSettings settings)
         {
             // This mirrors the bulk approve logic: only PreviousPerson mode looks at the items.
-            if (settings.RejectLabelMode == ApprovalProcessSettings.LabelMode.SameAsDefault)
+            if (settings.RejectLabelMode == ApprovalProcessSettings.LabelMode.Default)
                 return Resources.md_ContentCard_Action_Reject;
 
-            if (settings.RejectLabelMode == ApprovalProcessSettings.LabelMode.CustomText)
+            if (settings.RejectLabelMode == ApprovalProcessSettings.LabelMode.Custom)
             {
                 var customText = settings.RejectLabelCustomText;
                 return string.IsNullOrEmpty(customText)
@@ -196,7 +196,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
         {
             // Any customized mode uses neutral arrow icons, since the label may no longer read as
             // approve or reject.
-            return settings.ApproveLabelMode == ApprovalProcessSettings.LabelMode.SameAsDefault
+            return settings.ApproveLabelMode == ApprovalProcessSettings.LabelMode.Default
                 ? IconApproveDefault
                 : IconNeutralForward;
         }
@@ -206,7 +206,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
         /// </summary>
         public static string GetRejectIcon(ApprovalProcessSettings settings)
         {
-            return settings.RejectLabelMode == ApprovalProcessSettings.LabelMode.SameAsDefault
+            return settings.RejectLabelMode == ApprovalProcessSettings.LabelMode.Default
                 ? IconRejectDefault
                 : IconNeutralBack;
         }
@@ -256,7 +256,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             var ap = aps.UpToApprovalProcessByApprovalProcessId;
 
             var memberPrev = new ApprovalProcessMember();
-            bool hasPrev = memberPrev.LoadPreviousMember(aps.ApprovalProcessId.Value, apm.Position.Value);
+            bool hasPrev = memberPrev.LoadPreviousMember(aps.ApprovalProcessId.Value, apm.Position.Value, null);
 
             // At the first member there is nobody to send back to, so rejecting removes the
             // document from the process.
@@ -289,7 +289,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
             // For a CreatedBy member, the document's creator is named. When the creator is unknown
             // or cannot be loaded, the member's own name is used.
-            if (apm.TypeEnum == ApprovalProcessMember.MemberType.CreatedBy && doc.CreatedByUserId.HasValue)
+            if (apm.TypeEnum == ApprovalProcessMember.MemberType.Creator && doc.CreatedByUserId.HasValue)
             {
                 var user = doc.UpToUserByCreatedByUserId;
                 if (user != null)

@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            ContentContainer_DefaultContentMode = ContentModeType.RecordGrid;
+            ContentContainer_DefaultContentMode = ContentModeType.table;
             Toolbar_Title = Properties.Resources.md_ToolBar_Title_ApprovalQueue;
             InfoBar_SetCommonOptions();
             ContentContainer_RefreshContentOnBrowserBackButton = true;

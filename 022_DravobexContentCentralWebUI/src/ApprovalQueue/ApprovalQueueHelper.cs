@@ -142,7 +142,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
             // In the UserViewApprove grid, only doc type admins, approval process admins or system
             // administrators may fast-approve.
-            if ((contentLocation == TypeOfGrid.UserViewApprove) &&
+            if ((contentLocation == TypeOfGrid.AdminApprovalQueue) &&
                     (!utp.AllowDocTypeAdmin.Value &&
                      !utp.AllowApprovalProcessAdmin.Value &&
                      !currentUser.IsAdministrator()))
@@ -179,7 +179,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                 bool nextMemberIsSubmittedBy =
                         (dvf.UpToDocumentVersion.UpToDocumentByDocumentId.CreatedByUserId != null) &&
                         (dvf.UpToDocumentVersion.UpToDocumentByDocumentId.UpToUserByCreatedByUserId != null);
-                if (nextMember.TypeEnum == ApprovalProcessMember.MemberType.SubmittedBy && !nextMemberIsSubmittedBy)
+                if (nextMember.TypeEnum == ApprovalProcessMember.MemberType.Creator && !nextMemberIsSubmittedBy)
                 {
                     return false;
                 }
@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             if (curMember.LoadNextMember((Guid)aps.ApprovalProcessId, aps.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value))
             {
                 if ((curMember.TypeEnum == ApprovalProcessMember.MemberType.Group) 
-                        && curMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.OrApproval)
+                        && curMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                 {
                    //not allowed to skip
                    return false;
@@ -228,7 +228,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             DocumentVersionFile dvf = doc.CurrentVersionMajor.DocumentVersionFile;
             DocTypePermission utp = DocTypePermission.GetUnifiedPermissions((Guid)doc.DocTypeId, (Guid)currentUser.Id, (Guid)doc.Id, null, null);
 
-            if ((contentLocation == TypeOfGrid.UserViewApprove) &&
+            if ((contentLocation == TypeOfGrid.AdminApprovalQueue) &&
                 (!utp.AllowDocTypeAdmin.Value &&
                  !utp.AllowApprovalProcessAdmin.Value &&
                  !currentUser.IsAdministrator()))
@@ -272,7 +272,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             else
             {
                 hasPreviousMember = prevMember.LoadPreviousMember((Guid) aps.ApprovalProcessId,
-                    aps.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value);
+                    aps.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value, null);
             }
 
             // With no previous member the item is rejecting at the first step; the
@@ -283,7 +283,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             {
                 //don't worry about this if it's a "step" that the user is assigned to, instead of a "group"
                 if ((aps.UpToApprovalProcessMemberByApprovalProcessMemberId.TypeEnum == ApprovalProcessMember.MemberType.Group) &&
-                    (aps.UpToApprovalProcessMemberByApprovalProcessMemberId.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.AndApproval))
+                    (aps.UpToApprovalProcessMemberByApprovalProcessMemberId.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi))
                 {
                     //get a list of userids of people assigned to this step
                     ApprovalProcessStepCompletionCollection coll2 = new ApprovalProcessStepCompletionCollection();
@@ -324,7 +324,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
             // When no previous member loaded, prevMember keeps its defaults, so this test reads an
             // unloaded member.
-            if (prevMember.TypeEnum == ApprovalProcessMember.MemberType.SubmittedBy && !prevMemberIsSubmittedBy) 
+            if (prevMember.TypeEnum == ApprovalProcessMember.MemberType.Creator && !prevMemberIsSubmittedBy) 
             {
                 return false;
             }
@@ -333,7 +333,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             // because not everyone in a previous group was rejected
             if ((hasPreviousMember == true) &&
                 (true == (prevMember.TypeEnum == ApprovalProcessMember.MemberType.Group)) &&
-                (true == (prevMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.OrApproval)))
+                (true == (prevMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)))
             {
                 return false;
             }

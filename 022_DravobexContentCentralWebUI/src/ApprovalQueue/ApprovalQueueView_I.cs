@@ -1,6 +1,5 @@
 using System.Web;
 using Dravobex.ContentCentral.WebUI.Base;
-using BSA = Dravobex.ContentCentral.BusinessObjects.Account;
 
 namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 {

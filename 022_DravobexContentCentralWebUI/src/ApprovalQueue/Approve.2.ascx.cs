@@ -133,7 +133,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             ApprovalProcessSettings apSettings = new ApprovalProcessSettings();
             // Permission only matters in the admin queue. There the user needs doc type admin,
             // approval process admin or administrator rights, or the item is skipped.
-            if (_localView.ContentLocation == TypeOfGrid.ApprovalQueueAdmin &&
+            if (_localView.ContentLocation == TypeOfGrid.AdminApprovalQueue &&
                 (!unifiedPermissions.AllowDocTypeAdmin.Value &&
                     !unifiedPermissions.AllowApprovalProcessAdmin.Value &&
                     !_currentUser.IsAdministrator()))
@@ -184,19 +184,17 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                     Action.Base.Common.SkipCurrentItem(_localView, actionItemId.Value, Properties.Resources.ap_DestinationCreatorNotFoundError);
                 }
                 else if (nextApsProcessMember.TypeEnum == ApprovalProcessMember.MemberType.Group
-                    && nextApsProcessMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.PickFromList)
+                    && nextApsProcessMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                 {
                     _localView.SingleUserList = new OnDemandComboBoxGroupUsersDataSource(nextApsProcessMember.GroupId.Value);
                 }
             }
 
             // get the first changed direction in this process and give a msg saying that it occured
-            if (nextApsProcessMember != null &&
-                aps.UpToApprovalProcessByApprovalProcessId.ApprovalRequirementEnum != ApprovalProcess.ApprovalRequirementType.None &&
-                aps.UpToApprovalProcessByApprovalProcessId.RejectionRequirementEnum != ApprovalProcess.RejectionRequirementType.None)
+            if (nextApsProcessMember != null)
             {
                 ApprovalProcessStepCompletion apsc = new ApprovalProcessStepCompletion();
-                if (apsc.LoadFirstCompletionByApprovalProcessStep(aps.Id.Value) && apsc.DirectionEnum == ApprovalProcessStepCompletion.DirectionType.RERETREAT)
+                if (apsc.LoadFirstCompletionByApprovalProcessStep(aps.Id.Value) && apsc.DirectionEnum == ApprovalProcessStepCompletion.DirectionType.Rejection)
                 {
                     _localView.DirectionChangeMessage = Properties.Resources.ap_DirectionHasChangedMessage;
                 }
@@ -234,7 +232,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             ApprovalProcessMember nextApsProcessMember = new ApprovalProcessMember();
             if (nextApsProcessMember.LoadNextMember(aps.ApprovalProcessId.Value, aps.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value) &&
                 nextApsProcessMember.TypeEnum == ApprovalProcessMember.MemberType.Group &&
-                nextApsProcessMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.PickFromList)
+                nextApsProcessMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
             {
                 // When the next member is a group set to pick-from-list, one user must be chosen
                 // and must load from the database.
@@ -269,8 +267,8 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             aps.Approve(note,
                 _localView.SingleUserId,
                 this._currentUser,
-                _localView.ContentLocation == TypeOfGrid.ApprovalQueueAdmin,
-                ContentCentralEdition.Lite,
+                _localView.ContentLocation == TypeOfGrid.AdminApprovalQueue,
+                default(ContentCentralEdition),
                 false,
                 apSettings);
 

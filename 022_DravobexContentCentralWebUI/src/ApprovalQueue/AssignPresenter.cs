@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             _localView.AssignmentTypeIsVisible = packetTemplateIsVisible;
             if (packetTemplateIsVisible)
             {
-                _localView.AssignmentType = BusinessObjects.ApprovalProcessStep.AssignmentType.SingleFile;
+                _localView.AssignmentType = BusinessObjects.ApprovalProcessStep.AssignmentType.Document;
             }
 
             //Packet
@@ -229,7 +229,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             }
 
             //validate data and build Packet if needed
-            var selectedAssignmentType = BusinessObjects.ApprovalProcessStep.AssignmentType.SingleFile;
+            var selectedAssignmentType = BusinessObjects.ApprovalProcessStep.AssignmentType.Document;
 
             // Doc types without packet templates always use SingleFile, whatever the view sends.
             if (doc.UpToDocTypeByDocTypeId.PacketTemplateCollectionByPrimaryDocTypeId.Count > 0)
@@ -317,7 +317,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
             //single user
             if (isStartingMemberPresent && startingMember.TypeEnum == BusinessObjects.ApprovalProcessMember.MemberType.Group &&
-                startingMember.GroupMemberRoutingTypeEnum == BusinessObjects.ApprovalProcessMember.GroupRoutingType.Manual)
+                startingMember.GroupMemberRoutingTypeEnum == BusinessObjects.ApprovalProcessMember.GroupRoutingType.Single)
             {
                 if (!_localView.SingleUserId.HasValue)
                 {
@@ -506,7 +506,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             if (approvalProcessMember.LoadStartingMemberByApprovalProcess(approvalProcessId.Value))
             {
                 if (approvalProcessMember.TypeEnum == BusinessObjects.ApprovalProcessMember.MemberType.Group &&
-                    approvalProcessMember.GroupMemberRoutingTypeEnum == BusinessObjects.ApprovalProcessMember.GroupRoutingType.Manual)
+                    approvalProcessMember.GroupMemberRoutingTypeEnum == BusinessObjects.ApprovalProcessMember.GroupRoutingType.Single)
                 {
                     hasData = true;
 
@@ -546,7 +546,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
                         switch (selectedAssignmentType)
                         {
-                            case BusinessObjects.ApprovalProcessStep.AssignmentType.SingleFile:
+                            case BusinessObjects.ApprovalProcessStep.AssignmentType.Document:
                                 jsToInject += "ccweb_hideControl('odcb_packetTemplate');";
                                 break;
 
@@ -558,7 +558,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                                 {
                                     // Loads the first 65535 rows into the packet box, selects the
                                     // default template and shows it.
-                                    jsToInject += string.Format("_ODCB_Reload('{0}','{1}','{2}'); ccweb_showControl('{0}');", "odcb_packetTemplate", packetTemplateDataSource.GetNextRowsAsJavascriptStringArray(0, 65535, false, false), defaultPacketTemplateId.Value.ToString());
+                                    jsToInject += string.Format("_ODCB_Reload('{0}','{1}','{2}'); ccweb_showControl('{0}');", "odcb_packetTemplate", packetTemplateDataSource.GetNextRowsAsJavascriptStringArray(0, 65535, false, false, null), defaultPacketTemplateId.Value.ToString());
                                 }
                                 else
                                 {
@@ -582,7 +582,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
                         if (singleUserIsVisible)
                         {
-                            jsToInject += string.Format("_ODCB_Reload('{0}','{1}'); ccweb_showControl('{0}');", "odcb_singleUser", dataSource.GetNextRowsAsJavascriptStringArray(0, 65535, false, false));
+                            jsToInject += string.Format("_ODCB_Reload('{0}','{1}'); ccweb_showControl('{0}');", "odcb_singleUser", dataSource.GetNextRowsAsJavascriptStringArray(0, 65535, false, false, null));
                         }
                         else
                         {

@@ -31,14 +31,14 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
             // Admin rights take precedence: the Review link is checked only when the Admin link is
             // not enabled.
-            if (docTypeCollection.LoadByAdminApprovalProcessSteps(userId, null))
+            if (docTypeCollection.LoadByAdminApprovalProcessSteps(userId, null, null))
             {
                 view.Infobar_EnableAdmin = true;
                 view.Infobar_AdminTitle = Properties.Resources.aq_ApprovalQueueAdministration;
 
                 view.Infobar_Admin_OnClick = "md_redirectTo('" + VirtualPathUtility.ToAbsolute("~/ApprovalQueue/AdminQueue.aspx") + "');";
             }
-            else if (docTypeCollection.LoadByReviewApprovalProcessSteps(userId, null))
+            else if (docTypeCollection.LoadByReviewApprovalProcessSteps(userId, null, null))
             {
                 view.Infobar_EnableReview = true;
                 view.Infobar_ReviewTitle = Properties.Resources.aq_ApprovalQueueReview;
@@ -50,7 +50,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             // admin or review load.
             docTypeCollection = new BusinessObjects.DocTypeCollection();
 
-            if (docTypeCollection.LoadByCompletedApprovalProcesses(userId, null))
+            if (docTypeCollection.LoadByCompletedApprovalProcesses(userId, null, null))
             {
                 view.Infobar_EnableHistory = true;
                 view.Infobar_HistoryTitle = Properties.Resources.aq_ApprovalQueueHistory;

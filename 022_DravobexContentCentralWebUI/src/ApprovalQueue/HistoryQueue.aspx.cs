@@ -21,11 +21,11 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            ContentContainer_DefaultContentMode = ContentModeType.RecordGrid;
+            ContentContainer_DefaultContentMode = ContentModeType.table;
             Toolbar_Title = Properties.Resources.md_ToolBar_Title_ApprovalQueueHistory;
             InfoBar_SetCommonOptions();
             ContentContainer_RefreshContentOnBrowserBackButton = true;
-            ContentLocation = TypeOfGrid.ApprovalProcessHistory;
+            ContentLocation = TypeOfGrid.HistoryApprovalQueue;
 
             // The presenter is built after the location and grid options are set, because it loads
             // the first page of cards into this view when it is created.

@@ -138,16 +138,16 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             var settings = new ApprovalProcessSettings();
 
             // check doc type permissions when the item is opened from the document library
-            if (_localView.ContentLocation == TypeOfGrid.DocumentLibrary)
+            if (_localView.ContentLocation == TypeOfGrid.AdminApprovalQueue)
             {
                 // In the document library, only doc type admins, approval process admins or system
                 // administrators may reject. Everyone else has the item skipped.
-                if (_localView.ContentLocation == TypeOfGrid.DocumentLibrary && 
+                if (_localView.ContentLocation == TypeOfGrid.AdminApprovalQueue && 
                     !(docTypePermission.AllowDocTypeAdmin.Value ||
                       docTypePermission.AllowApprovalProcessAdmin.Value ||
                       _currentUser.IsAdministrator()))
                 {
-                    Common.SkipCurrentItem(
+                    Action.Base.Common.SkipCurrentItem(
                         _localView, 
                         currentAps.Id.Value, 
                         Resources.ap_NoPermissionError);
@@ -162,7 +162,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             if (onDocCheckOut.Count > 0 && settings.AllowCheckOut && settings.HideWhenCheckedOut && 
                 onDocCheckOut[0].UserId != _currentUser.Id.Value)
             {
-                Common.SkipCurrentItem(
+                Action.Base.Common.SkipCurrentItem(
                         _localView,
                         currentAps.Id.Value,
                         Resources.ap_CheckedOutError);
@@ -176,12 +176,10 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             }
 
             // initial Data Value Directiond
-            if (currentAps.UpToApprovalProcessByApprovalProcessId.ApprovalRequirementEnum != ApprovalProcess.ApprovalRequirementType.NotRequired &&
-                currentAps.UpToApprovalProcessByApprovalProcessId.RejectionRequirementEnum != ApprovalProcess.RejectionRequirementType.NotRequired)
             {
                 var ap = new ApprovalProcessStepCompletion();
                 if (ap.LoadFirstCompletionByApprovalProcessStep(currentAps.Id.Value)
-                    && ap.DirectionEnum == ApprovalProcessStepCompletion.DirectionType.Up)
+                    && ap.DirectionEnum == ApprovalProcessStepCompletion.DirectionType.Approval)
                 {
                     _localView.DirectionChangeMessage = Resources.ap_DirectionHasChangedMessage;
                 }
@@ -284,7 +282,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             {
                 destinationMemberFound = destinationApm.LoadPreviousMember(
                     currentAps.ApprovalProcessId.Value,
-                    currentAps.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value);
+                    currentAps.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value, null);
             }
 
             // No earlier member was found, so this is the first position. The item is skipped when
@@ -299,7 +297,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                     if (currentAps.UpToApprovalProcessMemberByApprovalProcessMemberId.TypeEnum == ApprovalProcessMember.MemberType.Group)
                     {
                         if (currentAps.UpToApprovalProcessMemberByApprovalProcessMemberId.GroupMemberRoutingTypeEnum ==
-                            ApprovalProcessMember.GroupRoutingType.RequireAllUsersToComplete)
+                            ApprovalProcessMember.GroupRoutingType.Multi)
                         {
                             var aps = new ApprovalProcessStepCompletionCollection();
                             aps.LoadByStep(currentAps.Id.Value);
@@ -330,7 +328,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                     {
                         if (!currentAps.UpToApprovalProcessByApprovalProcessId.AllowFirstRejection.Value)
                         {
-                            Common.SkipCurrentItem(
+                            Action.Base.Common.SkipCurrentItem(
                                 _localView,
                                 currentAps.Id.Value,
                                 Resources.ap_CannotRejectAtFirstPosition);
@@ -350,13 +348,13 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
 
             if (destinationApm.TypeEnum == ApprovalProcessMember.MemberType.Creator && !createdByUserExists)
             {
-                Common.SkipCurrentItem(_localView, 
+                Action.Base.Common.SkipCurrentItem(_localView, 
                     currentAps.Id.Value,
                     Resources.ap_DestinationCreatorNotFoundError);
             }
             else if (destinationApm.TypeEnum == ApprovalProcessMember.MemberType.Group)
             {
-                if (destinationApm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.RouteToSingleUserWhenInitialItemIsComplete)
+                if (destinationApm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                 {
                     // replace the ODCB contents with a list of users in the group to choose from
                     var ds = new OnDemandComboBoxGroupUsersDataSource(
@@ -450,7 +448,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             {
                 destinationMemberFound = destinationApm.LoadPreviousMember(
                     aps.ApprovalProcessId.Value,
-                    aps.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value);
+                    aps.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value, null);
             }
 
             if (destinationMemberFound)
@@ -458,7 +456,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                 // Only a group that routes to a single user needs a chosen user. The choice must
                 // load, or the reject stops before any change is made.
                 if (destinationApm.TypeEnum == ApprovalProcessMember.MemberType.Group && destinationApm.GroupMemberRoutingTypeEnum ==
-                    ApprovalProcessMember.GroupRoutingType.RouteToSingleUserWhenInitialItemIsComplete)
+                    ApprovalProcessMember.GroupRoutingType.Single)
                 {
                     if (!_localView.SingleUserId.HasValue)
                         throw new Exception(Resources.ap_SingleUserRequiredError);
@@ -484,7 +482,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             }
 
             aps.Reject(strNote, _localView.SingleUserId, _currentUser,
-                _localView.ContentLocation == TypeOfGrid.DocumentLibrary,
+                _localView.ContentLocation == TypeOfGrid.AdminApprovalQueue,
                 default(ContentCentralEdition), false, apSettings, destinationPosition);
         }
 
@@ -588,9 +586,9 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                             // trailing space remains.
                             var message = messageHandled + " " + messageNotHandled;
 
-                            var reloadFunctionContent = "function() { " + Components.Core.Ajax_GetReloadCurrentPageFunctionString() + " }";
+                            var reloadFunctionContent = "function() { " + Core.Ajax_GetReloadCurrentPageFunctionString() + " }";
                             var actionString = "actionbox_hide();" +
-                                Components.Core.Ajax_GetShowInfoMessageBoxWithCloseFunctionScriptContent(
+                                Core.Ajax_GetShowInfoMessageBoxWithCloseFunctionScriptContent(
                                     Resources.reject_RejectResults,
                                     message,
                                     string.Empty,
@@ -616,7 +614,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                                 RejectItem(aps, apSettings);
 
                                 // close the window
-                                var closeWindow = Common.GetCloseWindowOnActionCompletionFromCollection(_formData);
+                                var closeWindow = Action.Base.Common.GetCloseWindowOnActionCompletionFromCollection(_formData);
                                 // When the caller asked for the window to close, the quicklink
                                 // result is returned. The content-card removal below does not run
                                 // in that case.

@@ -126,7 +126,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             }
 
             // do remove setting the IsPrematurlyFinal bit
-            theItem.DoPrematureFinalStep(ApprovalProcessStep.RemovalType.Remove, _currentUser, true,
+            theItem.DoPrematureFinalStep(ApprovalProcessStep.RemovalType.Administrator, _currentUser, true,
                 default(ContentCentralEdition), string.Empty, false, settings);
         }
         #endregion

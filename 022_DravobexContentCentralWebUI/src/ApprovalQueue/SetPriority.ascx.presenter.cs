@@ -85,12 +85,12 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             ApprovalProcessSettings settings = new ApprovalProcessSettings();
 
             // do we have permissions to do this (Administrator groups are pre-loaded in sp)
-            if (_localView.ContentLocation == GridColumn.TypeOfGrid.APSearchQueue && (
-                    _localView.ContentLocation == GridColumn.TypeOfGrid.APSearchQueue && !dtp.AllowDocTypeAdmin.Value &&
+            if (_localView.ContentLocation == GridColumn.TypeOfGrid.AdminApprovalQueue && (
+                    _localView.ContentLocation == GridColumn.TypeOfGrid.AdminApprovalQueue && !dtp.AllowDocTypeAdmin.Value &&
                     !dtp.AllowApprovalProcessAdmin.Value && !_currentUser.IsAdministrator())
                 || !dtp.AllowApprovalProcessAssign.Value)
             {
-                Common.SkipCurrentItem(_localView, apsId.Value, Resources.ap_NoPermissionError);
+                Action.Base.Common.SkipCurrentItem(_localView, apsId.Value, Resources.ap_NoPermissionError);
                 return;
             }
 
@@ -101,7 +101,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             {
                 if (checkedOut[0].UserId != _currentUser.Id.Value)
                 {
-                    Common.SkipCurrentItem(_localView, apsId.Value, Resources.ap_CheckedOutError);
+                    Action.Base.Common.SkipCurrentItem(_localView, apsId.Value, Resources.ap_CheckedOutError);
                     return;
                 }
             }
@@ -141,8 +141,8 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             ApprovalProcessSettings settings = new ApprovalProcessSettings();
 
             // do we have permissions to do this (Administrator groups are pre-loaded in sp)
-            if (_localView.ContentLocation == GridColumn.TypeOfGrid.APSearchQueue && (
-                    _localView.ContentLocation == GridColumn.TypeOfGrid.APSearchQueue && !dtp.AllowDocTypeAdmin.Value &&
+            if (_localView.ContentLocation == GridColumn.TypeOfGrid.AdminApprovalQueue && (
+                    _localView.ContentLocation == GridColumn.TypeOfGrid.AdminApprovalQueue && !dtp.AllowDocTypeAdmin.Value &&
                     !dtp.AllowApprovalProcessAdmin.Value && !_currentUser.IsAdministrator())
                 || !dtp.AllowApprovalProcessAssign.Value)
             {
@@ -160,7 +160,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
             }
 
             // assign the priority
-            ApprovalProcessStep.AssignPriority(_currentUser, apStep, _localView.Priority.Value);
+            ApprovalProcessStep.AssignPriority(_currentUser, apStep, _localView.Priority.Value, false);
         }
         #endregion
 

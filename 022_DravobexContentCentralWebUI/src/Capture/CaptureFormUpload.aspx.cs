@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				QCard myQCard = _captureFormSession.UpToQCardByQCardId;
 				switch (myQCard.ActionEnum)
 				{
-					case QCardAction.New:
+					case QCardAction.Create:
 						DoCreate(myQCard);
 						break;
 					case QCardAction.Replace:
@@ -110,7 +110,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			Dictionary<Guid, string> dictFieldsById = Document.XmlToFieldsById(qc.FieldsXml);
 
 			DocTypeFieldCollection myDocTypeFieldCollection = new DocTypeFieldCollection();
-			myDocTypeFieldCollection.LoadByDocTypeIdAndFieldType(qc.DocTypeId.Value, DocTypeFieldType.CC, DocTypeFieldLineItemType.HeaderData);
+			myDocTypeFieldCollection.LoadByDocTypeIdAndFieldType(qc.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 			foreach (DocTypeField currentDocTypeField in myDocTypeFieldCollection)
 			{
 				if (currentDocTypeField.AutoCaptureDate.Value)
@@ -149,13 +149,13 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			if (dco.LoadCustom(doc.Id.Value) && dco.UserId.Value != qc.UserId.Value)
 				throw new Exception(GetLocalResourceObject("SR_CheckedOutError").ToString());
 
-			System.Collections.Generic.Dictionary<Guid, string> originalFieldsById = doc.GetFieldsAndValues(DocTypeFieldLineItemType.Disabled);
-			Dictionary<Guid, string> fieldsById = doc.GetFieldsAndValues(DocTypeFieldLineItemType.Disabled);
+			System.Collections.Generic.Dictionary<Guid, string> originalFieldsById = doc.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
+			Dictionary<Guid, string> fieldsById = doc.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 			Dictionary<string, string> formFieldsByName = new Dictionary<string, string>();
 
 			DocTypeFieldCollection myDocTypeFieldCollection = new DocTypeFieldCollection();
-			myDocTypeFieldCollection.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.CC, 
-				DocTypeFieldLineItemType.HeaderData);
+			myDocTypeFieldCollection.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.Search, 
+				DocTypeFieldLineItemType.NonLineItem);
 
 			int numRevisionsAdded = 0;
 			bool needsPdfSharpConversion = false; // Fix for when PDF Revision cannot be processed by PDF4Net
@@ -263,7 +263,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 			using (DatabaseTransactionScope transactionScope = new DatabaseTransactionScope())
 			{
-				doc.AddVersionMajor(qc.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.Revise);
+				doc.AddVersionMajor(qc.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.UploadNew);
 				strNamePdf = doc.CurrentVersionMajor.GetDocPath();
 
 				doc.CurrentVersionMajor.DocumentVersionForm.FormFieldsXml = Document.FieldsByNameToXml(formFieldsByName);
@@ -300,7 +300,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 			// Queue workflow triggers
 			UserLicense myUserLicense = new UserLicense();
-			if (myUserLicense.Edition == ContentCentralEdition.Enterprise || myUserLicense.Edition == ContentCentralEdition.Demo)
+			if (myUserLicense.Edition == ContentCentralEdition.Enterprise || myUserLicense.Edition == ContentCentralEdition.Trial)
 			{
 				User user = qc.UpToUserByUserId;
 
@@ -352,7 +352,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			le.IPAddress = System.Web.HttpContext.Current.Request.UserHostAddress.ToString();
 			le.UserId = qc.UserId.Value;
 			le.DomainUserName = qc.UpToUserByUserId.DomainUserName;
-			le.Action = LogEntry.ActionType.UplaodRevisionPackage.ToString();
+			le.Action = LogEntry.ActionType.UploadRevision.ToString();
 			le.DocumentPath = strNamePdf;
 			try
 			{

@@ -280,15 +280,15 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 						// dropCodingTime offers in BuildPage.
 						if (_captureType == _captureTypeDirectScanKey)
 						{
-							_codingTime = QCardCodingTime.PostCaptureSingleDocument;
+							_codingTime = QCardCodingTime.PostCaptureDS;
 						}
 						else
 						{
-							_codingTime = QCardCodingTime.PostCaptureBatchDocuments;
+							_codingTime = QCardCodingTime.PostCapture;
 						}
 						break;
 					case qlCodingMethodEnum.versatile:
-						_codingTime = QCardCodingTime.VersatileDocuments;
+						_codingTime = QCardCodingTime.Versatile;
 						break;
 					case qlCodingMethodEnum.ocronly:
 						_codingTime = QCardCodingTime.OcrOnly;
@@ -318,10 +318,10 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				switch (qlQueueType)
 				{
 					case qlQueueTypeEnum.personal:
-						_queueType = QCardQueueType.Personal;
+						_queueType = QCardQueueType.User;
 						break;
 					case qlQueueTypeEnum.shared:
-						_queueType = QCardQueueType.Shared;
+						_queueType = QCardQueueType.Catalog;
 						break;
 				}
 			}
@@ -412,13 +412,13 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				// Keeps the coding time consistent with the capture type. Barcode cover sheets
 				// have no single-document post-capture, direct scan has no batch post-capture, and
 				// zonal is always pre-capture.
-				if (_captureType == _captureTypeQCardKey && _codingTime == QCardCodingTime.PostCaptureSingleDocument)
+				if (_captureType == _captureTypeQCardKey && _codingTime == QCardCodingTime.PostCaptureDS)
 				{
-					_codingTime = QCardCodingTime.PostCaptureBatchDocuments;
+					_codingTime = QCardCodingTime.PostCapture;
 				}
-				else if (_captureType == _captureTypeDirectScanKey && _codingTime == QCardCodingTime.PostCaptureBatchDocuments)
+				else if (_captureType == _captureTypeDirectScanKey && _codingTime == QCardCodingTime.PostCapture)
 				{
-					_codingTime = QCardCodingTime.PostCaptureSingleDocument;
+					_codingTime = QCardCodingTime.PostCaptureDS;
 				}
 				else if (_captureType == _captureTypeDirectScanZonalKey) 
 				{
@@ -596,14 +596,14 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 					}
 						if (docTypeField.Name == captureFieldItem.DocTypeField.Name && docTypeField.DataTypeEnum == captureFieldItem.DocTypeField.DataTypeEnum)
 						{
-							if (docTypeField.DataTypeEnum == DocTypeFieldDataType.DatePicker || docTypeField.DataTypeEnum == DocTypeFieldDataType.DateTimePicker)
+							if (docTypeField.DataTypeEnum == DocTypeFieldDataType.Date)
 							{
 								if (docTypeField.Format == captureFieldItem.DocTypeField.Format)
 								{
 									captureFieldItem.DocTypeField.WebControl.Text = postBackFieldValuesByDocTypeFieldId[priorDirectField.Key];
 								}
 							}
-							else if (docTypeField.DataTypeEnum == DocTypeFieldDataType.NumericUpDown)
+							else if (docTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric)
 							{
 								captureFieldItem.DocTypeField.WebControl.Text = postBackFieldValuesByDocTypeFieldId[priorDirectField.Key];
 							}
@@ -619,9 +619,9 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			// Help pages exist for a single post-capture option, so single-document post-capture
 			// shares the batch page name.
 			QCardCodingTime olCaptureOption = _codingTime;
-			if (_codingTime == QCardCodingTime.PostCaptureSingleDocument)
+			if (_codingTime == QCardCodingTime.PostCaptureDS)
 			{
-				olCaptureOption = QCardCodingTime.PostCaptureBatchDocuments;
+				olCaptureOption = QCardCodingTime.PostCapture;
 			}
 			switch (_captureType)
 			{
@@ -740,13 +740,13 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			{
 				if (_captureType == _captureTypeDirectScanKey)
 				{
-					dropCodingTime.Items.Add(new ListItem(GetLocalResourceObject("SR_PostCaptureCoding").ToString(), QCardCodingTime.PostCaptureSingleDocument.ToString()));
+					dropCodingTime.Items.Add(new ListItem(GetLocalResourceObject("SR_PostCaptureCoding").ToString(), QCardCodingTime.PostCaptureDS.ToString()));
 				}
 				else
 				{
-					dropCodingTime.Items.Add(new ListItem(GetLocalResourceObject("SR_PostCaptureCoding").ToString(), QCardCodingTime.PostCaptureBatchDocuments.ToString()));
+					dropCodingTime.Items.Add(new ListItem(GetLocalResourceObject("SR_PostCaptureCoding").ToString(), QCardCodingTime.PostCapture.ToString()));
 				}
-				dropCodingTime.Items.Add(new ListItem(GetLocalResourceObject("SR_VersatileCoding").ToString(), QCardCodingTime.VersatileDocuments.ToString()));
+				dropCodingTime.Items.Add(new ListItem(GetLocalResourceObject("SR_VersatileCoding").ToString(), QCardCodingTime.Versatile.ToString()));
 				if (_captureType == _captureTypeElectronicKey)
 				{
 					dropCodingTime.Items.Add(new ListItem(GetLocalResourceObject("SR_CaptureOnly").ToString(), QCardCodingTime.OcrOnly.ToString()));
@@ -759,8 +759,8 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			#endregion dropCodingTime
 
 			#region dropQueueType
-			dropQueueType.Items.Add(new ListItem(GetLocalResourceObject("SR_PersonalQueue").ToString(), QCardQueueType.Personal.ToString()));
-			dropQueueType.Items.Add(new ListItem(GetLocalResourceObject("SR_SharedQueue").ToString(), QCardQueueType.Shared.ToString()));
+			dropQueueType.Items.Add(new ListItem(GetLocalResourceObject("SR_PersonalQueue").ToString(), QCardQueueType.User.ToString()));
+			dropQueueType.Items.Add(new ListItem(GetLocalResourceObject("SR_SharedQueue").ToString(), QCardQueueType.Catalog.ToString()));
 			dropQueueType.SelectedValue = _queueType.ToString();
 
 			#endregion dropQueueType
@@ -864,13 +864,13 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 					}
 					break;
-				case QCardCodingTime.PostCaptureBatchDocuments:
+				case QCardCodingTime.PostCapture:
 					divFixedPageCountCheckBox.Visible = true;
 					divFixedPageCountNumber.Visible = true;
 					divEndOfDocCheckBox.Visible = showEODCheckBox;
 					triggerControl.Visible = true;
 					break;
-				case QCardCodingTime.PostCaptureSingleDocument:
+				case QCardCodingTime.PostCaptureDS:
 					divSelectCatalogLabel.Visible = true;
 					divSelectCatalogCombo.Visible = true;
 					divSelectDocTypeLabel.Visible = true;
@@ -880,7 +880,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 					divEndOfDocCheckBox.Visible = showEODCheckBox;
 					triggerControl.Visible = true;
 					break;
-				case QCardCodingTime.VersatileDocuments:
+				case QCardCodingTime.Versatile:
 					divSelectCatalogLabel.Visible = true;
 					divSelectCatalogCombo.Visible = true;
 					divSelectDocTypeLabel.Visible = true;
@@ -1267,7 +1267,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				{
 					foreach (DocTypeFieldExternalLookupItem docTypeFieldExternalLookupItem in docTypeFieldExternalLookup.DocTypeFieldExternalLookupItemCollectionByDocTypeFieldExternalLookupId)
 					{
-						if (docTypeFieldExternalLookupItem.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.input)
+						if (docTypeFieldExternalLookupItem.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.Field)
 						{
 							if (!odbcInputFields.Contains(docTypeFieldExternalLookupItem.DocTypeFieldId.Value))
 							{
@@ -1312,7 +1312,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			}
 
 			DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
-			docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Capture, DocTypeFieldLineItemType.NotLineItem);
+			docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 			// Template order first, then name, so fields with the same order value appear
 			// alphabetically.
 			docTypeFields.Sort = string.Format("{0} ASC, {1} ASC",
@@ -1323,7 +1323,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			{
 				CaptureFieldItem captureFieldItem = new CaptureFieldItem();
 				captureFieldItem.DocTypeField = docTypeField;
-				captureFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.Capture;
+				captureFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
 				captureFieldItem.WebControlId = loaFldControlPrefix + docTypeField.Id.Value.ToString("N");
 				if (captureFieldItem.DocTypeField.DisplayName != null)
 				{
@@ -1406,7 +1406,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 						{
 							foreach (DocTypeFieldExternalLookupItem docTypeFieldExternalLookupItem in docTypeFieldExternalLookup.DocTypeFieldExternalLookupItemCollectionByDocTypeFieldExternalLookupId)
 							{
-								if (docTypeFieldExternalLookupItem.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.input)
+								if (docTypeFieldExternalLookupItem.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.Field)
 								{
 									if (!odbcInputFields.Contains(docTypeFieldExternalLookupItem.DocTypeFieldId.Value))
 									{
@@ -1426,7 +1426,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 			CaptureFieldItem captureFieldItem = new CaptureFieldItem();
 			captureFieldItem.DocTypeField = keyDocTypeField;
-			captureFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.Capture;
+			captureFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
 			captureFieldItem.WebControlId = loaFldControlPrefix + keyDocTypeField.Id.Value.ToString("N");
 			captureFieldItem.labelSmall = captureFieldItem.DocTypeField.DisplayName;
 			captureFieldItem.ErrorLabelId = loaFldErrorLabelPrefix + keyDocTypeField.Id.Value.ToString("N");
@@ -1453,7 +1453,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 					captureFieldItem = new CaptureFieldItem();
 					captureFieldItem.DocTypeField = docTypeField;
-					captureFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.Capture;
+					captureFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
 					captureFieldItem.WebControlId = loaFldControlPrefix + docTypeField.Id.Value.ToString("N");
 					captureFieldItem.labelSmall = captureFieldItem.DocTypeField.DisplayName;
 					captureFieldItem.ErrorLabelId = loaFldErrorLabelPrefix + docTypeField.Id.Value.ToString("N");
@@ -1533,7 +1533,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 					apm.LoadStartingMemberByApprovalProcess(approvalProcessMember.ApprovalProcessId.Value);
 					// A user list is built only when the process starts with a group whose routing
 					// lets the user choose. It is shown only once that member is selected.
-					if (apm.TypeEnum == ApprovalProcessMember.MemberType.Group && apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.UserSelects)
+					if (apm.TypeEnum == ApprovalProcessMember.MemberType.Group && apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
 					{
 						// The id joins the group id and the starting member id, so each
 						// group/process pair gets its own control id.
@@ -1850,7 +1850,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 			#region Set AutoCaptureDateTimes
 			DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
-			docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Capture, DocTypeFieldLineItemType.NotLineItem);
+			docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 			foreach (DocTypeField docTypeField in docTypeFields)
 			{
 				if (docTypeField.AutoCaptureDate.Value)
@@ -1875,10 +1875,10 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 			{
 				#region PDF file uploaded
 
-				QCardQueueType queueType = QCardQueueType.Personal;
+				QCardQueueType queueType = QCardQueueType.User;
 				// The queue type matters only for versatile coding. Every other coding time uses
 				// the personal queue.
-				if (codingTime == QCardCodingTime.VersatileDocuments)
+				if (codingTime == QCardCodingTime.Versatile)
 				{
 					try
 					{
@@ -1925,7 +1925,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				ms.ExistingDocumentId = null;	//this is a new document not an electronic addendum
 				ms.FieldsXml = Dravobex.ContentCentral.BusinessObjects.Document.FieldsByIdToXml(fieldsAndValues);
 				ms.ApprovalProcessesXml = Dravobex.ContentCentral.BusinessObjects.Document.ApprovalProcessesToXml(approvalProcesses, approvalProcessUsers);
-				ms.MakeSearchableActionEnum = MakeSearchableAction.Sp_Ele;
+				ms.MakeSearchableActionEnum = MakeSearchableAction.CaptureAsIs;
 				ms.UserId = currentUser.Id.Value;
 				ms.CodingTimeEnum = codingTime;
 				ms.QueueTypeEnum = queueType;
@@ -1955,7 +1955,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				// A new number is drawn only when the entered values were actually used. For
 				// post-capture and OCR-only uploads no field values are taken, so the shown number
 				// stays unused.
-				if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.VersatileDocuments)
+				if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.Versatile)
 				{
 					IncrementAutoIncrementFields();
 				}
@@ -1980,13 +1980,13 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 							HttpContext.Current.Request.UserHostAddress.ToString(),
 							null, null, 
 							inputFile1.ContentLength,
-							WorkflowTrigger.TriggerType.CaptureSourceType.Nu1, false,
-							LogEntry.CaptureActionType.Add,
+							WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, false,
+							LogEntry.CaptureActionType.CaptureElectronicUpload,
 							codingTime, _edition, true, null, null, true, null);
 						break;
 
-					case QCardCodingTime.PostCaptureBatchDocuments:
-					case QCardCodingTime.VersatileDocuments:
+					case QCardCodingTime.PostCapture:
+					case QCardCodingTime.Versatile:
 						// Drawing attribute extraction needs a seekable stream, so a forward-only
 						// upload stream is first copied into memory.
 						if (Dravobex.ContentCentral.BusinessObjects.DwgAttributeExtractor.IsDwgFile(inputFile1.FileName) &&
@@ -2011,7 +2011,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 							}
 						}
 
-						QCardQueueType queueType = QCardQueueType.Personal;
+						QCardQueueType queueType = QCardQueueType.User;
 						try
 						{
 							string selection = dropQueueType.SelectedValue;
@@ -2050,7 +2050,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 							PostScanDocument psd = PostScanDocument.AddDocToPostScanQueue(null, 
 								docTypeId, queueType, currentUser.Id.Value, currentUser.Id.Value,
 								currentUser.DomainUserName, documentPath, fieldsAndValues, 1, 
-								Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.Nu1, 
+								Dravobex.ContentCentral.BusinessObjects.WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, 
 								null);
 
 							foreach (KeyValuePair<Guid, Guid> dApprovalProcess in approvalProcesses)
@@ -2067,7 +2067,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 							Guid catalogId = psd.UpToDocTypeByDocTypeId.CatalogId.Value;
 							Guid docId = psd.DocTypeId.Value;
 							string docPath = psd.DocumentPath;
-							WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(postScanDocId, catalogId, docId, WorkflowTrigger.TriggerType.CaptureSourceType.Nu1, docPath, fieldsAndValues, approvalProcesses, approvalProcessUsers, psd.UserId.Value, false, _edition);
+							WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(postScanDocId, catalogId, docId, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, docPath, fieldsAndValues, approvalProcesses, approvalProcessUsers, psd.UserId.Value, false, _edition);
 
 							try
 							{
@@ -2093,7 +2093,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 						// ignored so that logging cannot undo a completed upload.
 						LogEntry logEntry = new LogEntry();
 						logEntry.AddNew();
-						logEntry.Action = LogEntry.CaptureActionType.Add.ToString();
+						logEntry.Action = LogEntry.CaptureActionType.CaptureElectronicUpload.ToString();
 						logEntry.CodingTimeEnum = codingTime;
 						logEntry.UserId = currentUser.Id.Value;
 						logEntry.DomainUserName = currentUser.DomainUserName;
@@ -2112,7 +2112,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				string sConfirmationScript = "window.ccTop.ccRightFrame.location.replace('UploadSuccessful.aspx?makeFrames=1');";
 				ClientScript.RegisterStartupScript(this.GetType(), "confirmation", sConfirmationScript, true);
 
-				if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.VersatileDocuments)
+				if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.Versatile)
 				{
 					IncrementAutoIncrementFields();
 				}
@@ -2140,9 +2140,9 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 			// Single-document post-capture is turned into versatile coding for the card, so the
 			// values entered for the document are kept.
-			if (codingTime == QCardCodingTime.PostCaptureSingleDocument)
+			if (codingTime == QCardCodingTime.PostCaptureDS)
 			{
-				codingTime = QCardCodingTime.VersatileDocuments;
+				codingTime = QCardCodingTime.Versatile;
 			}
 
 			Dictionary<Guid, string> fieldsAndValues = new Dictionary<Guid, string>();
@@ -2158,7 +2158,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				// batch post-capture, and for that setting field errors are not checked.
 				if (!isAllFieldsValid && captureType == _captureTypeDirectScanZonalKey)
 				{
-					codingTime = QCardCodingTime.PostCaptureBatchDocuments;
+					codingTime = QCardCodingTime.PostCapture;
 					isAllFieldsValid = IsAllFieldsValid(out fieldsAndValues, codingTime, true, false);
 				}
 
@@ -2187,10 +2187,10 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 					break;
 				case _captureTypeQCardKey:
 				case _captureTypeQCardPacketKey:
-					o_vCaptureSource = WorkflowTrigger.TriggerType.CaptureSourceType.WizardQCard;
+					o_vCaptureSource = WorkflowTrigger.TriggerType.CaptureSourceType.QCard;
 					break;
 				case _captureTypeFormKey:
-					o_vCaptureSource = WorkflowTrigger.TriggerType.CaptureSourceType.DynamicForm;
+					o_vCaptureSource = WorkflowTrigger.TriggerType.CaptureSourceType.CaptureFormSubmission;
 					break;
 			}
 
@@ -2241,8 +2241,8 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 						}
 
 						break;
-					case QCardCodingTime.PostCaptureSingleDocument:
-					case QCardCodingTime.PostCaptureBatchDocuments:
+					case QCardCodingTime.PostCaptureDS:
+					case QCardCodingTime.PostCapture:
 						qcard.SetCreatePostCaptureAtomic(null, currentUser.Id.Value, fixedPageCount, o_vCaptureSource, false);
 						if (captureType == _captureTypeDirectScanZonalKey)
 						{
@@ -2252,8 +2252,8 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 						}
 						qcard.Save();
 						break;
-					case QCardCodingTime.VersatileDocuments:
-						QCardQueueType queueType = QCardQueueType.Personal;
+					case QCardCodingTime.Versatile:
+						QCardQueueType queueType = QCardQueueType.User;
 						try
 						{
 							string selection = dropQueueType.SelectedValue;
@@ -2352,7 +2352,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 			// Same rule as uploads: a number is drawn only when the entered values went into the
 			// card.
-			if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.VersatileDocuments)
+			if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.Versatile)
 			{
 				IncrementAutoIncrementFields();
 			}
@@ -2444,7 +2444,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 								// and non-template fields never come from the form.
 								if (captureFieldItem != null && captureFieldItem.ShowField)
 								{
-									captureFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.Capture;
+									captureFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
 									captureFieldItem.DocTypeField.WebControl.SetControl(wc);
 
 									string invalidResponse = "";
@@ -2452,7 +2452,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 									// Rules, entry lists and duplicate checks apply only to
 									// pre-capture and versatile coding. Other coding times only
 									// collect values.
-									if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.VersatileDocuments)
+									if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.Versatile)
 									{
 										Label lblValidation = tblFields.FindControl(captureFieldItem.ErrorLabelId) as Label;
 										lblValidation.Visible = false;
@@ -2460,20 +2460,20 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 										// Single-line text is trimmed, except for multi-select
 										// entry lists, where spacing may be part of the stored
 										// list.
-										if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.SingleLineText &&
+										if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Text &&
 											!(captureFieldItem.DocTypeField.UseEntryList.GetValueOrDefault() && captureFieldItem.DocTypeField.AllowMultiSelect.GetValueOrDefault()))
 										{
 											captureFieldItem.DocTypeField.WebControl.Text = captureFieldItem.DocTypeField.WebControl.Text.Trim();
 										}
 
 										string fieldText = captureFieldItem.DocTypeField.WebControl.Text;
-										if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.SingleLineText &&
+										if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Text &&
 											!(captureFieldItem.DocTypeField.UseEntryList.GetValueOrDefault() && captureFieldItem.DocTypeField.AllowMultiSelect.GetValueOrDefault()))
 										{
 											fieldText = captureFieldItem.DocTypeField.WebControl.Text.Trim();
 										}
 
-										if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.NumericUpDown)
+										if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric)
 										{
 											if (captureFieldItem.DocTypeField.AutoIncrement.Value)
 											{
@@ -2502,7 +2502,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 											// Pre-capture validates every field. Versatile
 											// validates only fields that have a value, so empty
 											// fields can be coded later.
-											if (codingTime == QCardCodingTime.PreCapture || (captureFieldItem.DocTypeField.WebControl.Text != "" && codingTime == QCardCodingTime.VersatileDocuments))
+											if (codingTime == QCardCodingTime.PreCapture || (captureFieldItem.DocTypeField.WebControl.Text != "" && codingTime == QCardCodingTime.Versatile))
 											{
 												if (!captureFieldItem.DocTypeField.WebControl.IsInputValid(ref invalidResponse, null))
 												{
@@ -2528,8 +2528,8 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 												lblValidation.Text = "<span class=\"labelError\" style=\"margin-bottom: 10px\">" + returnedText + "</span>";
 												lblValidation.Visible = true;
 
-												if (_codingTimeOriginal == QCardCodingTime.PostCaptureSingleDocument ||
-													_codingTimeOriginal == QCardCodingTime.PostCaptureBatchDocuments)
+												if (_codingTimeOriginal == QCardCodingTime.PostCaptureDS ||
+													_codingTimeOriginal == QCardCodingTime.PostCapture)
 												{
 													this.labelErrorBottom.Text +=
 														" " +
@@ -2674,9 +2674,9 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 
 									string valueToAdd = captureFieldItem.DocTypeField.WebControl.Text;
-									if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.VersatileDocuments)
+									if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.Versatile)
 									{
-										if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.NumericUpDown)
+										if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric)
 										{
 											if (captureFieldItem.DocTypeField.AutoIncrement.Value)
 											{
@@ -2695,8 +2695,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 									}
 
-									if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.DatePicker ||
-										captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.DateTimePicker)
+									if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Date)
 									{
 										// For formats that use "/", dashes in the entered date are
 										// changed to slashes before the value is stored.
@@ -2708,7 +2707,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 											}
 										}
 									}
-									if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.NumericUpDown)
+									if (captureFieldItem.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric)
 									{
 										if (!String.IsNullOrEmpty(valueToAdd))
 										{
@@ -2837,7 +2836,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 					apGroupMember = new Guid(Request.Form[apGroupItem.ControlId]);
 				}
 
-				if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.VersatileDocuments)
+				if (codingTime == QCardCodingTime.PreCapture || codingTime == QCardCodingTime.Versatile)
 				{
 					if (apGroupItem.APGroup.RequireAssignment.Value)
 					{
@@ -2895,9 +2894,9 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				return;
 			}
 
-			if (codingTime == QCardCodingTime.PostCaptureSingleDocument)
+			if (codingTime == QCardCodingTime.PostCaptureDS)
 			{
-				codingTime = QCardCodingTime.VersatileDocuments;
+				codingTime = QCardCodingTime.Versatile;
 			}
 
 			Dictionary<Guid, string> fieldsAndValues = new Dictionary<Guid, string>();
@@ -2923,7 +2922,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 							{
 								if (packetKeyDocument.LoadPrimaryByPacket(new Packet(_packetTemplateForLookup.Id.Value, fieldsAndValues[loadField.Id.Value])))
 								{
-									foreach (KeyValuePair<string, string> docFieldsAndValues in packetKeyDocument.GetFieldNamesAndValues(DocTypeFieldLineItemType.All, null))
+									foreach (KeyValuePair<string, string> docFieldsAndValues in packetKeyDocument.GetFieldNamesAndValues(DocTypeFieldLineItemType.Both, null))
 									{
 										if (!String.IsNullOrEmpty(docFieldsAndValues.Value))
 										{
@@ -3057,7 +3056,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 							DocTypeField dtf = new DocTypeField();
 
 							dtf.LoadByPrimaryKey(dtfId);
-							dtf.WebControl.ControlUsage = IGControlUsage.Capture;
+							dtf.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
 							dtf.WebControl.SetControl(wc);
 
 
@@ -3193,7 +3192,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 							dtf.LoadByPrimaryKey(dtfId);
 
-							dtf.WebControl.ControlUsage = IGControlUsage.Capture;
+							dtf.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
 							dtf.WebControl.SetControl(wc);
 
 							// Clearing restores the field's default: a default entry first, then

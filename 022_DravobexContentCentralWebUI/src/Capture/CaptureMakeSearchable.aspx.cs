@@ -96,21 +96,21 @@ namespace Dravobex.ContentCentral.WebUI.Capture
                     if (_pdfCaptureSettings.PdfCaptureOriginal)
                     {
                         uxMakeSearchableOptions.Items.Add(new System.Web.UI.WebControls.ListItem(GetLocalResourceObject("SR_Form").ToString(),
-                                                                    MakeSearchableAction.Original.ToString()));
+                                                                    MakeSearchableAction.CaptureAsIs.ToString()));
                         _iOptionCount++;
                     }
 
                     if (_pdfCaptureSettings.PdfCaptureMakeSearchable)
                     {
                         uxMakeSearchableOptions.Items.Add(new System.Web.UI.WebControls.ListItem(GetLocalResourceObject("SR_MakeSearchablePdf").ToString(),
-                                                                    MakeSearchableAction.MakeSearchable.ToString()));
+                                                                    MakeSearchableAction.MakeSearchablePdf.ToString()));
                         _iOptionCount++;
                     }
 
                     if (_pdfCaptureSettings.PdfCaptureMakeSearchableOriginalForm)
                     {
                         uxMakeSearchableOptions.Items.Add(new System.Web.UI.WebControls.ListItem(GetLocalResourceObject("SR_StoreOcrInDbCaptureAsIs").ToString(),
-                                                                    MakeSearchableAction.MakeSearchableOriginalForm.ToString()));
+                                                                    MakeSearchableAction.StoreOcrInDbCaptureAsIs.ToString()));
                         _iOptionCount++;
                     }
 
@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
             // Defaults to storing as is when the posted selection cannot be parsed. The policy is
             // applied again here because the posted value comes from the client and may not match
             // what was offered.
-            MakeSearchableAction _userAction = MakeSearchableAction.Original;                    
+            MakeSearchableAction _userAction = MakeSearchableAction.CaptureAsIs;                    
             try
             {
                 _userAction = (MakeSearchableAction)Enum.Parse(typeof(MakeSearchableAction), uxMakeSearchableOptions.SelectedValue);
@@ -181,13 +181,13 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
             switch (_resolvedAction)
             {
-                case MakeSearchableAction.Original:
+                case MakeSearchableAction.CaptureAsIs:
                     CaptureAsIs();
                     break;
-                case MakeSearchableAction.MakeSearchable:
+                case MakeSearchableAction.MakeSearchablePdf:
                     MakeSearchablePdf();
                     break;
-                case MakeSearchableAction.MakeSearchableOriginalForm:
+                case MakeSearchableAction.StoreOcrInDbCaptureAsIs:
                     StoreOcrInDbCaptureAsIs();
                     break;
             }
@@ -246,25 +246,25 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
             switch (_makeSearchable.CodingTimeEnum)
             {
-                case QCardCodingTime.CodeDuringPreCapture:
+                case QCardCodingTime.PreCapture:
                     _qCard.SetCreatePreCaptureAtomic(null, (Guid)_makeSearchable.UserId, (Guid)_makeSearchable.DocTypeId, Document.XmlToFieldsById(_makeSearchable.FieldsXml),
                                     _approvalProcesses, _approvalProcessWorkflowTasks, 0,
-                                    true, false, WorkflowTrigger.TriggerType.CaptureSourceType.Web, null, null, false);
+                                    true, false, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, null, null, false);
                     break;
-                case QCardCodingTime.CodeReceiveOnly:
-                    _qCard.SetCreatePostCaptureAtomic(null, (Guid)_makeSearchable.UserId, 0, WorkflowTrigger.TriggerType.CaptureSourceType.Web, false);
+                case QCardCodingTime.PostCapture:
+                    _qCard.SetCreatePostCaptureAtomic(null, (Guid)_makeSearchable.UserId, 0, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, false);
                     // Receive-only items get their document type set after creation rather than
                     // passed to the create call.
                     _qCard.DocTypeId = _makeSearchable.DocTypeId;
                     break;
-                case QCardCodingTime.CodeDuringPostCapture:
+                case QCardCodingTime.Versatile:
                     _qCard.SetCreateVersatileAtomic(null, (Guid)_makeSearchable.UserId, (Guid)_makeSearchable.DocTypeId, (QCardQueueType)_makeSearchable.QueueTypeEnum,
                                     Document.XmlToFieldsById(_makeSearchable.FieldsXml),
                                     _approvalProcesses, _approvalProcessWorkflowTasks, 0,
-                                    true, false, WorkflowTrigger.TriggerType.CaptureSourceType.Web, false);
+                                    true, false, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, false);
                     break;
                 case QCardCodingTime.OcrOnly:
-                    _qCard.SetCreateOcrOnlyAtomic(null, (Guid)_makeSearchable.UserId, (Guid)_makeSearchable.DocTypeId, 0, WorkflowTrigger.TriggerType.CaptureSourceType.Web, false);
+                    _qCard.SetCreateOcrOnlyAtomic(null, (Guid)_makeSearchable.UserId, (Guid)_makeSearchable.DocTypeId, 0, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, false);
                     break;
             }
             // The work item is saved before the document bytes are attached, so it already has its
@@ -279,7 +279,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
             // log entry
             LogEntry _clientLogEntry = new LogEntry();
             _clientLogEntry.AddNew();
-            _clientLogEntry.Action = LogEntry.PreCaptureActionType.Web.ToString();
+            _clientLogEntry.Action = LogEntry.PreCaptureActionType.PreCaptureElectronicUpload.ToString();
             _clientLogEntry.CodingTimeEnum = _makeSearchable.CodingTimeEnum;
             _clientLogEntry.UserId = (Guid)_makeSearchable.UserId;
             _clientLogEntry.DomainUserName = _makeSearchable.UpToUserByUserId.DomainUserName;
@@ -319,7 +319,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
                 // set to store the recognised text and capture now.
                 _qCard.SetMakeSearchablePdfAtomic((Guid)_makeSearchable.UserId, (Guid)_makeSearchable.DocTypeId, (Guid)_doc.Id, true, false);
                 _qCard.CodingTime = _makeSearchable.CodingTime;
-                _qCard.ActionEnum = QCardAction.StoreOcrPerformCaptureNow;
+                _qCard.ActionEnum = QCardAction.MakeSearchableAsIsStoreOcr;
                 _qCard.Save();
 
                 //---
@@ -340,7 +340,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
             // log entry
             LogEntry _clientLogEntry = new LogEntry();
             _clientLogEntry.AddNew();
-            _clientLogEntry.Action = LogEntry.PreCaptureActionType.Web.ToString();
+            _clientLogEntry.Action = LogEntry.PreCaptureActionType.PreCaptureElectronicUpload.ToString();
             _clientLogEntry.CodingTimeEnum = _makeSearchable.CodingTimeEnum;
             _clientLogEntry.UserId = (Guid)_makeSearchable.UserId;
             _clientLogEntry.DomainUserName = _makeSearchable.UpToUserByUserId.DomainUserName;
@@ -378,7 +378,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
             DocTypeFieldCollection _docTypeFields = new DocTypeFieldCollection();
             // Date stamp fields get the current server local time in the field's own format,
             // replacing any value typed at upload. Only single, non-matrix fields are handled.
-            _docTypeFields.LoadByDocTypeIdAndFieldType(_makeSearchable.DocTypeId.Value, DocTypeFieldType.Single, DocTypeFieldLineItemType.NonMatrix);
+            _docTypeFields.LoadByDocTypeIdAndFieldType(_makeSearchable.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
             foreach (DocTypeField _dtField in _docTypeFields)
             {
                 if ((bool)_dtField.AutoCaptureDate)
@@ -394,7 +394,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
             {
                 // Pre-capture coding and recognition-only both capture straight into the archive,
                 // always as pre-capture coding time.
-                case QCardCodingTime.CodeDuringPreCapture:
+                case QCardCodingTime.PreCapture:
                 case QCardCodingTime.OcrOnly:
                     {
 
@@ -422,10 +422,10 @@ namespace Dravobex.ContentCentral.WebUI.Capture
                                     null, //no session guid - web access
                                     null,
                                     _makeSearchable.ElectronicCaptureDocument.Length,
-                                    WorkflowTrigger.TriggerType.CaptureSourceType.Web,
+                                    WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                     false,
-                                    LogEntry.CaptureActionType.Web,
-                                    QCardCodingTime.CodeDuringPreCapture,
+                                    LogEntry.CaptureActionType.CaptureElectronicUpload,
+                                    QCardCodingTime.PreCapture,
                                     _edition,
                                     indexNow,
                                     null,
@@ -458,8 +458,8 @@ namespace Dravobex.ContentCentral.WebUI.Capture
                     break;
                 // Post-capture coding and receive-only write the file into a per-user post-scan
                 // folder and queue it for coding.
-                case QCardCodingTime.CodeDuringPostCapture:
-                case QCardCodingTime.CodeReceiveOnly:
+                case QCardCodingTime.Versatile:
+                case QCardCodingTime.PostCapture:
                     {
                         //---
                         // get a save location for the received file
@@ -515,7 +515,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
                                                                         (Guid)_user.Id, _user.DomainUserName,
                                                                         _strFilePath,
                                                                         _fields,
-                                                                        _iPages, WorkflowTrigger.TriggerType.CaptureSourceType.Web,
+                                                                        _iPages, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                                                         null);
 
                             //---
@@ -541,7 +541,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
                             WorkflowTrigger.CreateCodingQueueArrivalServiceCommand((Guid)_postScanDoc.Id,
                                                                                     (Guid)_postScanDoc.UpToDocTypeByDocTypeId.CatalogId,
                                                                                     (Guid)_postScanDoc.DocTypeId,
-                                                                                    WorkflowTrigger.TriggerType.CaptureSourceType.Web,
+                                                                                    WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                                                                     _postScanDoc.DocumentPath,
                                                                                     _fields,
                                                                                     _approvalProcesses,
@@ -574,7 +574,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
                         // log entry
                         LogEntry _clientLogEntry = new LogEntry();
                         _clientLogEntry.AddNew();
-                        _clientLogEntry.Action = LogEntry.CaptureActionType.Web.ToString();
+                        _clientLogEntry.Action = LogEntry.CaptureActionType.CaptureElectronicUpload.ToString();
                         _clientLogEntry.CodingTimeEnum = _makeSearchable.CodingTimeEnum;
                         _clientLogEntry.UserId = (Guid)_user.Id;
                         _clientLogEntry.DomainUserName = _user.DomainUserName;

@@ -72,10 +72,10 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				logEntry.AddNew();
 
 				if (sendBarcode){
-					logEntry.Action = LogEntry.PreCaptureActionType.ArticleZonalCapture.ToString();
+					logEntry.Action = LogEntry.PreCaptureActionType.PreCaptureZonal.ToString();
 				}
 				else {
-					logEntry.Action = LogEntry.PreCaptureActionType.ArticleCoding.ToString();
+					logEntry.Action = LogEntry.PreCaptureActionType.PreCaptureDirectScan.ToString();
 				}
 
 				logEntry.CodingTimeEnum = _directScanSession.UpToQCardByQCardId.CodingTimeEnum;
@@ -162,7 +162,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 				using (MemoryStream pdfStream = new MemoryStream()) {
 					QCardPdf pdfGenerator = new QCardPdf();
-					pdfGenerator.CreateQCardPdf(qc, pdfStream, null, AutoPrintQCardOnOpen.CaptureComplete);
+					pdfGenerator.CreateQCardPdf(qc, pdfStream, null, AutoPrintQCardOnOpen.NoPrint);
 
 					pdfStream.Position = 0;
 
@@ -204,7 +204,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 				//if we're printing an End of Document sheet, add this as a new group
 				if (printEod) {
 					QCard qcEod = new QCard();
-					qcEod.LoadCustom(QCardReserved.QCardHomeEndOfDocumentSheet);
+					qcEod.LoadCustom(QCardReserved.SystemStop);
 
 					cji = new CaptureJobInputItem();
 					cji.AddNew();
@@ -221,7 +221,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
 					using (MemoryStream pdfStream = new MemoryStream()) {
 						QCardPdf pdfGenerator = new QCardPdf();
-						pdfGenerator.CreateQCardPdf(qcEod, pdfStream, null, AutoPrintQCardOnOpen.CaptureComplete);
+						pdfGenerator.CreateQCardPdf(qcEod, pdfStream, null, AutoPrintQCardOnOpen.NoPrint);
 
 						pdfStream.Position = 0;
 

@@ -79,7 +79,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
 
                 //Find out what the template fields are.
                 DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
-                docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Template, DocTypeFieldLineItemType.NonLineItem);
+                docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 
                 //Currently we will wish to set all Auto Capture Date fields to the current time
                 Dictionary<Guid, string> lookupValues = new Dictionary<Guid, string>();
@@ -156,8 +156,8 @@ namespace Dravobex.ContentCentral.WebUI.Capture
                         stream, lookupValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(),
                         user, Request.UserHostAddress.ToString(),
                         fileFolder, fileName, file.ContentLength, 
-                        WorkflowTrigger.TriggerType.CaptureSourceType.WebCapture, false, LogEntry.CaptureActionType.WebCapture,
-                        QCardCodingTime.StandardCaptureCoveSheet, new UserLicense().Edition, true, null, null, 
+                        WorkflowTrigger.TriggerType.CaptureSourceType.DragAndDropUpload, false, LogEntry.CaptureActionType.CaptureDragAndDrop,
+                        QCardCodingTime.PreCapture, new UserLicense().Edition, true, null, null, 
                         true, null);                
                     }
                 }

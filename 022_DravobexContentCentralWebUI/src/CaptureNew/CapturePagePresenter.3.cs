@@ -137,7 +137,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     catch { }
 
                     // queue for make searchable
-                    MakeSearchable makeSearchable = new MakeSearchable();
+                    BusinessObjects.MakeSearchable makeSearchable = new BusinessObjects.MakeSearchable();
                     makeSearchable.AddNew();
                     makeSearchable.DocTypeId = currentDocTypeId;
 

@@ -78,7 +78,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     {
                         // The default can change once the stored file name and bytes are known. If
                         // the record is missing, the plain first-available default is kept.
-                        var makeSearchable = new MakeSearchable();
+                        var makeSearchable = new BusinessObjects.MakeSearchable();
                         if (makeSearchable.LoadByPrimaryKey(msId))
                             selectedValue = ResolveSearchSafeAction(selectedValue.Value, makeSearchable, pdfCaptureSettings);
                     }
@@ -119,7 +119,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 if (!Guid.TryParse(_formData["msId"], out Guid msId))
                     throw new MissingFieldException(Properties.Resources.exception_CannotDetermineMakeSearchableItem);
 
-                MakeSearchable ms = new MakeSearchable();
+                BusinessObjects.MakeSearchable ms = new BusinessObjects.MakeSearchable();
                 if (!ms.LoadByPrimaryKey(msId))
                     throw new MissingFieldException(Properties.Resources.exception_CannotDetermineMakeSearchableItem);
 
@@ -182,7 +182,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         /// <summary>
         /// Files the original with indexing done at once. Then it drops the pending record.
         /// </summary>
-        private void CaptureAsIs(MakeSearchable ms)
+        private void CaptureAsIs(BusinessObjects.MakeSearchable ms)
         {
             _CaptureAsIs(ms, true);
 
@@ -195,7 +195,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         /// The card is saved before the document is attached. If a later step throws, the
         /// MakeSearchable record is still there and the upload can be retried.
         /// </summary>
-        private void MakeSearchablePdf(MakeSearchable ms)
+        private void MakeSearchablePdf(BusinessObjects.MakeSearchable ms)
         {
             //-- Attempt to create the QCard
             // If all parameters are valid, then create the card...
@@ -233,7 +233,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
             qCard.Save();
 
-            MakeSearchable.SaveQCardAndDocumentForCapture(qCard, ms.ElectronicCaptureDocumentName, ms.ElectronicCaptureDocument);
+            BusinessObjects.MakeSearchable.SaveQCardAndDocumentForCapture(qCard, ms.ElectronicCaptureDocumentName, ms.ElectronicCaptureDocument);
 
             //Log this action
             LogEntry logEntry = new LogEntry();
@@ -266,7 +266,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         /// is kept. The card or the flag depends on whether the file became a Document or went to
         /// the post-scan queue.
         /// </summary>
-        private void StoreOcrInDbCaptureAsIs(MakeSearchable ms)
+        private void StoreOcrInDbCaptureAsIs(BusinessObjects.MakeSearchable ms)
         {
             object captureResultObj = _CaptureAsIs(ms, false);
 
@@ -287,7 +287,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     captureCard.Save();
 
                     //Copy text from MS to the document.
-                    MakeSearchable.SaveQCardAndDocumentForCapture(captureCard, ms.ElectronicCaptureDocumentName, ms.ElectronicCaptureDocument);
+                    BusinessObjects.MakeSearchable.SaveQCardAndDocumentForCapture(captureCard, ms.ElectronicCaptureDocumentName, ms.ElectronicCaptureDocument);
                 }
                 else if (captureResultObj is PostScanDocument)
                 {
@@ -328,7 +328,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         /// Versatile. For any other coding time it returns null. indexNow is used only on the
         /// Document path.
         /// </summary>
-        private object _CaptureAsIs(MakeSearchable ms, bool indexNow)
+        private object _CaptureAsIs(BusinessObjects.MakeSearchable ms, bool indexNow)
         {
             object captureResultObj = null;
 

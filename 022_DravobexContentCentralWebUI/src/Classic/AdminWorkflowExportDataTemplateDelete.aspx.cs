@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic
             protected override void OnInit(EventArgs e)
             {
                 // The required permission is assigned before base.OnInit runs.
-                PagePermissionType = PermissionType.WorkflowExportTemplateManagement;
+                PagePermissionType = PermissionType.ExportDataTemplates;
                 base.OnInit(e);
 
                 object templateId = null;
@@ -67,7 +67,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic
                     editTemplate.LoadByPrimaryKey(templateGuid);
 
                     //  Ensure that the template to be deleted is an Export
-                    if (editTemplate.TemplateTypeEnum != ExportDataTemplateTemplateType.Export)
+                    if (editTemplate.TemplateTypeEnum != ExportDataTemplateTemplateType.File)
                         Response.Redirect("~/Classic/Admin/Workflow/AdminWorkflowExportTemplates.aspx");
                 }
                 else

@@ -46,7 +46,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic
             //-----------------------------------------------------------------
             protected override void OnInit(EventArgs e)
             {
-                PagePermissionType = PermissionType.WorkflowExportTemplateManagement;
+                PagePermissionType = PermissionType.ExportDataTemplates;
                 base.OnInit(e);
             }
 
@@ -78,7 +78,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic
                 templateEx.LoadByPrimaryKey(editExportDataTemplateId);
 
                 //  Ensure that the template to be renamed is an Export
-                if (templateEx.TemplateTypeEnum != ExportDataTemplateTemplateType.Export)
+                if (templateEx.TemplateTypeEnum != ExportDataTemplateTemplateType.File)
                     Response.Redirect("~/Classic/Admin/Workflow/AdminWorkflowExportTemplates.aspx");
 
                 labelExportDataTemplateName.Text = templateEx.Name;

@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.CodingQueue
 
             // Content mode and location are set before the presenter is built, which reads the
             // view state.
-            ContentContainer_DefaultContentMode = ContentModeType.Card;
+            ContentContainer_DefaultContentMode = ContentModeType.cards;
 
             Toolbar_Title = Properties.Resources.md_ToolBar_Title_CodingQueueAdmin;
 
@@ -34,7 +34,7 @@ namespace Dravobex.ContentCentral.WebUI.CodingQueue
 
             ContentContainer_RefreshContentOnBrowserBackButton = true;
 
-            ContentLocation = TypeOfGrid.PSDCodingQueueAdmin;
+            ContentLocation = TypeOfGrid.AdminCodingQueue;
             // The query string stands in as form data on the first page load.
             _presenter = new AdminQueuePresenter(this, Request.QueryString);
         }

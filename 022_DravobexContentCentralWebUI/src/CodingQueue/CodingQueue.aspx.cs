@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.CodingQueue
         {
             base.OnLoad(e);
 
-            ContentContainer_DefaultContentMode = ContentModeType.Card;
+            ContentContainer_DefaultContentMode = ContentModeType.cards;
 
             Toolbar_Title = Dravobex.ContentCentral.WebUI.Properties.Resources.md_ToolBar_Title_CodingQueue;
 
@@ -34,7 +34,7 @@ namespace Dravobex.ContentCentral.WebUI.CodingQueue
 
             ContentContainer_RefreshContentOnBrowserBackButton = true;
 
-            ContentLocation = TypeOfGrid.PSDCodingQueue;
+            ContentLocation = TypeOfGrid.CodingQueue;
             _presenter = new CodingQueuePresenter(this, Request.QueryString);
         }
 
@@ -105,7 +105,7 @@ namespace Dravobex.ContentCentral.WebUI.CodingQueue
                     // the current user; it reads _currentUser.Id.Value, so the user must have an
                     // id.
                     DocTypeCollection dtc = new DocTypeCollection();
-                    if (dtc.LoadByAdminPSDs(_currentUser.Id.Value))
+                    if (dtc.LoadByAdminPSDs(_currentUser.Id.Value, null))
                     {
                         view.Infobar_EnableAdmin = true;
                         view.Infobar_AdminTitle = Properties.Resources.cq_CodingQueueAdministration;

@@ -194,7 +194,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
 
 						try {
 							// build xml that tracks the field name/value keys for these changes and store
-							DocumentVersion editVersion = d.AddVersionMinor(crj._currentUser.DomainUserName, DocumentVersion.ActionEnum.EditMinor_AddFormDataEditMinor);
+							DocumentVersion editVersion = d.AddVersionMinor(crj._currentUser.DomainUserName, DocumentVersion.ActionEnum.EditMinor_AddFormDataEditMinor, false);
 							Dictionary<string, string> dFieldValuesAsNames = Document.ConvertFieldsByIdToName(dFieldValuesFromDB);
 							if (!dFieldValuesAsNames.ContainsKey("Document Type")) {
 								dFieldValuesAsNames.Add("Document Type", currentDocType.Name);
@@ -240,9 +240,9 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
 							if (d.UpToDocTypeByDocTypeId.CatalogId.Value != currentDocType.CatalogId.Value) {
 								newDir = currentDocType.UpToCatalogByCatalogId.CaptureBaseDestinationPath;
 							}
-							newDir = DocTypeFolderBuildItemCollection.BuildFolderPath(currentDocTypeId.Value, dFieldValuesFromDB, newDir, null, true, ref folderTracker);
+							newDir = DocTypeFolderBuildItemCollection.BuildFolderPath(currentDocTypeId.Value, dFieldValuesFromDB, newDir, null, true, out folderTracker);
 
-							newFileName = DocTypeFileBuildItemCollection.BuildFileName(currentDocTypeId.Value, dFieldValuesFromDB, newFileName);
+							newFileName = DocTypeFileBuildItemCollection.BuildFileName(currentDocTypeId.Value, dFieldValuesFromDB, newFileName, null);
 							if (!isMulti) {
 								scriptContent += string.Format("toolbar_setTitle('{0}');", HttpUtility.HtmlEncode(newFileName));
 							}

@@ -567,7 +567,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 					// Attempt to save no matter what (e.g. if error was because something wasn't valid)
 					try { if ((Object)PSD != null) PSD.Save(); }
 					catch { }
-					scriptContent += GetScriptContentToShowUpdatedMessage(ASPNET.Controls.ResourceHelper.GetContent(WidgetNames.COMMON_DOC_PROPERTIES_TEMPLATE_011));
+					scriptContent += GetScriptContentToShowUpdatedMessage(Dravobex.ContentCentral.WebUI.Properties.Resources.docprop_Updated);
 				}
 
 				// File Path
@@ -576,9 +576,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 				{
 					String existingDirectory = FilePath.GetDirectory(PSD.DocumentPath);
 					String newFileName = System.IO.Path.GetFileName(PSD.DocumentPath);
-					// BuildFileName is called here without the trailing null argument that update
-					// passes.
-					newFileName = DocTypeFileBuildItemCollection.BuildFileName(currentDocTypeId.Value, dFieldsAndValues, newFileName);
+					newFileName = DocTypeFileBuildItemCollection.BuildFileName(currentDocTypeId.Value, dFieldsAndValues, newFileName, null);
 
 					String newPath = System.IO.Path.Combine(existingDirectory, newFileName);
 					if (String.Compare(filePath, newPath, true) != 0)
@@ -598,6 +596,8 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 				catch { }
 			};
 
+			// commitDocument stands twice: nx.ApplyToDocument (DocumentProperties.10) is built instead.
+#if false
 			Action<Document> commitDocument = Doc =>
 			{
 				try
@@ -696,6 +696,25 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 				}
 				catch { }
 			};
+#endif
+			nx commitValues = new nx
+			{
+				crj = this,
+				docPropSettings = docPropSettings,
+				isMulti = isMulti,
+				currentDocTypeId = currentDocTypeId,
+				currentDocType = currentDocType,
+				docTypeFields = docTypeFields,
+				dFieldsAndValuesFromUi = dFieldsAndValues,
+				dLineItemFieldsAndValuesFromUi = dLineItemFieldsAndValuesFromUi,
+				lineItemsLoaded = lineItemsLoaded,
+				itemsToClear = itemsToClear,
+				approvalProcessesFromUi = approvalProcessesFromUi,
+				approvalProcessUsersFromUi = approvalProcessUsersFromUi,
+				useFilingRules = useFilingRules,
+				scriptContent = scriptContent
+			};
+			Action<Document> commitDocument = commitValues.ApplyToDocument;
 
 			if (isPostScanDocInfo)
 			{
@@ -725,6 +744,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 				{
 					commitDocument(documentItems[0]);
 				}
+				scriptContent = commitValues.scriptContent;
 			}
 
 			if (isPostScanDocInfo)

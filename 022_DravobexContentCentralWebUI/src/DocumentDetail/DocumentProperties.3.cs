@@ -729,7 +729,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             Guid? postScanId = null;
             Guid? library = null;
 
-            unifiedDocTypePermission = DocTypePermission.GetUnifiedPermissions(docTypeId, membershipId, documentId, postScanId, library: library);
+            unifiedDocTypePermission = DocTypePermission.GetUnifiedPermissions(docTypeId, membershipId, documentId, postScanId);
 
             canUpdate = false;
 
@@ -821,7 +821,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             // The catalog id is resolved twice with the same form data, so this returns the form's
             // catalog when one is posted, and otherwise the post-scan doc type's catalog.
             Guid postScanCatalogId = DocumentPropertiesHelper.GetCurrentCatalogId(this._formData, this._localView.GetIdForCatalogList(), currentCatalogId).Value;
-            if (docTypeCollection.LoadByCatalogAndSpecifiedPermission(postScanCatalogId, this._currentUser, "AllowDocAdd"))
+            if (docTypeCollection.LoadByCatalogAndSpecifiedPermission(postScanCatalogId, this._currentUser, "AllowDocAdd", false))
             {
                 var userDefaultDocType = new UserDefaultDocType();
                 bool defaultDocTypeIsLoaded = userDefaultDocType.LoadByCatalog(this._currentUser.Id.Value, postScanCatalogId);

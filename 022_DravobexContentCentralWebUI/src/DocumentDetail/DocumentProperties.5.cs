@@ -624,7 +624,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                 clearButton.Text = Resources.button_CLEAR;
                 clearButton.ClientEvents_OnClick = GetScriptContentToClearField(dtfc.DocTypeField.Id.Value,
                     DocumentPropertiesHelper.GetDocTypeFieldControlId(dtfc.DocTypeField.Id.Value),
-                    false, dtfc.DocTypeField.UseEntryList.Value);
+                    false, dtfc.DocTypeField.UseEntryList.Value, null, false);
                 
                 var divwrap = new HtmlGenericControl("div");
                 divwrap.Style.Add("clear", "both");

@@ -8,8 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Data;
 
 using Dravobex.ASPNET.Controls;
-using esReaderConst = Dravobex.ContentCentral.SemanticSearch.Client.esReaderConst;
-using esServices = Dravobex.ContentCentral.SemanticSearch.Client.esServices;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
@@ -266,10 +264,10 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
                 bool isFirstRun = true;
                 if (!isCodingQueue) {
                     foreach (Document d in documentItems) {
-                        // Each call may overwrite the shared ref user id, so after the loop it
+                        // Each call may overwrite the shared out user id, so after the loop it
                         // holds the value from the last document read. In the mixed case that is
                         // the document where the mismatch was found.
-                        Guid apGMeId = d.GetApprovalProcess(apg.Id.Value, ref apGroupMemberUserId);
+                        Guid apGMeId = d.GetApprovalProcess(apg.Id.Value, out apGroupMemberUserId);
                         if (isFirstRun) {
                             apGroupMemberId = apGMeId;
                             isFirstRun = false;
@@ -283,7 +281,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
                     foreach (PostScanDocument d in codingQueueItems) {
                         // Coding queue items return a nullable id, so a null counts as a value
                         // here. Null on one item and an id on another still counts as mixed.
-                        Guid? apGMeId = d.GetApprovalProcess(apg.Id.Value, ref apGroupMemberUserId);
+                        Guid? apGMeId = d.GetApprovalProcess(apg.Id.Value, out apGroupMemberUserId);
                         if (isFirstRun) {
                             apGroupMemberId = apGMeId;
                             isFirstRun = false;
@@ -297,9 +295,9 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
             } else if (!isCodingQueue) {
                 // Single mode reads only the first item, so the list must contain at least one
                 // entry.
-                apGroupMemberId = documentItems[0].GetApprovalProcess(apg.Id.Value, ref apGroupMemberUserId);
+                apGroupMemberId = documentItems[0].GetApprovalProcess(apg.Id.Value, out apGroupMemberUserId);
             } else {
-                apGroupMemberId = codingQueueItems[0].GetApprovalProcess(apg.Id.Value, ref apGroupMemberUserId);
+                apGroupMemberId = codingQueueItems[0].GetApprovalProcess(apg.Id.Value, out apGroupMemberUserId);
             }
 
             // Guid.Empty from either lookup counts as "no stored selection", so the dropdowns show

@@ -143,12 +143,12 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                         // plain reset does neither.
                         jsContent += GenerateDocumentPropertiesAndReturnScriptContent(
                             docInfoList, docInfo, docOrCodingQId, isPostScanDoc, doAddRequiredField,
-                            isMultipleDocs: isMultipleDocs,
-                            doReset: eventType == AjaxEventType.catalogchange,
-                            doLoadDefaults: eventType == AjaxEventType.doctypechange,
-                            docPropsSettings: docPropsSettings, fieldToGet: TypeOfField.Regular,
-                            atLeastOneLineItem: out atLeastOneLineItem, controlsOutput: out controlsOutput,
-                            tempControlList: out tempControlList, docsOutput: ref docs, codingQDocsOutput: ref codingQDocs);
+                            isMulti: isMultipleDocs,
+                            isCatalogChange: eventType == AjaxEventType.catalogchange,
+                            isDocTypeChangeEvent: eventType == AjaxEventType.doctypechange,
+                            docPropSettings: docPropsSettings, typeOfFields: TypeOfField.Regular,
+                            forRegularFieldsOnly_LineItemFieldsExist: out atLeastOneLineItem, docTypeFieldControls: out controlsOutput,
+                            systemFieldControls: out tempControlList, documentItems: ref docs, codingQueueItems: ref codingQDocs);
 
                         if (controlsOutput != null)
                         {
@@ -171,9 +171,9 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                     case AjaxEventType.apgchange:
                         jsContent += GenerateApprovalProcessGroupFieldsAndReturnScriptContent(
                             docInfoList, docInfo, docOrCodingQId, docTypeId, isPostScanDoc, doAddRequiredField,
-                            isMultipleDocs: isMultipleDocs,
-                            doLoadDefaults: false, docPropsSettings: docPropsSettings,
-                            controlsOutput: out tempControlList, docsOutput: ref docs, codingQDocsOutput: ref codingQDocs);
+                            isMulti: isMultipleDocs,
+                            isCatalogChange: false, docPropSettings: docPropsSettings,
+                            apGroupControls: out tempControlList, documentItems: ref docs, codingQueueItems: ref codingQDocs);
 
                         if (tempControlList != null)
                         {
@@ -189,12 +189,12 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                     case AjaxEventType.loadlineitems:
                         jsContent += GenerateDocumentPropertiesAndReturnScriptContent(
                             docInfoList, docInfo, docOrCodingQId, isPostScanDoc, doAddRequiredField,
-                            isMultipleDocs: isMultipleDocs,
-                            doReset: eventType == AjaxEventType.catalogchange,
-                            doLoadDefaults: eventType == AjaxEventType.doctypechange,
-                            docPropsSettings: docPropsSettings, fieldToGet: TypeOfField.LineItems,
-                            atLeastOneLineItem: out atLeastOneLineItem, controlsOutput: out controlsOutput,
-                            tempControlList: out tempControlList, docsOutput: ref docs, codingQDocsOutput: ref codingQDocs);
+                            isMulti: isMultipleDocs,
+                            isCatalogChange: eventType == AjaxEventType.catalogchange,
+                            isDocTypeChangeEvent: eventType == AjaxEventType.doctypechange,
+                            docPropSettings: docPropsSettings, typeOfFields: TypeOfField.LineItems,
+                            forRegularFieldsOnly_LineItemFieldsExist: out atLeastOneLineItem, docTypeFieldControls: out controlsOutput,
+                            systemFieldControls: out tempControlList, documentItems: ref docs, codingQueueItems: ref codingQDocs);
 
                         FieldValuesControlCollection newLineItemRowControlsOutput;
                         ControlCollection newLineItemRow_tempControlList;
@@ -204,12 +204,12 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                         // its out values are kept apart so the loaded rows are not overwritten.
                         GenerateDocumentPropertiesAndReturnScriptContent(
                             docInfoList, docInfo, docOrCodingQId, isPostScanDoc, doAddRequiredField,
-                            isMultipleDocs: isMultipleDocs,
-                            doReset: false,
-                            doLoadDefaults: false,
-                            docPropsSettings: docPropsSettings, fieldToGet: TypeOfField.NewLineItem,
-                            atLeastOneLineItem: out atLeastOneLineItem, controlsOutput: out newLineItemRowControlsOutput,
-                            tempControlList: out newLineItemRow_tempControlList, docsOutput: ref newLineItemRow_docs, codingQDocsOutput: ref newLineItemRow_codingQDocs);
+                            isMulti: isMultipleDocs,
+                            isCatalogChange: false,
+                            isDocTypeChangeEvent: false,
+                            docPropSettings: docPropsSettings, typeOfFields: TypeOfField.NewLineItem,
+                            forRegularFieldsOnly_LineItemFieldsExist: out atLeastOneLineItem, docTypeFieldControls: out newLineItemRowControlsOutput,
+                            systemFieldControls: out newLineItemRow_tempControlList, documentItems: ref newLineItemRow_docs, codingQueueItems: ref newLineItemRow_codingQDocs);
 
                         htmlContent = LineItemsPresenter.Ajax_LoadLineItems(_formData, controlsOutput, newLineItemRowControlsOutput);
                         htmlContent += HtmlHelper.GetScriptElementAsString("ccweb_lineitems_updateLineItemRowCount();");
@@ -312,8 +312,8 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             AreAllFieldsValid(
                 AjaxEventType.lookup, docInfoList, docs, codingQDocs,
                 out fieldValueDict, out lineItemValuesDict, out atLeastOneLineItem, out docTypeFieldsCollection, docTypeId.Value,
-                doAddRequiredFieldToCollection: true, saveUpdatedFormDataToSession: false,
-                fieldsIncludedInLookupProcessIds: out allFieldsHaveBeenIncludedInLookupProcess, errorMsg: ref errorMsg);
+                outputInvalidFieldsAndValues: true, validateForSubmit: false,
+                itemsToBeCleared: out allFieldsHaveBeenIncludedInLookupProcess, scriptContent: ref errorMsg);
 
             #region Save Packet Values on DocTypeField Cache
 
@@ -384,7 +384,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             multiOdbcResults.LoadNonWorkflowByDocTypeId(docTypeId.Value, true);
             // Line-item values are passed per row index; a non-null continuation id resumes the
             // multi-lookup at that lookup rather than starting from the first.
-            var lookupResults = multiOdbcResults.PerformLookupsInteractive(fieldValueDict, lineItemValuesDict.ToDictionary(x => x.Key, x => x.Value.ToLineItemsFieldValuesByRowIndex()), doLogErrorsToFileSystem: false, continuingMultipleLookupResolutionProcessWithLookupId);
+            var lookupResults = multiOdbcResults.PerformLookupsInteractive(fieldValueDict, lineItemValuesDict.ToDictionary(x => x.Key, x => x.Value.ToLineItemsFieldValuesByRowIndex()), returnAllFields: false, continuingMultipleLookupResolutionProcessWithLookupId);
             // The user must choose when any header field has several candidate values, when any
             // line-item row has some (rows may be null or empty, so an empty outer array alone is
             // not enough), or when another lookup in the chain still has to run.
@@ -428,7 +428,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                                 if (allowEmptyValues && clearFieldsIfNoValuesFound)
                                 {
                                     if (!valueClearerDict.ContainsKey(fieldId))
-                                        valueClearerDict.Add(fieldId, GetScriptContentToClearField(fieldId, DocumentPropertiesHelper.GetDocTypeFieldControlId(fieldId), true, usesEntryList: usesEntryList, valueToRestore: null, updateFieldsAllowedAfterClear: updateFieldsAllowedAfterClear));
+                                        valueClearerDict.Add(fieldId, GetScriptContentToClearField(fieldId, DocumentPropertiesHelper.GetDocTypeFieldControlId(fieldId), true, isODCB: usesEntryList, secondaryControlId: null, allowFieldUpdateAfterCleared: updateFieldsAllowedAfterClear));
                                 }
                             }
                         }
@@ -538,7 +538,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                             {
                                 if (clearFieldsIfNoValuesFound && allowEmptyValues)
                                 {
-                                    errorMsg += GetScriptContentToClearField(guid, DocumentPropertiesHelper.GetDocTypeFieldControlId(guid), true, usesEntryList: docTypeField.UseEntryList.Value, valueToRestore: null, updateFieldsAllowedAfterClear: updateFieldsAllowedAfterClear);
+                                    errorMsg += GetScriptContentToClearField(guid, DocumentPropertiesHelper.GetDocTypeFieldControlId(guid), true, isODCB: docTypeField.UseEntryList.Value, secondaryControlId: null, allowFieldUpdateAfterCleared: updateFieldsAllowedAfterClear);
                                 }
                             }
                             else

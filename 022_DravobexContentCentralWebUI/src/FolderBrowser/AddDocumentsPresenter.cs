@@ -46,7 +46,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
 			}
 			catch (Exception e)
 			{
-				_localView.EmitScriptInsteadOfRendering = HtmlHelper.GetScriptElementAsString(Core.Ajax_GetHideActionBoxString() + Core.Ajax_GetShowExceptionMessageBoxScriptContent(e.Message));
+				_localView.EmitScriptInsteadOfRendering = HtmlHelper.GetScriptElementAsString(Core.Ajax_GetHideActionBoxString() + Core.Ajax_GetShowExceptionMessageBoxScriptContent(e.Message, ""));
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
 			catch (Exception ex)
 			{
 				_localView.EmitScriptInsteadOfRendering = HtmlHelper.GetScriptElementAsString(Core.Ajax_GetHideActionBoxString()
-					+ Core.Ajax_GetShowExceptionMessageBoxScriptContent(ex.Message));
+					+ Core.Ajax_GetShowExceptionMessageBoxScriptContent(ex.Message, ""));
 			}
 		}
 

@@ -26,14 +26,14 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
         {
             base.OnLoad(e);
 
-            ContentContainer_DefaultContentMode = ContentModeType.Grid;
+            ContentContainer_DefaultContentMode = ContentModeType.table;
 
             InfoBar_SetCommonOptions();
 
             Infobar_PrimaryInfoVersion = 2;
-            ContentPager_Mode = PagerMode.Explorer;
+            ContentPager_Mode = PagerMode.InfiniteScroll;
             ContentContainer_RefreshContentOnBrowserBackButton = true;
-            ContentLocation = BusinessObjects.GridColumn.TypeOfGrid.FolderBrowse;
+            ContentLocation = BusinessObjects.GridColumn.TypeOfGrid.BrowseCatalog;
 
             this.AddPostScript(TourFactory.GetFolderBrowserTourScriptContent());
 

@@ -111,7 +111,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
                 odcb_docTypeAssociation.FilterStyle =
                     docPropsSettings.UseContainsFilterStyleInOnDemandComboBox
                         ? OnDemandComboBox._ODCB_FilterStyle.Contains
-                        : OnDemandComboBox._ODCB_FilterStyle.BeginsWith;
+                        : OnDemandComboBox._ODCB_FilterStyle.StartsWith;
 
                 odcb_docTypeAssociation.DataSource = value;
                 odcb_docTypeAssociation.DataBind();

@@ -91,7 +91,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
             _localView.Catalog = _catalog.Name;
 
             if (!_folderInfo.IsCatalogRoot)
-                _localView.Folder = PathUtility.GetLastFolderOrFile(_documentFolder.DocFolder);
+                _localView.Folder = PathUtility.GetLastFolderOrFile(_documentFolder.DocFolder, "");
 
             // Inherit and HideIfNoViewPermission are read with .Value and must not be null, or
             // this throws.

@@ -73,7 +73,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
                 clipboardDocInfo = (ClipboardDocInfo)sessionDocInfo;
             }
 
-            if ((_localView.ContentLocation.Value == BusinessObjects.GridColumn.TypeOfGrid.Browser) &&
+            if ((_localView.ContentLocation.Value == BusinessObjects.GridColumn.TypeOfGrid.BrowseCatalog) &&
                 clipboardDocInfo.Docs != null && !string.IsNullOrEmpty(destFolder))
             {
                 // An existing but empty clipboard is an error, unlike a missing one, which
@@ -102,7 +102,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
 
                 CrossCatalogTransfer.ResolvedType destination;
 
-                foreach (var docIdDocInfo in clipboardDocInfo.Docs)
+                foreach (DocIdDocInfo docIdDocInfo in clipboardDocInfo.Docs)
                 {
                     // Set once the move or copy has been issued; an exception after that point
                     // means the document may already have changed, so it is reported as unknown
@@ -156,7 +156,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
                             if (destinationDocType.CatalogId.Value != destCatalogId)
                             {
                                 var refusal = clipboardDocInfo.IsCut
-                                                  ? validator.CheckMoveBeforePermissions(destinationDocType, ref destination)
+                                                  ? validator.CheckMoveBeforePermissions(destinationDocType, out destination)
                                                   : validator.ResolveCopyType(destinationDocType, out destination);
                                 if (refusal != null)
                                 {
@@ -198,7 +198,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
                                 // risk is only filled by the copy branch, and this test reads it
                                 // only when IsCut is false.
                                 if (!clipboardDocInfo.IsCut
-                                    && (risk.Any || (destination.Match != CrossCatalogTransfer.TypeMatch.ToType)))
+                                    && (risk.Any || (destination.Match != CrossCatalogTransfer.TypeMatch.SameName)))
                                 {
                                     // A copy that lands on a default type or loses or changes
                                     // fields still succeeds, but the user is told what changed.
@@ -223,7 +223,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
                                 }
                                 else if (!(destinationType.AllowUserToBypassFolderFileBuildingForClipboardCut ?? false))
                                 {
-                                    fileBaseName = DocTypeFileBuildItemCollection.BuildFileName(originalDocTypeId, document.GetFieldsAndValues(DocTypeFieldLineItemType.Index), fileBaseName, null);
+                                    fileBaseName = DocTypeFileBuildItemCollection.BuildFileName(originalDocTypeId, document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem), fileBaseName, null);
                                 }
 
                                 document.Move(originalDocTypeId, destinationDocTypeId, destFolder, fileBaseName, user.Id.Value, new Dictionary<Guid, String>(), user.DomainUserName,
@@ -289,7 +289,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
         {
             var messages = new List<string>
                                {
-                                   String.Format(destination.Match == CrossCatalogTransfer.TypeMatch.ToType
+                                   String.Format(destination.Match == CrossCatalogTransfer.TypeMatch.SameName
                                                      ? Resources.folderbrowser_paste_CopyType
                                                      : Resources.folderbrowser_paste_CopyDefaultType, destination.Name)
                                };

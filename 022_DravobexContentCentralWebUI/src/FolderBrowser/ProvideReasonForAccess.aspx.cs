@@ -20,7 +20,7 @@ namespace Dravobex.ContentCentral.WebUI.FolderBrowser
         {
             base.OnLoad(e);
 
-            this.ContentContainer_ForcedContentMode = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.Modal;
+            this.ContentContainer_ForcedContentMode = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.minimal;
             this.Toolbar_Title = Resources.md_ToolBar_Title_ProvideReasonForAccess;
             this.PassThruFormData = Request.QueryString.ToString();
             _presenter = new ProvideReasonForAccessPresenter(this, this.Request.QueryString);

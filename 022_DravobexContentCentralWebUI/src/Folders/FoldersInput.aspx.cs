@@ -796,7 +796,7 @@ namespace Dravobex.ContentCentral.WebUI.Folders
                 // Add to database first
                 using (DatabaseTransactionScope transSc = new DatabaseTransactionScope())
                 {
-                    DocumentFolder.AddFolderAndParents(newPath);
+                    DocumentFolder.AddFolderAndParents(newPath, null);
 
                     if (!Directory.Exists(newPath))
                         Directory.CreateDirectory(newPath);

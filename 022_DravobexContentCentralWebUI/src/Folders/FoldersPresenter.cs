@@ -97,5 +97,10 @@ namespace Dravobex.ContentCentral.WebUI.Folders
         {
             return null;
         }
+
+        public override string Ajax_GetNextPage()
+        {
+            return null;
+        }
     }
 }

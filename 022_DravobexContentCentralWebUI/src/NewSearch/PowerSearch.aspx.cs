@@ -17,7 +17,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch {
 		protected override void OnLoad(EventArgs e) {
 			base.OnLoad(e);
 
-			this.ContentContainer_ForcedContentMode = ContentModeType.Indeterminate;
+			this.ContentContainer_ForcedContentMode = ContentModeType.evenpadding;
 			this.ContentContainer_RefreshContentOnBrowserBackButton = true;
 
 			base.Toolbar_Title = Properties.Resources.md_ToolBar_Title_PowerSearch;

@@ -534,7 +534,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
             foreach (Guid selectedDocTypeId in selectedDocTypeIds)
             {
                 DocTypeFieldCollection dtfList = new DocTypeFieldCollection();
-                if (dtfList.LoadByDocTypeIdAndFieldType(selectedDocTypeId, DocTypeFieldType.Index, DocTypeFieldLineItemType.Regular))
+                if (dtfList.LoadByDocTypeIdAndFieldType(selectedDocTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem))
                 {
                     foreach (DocTypeField dtf in dtfList)
                     {
@@ -654,7 +654,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
                     {
                         switch (sf.SystemFieldType.Value)
                         {
-                            case SystemField.TypeOfField.ApprovalStatus:
+                            case SystemField.TypeOfField.ApprovalProcessStatus:
                                 ApprovalProcess approvalProcess = new ApprovalProcess();
                                 if (sf.CustomGuid.HasValue)
                                 {
@@ -911,7 +911,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
             // and the method returns null so that no editor is rendered.
             switch (sf.SystemFieldType.Value)
             {
-                case SystemField.TypeOfField.ApprovedBy:
+                case SystemField.TypeOfField.LastModifiedByUser:
                     UserCollection users = new UserCollection();
                     users.LoadAll();
 
@@ -926,7 +926,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 
                     break;
 
-                case SystemField.TypeOfField.ApprovalStatus:
+                case SystemField.TypeOfField.ApprovalProcessStatus:
                     foreach (string name in Enum.GetNames(typeof(ApprovalProcessStatus.TypeOfStatus)))
                     {
                         DataRow dr = dt.NewRow();

@@ -38,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 
             // Layout settings are applied before the presenter is built so it starts from the
             // page's configured state.
-            ContentContainer_DefaultContentMode = ContentContainer.ContentModeType.Infobars;
+            ContentContainer_DefaultContentMode = ContentContainer.ContentModeType.cards;
             Toolbar_Title = Properties.Resources.md_ToolBar_Title_PowerSearch;
 
             InfoBar_SetCommonOptions();
@@ -47,7 +47,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
             // back button, so stale results are not shown.
             ContentContainer_RefreshContentOnBrowserBackButton = true;
 
-            ContentLocation = BusinessObjects.GridColumn.TypeOfGrid.SearchEngineResult;
+            ContentLocation = BusinessObjects.GridColumn.TypeOfGrid.Search;
 
             // The false flag marks a full page load; the Ajax path below passes true.
             _presenter = new PowerSearchResultsPresenter(this, Request.QueryString, false);

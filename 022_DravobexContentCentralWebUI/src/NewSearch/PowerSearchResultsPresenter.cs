@@ -55,9 +55,9 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 					bool isFullTextSearch = ThisIsAFullTextSearch();
 
 					if (isFullTextSearch)
-						_localView.ContentLocation = TypeOfGrid.PowerSearchFullText;
+						_localView.ContentLocation = TypeOfGrid.Search;
 					else
-						_localView.ContentLocation = TypeOfGrid.PowerSearch;
+						_localView.ContentLocation = TypeOfGrid.FieldOnlySearch;
 
 					ContentCardCollectionDataSource dataSource = GetContentCardCollectionDataSource(session, isFullTextSearch);
 
@@ -244,11 +244,11 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 			// These flags decide which per-pass caches are built for sorting by the selected
 			// column.
 			bool sortingBySystemOrDocTypeField = 
-				ci != null && (ci.FieldTypeEnum == TypeOfField.SystemField || ci.FieldTypeEnum == TypeOfField.DocTypeMetadataField);
+				ci != null && (ci.FieldTypeEnum == TypeOfField.System || ci.FieldTypeEnum == TypeOfField.DocType);
 			bool sortingByDocTypeField = 
-				ci != null && ci.FieldTypeEnum == TypeOfField.DocTypeMetadataField;
+				ci != null && ci.FieldTypeEnum == TypeOfField.DocType;
 			bool sortingByFullPathField = 
-				ci != null && ci.FieldTypeEnum == TypeOfField.SystemField && ci.SystemFieldType.GetValueOrDefault() == SystemField.TypeOfField.FullPath;
+				ci != null && ci.FieldTypeEnum == TypeOfField.System && ci.SystemFieldType.GetValueOrDefault() == SystemField.TypeOfField.FilePath;
 			var cachedDocs = new DocumentSCollection();
 			while (true)
 			{
@@ -395,7 +395,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 								if (limitingField != null)
 								{
 									var fields = new DocTypeFieldCollection();
-									fields.LoadByDocTypeIdAndFieldType(docTypeGuid, DocTypeFieldType.Index, DocTypeFieldLineItemType.Dictionary);
+									fields.LoadByDocTypeIdAndFieldType(docTypeGuid, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 									bool limitingFieldIsValid = false;
 									foreach (DocTypeField field in fields)
 									{
@@ -440,15 +440,15 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 				bool needsDocPathCache = false, needsDocCache = false;
 				foreach (ColumnFilter2 cf in systemFieldFilters)
 				{
-					if (cf.Condition != null && cf.Condition.Rule == TextFilterRules2.IsEqualTo &&
+					if (cf.Condition != null && cf.Condition.Rule is TextFilterRules2.Equals &&
 						masterColumnInfo.FromKey(cf.ColumnKey) != null)
 					{
 						ColumnInfo colInfo = masterColumnInfo.FromKey(cf.ColumnKey);
-						if (colInfo.SystemFieldType == SystemField.TypeOfField.FullPath)
+						if (colInfo.SystemFieldType == SystemField.TypeOfField.FilePath)
 						{
 							needsDocPathCache = true;
 						}
-						else if (colInfo.SystemFieldType == SystemField.TypeOfField.FileExtension)
+						else if (colInfo.SystemFieldType == SystemField.TypeOfField.DateCreated)
 						{
 							needsDocCache = true;
 						}
@@ -553,7 +553,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 						{
 							foreach (ColumnFilter2 cf in systemFieldFilters)
 							{
-								if (cf.Condition != null && cf.Condition.Rule == TextFilterRules2.IsEqualTo &&	
+								if (cf.Condition != null && cf.Condition.Rule is TextFilterRules2.Equals &&	
 									masterColumnInfo.FromKey(cf.ColumnKey) != null)
 								{
 									//get the current Document Version from the cache if we can
@@ -583,7 +583,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 											}
 										// Numbers are compared by their string forms, so
 										// differently formatted equal values do not match.
-										case TypeOfData.Number:
+										case TypeOfData.Numeric:
 											{
 												conditionFails = (ov.ToString() != cf.Condition.Value.ToString());
 												break;

@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
         {
             base.OnLoad(e);
 
-            ContentContainer_DefaultContentMode = ContentModeType.Loading;
+            ContentContainer_DefaultContentMode = ContentModeType.cards;
 
             Toolbar_Title = Properties.Resources.md_ToolBar_Title_Search;
 
@@ -32,7 +32,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 
             this.ContentContainer_RefreshContentOnBrowserBackButton = true;
 
-            this.ContentLocation = TypeOfGrid.SEARCHPAGEREPOSITORYVIEWCURRENT;
+            this.ContentLocation = TypeOfGrid.Searchv7;
 
             // Copies the search term from the address into the toolbar, only when the page runs
             // under the Master master page.

@@ -126,7 +126,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 
             // This may rewrite the query string, so the log and the job below use the adjusted
             // query.
-            string BooleanConditions = dataSource.GetDtSearchBooleanConditionsFromDocTypes(ref QueryString, DocTypesSearchedAgainst, SearchSettings.AppendWildcardToChoiceLists, logString: out BooleanConditionsForLogging);
+            string BooleanConditions = dataSource.GetDtSearchBooleanConditionsFromDocTypes(ref QueryString, DocTypesSearchedAgainst, SearchSettings.AppendWildcardToChoiceLists, null, null, out BooleanConditionsForLogging);
 
             LogSearchAction(CatalogsToSearchAgainst, QueryString, BooleanConditionsForLogging);
 
@@ -147,9 +147,9 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
             var LimitingDocTypeFields = new Dictionary<Guid, DocTypeField>();
 
             var SortColumn = dataSource.FieldsForFilteringOrSorting.FromKey(dataSource.SortOrder.ColumnInfoKey);
-            bool FilterableOrSortableIndexField = SortColumn != null && (SortColumn.FieldTypeEnum == GridColumn.TypeOfField.Index || SortColumn.FieldTypeEnum == GridColumn.TypeOfField.System);
-            bool ColumnIsIndexField = SortColumn != null && SortColumn.FieldTypeEnum == GridColumn.TypeOfField.Index;
-            bool ColumnIsSystemFieldPath = SortColumn != null && SortColumn.FieldTypeEnum == GridColumn.TypeOfField.System && SortColumn.SystemFieldType.GetValueOrDefault() == SystemField.TypeOfField.DocFullName;
+            bool FilterableOrSortableIndexField = SortColumn != null && (SortColumn.FieldTypeEnum == GridColumn.TypeOfField.DocType || SortColumn.FieldTypeEnum == GridColumn.TypeOfField.System);
+            bool ColumnIsIndexField = SortColumn != null && SortColumn.FieldTypeEnum == GridColumn.TypeOfField.DocType;
+            bool ColumnIsSystemFieldPath = SortColumn != null && SortColumn.FieldTypeEnum == GridColumn.TypeOfField.System && SortColumn.SystemFieldType.GetValueOrDefault() == SystemField.TypeOfField.FilePath;
             
             var DocumentSCollectionObjectsUsedForFilteringAndSorting = new DocumentSCollection();
 
@@ -246,7 +246,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 
                 // ==== Document pre-fetching code to increase performance in cases of 10's to 100's of thousands of results. ================
 
-                ColumnInfoCollection SystemFields = SystemField.MasterColumnInfo;
+                GridColumn.ColumnInfoCollection SystemFields = SystemField.MasterColumnInfo;
 
                 bool CurrentUserIsAdministrator = this._currentUser.IsAdministrator();
 
@@ -315,7 +315,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
                                 if (DtField != null)
                                 {
                                     var DtFields = new DocTypeFieldCollection();
-                                    DtFields.LoadByDocTypeIdAndFieldType(DtId, DocTypeFieldType.IndexField, DocTypeFieldLineItemType.NotLineItem);
+                                    DtFields.LoadByDocTypeIdAndFieldType(DtId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 
                                     bool IndexFieldFound = false;
                                     foreach (DocTypeField Dtf in DtFields)
@@ -361,15 +361,15 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
                     // Only EqualTo filters on system fields matter. The scan only decides which
                     // caches are worth building, and it must use the same test as the filter loop
                     // below.
-                    if (Cf.Condition != null && Cf.Condition.Rule == TextFilterRules2.EqualTo)
+                    if (Cf.Condition != null && Cf.Condition.Rule is TextFilterRules2.Equals)
                     {
                         GridColumn.ColumnInfo Ci = SystemFields.FromKey(Cf.ColumnKey);
 
                         if (Ci != null && Ci.SystemFieldType.HasValue)
                         {
-                            if (Ci.SystemFieldType.Value == SystemField.TypeOfField.DocFullName)
+                            if (Ci.SystemFieldType.Value == SystemField.TypeOfField.FilePath)
                                 CatalogFilterIncludesDocName = true;
-                            else if (Ci.SystemFieldType.Value == SystemField.TypeOfField.CreatedBy)
+                            else if (Ci.SystemFieldType.Value == SystemField.TypeOfField.DateCreated)
                                 CatalogFilterIncludesCreatedBy = true;
                         }
                     }
@@ -487,7 +487,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
                             {
                                 foreach (ColumnFilter2 Cf in CatalogFilter)
                                 {
-                                    if (Cf.Condition != null && Cf.Condition.Rule == TextFilterRules2.EqualTo)
+                                    if (Cf.Condition != null && Cf.Condition.Rule is TextFilterRules2.Equals)
                                     {
                                         GridColumn.ColumnInfo Ci = SystemFields.FromKey(Cf.ColumnKey);
                                         
@@ -519,7 +519,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
                                                 case GridColumn.TypeOfData.Numeric:
                                                     ItemValueDoesNotMatchRequiredValueExactly = FieldValueToFilterAgainst.ToString() != Cf.Condition.Value.ToString();
                                                     break;
-                                                case GridColumn.TypeOfData.DateTime:
+                                                case GridColumn.TypeOfData.Date:
                                                     // Dates are compared on the short date string only,
                                                     // so the time of day is ignored.
                                                     ItemValueDoesNotMatchRequiredValueExactly = ((DateTime)FieldValueToFilterAgainst).ToShortDateString() != ((DateTime)Cf.Condition.Value).ToShortDateString();

@@ -269,7 +269,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 
 			switch (sortItem.FieldTypeEnum)
 			{
-				case Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfField.Other:
+				case Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfField.Grid:
 					{
 						switch (sortItem.Key)
 						{
@@ -290,8 +290,8 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 
 						break;
 					}
-				case Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfField.Db:
-				case Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfField.Dr:
+				case Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfField.DocType:
+				case Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfField.System:
 					{
 						Document doc;
 						// The cached document is used when present; otherwise it falls back to the
@@ -330,7 +330,7 @@ namespace Dravobex.ContentCentral.WebUI.NewSearch
 								docPathByDocIdCache.TryGetValue(ds.DocumentId.Value, out docPath);
 							}
 
-							sortValue = sortItem.GetValueByDocumentAndDocumentVersionCached(docFieldsByNameCache, doc, docVersion, bForDisplay: false, applyNlExpansion: true, forUpload: false, returnResultAsString: true, setErrorIconIfNecessary: false, cachedDocPath: docPath) + sortValueSuffix;
+							sortValue = sortItem.GetValueByDocumentAndDocumentVersionCached(docFieldsByNameCache, doc, docVersion, false, true, true, true, false, docPath) + sortValueSuffix;
 						}
 
 						break;

@@ -42,7 +42,7 @@ namespace Dravobex.ContentCentral.WebUI.PacketList
 		/// The packet named by the data (packet template and a document of the packet, whose key
 		/// value selects it); null when either is missing or has no key value.
 		/// </summary>
-		public static Packet GetPacketFromFormData(NameValueCollection formData, out int pageNumber, out bool isPacketSearch)
+		public static Packet GetPacketFromFormData(this NameValueCollection formData, out int pageNumber, out bool isPacketSearch)
 		{
 			pageNumber = KeyValueUtility.GetIntFromCollectionByKey(formData, Key_PageNumber) ?? 0;
 			isPacketSearch = KeyValueUtility.GetBoolFromCollectionByKey(formData, Key_IsPacketSearch) ?? false;

@@ -3165,6 +3165,24 @@ namespace Dravobex.ContentCentral.WebUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to There was a problem connecting to QuickBooks Desktop..
+        /// </summary>
+        internal static string exception_QuickBooksDesktop_ConnectionIssue {
+            get {
+                return ResourceManager.GetString("exception_QuickBooksDesktop_ConnectionIssue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The QuickBooks Desktop connection test timed out..
+        /// </summary>
+        internal static string exception_QuickBooksDesktop_ConnectionTestTimedOut {
+            get {
+                return ResourceManager.GetString("exception_QuickBooksDesktop_ConnectionTestTimedOut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to There was a problem connecting to Sage 50..
         /// </summary>
         internal static string exception_Sage50_ConnectionIssue {
@@ -5969,6 +5987,15 @@ namespace Dravobex.ContentCentral.WebUI.Properties {
         internal static string wq_WorkQueueAdministration {
             get {
                 return ResourceManager.GetString("wq_WorkQueueAdministration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} of the selected item(s) cannot be deleted..
+        /// </summary>
+        internal static string action_delete_ItemsDisallowedMessageFormat {
+            get {
+                return ResourceManager.GetString("action_delete_ItemsDisallowedMessageFormat", resourceCulture);
             }
         }
     }

@@ -1727,7 +1727,7 @@ namespace Dravobex.ContentCentral.WebUI.Search
                         // A DateTime field gets a second "range end" item linked to it by
                         // ParentUniqueId, unless the field takes free-text input or dtSearch is
                         // always used.
-                        if (dtdusf.UpToDocTypeFieldByDocTypeFieldId.DataTypeEnum == DocTypeFieldDataType.DateTime)
+                        if (dtdusf.UpToDocTypeFieldByDocTypeFieldId.DataTypeEnum == DocTypeFieldDataType.Date)
                         {
                             // PMAUG-67: Only add a second dateRangeControl when the first one isn't set to free-text only. When it
                             // is a free-text only, then we are most likely going to perform a full-text search and a dateRangeControl
@@ -1790,7 +1790,7 @@ namespace Dravobex.ContentCentral.WebUI.Search
             SearchFieldItem searchFieldItem = new SearchFieldItem();
 
             searchFieldItem.DocTypeField = dtdusf.UpToDocTypeFieldByDocTypeFieldId;
-            searchFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.Search;
+            searchFieldItem.DocTypeField.WebControl.ControlUsage = IGControlUsage.SearchEntry;
 
             searchFieldItem.WebControlId = loaFldControlPrefix +
                 searchFieldItem.DocTypeField.Id.Value.ToString("N");
@@ -2061,7 +2061,7 @@ namespace Dravobex.ContentCentral.WebUI.Search
 
                     switch (item.SystemFieldType)
                     {
-                        case SystemField.TypeOfField.ApprovalProcess:
+                        case SystemField.TypeOfField.ApprovalProcessStatus:
                             // Check properties first before assigning the control.
                             ApprovalProcess ap = new ApprovalProcess();
 
@@ -2085,7 +2085,7 @@ namespace Dravobex.ContentCentral.WebUI.Search
                                 }
                             }
                             break;
-                        case SystemField.TypeOfField.PacketTemplate:
+                        case SystemField.TypeOfField.PacketCompletionStatus:
                             PacketTemplate pt = new PacketTemplate();
 
                             if (item.CustomGuid.HasValue)
@@ -2210,7 +2210,7 @@ namespace Dravobex.ContentCentral.WebUI.Search
                                     if (searchFieldItem.ShowField)
                                     {
                                         searchFieldItem.DocTypeField.WebControl.ControlUsage =
-                                            IGControlUsage.Search;
+                                            IGControlUsage.SearchEntry;
                                         searchFieldItem.DocTypeField.WebControl.SetControl(webControl);
 
                                         string sError = "";

@@ -14,6 +14,8 @@ namespace Dravobex.ContentCentral.WebUI.Services
     protected override ServiceHost CreateServiceHost(Type serviceType, Uri[] baseAddresses)
     {
       ServiceHost s = base.CreateServiceHost(serviceType, baseAddresses);
+      // Mono's ServiceHost takes only [ServiceBehavior] from the service class: add its other behaviours ([CCServiceBehavior]) as .NET does.
+      foreach (IServiceBehavior behavior in serviceType.GetCustomAttributes(false).OfType<IServiceBehavior>().Where(b => !s.Description.Behaviors.Contains(b.GetType()))) s.Description.Behaviors.Add(behavior);
 
       foreach (Uri baseAddress in baseAddresses.Where(x => x.Scheme.StartsWith("http")))
       {

@@ -96,7 +96,7 @@ namespace Dravobex.ContentCentral.WebUI.Services_20100101
           {
             // include the security headers in the current context
             MessageHeader<CCServiceClients.CCTransferService.RequesterCredentials> mhreqcreds = new MessageHeader<CCServiceClients.CCTransferService.RequesterCredentials>(creds);
-            MessageHeader untyped = mhreqcreds.GetUntypedHeader("RequesterCredentials", "http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/");
+            MessageHeader untyped = mhreqcreds.GetUntypedHeader("RequesterCredentials", "http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/");
             OperationContext.Current.OutgoingMessageHeaders.Add(untyped);
 
             // generate request

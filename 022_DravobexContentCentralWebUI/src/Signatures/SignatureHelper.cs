@@ -266,7 +266,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
         private static void EnsureRegularPreviewSession(SignatureSession session)
         {
             if (session == null || session.Id == null || session.DocumentId == null ||
-                session.SessionPurpose != (int)SignatureSession.SessionPurposeType.RegularDocument ||
+                session.SessionPurpose != (int)SignatureSession.SessionPurposeType.Regular ||
                 session.Complete != false)
                 throw new RegularSignatureSubmissionException(
                     "SIGNATURE_SESSION_UNAVAILABLE",
@@ -516,7 +516,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
             if (!sigSession.OriginatingUserId.HasValue || !user.LoadByPrimaryKey(sigSession.OriginatingUserId.Value))
                 throw new InvalidOperationException(
                     "The signature session's originating user is unavailable.");
-            var docVer = sigSession.UpToDocumentByDocumentId.AddVersionMinor(user.DomainUserName, DocumentVersion.ActionEnum.Digitally_Signed, false);
+            var docVer = sigSession.UpToDocumentByDocumentId.AddVersionMinor(user.DomainUserName, DocumentVersion.ActionEnum.SignatureSubmission, false);
             // The major number of the newly added minor version is compared with the one the
             // signer expected.
             if (expectedMajor.HasValue && docVer.VersionMajor != expectedMajor)

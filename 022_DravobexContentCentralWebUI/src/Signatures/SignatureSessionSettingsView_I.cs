@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortableListPresenter;
+using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortableListPresenter;
 
 namespace Dravobex.ContentCentral.WebUI.Signatures {
 	/// <summary>

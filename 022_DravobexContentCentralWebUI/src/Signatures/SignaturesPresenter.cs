@@ -366,7 +366,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 					id,
                     0,
 					false,
-					PredefinedSignatureLocationsSourceType.SignatureDefinition,
+					_useUserLocations ? PredefinedSignatureLocationsSourceType.DocTypeUser : PredefinedSignatureLocationsSourceType.DocType,
 					_sigDefinitionId,
 					null,
 					null,
@@ -412,7 +412,8 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 				SignatureSession.CopySignatureDefinitionToSignatureSession(
 					_useUserLocations,
 					_sigDefinitionId,
-					_sigSessionSignatoryId);
+					_sigSessionSignatoryId,
+					false);
 			}
 
 			documentIdToDisplay = docId.Value;
@@ -599,7 +600,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 			le.UserId = userId.HasValue ? userId.Value : Guid.Empty;
 			le.DomainUserName = useridentifier;
 			le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-			le.Action = LogEntry.ActionType.EReportsDocumentTransactionLog.ToString();
+			le.Action = LogEntry.ActionType.View.ToString();
 			le.DocumentPath = string.Format("Signatures: Document: {0};Signature Session: {1}", documentId.ToString(), signatureSessionId.ToString());
 			// A failure to save the log entry is ignored, so logging never stops the page from
 			// loading.
@@ -646,7 +647,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 			// Falls back to MM/dd/yyyy when a field has no date format. Date fields in regular
 			// sessions show the current date instead of the stored value.
 			var dateFormat = !string.IsNullOrEmpty(signature.DateFormat) ? signature.DateFormat : "MM/dd/yyyy";
-			var sigValue = isRegularSession && sigType == SignatureSessionSignatorySignature.SignatureTypeType.DateField ?
+			var sigValue = isRegularSession && sigType == SignatureSessionSignatorySignature.SignatureTypeType.DateAutoPopulated ?
 				DateTime.Now.ToString(dateFormat) :
 				signature.Value;
 			var sigPage = signature.Page.Value;
@@ -816,11 +817,15 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 			
 			sigs.LoadForUnsubmittedSessionsByUserPaged(user.Id.GetValueOrDefault(),
 				KeyValueUtility.GetDocumentGuidFromCollection(formData),
-				currentPage: 1,
-				pageSize: 1,
-				sortBy: DocTypeFieldDataType.Date,
-				tableName: new SignatureSession().es.Source,
-				orderByColumnName: "CreatedUtc");
+				1,
+				1,
+				DocTypeFieldDataType.Date,
+				new SignatureSession().es.Source,
+				"CreatedUtc",
+				null,
+				false,
+				null,
+				null);
 
 			// Uses the first unsubmitted session whose fields come from a definition, or that has
 			// fields for this signatory. If there is none, the user is sent back to the queue
@@ -831,7 +836,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 				var sig = sigs[i];
 				var sourceKind = sig.UpToSignatureSessionBySignatureSessionId
 					.PredefinedSignatureLocationsSource;
-				if (sourceKind != (int)PredefinedSignatureLocationsSourceType.SignatureDefinition)
+				if (sourceKind == (int)PredefinedSignatureLocationsSourceType.None)
 				{
 					bool hasWorkflow;
 					var signatorySignatures = new SignatureSessionSignatorySignatureCollection();
@@ -879,7 +884,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 			{
 				// Approval Process Signature validation: each signature that is a Signature Field
 				// requires a DependsOn field to be set.
-				var countOfDatesMissingDependsOn = clientSignatures.Count(x => x.signatureType == (int)SignatureSessionSignatorySignature.SignatureTypeType.SignatureField && x.dependsOnSignatureIdAsGuid == null);
+				var countOfDatesMissingDependsOn = clientSignatures.Count(x => x.signatureType == (int)SignatureSessionSignatorySignature.SignatureTypeType.DateAutoPopulated && x.dependsOnSignatureIdAsGuid == null);
 				if (countOfDatesMissingDependsOn > 0)
 				{
 					throw new Exception(Resources.exception_SignaturesMissingDependsOnFieldPrefix + countOfDatesMissingDependsOn.ToString());
@@ -1114,7 +1119,7 @@ namespace Dravobex.ContentCentral.WebUI.Signatures
 					var signatureType = (SignatureSessionSignatorySignature.SignatureTypeType)sig.SignatureType.Value;
 					var dateFormat = !string.IsNullOrEmpty(sig.DateFormat) ? sig.DateFormat : "MM/dd/yyyy";
 					if (_isRegularSession &&
-						signatureType == SignatureSessionSignatorySignature.SignatureTypeType.DateField)
+						signatureType == SignatureSessionSignatorySignature.SignatureTypeType.DateAutoPopulated)
 					{
 						sig.Value = DateTime.Now.ToString(dateFormat);
 					}

@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
         {
             base.OnLoad(e);
 
-            this.ContentContainer_DefaultContentMode = ContentModeType.Cards;
+            this.ContentContainer_DefaultContentMode = ContentModeType.cards;
             this.Toolbar_Title = Resources.md_ToolBar_Title_WorkQueueAdmin;
 
             this.InfoBar_SetCommonOptions();

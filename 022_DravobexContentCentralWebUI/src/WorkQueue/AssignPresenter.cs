@@ -129,6 +129,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
     {
       // Missing, empty or unparseable form data yields null, and callers then fall back to
       // SendToWorkQueue.
+      AssignmentType assignmentType;
       if (_formData == null || _formData.Count == 0)
       {
         return null;
@@ -137,7 +138,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
       {
         return null;
       }
-      else if (!Enum.TryParse(_formData[_assignmentTypeKey], out AssignmentType assignmentType))
+      else if (!Enum.TryParse(_formData[_assignmentTypeKey], out assignmentType))
       {
         return null;
       }
@@ -445,7 +446,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
         // A move is a copy plus removing the document from the current user's own queue. This
         // happens before the target queues are written, so a later failure (for example, no
         // recipients selected) leaves the document already removed.
-        WorkQueueDocument.RemoveFromUser(doc.Id.Value, _currentUser.Id.Value, _currentUser.Id.Value);
+        WorkQueueDocument.RemoveFromUser(doc.Id.Value, _currentUser.Id.Value, _currentUser.Id.Value, false);
       }
 
       // "Send to my queue" takes precedence over any users and groups selected. It returns without
@@ -455,7 +456,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
         WorkQueueDocument wqDoc = new WorkQueueDocument();
         if (!wqDoc.LoadByDocumentAndUser(doc.Id.Value, _currentUser.Id.Value))
         {
-          WorkQueueDocument.CreateNew(doc.Id.Value, null, _currentUser.Id.Value, WorkQueueDocument.MemberType.User, expirationInterval, expirationMultiplier, _currentUser, false);
+          WorkQueueDocument.CreateNew(doc.Id.Value, null, _currentUser.Id.Value, WorkQueueDocument.MemberType.User, expirationInterval, expirationMultiplier, _currentUser, false, true, false);
         }
 
         return;
@@ -476,7 +477,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
         // never duplicates an entry.
         if (!wqDoc.LoadByDocumentAndUser(doc.Id.Value, userId))
         {
-          WorkQueueDocument.CreateNew(doc.Id.Value, null, userId, WorkQueueDocument.MemberType.User, expirationInterval, expirationMultiplier, _currentUser, false);
+          WorkQueueDocument.CreateNew(doc.Id.Value, null, userId, WorkQueueDocument.MemberType.User, expirationInterval, expirationMultiplier, _currentUser, false, true, false);
         }
       }
 
@@ -496,7 +497,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
         }
         else
         {
-          WorkQueueDocument.CreateNew(doc.Id.Value, null, groupId, WorkQueueDocument.MemberType.Group, expirationInterval, expirationMultiplier, _currentUser, false);
+          WorkQueueDocument.CreateNew(doc.Id.Value, null, groupId, WorkQueueDocument.MemberType.Group, expirationInterval, expirationMultiplier, _currentUser, false, true, false);
         }
       }
     }

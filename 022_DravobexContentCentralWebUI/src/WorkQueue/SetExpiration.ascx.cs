@@ -75,7 +75,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
                 parentFolderId);
 
             var contentLocationIsWorkqueue =
-                _localView.ContentLocation == GridColumn.TypeOfGrid.TYPEOFGRID_ADMINQUEUE;
+                _localView.ContentLocation == GridColumn.TypeOfGrid.AdminWorkQueue;
             var hasViewPermissionForWorkqueue = _currentUser.IsAdministrator() ||
                                                 unifiedPermissions.AllowDocTypeAdmin.Value ||
                                                 unifiedPermissions.AllowWorkQueueAdmin.Value;
@@ -128,10 +128,10 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
             // Only user and group assignees get a name; any other member type leaves it empty.
             switch(wqd.TypeEnum)
             {
-                case WorkQueueDocument.MemberType.USER:
+                case WorkQueueDocument.MemberType.User:
                     assigneeName = wqd.UpToUserByUserId.DomainUserName;
                     break;
-                case WorkQueueDocument.MemberType.GROUP:
+                case WorkQueueDocument.MemberType.Group:
                     assigneeName = wqd.UpToGroupByGroupId.Name;
                     break;
             }
@@ -165,7 +165,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
         /// </summary>
         private void SetItemExpiration(WorkQueueDocument wqd)
         {
-            if(_localView.ContentLocation == GridColumn.TypeOfGrid.TYPEOFGRID_ADMINQUEUE)
+            if(_localView.ContentLocation == GridColumn.TypeOfGrid.AdminWorkQueue)
             {
                 // Every item is checked again here, because the set-all loop reaches items that
                 // were never shown or checked in InitCurrentItem.
@@ -190,7 +190,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
             // remaining cards.
             if(_localView.SkippedActionItemId != null)
             {                
-                return GetContentForContentItemEndCycle(actionBoxReloadScript, postBackData: false, isSubmitOperation: false, renderRemainingItemsCard: true, finishMultipleItems: false);
+                return GetContentForContentItemEndCycle(actionBoxReloadScript, false, false, true, false);
             }
 
             // A missing key and any value other than "1" both take the single-item path.
@@ -229,10 +229,10 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
                 string message = itemsHandledMessage + " " + itemsNotHandledMessage;
                 // Closing the results box reloads the page so that items which were updated drop
                 // out of the list.
-                var reloadPage = "function() { " + Components.Ajax_GetReloadCurrentPageFunctionString() + " }";
+                var reloadPage = "function() { " + Core.Ajax_GetReloadCurrentPageFunctionString() + " }";
 
                 string ret = HtmlHelper.GetScriptElementAsString("actionbox_hide();" +
-                    Components.Ajax_GetShowInfoMessageBoxWithCloseFunctionScriptContent(Properties.Resources.approve_SetExpirationResults, message, "", Properties.Resources.button_CLOSE, reloadPage));
+                    Core.Ajax_GetShowInfoMessageBoxWithCloseFunctionScriptContent(Properties.Resources.approve_SetExpirationResults, message, "", Properties.Resources.button_CLOSE, reloadPage));
                 return ret;
             }
             else
@@ -241,7 +241,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
                 WorkQueueDocument wqd = GetWorkQueueDocumentByActionItem(GetCurrentActionItemId());
 
                 SetItemExpiration(wqd);
-                return GetContentForContentItemEndCycle(actionBoxReloadScript, postBackData: true, isSubmitOperation: false, renderRemainingItemsCard: true, finishMultipleItems: false);
+                return GetContentForContentItemEndCycle(actionBoxReloadScript, true, false, true, false);
             }
         } 
 

@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
 		{
 			base.OnLoad(e);
 
-			ContentContainer_DefaultContentMode = Components.ContentContainer.ContentModeType.LIST;
+			ContentContainer_DefaultContentMode = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.list;
 			Toolbar_Title = Properties.Resources.md_ToolBar_Title_WorkQueue;
 
 			InfoBar_SetCommonOptions();
@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.WorkQueue
 
             // This grid type is checked by grid-aware code. The set-expiration step only acts on
             // the admin queue grid, not this one.
-            ContentLocation = GridColumn.TypeOfGrid.TYPEOFGRID_WORKQUEUE;
+            ContentLocation = GridColumn.TypeOfGrid.WorkQueue;
 
 			_presenter = new WorkQueuePresenter(this, Request.QueryString);
 		}

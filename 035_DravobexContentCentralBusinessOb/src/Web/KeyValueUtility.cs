@@ -223,7 +223,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Web {
         /// when the values are equal.
         /// </summary>
         public static GridColumn.TypeOfGrid? GetContentLocationFromCollection(
-            NameValueCollection collection) {
+            this NameValueCollection collection) {
 
             if (collection == null
                 || collection[DataKey_ContentLocation] == null
@@ -242,7 +242,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Web {
         }
 
         public static Guid? GetActionItemGuidFromCollection(
-            NameValueCollection collection) {
+            this NameValueCollection collection) {
             return GetGuidFromCollectionByKey(collection, DataKey_ActionItemGuid);
         }
 
@@ -269,16 +269,16 @@ namespace Dravobex.ContentCentral.BusinessObjects.Web {
         }
 
         public static Guid? GetSkippedActionItemGuidFromCollection(
-            NameValueCollection collection) {
+            this NameValueCollection collection) {
             return GetGuidFromCollectionByKey(collection, DataKey_SkippedActionItemGuid);
         }
 
         public static Guid? GetNextActionItemGuidFromCollection(
-            NameValueCollection collection) {
+            this NameValueCollection collection) {
             return GetGuidFromCollectionByKey(collection, DataKey_NextActionItemGuid);
         }
 
-        public static bool? GetIsContentCardActionFromCollection(NameValueCollection collection) {
+        public static bool? GetIsContentCardActionFromCollection(this NameValueCollection collection) {
             return GetBoolFromCollectionByKey(collection, DataKey_IsContentCardAction);
         }
 
@@ -310,7 +310,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Web {
         }
 
         public static Guid? GetContentItemGuidFromCollection(
-            NameValueCollection collection) {
+            this NameValueCollection collection) {
 
             return GetGuidFromCollectionByKey(collection, DataKey_ContentItemGuid);
         }
@@ -383,7 +383,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Web {
             return GetUrlEncodedFormData(nvc);
         }
 
-        public static string GetEncryptedParentFolderInfoFromCollection(NameValueCollection collection) {
+        public static string GetEncryptedParentFolderInfoFromCollection(this NameValueCollection collection) {
             return GetStringFromCollectionByKey(collection, DataKey_FolderBrowserParentFolderInfoEncrypted);
         }
 
@@ -656,7 +656,7 @@ namespace Dravobex.ContentCentral.BusinessObjects.Web {
         }
 
         public static string GetReasonForAccessFromCollection(
-            NameValueCollection collection) {
+            this NameValueCollection collection) {
 
             // This reads the indexer directly and skips the shared helper, so repeated values come
             // back comma-joined and a null collection returns null.

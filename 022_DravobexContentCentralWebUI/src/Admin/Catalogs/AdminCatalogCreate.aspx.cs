@@ -35,7 +35,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.Catalogue;
+			PagePermissionType = AdminPermission.PermissionType.Catalogs;
 
 			base.OnInit(e);
 

@@ -74,7 +74,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 					uxMainExternalObject.Text    = odbcDataSourceCommand.FormatTableIdentifier(new TableInfo(_deleteItem.ExternalTableSchema, _deleteItem.ExternalTableName));
 					break;
 
-				case ExternalDataSourceType.Workday:
+				case ExternalDataSourceType.WorkdayIntegration:
 					DocTypeFieldExternalLookup.DataSourceSpecificWorkdayIntegration workdayConfig = _deleteItem.DataSourceSpecificAsWorkdayIntegration;
 					labelMainExternalObject.Text = GetMainExternalObjectLabelText(GetLocalResourceObject("SR_WorkdayOperation").ToString());
 					uxMainExternalObject.Text    = workdayConfig.Service + "." + workdayConfig.ServiceOperation;

@@ -70,9 +70,9 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 		{
 			base.OnInit(e);
 
-            // The Lite edition has no capture forms, so the page sends the user away before any
+            // The Workgroup edition has no capture forms, so the page sends the user away before any
             // loading.
-            if (_edition == Licensing.ContentCentralEdition.Lite)
+            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.Workgroup)
             {
                 this.RemoveSessionParms();
                 Response.Redirect("~/Admin/Catalogs/AdminDocTypes.aspx");
@@ -500,7 +500,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
             }
 
             CaptureFormType formType = CaptureFormType.Pdf;
-			DocTypeCaptureForm.VisibilityType submitButtonVisibility = DocTypeCaptureForm.VisibilityType.Always;
+			DocTypeCaptureForm.VisibilityType submitButtonVisibility = DocTypeCaptureForm.VisibilityType.Visible;
 			List<PDFField> pdfFields = null;
 
 			if (!RenderForDynamicForm)
@@ -515,8 +515,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 				// read them.
 				formType = DocTypeCaptureForm.ProcessForm(
 					ref formData, uxFormButtonList.SelectedValue,
-					ref submitButtonVisibility,
-					ref pdfFields);
+					out submitButtonVisibility,
+					out pdfFields);
 
 				if (!uxIsLegacy.Checked && formType != CaptureFormType.Pdf)
 				{
@@ -652,7 +652,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 					// matched on the exact type so subclasses are skipped.
 					if (pdf.XFAForm.Subforms.Count > 0)
 					{
-						List<XFAField> subform = DocTypeCaptureForm.GetAllXFAFieldsFromPDF(pdf);
+						XFAField[] subform = DocTypeCaptureForm.GetAllXFAFieldsFromPDF(pdf);
 
 						foreach (XFAField f in subform)
 						{

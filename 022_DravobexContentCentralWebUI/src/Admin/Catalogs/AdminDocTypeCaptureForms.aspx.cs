@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Dravobex.ContentCentral.BusinessObjects;
-using BOCONST = Dravobex.ContentCentral.BusinessObjects.CCConstants;
 using Dravobex.NetExt;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using BOCONST = Dravobex.ContentCentral.BusinessObjects.CCConstants;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.NetExt;
 
@@ -18,7 +17,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
         protected override void OnInit(EventArgs e)
         {
           // The permission must be set before base.OnInit, which reads it.
-          PagePermissionType = AdminPermission.PermissionType.AddDocType;
+          PagePermissionType = AdminPermission.PermissionType.Catalogs;
           base.OnInit(e);
         }
 

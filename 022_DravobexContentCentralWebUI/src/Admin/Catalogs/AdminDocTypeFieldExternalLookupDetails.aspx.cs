@@ -251,7 +251,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 
       // Response.Redirect ends the request, so the code after these checks runs only for supported
       // editions and a known doc type.
-      if (_edition == ContentCentralEdition.Basic)
+      if (_edition == ContentCentralEdition.Workgroup)
       {
         RemoveSessionParms();
         Response.Redirect("~/Admin/Catalogs/AdminDocTypes.aspx");
@@ -285,17 +285,17 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 
       divErrorMessage.Visible = false;
       _docTypeFieldsForFieldPopulation = new DocTypeFieldCollection();
-      _docTypeFieldsForFieldPopulation.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Label, DocTypeFieldLineItemType.LineItem);
+      _docTypeFieldsForFieldPopulation.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
 
       // Lookup condition fields come from line-item fields when the stored source is ODBC or
       // Workday-style Integration, and from table fields otherwise. For a new lookup,
       // ExternalDataSourceId is empty, so table fields are used.
       DocTypeFieldLineItemType lineItemType = ((_editLookup.ExternalDataSourceId != Guid.Empty) &&
-        (_editLookup.UpToExternalDataSourceByExternalDataSourceId.DataSourceTypeEnum == ExternalDataSourceType.Integration ||
+        (_editLookup.UpToExternalDataSourceByExternalDataSourceId.DataSourceTypeEnum == ExternalDataSourceType.WorkdayIntegration ||
          _editLookup.UpToExternalDataSourceByExternalDataSourceId.DataSourceTypeEnum == ExternalDataSourceType.Odbc)) ?
-        DocTypeFieldLineItemType.LineItem : DocTypeFieldLineItemType.Table;
+        DocTypeFieldLineItemType.LineItem : DocTypeFieldLineItemType.NonLineItem;
       _docTypeFieldsForLookup = new DocTypeFieldCollection();
-      _docTypeFieldsForLookup.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Label, lineItemType);
+      _docTypeFieldsForLookup.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, lineItemType);
 
       // Dynamic controls are not persisted across postbacks. The item lists are restored from
       // ViewState here, and all controls are rebuilt at the end of OnLoad, so that event handlers
@@ -408,7 +408,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
               UpdateSectionVisibilityBasedOnSelectedDataSourceType(true);
               uxExternalDataSourceList.SelectedValue = _editLookup.ExternalDataSourceId.Value.ToString("N");
               break;
-            case ExternalDataSourceType.Integration:
+            case ExternalDataSourceType.WorkdayIntegration:
               uxLookupDataSourceTypeList.SelectedValue = idIntegration;
               UpdateSectionVisibilityBasedOnSelectedDataSourceType(false);
 
@@ -418,7 +418,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
               integrationWorkdayFieldDetails.Service = workdayIntegration.Service;
               integrationWorkdayFieldDetails.ServiceOperation = workdayIntegration.ServiceOperation;
               break;
-            case ExternalDataSourceType.Integration2:
+            case ExternalDataSourceType.QuickBooksDesktopIntegration:
               uxLookupDataSourceTypeList.SelectedValue = idIntegration;
               UpdateSectionVisibilityBasedOnSelectedDataSourceType(false);
 
@@ -426,7 +426,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
               integrationApplicationsList.SelectedIntegrationApplicationId = quickBooksDesktopIntegration.IntegrationApplicationId;
               integrationQuickBooksDesktopFieldDetails.ResourceType = quickBooksDesktopIntegration.ResourceTypeName;
               break;
-            case ExternalDataSourceType.Integration3:
+            case ExternalDataSourceType.Sage50CanadaIntegration:
               uxLookupDataSourceTypeList.SelectedValue = idIntegration;
               UpdateSectionVisibilityBasedOnSelectedDataSourceType(false);
 
@@ -434,7 +434,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
               integrationApplicationsList.SelectedIntegrationApplicationId = sage50CanadaIntegration.IntegrationApplicationId;
               integrationSage50CanadaFieldDetails.ResourceType = sage50CanadaIntegration.ResourceTypeName;
               break;
-            case ExternalDataSourceType.Integration4:
+            case ExternalDataSourceType.Sage50Integration:
               uxLookupDataSourceTypeList.SelectedValue = idIntegration;
               UpdateSectionVisibilityBasedOnSelectedDataSourceType(false);
 
@@ -442,7 +442,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
               integrationApplicationsList.SelectedIntegrationApplicationId = sage50Integration.IntegrationApplicationId;
               integrationSage50FieldDetails.ResourceType = sage50Integration.ResourceTypeName;
               break;
-            case ExternalDataSourceType.Integration5:
+            case ExternalDataSourceType.QuickBooksOnlineIntegration:
               uxLookupDataSourceTypeList.SelectedValue = idIntegration;
               UpdateSectionVisibilityBasedOnSelectedDataSourceType(false);
 
@@ -512,23 +512,23 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
       {
         switch (_editLookup.UpToExternalDataSourceByExternalDataSourceId.DataSourceTypeEnum)
         {
-          case ExternalDataSourceType.Integration:
+          case ExternalDataSourceType.WorkdayIntegration:
             integrationApplicationsList.RaiseOnLoad();
             integrationWorkdayFieldDetails.RaiseOnLoad();
             break;
-          case ExternalDataSourceType.Integration2:
+          case ExternalDataSourceType.QuickBooksDesktopIntegration:
             integrationApplicationsList.RaiseOnLoad();
             integrationQuickBooksDesktopFieldDetails.RaiseOnLoad();
             break;
-          case ExternalDataSourceType.Integration4:
+          case ExternalDataSourceType.Sage50Integration:
             integrationApplicationsList.RaiseOnLoad();
             integrationSage50FieldDetails.RaiseOnLoad();
             break;
-          case ExternalDataSourceType.Integration3:
+          case ExternalDataSourceType.Sage50CanadaIntegration:
             integrationApplicationsList.RaiseOnLoad();
             integrationSage50CanadaFieldDetails.RaiseOnLoad();
             break;
-          case ExternalDataSourceType.Integration5:
+          case ExternalDataSourceType.QuickBooksOnlineIntegration:
             integrationApplicationsList.RaiseOnLoad();
             integrationQuickBooksOnlineFieldDetails.RaiseOnLoad();
             break;
@@ -1006,21 +1006,21 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
           case IntegrationApplication.ApplicationType.QuickBooksDesktop:
             operatorTypeValues = new[]
             {
-              DocTypeFieldExternalLookupItem.OperatorType.Equal,
-              DocTypeFieldExternalLookupItem.OperatorType.Like
+              DocTypeFieldExternalLookupItem.OperatorType.EQ,
+              DocTypeFieldExternalLookupItem.OperatorType.LIKE
             };
             break;
           case IntegrationApplication.ApplicationType.Workday:
             operatorTypeValues = new[]
             {
-              DocTypeFieldExternalLookupItem.OperatorType.Equal
+              DocTypeFieldExternalLookupItem.OperatorType.EQ
             };
             break;
           case IntegrationApplication.ApplicationType.QuickBooksOnline:
             operatorTypeValues = new[]
             {
-              DocTypeFieldExternalLookupItem.OperatorType.Equal,
-              DocTypeFieldExternalLookupItem.OperatorType.Like
+              DocTypeFieldExternalLookupItem.OperatorType.EQ,
+              DocTypeFieldExternalLookupItem.OperatorType.LIKE
             };
             break;
           case IntegrationApplication.ApplicationType.Sage50:
@@ -1029,14 +1029,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
           case IntegrationApplication.ApplicationType.Sage50Canada:
             operatorTypeValues = new[]
             {
-              DocTypeFieldExternalLookupItem.OperatorType.Equal,
-              DocTypeFieldExternalLookupItem.OperatorType.Like
+              DocTypeFieldExternalLookupItem.OperatorType.EQ,
+              DocTypeFieldExternalLookupItem.OperatorType.LIKE
             };
             break;
           case IntegrationApplication.ApplicationType.Epicor:
             operatorTypeValues = new[]
             {
-              DocTypeFieldExternalLookupItem.OperatorType.Equal
+              DocTypeFieldExternalLookupItem.OperatorType.EQ
             };
             break;
 
@@ -1217,7 +1217,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
       string[] enumStrings;
       if (usesWorkday)
       {
-        listBoolean.Items.Add(new ListItem(DocTypeFieldExternalLookupItem.BooleanType.Nothing.ToString()));
+        listBoolean.Items.Add(new ListItem(DocTypeFieldExternalLookupItem.BooleanType.AND.ToString()));
       }
       else
       {
@@ -1643,7 +1643,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
       int itemOrder = GetNewItemOrder(group);
       LookupItem lookupItem = new LookupItem(DocTypeFieldExternalLookupItem.LookupType.Group.ToString(), group, itemOrder);
       lookupItem.NewGroup = newGroup;
-      lookupItem.Boolean = DocTypeFieldExternalLookupItem.BooleanType.Nothing.ToString();
+      lookupItem.Boolean = DocTypeFieldExternalLookupItem.BooleanType.AND.ToString();
       LookupItems.Add(lookupItem);
 
       // Every new group starts with one field item at order 0. That item has no remove button or
@@ -1971,10 +1971,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
     private ExternalDataSource EnsureWorkdayExternalDataSourceExistsAndReturn()
     {
       ExternalDataSource externalDataSource = new ExternalDataSource();
-      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Integration))
+      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.WorkdayIntegration))
       {
-        externalDataSource.Name = ExternalDataSourceType.Integration.ToString();
-        externalDataSource.DataSourceType = ExternalDataSourceType.Integration.ToString();
+        externalDataSource.Name = ExternalDataSourceType.WorkdayIntegration.ToString();
+        externalDataSource.DataSourceType = ExternalDataSourceType.WorkdayIntegration.ToString();
         externalDataSource.Save();
       }
       return externalDataSource;
@@ -1983,10 +1983,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
     private ExternalDataSource EnsureQuickBooksDesktopExternalDataSourceExistsAndReturn()
     {
       ExternalDataSource externalDataSource = new ExternalDataSource();
-      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Integration2))
+      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.QuickBooksDesktopIntegration))
       {
-        externalDataSource.Name = ExternalDataSourceType.Integration2.ToString();
-        externalDataSource.DataSourceType = ExternalDataSourceType.Integration2.ToString();
+        externalDataSource.Name = ExternalDataSourceType.QuickBooksDesktopIntegration.ToString();
+        externalDataSource.DataSourceType = ExternalDataSourceType.QuickBooksDesktopIntegration.ToString();
         externalDataSource.Save();
       }
       return externalDataSource;
@@ -1995,10 +1995,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
     private ExternalDataSource EnsureSage50ExternalDataSourceExistsAndReturn()
     {
       ExternalDataSource externalDataSource = new ExternalDataSource();
-      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Integration4))
+      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Sage50Integration))
       {
-        externalDataSource.Name = ExternalDataSourceType.Integration4.ToString();
-        externalDataSource.DataSourceType = ExternalDataSourceType.Integration4.ToString();
+        externalDataSource.Name = ExternalDataSourceType.Sage50Integration.ToString();
+        externalDataSource.DataSourceType = ExternalDataSourceType.Sage50Integration.ToString();
         externalDataSource.Save();
       }
       return externalDataSource;
@@ -2007,10 +2007,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
     private ExternalDataSource EnsureSage50CanadaExternalDataSourceExistsAndReturn()
     {
       ExternalDataSource externalDataSource = new ExternalDataSource();
-      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Integration3))
+      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Sage50CanadaIntegration))
       {
-        externalDataSource.Name = ExternalDataSourceType.Integration3.ToString();
-        externalDataSource.DataSourceType = ExternalDataSourceType.Integration3.ToString();
+        externalDataSource.Name = ExternalDataSourceType.Sage50CanadaIntegration.ToString();
+        externalDataSource.DataSourceType = ExternalDataSourceType.Sage50CanadaIntegration.ToString();
         externalDataSource.Save();
       }
       return externalDataSource;
@@ -2019,10 +2019,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
     private ExternalDataSource EnsureQuickBooksOnlineExternalDataSourceExistsAndReturn()
     {
       ExternalDataSource externalDataSource = new ExternalDataSource();
-      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Integration5))
+      if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.QuickBooksOnlineIntegration))
       {
-        externalDataSource.Name = ExternalDataSourceType.Integration5.ToString();
-        externalDataSource.DataSourceType = ExternalDataSourceType.Integration5.ToString();
+        externalDataSource.Name = ExternalDataSourceType.QuickBooksOnlineIntegration.ToString();
+        externalDataSource.DataSourceType = ExternalDataSourceType.QuickBooksOnlineIntegration.ToString();
         externalDataSource.Save();
       }
       return externalDataSource;

@@ -197,14 +197,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 			var dataSource = dtfel.UpToExternalDataSourceByExternalDataSourceId;
 			switch(dataSource.DataSourceTypeEnum)
 			{
-				case ExternalDataSourceType.ODBC:
+				case ExternalDataSourceType.Odbc:
 					var odbcDataSource = new OdbcDataSource(dataSource.OdbcDsn, dataSource.OdbcUsername, dataSource.OdbcPassword, dataSource.UseBracketedConnectionString.Value);
 					var odbcDataSourceCommand = odbcDataSource.CreateOdbcDataSourceCommand();
 
 					dataSourceTable = odbcDataSourceCommand.FormatTableIdentifier(new TableInfo(dtfel.ExternalTableSchema, dtfel.ExternalTableName));
 					break;
 
-				case ExternalDataSourceType.Workday:
+				case ExternalDataSourceType.WorkdayIntegration:
 					dataSourceTable = dtfel.ExternalTableSchema + "." + dtfel.ExternalTableName;
 					break;
 			}
@@ -329,7 +329,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 
 				switch(dataSource.DataSourceTypeEnum)
 				{
-					case ExternalDataSourceType.ODBC:
+					case ExternalDataSourceType.Odbc:
 						var odbcDataSource = new OdbcDataSource(dataSource.OdbcDsn, dataSource.OdbcUsername, dataSource.OdbcPassword, dataSource.UseBracketedConnectionString.Value);
 						var odbcDataSourceCommand = odbcDataSource.CreateOdbcDataSourceCommand();
 
@@ -346,14 +346,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 							queryText = GetLocalResourceObject("SR_CannotGenerateQuery").ToString();
 						}
 						break;
-					case ExternalDataSourceType.Sage50:
+					case ExternalDataSourceType.Sage50Integration:
 						var sage50IntegrationApplication = lookup.DataSourceSpecificAsSage50Integration;
 						queryText = lookup.CreateSage50IntegrationQuery(sage50IntegrationApplication, new Dictionary<Guid, string>(), new List<Sage50Proxy.LookupMatchEntry>(), new List<string>(), true);
 						break;
-					case ExternalDataSourceType.Workday:
+					case ExternalDataSourceType.WorkdayIntegration:
 						var workdayIntegrationApplication = lookup.DataSourceSpecificAsWorkdayIntegration;
 
-						if (workdayIntegrationApplication.ServiceType == DocTypeFieldExternalLookup.DataSourceSpecificWorkdayIntegration.WorkdayServiceType.Workday)
+						if (workdayIntegrationApplication.ServiceType == (int)IntegrationApplication.Workday.ServiceType.Service)
 						{
 							queryText = workdayIntegrationApplication.Service + "." + workdayIntegrationApplication.ServiceOperation;
 						}
@@ -367,17 +367,17 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 
 						break;
 
-					case ExternalDataSourceType.QuickBooksDesktop:
+					case ExternalDataSourceType.QuickBooksDesktopIntegration:
 						var quickBooksDesktopIntegrationApplication = lookup.DataSourceSpecificAsQuickBooksDesktopIntegration;
 						queryText = lookup.CreateQuickBooksDesktopIntegrationQuery(quickBooksDesktopIntegrationApplication, new Dictionary<Guid, string>(), new Dictionary<string, string>(), new List<string>(), new Dictionary<string, DocTypeFieldExternalLookupItem.OperatorType?>(), true);
 						break;
 
-					case ExternalDataSourceType.Sage50Canada:
+					case ExternalDataSourceType.Sage50CanadaIntegration:
 						var sage50CanadaIntegrationApplication = lookup.DataSourceSpecificAsSage50CanadaIntegration;
 						queryText = lookup.CreateSage50CanadaIntegrationQuery(sage50CanadaIntegrationApplication, new Dictionary<Guid, string>(), new List<Sage50CanadaProxy.LookupMatchEntry>(), new List<string>(), true);
 						break;
 
-					case ExternalDataSourceType.QuickBooksOnline:
+					case ExternalDataSourceType.QuickBooksOnlineIntegration:
 						var quickBooksOnlineIntegrationApplication = lookup.DataSourceSpecificAsQuickBooksOnlineIntegration;
 						queryText = lookup.CreateQuickBooksOnlineIntegrationQuery(quickBooksOnlineIntegrationApplication, new Dictionary<Guid, string>(), new Dictionary<string, string>(), new List<string>(), new Dictionary<string, DocTypeFieldExternalLookupItem.OperatorType>(), true);
 						break;
@@ -390,8 +390,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
 						queryText = lookup.CreateEpicorIntegrationQuery(epicorIntegrationApplication, new Dictionary<Guid, string>(), new Dictionary<Guid, LineItemsFieldValuesByRowIndex>(), joinedFieldColumnInfos, 
 							                new DocTypeFieldExternalLookupCollection.LookupSelection<string>(), 
 							                new DocTypeFieldExternalLookupCollection.LookupSelection<LineItemsFieldValuesByRowIndex>(), 
-							                extractWithSqlFunctions: true,
-							                addCountQueryOnly: out addCountQuery);
+							                forDisplayOnly: true,
+							                isLineItemType: out addCountQuery);
 						break;
 				}
 				// The query text is HTML-encoded because the cell is set through Text.

@@ -12,7 +12,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Catalogs
     protected override void OnInit(EventArgs e)
     {
       // Set before base.OnInit so the base page sees the required permission when it initializes.
-      PagePermissionType = PermissionType.RenameDocType;
+      PagePermissionType = PermissionType.Catalogs;
       base.OnInit(e);
     }
 

@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.FeatureWorkflowAdministrator;
+            PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.ExportDataTemplates;
             base.OnInit(e);
 
             //determine if edit or add
@@ -146,7 +146,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
             {
                 // This default only matters when template is null, because every use of it is
                 // inside the template check.
-                var templateType = ExportDataTemplateTemplateType.FileWrite;
+                var templateType = ExportDataTemplateTemplateType.File;
                 if (template != null)
                 {
                     displayTemplateName.Text = template.Name;
@@ -164,7 +164,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
                     // The type is read before the lists are filled, so the file-type row and the
                     // CSV check work from the same value.
                     templateType = SetTableAndSectionVisibilityAndReturnTemplateType();
-                    bool isFile = templateType == ExportDataTemplateTemplateType.FileWrite;
+                    bool isFile = templateType == ExportDataTemplateTemplateType.File;
                     displayTemplateType.Text = templateType.GetLocalizedDescription();
                     trFileFileType.Visible = isFile;
                     if (isFile)
@@ -419,7 +419,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
             listFields.Items.Clear();
 
             // Export does not support LifeTime variables
-            docTypeFieldCollection.LoadByDocTypeIdAndFieldType(docTypeId.Value, DocTypeFieldType.DocType, DocTypeFieldLineItemType.None | DocTypeFieldLineItemType.LineItem);
+            docTypeFieldCollection.LoadByDocTypeIdAndFieldType(docTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem | DocTypeFieldLineItemType.LineItem);
             foreach (var docTypeField in docTypeFieldCollection)
             {
                 listFields.Items.Add(new ListItem(docTypeField.Name, docTypeField.Id.Value.ToString()));

@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
         protected override void OnInit(EventArgs e)
         {
             // The permission is set before base.OnInit so that the base page can check it.
-            PagePermissionType = PermissionType.Workflow_ExportTemplates_Element_Delete;
+            PagePermissionType = PermissionType.ExportDataTemplates;
 
             base.OnInit(e);
 

@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 
 		override protected void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.SetupWorkflowTemplates;
+			PagePermissionType = AdminPermission.PermissionType.ExportDataTemplates;
 			base.OnInit(e);
 			currentUser = myUtil.GetCurrentUser(this);
 		}
@@ -478,7 +478,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 				DocTypeFieldCollection fieldCol = new DocTypeFieldCollection();
 				// Only document-level plain fields are listed as filename candidates. If the load
 				// returns false, the list stays cleared and empty.
-				if (listDocType.SelectedIndex >= 0 && fieldCol.LoadByDocTypeIdAndFieldType(new Guid(listDocType.SelectedValue), DocTypeFieldType.Field, DocTypeFieldLineItemType.Document))
+				if (listDocType.SelectedIndex >= 0 && fieldCol.LoadByDocTypeIdAndFieldType(new Guid(listDocType.SelectedValue), DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
 				{
 					foreach (DocTypeField field in fieldCol)
 					{

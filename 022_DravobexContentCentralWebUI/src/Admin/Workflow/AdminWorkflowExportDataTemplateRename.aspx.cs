@@ -46,7 +46,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 		/// </summary>
 		protected override void OnInit(EventArgs e)
 		{
-			this.PagePermissionType = AdminPermission.PermissionType.ManageWorkflow;
+			this.PagePermissionType = AdminPermission.PermissionType.ExportDataTemplates;
 			base.OnInit(e);
 		}
 		

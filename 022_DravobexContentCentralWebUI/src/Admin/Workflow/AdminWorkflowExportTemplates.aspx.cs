@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Workflow
 		
 		protected override void OnInit(EventArgs e)
 		{
-			base.PagePermissionType = AdminPermission.PermissionType.WorkflowConfigure;
+			base.PagePermissionType = AdminPermission.PermissionType.ExportDataTemplates;
 			base.OnInit(e);
 
 			RedirectLocation = "~/Admin/AdminMainMenu.aspx";

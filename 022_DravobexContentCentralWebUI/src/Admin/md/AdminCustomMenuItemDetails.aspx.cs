@@ -20,7 +20,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 		#region "Protected"		
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.ConfigureMenus;
+			PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.CustomMenuItems;
 			base.OnInit(e);
 		}
 
@@ -61,11 +61,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 					var text = "";
 					switch (menuItemType)
 					{
-						case CustomMenuItemv7.ItemType.LaunchUrl:
+						case CustomMenuItemv7.ItemType.LaunchURL:
 							text = GetLocalResourceObject("SR_LaunchWebPage").ToString();
 							break;
 
-						case CustomMenuItemv7.ItemType.ExternalApplication:
+						case CustomMenuItemv7.ItemType.ExternalApplicationRun:
 							text = (string) GetLocalResourceObject("SR_RunExternalApplication");
 							break;
 					}
@@ -143,7 +143,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 				// type are skipped.
 				switch (_editCustomMenuItem.ItemTypeEnum)
 				{
-					case CustomMenuItemv7.ItemType.LaunchUrl:
+					case CustomMenuItemv7.ItemType.LaunchURL:
 				        SourceItem launchUrlSource = new SourceItem();
 				        launchUrlSource.ItemOrder = source.ItemOrder;
 				        launchUrlSource.DocTypeFieldName = source.DocTypeFieldName;
@@ -151,7 +151,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 				        launchUrlSource.SystemFieldKey = source.SystemFieldKey;
 				        launchUrlSource.UrlEncoded = source.UrlEncoded.Value;
 
-				        if (_editCustomMenuItem.ItemTypeEnum == CustomMenuItemv7.ItemType.LaunchUrl)
+				        if (_editCustomMenuItem.ItemTypeEnum == CustomMenuItemv7.ItemType.LaunchURL)
 				        {
 				            launchUrlSource.LaunchURLType = source.LaunchURLTypeEnum.Value;
 				        }
@@ -159,7 +159,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 				        SourceItems.Add(launchUrlSource);
 						break;
 
-					case CustomMenuItemv7.ItemType.ExternalApplication:
+					case CustomMenuItemv7.ItemType.ExternalApplicationRun:
 				        SourceItem externalAppSource = new SourceItem();                        
 				        externalAppSource.ItemOrder = source.ItemOrder;
 				        externalAppSource.ExternalApplicationId = source.ExternalApplicationId;
@@ -176,11 +176,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 		{
 			switch (GetMenuItemTypeFromList())
 			{
-				case CustomMenuItemv7.ItemType.LaunchUrl:
+				case CustomMenuItemv7.ItemType.LaunchURL:
 					RenderLaunchUrlSourceItems();
 					break;
 
-				case CustomMenuItemv7.ItemType.ExternalApplication:
+				case CustomMenuItemv7.ItemType.ExternalApplicationRun:
 					RenderExternalApplicationSourceItems();
 					break;
 			}
@@ -194,7 +194,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 
             switch (GetMenuItemTypeFromList())
             {
-                case CustomMenuItemv7.ItemType.LaunchUrl:
+                case CustomMenuItemv7.ItemType.LaunchURL:
                     
                     // ************************
                     // WIDTH
@@ -506,7 +506,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
                 // buttons alone.
                 var menuItemType = ((CustomMenuItemv7.ItemType)Enum.Parse(typeof(CustomMenuItemv7.ItemType), listMenuItemType.SelectedValue));
 
-                if (menuItemType == CustomMenuItemv7.ItemType.LaunchUrl)
+                if (menuItemType == CustomMenuItemv7.ItemType.LaunchURL)
                 {
                     // This is the DropDownList for which type of URL source item it is (e.g. "Value From Field" or "Static Value").
                     DropDownList listSourceType = new DropDownList();
@@ -543,11 +543,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
                     {
                         switch ((CustomMenuItemv7Source.LaunchURLType)Enum.Parse(typeof(CustomMenuItemv7Source.LaunchURLType), item))
                         {
-                            case CustomMenuItemv7Source.LaunchURLType.FieldValue:
+                            case CustomMenuItemv7Source.LaunchURLType.Field:
                                 listSourceType.Items.Add(new ListItem(GetLocalResourceObject("SR_ValueFromField").ToString(), item));
                                 break;
 
-                            case CustomMenuItemv7Source.LaunchURLType.StaticValue:
+                            case CustomMenuItemv7Source.LaunchURLType.Static:
                                 listSourceType.Items.Add(new ListItem(GetLocalResourceObject("SR_StaticValue").ToString(), item));
                                 break;
 
@@ -572,7 +572,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
                         listField.Items.Add(new ListItem(field.Name));
                     }
 
-                    if (listSourceType.SelectedValue == CustomMenuItemv7Source.LaunchURLType.FieldValue.ToString())
+                    if (listSourceType.SelectedValue == CustomMenuItemv7Source.LaunchURLType.Field.ToString())
                     {
                         if (!string.IsNullOrEmpty(source.DocTypeFieldName))
                         {
@@ -596,7 +596,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 
                     // This compares with a value of a different enum; it matches only when both
                     // names are the same text.
-                    if (listSourceType.SelectedValue == DocTypeFieldExternalLookupItem.LookupType.StaticValue.ToString())
+                    if (listSourceType.SelectedValue == DocTypeFieldExternalLookupItem.LookupType.Static.ToString())
                     {
                         textStatic.Text = source.StaticValue;
                     }
@@ -639,7 +639,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 
                     // URL encoding is offered only for field and system values, not for static
                     // text.
-                    if (listSourceType.SelectedValue == CustomMenuItemv7Source.LaunchURLType.SystemField.ToString() || listSourceType.SelectedValue == CustomMenuItemv7Source.LaunchURLType.FieldValue.ToString())
+                    if (listSourceType.SelectedValue == CustomMenuItemv7Source.LaunchURLType.SystemField.ToString() || listSourceType.SelectedValue == CustomMenuItemv7Source.LaunchURLType.Field.ToString())
                     {
                         checkBoxUrlEncoded.Checked = source.UrlEncoded;
                     }
@@ -672,7 +672,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 
 				switch (GetMenuItemTypeFromList())
 				{
-					case CustomMenuItemv7.ItemType.LaunchUrl:
+					case CustomMenuItemv7.ItemType.LaunchURL:
 						var listSourceItemType = panelLaunchUrlSourceItems.FindControl(idSourceItemType + source.Id) as DropDownList;
 
 						if (listSourceItemType != null)
@@ -682,7 +682,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 
 						switch (source.LaunchURLType)
 						{
-							case CustomMenuItemv7Source.LaunchURLType.FieldValue:
+							case CustomMenuItemv7Source.LaunchURLType.Field:
 								var listField = panelLaunchUrlSourceItems.FindControl(idListField + source.Id) as DropDownList;
 
 								if (listField != null)
@@ -691,7 +691,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 								}
 								break;
 
-							case CustomMenuItemv7Source.LaunchURLType.StaticValue:
+							case CustomMenuItemv7Source.LaunchURLType.Static:
 								var textStatic = panelLaunchUrlSourceItems.FindControl(idTextStatic + source.Id) as TextBox;
 
 								if (textStatic != null)
@@ -710,7 +710,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 						}
 						break;
 
-					case CustomMenuItemv7.ItemType.ExternalApplication:
+					case CustomMenuItemv7.ItemType.ExternalApplicationRun:
 						var listExternalApplication = panelExternalApplicationSourceItems.FindControl(idListExternalApplication) as DropDownList;
 
 						if (listExternalApplication != null)
@@ -847,12 +847,12 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 
 			switch(GetMenuItemTypeFromList())
 			{
-				case CustomMenuItemv7.ItemType.LaunchUrl:
+				case CustomMenuItemv7.ItemType.LaunchURL:
 					foreach (SourceItem source in SourceItems)
 					{
 						// Only static parts are checked for content; field and system parts always
 						// have a list selection.
-						if (source.LaunchURLType == CustomMenuItemv7Source.LaunchURLType.StaticValue && string.IsNullOrEmpty(source.StaticValue))
+						if (source.LaunchURLType == CustomMenuItemv7Source.LaunchURLType.Static && string.IsNullOrEmpty(source.StaticValue))
 						{
 							labelError.Text = GetLocalResourceObject("SR_StaticValuesEmpty").ToString();
 							panelError.Visible = true;
@@ -861,7 +861,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 					}
 					break;
 
-				case CustomMenuItemv7.ItemType.ExternalApplication:
+				case CustomMenuItemv7.ItemType.ExternalApplicationRun:
 					foreach (SourceItem source in SourceItems)
 					{
 						if (source.ExternalApplicationId == null)
@@ -891,7 +891,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 
                 switch (GetMenuItemTypeFromList())
                 {
-                    case CustomMenuItemv7.ItemType.LaunchUrl:
+                    case CustomMenuItemv7.ItemType.LaunchURL:
                         
                         WebNumericEditor webNumWidth = panelOptions.FindControl(OPT_LAUNCH_WIDTH) as WebNumericEditor;
                         if (webNumWidth != null)
@@ -975,18 +975,18 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 
                        switch (GetMenuItemTypeFromList())
                        {
-                         case CustomMenuItemv7.ItemType.LaunchUrl:
+                         case CustomMenuItemv7.ItemType.LaunchURL:
                                    menuItemSource.Type = source.LaunchURLType.ToString();
                                    menuItemSource.ItemOrder = order;
                                    menuItemSource.UrlEncoded = source.UrlEncoded;
                        
                                   switch (source.LaunchURLType)
                                   {
-                                    case CustomMenuItemv7Source.LaunchURLType.FieldValue:
+                                    case CustomMenuItemv7Source.LaunchURLType.Field:
                                       menuItemSource.DocTypeFieldName = source.DocTypeFieldName;
                                       break;
                        
-                                    case CustomMenuItemv7Source.LaunchURLType.StaticValue:
+                                    case CustomMenuItemv7Source.LaunchURLType.Static:
                                       // StaticValue passed validation as non-empty, so Trim cannot
                                       // meet null here.
                                       menuItemSource.StaticValue = source.StaticValue.Trim();
@@ -996,7 +996,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 					                  break;
                                   }
 						   break;
-                         case CustomMenuItemv7.ItemType.ExternalApplication:
+                         case CustomMenuItemv7.ItemType.ExternalApplicationRun:
 				   		   menuItemSource.ExternalApplicationId = source.ExternalApplicationId;
 						   break;
                        }
@@ -1064,7 +1064,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
 			/// New items default to a static value, which is why a fresh URL row shows the text box
 			/// first.
 			/// </summary>
-			private CustomMenuItemv7Source.LaunchURLType _LaunchURLType = CustomMenuItemv7Source.LaunchURLType.StaticValue;
+			private CustomMenuItemv7Source.LaunchURLType _LaunchURLType = CustomMenuItemv7Source.LaunchURLType.Static;
 			public CustomMenuItemv7Source.LaunchURLType LaunchURLType
 			{
 				get { return _LaunchURLType; }

@@ -17,7 +17,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
     {
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.AdminUserMenus;
+            this.PagePermissionType = AdminPermission.PermissionType.UserMenus;
 
             // The permission type must be set before base.OnInit, which presumably checks it.
             base.OnInit(e);
@@ -134,13 +134,13 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
             // Create regular menu items.
             if (string.IsNullOrEmpty(optionalSubMenuPath))
             {
-                // Built-in enum items are only listed at the top level. AdminActions and
-                // SendAndRouteCustom are left out, because the custom value stands for the submenu
+                // Built-in enum items are only listed at the top level. SubMenuItem and
+                // CustomMenuItem are left out, because the custom value stands for the submenu
                 // and custom rows added below.
                 foreach (Enum enumItem in Enum.GetValues(userMenuType))
                 {
-                    if (enumItem.ToString() != ActionDrawerActionSendAndRouteType.AdminActions.ToString() &&
-                        enumItem.ToString() != ActionDrawerActionSendAndRouteType.SendAndRouteCustom.ToString())
+                    if (enumItem.ToString() != ActionDrawerActionSendAndRouteType.SubMenuItem.ToString() &&
+                        enumItem.ToString() != ActionDrawerActionSendAndRouteType.CustomMenuItem.ToString())
                     {
                         SortableListPresenter.ListItem menuItem = new SortableListPresenter.ListItem()
                         {
@@ -185,7 +185,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
             CustomMenuItemv7Collection cmiCollection = new CustomMenuItemv7Collection();
             if (cmiCollection.LoadByParentMenuAndHasSubMenuPath(userMenuType.Name))
             {
-                string subMenuItemKey = ActionDrawerActionSendAndRouteType.SendAndRouteCustom.ToString();
+                string subMenuItemKey = ActionDrawerActionSendAndRouteType.SubMenuItem.ToString();
                 List<string> menusAlreadyAdded = new List<string>();
 
                 foreach (CustomMenuItemv7 cmi in cmiCollection)
@@ -260,7 +260,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
             // passed for the top level.
             if (cmiCollection.LoadByParentMenuAndOptionalSubMenuPath(userMenuType.Name, optionalSubMenuPath))
             {
-                string customMenuItemKey = ActionDrawerActionSendAndRouteType.SendAndRouteCustom.ToString();
+                string customMenuItemKey = ActionDrawerActionSendAndRouteType.CustomMenuItem.ToString();
 
                 foreach (CustomMenuItemv7 cmi in cmiCollection)
                 {
@@ -326,7 +326,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.md
             {
                 // Keys are built as the menu type name followed by the enum member name, so
                 // stripping the type name's length leaves the member name. Submenu and custom rows
-                // carry SendAndRouteCustom here, and Enum.Parse throws if that name is not a
+                // carry SubMenuItem or CustomMenuItem here, and Enum.Parse throws if that name is not a
                 // member of the selected menu type.
                 string userMenuItemTypeName = menuItem.Key.Remove(0, userMenuType.Name.Length);
                 var enumMenuItem = Enum.Parse(userMenuType, userMenuItemTypeName);

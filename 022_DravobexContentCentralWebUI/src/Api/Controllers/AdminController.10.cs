@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Full administrators pass here; other users need the AllowGroups admin
                 // permission. Both flows first require a signed-in user.
                 if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(
-                        user.Id.Value, AdminPermission.PermissionType.AllowGroups))
+                        user.Id.Value, AdminPermission.PermissionType.Groups))
                     return ForbiddenError("Access denied");
 
                 var group = new Group();
@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             if (granted.Count > 0)
                             {
                                 LogEntry.WriteUserAdminEvent(
-                                    LogEntry.ActionType.ModifiedUserGroup,
+                                    LogEntry.ActionType.UserAdministration,
                                     user,
                                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                                     string.Format("Granted: {0} for group {1} on {2}",
@@ -190,7 +190,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 changeDesc += (changeDesc.Length > 0 ? "; " : "") + "Revoked: " + string.Join(", ", revoked.ToArray());
 
                             LogEntry.WriteUserAdminEvent(
-                                LogEntry.ActionType.ModifiedUserGroup,
+                                LogEntry.ActionType.UserAdministration,
                                 user,
                                 HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                                 string.Format("Updated permissions for group {0} on {1} - {2}",
@@ -221,7 +221,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             : "(none)";
 
                         LogEntry.WriteUserAdminEvent(
-                            LogEntry.ActionType.ModifiedUserGroup,
+                            LogEntry.ActionType.UserAdministration,
                             user,
                             HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                             string.Format("Revoked: {0} for group {1} on {2}",
@@ -385,7 +385,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         changeDesc += (changeDesc.Length > 0 ? "; " : "") + "Revoked: " + string.Join(", ", revoked.ToArray());
 
                     LogEntry.WriteUserAdminEvent(
-                        LogEntry.ActionType.ModifiedUserGroup,
+                        LogEntry.ActionType.UserAdministration,
                         user,
                         HttpContext.Current?.Request?.UserHostAddress ?? "",
                         string.Format("Updated admin permissions for group {0} - {1}", group.Name, changeDesc)

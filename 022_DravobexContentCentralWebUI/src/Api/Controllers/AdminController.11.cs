@@ -498,7 +498,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // right is let through even when the doc-type-specific check could not run.
                 return AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    AdminPermission.PermissionType.Administer_Catalogs_DocTypes_FieldTypes);
+                    AdminPermission.PermissionType.Catalogs);
             }
         }
 

@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Load all global fields
                 var fieldColl = new DocTypeFieldCollection();
-                fieldColl.LoadGlobalFields(DocTypeFieldLineItemType.IncludeFieldsUsedByDocTypeSettings);
+                fieldColl.LoadGlobalFields(DocTypeFieldLineItemType.Both);
 
                 // Check setting for limiting permissions by a global field
                 var docProps = new DocPropsSettings();

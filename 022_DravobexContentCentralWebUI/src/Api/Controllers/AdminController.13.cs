@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // administrator or metadata-field rights is refused with 403.
                 var currentUser = this.GetCurrentUser();
                 if (currentUser == null) return this.UnauthorizedError("Unauthorized");
-                if (!currentUser.IsAdministrator() && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.MetadataFields))
+                if (!currentUser.IsAdministrator() && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.GlobalFields))
                     return this.ForbiddenError("Access denied");
 
                 // A malformed id is rejected with 400 before any database lookup; a well-formed id

@@ -39,7 +39,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // current user has an Id.
                     var userId = user.Id.Value;
                     var hasManageDocTypesPermission = AdminPermission.UserHasSpecifiedPermissions(userId,
-                        AdminPermission.PermissionType.ManageDocTypes);
+                        AdminPermission.PermissionType.GlobalFields);
                     if (!hasManageDocTypesPermission)
                         return ForbiddenError("Access denied");
                 }
@@ -168,7 +168,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Route to appropriate atomic setter based on data type
                 switch (dataType)
                 {
-                    case DocTypeFieldDataType.Number:
+                    case DocTypeFieldDataType.Numeric:
                         // The first two arguments are null for a global field. Only the numeric
                         // setter receives the balance-check field.
                         newField.SetNumericAtomic(
@@ -326,7 +326,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Set auto-increment start value on both config and current numeric value
-                if (dataType == DocTypeFieldDataType.Number && autoIncrementYN)
+                if (dataType == DocTypeFieldDataType.Numeric && autoIncrementYN)
                 {
                     // The start value is applied to both the configuration and the current
                     // counter, so the first generated number equals it. For example,

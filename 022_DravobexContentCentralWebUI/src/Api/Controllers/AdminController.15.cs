@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Administrators pass directly; anyone else needs the ManageGlobalFields
                 // permission.
                 if (!currentUser.IsAdministrator() &&
-                    !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.ManageGlobalFields))
+                    !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.GlobalFields))
                 {
                     return this.ForbiddenError("Access denied");
                 }

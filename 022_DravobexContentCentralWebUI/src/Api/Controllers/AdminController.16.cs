@@ -8,7 +8,6 @@ using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.Api.Filters;
-using CCDataType = Dravobex.ContentCentral.BusinessObjects.DataType;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
@@ -35,7 +34,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Non-administrators need the doc type fields permission; administrators skip
                     // the check.
                     if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.DocTypeFields))
+                        AdminPermission.PermissionType.GlobalFields))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -53,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // DisplayName falling back to Name, so that is the order callers see. Rows without
                 // an Id are dropped because the id string is built from it.
                 var items = globalFields
-                    .Where(f => f.DataTypeEnum == BusinessObjects.DocTypeFieldDataType.CurrencyOrNumber && f.Id.HasValue)
+                    .Where(f => f.DataTypeEnum == BusinessObjects.DocTypeFieldDataType.Numeric && f.Id.HasValue)
                     .OrderBy(f => f.DisplayName ?? f.Name ?? "")
                     .Select(f => new
                     {
@@ -74,7 +73,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Exceptions are logged and returned as a generic 400 message with a fixed code,
                 // so no exception text reaches the client.
                 return Error("BALANCE_CHECK_FIELDS_ERROR",
-                    Diagnostics.ErrorCodes.GenericMessageFor("BALANCE_CHECK_FIELDS_ERROR"),
+                    BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("BALANCE_CHECK_FIELDS_ERROR"),
                     HttpStatusCode.BadRequest);
             }
         }
@@ -97,7 +96,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!currentUser.IsAdministrator())
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.DocTypeFields))
+                        AdminPermission.PermissionType.GlobalFields))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -153,7 +152,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 LogException(ex);
                 return Error("GLOBAL_FIELD_DELETE_ERROR",
-                    Diagnostics.ErrorCodes.GenericMessageFor("GLOBAL_FIELD_DELETE_ERROR"),
+                    BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("GLOBAL_FIELD_DELETE_ERROR"),
                     HttpStatusCode.BadRequest);
             }
         }
@@ -175,7 +174,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!currentUser.IsAdministrator())
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.DocTypeFields))
+                        AdminPermission.PermissionType.GlobalFields))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -213,7 +212,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 LogException(ex);
                 return Error("SELECTIVE_CHOICES_ERROR",
-                    Diagnostics.ErrorCodes.GenericMessageFor("SELECTIVE_CHOICES_ERROR"),
+                    BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("SELECTIVE_CHOICES_ERROR"),
                     HttpStatusCode.BadRequest);
             }
         }
@@ -236,7 +235,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!currentUser.IsAdministrator())
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.DocTypeFields))
+                        AdminPermission.PermissionType.GlobalFields))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -303,7 +302,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 LogException(ex);
                 return Error("SELECTIVE_CHOICES_SAVE_ERROR",
-                    Diagnostics.ErrorCodes.GenericMessageFor("SELECTIVE_CHOICES_SAVE_ERROR"),
+                    BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("SELECTIVE_CHOICES_SAVE_ERROR"),
                     HttpStatusCode.BadRequest);
             }
         }
@@ -370,7 +369,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 LogException(ex);
                 return Error("SYSTEM_FIELDS_LOAD_ERROR",
-                    Diagnostics.ErrorCodes.GenericMessageFor("SYSTEM_FIELDS_LOAD_ERROR"),
+                    BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("SYSTEM_FIELDS_LOAD_ERROR"),
                     HttpStatusCode.BadRequest);
             }
         }
@@ -463,7 +462,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 LogException(ex);
                 return Error("SYSTEM_FIELDS_UPDATE_ERROR",
-                    Diagnostics.ErrorCodes.GenericMessageFor("SYSTEM_FIELDS_UPDATE_ERROR"),
+                    BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("SYSTEM_FIELDS_UPDATE_ERROR"),
                     HttpStatusCode.BadRequest);
             }
         }

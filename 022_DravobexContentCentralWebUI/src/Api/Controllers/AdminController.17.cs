@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Administrators pass without any further check. Other users need the
                 // AdminSystemOptions permission.
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
-                    authUser.Id.Value, AdminPermission.PermissionType.AdminSystemOptions))
+                    authUser.Id.Value, AdminPermission.PermissionType.MessageTemplates))
                     return ForbiddenError("Access denied");
 
                 // Type is optional. When it is given, it must name a MessageType value, matched
@@ -305,7 +305,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var isAdmin = authUser.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
-                    authUser.Id.Value, AdminPermission.PermissionType.AdminSystemOptions))
+                    authUser.Id.Value, AdminPermission.PermissionType.MessageTemplates))
                     return ForbiddenError("Access denied");
 
                 Guid? docTypeGuid = null;
@@ -381,7 +381,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var isAdmin = authUser.IsAdministrator();
                 // Dependency checks need the AdminUsersGroups permission, not AdminSystemOptions.
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
-                    authUser.Id.Value, AdminPermission.PermissionType.AdminUsersGroups))
+                    authUser.Id.Value, AdminPermission.PermissionType.Users))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out var userGuid))

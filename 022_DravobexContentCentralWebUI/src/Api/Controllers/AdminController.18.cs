@@ -39,7 +39,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Guid? userId = currentUser.Id;
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                         (Guid)userId,
-                        AdminPermission.PermissionType.ChangeMessageTemplates))
+                        AdminPermission.PermissionType.MessageTemplates))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -195,7 +195,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Guid? userId = currentUser.Id;
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                         (Guid)userId,
-                        AdminPermission.PermissionType.ChangeMessageTemplates))
+                        AdminPermission.PermissionType.MessageTemplates))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -349,7 +349,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Guid? userId = currentUser.Id;
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                         (Guid)userId,
-                        AdminPermission.PermissionType.ChangeMessageTemplates))
+                        AdminPermission.PermissionType.MessageTemplates))
                     {
                         return ForbiddenError("Access denied");
                     }

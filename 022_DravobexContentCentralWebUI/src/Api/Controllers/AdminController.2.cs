@@ -312,13 +312,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Named-user licensing: when the license resolves to
-                // UserModel.NamedUser, block the create once the seat
+                // UserModel.Named, block the create once the seat
                 // ceiling is reached.
                 UserLicense userLicense = new UserLicense();
                 // The create is blocked when the licensable count already equals or exceeds the
                 // seats. For example, with 25 seats and 25 licensable users the 26th create
                 // returns 409.
-                if (userLicense.UserModel == UserModel.NamedUser
+                if (userLicense.UserModel == UserModel.Named
                     && User.TotalLicensableUserCount() >= userLicense.NumberOfUsers)
                 {
                     return Error("USER_LICENSE_LIMIT_REACHED",
@@ -349,7 +349,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 newUser.Save();
                 
                 // The audit entry falls back to UserName when DomainUserName is empty.
-                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdmin, currentUser,
+                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     $"Created user: {(string.IsNullOrEmpty(newUser.DomainUserName) ? newUser.UserName : newUser.DomainUserName)}");
 
@@ -538,7 +538,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Log password change separately from the main user update
                 if (passwordChanged)
                 {
-                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdmin, currentUser,
+                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser,
                         HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                         $"Reset password for user: {user.DomainUserName}");
                 }
@@ -548,7 +548,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isNowDisabled = user.Disabled ?? false;
                 if (wasDisabled != isNowDisabled)
                 {
-                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdmin, currentUser,
+                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser,
                         HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                         isNowDisabled ? $"Disabled user: {user.DomainUserName}" : $"Enabled user: {user.DomainUserName}");
 

@@ -32,7 +32,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // carries an id.
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ManageMessageTemplates }))
+                    new AdminPermission.PermissionType[] { AdminPermission.PermissionType.MessageTemplates }))
                     return ForbiddenError("Access denied");
 
                 Guid templateId;
@@ -106,7 +106,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ManageMessageTemplates }))
+                    new AdminPermission.PermissionType[] { AdminPermission.PermissionType.MessageTemplates }))
                     return ForbiddenError("Access denied");
 
                 Guid templateId;
@@ -162,7 +162,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ManageMessageTemplates }))
+                    new AdminPermission.PermissionType[] { AdminPermission.PermissionType.MessageTemplates }))
                     return ForbiddenError("Access denied");
 
                 List<MessageTemplateTypeItemResponse> types = new List<MessageTemplateTypeItemResponse>();
@@ -174,7 +174,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     // This type is left out of the list, so clients cannot offer it as a choice
                     // even though it is still a defined member.
-                    if (type == MessageTemplate.MessageType.SignatureReminderOnArrivalByEmail)
+                    if (type == MessageTemplate.MessageType.Email)
                         continue;
 
                     types.Add(new MessageTemplateTypeItemResponse

@@ -59,7 +59,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 // Global scope loads every global field for all line item types. This call is
                 // given no field-type filter, unlike the doc type branch.
-                relatedFields.LoadGlobalFields(DocTypeFieldLineItemType.All);
+                relatedFields.LoadGlobalFields(DocTypeFieldLineItemType.Both);
             }
             else
             {
@@ -68,7 +68,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!docTypeId.HasValue)
                     return;
                 relatedFields.LoadByDocTypeIdAndFieldType(
-                    docTypeId.Value, DocTypeFieldType.StringField, DocTypeFieldLineItemType.All);
+                    docTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.Both);
             }
 
             // Ids are collected first and each field is reloaded and saved separately. This keeps
@@ -145,14 +145,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
             if (isGlobalField)
             {
-                relatedFields.LoadGlobalFields(DocTypeFieldLineItemType.All);
+                relatedFields.LoadGlobalFields(DocTypeFieldLineItemType.Both);
             }
             else
             {
                 if (!docTypeId.HasValue)
                     return;
                 relatedFields.LoadByDocTypeIdAndFieldType(
-                    docTypeId.Value, DocTypeFieldType.StringField, DocTypeFieldLineItemType.All);
+                    docTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.Both);
             }
 
             var fieldIdsToUpdate = new List<Guid>();

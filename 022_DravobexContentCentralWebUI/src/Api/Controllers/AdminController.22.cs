@@ -44,7 +44,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.ReactAPIAccess))
+                        AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -116,7 +116,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.ReactAPIAccess))
+                        AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -185,7 +185,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.ReactAPIAccess))
+                        AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -522,7 +522,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.ReactAPIAccess))
+                        AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -583,7 +583,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.ReactAPIAccess))
+                        AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }

@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Full administrators pass this check directly. Other users need the specific
                 // integrations permission.
                 if (!currentUser.IsAdministrator()
-                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminIntegrations))
+                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -91,7 +91,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!currentUser.IsAdministrator()
-                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminIntegrations))
+                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -158,7 +158,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!currentUser.IsAdministrator()
-                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminIntegrations))
+                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -245,7 +245,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!currentUser.IsAdministrator()
-                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminIntegrations))
+                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Integrations))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -327,7 +327,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var currentUser = GetCurrentUser();
                 if (currentUser == null) return UnauthorizedError();
                 if (!currentUser.IsAdministrator()
-                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminIntegrations))
+                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Integrations))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out var instanceId))
@@ -368,7 +368,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var currentUser = GetCurrentUser();
                 if (currentUser == null) return UnauthorizedError();
                 if (!currentUser.IsAdministrator()
-                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminIntegrations))
+                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Integrations))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out var instanceId))
@@ -414,7 +414,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var currentUser = GetCurrentUser();
                 if (currentUser == null) return UnauthorizedError();
                 if (!currentUser.IsAdministrator()
-                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminIntegrations))
+                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Integrations))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out var instanceId))
@@ -475,7 +475,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var currentUser = GetCurrentUser();
                 if (currentUser == null) return UnauthorizedError();
                 if (!currentUser.IsAdministrator()
-                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminIntegrations))
+                    && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Integrations))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out var instanceId))
@@ -582,7 +582,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Metadata tasks are named from their own field. All other task types are named
                 // from every field whose IntegrationDataSource points at the cache entry, joined
                 // with ", ".
-                if (task.Type == DocTypeField.CacheRefreshTaskType.MetaData)
+                if (task.Type == DocTypeField.CacheRefreshTaskType.StandardField)
                 {
                     var field = new DocTypeField();
                     // If the field cannot be loaded, or the lookup finds no named fields, control

@@ -67,7 +67,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         return Dravobex.ContentCentral.BusinessObjects.Integration.Workday.Workday
                             .AddNewIntegrationApplicationAndReturn();
                     }
-                case IntegrationApplication.ApplicationType.DynamicsCRM:
+                case IntegrationApplication.ApplicationType.MDCRM:
                     {
                         Guid? id = Dravobex.ContentCentral.BusinessObjects.Integration.MDCRM.MDCRM.AddNewAndReturnId();
                         return LoadIntegrationApplication(id);
@@ -177,7 +177,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         var sage50CanadaSettings = new Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.Sage50Canada.Settings(integrationApp.Id.Value);
                         return sage50CanadaSettings.CompanyName;
 
-                    case IntegrationApplication.ApplicationType.DynamicsCRM:
+                    case IntegrationApplication.ApplicationType.MDCRM:
                         var mdcrmSettings = new Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.MDCRM.Settings(integrationApp.Id.Value);
                         return mdcrmSettings.CompanyName;
 
@@ -213,7 +213,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return "Epicor";
                 case IntegrationApplication.ApplicationType.SageX3:
                     return "Sage X3";
-                case IntegrationApplication.ApplicationType.DynamicsCRM:
+                case IntegrationApplication.ApplicationType.MDCRM:
                     return "Dynamics CRM";
                 default:
                     // Types without a case fall back to the enum name, for example "Workday" would
@@ -328,7 +328,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         AddSetting(settings, "BaseURL", workdaySettings.BaseURL);
                         break;
                     }
-                case IntegrationApplication.ApplicationType.DynamicsCRM:
+                case IntegrationApplication.ApplicationType.MDCRM:
                     {
                         var mdcrmSettings = new Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.MDCRM.Settings(integrationApp.Id.Value);
                         AddSetting(settings, "ServerAddress", mdcrmSettings.ServerAddress);
@@ -619,7 +619,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 value => workdaySettings.BaseURL = value);
                         break;
                     }
-                case IntegrationApplication.ApplicationType.DynamicsCRM:
+                case IntegrationApplication.ApplicationType.MDCRM:
                     {
                         var mdcrmSettings = new Dravobex.ContentCentral.BusinessObjects.IntegrationApplication.MDCRM.Settings(integrationApp.Id.Value);
                         // The Dynamics CRM keys match those in BuildIntegrationSettings, including

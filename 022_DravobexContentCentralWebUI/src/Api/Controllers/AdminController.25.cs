@@ -427,7 +427,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             if (!currentUser.IsAdministrator() &&
                 !AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    AdminPermission.PermissionType.AdministratePacketCreator))
+                    AdminPermission.PermissionType.PacketTemplates))
             {
                 accessDeniedResult = ForbiddenError("Access denied");
                 return false;
@@ -448,7 +448,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         {
             var keyFieldOptions = new List<LookupOptionResponse>();
             var fieldCollection = new DocTypeFieldCollection();
-            if (!fieldCollection.LoadGlobalFields(DocTypeFieldLineItemType.TopLevel))
+            if (!fieldCollection.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem))
                 return keyFieldOptions;
 
             foreach (var field in fieldCollection)
@@ -480,7 +480,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         {
             var fieldOptions = new List<LookupOptionResponse>();
             var fieldCollection = new DocTypeFieldCollection();
-            if (!fieldCollection.LoadGlobalFields(DocTypeFieldLineItemType.TopLevel))
+            if (!fieldCollection.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem))
                 return fieldOptions;
 
             foreach (var field in fieldCollection)

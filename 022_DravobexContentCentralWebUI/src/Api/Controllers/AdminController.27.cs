@@ -12,7 +12,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using static Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph;
 using EntitySpaces.Interfaces;
-using Environment = Dravobex.ContentCentral.WebUI.Api.Models.Env.Environment;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers;
 
@@ -207,7 +206,7 @@ public partial class AdminController : ReactApiController
 
                 systemField.PacketTemplateId = packetTemplate.Id.Value;
                 systemField.Name = request.SystemFieldName.Trim();
-                systemField.FieldTypeEnum = SystemField.TypeOfField.IntegerNumber;
+                systemField.FieldTypeEnum = SystemField.TypeOfField.PacketCompletionStatus;
                 systemField.Save();
             }
             else
@@ -305,7 +304,7 @@ public partial class AdminController : ReactApiController
             var currentUser = GetCurrentUser();
             if (currentUser == null) return UnauthorizedError("Unauthorized");
             // Administrators pass without the ViewSystemActivity permission check.
-            if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.ViewSystemActivity))
+            if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.EventViewer))
                 return ForbiddenError("Access denied");
 
             var eventsCollection = new LogEntryCollection();
@@ -377,7 +376,7 @@ public partial class AdminController : ReactApiController
         {
             var currentUser = GetCurrentUser();
             if (currentUser == null) return UnauthorizedError("Unauthorized");
-            if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.ViewSystemActivity))
+            if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.EventViewer))
                 return ForbiddenError("Access denied");
 
             // Every ActionType value is listed, sorted by its localized label rather than by enum
@@ -405,7 +404,7 @@ public partial class AdminController : ReactApiController
         {
             var currentUser = GetCurrentUser();
             if (currentUser == null) return UnauthorizedError("Unauthorized");
-            if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.ViewSystemActivity))
+            if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.EventViewer))
                 return ForbiddenError("Access denied");
 
             var allUsers = new UserCollection();

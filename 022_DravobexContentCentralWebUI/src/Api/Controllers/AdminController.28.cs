@@ -35,7 +35,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // report-template permission, so user.Id must have a value here.
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
                     user.Id.Value,
-                    AdminPermission.PermissionType.AdministratorReportTemplates))
+                    AdminPermission.PermissionType.ReportTemplates))
                     return ForbiddenError("Access denied");
 
                 // The edition check runs only after authorization, so unauthorized callers get

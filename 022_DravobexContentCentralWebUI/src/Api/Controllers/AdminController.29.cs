@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Non-administrators need the explicit report-template permission.
                     // Administrators bypass this check.
                     if (!AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.CanManageReportTemplates))
+                        AdminPermission.PermissionType.ReportTemplates))
                         return ForbiddenError("Access denied");
                 }
 
@@ -380,10 +380,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Label-text and summary-count columns are reported as non-deletable. Only
                     // label text is also fixed in position, so summary-count columns can still be
                     // moved.
-                    bool canDelete = !(c.TypeEnum == ReportTemplate.ReportColumnType.LabelText
-                        || c.TypeEnum == ReportTemplate.ReportColumnType.SummaryCount);
+                    bool canDelete = !(c.TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired
+                        || c.TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired);
 
-                    bool canReorder = c.TypeEnum != ReportTemplate.ReportColumnType.LabelText;
+                    bool canReorder = c.TypeEnum != ReportTemplate.ReportColumnType.ReportTypeRequired;
 
                     columns.Add(new ReportColumnResponse
                     {

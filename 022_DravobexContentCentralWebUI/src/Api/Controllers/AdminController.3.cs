@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Administrators skip the permission lookup. Everyone else needs EditUsers, and
                 // the same check guards each endpoint here except the catalog one.
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.EditUsers }))
+                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.Users }))
                     return ForbiddenError("Access denied");
 
                 Guid userId;
@@ -95,7 +95,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdmin = user.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.EditUsers }))
+                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.Users }))
                     return ForbiddenError("Access denied");
 
                 Guid userId;
@@ -229,7 +229,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdmin = user.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.EditUsers }))
+                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.Users }))
                     return ForbiddenError("Access denied");
 
                 Guid userId;
@@ -376,7 +376,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdmin = user.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.EditUsers }))
+                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.Users }))
                     return ForbiddenError("Access denied");
 
                 Guid parsedUserId;
@@ -414,7 +414,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // The audit entry is written only after a successful change. The host address
                 // falls back to an empty string when there is no HTTP context.
                 LogEntry.WriteUserAdminEvent(
-                    LogEntry.ActionType.UpdatedUser, user,
+                    LogEntry.ActionType.UserAdministration, user,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     $"Granted: added user {targetUser.DomainUserName} to group {targetGroup.Name}");
 
@@ -444,7 +444,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdmin = user.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.EditUsers }))
+                        new AdminPermission.PermissionType[] { AdminPermission.PermissionType.Users }))
                     return ForbiddenError("Access denied");
 
                 Guid parsedUserId;
@@ -483,7 +483,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 membership.Save();
 
                 LogEntry.WriteUserAdminEvent(
-                    LogEntry.ActionType.UpdatedUser, user,
+                    LogEntry.ActionType.UserAdministration, user,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     $"Revoked: removed user {targetUser.DomainUserName} from group {targetGroup.Name}");
 

@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Administrators pass without any specific permission. Anyone else needs the
                 // Reporting admin permission.
                 if (!user.IsAdministrator()
-                    && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Reporting))
+                    && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.ReportTemplates))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -87,7 +87,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!user.IsAdministrator()
-                    && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Reporting))
+                    && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.ReportTemplates))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -141,7 +141,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!user.IsAdministrator()
-                    && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Reporting))
+                    && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.ReportTemplates))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -225,7 +225,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!user.IsAdministrator()
                     && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(
                         user.Id.Value,
-                        Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Reporting))
+                        Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.ReportTemplates))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -274,10 +274,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     createOutputFilename = createOutputFilename + ".csv";
                 }
                 template.OutputFilename = createOutputFilename;
-                template.OutputFileType = ReportTemplate.ReportFileOutputType.Csv.ToString();
+                template.OutputFileType = ReportTemplate.ReportFileOutputType.CSV.ToString();
                 // If no mode is given, the File mode is used. A supplied mode has already been
                 // checked against the enum.
-                template.FileOutputMode = request.FileOutputMode ?? ReportTemplate.ReportFileOutputMode.File.ToString();
+                template.FileOutputMode = request.FileOutputMode ?? ReportTemplate.ReportFileOutputMode.Replace.ToString();
                 template.CreateSegmentHeaders = request.CreateSegmentHeaders;
                 // The children are attached before the only Save call, so on create the template
                 // and its child rows are saved together.
@@ -306,7 +306,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!user.IsAdministrator()
                     && !Dravobex.ContentCentral.BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(
                         user.Id.Value,
-                        Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Reporting))
+                        Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.ReportTemplates))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -384,8 +384,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         updateOutputFilename = updateOutputFilename + ".csv";
                     }
                     template.OutputFilename = updateOutputFilename;
-                    template.OutputFileType = ReportTemplate.ReportFileOutputType.Csv.ToString();
-                    template.FileOutputMode = request.FileOutputMode ?? ReportTemplate.ReportFileOutputMode.File.ToString();
+                    template.OutputFileType = ReportTemplate.ReportFileOutputType.CSV.ToString();
+                    template.FileOutputMode = request.FileOutputMode ?? ReportTemplate.ReportFileOutputMode.Replace.ToString();
                     template.CreateSegmentHeaders = request.CreateSegmentHeaders;
                     template.Save();
 
@@ -512,7 +512,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // The key fields are checked only for the column type that uses them. A key sent
                 // with any other column type is not validated here.
-                if (column.Type == ReportTemplate.ReportColumnType.ColumnSystemField.ToString())
+                if (column.Type == ReportTemplate.ReportColumnType.SystemField.ToString())
                 {
                     if ((error = InvalidKeywordMessage<ReportTemplate.ReportColumnSystemField>("Column system field", column.SystemFieldTypeKey)) != null)
                     {
@@ -520,7 +520,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
                 }
 
-                if (column.Type == ReportTemplate.ReportColumnType.ColumnSegment.ToString())
+                if (column.Type == ReportTemplate.ReportColumnType.Segment.ToString())
                 {
                     if ((error = InvalidKeywordMessage<ReportTemplate.ReportSegmentType>("Column segment", column.SegmentTypeKey)) != null)
                     {
@@ -528,8 +528,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
                 }
 
-                if (column.Type == ReportTemplate.ReportColumnType.ColumnReportField.ToString()
-                    || column.Type == ReportTemplate.ReportColumnType.ColumnReportFieldRequired.ToString())
+                if (column.Type == ReportTemplate.ReportColumnType.ReportType.ToString()
+                    || column.Type == ReportTemplate.ReportColumnType.ReportTypeRequired.ToString())
                 {
                     // A column's report-field key depends on the report type. On create it comes
                     // only from the request; on update it falls back to the stored type. The type
@@ -543,7 +543,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                     // The Required column variant uses its own key enum, so the same key may be
                     // allowed for one variant and refused for the other.
-                    var enumType = GetReportColumnKeyType(reportType, column.Type == ReportTemplate.ReportColumnType.ColumnReportFieldRequired.ToString());
+                    var enumType = GetReportColumnKeyType(reportType, column.Type == ReportTemplate.ReportColumnType.ReportTypeRequired.ToString());
                     if ((error = InvalidKeywordMessage(enumType, "Column report field", column.ReportTypeKey)) != null)
                     {
                         return error;

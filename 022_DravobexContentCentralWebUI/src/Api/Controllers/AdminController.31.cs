@@ -5,6 +5,7 @@ using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
+using Dravobex.ContentCentral.WebUI.Api.Models;
 using Newtonsoft.Json;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
@@ -37,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 					switch (filterType)
 					{
-						case ReportTemplate.ReportFilterType.Catalogs:
+						case ReportTemplate.ReportFilterType.Catalog:
 							// The filter row is added before the id is parsed, so an unparsable
 							// CatalogId still produces a catalog filter with CatalogId left unset.
 							// The same order applies to the other id-based filter types below.
@@ -46,13 +47,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 								catalogFilter.CatalogId = catalogId;
 							break;
 
-						case ReportTemplate.ReportFilterType.DocTypes:
+						case ReportTemplate.ReportFilterType.DocType:
 							var docTypeFilter = template.ReportFilterDocTypeCollectionByReportTemplateId.AddNew();
 							if (Guid.TryParse(filterRequest.DocTypeId, out Guid docTypeId))
 								docTypeFilter.DocTypeId = docTypeId;
 							break;
 
-						case ReportTemplate.ReportFilterType.DocTypeFields:
+						case ReportTemplate.ReportFilterType.DocTypeField:
 							var fieldFilter = template.ReportFilterDocTypeFieldCollectionByReportTemplateId.AddNew();
 							if (Guid.TryParse(filterRequest.DocTypeFieldId, out Guid fieldId))
 								fieldFilter.DocTypeFieldId = fieldId;
@@ -75,7 +76,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 							}
 							break;
 
-						case ReportTemplate.ReportFilterType.SystemFields:
+						case ReportTemplate.ReportFilterType.SystemField:
 							var sysFieldFilter = template.ReportFilterSystemFieldCollectionByReportTemplateId.AddNew();
 							sysFieldFilter.SystemFieldKey = filterRequest.SystemFieldKey;
 
@@ -93,13 +94,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 							}
 							break;
 
-						case ReportTemplate.ReportFilterType.ApprovalProcesses:
+						case ReportTemplate.ReportFilterType.ApprovalProcess:
 							var approvalProcessFilter = template.ReportFilterApprovalProcessCollectionByReportTemplateId.AddNew();
 							if (Guid.TryParse(filterRequest.ApprovalProcessId, out Guid approvalProcessId))
 								approvalProcessFilter.ApprovalProcessId = approvalProcessId;
 							break;
 
-						case ReportTemplate.ReportFilterType.ApprovalProcessTimeframes:
+						case ReportTemplate.ReportFilterType.ApprovalProcessTimeframe:
 							var approvalTimeframeFilter = template.ReportFilterApprovalProcessTimeframeCollectionByReportTemplateId.AddNew();
 							approvalTimeframeFilter.ApprovalProcessTimeframeKey = filterRequest.ApprovalProcessTimeframeKey;
 
@@ -117,7 +118,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 							}
 							break;
 
-						case ReportTemplate.ReportFilterType.WorkQueueArrivals:
+						case ReportTemplate.ReportFilterType.WorkQueueArrival:
 							var workQueueArrivalFilter = template.ReportFilterWorkQueueArrivalCollectionByReportTemplateId.AddNew();
 							workQueueArrivalFilter.WorkQueueArrivalKey = filterRequest.WorkQueueArrivalKey;
 
@@ -135,7 +136,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 							}
 							break;
 
-						case ReportTemplate.ReportFilterType.PacketTemplates:
+						case ReportTemplate.ReportFilterType.PacketTemplate:
 							var packetTemplateFilter = template.ReportFilterPacketTemplateCollectionByReportTemplateId.AddNew();
 							if (Guid.TryParse(filterRequest.PacketTemplateId, out Guid packetTemplateId))
 								packetTemplateFilter.PacketTemplateId = packetTemplateId;
@@ -215,14 +216,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				{
 					if (!AdminPermission.UserHasSpecifiedPermissions(
 						currentUser.Id.Value,
-						AdminPermission.PermissionType.ManageReportTemplates))
+						AdminPermission.PermissionType.ReportTemplates))
 						return ForbiddenError("Access denied");
 				}
 
 				// Check license - not available in WorkgroupEdition
 				var license = new UserLicense();
 				// Report templates are refused in the workgroup edition even for administrators.
-				if (license.Edition == ContentCentralEdition.WorkgroupEdition)
+				if (license.Edition == ContentCentralEdition.Workgroup)
 				{
 					return ForbiddenError("Report templates are not available in Workgroup edition");
 				}
@@ -265,13 +266,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				{
 					if (!AdminPermission.UserHasSpecifiedPermissions(
 						currentUser.Id.Value,
-						AdminPermission.PermissionType.ManageReportTemplates))
+						AdminPermission.PermissionType.ReportTemplates))
 						return ForbiddenError("Access denied");
 				}
 
 				// Check license - not available in WorkgroupEdition
 				var license = new UserLicense();
-				if (license.Edition == ContentCentralEdition.WorkgroupEdition)
+				if (license.Edition == ContentCentralEdition.Workgroup)
 				{
 					return ForbiddenError("Report templates are not available in Workgroup edition");
 				}
@@ -313,13 +314,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				{
 					if (!AdminPermission.UserHasSpecifiedPermissions(
 						currentUser.Id.Value,
-						AdminPermission.PermissionType.ManageReportTemplates))
+						AdminPermission.PermissionType.ReportTemplates))
 						return ForbiddenError("Access denied");
 				}
 
 				// Check license - not available in WorkgroupEdition
 				var license = new UserLicense();
-				if (license.Edition == ContentCentralEdition.WorkgroupEdition)
+				if (license.Edition == ContentCentralEdition.Workgroup)
 				{
 					return ForbiddenError("Report templates are not available in Workgroup edition");
 				}
@@ -336,15 +337,15 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 				// reportType is compared by enum member name with exact case. An empty or unknown
 				// value matches no report type, so only the generic filter types remain available.
-				var isCrossDocType = reportType == ReportTemplate.ReportType.CrossDocTypeQuery.ToString();
+				var isCrossDocType = reportType == ReportTemplate.ReportType.Documents.ToString();
 
 				// Check for existing filters that restrict the content filters
-				bool hasDocTypeFields = filterInfos.Any(f => f.Type == ReportTemplate.ReportFilterType.DocTypeFields.ToString());
-				bool hasApprovalProcess = filterInfos.Any(f => f.Type == ReportTemplate.ReportFilterType.ApprovalProcesses.ToString());
+				bool hasDocTypeFields = filterInfos.Any(f => f.Type == ReportTemplate.ReportFilterType.DocTypeField.ToString());
+				bool hasApprovalProcess = filterInfos.Any(f => f.Type == ReportTemplate.ReportFilterType.ApprovalProcess.ToString());
 
 				// Check if there's already an approval process audit columns column
 				var hasApprovalProcessAuditColumns = colInfos.Any(c =>
-					c.Type == ReportTemplate.ReportColumnType.ApprovalProcess.ToString() &&
+					c.Type == ReportTemplate.ReportColumnType.ReportType.ToString() &&
 					!string.IsNullOrEmpty(c.ReportTypeKey));
 
 				// Build list with conditional availability
@@ -352,48 +353,48 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				foreach (ReportTemplate.ReportFilterType filterType in Enum.GetValues(typeof(ReportTemplate.ReportFilterType)))
 				{
 					// Skip filter types not supported by cross-doc type reports
-					if (isCrossDocType && filterType != ReportTemplate.ReportFilterType.SystemFields &&
-						filterType != ReportTemplate.ReportFilterType.DocTypeFields &&
-						filterType != ReportTemplate.ReportFilterType.PacketTemplates)
+					if (isCrossDocType && filterType != ReportTemplate.ReportFilterType.SystemField &&
+						filterType != ReportTemplate.ReportFilterType.DocTypeField &&
+						filterType != ReportTemplate.ReportFilterType.PacketTemplate)
 						continue;
 
 					bool canAdd = false;
 
 					switch (filterType)
 					{
-						case ReportTemplate.ReportFilterType.Catalogs:
+						case ReportTemplate.ReportFilterType.Catalog:
 							// Not alongside doc type field or approval process filters
 							canAdd = !hasDocTypeFields && !hasApprovalProcess;
 							break;
 
-						case ReportTemplate.ReportFilterType.DocTypes:
+						case ReportTemplate.ReportFilterType.DocType:
 							// Not alongside doc type field or approval process filters
 							canAdd = !hasDocTypeFields && !hasApprovalProcess;
 							break;
 
-						case ReportTemplate.ReportFilterType.ApprovalProcesses:
+						case ReportTemplate.ReportFilterType.ApprovalProcess:
 							// Only for AuditTrail, and not alongside approval process audit columns
-							canAdd = reportType == ReportTemplate.ReportType.AuditTrail.ToString() &&
+							canAdd = reportType == ReportTemplate.ReportType.ApprovalProcessDocuments.ToString() &&
 								!hasApprovalProcessAuditColumns;
 							break;
 
-						case ReportTemplate.ReportFilterType.ApprovalProcessTimeframes:
+						case ReportTemplate.ReportFilterType.ApprovalProcessTimeframe:
 							// Only for AuditTrail, and only one per report
-							var hasApprovalTimeframes = filterInfos.Any(f => f.Type == ReportTemplate.ReportFilterType.ApprovalProcessTimeframes.ToString());
-							canAdd = reportType == ReportTemplate.ReportType.AuditTrail.ToString() &&
+							var hasApprovalTimeframes = filterInfos.Any(f => f.Type == ReportTemplate.ReportFilterType.ApprovalProcessTimeframe.ToString());
+							canAdd = reportType == ReportTemplate.ReportType.ApprovalProcessDocuments.ToString() &&
 								!hasApprovalTimeframes;
 							break;
 
-						case ReportTemplate.ReportFilterType.WorkQueueArrivals:
+						case ReportTemplate.ReportFilterType.WorkQueueArrival:
 							// Only for WorkQueueArrivals report type
-							canAdd = reportType == ReportTemplate.ReportType.WorkQueueArrivals.ToString();
+							canAdd = reportType == ReportTemplate.ReportType.WorkQueueDocuments.ToString();
 							break;
 
-						case ReportTemplate.ReportFilterType.PacketTemplates:
+						case ReportTemplate.ReportFilterType.PacketTemplate:
 							// Only for cross-doc type reports; only one when doc type field filters exist
 							if (isCrossDocType)
 							{
-								var packetTemplateCount = filterInfos.Count(f => f.Type == ReportTemplate.ReportFilterType.PacketTemplates.ToString());
+								var packetTemplateCount = filterInfos.Count(f => f.Type == ReportTemplate.ReportFilterType.PacketTemplate.ToString());
 								// When doc type field filters already exist, only one packet
 								// template filter may be added; without them any number may be
 								// added. For non-cross-doc reports canAdd stays false, so packet
@@ -422,7 +423,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				if (isCrossDocType)
 				{
 					var packetTemplatesIdx = filterTypes.FindIndex(r =>
-						r.Value == ReportTemplate.ReportFilterType.PacketTemplates.ToString());
+						r.Value == ReportTemplate.ReportFilterType.PacketTemplate.ToString());
 					// An index of 0 means packet templates are already first, and -1 means they
 					// were not offered. Only a positive index needs the move, which keeps the
 					// order of the other entries.

@@ -38,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				if (!isAdmin)
 				{
 					// Non-administrators need the approval process management permission.
-					if (!AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ManageApprovalProcesses))
+					if (!AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ReportTemplates))
 					{
 						return ForbiddenError("Access denied");
 					}
@@ -74,32 +74,32 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				var includeStart = false;
 				var includeEnd = false;
 
-				// Columns about a stage's start take options from stage 2 up; columns about the
-				// last stage's end take options up to the next-to-last stage. Any other type gets
+				// Approval-to-stage columns take options from stage 2 up; rejection-to-stage columns
+				// take options up to the next-to-last stage. Any other type gets
 				// no options.
 				switch (reportType)
 				{
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNameStartedBy:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNameAssignedTo:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNumberStartedBy:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNumberAssignedTo:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNameStartedOn:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNameEndedOn:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNumberStartedOn:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNumberEndedOn:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProcessStageNameDuration:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
 						includeStart = true;
 						break;
 
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNameEndedBy:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNameAssignedTo:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNumberEndedBy:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNumberAssignedTo:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNameStartedOn:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNameEndedOn:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNumberStartedOn:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNumberEndedOn:
-					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastApprovalProcessStageNameDuration:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+					case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
 						includeEnd = true;
 						break;
 				}
@@ -253,12 +253,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				}
 			}
 
-			var hasWebUISearch = filters.Any(f => f.Type == ReportTemplate.ReportFilterType.WebUISearch.ToString());
+			var hasWebUISearch = filters.Any(f => f.Type == "WebUISearch");
 			if (hasWebUISearch)
 			{
 				foreach (var filter in filters)
 				{
-					if (filter.Type == ReportTemplate.ReportFilterType.WebUISearch.ToString() && !string.IsNullOrEmpty(filter.CatalogId))
+					if (filter.Type == "WebUISearch" && !string.IsNullOrEmpty(filter.CatalogId))
 					{
 						// Catalogs already reached through a selected doc type are skipped, so a
 						// search on that catalog adds none of its other doc types.
@@ -349,7 +349,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 			foreach (var docTypeId in docTypeIds.ToList())
 			{
 				var dtfc = new DocTypeFieldCollection();
-				if (dtfc.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Index, DocTypeFieldLineItemType.Header))
+				if (dtfc.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
 				{
 					AddDocTypeFieldsToCountList(dtfc, ref docTypeFieldCount, ref docTypeFieldNames);
 
@@ -371,7 +371,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				}
 			}
 
-			var hasWebUI = filters.Any(f => f.Type == ReportTemplate.ReportFilterType.WebUISearch.ToString());
+			var hasWebUI = filters.Any(f => f.Type == "WebUISearch");
 			var hasPacketTemplate = filters.Any(f => f.Type == ReportTemplate.ReportFilterType.PacketTemplate.ToString());
 			// Packet template filters alone enter this block but add nothing here, since only
 			// search filters supply catalog ids; this block just keeps the all-catalogs pass below
@@ -379,7 +379,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 			if (hasWebUI || hasPacketTemplate)
 			{
 				var catalogIdsToProcess = filters
-					.Where(f => f.Type == ReportTemplate.ReportFilterType.WebUISearch.ToString() && !string.IsNullOrEmpty(f.CatalogId))
+					.Where(f => f.Type == "WebUISearch" && !string.IsNullOrEmpty(f.CatalogId))
 					.Select(f => Guid.TryParse(f.CatalogId, out var id) ? id : Guid.Empty)
 					.Where(id => id != Guid.Empty)
 					.ToList();
@@ -398,7 +398,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 									docTypeIds.Add(docType.Id.Value);
 
 									var dtfc = new DocTypeFieldCollection();
-									if (dtfc.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.Index, DocTypeFieldLineItemType.Header))
+									if (dtfc.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
 									{
 										AddDocTypeFieldsToCountList(dtfc, ref docTypeFieldCount, ref docTypeFieldNames);
 									}
@@ -429,7 +429,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 									{
 										docTypeIds.Add(docType.Id.Value);
 										var dtfc = new DocTypeFieldCollection();
-										if (dtfc.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.Index, DocTypeFieldLineItemType.Header))
+										if (dtfc.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
 										{
 											AddDocTypeFieldsToCountList(dtfc, ref docTypeFieldCount, ref docTypeFieldNames);
 										}

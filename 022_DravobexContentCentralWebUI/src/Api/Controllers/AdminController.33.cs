@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.WebUI.Base;
 
@@ -58,7 +59,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 					{
 						processedDocTypeIDs.Add(maybeDocTypeId.Value);
 						DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-						if (dtfc.LoadByDocTypeIdAndFieldType(maybeDocTypeId.Value, DocTypeFieldType.User, DocTypeFieldLineItemType.NotApplicable))
+						if (dtfc.LoadByDocTypeIdAndFieldType(maybeDocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.Both))
 							AddDocTypeFieldsToAllList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
 					}
 				}
@@ -88,7 +89,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 									{
 										processedDocTypeIDs.Add(dt.Id.Value);
 										DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-										if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.User, DocTypeFieldLineItemType.NotApplicable))
+										if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.Both))
 											AddDocTypeFieldsToAllList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
 									}
 								}
@@ -118,7 +119,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 								{
 									processedDocTypeIDs.Add(docType.Id.Value);
 									DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-									if (dtfc.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.User, DocTypeFieldLineItemType.NotApplicable))
+									if (dtfc.LoadByDocTypeIdAndFieldType(docType.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.Both))
 										AddDocTypeFieldsToAllList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
 								}
 							}

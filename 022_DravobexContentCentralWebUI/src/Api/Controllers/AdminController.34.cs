@@ -10,6 +10,7 @@ using System.Web.Http;
 using System.Web.Hosting;
 using System.Web.UI;
 using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.WebUI.Base;
@@ -39,7 +40,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() && 
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, 
-                        AdminPermission.PermissionType.UpdateSiteTheme))
+                        AdminPermission.PermissionType.Themes))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out Guid themeId))
@@ -165,7 +166,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() && 
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, 
-                        AdminPermission.PermissionType.UpdateSiteTheme))
+                        AdminPermission.PermissionType.Themes))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out Guid themeId))
@@ -244,7 +245,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() && 
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, 
-                        AdminPermission.PermissionType.UpdateSiteTheme))
+                        AdminPermission.PermissionType.Themes))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out Guid themeId))

@@ -30,12 +30,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // ConfigExternalDataSources. The license check applies to both.
                 bool isAdministrator = currentUser.IsAdministrator();
                 if (!isAdministrator)
-                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ConfigExternalDataSources }))
+                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ExternalDataSources }))
                         return ForbiddenError("Access denied");
 
                 var userLicense = new UserLicense();
                 // External data sources are limited to the LAN and Enterprise editions.
-                if (userLicense.Edition != ContentCentralEdition.ContentCentral_LAN && userLicense.Edition != ContentCentralEdition.ContentCentral_Enterprise)
+                if (userLicense.Edition != ContentCentralEdition.Hosting && userLicense.Edition != ContentCentralEdition.Enterprise)
                     return ForbiddenError("External data sources are not available in this edition");
 
                 Guid dataSourceId;
@@ -61,7 +61,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             catch (Exception ex)
             {
                 LogException(ex);
-                return Error("EXTERNAL_DATA_SOURCE_DELETE_ERROR", Diagnostics.ErrorCodes.GenericMessageFor("EXTERNAL_DATA_SOURCE_DELETE_ERROR"));
+                return Error("EXTERNAL_DATA_SOURCE_DELETE_ERROR", BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("EXTERNAL_DATA_SOURCE_DELETE_ERROR"));
             }
         }
 
@@ -77,11 +77,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdministrator = currentUser.IsAdministrator();
                 if (!isAdministrator)
-                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ConfigExternalDataSources }))
+                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ExternalDataSources }))
                         return ForbiddenError("Access denied");
 
                 var userLicense = new UserLicense();
-                if (userLicense.Edition != ContentCentralEdition.ContentCentral_LAN && userLicense.Edition != ContentCentralEdition.ContentCentral_Enterprise)
+                if (userLicense.Edition != ContentCentralEdition.Hosting && userLicense.Edition != ContentCentralEdition.Enterprise)
                     return ForbiddenError("External data sources are not available in this edition");
 
                 Guid dataSourceId;
@@ -140,7 +140,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             catch (Exception ex)
             {
                 LogException(ex);
-                return Error("EXTERNAL_DATA_SOURCE_TEST_ERROR", Diagnostics.ErrorCodes.GenericMessageFor("EXTERNAL_DATA_SOURCE_TEST_ERROR"));
+                return Error("EXTERNAL_DATA_SOURCE_TEST_ERROR", BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("EXTERNAL_DATA_SOURCE_TEST_ERROR"));
             }
         }
 
@@ -590,7 +590,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdministrator = currentUser.IsAdministrator();
                 if (!isAdministrator)
-                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ConfigExternalDataSources }))
+                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ExternalDataSources }))
                         return ForbiddenError("Access denied");
 
                 // Unlike delete, test and DSN listing, the table and column endpoints do not check
@@ -620,7 +620,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             catch (Exception ex)
             {
                 LogException(ex);
-                return Error("EXTERNAL_DATA_SOURCE_TABLES_ERROR", Diagnostics.ErrorCodes.GenericMessageFor("EXTERNAL_DATA_SOURCE_TABLES_ERROR"));
+                return Error("EXTERNAL_DATA_SOURCE_TABLES_ERROR", BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("EXTERNAL_DATA_SOURCE_TABLES_ERROR"));
             }
         }
 
@@ -636,7 +636,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdministrator = currentUser.IsAdministrator();
                 if (!isAdministrator)
-                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ConfigExternalDataSources }))
+                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ExternalDataSources }))
                         return ForbiddenError("Access denied");
 
                 Guid dataSourceId;
@@ -666,7 +666,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             catch (Exception ex)
             {
                 LogException(ex);
-                return Error("EXTERNAL_DATA_SOURCE_COLUMNS_ERROR", Diagnostics.ErrorCodes.GenericMessageFor("EXTERNAL_DATA_SOURCE_COLUMNS_ERROR"));
+                return Error("EXTERNAL_DATA_SOURCE_COLUMNS_ERROR", BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("EXTERNAL_DATA_SOURCE_COLUMNS_ERROR"));
             }
         }
 
@@ -686,11 +686,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdministrator = currentUser.IsAdministrator();
                 if (!isAdministrator)
-                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ConfigExternalDataSources }))
+                    if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.ExternalDataSources }))
                         return ForbiddenError("Access denied");
 
                 var userLicense = new UserLicense();
-                if (userLicense.Edition != ContentCentralEdition.ContentCentral_LAN && userLicense.Edition != ContentCentralEdition.ContentCentral_Enterprise)
+                if (userLicense.Edition != ContentCentralEdition.Hosting && userLicense.Edition != ContentCentralEdition.Enterprise)
                     return ForbiddenError("External data sources are not available in this edition");
 
                 List<string> dsns = new List<string>();
@@ -713,7 +713,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             catch (Exception ex)
             {
                 LogException(ex);
-                return Error("SYSTEM_DSN_LOAD_ERROR", Diagnostics.ErrorCodes.GenericMessageFor("SYSTEM_DSN_LOAD_ERROR"));
+                return Error("SYSTEM_DSN_LOAD_ERROR", BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("SYSTEM_DSN_LOAD_ERROR"));
             }
         }
 

@@ -108,7 +108,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Host, port and legacy flag checks apply only to SMTP. An OAuth2 request
                     // skips them even when it carries SMTP fields.
                     bool saveSmtp = requestedEmailServerType ==
-                        OutgoingEmailServerType.Smtp;
+                        OutgoingEmailServerType.SMTP;
                     if (saveSmtp)
                     {
                         bool requestedUseSsl =

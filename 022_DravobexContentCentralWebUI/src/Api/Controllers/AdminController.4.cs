@@ -166,7 +166,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                         added.Add(catalogIdStr);
 
-                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserDeleted, currentUser,
+                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser,
                             remoteAddress,
                             $"Granted: catalog admin access for user {targetUser.DomainUserName} to catalog {catalog.Name}");
                     }
@@ -250,7 +250,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 membership.MarkAsDeleted();
                 membership.Save();
 
-                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserDeleted, currentUser,
+                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, currentUser,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     "Revoked: catalog admin access for user " + userName + " from catalog " + catalogName);
 
@@ -294,7 +294,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     bool hasPermission = AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.ManageUserAccess);
+                        AdminPermission.PermissionType.Users);
 
                     if (!hasPermission)
                         return ForbiddenError();
@@ -344,7 +344,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Write audit log entry
                 LogEntry.WriteUserAdminEvent(
-                    LogEntry.ActionType.UserDeleted,
+                    LogEntry.ActionType.UserAdministration,
                     currentUser,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     String.Format("Deleted user: {0}", userName)

@@ -325,7 +325,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!cu.IsAdministrator())
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(
-                        cu.Id.Value, AdminPermission.PermissionType.EditCustomMenus))
+                        cu.Id.Value, AdminPermission.PermissionType.CustomMenuItems))
                         return ForbiddenError("Access denied");
                 }
 
@@ -372,7 +372,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!cu.IsAdministrator())
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(
-                        cu.Id.Value, AdminPermission.PermissionType.EditCustomMenus))
+                        cu.Id.Value, AdminPermission.PermissionType.CustomMenuItems))
                         return ForbiddenError("Access denied");
                 }
 
@@ -419,7 +419,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!cu.IsAdministrator())
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(
-                        cu.Id.Value, AdminPermission.PermissionType.EditCustomMenus))
+                        cu.Id.Value, AdminPermission.PermissionType.CustomMenuItems))
                         return ForbiddenError("Access denied");
                 }
 

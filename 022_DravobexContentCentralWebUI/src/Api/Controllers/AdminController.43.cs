@@ -303,15 +303,15 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var nonLineItemCol = new DocTypeFieldCollection();
                     nonLineItemCol.LoadByDocTypeIdAndFieldType(
                         docTypeId.Value,
-                        DocTypeFieldType.DocumentData,
-                        DocTypeFieldLineItemType.None);
+                        DocTypeFieldType.All,
+                        DocTypeFieldLineItemType.Both);
                     if (nonLineItemCol.Count > 0)
                         firstNonLineItemGuid = ((DocTypeField)nonLineItemCol[0]).Id.Value.ToString("N");
 
                     var lineItemCol = new DocTypeFieldCollection();
                     lineItemCol.LoadByDocTypeIdAndFieldType(
                         docTypeId.Value,
-                        DocTypeFieldType.DocumentData,
+                        DocTypeFieldType.All,
                         DocTypeFieldLineItemType.LineItem);
                     if (lineItemCol.Count > 0)
                         firstLineItemGuid = ((DocTypeField)lineItemCol[0]).Id.Value.ToString("N");

@@ -637,7 +637,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 && action.DocTypeId.HasValue)
             {
                 var exportFields = new Dravobex.ContentCentral.BusinessObjects.DocTypeFieldCollection();
-                exportFields.LoadByDocTypeIdAndFieldType(action.DocTypeId.Value, Dravobex.ContentCentral.BusinessObjects.DocTypeFieldType.Text, Dravobex.ContentCentral.BusinessObjects.DocTypeFieldLineItemType.SingleValue);
+                exportFields.LoadByDocTypeIdAndFieldType(action.DocTypeId.Value, Dravobex.ContentCentral.BusinessObjects.DocTypeFieldType.All, Dravobex.ContentCentral.BusinessObjects.DocTypeFieldLineItemType.NonLineItem);
                 if (exportFields.Count == 0)
                 {
                     action.Xml = null;
@@ -650,7 +650,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 && action.DocTypeId.HasValue)
             {
                 var exportFields = new Dravobex.ContentCentral.BusinessObjects.DocTypeFieldCollection();
-                exportFields.LoadByDocTypeIdAndFieldType(action.DocTypeId.Value, Dravobex.ContentCentral.BusinessObjects.DocTypeFieldType.Text, Dravobex.ContentCentral.BusinessObjects.DocTypeFieldLineItemType.SingleValue);
+                exportFields.LoadByDocTypeIdAndFieldType(action.DocTypeId.Value, Dravobex.ContentCentral.BusinessObjects.DocTypeFieldType.All, Dravobex.ContentCentral.BusinessObjects.DocTypeFieldLineItemType.NonLineItem);
                 if (exportFields.Count == 0)
                 {
                     action.Xml = "<ActionDetails />";

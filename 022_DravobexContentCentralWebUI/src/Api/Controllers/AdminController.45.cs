@@ -665,7 +665,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     user.Id.Value,
                     new[]
                     {
-                        AdminPermission.PermissionType.WorkflowAdministrator
+                        AdminPermission.PermissionType.Workflow
                     }))
                 {
                     accessDeniedResult = ForbiddenError("Access denied");
@@ -735,7 +735,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Only multiple-selection routing exposes a user list. Every other routing type
                 // reports false with no users.
-                if (member.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.MultipleSelection)
+                if (member.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
                     return Success(new { isMultipleUserSelection = false, users = new object[0] });
 
                 var users = new List<object>();

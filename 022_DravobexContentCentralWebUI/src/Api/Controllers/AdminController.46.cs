@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     // Only key/value lookup items describe key fields. Other item types are
                     // skipped.
-                    if (item.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.KeyValuePair)
+                    if (item.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.Field)
                     {
                         if (item.DocTypeFieldId.HasValue)
                         {
@@ -70,7 +70,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     // Only Dynamic select items map an external column to a field. Type is stored
                     // as the enum's name string, hence the ToString comparison.
-                    if (item.Type == DocTypeFieldExternalLookupSelectItem.SelectType.Dynamic.ToString())
+                    if (item.Type == DocTypeFieldExternalLookupSelectItem.SelectType.Field.ToString())
                     {
                         if (item.DestinationDocTypeFieldId.HasValue)
                         {
@@ -126,11 +126,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         case IntegrationApplication.ApplicationType.Sage50:
                             settingValue = apps[i].GetSetting<IntegrationApplication.Sage50.Key>(IntegrationApplication.Sage50.Key.Setup_Company_Name)?.ValueString; break;
                         case IntegrationApplication.ApplicationType.Sage50Canada:
-                        // Both Sage 50 Canada variants store their company name under the same
-                        // Sage50Canada key.
-                        case IntegrationApplication.ApplicationType.Sage50CanadaOnPremise:
                             settingValue = apps[i].GetSetting<IntegrationApplication.Sage50Canada.Key>(IntegrationApplication.Sage50Canada.Key.Setup_Company_Name)?.ValueString; break;
-                        case IntegrationApplication.ApplicationType.WorkDay:
+                        case IntegrationApplication.ApplicationType.Workday:
                             settingValue = apps[i].GetSetting<IntegrationApplication.Workday.Key>(IntegrationApplication.Workday.Key.Application_Name)?.ValueString; break;
                         case IntegrationApplication.ApplicationType.Epicor:
                             settingValue = apps[i].GetSetting<IntegrationApplication.Epicor.Key>(IntegrationApplication.Epicor.Key.Connection_Name)?.ValueString; break;

@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Non-administrators need the ManageWorkflows permission; administrators skip
                     // this check.
                     if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.ManageWorkflows))
+                        AdminPermission.PermissionType.Workflow))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -222,7 +222,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!isAdminDesc)
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.ManageWorkflows))
+                        AdminPermission.PermissionType.Workflow))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -318,7 +318,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!isAdmin)
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.ManageWorkflows))
+                        AdminPermission.PermissionType.Workflow))
                     {
                         return ForbiddenError("Access denied");
                     }

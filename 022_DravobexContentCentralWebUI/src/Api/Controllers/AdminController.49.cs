@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        new[] { AdminPermission.PermissionType.ViewWorkflowRules }))
+                        new[] { AdminPermission.PermissionType.Workflow }))
                     return ForbiddenError("Access denied");
 
                 // Workflow is not available in the Workgroup edition.

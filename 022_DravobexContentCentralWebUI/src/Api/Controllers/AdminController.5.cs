@@ -334,7 +334,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
 
                 // Administrators bypass the Permissions flag check. Everyone else must hold
-                // AdminPermission.PermissionType.Permissions or gets 403.
+                // AdminPermission.PermissionType.Users or gets 403.
                 bool callerIsAdmin = currentUser.IsAdministrator();
 
                 if (!callerIsAdmin)
@@ -342,7 +342,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // currentUser.Id.Value assumes the user from GetCurrentUser carries an Id.
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                             currentUser.Id.Value,
-                            AdminPermission.PermissionType.Permissions))
+                            AdminPermission.PermissionType.Users))
                         return ForbiddenError("Access denied");
                 }
 

@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // ManageWorkflows.
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(
-                        user.Id.Value, AdminPermission.PermissionType.ManageWorkflows))
+                        user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 // A malformed id returns 400 without touching the database. An id that parses but
@@ -247,7 +247,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(
-                        user.Id.Value, AdminPermission.PermissionType.ManageWorkflows))
+                        user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 // Whitespace-only names are rejected. Accepted names are trimmed before they are

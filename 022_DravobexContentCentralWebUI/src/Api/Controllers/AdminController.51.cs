@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Administrators pass without the WorkflowAccess permission lookup. Every endpoint
                 // in this file repeats this same check.
-                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.WorkflowAccess }))
+                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.Workflow }))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -213,7 +213,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
                 }
 
-                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.WorkflowAccess }))
+                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.Workflow }))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -259,7 +259,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
                 }
 
-                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.WorkflowAccess }))
+                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.Workflow }))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -322,7 +322,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
                 }
 
-                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.WorkflowAccess }))
+                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.Workflow }))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -377,7 +377,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
                 }
 
-                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.WorkflowAccess }))
+                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.Workflow }))
                 {
                     return ForbiddenError("Access denied");
                 }
@@ -445,7 +445,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
                 }
 
-                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.WorkflowAccess }))
+                if (!user.IsAdministrator() && !BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new[] { BusinessObjects.AdminPermission.PermissionType.Workflow }))
                 {
                     return ForbiddenError("Access denied");
                 }

@@ -34,7 +34,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // check guards all three endpoints.
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.WorkflowEdit))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 // A malformed ID returns a validation error, not "not found".
@@ -149,7 +149,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.WorkflowEdit))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 // When nothing resolves, the result is an empty description rather than an error.
@@ -223,7 +223,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.WorkflowEdit))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 // Validate request

@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Administrators bypass the specific permission check, while everyone else needs
                 // ADMIN_WORKFLOWS_MANAGE. All three endpoints repeat this gate.
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
-                    currentUser.Id.Value, new[] { AdminPermission.PermissionType.ADMIN_WORKFLOWS_MANAGE }))
+                    currentUser.Id.Value, new[] { AdminPermission.PermissionType.ExportDataTemplates }))
                     return ForbiddenError("Access denied");
 
                 Guid templateId;
@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // A parse failure leaves both Sage X3 fields null instead of failing the whole
                 // request. An empty integration GUID is also reported as null.
-                if (template.TemplateTypeEnum == ExportDataTemplateTemplateType.SAGE_X3 &&
+                if (template.TemplateTypeEnum == ExportDataTemplateTemplateType.SageX3 &&
                     !string.IsNullOrEmpty(template.DataTargetSpecific))
                 {
                     try
@@ -148,7 +148,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Name = template.Name,
                     Description = template.Description ?? "",
                     TemplateType = template.TemplateType ?? 0,
-                    TemplateTypeName = template.TemplateTypeEnum == ExportDataTemplateTemplateType.SAGE_X3
+                    TemplateTypeName = template.TemplateTypeEnum == ExportDataTemplateTemplateType.SageX3
                         ? "Sage X3"
                         : "File",
                     FileType = template.FileType ?? "",
@@ -238,7 +238,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var isAdmin = currentUser.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
-                    currentUser.Id.Value, new[] { AdminPermission.PermissionType.ADMIN_WORKFLOWS_MANAGE }))
+                    currentUser.Id.Value, new[] { AdminPermission.PermissionType.ExportDataTemplates }))
                     return ForbiddenError("Access denied");
 
                 // Validation
@@ -270,7 +270,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 template.DocTypeId = docTypeId;
 
                 // File export settings
-                if (request.TemplateType == (int)ExportDataTemplateTemplateType.FILE)
+                if (request.TemplateType == (int)ExportDataTemplateTemplateType.File)
                 {
                     Guid exportDataPathId;
                     if (!Guid.TryParse(request.ExportDataPathId, out exportDataPathId))
@@ -291,7 +291,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
                 }
                 // SageX3 settings
-                else if (request.TemplateType == (int)ExportDataTemplateTemplateType.SAGE_X3)
+                else if (request.TemplateType == (int)ExportDataTemplateTemplateType.SageX3)
                 {
                     if (string.IsNullOrWhiteSpace(request.IntegrationApplicationId))
                         return Error("INTEGRATION_REQUIRED", "Integration is required for Sage X3 templates");
@@ -337,7 +337,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var isAdmin = currentUser.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
-                    currentUser.Id.Value, new[] { AdminPermission.PermissionType.ADMIN_WORKFLOWS_MANAGE }))
+                    currentUser.Id.Value, new[] { AdminPermission.PermissionType.ExportDataTemplates }))
                     return ForbiddenError("Access denied");
 
                 Guid templateId;
@@ -412,7 +412,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 template.DocTypeId = docTypeId;
 
                 // File export settings
-                if (template.TemplateType == (int)ExportDataTemplateTemplateType.FILE)
+                if (template.TemplateType == (int)ExportDataTemplateTemplateType.File)
                 {
                     Guid exportDataPathId;
                     // An export path that is missing or unparsable leaves the stored path
@@ -431,7 +431,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
                 }
                 // SageX3 settings
-                else if (template.TemplateType == (int)ExportDataTemplateTemplateType.SAGE_X3)
+                else if (template.TemplateType == (int)ExportDataTemplateTemplateType.SageX3)
                 {
                     // The Sage X3 settings are rebuilt from scratch, so an integration ID that is
                     // missing or invalid stores an empty GUID. Unlike creation, neither value is

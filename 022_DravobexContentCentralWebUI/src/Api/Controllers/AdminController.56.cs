@@ -59,7 +59,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // AccessWorkflowManager. The same check is repeated in each lookup below.
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.AccessWorkflowManager))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError();
 
                 var catalogs = new CatalogCollection();
@@ -94,7 +94,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.AccessWorkflowManager))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError();
 
                 var items = new List<WorkflowLookupItem>();
@@ -152,7 +152,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.AccessWorkflowManager))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError();
 
                 Guid dtId;
@@ -197,7 +197,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.AccessWorkflowManager))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError();
 
                 Guid dtId;
@@ -211,7 +211,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     var fields = new DocTypeFieldCollection();
                     if (!fields.LoadByDocTypeIdAndFieldType(dtId,
-                            DocTypeFieldType.TextBox, lit))
+                            DocTypeFieldType.All, lit))
                         return;
 
                     foreach (var f in fields)
@@ -241,7 +241,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!String.IsNullOrEmpty(docTypeId) && Guid.TryParse(docTypeId, out dtId))
                 {
                     // Document-level (non-line-item) fields
-                    addFields(DocTypeFieldLineItemType.NotApplicable, false);
+                    addFields(DocTypeFieldLineItemType.Both, false);
 
                     // Line-item table fields
                     if (includeLineItems)
@@ -272,7 +272,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.AccessWorkflowManager))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError();
 
                 var items = new List<object>();
@@ -333,12 +333,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.AccessWorkflowManager))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError();
 
                 var items = new List<object>();
                 var fields = new DocTypeFieldCollection();
-                fields.LoadGlobalFields(DocTypeFieldLineItemType.Global);
+                fields.LoadGlobalFields(DocTypeFieldLineItemType.Both);
 
                 foreach (var f in fields)
                 {
@@ -384,7 +384,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.AccessWorkflowManager))
+                        AdminPermission.PermissionType.Workflow))
                     return ForbiddenError();
 
                 var items = new List<string>();

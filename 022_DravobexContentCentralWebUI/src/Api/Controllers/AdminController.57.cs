@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Administrators pass without the permission lookup; everyone else needs
                 // structural administration rights. The same check guards every endpoint in this
                 // class.
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AccessStructuralAdministration))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 var data = new List<object>();
@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 User user = GetCurrentUser();
                 if (user == null) return UnauthorizedError("Unauthorized");
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AccessStructuralAdministration))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 var data = new List<WorkflowLookupItem>();
@@ -132,7 +132,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 User user = GetCurrentUser();
                 if (user == null) return UnauthorizedError("Unauthorized");
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AccessStructuralAdministration))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 var data = new List<WorkflowLookupItem>();
@@ -177,7 +177,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 User user = GetCurrentUser();
                 if (user == null) return UnauthorizedError("Unauthorized");
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AccessStructuralAdministration))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 var data = new List<object>();
@@ -243,7 +243,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 User user = GetCurrentUser();
                 if (user == null) return UnauthorizedError("Unauthorized");
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AccessStructuralAdministration))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 Guid parsedMemberId;
@@ -263,7 +263,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Only allow members with User routing type
-                if (member.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.User)
+                if (member.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
                 {
                     return Success(new { success = false, users = new object[] { } });
                 }
@@ -310,7 +310,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 User user = GetCurrentUser();
                 if (user == null) return UnauthorizedError("Unauthorized");
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AccessStructuralAdministration))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 MessageTemplate.MessageType? parsedMsgType = null;
@@ -374,7 +374,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 User user = GetCurrentUser();
                 if (user == null) return UnauthorizedError("Unauthorized");
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AccessStructuralAdministration))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 var data = new List<WorkflowLookupItem>();

@@ -40,7 +40,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // A user who is not an administrator must hold WorkflowReadOnly. user.Id is
                 // assumed to have a value once a user is resolved.
                 if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                    AdminPermission.PermissionType.WorkflowReadOnly))
+                    AdminPermission.PermissionType.Workflow))
                 {
                     return this.ForbiddenError("Access denied");
                 }
@@ -107,7 +107,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                    AdminPermission.PermissionType.WorkflowReadOnly))
+                    AdminPermission.PermissionType.Workflow))
                 {
                     return this.ForbiddenError("Access denied");
                 }
@@ -183,7 +183,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                    AdminPermission.PermissionType.WorkflowReadOnly))
+                    AdminPermission.PermissionType.Workflow))
                 {
                     return this.ForbiddenError("Access denied");
                 }
@@ -247,7 +247,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                    AdminPermission.PermissionType.WorkflowReadOnly))
+                    AdminPermission.PermissionType.Workflow))
                 {
                     return this.ForbiddenError("Access denied");
                 }
@@ -296,7 +296,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                    AdminPermission.PermissionType.WorkflowReadOnly))
+                    AdminPermission.PermissionType.Workflow))
                 {
                     return this.ForbiddenError("Access denied");
                 }
@@ -354,7 +354,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Check admin permission (SystemEditor)
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.SystemEditor))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserMenus))
                 {
                     return this.ForbiddenError("Access denied");
                 }
@@ -392,7 +392,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Check admin permission (SystemEditor)
-                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.SystemEditor))
+                if (!user.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserMenus))
                 {
                     return this.ForbiddenError("Access denied");
                 }
@@ -425,8 +425,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     foreach (Enum enumItem in Enum.GetValues(menuEnumType))
                     {
                         // Skip custom item and SubMenu enum items - these are added below
-                        if (enumItem.ToString() == ActionDrawerActionSendAndRouteType.CustomItem.ToString() ||
-                            enumItem.ToString() == ActionDrawerActionSendAndRouteType.SubMenu.ToString())
+                        if (enumItem.ToString() == ActionDrawerActionSendAndRouteType.CustomMenuItem.ToString() ||
+                            enumItem.ToString() == ActionDrawerActionSendAndRouteType.SubMenuItem.ToString())
                         {
                             continue;
                         }
@@ -457,7 +457,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var topLevelCustomMenuItemsForSubMenu = new CustomMenuItemv7Collection();
                 if (topLevelCustomMenuItemsForSubMenu.LoadByParentMenuAndHasSubMenuPath(menuEnumType.Name))
                 {
-                    var subMenuItemKey = ActionDrawerActionSendAndRouteType.SubMenu.ToString();
+                    var subMenuItemKey = ActionDrawerActionSendAndRouteType.SubMenuItem.ToString();
                     var addedSubMenuNames = new List<string>();
 
                     foreach (var customMenuItem in topLevelCustomMenuItemsForSubMenu)
@@ -533,7 +533,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var topLevelCustomMenuItems = new CustomMenuItemv7Collection();
                 if (topLevelCustomMenuItems.LoadByParentMenuAndOptionalSubMenuPath(menuEnumType.Name, subMenuPath))
                 {
-                    var customMenuItemKey = ActionDrawerActionSendAndRouteType.CustomItem.ToString();
+                    var customMenuItemKey = ActionDrawerActionSendAndRouteType.CustomMenuItem.ToString();
                     foreach (var customMenuItem in topLevelCustomMenuItems)
                     {
                         // Custom items match saved rows on type plus CustomMenuItemv7Id. An

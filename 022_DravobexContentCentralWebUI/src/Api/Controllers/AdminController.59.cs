@@ -29,7 +29,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             // collection.
             try
             {
-                // Validate current user is administrator OR has PermissionType.AdministratorMenuTab
+                // Validate current user is administrator OR has PermissionType.UserMenus
                 var currentUser = GetCurrentUser();
 
                 if (currentUser == null)
@@ -43,7 +43,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // currentUser.Id.Value assumes a signed-in user always has an Id.
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.AdministratorMenuTab))
+                        AdminPermission.PermissionType.UserMenus))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -158,7 +158,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         {
             try
             {
-                // Validate current user is administrator OR has PermissionType.AdministratorMenuTab
+                // Validate current user is administrator OR has PermissionType.UserMenus
                 var currentUser = GetCurrentUser();
 
                 if (currentUser == null)
@@ -170,7 +170,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.AdministratorMenuTab))
+                        AdminPermission.PermissionType.UserMenus))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -233,7 +233,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // checked by the menu endpoints.
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.ManageUsers))
+                        AdminPermission.PermissionType.Users))
                     {
                         return ForbiddenError("Access denied");
                     }
@@ -280,7 +280,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 user.Save();
 
                 LogEntry.WriteUserAdminEvent(
-                    LogEntry.ActionType.UserMfaReset,
+                    LogEntry.ActionType.UserAdministration,
                     currentUser,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     $"Reset MFA for user: {user.DomainUserName}");
@@ -314,7 +314,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        AdminPermission.PermissionType.ManageUsers))
+                        AdminPermission.PermissionType.Users))
                     {
                         return ForbiddenError("Access denied");
                     }

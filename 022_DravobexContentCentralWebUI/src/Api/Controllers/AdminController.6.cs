@@ -78,7 +78,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 							+ "Revoked: " + string.Join(", ", revoked.ToArray());
 
 					LogEntry.WriteUserAdminEvent(
-						LogEntry.ActionType.UpdateUser,
+						LogEntry.ActionType.UserAdministration,
 						currentUser,
 						System.Web.HttpContext.Current?.Request?.UserHostAddress ?? "",
 						string.Format("Updated admin permissions for user {0} - {1}", user.DomainUserName, detail)
@@ -143,7 +143,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 					var docTypePerm = new DocTypePermission();
 					// When no row exists for this user and doc type, every flag is reported as
 					// false and permissionId is null.
-					bool hasPermission = docTypePerm.LoadByDocTypeAndGuid(dt.Id.Value, userId, GuidType.UserId);
+					bool hasPermission = docTypePerm.LoadByDocTypeAndGuid(dt.Id.Value, userId, GuidType.User);
 
 					// Parse special binder for catalog name
 					var specialBinder = dt.GetColumn("SpecialBinder");
@@ -261,7 +261,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 					// This is a separate instance from docTypePerm below, so the flags captured
 					// here stay as they were even after docTypePerm is overwritten with the
 					// request values.
-					bool hadExisting = existingPerm.LoadByDocTypeAndGuid(docTypeId, userId, GuidType.UserId);
+					bool hadExisting = existingPerm.LoadByDocTypeAndGuid(docTypeId, userId, GuidType.User);
 					var beforeFlags = new Dictionary<string, bool>();
 					if (hadExisting) {
 						foreach (var permType in permissionTypes)
@@ -282,7 +282,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 					);
 
 					var docTypePerm = new DocTypePermission();
-					bool exists = docTypePerm.LoadByDocTypeAndGuid(docTypeId, userId, GuidType.UserId);
+					bool exists = docTypePerm.LoadByDocTypeAndGuid(docTypeId, userId, GuidType.User);
 
 					if (hasAnyPermission) {
 						if (!exists) {
@@ -337,7 +337,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 						// clamping removes every flag the request set.
 						if (!hadExisting && granted.Count > 0) {
 							LogEntry.WriteUserAdminEvent(
-								LogEntry.ActionType.UpdateUser,
+								LogEntry.ActionType.UserAdministration,
 								currentUser,
 								System.Web.HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
 								string.Format("Granted: {0} for user {1} on {2}",
@@ -351,7 +351,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 							if (revoked.Count > 0) detail = detail + (detail.Length > 0 ? "; " : "")
 								+ "Revoked: " + string.Join(", ", revoked.ToArray());
 							LogEntry.WriteUserAdminEvent(
-								LogEntry.ActionType.UpdateUser,
+								LogEntry.ActionType.UserAdministration,
 								currentUser,
 								System.Web.HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
 								string.Format("Updated permissions for user {0} on {1} - {2}",
@@ -380,7 +380,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 							// every flag false.
 							string revokedText = existingRevoked.Count > 0 ? string.Join(", ", existingRevoked.ToArray()) : "(none)";
 							LogEntry.WriteUserAdminEvent(
-								LogEntry.ActionType.UpdateUser,
+								LogEntry.ActionType.UserAdministration,
 								currentUser,
 								System.Web.HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
 								string.Format("Revoked: {0} for user {1} on {2}",

@@ -79,14 +79,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         static readonly Dictionary<ApplicationType, IntegrationTypeMetadata> IntegrationTypeMetadataMap =
             new Dictionary<ApplicationType, IntegrationTypeMetadata>
             {
-                [ApplicationType.AtIntellect] = new IntegrationTypeMetadata { Category = "Accounting", Icon = "cloud" },
+                [ApplicationType.QuickBooksOnline] = new IntegrationTypeMetadata { Category = "Accounting", Icon = "cloud" },
                 [ApplicationType.Sage50] = new IntegrationTypeMetadata { Category = "Accounting", Icon = "computer" },
                 [ApplicationType.Sage50Canada] = new IntegrationTypeMetadata { Category = "Accounting", Icon = "calculator" },
                 [ApplicationType.QuickBooksDesktop] = new IntegrationTypeMetadata { Category = "Accounting", Icon = "calculator" },
                 [ApplicationType.Epicor] = new IntegrationTypeMetadata { Category = "ERP", Icon = "building" },
-                [ApplicationType.Acumatica] = new IntegrationTypeMetadata { Category = "ERP", Icon = "server" },
-                [ApplicationType.EmployeeDocumentArchive] = new IntegrationTypeMetadata { Category = "HR/Finance", Icon = "users" },
-                [ApplicationType.MicrosoftDynamics] = new IntegrationTypeMetadata { Category = "CRM", Icon = "briefcase" }
+                [ApplicationType.SageX3] = new IntegrationTypeMetadata { Category = "ERP", Icon = "server" },
+                [ApplicationType.Workday] = new IntegrationTypeMetadata { Category = "HR/Finance", Icon = "users" },
+                [ApplicationType.MDCRM] = new IntegrationTypeMetadata { Category = "CRM", Icon = "briefcase" }
             };
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var license = new UserLicense();
                 // The integrated edition does not support AD import. In that case domains stay
                 // empty, but the seat and theme data are still returned.
-                var supported = license.Edition != ContentCentralEdition.MicrosoftIntegratedEdition;
+                var supported = license.Edition != ContentCentralEdition.Hosting;
 
                 var domains = new List<AdDomainResponse>();
                 if (supported)
@@ -100,7 +100,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (authCheck != null) return authCheck;
 
                 var license = new UserLicense();
-                if (license.Edition == ContentCentralEdition.MicrosoftIntegratedEdition)
+                if (license.Edition == ContentCentralEdition.Hosting)
                 {
                     return Error("AD_NOT_SUPPORTED",
                         "This edition does not support Active Directory users.",
@@ -176,7 +176,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (authCheck != null) return authCheck;
 
                 var license = new UserLicense();
-                if (license.Edition == ContentCentralEdition.MicrosoftIntegratedEdition)
+                if (license.Edition == ContentCentralEdition.Hosting)
                 {
                     return Error("AD_NOT_SUPPORTED",
                         "This edition does not support Active Directory users.",
@@ -336,7 +336,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         importedCount++;
 
                         LogEntry.WriteUserAdminEvent(
-                            LogEntry.ActionType.ActiveDirectoryUserImported,
+                            LogEntry.ActionType.UserAdministration,
                             currentUser,
                             HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                             string.Format("Created Active Directory user: {0}", user.DomainUserName));
@@ -375,7 +375,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             if (granted.Count > 0)
                             {
                                 LogEntry.WriteUserAdminEvent(
-                                    LogEntry.ActionType.ActiveDirectoryUserImported,
+                                    LogEntry.ActionType.UserAdministration,
                                     currentUser,
                                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                                     string.Format("Granted admin permissions: {0} to user {1}",
@@ -414,7 +414,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var isAdmin = currentUser.IsAdministrator();
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
-                    currentUser.Id.Value, AdminPermission.PermissionType.ManageGroups))
+                    currentUser.Id.Value, AdminPermission.PermissionType.Groups))
                     return ForbiddenError("Access denied");
 
                 // Only the top of pageSize is clamped. Zero or negative values, and page, go

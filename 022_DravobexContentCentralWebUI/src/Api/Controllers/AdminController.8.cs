@@ -34,7 +34,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Administrators, or users holding the GroupPermissions admin permission, may view
                 // group details.
                 if (!user.IsAdministrator() && 
-                    !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.GroupPermissions))
+                    !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Groups))
                 {
                     return ForbiddenError("Access denied");
                 }

@@ -1,4 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using System;
 using System.Collections.Generic;
@@ -59,7 +60,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Log action
                 LogEntry.WriteUserAdminEvent(
-                    LogEntry.ActionType.Administration,
+                    LogEntry.ActionType.UserAdministration,
                     currentUser,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     "Created group: " + newGroup.Name);
@@ -179,7 +180,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Log action
                 LogEntry.WriteUserAdminEvent(
-                    LogEntry.ActionType.Administration,
+                    LogEntry.ActionType.UserAdministration,
                     currentUser,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     "Deleted group: " + groupName);
@@ -244,7 +245,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Log action
                 LogEntry.WriteUserAdminEvent(
-                    LogEntry.ActionType.Administration,
+                    LogEntry.ActionType.UserAdministration,
                     currentUser,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     "Granted: added user " + user.DomainUserName + " to group " + group.Name);
@@ -310,7 +311,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Log action
                 LogEntry.WriteUserAdminEvent(
-                    LogEntry.ActionType.Administration,
+                    LogEntry.ActionType.UserAdministration,
                     currentUser,
                     HttpContext.Current?.Request?.UserHostAddress ?? string.Empty,
                     "Revoked: removed user " + user.DomainUserName + " from group " + group.Name);

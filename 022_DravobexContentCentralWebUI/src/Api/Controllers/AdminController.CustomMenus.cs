@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // System admin + users with the elevated AdminCatalogsAndDocTypes
                 // permission (DocTypes page) may manage custom menu items.
-                if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminCatalogsAndDocTypes))
+                if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.CustomMenuItems))
                     return ForbiddenError("Access denied");
 
                 // Validate title
@@ -153,7 +153,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // System admin + users with the elevated AdminCatalogsAndDocTypes
                 // permission (DocTypes page) may manage custom menu items.
-                if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminCatalogsAndDocTypes))
+                if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.CustomMenuItems))
                     return ForbiddenError("Access denied");
 
                 // Parse and validate ID
@@ -282,7 +282,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // System admin + users with the elevated AdminCatalogsAndDocTypes
                 // permission (DocTypes page) may manage custom menu items.
-                if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.AdminCatalogsAndDocTypes))
+                if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.CustomMenuItems))
                     return ForbiddenError("Access denied");
 
                 // Parent menu options

@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
                 // Administrators, or users holding the EditExportTemplates permission, may use
                 // these endpoints. Every action here repeats this check.
-                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EditExportTemplates);
+                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates);
                 if (!hasAccess)
                     return ForbiddenError("Access denied");
 
@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var user = GetCurrentUser();
                 if (user == null)
                     return UnauthorizedError("Unauthorized");
-                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EditExportTemplates);
+                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates);
                 if (!hasAccess)
                     return ForbiddenError("Access denied");
 
@@ -141,7 +141,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var user = GetCurrentUser();
                 if (user == null)
                     return UnauthorizedError("Unauthorized");
-                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EditExportTemplates);
+                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates);
                 if (!hasAccess)
                     return ForbiddenError("Access denied");
 
@@ -226,7 +226,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var user = GetCurrentUser();
                 if (user == null)
                     return UnauthorizedError("Unauthorized");
-                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EditExportTemplates);
+                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates);
                 if (!hasAccess)
                     return ForbiddenError("Access denied");
 
@@ -303,7 +303,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var user = GetCurrentUser();
                 if (user == null)
                     return UnauthorizedError("Unauthorized");
-                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EditExportTemplates);
+                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates);
                 if (!hasAccess)
                     return ForbiddenError("Access denied");
 
@@ -358,7 +358,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var user = GetCurrentUser();
                 if (user == null)
                     return UnauthorizedError("Unauthorized");
-                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EditExportTemplates);
+                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates);
                 if (!hasAccess)
                     return ForbiddenError("Access denied");
 
@@ -416,7 +416,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var user = GetCurrentUser();
                 if (user == null)
                     return UnauthorizedError("Unauthorized");
-                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EditExportTemplates);
+                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates);
                 if (!hasAccess)
                     return ForbiddenError("Access denied");
 
@@ -515,7 +515,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var user = GetCurrentUser();
                 if (user == null)
                     return UnauthorizedError("Unauthorized");
-                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EditExportTemplates);
+                bool hasAccess = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates);
                 if (!hasAccess)
                     return ForbiddenError("Access denied");
 

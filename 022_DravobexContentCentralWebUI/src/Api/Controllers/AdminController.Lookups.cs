@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var isAdmin = currentUser.IsAdministrator();
                 if (!isAdmin)
                 {
-                    var permissions = new[] { PermissionType.AdminPermissions };
+                    var permissions = new[] { PermissionType.ReportTemplates };
                     // Administrators skip the permission lookup. Other users need the
                     // AdminPermissions right, and Id is assumed to be set for a logged-in user.
                     var hasPerms = AdminPermission.UserHasSpecifiedPermissions(currentUser.Id!.Value, permissions);
@@ -278,7 +278,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var isAdmin = currentUser.IsAdministrator();
                 if (!isAdmin)
                 {
-                    var permissions = new[] { PermissionType.AdminPermissions };
+                    var permissions = new[] { PermissionType.ReportTemplates };
                     var hasPerms = AdminPermission.UserHasSpecifiedPermissions(currentUser.Id!.Value, permissions);
                     if (!hasPerms) return ForbiddenError("Access denied");
                 }
@@ -293,12 +293,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var currentFilters = string.IsNullOrEmpty(existingFilters) ? new List<SimpleFilterInfo>() : (JsonConvert.DeserializeObject<List<SimpleFilterInfo>>(existingFilters) ?? new List<SimpleFilterInfo>());
 
                 // Packet reports only offer the packet metadata segment
-                var isPacketReport = reportType == ReportType.PacketReport.ToString();
+                var isPacketReport = reportType == ReportType.IncompletePackets.ToString();
 
                 // Check if already selected (for single-instance segment types)
                 var hasCatalog = currentSegments.Any(s => s.Type == ReportSegmentType.Catalog.ToString());
                 var hasDocType = currentSegments.Any(s => s.Type == ReportSegmentType.DocType.ToString());
-                var hasDocumentList = currentSegments.Any(s => s.Type == ReportSegmentType.DocumentList.ToString());
+                var hasDocumentList = currentSegments.Any(s => s.Type == ReportSegmentType.DocType.ToString());
 
                 var response = new List<LookupOptionResponse>();
 
@@ -309,7 +309,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // For packet reports every segment type except PacketMetadata is skipped
                     // before the switch runs, so the switch only matters for other report types
                     // apart from the PacketMetadata case.
-                    if (isPacketReport && segmentType != ReportSegmentType.PacketMetadata) continue;
+                    if (isPacketReport && segmentType != ReportSegmentType.PacketTemplate) continue;
 
                     // Determine if this segment type should be included
                     bool shouldInclude = false;
@@ -338,12 +338,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             shouldInclude = docTypeFieldIds.Count > 0;
                             break;
 
-                        case ReportSegmentType.DocumentList:
+                        case ReportSegmentType.DocType:
                             // Only include if not already added AND this is ReportDefinition
-                            shouldInclude = !hasDocumentList && reportType == ReportType.ReportDefinition.ToString();
+                            shouldInclude = !hasDocumentList && reportType == ReportType.Documents.ToString();
                             break;
 
-                        case ReportSegmentType.PacketMetadata:
+                        case ReportSegmentType.PacketTemplate:
                             // Because of the skip above this is only reached for packet reports.
                             // On other report types PacketMetadata is excluded.
                             shouldInclude = isPacketReport;

@@ -40,7 +40,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 if (!user.IsAdministrator()) {
                     if (!AdminPermission.UserHasSpecifiedPermissions(
                             user.Id.Value,
-                            AdminPermission.PermissionType.CaptureReports)) {
+                            AdminPermission.PermissionType.ReportTemplates)) {
                         return ForbiddenError("Access denied");
                     }
                 }
@@ -144,7 +144,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                                     }
                                     break;
                                 }
-                                case Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.DocumentsCaptured: {
+                                case Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.CapturedDocuments: {
                                     foreach (Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypeDocumentsCapturedType t
                                              in Enum.GetValues(typeof(Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypeDocumentsCapturedType))) {
                                         options.Add(new LookupOptionResponse {
@@ -154,7 +154,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                                     }
                                     break;
                                 }
-                                case Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.PagesCaptured: {
+                                case Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.CapturedPages: {
                                     foreach (Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypePagesCapturedType t
                                              in Enum.GetValues(typeof(Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypePagesCapturedType))) {
                                         options.Add(new LookupOptionResponse {
@@ -185,8 +185,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                         // system-field list.
                         if (Enum.TryParse<Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType>(
                                 reportType, out var rtForSystemFields)
-                            && (rtForSystemFields == Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.PagesCaptured
-                                || rtForSystemFields == Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.DocumentsCaptured)) {
+                            && (rtForSystemFields == Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.CapturedPages
+                                || rtForSystemFields == Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.CapturedDocuments)) {
                             break;
                         }
                         // Names of system fields already used as columns are collected so that
@@ -283,7 +283,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 if (user == null) return UnauthorizedError("Unauthorized");
                 if (!user.IsAdministrator()
                     && !AdminPermission.UserHasSpecifiedPermissions(
-                        user.Id.Value, AdminPermission.PermissionType.CaptureReports)) {
+                        user.Id.Value, AdminPermission.PermissionType.ReportTemplates)) {
                     return ForbiddenError("Access denied");
                 }
                 var userLicense = new Licensing.UserLicense();
@@ -355,7 +355,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 if (user == null) return UnauthorizedError("Unauthorized");
                 if (!user.IsAdministrator()
                     && !AdminPermission.UserHasSpecifiedPermissions(
-                        user.Id.Value, AdminPermission.PermissionType.CaptureReports)) {
+                        user.Id.Value, AdminPermission.PermissionType.ReportTemplates)) {
                     return ForbiddenError("Access denied");
                 }
                 var userLicense = new Licensing.UserLicense();
@@ -373,14 +373,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 var options = new List<LookupOptionResponse>();
                 // A report type that parses but has no case below returns an empty list.
                 switch (rt) {
-                    case Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.DocumentsCaptured: {
+                    case Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.CapturedDocuments: {
                         foreach (Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypeDocumentsCapturedTypeRequired t
                                  in Enum.GetValues(typeof(Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypeDocumentsCapturedTypeRequired))) {
                             options.Add(new LookupOptionResponse { Value = t.ToString(), Label = t.ToLocalizedString<Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypeDocumentsCapturedTypeRequired>() });
                         }
                         break;
                     }
-                    case Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.PagesCaptured: {
+                    case Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportType.CapturedPages: {
                         foreach (Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypePagesCapturedTypeRequired t
                                  in Enum.GetValues(typeof(Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypePagesCapturedTypeRequired))) {
                             options.Add(new LookupOptionResponse { Value = t.ToString(), Label = t.ToLocalizedString<Dravobex.ContentCentral.BusinessObjects.ReportTemplate.ReportColumnReportTypePagesCapturedTypeRequired>() });
@@ -440,7 +440,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 if (user == null) return UnauthorizedError("Unauthorized");
                 if (!user.IsAdministrator()
                     && !AdminPermission.UserHasSpecifiedPermissions(
-                        user.Id.Value, AdminPermission.PermissionType.CaptureReports)) {
+                        user.Id.Value, AdminPermission.PermissionType.ReportTemplates)) {
                     return ForbiddenError("Access denied");
                 }
                 var userLicense = new Licensing.UserLicense();

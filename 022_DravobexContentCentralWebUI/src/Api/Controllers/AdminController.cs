@@ -97,7 +97,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Users
-                if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserAccounts))
+                if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Users))
                 {
                     // Users, Groups, Global Fields, System Fields, Catalogs and Event Viewer have
                     // no edition gate, so they appear for any administrator or holder of the
@@ -113,7 +113,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Groups
-                if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserGroups))
+                if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Groups))
                 {
                     menuItems.Add(new AdminMenuItemResponse
                     {
@@ -181,9 +181,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Workflow Templates
-                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.WorkflowTemplates))
+                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.Workflow))
                 {
-                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.WorkflowTemplates))
+                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     {
                         menuItems.Add(new AdminMenuItemResponse
                         {
@@ -229,9 +229,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Export Templates
-                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.ExportTemplates))
+                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.ExportDataTemplates))
                 {
-                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportTemplates))
+                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExportDataTemplates))
                     {
                         menuItems.Add(new AdminMenuItemResponse
                         {
@@ -261,9 +261,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // User Action Menus
-                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.UserActionMenus))
+                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.UserMenus))
                 {
-                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserActionMenus))
+                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserMenus))
                     {
                         menuItems.Add(new AdminMenuItemResponse
                         {
@@ -277,9 +277,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Integrations
-                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.IntegrationSettings))
+                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.Integrations))
                 {
-                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.IntegrationSettings))
+                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Integrations))
                     {
                         menuItems.Add(new AdminMenuItemResponse
                         {
@@ -293,9 +293,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Appearance Changes
-                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.AppearanceChanges))
+                if (AdminPermission.IsMenuItemAvailableForEdition(userLicense.Edition, AdminPermission.PermissionType.Themes))
                 {
-                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AppearanceChanges))
+                    if (isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Themes))
                     {
                         menuItems.Add(new AdminMenuItemResponse
                         {
@@ -400,20 +400,20 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         {
             return new Dictionary<string, bool>
             {
-                { "users", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserAccounts) },
-                { "groups", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserGroups) },
+                { "users", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Users) },
+                { "groups", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Groups) },
                 { "catalogs", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Catalogs) },
                 { "globalFields", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.GlobalFields) },
                 { "systemFields", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.SystemFields) },
                 { "externalDataSources", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ExternalDataSources) },
-                { "workflow", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.WorkflowTemplates) },
+                { "workflow", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow) },
                 { "messageTemplates", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.MessageTemplates) },
                 { "reportTemplates", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ReportTemplates) },
                 { "packetTemplates", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.PacketTemplates) },
                 { "customMenuItems", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.CustomMenuItems) },
-                { "userMenus", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserActionMenus) },
-                { "integrations", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.IntegrationSettings) },
-                { "themes", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.AppearanceChanges) },
+                { "userMenus", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.UserMenus) },
+                { "integrations", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Integrations) },
+                { "themes", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Themes) },
                 { "eventViewer", isAdmin || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.EventViewer) }
             };
         }
@@ -498,7 +498,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 // Non-administrators need the UserAccounts right specifically; other admin rights
                 // do not grant the user list.
-                if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.UserAccounts))
+                if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Users))
                     return ForbiddenError();
 
                 // Only an upper bound is applied: a pageSize above 500 becomes 500, but zero or
@@ -549,7 +549,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var userLicense = new UserLicense();
                 // AD is reported as enabled only when at least one enabled domain is configured
                 // and the edition is not Basic; a Basic licence hides AD even if domains exist.
-                bool adEnabled = adCollection.Count > 0 && userLicense.Edition != ContentCentralEdition.Basic;
+                bool adEnabled = adCollection.Count > 0 && userLicense.Edition != ContentCentralEdition.Workgroup;
 
                 return Success(new UserListResponse
                 {

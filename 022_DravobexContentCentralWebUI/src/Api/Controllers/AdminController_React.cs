@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var admin = user.IsAdministrator();
                 // Administrators skip the permission lookup. Other users need ManageWorkflow. The
                 // same check guards the delete and list endpoints.
-                if (!admin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ManageWorkflow))
+                if (!admin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out var actionId))
@@ -152,7 +152,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
 
                 var admin = user.IsAdministrator();
-                if (!admin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ManageWorkflow))
+                if (!admin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 if (!Guid.TryParse(id, out var actionId))
@@ -195,7 +195,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError("Unauthorized");
 
                 var admin = user.IsAdministrator();
-                if (!admin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.ManageWorkflow))
+                if (!admin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 var instance = new WorkflowAction();

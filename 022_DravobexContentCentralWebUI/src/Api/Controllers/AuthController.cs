@@ -249,7 +249,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     request.CurrentPassword);
                 if (currentPasswordCheck != AuthenticationResult.PasswordExpired)
                 {
-                    if (currentPasswordCheck == AuthenticationResult.InvalidCredentials ||
+                    if (currentPasswordCheck == AuthenticationResult.Failure ||
                         currentPasswordCheck == AuthenticationResult.AccountDisabled)
                     {
                         pending.RecordFailedAttempt();
@@ -290,7 +290,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 try
                 {
-                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.ChangePasswordForSelf, pendingUser,
+                    LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, pendingUser,
                         context.Request.UserHostAddress,
                         "Changed expired password at login: " + pendingUser.DomainUserName);
                 }
@@ -422,7 +422,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var domains = new List<object>();
 
                 // Only include domains when the license supports more than one authentication type
-                if (userLicense.Edition != Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.LocalAuthentication)
+                if (userLicense.Edition != Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Hosting)
                 {
                     Dravobex.ContentCentral.BusinessObjects.ActiveDirectoryDomainCollection adDomains = 
                         new Dravobex.ContentCentral.BusinessObjects.ActiveDirectoryDomainCollection();

@@ -20,7 +20,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         /// </summary>
         private static bool TryParseFileItemType(string value, out DocTypeFileBuildItemType itemType)
         {
-            itemType = DocTypeFileBuildItemType.DocTypeName;
+            itemType = DocTypeFileBuildItemType.DocumentType;
             if (string.IsNullOrWhiteSpace(value))
                 return false;
 
@@ -68,22 +68,22 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             {
                 // Only the week, month, quarter and year intervals let the user pick a start day;
                 // the rest report a maximum of 1.
-                bool hasStartDay = value == DocTypeRetentionPolicy.IntervalEnum.EveryWeek
-                    || value == DocTypeRetentionPolicy.IntervalEnum.EveryMonth
-                    || value == DocTypeRetentionPolicy.IntervalEnum.EveryQuarter
-                    || value == DocTypeRetentionPolicy.IntervalEnum.EveryYear;
+                bool hasStartDay = value == DocTypeRetentionPolicy.IntervalEnum.Weekly
+                    || value == DocTypeRetentionPolicy.IntervalEnum.Monthly
+                    || value == DocTypeRetentionPolicy.IntervalEnum.Quarterly
+                    || value == DocTypeRetentionPolicy.IntervalEnum.Yearly;
 
                 int maxStart = 1;
                 // The start-day limit is the period's value from PeriodTypes taken as a whole
                 // number, so the start-day range follows whatever that table defines for each
                 // period.
-                if (value == DocTypeRetentionPolicy.IntervalEnum.EveryWeek)
+                if (value == DocTypeRetentionPolicy.IntervalEnum.Weekly)
                     maxStart = (int)DocTypeRetentionPolicy.PeriodTypes["Week"];
-                else if (value == DocTypeRetentionPolicy.IntervalEnum.EveryMonth)
+                else if (value == DocTypeRetentionPolicy.IntervalEnum.Monthly)
                     maxStart = (int)DocTypeRetentionPolicy.PeriodTypes["Month"];
-                else if (value == DocTypeRetentionPolicy.IntervalEnum.EveryQuarter)
+                else if (value == DocTypeRetentionPolicy.IntervalEnum.Quarterly)
                     maxStart = (int)DocTypeRetentionPolicy.PeriodTypes["Quarter"];
-                else if (value == DocTypeRetentionPolicy.IntervalEnum.EveryYear)
+                else if (value == DocTypeRetentionPolicy.IntervalEnum.Yearly)
                     maxStart = (int)DocTypeRetentionPolicy.PeriodTypes["Year"];
 
                 result.Add(new IntervalTypeOptionResponse
@@ -244,7 +244,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var fieldCollection = new DocTypeFieldCollection();
                 // Only header-level index fields are offered, which is also the set against which
                 // zone and condition field names can be resolved.
-                fieldCollection.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.IndexField, DocTypeFieldLineItemType.HeaderData);
+                fieldCollection.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
                 foreach (DocTypeField field in fieldCollection)
                 {
@@ -305,7 +305,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                         var conditionFieldId = string.Empty;
                         var conditionFieldName = string.Empty;
-                        var conditionOperator = RecognitionZoneConditionOperator.NotSet.ToString();
+                        var conditionOperator = "NotSet";
                         var conditionValue = string.Empty;
                         var conditionSummary = string.Empty;
 
@@ -321,7 +321,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     conditionFieldName = fieldMap[condition.DocTypeFieldId.Value].Name;
                             }
 
-                            conditionOperator = condition.ConditionOperator ?? RecognitionZoneConditionOperator.NotSet.ToString();
+                            conditionOperator = condition.ConditionOperator ?? "NotSet";
                             conditionValue = condition.DocTypeFieldValue ?? "";
 
                             // A summary is built only when a value is set, for example "[Invoice
@@ -392,7 +392,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Defaults = new ZonalRecognitionDefaultsResponse
                     {
                         Enabled = true,
-                        RecognitionType = ZonalRecognitionType.BarcodeReading.ToString(),
+                        RecognitionType = ZonalRecognitionType.Barcode.ToString(),
                         PageNumber = 1,
                         LeftPosition = 0,
                         TopPosition = 0,
@@ -410,7 +410,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         CustomBarcodeMinLength = 0,
                         CustomBarcodeMaxLength = 0,
                         ConditionEnabled = false,
-                        ConditionOperator = RecognitionZoneConditionOperator.NotSet.ToString(),
+                        ConditionOperator = "NotSet",
                         ConditionValue = ""
                     }
                 };

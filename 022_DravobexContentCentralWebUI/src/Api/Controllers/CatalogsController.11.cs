@@ -60,8 +60,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 DocTypeFieldCollection searchableFields = new DocTypeFieldCollection();
                 searchableFields.LoadByDocTypeIdAndFieldType(
                     docTypeId,
-                    DocTypeFieldType.Field,
-                    DocTypeFieldLineItemType.None);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.Both);
                 foreach (DocTypeField field in searchableFields)
                 {
                     if (field.Id.HasValue)
@@ -129,7 +129,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                     // Min and max are compared only when both are above zero. A zero on either
                     // side skips the comparison, so min 5 with max 0 passes.
-                    if (recognitionType == ZonalRecognitionType.CustomBarcode
+                    if (recognitionType == ZonalRecognitionType.Barcode
                         && zoneRequest.CustomBarcodeMinLength > 0
                         && zoneRequest.CustomBarcodeMaxLength > 0
                         && zoneRequest.CustomBarcodeMinLength > zoneRequest.CustomBarcodeMaxLength)
@@ -246,11 +246,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         ZonalRecognitionType parsedRecognitionType;
                         // Recognition type and condition operator were validated above, so the OCR
                         // and Equals fallbacks only apply if that validation changes.
-                        string zoneRecognitionTypeText = zoneRequest.RecognitionType ?? ZonalRecognitionType.OCR.ToString();
+                        string zoneRecognitionTypeText = zoneRequest.RecognitionType ?? ZonalRecognitionType.Ocr.ToString();
                         Enum.TryParse(zoneRecognitionTypeText, true, out parsedRecognitionType);
                         zone.RecognitionTypeEnum = parsedRecognitionType;
                         Dravobex.ContentCentral.BusinessObjects.Imaging.Utility.GdImage.BarcodeType barcodeType =
-                            Dravobex.ContentCentral.BusinessObjects.Imaging.Utility.GdImage.BarcodeType.Auto;
+                            Dravobex.ContentCentral.BusinessObjects.Imaging.Utility.GdImage.BarcodeType.Any;
                         // If the barcode type is blank or fails to parse, Auto is stored.
                         if (!String.IsNullOrWhiteSpace(zoneRequest.CustomBarcodeType))
                         {
@@ -261,7 +261,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             }
                             catch
                             {
-                                barcodeType = Dravobex.ContentCentral.BusinessObjects.Imaging.Utility.GdImage.BarcodeType.Auto;
+                                barcodeType = Dravobex.ContentCentral.BusinessObjects.Imaging.Utility.GdImage.BarcodeType.Any;
                             }
                         }
                         zone.CustomBarcodeTypeEnum = barcodeType;
@@ -351,7 +351,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     scope.Complete();
                 }
 
-                return Success(new AppMessageResponse<string>("Zonal recognition settings saved successfully"));
+                return Success(new MessageResponse<string>("Zonal recognition settings saved successfully"));
             }
             catch (Exception ex)
             {
@@ -533,7 +533,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     scope.Complete();
                 }
 
-                return Success(new AppMessageResponse<string>("Field lookups updated successfully"));
+                return Success(new MessageResponse<string>("Field lookups updated successfully"));
             }
             catch (Exception ex)
             {

@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     return UnauthorizedError();
                 }
 
-                var hasDocTypePermission = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.DocumentTypes });
+                var hasDocTypePermission = user.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new AdminPermission.PermissionType[] { AdminPermission.PermissionType.Catalogs });
                 if (!hasDocTypePermission)
                 {
                     return ForbiddenError("You do not have permission to update document type fields");
@@ -52,8 +52,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var docTypeFields = new DocTypeFieldCollection();
                 docTypeFields.LoadByDocTypeIdAndFieldType(
                     docTypeId,
-                    DocTypeFieldType.Normal,
-                    DocTypeFieldLineItemType.LineItemRow);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.LineItem);
 
                 // Only fields with both Id and DocTypeId set, and not listed in
                 // SpecialResultsFields, can be reordered; the payload is checked against this

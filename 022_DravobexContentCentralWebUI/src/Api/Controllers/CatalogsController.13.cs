@@ -107,7 +107,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var externalDataSource = new ExternalDataSource();
                     if (!externalDataSource.LoadByPrimaryKey(externalDataSourceIdParsed) ||
                         externalDataSource.DataSourceTypeEnum !=
-                        ExternalDataSourceType.ODBC)
+                        ExternalDataSourceType.Odbc)
                     {
                         return Error("VALIDATION_ERROR", "Selected external data source is invalid",
                             HttpStatusCode.BadRequest);
@@ -219,7 +219,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 var docTypeFields = new DocTypeFieldCollection();
-                docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Data, DocTypeFieldLineItemType.OnlyUsedInImport);
+                docTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.Both);
 
                 var destinationFields = new HashSet<Guid>(
                     docTypeFields
@@ -236,11 +236,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                                   IntegrationApplication.ApplicationType.Workday);
 
                 var sourceDocTypeFieldLineItemType = isNativeWorkdayIntegration
-                    ? DocTypeFieldLineItemType.OnlyUsedInImport
-                    : DocTypeFieldLineItemType.None;
+                    ? DocTypeFieldLineItemType.Both
+                    : DocTypeFieldLineItemType.Both;
 
                 var sourceDocTypeFields = new DocTypeFieldCollection();
-                sourceDocTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Data,
+                sourceDocTypeFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All,
                     sourceDocTypeFieldLineItemType);
 
                 var sourceDestinationFields = new HashSet<Guid>(
@@ -317,7 +317,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var itemType = NormalizeLookupItemType(item.Type);
                     // Normalised types are compared to the enum names. Any type that is not
                     // NewGroup must carry a column and an operator.
-                    if (itemType == DocTypeFieldExternalLookupItem.LookupType.NewGroup.ToString())
+                    if (itemType == DocTypeFieldExternalLookupItem.LookupType.Group.ToString())
                     {
                         if (item.NewGroup == null)
                         {
@@ -442,7 +442,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             // first item in the first group
                             lookupItem.IgnoreEmptyFields = true;
                         }
-                        else if (lookupItem.Type == DocTypeFieldExternalLookupItem.LookupType.NewGroup.ToString())
+                        else if (lookupItem.Type == DocTypeFieldExternalLookupItem.LookupType.Group.ToString())
                         {
                             // is a group item
                             lookupItem.IgnoreEmptyFields = true;
@@ -456,7 +456,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             // fields during validation, so Parse cannot fail here.
                             lookupItem.DocTypeFieldId = Guid.Parse(item.DocTypeFieldId);
                         }
-                        else if (lookupItem.Type == DocTypeFieldExternalLookupItem.LookupType.External.ToString())
+                        else if (lookupItem.Type == DocTypeFieldExternalLookupItem.LookupType.Field.ToString())
                         {
                             lookupItem.ExternalColumn = item.ExternalColumn ?? "";
                             lookupItem.Operator = NormalizeLookupOperator(item.Operator);

@@ -133,7 +133,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 true);
                         }
 
-                    case ExternalDataSourceType.Workday:
+                    case ExternalDataSourceType.WorkdayIntegration:
                         {
                             DocTypeFieldExternalLookup.DataSourceSpecificWorkdayIntegration workdayConfig = lookup.DataSourceSpecificAsWorkdayIntegration;
                             // Existing custom Workday services have no generated query, so the
@@ -151,7 +151,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 true);
                         }
 
-                    case ExternalDataSourceType.QuickBooksForWindows:
+                    case ExternalDataSourceType.QuickBooksDesktopIntegration:
                         {
                             DocTypeFieldExternalLookup.DataSourceSpecificQuickBooksDesktopIntegration qbDesktopConfig = lookup.DataSourceSpecificAsQuickBooksDesktopIntegration;
                             return lookup.CreateQuickBooksDesktopIntegrationQuery(
@@ -163,7 +163,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 true);
                         }
 
-                    case ExternalDataSourceType.QuickBooksOnline:
+                    case ExternalDataSourceType.QuickBooksOnlineIntegration:
                         {
                             DocTypeFieldExternalLookup.DataSourceSpecificQuickBooksOnlineIntegration qboConfig = lookup.DataSourceSpecificAsQuickBooksOnlineIntegration;
                             return lookup.CreateQuickBooksOnlineIntegrationQuery(
@@ -175,7 +175,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 true);
                         }
 
-                    case ExternalDataSourceType.Sage50:
+                    case ExternalDataSourceType.Sage50Integration:
                         {
                             DocTypeFieldExternalLookup.DataSourceSpecificSage50Integration sageConfig = lookup.DataSourceSpecificAsSage50Integration;
                             return lookup.CreateSage50IntegrationQuery(
@@ -186,7 +186,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 true);
                         }
 
-                    case ExternalDataSourceType.Sage50Canada:
+                    case ExternalDataSourceType.Sage50CanadaIntegration:
                         {
                             DocTypeFieldExternalLookup.DataSourceSpecificSage50CanadaIntegration sageCaConfig = lookup.DataSourceSpecificAsSage50CanadaIntegration;
                             return lookup.CreateSage50CanadaIntegrationQuery(
@@ -197,7 +197,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 true);
                         }
 
-                    case ExternalDataSourceType.EpicorErp10:
+                    case ExternalDataSourceType.Epicor:
                         {
                             DocTypeFieldExternalLookup.DataSourceSpecificEpicorIntegration epicorConfig = lookup.DataSourceSpecificAsEpicorIntegration;
                             // This list only satisfies the Epicor builder's signature; its

@@ -63,9 +63,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (lookup.UpToExternalDataSourceByExternalDataSourceId is
                     var externalDataSource && externalDataSource != null)
                 {
-                    if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.ODBC)
+                    if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.Odbc)
                     {
-                        dataSourceType = ExternalDataSourceType.ODBC.ToString();
+                        dataSourceType = ExternalDataSourceType.Odbc.ToString();
                         externalDataSourceId = externalDataSource.Id?.ToString() ?? "";
                         if (!string.IsNullOrWhiteSpace(lookup.ExternalTableName))
                         {
@@ -75,7 +75,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     else
                     {
                         dataSourceType = "Integration";
-                        if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.Workday)
+                        if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.WorkdayIntegration)
                         {
                             // Each integration branch reads its own typed view of the stored
                             // data-source-specific settings. These reads assume the settings exist
@@ -89,7 +89,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             workdayService = workdayIntegration.Service;
                             workdayServiceOperation = workdayIntegration.ServiceOperation;
                         }
-                        else if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksDesktop)
+                        else if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksDesktopIntegration)
                         {
                             var integration = lookup.DataSourceSpecificAsQuickBooksDesktopIntegration;
                             integrationApplicationId = integration.IntegrationApplicationId.ToString();
@@ -98,7 +98,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             integrationResourceType = integration.ResourceTypeName;
                         }
 
-                        else if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksOnline)
+                        else if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksOnlineIntegration)
                         {
                             var integration = lookup.DataSourceSpecificAsQuickBooksOnlineIntegration;
                             integrationApplicationId = integration.IntegrationApplicationId.ToString();
@@ -107,14 +107,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             integrationResourceType = integration.ResourceTypeName;
                         }
 
-                        else if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50)
+                        else if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50Integration)
                         {
                             var integration = lookup.DataSourceSpecificAsSage50Integration;
                             integrationApplicationId = integration.IntegrationApplicationId.ToString();
                             integrationApplicationType = IntegrationApplication.ApplicationType.Sage50.ToString();
                             integrationResourceType = integration.ResourceTypeName;
                         }
-                        else if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50Canada)
+                        else if (externalDataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50CanadaIntegration)
                         {
                             var integration = lookup.DataSourceSpecificAsSage50CanadaIntegration;
                             integrationApplicationId = integration.IntegrationApplicationId.ToString();
@@ -292,11 +292,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Type = DocTypeFieldExternalLookupItem.LookupType.Field.ToString(),
                     ExternalColumn = options.ExternalValueColumns.FirstOrDefault()?.Value ?? "",
                     Operator = options.LookupOperators.FirstOrDefault()?.Value ??
-                               DocTypeFieldExternalLookupItem.OperatorType.Equal.ToString(),
+                               DocTypeFieldExternalLookupItem.OperatorType.EQ.ToString(),
                     DocTypeFieldId = options.LookupFields.FirstOrDefault()?.Id ?? "",
                     DocTypeFieldName = options.LookupFields.FirstOrDefault()?.Name ?? "",
                     StaticValue = "",
-                    BooleanType = DocTypeFieldExternalLookupItem.BooleanType.Leave_Null.ToString()
+                    BooleanType = DocTypeFieldExternalLookupItem.BooleanType.AND.ToString()
                 });
             }
 

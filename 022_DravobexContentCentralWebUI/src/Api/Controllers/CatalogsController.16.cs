@@ -11,19 +11,7 @@ using System.Data.Odbc;
 using System.Net.Http;
 using System.Web.Http;
 using static Dravobex.ContentCentral.BusinessObjects.DocTypeFieldExternalLookupItem;
-using DocType = Dravobex.ContentCentral.WebUI.Api.Models.DocType;
-using ExportFile = Dravobex.ContentCentral.WebUI.Api.Models.ExportFile;
-using FieldGroup = Dravobex.ContentCentral.WebUI.Api.Models.FieldGroup;
-using Import = Dravobex.ContentCentral.WebUI.Helper.Import;
 using IntegrationApplication = Dravobex.ContentCentral.BusinessObjects.IntegrationApplication;
-using Job = Dravobex.ContentCentral.WebUI.Api.Models.Job;
-using JobType = Dravobex.ContentCentral.BusinessObjects.Job.JobType;
-using Loader = Dravobex.ContentCentral.Nucleus.Core.Loader;
-using LookupGroup = Dravobex.ContentCentral.WebUI.Api.Models.LookupGroup;
-using Location = Dravobex.ContentCentral.WebUI.Api.Models.Location;
-using Role = Dravobex.ContentCentral.WebUI.Api.Models.Role;
-using User = Dravobex.ContentCentral.WebUI.Api.Models.User;
-using UserGroup = Dravobex.ContentCentral.WebUI.Api.Models.UserGroup;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
@@ -113,7 +101,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             docTypeFieldCollection.LoadByDocTypeIdAndFieldType(
                 docTypeId,
                 DocTypeFieldType.Search,
-                DocTypeFieldLineItemType.NotLineItem | DocTypeFieldLineItemType.GridItem
+                DocTypeFieldLineItemType.NonLineItem | DocTypeFieldLineItemType.LineItem
             );
 
             // Fields without an id are skipped because the id is the option value sent back to the
@@ -149,16 +137,16 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var integrationCollection = new IntegrationApplicationCollection();
             integrationCollection.LoadAll();
 
-            // Only these application types can serve as lookup sources; other integrations are
+            // Only the application types that serve external lookups can be lookup sources; others are
             // left out of the list entirely.
             var supportedTypes = new[]
             {
-                IntegrationApplication.ApplicationType.CrmEpicor,
-                IntegrationApplication.ApplicationType.CrmMicrosoftDynamics,
-                IntegrationApplication.ApplicationType.CrmSalesforce,
+                IntegrationApplication.ApplicationType.Epicor,
+                IntegrationApplication.ApplicationType.Sage50,
+                IntegrationApplication.ApplicationType.Sage50Canada,
                 IntegrationApplication.ApplicationType.Workday,
-                IntegrationApplication.ApplicationType.Quickbooks,
-                IntegrationApplication.ApplicationType.OpenText
+                IntegrationApplication.ApplicationType.QuickBooksDesktop,
+                IntegrationApplication.ApplicationType.QuickBooksOnline
             };
 
             foreach (var item in integrationCollection
@@ -400,8 +388,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 docTypeId,
                 DocTypeFieldType.Search,
                 lookupFieldsSupportLineItems
-                    ? DocTypeFieldLineItemType.NotLineItem | DocTypeFieldLineItemType.GridItem
-                    : DocTypeFieldLineItemType.NotLineItem
+                    ? DocTypeFieldLineItemType.NonLineItem | DocTypeFieldLineItemType.LineItem
+                    : DocTypeFieldLineItemType.NonLineItem
             );
 
             foreach (var item in lookupFieldCollection

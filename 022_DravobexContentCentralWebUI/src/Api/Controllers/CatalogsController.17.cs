@@ -256,7 +256,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                     case IntegrationApplication.ApplicationType.Sage50Canada:
                         operators = new[] {
                             DocTypeFieldExternalLookupItem.OperatorType.Equals,
-                            DocTypeFieldExternalLookupItem.OperatorType.Contains
+                            DocTypeFieldExternalLookupItem.OperatorType.LIKE
                         };
                         break;
                     case IntegrationApplication.ApplicationType.Workday:
@@ -306,10 +306,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
         /// Maps input to the enum's canonical spelling; null or unrecognised text becomes Field.
         /// </summary>
         private static string NormalizeLookupItemType(string lookupType) {
-            if (string.Equals(lookupType, DocTypeFieldExternalLookupItem.LookupType.Value.ToString(), StringComparison.InvariantCultureIgnoreCase))
-                return DocTypeFieldExternalLookupItem.LookupType.Value.ToString();
-            if (string.Equals(lookupType, DocTypeFieldExternalLookupItem.LookupType.CalculationConstant.ToString(), StringComparison.InvariantCultureIgnoreCase))
-                return DocTypeFieldExternalLookupItem.LookupType.CalculationConstant.ToString();
+            if (string.Equals(lookupType, DocTypeFieldExternalLookupItem.LookupType.Static.ToString(), StringComparison.InvariantCultureIgnoreCase))
+                return DocTypeFieldExternalLookupItem.LookupType.Static.ToString();
+            if (string.Equals(lookupType, DocTypeFieldExternalLookupItem.LookupType.Static.ToString(), StringComparison.InvariantCultureIgnoreCase))
+                return DocTypeFieldExternalLookupItem.LookupType.Static.ToString();
             return DocTypeFieldExternalLookupItem.LookupType.Field.ToString();
         }
 
@@ -317,9 +317,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
         /// Only Or is kept as given; null or any other text becomes And.
         /// </summary>
         private static string NormalizeLookupBooleanType(string booleanType) {
-            if (string.Equals(booleanType, DocTypeFieldExternalLookupItem.BooleanType.Or.ToString(), StringComparison.InvariantCultureIgnoreCase))
-                return DocTypeFieldExternalLookupItem.BooleanType.Or.ToString();
-            return DocTypeFieldExternalLookupItem.BooleanType.And.ToString();
+            if (string.Equals(booleanType, DocTypeFieldExternalLookupItem.BooleanType.OR.ToString(), StringComparison.InvariantCultureIgnoreCase))
+                return DocTypeFieldExternalLookupItem.BooleanType.OR.ToString();
+            return DocTypeFieldExternalLookupItem.BooleanType.AND.ToString();
         }
 
         /// <summary>
@@ -341,17 +341,17 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
             if (dataSource == null)
                 return "";
 
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.ODBC)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Odbc)
                 return "ODBC";
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Workday)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.WorkdayIntegration)
                 return "Workday";
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksDesktop)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksDesktopIntegration)
                 return "QuickBooks Desktop";
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksOnline)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksOnlineIntegration)
                 return "QuickBooks Online";
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50Integration)
                 return "Sage 50";
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50Canada)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50CanadaIntegration)
                 return "Sage 50 Canada";
             if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Epicor)
                 return "Epicor";
@@ -366,7 +366,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
             if (lookup == null || dataSource == null)
                 return "";
 
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.ODBC) {
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Odbc) {
                 if (string.IsNullOrWhiteSpace(lookup.ExternalTableName))
                     return "";
 
@@ -389,7 +389,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 }
             }
 
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Workday) {
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.WorkdayIntegration) {
                 DocTypeFieldExternalLookup.DataSourceSpecificWorkdayIntegration workday = lookup.DataSourceSpecificAsWorkdayIntegration;
                 if (workday == null)
                     return "";
@@ -402,13 +402,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 return workday.ServiceOperation ?? "";
             }
 
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksDesktop)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksDesktopIntegration)
                 return lookup.DataSourceSpecificAsQuickBooksDesktopIntegration?.ResourceTypeName ?? "";
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksOnline)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.QuickBooksOnlineIntegration)
                 return lookup.DataSourceSpecificAsQuickBooksOnlineIntegration?.ResourceTypeName ?? "";
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50Integration)
                 return lookup.DataSourceSpecificAsSage50Integration?.ResourceTypeName ?? "";
-            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50Canada)
+            if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Sage50CanadaIntegration)
                 return lookup.DataSourceSpecificAsSage50CanadaIntegration?.ResourceTypeName ?? "";
             if (dataSource.DataSourceTypeEnum == ExternalDataSourceType.Epicor)
                 return lookup.DataSourceSpecificAsEpicorIntegration?.ResourceTypeName ?? "";

@@ -299,11 +299,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             // so repeated calls return the same row. Name and DataSourceType are both the enum
             // name.
             var externalDataSource = new ExternalDataSource();
-            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Workday))
+            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.WorkdayIntegration))
             {
                 // Create if it doesn't exist
-                externalDataSource.Name = ExternalDataSourceType.Workday.ToString();
-                externalDataSource.DataSourceType = ExternalDataSourceType.Workday.ToString();
+                externalDataSource.Name = ExternalDataSourceType.WorkdayIntegration.ToString();
+                externalDataSource.DataSourceType = ExternalDataSourceType.WorkdayIntegration.ToString();
                 externalDataSource.Save();
             }
             return externalDataSource;
@@ -315,11 +315,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         private ExternalDataSource EnsureQuickBooksDesktopExternalDataSourceExistsAndReturn()
         {
             var externalDataSource = new ExternalDataSource();
-            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.QuickBooksDesktop))
+            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.QuickBooksDesktopIntegration))
             {
                 // Create if it doesn't exist
-                externalDataSource.Name = ExternalDataSourceType.QuickBooksDesktop.ToString();
-                externalDataSource.DataSourceType = ExternalDataSourceType.QuickBooksDesktop.ToString();
+                externalDataSource.Name = ExternalDataSourceType.QuickBooksDesktopIntegration.ToString();
+                externalDataSource.DataSourceType = ExternalDataSourceType.QuickBooksDesktopIntegration.ToString();
                 externalDataSource.Save();
             }
             return externalDataSource;
@@ -331,11 +331,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         private ExternalDataSource EnsureQuickBooksOnlineExternalDataSourceExistsAndReturn()
         {
             var externalDataSource = new ExternalDataSource();
-            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.QuickBooksOnline))
+            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.QuickBooksOnlineIntegration))
             {
                 // Create if it doesn't exist
-                externalDataSource.Name = ExternalDataSourceType.QuickBooksOnline.ToString();
-                externalDataSource.DataSourceType = ExternalDataSourceType.QuickBooksOnline.ToString();
+                externalDataSource.Name = ExternalDataSourceType.QuickBooksOnlineIntegration.ToString();
+                externalDataSource.DataSourceType = ExternalDataSourceType.QuickBooksOnlineIntegration.ToString();
                 externalDataSource.Save();
             }
             return externalDataSource;
@@ -347,11 +347,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         private ExternalDataSource EnsureSage50ExternalDataSourceExistsAndReturn()
         {
             var externalDataSource = new ExternalDataSource();
-            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Sage50))
+            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Sage50Integration))
             {
                 // Create if it doesn't exist
-                externalDataSource.Name = ExternalDataSourceType.Sage50.ToString();
-                externalDataSource.DataSourceType = ExternalDataSourceType.Sage50.ToString();
+                externalDataSource.Name = ExternalDataSourceType.Sage50Integration.ToString();
+                externalDataSource.DataSourceType = ExternalDataSourceType.Sage50Integration.ToString();
                 externalDataSource.Save();
             }
             return externalDataSource;
@@ -363,11 +363,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         private ExternalDataSource EnsureSage50CanadaExternalDataSourceExistsAndReturn()
         {
             var externalDataSource = new ExternalDataSource();
-            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Sage50Canada))
+            if (!externalDataSource.LoadByDataSourceType(ExternalDataSourceType.Sage50CanadaIntegration))
             {
                 // Create if it doesn't exist
-                externalDataSource.Name = ExternalDataSourceType.Sage50Canada.ToString();
-                externalDataSource.DataSourceType = ExternalDataSourceType.Sage50Canada.ToString();
+                externalDataSource.Name = ExternalDataSourceType.Sage50CanadaIntegration.ToString();
+                externalDataSource.DataSourceType = ExternalDataSourceType.Sage50CanadaIntegration.ToString();
                 externalDataSource.Save();
             }
             return externalDataSource;
@@ -409,7 +409,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // so a non-admin user without an id would throw and fall into the generic error
                 // response.
                 bool hasAdminPermission = isAdmin ||
-                    AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.CatalogAdmin);
+                    AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Catalogs);
                 if (!hasAdminPermission)
                 {
                     return ForbiddenError("You do not have permission to manage field configuration");
@@ -469,8 +469,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Only fields of the NotesOther type with no line items are offered as available.
                 docFields.LoadByDocTypeIdAndFieldType(
                     docTypeId,
-                    DocTypeFieldType.NotesOther,
-                    DocTypeFieldLineItemType.NoLineItems);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem);
 
                 foreach (DocTypeField field in docFields)
                 {

@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // and, below, catalog admin access to the type's catalog.
                 if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(
                         (Guid)user.Id,
-                        AdminPermission.PermissionType.ManageGlobalOptions))
+                        AdminPermission.PermissionType.Catalogs))
                     return this.ForbiddenError("You do not have permission to view document types");
 
                 var docType = new DocType();
@@ -109,7 +109,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // permission get a 403 before any 404.
                 bool hasGlobalPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     (Guid)user.Id,
-                    AdminPermission.PermissionType.ManageGlobalOptions);
+                    AdminPermission.PermissionType.Catalogs);
 
                 if (!hasGlobalPermission)
                     return this.ForbiddenError("You do not have permission to create document types");
@@ -207,7 +207,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = user.IsAdministrator();
                 bool hasGlobalPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     (Guid)user.Id,
-                    AdminPermission.PermissionType.ManageGlobalOptions);
+                    AdminPermission.PermissionType.Catalogs);
 
                 if (!hasGlobalPermission)
                     return this.ForbiddenError("You do not have permission to update document types");
@@ -296,7 +296,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = user.IsAdministrator();
                 bool hasGlobalPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     (Guid)user.Id,
-                    AdminPermission.PermissionType.ManageGlobalOptions);
+                    AdminPermission.PermissionType.Catalogs);
 
                 if (!hasGlobalPermission)
                     return this.ForbiddenError("You do not have permission to delete document types");

@@ -34,7 +34,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     user.Id.Value,
-                    AdminPermission.PermissionType.EditCatalogsAndDocumentTypes);
+                    AdminPermission.PermissionType.Catalogs);
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to manage field configuration");
 
@@ -87,7 +87,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     user.Id.Value,
-                    AdminPermission.PermissionType.EditCatalogsAndDocumentTypes);
+                    AdminPermission.PermissionType.Catalogs);
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to manage field configuration");
 
@@ -146,7 +146,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     user.Id.Value,
-                    AdminPermission.PermissionType.EditCatalogsAndDocumentTypes);
+                    AdminPermission.PermissionType.Catalogs);
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to manage field configuration");
 
@@ -188,7 +188,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // that set still shows under SelectedFields.
                 fields.LoadByDocTypeIdAndFieldType(
                     docTypeId,
-                    DocTypeFieldType.Normal, DocTypeFieldLineItemType.All);
+                    DocTypeFieldType.All, DocTypeFieldLineItemType.Both);
                 foreach (var field in fields)
                 {
                     if (!field.Id.HasValue)
@@ -240,7 +240,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     user.Id.Value,
-                    AdminPermission.PermissionType.EditCatalogsAndDocumentTypes);
+                    AdminPermission.PermissionType.Catalogs);
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to manage field configuration");
 
@@ -288,7 +288,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     user.Id.Value,
-                    AdminPermission.PermissionType.EditCatalogsAndDocumentTypes);
+                    AdminPermission.PermissionType.Catalogs);
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to manage field configuration");
 
@@ -352,7 +352,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     user.Id.Value,
-                    AdminPermission.PermissionType.EditCatalogsAndDocumentTypes);
+                    AdminPermission.PermissionType.Catalogs);
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to manage signature definitions");
 

@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator()
                     && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.CatalogAdmin))
+                        AdminPermission.PermissionType.Catalogs))
                     return ForbiddenError("You do not have permission to manage capture forms");
 
                 DocType docType = new DocType();
@@ -117,7 +117,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // The role check runs only after the form is loaded. An unknown id therefore
                 // returns not-found even to users without rights.
                 bool isAdmin = user.IsAdministrator() ||
-                    AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.CatalogAdmin);
+                    AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, AdminPermission.PermissionType.Catalogs);
                 if (!isAdmin)
                     return ForbiddenError("You do not have permission to manage capture forms");
 
@@ -162,7 +162,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     SupportSignatureField = form.SupportSignatureField ?? false,
                     IgnoreSignatureFieldOnCreate = form.IgnoreSignatureFieldOnCreate ?? false,
                     ExpirationMultiplier = form.ExpirationMultiplier ?? 0,
-                    ExpirationInterval = form.ExpirationInterval ?? DocTypeCaptureForm.ExpirationIntervalType.YEAR.ToString(),
+                    ExpirationInterval = form.ExpirationInterval ?? DocTypeCaptureForm.ExpirationIntervalType.Day.ToString(),
                     AllowRevisionsByAnnotationsOnly = form.AllowRevisionsByAnnotationsOnly ?? false,
                     MinimumAnnotations = form.MinimumAnnotations ?? 0,
                     DisableDelete = form.DisableDelete ?? false,
@@ -205,7 +205,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!user.IsAdministrator()
                     && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        AdminPermission.PermissionType.CatalogAdmin))
+                        AdminPermission.PermissionType.Catalogs))
                     return ForbiddenError("You do not have permission to manage capture forms");
 
                 DocType docType = new DocType();
@@ -267,10 +267,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 newForm.AddNew();
                 newForm.DocTypeId = docTypeId;
                 newForm.Enabled = request.Enabled ?? true;
-                newForm.SubmitButtonVisibilityEnum = DocTypeCaptureForm.VisibilityType.ALWAYS;
+                newForm.SubmitButtonVisibilityEnum = DocTypeCaptureForm.VisibilityType.UserAndWorkflow;
                 newForm.ExpirationMultiplier = request.ExpirationMultiplier ?? 0;
                 newForm.ExpirationInterval = request.ExpirationInterval
-                    ?? DocTypeCaptureForm.ExpirationIntervalType.YEAR.ToString();
+                    ?? DocTypeCaptureForm.ExpirationIntervalType.Day.ToString();
                 newForm.FlattenPDFAfterFirstSubmission = request.FlattenPDFAfterFirstSubmission ?? false;
                 newForm.AllowSubmissionByEmailRecipients = request.AllowSubmissionByEmailRecipients ?? false;
 
@@ -306,7 +306,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     newForm.MinimumAnnotations = 0;
                     newForm.DisableDelete = false;
                     newForm.UserJavascript = "";
-                    newForm.FormTypeEnum = CaptureFormType.STANDARD;
+                    newForm.FormTypeEnum = CaptureFormType.Pdf;
                 }
                 else
                 {
@@ -327,7 +327,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     newForm.DisableDelete = request.DisableDelete ?? false;
                     newForm.AllowSubmissionByEmailRecipients = request.AllowSubmissionByEmailRecipients ?? false;
                     newForm.UserJavascript = request.UserJavascript ?? "";
-                    newForm.FormTypeEnum = CaptureFormType.STANDARD;
+                    newForm.FormTypeEnum = CaptureFormType.Pdf;
                 }
 
                 // Save assigns the new Id, which is read back for the response.

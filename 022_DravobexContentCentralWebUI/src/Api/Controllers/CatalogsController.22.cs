@@ -29,7 +29,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 bool hasCatalogAccess = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    new[] { AdminPermission.PermissionType.CatalogAdministration });
+                    new[] { AdminPermission.PermissionType.Catalogs });
                 // Two separate gates: the user needs catalog administration rights in general, and
                 // then rights over this form's document type.
                 if (!hasCatalogAccess) return ForbiddenError("You do not have permission to manage capture forms");
@@ -137,7 +137,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 bool hasCatalogAccess = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    new[] { AdminPermission.PermissionType.CatalogAdministration });
+                    new[] { AdminPermission.PermissionType.Catalogs });
                 if (!hasCatalogAccess) return ForbiddenError("You do not have permission to manage capture forms");
                 if (!HasCatalogAdminAccessToDocType(currentUser, form.DocTypeId))
                     return ForbiddenError("You do not have permission to manage capture forms");
@@ -170,7 +170,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     bool isAdmin = currentUser.IsAdministrator();
                     bool hasCatalogAccess = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        new[] { AdminPermission.PermissionType.CatalogAdministration });
+                        new[] { AdminPermission.PermissionType.Catalogs });
                     // Here the general permission is checked before the form is loaded, so a user
                     // without rights gets Forbidden even for an unknown form ID.
                     if (!hasCatalogAccess)
@@ -257,7 +257,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 bool hasCatalogAccess = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    new[] { AdminPermission.PermissionType.CatalogAdministration });
+                    new[] { AdminPermission.PermissionType.Catalogs });
                 if (!hasCatalogAccess)
                     return ForbiddenError("You do not have permission to manage capture forms");
 
@@ -306,7 +306,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 bool hasCatalogAccess = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    new[] { AdminPermission.PermissionType.CatalogAdministration });
+                    new[] { AdminPermission.PermissionType.Catalogs });
                 if (!hasCatalogAccess)
                     return ForbiddenError("You do not have permission to manage capture forms");
 
@@ -345,7 +345,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     bool isAdmin = currentUser.IsAdministrator();
                     bool hasCatalogAccess = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                         currentUser.Id.Value,
-                        new[] { AdminPermission.PermissionType.CatalogAdministration });
+                        new[] { AdminPermission.PermissionType.Catalogs });
                     if (!hasCatalogAccess)
                         return ForbiddenError("You do not have permission to manage capture forms");
 

@@ -57,7 +57,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 process.DeadlineInterval = request.DeadlineInterval ?? WorkflowRule.AgeIntervalType.Day.ToString();
                 process.MembersHaveEqualDeadlines = true;
                 process.DeadlineMessageType = ApprovalProcess.DeadlineMessageTypeEnum.None.ToString();
-                process.DeadlineMessageMessageType = MessageTemplate.MessageType.Task.ToString();
+                process.DeadlineMessageMessageType = MessageTemplate.MessageType.Internal.ToString();
                 process.ScheduleResetMultiplier = 1;
                 process.ScheduleResetInterval = WorkflowRule.AgeIntervalType.Day.ToString();
                 process.ApprovalRequirement = request.ApprovalRequirement ?? ApprovalProcess.ApprovalRequirementType.OneDecides.ToString();

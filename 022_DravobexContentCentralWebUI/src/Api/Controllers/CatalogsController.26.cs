@@ -259,7 +259,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 sys.ApprovalProcessId = (Guid)process.Id;
                 // A null name becomes an empty string rather than leaving the name unset.
                 sys.Name = request.SystemFieldName?.Trim() ?? "";
-                sys.FieldTypeEnum = SystemField.TypeOfField.String;
+                sys.FieldTypeEnum = SystemField.TypeOfField.ApprovalProcessStatus;
                 sys.Save();
               }
               else if (sys.LoadByApprovalProcess((Guid)process.Id))

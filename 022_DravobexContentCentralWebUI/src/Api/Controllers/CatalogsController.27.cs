@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 			            // negative value is rejected.
 			            if (member.TypeEnum == ApprovalProcessMember.MemberType.Group &&
 			                member.GroupMemberRoutingTypeEnum ==
-			                ApprovalProcessMember.GroupRoutingType.SequentialByPosition)
+			                ApprovalProcessMember.GroupRoutingType.Single)
 			            {
 			                if (process.ApprovalRequirement ==
 			                    ApprovalProcess.ApprovalRequirementType.Number.ToString() &&
@@ -316,7 +316,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 	                MessageTemplate.MessageType deadlineMessageType;
 	                // An unparsable deadline message type falls back to Deferred.
 	                if (!Enum.TryParse(process.DeadlineMessageMessageType, out deadlineMessageType))
-	                    deadlineMessageType = MessageTemplate.MessageType.Deferred;
+	                    deadlineMessageType = MessageTemplate.MessageType.Email;
 	                var baseUrl = GetApprovalQueueBaseUrl();
 	                member.HandleMessageTemplateAndWorkflowRecordsForArrivals(deadlineMessageType,
 	                    baseUrl + "?id={!DocId;}",

@@ -151,7 +151,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     {
                         // A group member starts with routing set to assign to all group members.
                         // UpdateApprovalProcessMember can change this later.
-                        member.GroupMemberRoutingTypeEnum = ApprovalProcessMember.GroupRoutingType.AssignToAllGroupMembers;
+                        member.GroupMemberRoutingTypeEnum = ApprovalProcessMember.GroupRoutingType.Multi;
                     }
 
                     member.Position = position;
@@ -159,7 +159,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // defaults to a multiplier of 1 and the Minutes interval.
                     member.DeadlineMultiplier = process.DeadlineMultiplier.GetValueOrDefault(1);
                     member.DeadlineInterval = string.IsNullOrWhiteSpace(process.DeadlineInterval)
-                        ? WorkflowRule.AgeIntervalType.Minutes.ToString()
+                        ? WorkflowRule.AgeIntervalType.Minute.ToString()
                         : process.DeadlineInterval;
 
                     // The proposed list is the loaded members plus the new unsaved one. It is

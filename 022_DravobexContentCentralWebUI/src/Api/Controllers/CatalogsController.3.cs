@@ -52,10 +52,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var fields = new DocTypeFieldCollection();
 
                 // If line items should be included, load all fields; otherwise just regular fields
-                var lineItemType = includeLineItems ? DocTypeFieldLineItemType.Both : DocTypeFieldLineItemType.NotLineItems;
-                // Only DocTypeFieldType.Field rows are loaded. When includeLineItems is false,
+                var lineItemType = includeLineItems ? DocTypeFieldLineItemType.Both : DocTypeFieldLineItemType.NonLineItem;
+                // Only DocTypeFieldType.All rows are loaded. When includeLineItems is false,
                 // line item fields are excluded at load time.
-                fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Field, lineItemType);
+                fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, lineItemType);
 
                 var results = new List<DocTypeFieldResponse>();
 

@@ -286,7 +286,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         {
             return new List<EnumOptionResponse>
             {
-                new EnumOptionResponse { Value = ZonalRecognitionType.OCR.ToString(), Label = "OCR" },
+                new EnumOptionResponse { Value = ZonalRecognitionType.Ocr.ToString(), Label = "OCR" },
                 new EnumOptionResponse { Value = ZonalRecognitionType.Barcode.ToString(), Label = "Custom Barcode" }
             };
         }
@@ -311,14 +311,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Any), Label = "Any" },
                 new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Codabar), Label = "Codabar" },
                 new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code128), Label = "Code 128" },
-                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code3of9), Label = "Code 3 of 9" },
-                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.EAN13), Label = "EAN-13" },
-                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.EAN8), Label = "EAN-8" },
+                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code39), Label = "Code 3 of 9" },
+                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Ean13), Label = "EAN-13" },
+                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Ean8), Label = "EAN-8" },
                 new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Industrial2of5), Label = "Industrial 2 of 5 (Code 25)" },
                 new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Interleaved2of5), Label = "Interleaved 2 of 5" },
                 new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Matrix2of5), Label = "Matrix 2 of 5" },
-                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.UPCA), Label = "UPC-A" },
-                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.UPCE), Label = "UPC-E" }
+                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.UpcA), Label = "UPC-A" },
+                new EnumOptionResponse { Value = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.UpcE), Label = "UPC-E" }
             };
         }
 
@@ -425,9 +425,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             // Global fields are matched only against other global fields, and doc-type fields only
             // against their own doc type; with neither scope there are no siblings to update.
             if (isGlobalField)
-                siblings.LoadGlobalFields(DocTypeFieldLineItemType.FieldData);
+                siblings.LoadGlobalFields(DocTypeFieldLineItemType.Both);
             else if (docTypeId.HasValue)
-                siblings.LoadByDocTypeIdAndFieldType(docTypeId.Value, DocTypeFieldType.FieldData, DocTypeFieldLineItemType.FieldData);
+                siblings.LoadByDocTypeIdAndFieldType(docTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.Both);
             else
                 return;
 

@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             }
             else if (docTypeId.HasValue)
             {
-                allDocTypeFields.LoadByDocTypeIdAndFieldType(docTypeId.Value, DocTypeFieldType.keyword, DocTypeFieldLineItemType.NonLineItem);
+                allDocTypeFields.LoadByDocTypeIdAndFieldType(docTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             }
             else
             {

@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (currentUser == null)
                     return UnauthorizedError("Unauthorized");
 
-                bool isUserAdmin = currentUser.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.DocumentTypes);
+                bool isUserAdmin = currentUser.IsAdministrator() || AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Catalogs);
                 if (!isUserAdmin)
                     return ForbiddenError("You do not have permission to view document type fields");
 

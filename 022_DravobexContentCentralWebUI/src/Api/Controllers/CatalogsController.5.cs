@@ -10,7 +10,6 @@ using System.Web;
 using System.Web.Http;
 using static Dravobex.ContentCentral.BusinessObjects.AdminPermission;
 using Ibiz = Dravobex.ContentCentral.BusinessObjects;
-using SI = Dravobex.ContentCentral.SecureIntegrations;
 
 #pragma warning disable 1591
 
@@ -37,7 +36,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				var hasDocTypeFieldPermission = isAdmin ||
 					Dravobex.ContentCentral.BusinessObjects.AdminPermission
 						.UserHasSpecifiedPermissions(currentUser.Id.Value,
-							Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.AllowDocTypeUpdateCatalogFields);
+							Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Catalogs);
 
 				if (!hasDocTypeFieldPermission)
 				{
@@ -237,7 +236,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 				switch (dataTypeEnum)
 				{
-					case DocTypeFieldDataType.Number:
+					case DocTypeFieldDataType.Numeric:
 						field.SetNumericAtomic(
 							docTypeId,
 							internalReferenceDocTypeFieldId,
@@ -363,7 +362,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 				// Auto-increment applies only to Number fields; the current counter starts at the
 				// start value, so StartValue 100 makes the current value 100.
-				if (dataTypeEnum == DocTypeFieldDataType.Number && autoIncrementEnabled)
+				if (dataTypeEnum == DocTypeFieldDataType.Numeric && autoIncrementEnabled)
 				{
 					field.StartValue = autoIncrementStartValue;
 					field.DocTypeFieldCurrentNumericValue.CurrentValue = autoIncrementStartValue;

@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // This first check is a coarse gate on global rights. Access to this particular
                 // document type is checked below once the field is loaded.
-                if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.ViewAllDocumentTypes))
+                if (!currentUser.IsAdministrator() && !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Catalogs))
                 {
                     return ForbiddenError("You do not have permission to update document type fields");
                 }
@@ -247,7 +247,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 switch (dataType)
                 {
-                    case DocTypeFieldDataType.Number:
+                    case DocTypeFieldDataType.Numeric:
                         field.SetNumericAtomic(
                             docTypeId, 
                             globalDocTypeFieldId, 
@@ -451,7 +451,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // For autoincrement fields, if StartValue was supplied, also update current value
-                if (dataType == DocTypeFieldDataType.Number && autoIncrement && request.StartValue != null)
+                if (dataType == DocTypeFieldDataType.Numeric && autoIncrement && request.StartValue != null)
                 {
                     field.StartValue = startValue;
                     field.DocTypeFieldCurrentNumericValue.CurrentValue = startValue;

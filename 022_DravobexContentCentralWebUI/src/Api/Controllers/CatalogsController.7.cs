@@ -29,7 +29,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // check.
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    AdminPermission.PermissionType.FieldsAdministration);
+                    AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                 {
@@ -45,12 +45,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 DocTypeFieldCollection fields = new DocTypeFieldCollection();
                 // Only normal, non-line-item fields of the document type are loaded.
-                fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Normal, DocTypeFieldLineItemType.Normal);
+                fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
                 // Only FieldChoices-typed fields with an Id are offered. They are sorted by the
                 // same display name that is returned, which falls back to Name and then to "".
                 var result = fields
-                    .Where(f => f.DataTypeEnum == DocTypeFieldDataType.FieldChoices && f.Id != null)
+                    .Where(f => f.DataTypeEnum == DocTypeFieldDataType.Text && f.Id != null)
                     .OrderBy(f => f.DisplayName ?? f.Name ?? "")
                     .Select(f => new
                     {
@@ -84,7 +84,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    AdminPermission.PermissionType.FieldsAdministration);
+                    AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                 {
@@ -186,7 +186,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    AdminPermission.PermissionType.FieldsAdministration);
+                    AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to view field choices");
@@ -240,7 +240,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdmin = currentUser.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
                     currentUser.Id.Value,
-                    AdminPermission.PermissionType.FieldsAdministration);
+                    AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to modify field choices");

@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!user.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(
                         user.Id.Value,
-                        AdminPermission.PermissionType.MANAGE_FOLDER_FILE_BUILD))
+                        AdminPermission.PermissionType.Catalogs))
                     return ForbiddenError("You do not have permission to view folder/file building settings");
 
                 // 3. Load doc type
@@ -62,8 +62,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // the available fields below come only from header indexing fields.
                 freeformFields.LoadByDocTypeIdAndFieldType(
                     docTypeId,
-                    DocTypeFieldType.Freeform,
-                    DocTypeFieldLineItemType.All);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.Both);
 
                 // Used to name the field behind each build item; an item whose field is not in
                 // this map gets a null FieldName instead of failing.
@@ -77,8 +77,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var allFields = new DocTypeFieldCollection();
                 allFields.LoadByDocTypeIdAndFieldType(
                     docTypeId,
-                    DocTypeFieldType.Indexing,
-                    DocTypeFieldLineItemType.Header);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem);
 
                 // Fields without an Id are left out, since the client selects fields by Id.
                 var availableFields = new List<AvailableFieldResponse>();
@@ -158,10 +158,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 foreach (DocTypeFolderBuildItemType t in Enum.GetValues(typeof(DocTypeFolderBuildItemType)))
                 {
                     // Indexing_Field_Sample is never offered as a choice for folder parts.
-                    if (t == DocTypeFolderBuildItemType.Indexing_Field_Sample) continue;
+                    if (t == DocTypeFolderBuildItemType.Field) continue;
                     // Indexing_Field is offered only when at least one header indexing field
                     // exists, for example none when availableFields is empty.
-                    if (t == DocTypeFolderBuildItemType.Indexing_Field && !hasFields) continue;
+                    if (t == DocTypeFolderBuildItemType.Field && !hasFields) continue;
                     folderItemTypes.Add(new ItemTypeOptionResponse
                     {
                         Value = t.ToString(),
@@ -174,7 +174,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 foreach (DocTypeFileBuildItemType t in Enum.GetValues(typeof(DocTypeFileBuildItemType)))
                 {
                     // Indexing_Field is dropped here under the same no-fields rule as for folders.
-                    if (t == DocTypeFileBuildItemType.Indexing_Field && !hasFields) continue;
+                    if (t == DocTypeFileBuildItemType.Field && !hasFields) continue;
                     fileItemTypes.Add(new ItemTypeOptionResponse
                     {
                         Value = t.ToString(),

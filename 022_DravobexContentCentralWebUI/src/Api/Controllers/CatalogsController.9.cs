@@ -35,7 +35,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
         // DocumentTypes_Catalogs_Changes, and both still face the catalog access check after
         // loading.
         if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new AdminPermission.PermissionType[] {
-          AdminPermission.PermissionType.DocumentTypes_Catalogs_Changes})) {
+          AdminPermission.PermissionType.Catalogs})) {
           return ForbiddenError("You do not have permission to update folder/file building settings");
         }
 
@@ -123,7 +123,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
           // one in the middle of the list is kept and stored like any other item.
           while (folderBuildItems.Count > 0 &&
                  string.Equals(folderBuildItems[folderBuildItems.Count - 1].ItemType,
-                               DocTypeFolderBuildItemType.DocIdAndExtension.ToString(),
+                               "DocIdAndExtension",
                                StringComparison.OrdinalIgnoreCase)) {
             folderBuildItems.RemoveAt(folderBuildItems.Count - 1);
           }
@@ -157,11 +157,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
               item.ItemText = itemReq.ItemText ?? "";
               item.NumFieldSubfolderChars = itemReq.NumFieldSubfolderChars;
             }
-            else if (itemType == DocTypeFolderBuildItemType.LiteralText) {
+            else if (itemType == DocTypeFolderBuildItemType.Text) {
               item.DocTypeFieldId = null;
               item.ItemText = itemReq.ItemText ?? "";
             }
-            else if (itemType == DocTypeFolderBuildItemType.CatalogName) {
+            else if (itemType == DocTypeFolderBuildItemType.DocumentType) {
               item.DocTypeFieldId = null;
               // An empty or missing text falls back to the document type's current name, so a
               // CatalogName item always stores a non-empty label when the name is set.
@@ -218,11 +218,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
               item.DocTypeFieldId = new Guid(itemReq.DocTypeFieldId);
               item.ItemText = itemReq.ItemText ?? "";
             }
-            else if (itemType == DocTypeFileBuildItemType.LiteralText) {
+            else if (itemType == DocTypeFileBuildItemType.Text) {
               item.DocTypeFieldId = null;
               item.ItemText = itemReq.ItemText ?? "";
             }
-            else if (itemType == DocTypeFileBuildItemType.CatalogName) {
+            else if (itemType == DocTypeFileBuildItemType.DocumentType) {
               item.DocTypeFieldId = null;
               item.ItemText = string.IsNullOrEmpty(itemReq.ItemText) ? docType.Name : itemReq.ItemText;
             }
@@ -274,7 +274,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
         // Check for Manage Document Types Catalog Changes permission
         bool isAdmin = user.IsAdministrator();
         if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new AdminPermission.PermissionType[] {
-          AdminPermission.PermissionType.DocumentTypes_Catalogs_Changes})) {
+          AdminPermission.PermissionType.Catalogs})) {
           return ForbiddenError("You do not have permission to view retention policy");
         }
 
@@ -328,7 +328,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 
         // Determine interval enum from value
         string processInterval = string.IsNullOrEmpty(policy.ProcessInterval)
-          ? DocTypeRetentionPolicy.IntervalEnum.Never.ToString()
+          ? "Never"
           : policy.ProcessInterval;
 
         // Build response with dropdown options
@@ -382,7 +382,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
         // Check for Manage Document Types Catalog Changes permission
         bool isAdmin = user.IsAdministrator();
         if (!isAdmin && !AdminPermission.UserHasSpecifiedPermissions(user.Id.Value, new AdminPermission.PermissionType[] {
-          AdminPermission.PermissionType.DocumentTypes_Catalogs_Changes})) {
+          AdminPermission.PermissionType.Catalogs})) {
           return ForbiddenError("You do not have permission to update retention policy");
         }
 
@@ -423,7 +423,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 
         // Resolve interval (use existing value if not provided)
         string intervalValue = request.ProcessInterval ?? (string.IsNullOrEmpty(policy.ProcessInterval)
-          ? DocTypeRetentionPolicy.IntervalEnum.Never.ToString()
+          ? "Never"
           : policy.ProcessInterval);
         DocTypeRetentionPolicy.IntervalEnum interval;
         // The stored value is intervalValue exactly as sent, not the parsed enum's name. This
@@ -499,7 +499,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
     private static bool TryParseFolderItemType(string value, out DocTypeFolderBuildItemType itemType) {
       // An out parameter must be assigned on every path, so this placeholder is returned alongside
       // false. Callers must not use it when the method fails.
-      itemType = DocTypeFolderBuildItemType.CatalogName;
+      itemType = DocTypeFolderBuildItemType.DocumentType;
       if (string.IsNullOrWhiteSpace(value)) return false;
       // Parsing ignores case, so "field" and "FIELD" both match. Blank and whitespace-only values
       // are refused before parsing.

@@ -249,19 +249,19 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     case ApprovalProcess.DeadlineMessageTypeEnum.None:
                         label = "No messaging";
                         break;
-                    case ApprovalProcess.DeadlineMessageTypeEnum.MembersOnly:
+                    case ApprovalProcess.DeadlineMessageTypeEnum.MemberOnly:
                         label = "Members only";
                         break;
-                    case ApprovalProcess.DeadlineMessageTypeEnum.MembersAndApprovalProcessAdministrators:
+                    case ApprovalProcess.DeadlineMessageTypeEnum.MemberAndAPAdmins:
                         label = "Members and approval process admins";
                         break;
-                    case ApprovalProcess.DeadlineMessageTypeEnum.MembersAndDocumentTypeAdministrators:
+                    case ApprovalProcess.DeadlineMessageTypeEnum.MemberAndDocTypeAdmins:
                         label = "Members and document type admins";
                         break;
-                    case ApprovalProcess.DeadlineMessageTypeEnum.MembersAndSystemAdministrators:
+                    case ApprovalProcess.DeadlineMessageTypeEnum.MemberAndSystemAdmins:
                         label = "Members and system admins";
                         break;
-                    case ApprovalProcess.DeadlineMessageTypeEnum.MembersAndAllAdministrators:
+                    case ApprovalProcess.DeadlineMessageTypeEnum.MemberAndAllAdmins:
                         label = "Members and all admins";
                         break;
                 }
@@ -500,7 +500,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             // catalog administrators pass. The catalog check runs first, so catalog admins are
             // unaffected by edition.
             var license = new UserLicense();
-            if (license.Edition == ContentCentralEdition.Basic)
+            if (license.Edition == ContentCentralEdition.Workgroup)
             {
                 return false;
             }
@@ -627,8 +627,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var fields = new DocTypeFieldCollection();
             fields.LoadByDocTypeIdAndFieldType(
                 docTypeId,
-                DocTypeFieldType.Literal,
-                DocTypeFieldLineItemType.HeaderFields);
+                DocTypeFieldType.All,
+                DocTypeFieldLineItemType.NonLineItem);
 
             // Literal header fields whose names are in SpecialResultsFields are excluded from the
             // count.

@@ -38,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // only runs for non-administrators.
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
-                    user.Id.Value, AdminPermission.PermissionType.AdminCatalog);
+                    user.Id.Value, AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to view catalogs");
@@ -129,7 +129,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
-                    user.Id.Value, AdminPermission.PermissionType.AdminCatalog);
+                    user.Id.Value, AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to view catalogs");
@@ -192,7 +192,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
-                    user.Id.Value, AdminPermission.PermissionType.AdminCatalog);
+                    user.Id.Value, AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to create catalogs");
@@ -245,7 +245,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // .Value throws and the request fails after the catalog has already been
                     // saved.
                     docTypePermission.DocTypeId = newCatalog.DefaultDocTypeId.Value;
-                    docTypePermission.TypeEnum = GuidType.DocType;
+                    docTypePermission.TypeEnum = GuidType.Creator;
 
                     var catalogPermissions = new CatalogAdminPermission();
                     catalogPermissions.Load();
@@ -293,7 +293,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Check if user is allowed to use AdminCatalog at all
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
-                    user.Id.Value, AdminPermission.PermissionType.AdminCatalog);
+                    user.Id.Value, AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to update catalogs");
@@ -420,7 +420,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 bool isAdmin = user.IsAdministrator();
                 bool hasPermission = isAdmin || AdminPermission.UserHasSpecifiedPermissions(
-                    user.Id.Value, AdminPermission.PermissionType.AdminCatalog);
+                    user.Id.Value, AdminPermission.PermissionType.Catalogs);
 
                 if (!hasPermission)
                     return ForbiddenError("You do not have permission to view document types");

@@ -50,8 +50,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var fields = new DocTypeFieldCollection();
                 fields.LoadByDocTypeIdAndFieldType(
                     process.DocTypeId.Value,
-                    DocTypeFieldType.Field,
-                    DocTypeFieldLineItemType.NoLineItemType);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem);
 
                 // A stored row with a null AllowEdit counts as editable. Rows without a field id
                 // are skipped so the dictionary keys stay non-null. ToDictionary throws if two

@@ -350,8 +350,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 entry.DomainUserName = user.DomainUserName ?? string.Empty;
                 entry.IPAddress = "127.0.0.1";
                 entry.Action = operation == "search"
-                    ? LogEntry.ActionType.DocSearch.ToString()
-                    : LogEntry.ActionType.LookAtDoc.ToString();
+                    ? LogEntry.ActionType.Search.ToString()
+                    : LogEntry.ActionType.View.ToString();
                 entry.Details = JsonConvert.SerializeObject(new
                 {
                     Source = "Claude Connect",

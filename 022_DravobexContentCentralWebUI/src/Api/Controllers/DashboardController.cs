@@ -94,7 +94,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // suggestions.
                 if (globalField == null ||
                     globalField.DataTypeEnum !=
-                        DocTypeFieldDataType.StringOrLongString ||
+                        DocTypeFieldDataType.Text ||
                     globalField.UseEntryList == true ||
                     globalField.AllowMultiSelect == true ||
                     globalField.IsLineItem == true ||
@@ -652,7 +652,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // The SubGroup argument is passed straight to LoadGlobalFields; if it returns
                 // false, the response is an empty list and not an error.
-                if (fields.LoadGlobalFields(DocTypeFieldLineItemType.SubGroup))
+                if (fields.LoadGlobalFields(DocTypeFieldLineItemType.LineItem))
                 {
                     results.AddRange(fields.Cast<DocTypeField>().Select(f => new GlobalFieldOptionDto {
                         Id = f.Id?.ToString(),
@@ -1272,7 +1272,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Only all-at-once group stages get per-user subheading rows, each with that
                     // user's current step count.
                     if (apm.TypeEnum == ApprovalProcessMember.MemberType.Group &&
-                        apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.AllAtOnce)
+                        apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi)
                     {
                         var subheadingCounts = ApprovalProcessStepCollection.GetCurrentStepUserCountsByApprovalProcessMember(
                             approvalProcessMemberId,

@@ -217,8 +217,8 @@ internal static class DocumentDetailLegacyResolver {
 			}
 		}
 
-		var isThumbnailCategory = contentLocation == TypeOfGrid.CodingDocumentThumbnailsSummary
-							  || contentLocation == TypeOfGrid.CodingDocumentThumbnailDetails;
+		var isThumbnailCategory = contentLocation?.ToString() == "CodingDocumentThumbnailsSummary"
+							  || contentLocation?.ToString() == "CodingDocumentThumbnailDetails";
 		var isCodingMode = string.Equals(mode, "coding", StringComparison.OrdinalIgnoreCase);
 		var isMultiple = KeyValueUtility.GetIsMultipleDocumentsFromCollection(query).GetValueOrDefault();
 		var actionUrl = DocumentDetail.Utility.GetActionUrlToExecuteFromCollection(query);

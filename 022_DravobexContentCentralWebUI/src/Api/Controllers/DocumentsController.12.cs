@@ -83,7 +83,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var templates = new List<EmailTemplateDto>();
                 var collection = new MessageTemplateCollection();
-                var messageType = MessageTemplate.MessageType.CCDocSend;
+                var messageType = MessageTemplate.MessageType.Email;
 
                 // When no documents survive the checks, commonDocTypeId is null and the generic
                 // template set loads even though sameDocType is still true.

@@ -207,7 +207,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Check total attachment size for Azure limit (150MB)
                 var mailSettings = new Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.MailSettings();
-                if (mailSettings.EmailServerTypeEnum == Dravobex.ContentCentral.BusinessObjects.OutgoingEmailServerType.ExternalSmtpRelay
+                if (mailSettings.EmailServerTypeEnum == Dravobex.ContentCentral.BusinessObjects.OutgoingEmailServerType.SMTP
                     && mailSettings.OAuth2ProviderEnum == OAuth2ProviderType.NotApplicable)
                 {
                     // The total is taken after the zip is attached, so in zip mode it measures the
@@ -241,7 +241,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     logEntry.UserId = user.Id.Value;
                     logEntry.DomainUserName = user.DomainUserName;
                     logEntry.IPAddress = userHostIPAddress;
-                    logEntry.Action = LogEntry.ActionType.DocumentEmail.ToString();
+                    logEntry.Action = LogEntry.ActionType.Email.ToString();
                     logEntry.DocumentPath = docPath;
                     logEntry.EmailRcpt = string.Join(";", to.Concat(cc));
                     logEntry.EmailSubj = request.Subject ?? "";
@@ -313,7 +313,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 logEntry.UserId = user.Id.Value;
                 logEntry.DomainUserName = user.DomainUserName;
                 logEntry.IPAddress = HttpContext.Current?.Request?.UserHostAddress ?? "Unknown";
-                logEntry.Action = LogEntry.ActionType.DocumentView.ToString();
+                logEntry.Action = LogEntry.ActionType.View.ToString();
                 if (!string.IsNullOrEmpty(documentPath))
                 {
                     logEntry.DocumentPath = documentPath;
@@ -502,7 +502,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 qcard.AddNew();
 
                 // Parse CodingTime (default to DUI/others=0)
-                QCardCodingTime codingTime = QCardCodingTime.DUIandOthers;
+                QCardCodingTime codingTime = QCardCodingTime.PreCapture;
                 if (!string.IsNullOrEmpty(request.CodingTime))
                 {
                     // A value that fails to parse leaves codingTime at DUIandOthers, and the
@@ -512,7 +512,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Determine capture source type
-                var captureSourceType = WorkflowTrigger.TriggerType.CaptureSourceType.ReactCapture;
+                var captureSourceType = WorkflowTrigger.TriggerType.CaptureSourceType.QCard;
 
                 // Set pages per document (0 = use DocType default)
                 int pagesPerDoc = request.PagesPerDocument > 0 ? request.PagesPerDocument : 0;
@@ -527,21 +527,21 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     switch (codingTime)
                     {
-                        case QCardCodingTime.DUIandOthers: // 0 = Pre-capture
+                        case QCardCodingTime.PreCapture: // 0 = Pre-capture
                             qcard.SetCreatePreCaptureAtomic(null, user.Id.Value, docTypeId,
                                 fieldValues, new Dictionary<Guid, Guid>(), new Dictionary<Guid, Guid>(),
                                 pagesPerDoc, enableLookup, false, captureSourceType, null, null, false);
                             break;
 
-                        case QCardCodingTime.AssistedPostCapture: // 1 = Post-capture
+                        case QCardCodingTime.PostCapture: // 1 = Post-capture
                             qcard.SetCreatePostCaptureAtomic(null, user.Id.Value,
                                 pagesPerDoc, captureSourceType, false);
                             // Set DocType for assisted post-capture
                             qcard.DocTypeId = docTypeId;
                             break;
 
-                        case QCardCodingTime.ReviewPostCapture: // 3 = Versatile
-                            QCardQueueType destination = QCardQueueType.Main;
+                        case QCardCodingTime.Versatile: // 3 = Versatile
+                            QCardQueueType destination = QCardQueueType.User;
                             // An unknown destination falls back to Main without error.
                             if (!string.IsNullOrEmpty(request.Destination))
                             {
@@ -554,7 +554,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 pagesPerDoc, enableLookup, false, captureSourceType, false);
                             break;
 
-                        case QCardCodingTime.AssistedOcrOnly: // 4 = OCR Only
+                        case QCardCodingTime.OcrOnly: // 4 = OCR Only
                             qcard.SetCreateOcrOnlyAtomic(null, user.Id.Value,
                                 docTypeId, pagesPerDoc, captureSourceType, false);
                             break;

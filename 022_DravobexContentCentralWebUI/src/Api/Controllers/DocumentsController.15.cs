@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 				// Set position based on request
 				bool moveToBeginning = positionRequest?.Position?.Equals("beginning", StringComparison.OrdinalIgnoreCase) == true;
-				qcard.ActionEnum = moveToBeginning ? QCardAction.MoveToBeginning : QCardAction.MoveToEnd;
+				qcard.ActionEnum = moveToBeginning ? QCardAction.Prepend : QCardAction.Append;
 				qcard.Save();
 
 				return Success(new { barcode, position = moveToBeginning ? "beginning" : "end" });
@@ -281,7 +281,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 							if (primaryDocument.LoadPrimaryByPacket(new Packet(applicablePacketTemplate.Id.Value, fieldValuesByIdGuid[docTypeField.Id.Value])))
 							{
 								// Copy field values in primary Document to local DocType fields
-								foreach (KeyValuePair<string, string> kvp in primaryDocument.GetFieldNamesAndValues(DocTypeFieldLineItemType.Header, null))
+								foreach (KeyValuePair<string, string> kvp in primaryDocument.GetFieldNamesAndValues(DocTypeFieldLineItemType.NonLineItem, null))
 								{
 									if (!String.IsNullOrEmpty(kvp.Value))
 									{
@@ -491,8 +491,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				var lineItemFields = new DocTypeFieldCollection();
 				lineItemFields.LoadByDocTypeIdAndFieldType(
 					docTypeGuid,
-					DocTypeFieldType.LineItem,
-					DocTypeFieldLineItemType.Line
+					DocTypeFieldType.All,
+					DocTypeFieldLineItemType.LineItem
 				);
 
 				// Build response DTOs

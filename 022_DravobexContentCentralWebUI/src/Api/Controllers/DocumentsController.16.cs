@@ -68,7 +68,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 {
                                     // need to check if the first member is a group type that requires single user selection
                                     if (firstMember.TypeEnum == ApprovalProcessMember.MemberType.Group &&
-                                        firstMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.SingleUser &&
+                                        firstMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single &&
                                         firstMember.GroupId.HasValue)
                                     {
                                         option.RequiresSingleUserSelection = true;

@@ -140,7 +140,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         0,
                         true,
                         false,
-                        WorkflowTrigger.TriggerType.CaptureSourceType.ReactUi,
+                        WorkflowTrigger.TriggerType.CaptureSourceType.CaptureFormSubmission,
                         null,
                         null,
                         false);
@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         captureFormSession.SetExpiration(
                             now,
                             999999,
-                            DocTypeCaptureForm.ExpirationIntervalType.Months);
+                            DocTypeCaptureForm.ExpirationIntervalType.Day);
                     }
                     captureFormSession.Save();
 
@@ -461,11 +461,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             null,
                             null,
                             pdfStream.Length,
-                            WorkflowTrigger.TriggerType.CaptureSourceType.ReactUi,
+                            WorkflowTrigger.TriggerType.CaptureSourceType.CaptureFormSubmission,
                             false,
-                            LogEntry.CaptureActionType.CaptureWithFormRecord,
-                            QCardCodingTime.None,
-                            ContentCentralEdition.CurrentEdition,
+                            LogEntry.CaptureActionType.CaptureForm,
+                            QCardCodingTime.PreCapture,
+                            new Dravobex.ContentCentral.BusinessObjects.Licensing.UserLicense().Edition,
                             true,
                             pageCount,
                             captureForm.Id,

@@ -214,7 +214,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
 
                     // Create a NEW version that is a copy of the current one
-                    document.AddVersionMajor(user.DomainUserName, Dravobex.ContentCentral.BusinessObjects.DocumentVersion.ActionEnum.Updated);
+                    document.AddVersionMajor(user.DomainUserName, Dravobex.ContentCentral.BusinessObjects.DocumentVersion.ActionEnum.Replace);
                     var newVersionPath = document.CurrentVersionMajor.GetDocPath();
 
                     var replaceFileExtension = !uploadedFileName.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase)
@@ -303,7 +303,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     log.IPAddress = System.Web.HttpContext.Current?.Request?.UserHostAddress ?? "Unknown";
                     log.UserId = user.Id.Value;
                     log.DomainUserName = user.DomainUserName;
-                    log.Action = LogEntry.ActionType.Update.ToString();
+                    log.Action = LogEntry.ActionType.Replace.ToString();
                     log.DocumentPath = newVersionPath;
 
                     try
@@ -512,8 +512,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // An administrator downloading their own post-scan document uses the owner
                     // grid; the admin grid is used only for other users' documents.
                     parentGridType = (isAdmin && !isOwner)
-                        ? GridColumn.TypeOfGrid.AdminPostScanDocuments
-                        : GridColumn.TypeOfGrid.MyPostScanDocuments;
+                        ? GridColumn.TypeOfGrid.AdminCodingQueue
+                        : GridColumn.TypeOfGrid.CodingQueue;
                 }
 
                 var session = System.Web.HttpContext.Current.Session;

@@ -113,15 +113,15 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (touchesTrashedRow && !isAdmin)
                     return this.ForbiddenError("You do not have permission to download one or more of these documents");
 
-                var selectionKind = GridColumn.TypeOfGrid.Document;
+                var selectionKind = GridColumn.TypeOfGrid.Search;
                 if (allDocsInTrash)
                 {
                     // DeletedDocumentAdmin is chosen only when every ID is trashed and at least
                     // one belongs to another user; an admin downloading only their own trashed
                     // rows still gets DeletedDocument.
                     selectionKind = isAdmin && touchesTrashedRow
-                        ? GridColumn.TypeOfGrid.DeletedDocumentAdmin
-                        : GridColumn.TypeOfGrid.DeletedDocument;
+                        ? GridColumn.TypeOfGrid.AdminCodingQueue
+                        : GridColumn.TypeOfGrid.CodingQueue;
                 }
 
                 HttpSessionState session = HttpContext.Current.Session;
@@ -228,7 +228,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 string fileName;
                 string[] prettyDocExtensions;
                 var success = DownloadHelper.PrepareDownload(
-                    GridColumn.TypeOfGrid.Version,
+                    GridColumn.TypeOfGrid.AllVersions,
                     docIds,
                     user,
                     session,

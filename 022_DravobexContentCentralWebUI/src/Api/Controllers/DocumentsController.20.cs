@@ -82,7 +82,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         // hidden can still record the change.
                         retPolicy.UpToDocument.AddVersionMinor(
                             sessionUser.DomainUserName,
-                            DocumentVersion.ActionEnum.RetentionOverrideRemoved,
+                            DocumentVersion.ActionEnum.RetentionPolicyRemove,
                             doThrowIfAllVersionsAreHidden: false);
                         retPolicy.UpToDocument.Save();
 
@@ -115,7 +115,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         // version fails, the policy change has already been kept.
                         var indefVersion = retPolicy.UpToDocument.AddVersionMinor(
                             sessionUser.DomainUserName,
-                            DocumentVersion.ActionEnum.RetentionOverride,
+                            DocumentVersion.ActionEnum.RetentionPolicyAddUpdate,
                             doThrowIfAllVersionsAreHidden: false);
                         indefVersion.XmlKeyValuePairs = DocumentRetentionPolicy.DetailsToXml(retPolicy.PeriodDescription);
                         indefVersion.Save();
@@ -153,7 +153,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                         var periodVersion = retPolicy.UpToDocument.AddVersionMinor(
                             sessionUser.DomainUserName,
-                            DocumentVersion.ActionEnum.RetentionOverride,
+                            DocumentVersion.ActionEnum.RetentionPolicyAddUpdate,
                             doThrowIfAllVersionsAreHidden: false);
                         periodVersion.XmlKeyValuePairs = DocumentRetentionPolicy.DetailsToXml(retPolicy.PeriodDescription);
                         periodVersion.Save();
@@ -195,7 +195,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Step 2: Edition check
                 var license = new UserLicense();
                 // Workgroup edition is refused before any permission or data lookup is made.
-                if (license.Edition == ContentCentralEdition.WorkGroupEdition)
+                if (license.Edition == ContentCentralEdition.Workgroup)
                     return Error("EDITION_NOT_SUPPORTED", "Retention policies are not available in Workgroup edition", HttpStatusCode.Forbidden);
 
                 // Step 3: Permission check
@@ -251,7 +251,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // The shared batch is passed in so per-document lookups are not repeated for
                     // each row.
                     var baseDto = DocumentMapper.MapToDto(doc, sessionUser.Id.Value,
-                        typeOfGrid: GridColumn.TypeOfGrid.Regular,
+                        typeOfGrid: GridColumn.TypeOfGrid.Retention,
                         documentId: policy.DocumentId,
                         docMapperBatch: docMapperBatch);
 

@@ -305,7 +305,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Log the rename action
                 var logEntry = new LogEntry();
                 logEntry.AddNew();
-                logEntry.Action = LogEntry.ActionType.Renamed.ToString();
+                logEntry.Action = LogEntry.ActionType.Rename.ToString();
                 logEntry.DocumentPath = doc.CurrentVersionMajor.GetDocPath();
                 logEntry.DomainUserName = user.DomainUserName;
                 logEntry.IPAddress = System.Web.HttpContext.Current.Request.UserHostAddress;

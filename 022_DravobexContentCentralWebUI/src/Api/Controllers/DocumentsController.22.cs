@@ -98,7 +98,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Create a new major version (revision)
-                doc.AddVersionMajor(user.DomainUserName, DocumentVersion.ActionEnum.UploadedRevision);
+                doc.AddVersionMajor(user.DomainUserName, DocumentVersion.ActionEnum.UploadNew);
                 // AddVersionMajor runs before the file is moved, so the path comes from the new
                 // version; if the move fails below, that version has already been added and is not
                 // removed here.
@@ -205,9 +205,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 logEntry.IPAddress = System.Web.HttpContext.Current.Request.UserHostAddress;
                 logEntry.UserId = user.Id.Value;
                 logEntry.DomainUserName = user.DomainUserName;
-                // The action is recorded as AssignDocument, the same value this enum gives for
+                // The action is recorded as UploadRevision, the same value this enum gives for
                 // that action.
-                logEntry.Action = LogEntry.ActionType.AssignDocument.ToString();
+                logEntry.Action = LogEntry.ActionType.UploadRevision.ToString();
                 logEntry.DocumentPath = destinationPath;
 
                 // A failed log save does not fail the upload.
@@ -337,7 +337,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             // fixed routing; in every other case the list stays empty and
                             // hasFixedFirstUser stays false.
                             if (startingMember.TypeEnum == ApprovalProcessMember.MemberType.Group
-                                && startingMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Fixed)
+                                && startingMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                             {
                                 if (startingMember.GroupId.HasValue)
                                 {
@@ -371,7 +371,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         // reported.
                         foreach (ApprovalProcessMember apm in ap.ApprovalProcessMemberCollectionByApprovalProcessId)
                         {
-                            if (apm.TypeEnum == ApprovalProcessMember.MemberType.Recipient)
+                            if (apm.TypeEnum == ApprovalProcessMember.MemberType.User)
                             {
                                 hasRecipients = true;
                                 break;

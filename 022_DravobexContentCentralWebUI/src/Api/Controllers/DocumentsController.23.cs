@@ -127,7 +127,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 var currentSettings = new Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.ApprovalProcessSettings();
-                var systemEdition = Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.StandardEdition;
+                var systemEdition = Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Standard;
 
                 var step = ApprovalProcessStep.Assign(
                     note,
@@ -209,7 +209,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool resendOnly = activeSession.LoadNewestByDocument(
                     docId,
                     true,
-                    SignatureSession.SessionPurposeType.Signature) &&
+                    SignatureSession.SessionPurposeType.Regular) &&
                     activeSession.SessionHasWorkflowById(activeSession.Id.Value);
                 HashSet<Guid> completedSigners;
                 SignatureSessionSignatory currentRecipient = resendOnly

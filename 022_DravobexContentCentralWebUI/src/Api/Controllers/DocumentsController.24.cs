@@ -102,20 +102,21 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // were rolled back.
                     var notifications = new List<System.Action>();
                     var count = 0;
+                    bool isNew;
                     using (var transaction = new DatabaseTransactionScope())
                     {
-                        var sendType = SignatureSession.SessionPurposeType.StraightSignature;
+                        var sendType = SignatureSession.SessionPurposeType.Regular;
                         var masterSignatureSession = SignatureSession.LoadOrCreateSignatureSession(
                             sendType, docId, user.Id.Value,
                             request.MinimumSignaturesPerSignatory ?? 0,
                             false,
-                            PredefinedSignatureLocationsSourceType.NotLoading,
+                            PredefinedSignatureLocationsSourceType.None,
                             null,
                             request.CustomEmailSubject ?? "",
                             request.CustomEmailBody ?? "",
                             null,
                             Utility.ServerUrl,
-                            out var isNew);
+                            out isNew);
 
                         var notify = new SignatureSessionNotification();
                         if (!notify.LoadBySignatureSessionAndUser(masterSignatureSession.Id.Value, user.Id.Value))
@@ -335,8 +336,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             // type.
             fields.LoadByDocTypeIdAndFieldType(
                 docTypeId,
-                DocTypeFieldType.DocProperty,
-                DocTypeFieldLineItemType.NotLineItem
+                DocTypeFieldType.All,
+                DocTypeFieldLineItemType.NonLineItem
             );
             return fields;
         }

@@ -11,7 +11,6 @@ using System.Web;
 using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
-using ADRXmlSettings=Dravobex.XmlSettings;
 using Newtonsoft.Json;
 using EntitySpaces.Core;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
@@ -246,8 +245,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var fields = new DocTypeFieldCollection();
             fields.LoadByDocTypeIdAndFieldType(
                 context.Document.DocTypeId.Value,
-                DocTypeFieldType.LineItems,
-                DocTypeFieldLineItemType.LineItemType);
+                DocTypeFieldType.All,
+                DocTypeFieldLineItemType.LineItem);
             var byId = fields.Cast<DocTypeField>()
                 .Where(field => field.Id.HasValue)
                 .ToDictionary(field => field.Id.Value);
@@ -287,8 +286,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 fields = new DocTypeFieldCollection();
                 fields.LoadByDocTypeIdAndFieldType(
                     context.Document.DocTypeId.Value,
-                    DocTypeFieldType.LineItems,
-                    DocTypeFieldLineItemType.LineItemType);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.LineItem);
                 byId = fields.Cast<DocTypeField>()
                     .Where(field => field.Id.HasValue)
                     .ToDictionary(field => field.Id.Value);
@@ -331,7 +330,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             }
 
             var crossRow = DocumentPropertiesCommon.ConvertLineItemFieldsToXml(fields, values);
-            var original = context.Document.GetFieldsAndValues(DocTypeFieldLineItemType.LineItemType);
+            var original = context.Document.GetFieldsAndValues(DocTypeFieldLineItemType.LineItem);
             // Only fields whose rebuilt value differs by ordinal comparison from the stored value
             // count as changed. A missing or null original counts as empty, so an empty field that
             // stays empty is not a change.
@@ -463,7 +462,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var isUserOnlyGroup = process.LoadStartingMemberByApprovalProcess(
                         memberProcess.ApprovalProcessId.Value)
                     && process.TypeEnum == ApprovalProcessMember.MemberType.Group
-                    && process.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.SingleUser;
+                    && process.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single;
 
                 if (isUserOnlyGroup)
                 {

@@ -204,7 +204,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
 
                     // Create the new version and store the merged file
-                    document.AddVersionMajor(user.DomainUserName, DocumentVersion.ActionEnum.Appended);
+                    document.AddVersionMajor(user.DomainUserName, DocumentVersion.ActionEnum.Append);
                     var newPath = document.CurrentVersionMajor.GetDocPath();
                     File.Copy(mergedPath, newPath, true);
 
@@ -272,7 +272,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     logEntry.IPAddress = HttpContext.Current?.Request?.UserHostAddress ?? "Unknown";
                     logEntry.UserId = user.Id.Value;
                     logEntry.DomainUserName = user.DomainUserName;
-                    logEntry.Action = LogEntry.ActionType.DocumentModified.ToString();
+                    logEntry.Action = LogEntry.ActionType.Append.ToString();
                     logEntry.DocumentPath = newPath;
 
                     try

@@ -103,11 +103,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // as a non-zonal capture.
                 bool isZonal = request.Mode == "DirectScanZonal";
                 WorkflowTrigger.TriggerType.CaptureSourceType captureSource = isZonal
-                    ? WorkflowTrigger.TriggerType.CaptureSourceType.DirectScanZonal
+                    ? WorkflowTrigger.TriggerType.CaptureSourceType.Zonal
                     : WorkflowTrigger.TriggerType.CaptureSourceType.DirectScan;
 
                 // Parse coding time
-                QCardCodingTime codingTime = QCardCodingTime.BeforeCapture;
+                QCardCodingTime codingTime = QCardCodingTime.PreCapture;
                 if (!string.IsNullOrEmpty(request.CodingTime))
                 {
                     // If the text does not parse, Enum.TryParse sets codingTime to the enum's zero
@@ -246,7 +246,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // before it is saved.
                     switch (codingTime)
                     {
-                        case QCardCodingTime.BeforeCapture:
+                        case QCardCodingTime.PreCapture:
                             qCard.SetCreatePreCaptureAtomic(
                                 null,                              // No owning project
                                 user.Id.Value,
@@ -260,7 +260,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 captureSource);
                             break;
 
-                        case QCardCodingTime.WhileCapture:
+                        case QCardCodingTime.PostCapture:
                             qCard.SetCreatePostCaptureAtomic(
                                 null,                              // No owning project
                                 user.Id.Value,
@@ -272,9 +272,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             qCard.DocTypeId = docTypeId;
                             break;
 
-                        case QCardCodingTime.WhileCaptureOrLaterOnCodingStation:
+                        case QCardCodingTime.Versatile:
                             // Parse queue type for the destination
-                            QCardQueueType destination = QCardQueueType.HOT;
+                            QCardQueueType destination = QCardQueueType.User;
                             if (!string.IsNullOrEmpty(request.Destination))
                             {
                                 // As with the coding time, unparsable text gives the enum's zero
@@ -297,7 +297,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 false);
                             break;
 
-                        case QCardCodingTime.WhileCaptureOrLaterOnOcrStation:
+                        case QCardCodingTime.OcrOnly:
                             qCard.SetCreateOcrOnlyAtomic(
                                 null,                              // No owning project
                                 user.Id.Value,
@@ -411,7 +411,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     var qCardPages = new QCard();
                     // A reserved card that is loaded, not created; its PDF closes the page group.
-                    qCardPages.LoadCustom(QCardReserved.CreateLinearPages);  // Reserved = 102
+                    qCardPages.LoadCustom(QCardReserved.SystemStop);  // Reserved = 102
 
                     CaptureJobInputItem qCardPagesInputItem = new CaptureJobInputItem();
                     qCardPagesInputItem.AddNew();
@@ -455,7 +455,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     LogEntry logEntry = new LogEntry();
                     logEntry.AddNew();
-                    logEntry.Action = LogEntry.PreCaptureActionType.New.ToString();
+                    logEntry.Action = LogEntry.PreCaptureActionType.PreCaptureElectronicUpload.ToString();
                     logEntry.CodingTimeEnum = qCard.CodingTimeEnum;
                     logEntry.UserId = user.Id.Value;
                     logEntry.DomainUserName = user.DomainUserName;

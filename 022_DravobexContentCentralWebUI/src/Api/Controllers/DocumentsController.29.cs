@@ -175,8 +175,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 DocTypeFieldCollection fields = new DocTypeFieldCollection();
                 fields.LoadByDocTypeIdAndFieldType(
                     docTypeId,
-                    DocTypeFieldType.Field,
-                    DocTypeFieldLineItemType.NotLineItem);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem);
 
                 // Replaces fieldValues with the normalized set. From here on, both the capture
                 // values and the field selection checks work from the normalized keys.
@@ -380,7 +380,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Enum.TryParse(codingTimeStr, ignoreCase: true, out codingTime);
                 }
 
-                QCardQueueType destination = QCardQueueType.Entry;
+                QCardQueueType destination = QCardQueueType.User;
                 if (!string.IsNullOrEmpty(destinationStr))
                 {
                     // An unrecognized value sets destination to the enum's zero value in the same
@@ -499,7 +499,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                         sourceRecordId: 0,
                                         commitImmediately: true,
                                         electronicCapture: false,
-                                        WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                        WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                         folderOverride);
                                     break;
 
@@ -508,7 +508,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                         null,
                                         currentUser.Id.Value,
                                         0,
-                                        WorkflowTrigger.TriggerType.CaptureSourceType.Pdf);
+                                        WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload);
                                     makeSearchableQCard.DocTypeId = docTypeId;
                                     break;
 
@@ -524,7 +524,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                         sourceRecordId: 0,
                                         commitImmediately: true,
                                         electronicCapture: false,
-                                        WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                        WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                         false);
                                     break;
 
@@ -534,7 +534,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                         currentUser.Id.Value,
                                         docTypeId,
                                         sourceRecordId: 0,
-                                        WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                        WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                         false);
                                     // OcrOnly takes the folder override as a property, while
                                     // PreCapture takes it as a create argument.
@@ -557,7 +557,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             // Log entry
                             LogEntry logEntry = new LogEntry();
                             logEntry.AddNew();
-                            logEntry.Action = LogEntry.PreCaptureActionType.MakeSearchablePdfCaptured.ToString();
+                            logEntry.Action = LogEntry.PreCaptureActionType.PreCaptureElectronicUpload.ToString();
                             logEntry.CodingTimeEnum = codingTime;
                             logEntry.UserId = currentUser.Id.Value;
                             logEntry.DomainUserName = currentUser.DomainUserName;
@@ -592,9 +592,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                             filePath,
                                             null,
                                             fileSize,
-                                            WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                            WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                             false,
-                                            LogEntry.CaptureActionType.CaptureSucceeded,
+                                            LogEntry.CaptureActionType.CaptureElectronicUpload,
                                             codingTime,
                                             new UserLicense().Edition,
                                             false,
@@ -679,7 +679,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                             destinationPath3,
                                             captureFieldValues,
                                             pageCount3,
-                                            WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                            WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                             fieldSelections.Snapshots);
 
                                         if (postScanDocument3 != null)
@@ -706,7 +706,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                                     postScanDocument3.Id.Value,
                                                     docType3.CatalogId.Value,
                                                     postScanDocument3.DocTypeId.Value,
-                                                    WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                                    WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                                     postScanDocument3.DocumentPath,
                                                     captureFieldValues,
                                                     approvalProcesses,
@@ -732,7 +732,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                             LogEntry logEntry = new LogEntry();
                             logEntry.AddNew();
-                            logEntry.Action = LogEntry.PreCaptureActionType.MakeSearchablePdfCaptured.ToString();
+                            logEntry.Action = LogEntry.PreCaptureActionType.PreCaptureElectronicUpload.ToString();
                             logEntry.CodingTimeEnum = codingTime;
                             logEntry.UserId = currentUser.Id.Value;
                             logEntry.DomainUserName = currentUser.DomainUserName;
@@ -778,9 +778,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     filePath,
                                     null,
                                     fileSize,
-                                    WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                    WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                     false,
-                                    LogEntry.CaptureActionType.CaptureSucceeded,
+                                    LogEntry.CaptureActionType.CaptureElectronicUpload,
                                     codingTime,
                                     new UserLicense().Edition,
                                     true,
@@ -867,7 +867,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 destinationPath,
                                 captureFieldValues,
                                 pageCount,
-                                WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                 fieldSelections.Snapshots);
 
                             if (postScanDocument == null)
@@ -897,7 +897,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     postScanDocument.Id.Value,
                                     docType.CatalogId.Value,
                                     postScanDocument.DocTypeId.Value,
-                                    WorkflowTrigger.TriggerType.CaptureSourceType.Pdf,
+                                    WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                     postScanDocument.DocumentPath,
                                     captureFieldValues,
                                     approvalProcesses,
@@ -920,7 +920,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         // Log
                         LogEntry psLogEntry = new LogEntry();
                         psLogEntry.AddNew();
-                        psLogEntry.Action = LogEntry.CaptureActionType.CaptureSucceeded.ToString();
+                        psLogEntry.Action = LogEntry.CaptureActionType.CaptureElectronicUpload.ToString();
                         psLogEntry.CodingTimeEnum = codingTime;
                         psLogEntry.UserId = currentUser.Id.Value;
                         psLogEntry.DomainUserName = currentUser.DomainUserName;

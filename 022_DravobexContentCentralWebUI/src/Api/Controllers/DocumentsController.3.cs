@@ -110,7 +110,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 							return ForbiddenError("You do not have permission to use this document type");
 						}
 
-						var fieldsAndValues = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItemFieldsOnly);
+						var fieldsAndValues = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 						var fieldsCollection = new DocTypeFieldCollection();
 						// This loads the original doc type's fields, not the target's, so that
 						// field ids in fieldsAndValues can be turned into names.
@@ -136,7 +136,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				}
 
 				// Ensure a non-null dictionary so the property-loop below can use ContainsKey unconditionally.
-				var fieldsDict = isTypeChanged ? new Dictionary<Guid, string>() : document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItemFieldsOnly);
+				var fieldsDict = isTypeChanged ? new Dictionary<Guid, string>() : document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 				var result = new List<DocumentFieldDto>();
 				var docPropsSettings = new DocPropsSettings();
 

@@ -184,7 +184,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         // validation and for updating the selection choices afterwards.
                         var originalValues = BuildEffectiveFieldValues(
                             document.GetFieldsAndValues(
-                                DocTypeFieldLineItemType.NonLineItemField),
+                                DocTypeFieldLineItemType.NonLineItem),
                             validatedFields);
                         var fieldRestrictionResult = ValidateDocumentPropertyFieldRestrictions(
                             documentId,
@@ -254,10 +254,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         // resulting state rather than the submitted values.
                         var fieldsByName = 
                             document.GetFieldsAndValues(
-                                DocTypeFieldLineItemType.NonLineItemField);
+                                DocTypeFieldLineItemType.NonLineItem);
                         var indexEvent = document.AddVersionMinor(
                             user.DomainUserName,
-                            DocumentVersion.ActionEnum.IndexChange,
+                            DocumentVersion.ActionEnum.Properties,
                             false);
 
                         var changeSummary = Document.ConvertFieldsByIdToName(fieldsByName);

@@ -106,7 +106,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 // Get existing fields and selection keys for comparison
-                var existingFields = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItemField);
+                var existingFields = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                 var existingFieldSelections = document.GetFieldSelectionValues();
                 // These document values are captured before anything is written. They serve as the
                 // "before" side of the workflow-action diff near the end, so they must not be
@@ -394,8 +394,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var allowedLineItemFields = new DocTypeFieldCollection();
                     allowedLineItemFields.LoadByDocTypeIdAndFieldType(
                         document.DocTypeId.Value,
-                        DocTypeFieldType.Field,
-                        DocTypeFieldLineItemType.LineItemField);
+                        DocTypeFieldType.All,
+                        DocTypeFieldLineItemType.LineItem);
 
                     var allowedLineItemFieldsById = new Dictionary<Guid, DocTypeField>();
                     foreach (DocTypeField allowedField in allowedLineItemFields)
@@ -498,14 +498,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             var destinationLineItemFields = new DocTypeFieldCollection();
                             destinationLineItemFields.LoadByDocTypeIdAndFieldType(
                                 reclassificationTargetId.Value,
-                                DocTypeFieldType.Field,
-                                DocTypeFieldLineItemType.LineItemField);
+                                DocTypeFieldType.All,
+                                DocTypeFieldLineItemType.LineItem);
 
                             var sourceLineItemFields = new DocTypeFieldCollection();
                             sourceLineItemFields.LoadByDocTypeIdAndFieldType(
                                 document.DocTypeId.Value,
-                                DocTypeFieldType.Field,
-                                DocTypeFieldLineItemType.LineItemField);
+                                DocTypeFieldType.All,
+                                DocTypeFieldLineItemType.LineItem);
 
                             var lineItemValuesByDestinationFieldId = new Dictionary<Guid, DocumentPropertiesCommon.LineItemsFieldValues>();
 
@@ -686,10 +686,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         fieldSelectionWritePlan.ApplyTo(document, true);
                         document.Save();
 
-                        var reclassifiedFields = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItemField);
+                        var reclassifiedFields = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                         var version = document.AddVersionMinor(
                             user.DomainUserName,
-                            DocumentVersion.ActionEnum.FieldUpdate,
+                            DocumentVersion.ActionEnum.Properties,
                             false);
 
                         var fieldNames = Document.ConvertFieldsByIdToName(reclassifiedFields);
@@ -745,8 +745,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     {
                         var checkFields = new DocTypeFieldCollection();
                         checkFields.LoadByDocTypeIdAndFieldType(document.DocTypeId.Value,
-                                                        DocTypeFieldType.Field,
-                                                        DocTypeFieldLineItemType.NonLineItemField);
+                                                        DocTypeFieldType.All,
+                                                        DocTypeFieldLineItemType.NonLineItem);
                         // Only the first field flagged for duplicate checking is run, because of
                         // the break below. The candidate sees existing values overlaid with the
                         // submitted ones, keyed by field name.
@@ -940,8 +940,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var lineItemFields = new DocTypeFieldCollection();
                     lineItemFields.LoadByDocTypeIdAndFieldType(
                         document.DocTypeId.Value,
-                        DocTypeFieldType.Field,
-                        DocTypeFieldLineItemType.LineItemField);
+                        DocTypeFieldType.All,
+                        DocTypeFieldLineItemType.LineItem);
 
                     var validLineItemFieldIds = new HashSet<Guid>();
                     foreach (DocTypeField field in lineItemFields)
@@ -980,10 +980,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Filing rules, the version record and the workflow diff all use values read back
                 // after the save, not the request values.
-                var updatedExistingFields = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItemField);
+                var updatedExistingFields = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                 var lastVersionForCommit = document.AddVersionMinor(
                     user.DomainUserName,
-                    DocumentVersion.ActionEnum.FieldUpdate,
+                    DocumentVersion.ActionEnum.Properties,
                     false);
 
                 // When writing file properties, we need field names, not IDs
@@ -1103,7 +1103,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     {
                         var fieldsList = document.GetFieldNamesAndValues(
                             document.DocTypeId.Value,
-                            DocTypeFieldLineItemType.FormAndNonLineItemField,
+                            DocTypeFieldLineItemType.NonLineItem,
                             null);
 
                         if (DocTypeCaptureForm.UpdateCaptureFormFields(

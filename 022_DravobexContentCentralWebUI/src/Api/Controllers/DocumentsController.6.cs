@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // Field values are read before the move so they can be passed along and carried
                 // into the target type.
-                var fieldValues = document.GetFieldsAndValues(DocTypeFieldLineItemType.All);
+                var fieldValues = document.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
 
                 document.Move(
                     document.DocTypeId.Value,

@@ -87,8 +87,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				// loads the same set, so row keys returned here are exactly the keys it accepts.
 				docTypeFields.LoadByDocTypeIdAndFieldType(
 					document.DocTypeId.Value,
-					DocTypeFieldType.Field,
-					DocTypeFieldLineItemType.Available
+					DocTypeFieldType.All,
+					DocTypeFieldLineItemType.LineItem
 				);
 
 				// Build field definitions
@@ -330,8 +330,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				var docTypeFields = new DocTypeFieldCollection();
 				docTypeFields.LoadByDocTypeIdAndFieldType(
 					document.DocTypeId.Value,
-					DocTypeFieldType.Field,
-					DocTypeFieldLineItemType.Available
+					DocTypeFieldType.All,
+					DocTypeFieldLineItemType.LineItem
 				);
 
 				// Create a HashSet of valid field IDs for validation
@@ -385,7 +385,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				DocumentPropertiesCommon.StoreLineItemData(document, document.DocTypeId.Value, lineItemsData);
 
 				// Save with version creation (same as Document.masterpage.cs pattern)
-				document.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.EditMetadata, false);
+				document.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.Properties, false);
 				// Logged only after a successful save; an exception before this point skips the
 				// audit entry and returns the generic error.
 				document.Save();
@@ -652,8 +652,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 			// still copied from each field.
 			docTypeFields.LoadByDocTypeIdAndFieldType(
 				docTypeId,
-				DocTypeFieldType.Field,
-				DocTypeFieldLineItemType.Excluded
+				DocTypeFieldType.All,
+				DocTypeFieldLineItemType.Both
 			);
 
 			// Build field configurations

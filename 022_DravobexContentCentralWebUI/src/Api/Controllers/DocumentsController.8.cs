@@ -246,34 +246,34 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             switch (actionEnum)
             {
                 // Fields-changed history summary: produce a plain-text list of fields.
-                case DocumentVersion.ActionEnum.DocumentCreated:
-                case DocumentVersion.ActionEnum.FieldsChanged:
-                case DocumentVersion.ActionEnum.DocumentDiscarded:
-                case DocumentVersion.ActionEnum.DocumentMovedToDeleted:
-                case DocumentVersion.ActionEnum.DocumentMovedToDocumentType:
+                case DocumentVersion.ActionEnum.Creation:
+                case DocumentVersion.ActionEnum.Properties:
+                case DocumentVersion.ActionEnum.CheckIn:
+                case DocumentVersion.ActionEnum.UploadNew:
+                case DocumentVersion.ActionEnum.ReasonForAccess:
                     return ConvertXmlFieldsToString(dv, fieldInfoMap);
 
-                case DocumentVersion.ActionEnum.DocumentCopied:
-                case DocumentVersion.ActionEnum.DocumentMovedToFolder:
-                case DocumentVersion.ActionEnum.CategoryMovedTo:
-                case DocumentVersion.ActionEnum.Email:
+                case DocumentVersion.ActionEnum.Copy:
+                case DocumentVersion.ActionEnum.Move:
+                case DocumentVersion.ActionEnum.CheckOut:
+                case DocumentVersion.ActionEnum.CheckOutUndo:
                     return Document.XmlToDetails(dv.XmlKeyValuePairs);
 
-                case DocumentVersion.ActionEnum.ApprovalProcessSetByUser:
-                case DocumentVersion.ActionEnum.ApprovalCompleted:
-                case DocumentVersion.ActionEnum.ApprovalAutoApprovalDueToReassign:
-                case DocumentVersion.ActionEnum.ApprovalAutoApprovalDueToApprovalUserToAssignNoLongerValid:
-                case DocumentVersion.ActionEnum.ApprovalAutoApprovalDueToGroupNoLongerAssigned:
-                case DocumentVersion.ActionEnum.ApprovalAutoApprovalDueToNoUserNoGroupFoundForApproval:
+                case DocumentVersion.ActionEnum.ApprovalProcessBegin:
+                case DocumentVersion.ActionEnum.ApprovalProcessEnd:
+                case DocumentVersion.ActionEnum.ApprovalProcessApprove:
+                case DocumentVersion.ActionEnum.ApprovalProcessVote:
+                case DocumentVersion.ActionEnum.ApprovalProcessReject:
+                case DocumentVersion.ActionEnum.ApprovalProcessPriorityAssign:
                     return ApprovalProcessStep.XmlToDetails(dv.XmlKeyValuePairs);
 
-                case DocumentVersion.ActionEnum.DocumentRetentionPolicyAssigned:
+                case DocumentVersion.ActionEnum.RetentionPolicyAddUpdate:
                     return DocumentRetentionPolicy.XmlToDetails(dv.XmlKeyValuePairs);
 
-                case DocumentVersion.ActionEnum.PendingWorkQueueDocumentCreated:
-                case DocumentVersion.ActionEnum.PendingWorkQueueDocumentVersionCreated:
-                case DocumentVersion.ActionEnum.WorkQueueDocumentCreated:
-                case DocumentVersion.ActionEnum.WorkQueueDocumentVersionCreated:
+                case DocumentVersion.ActionEnum.WorkQueueAssign:
+                case DocumentVersion.ActionEnum.WorkQueueRemove:
+                case DocumentVersion.ActionEnum.WorkQueueExpiration:
+                case DocumentVersion.ActionEnum.WorkQueueExpirationAssign:
                     return WorkQueueDocument.XmlToDetails(dv.XmlKeyValuePairs);
 
                 default:
@@ -621,7 +621,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Dravobex.ContentCentral.BusinessObjects.DeletedContent.DocumentType.Document,
                     user.Id.Value,
                     ipAddress,
-                    Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Developer
+                    new Dravobex.ContentCentral.BusinessObjects.Licensing.UserLicense().Edition
                 );
 
                 if (!success)

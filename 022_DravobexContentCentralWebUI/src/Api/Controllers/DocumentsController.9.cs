@@ -203,7 +203,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         targetFolderPath += "\\";
 
                     // Get field values (including documents)
-                    var fieldValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.FieldsIncludingDocuments);
+                    var fieldValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
 
                     // Build new file name using file building rules
                     if (sourceDocType.FileBuildingEnabled == true && sourceDocType.AllowUserToBypassFolderFileBuildingForClipboardCut != true)

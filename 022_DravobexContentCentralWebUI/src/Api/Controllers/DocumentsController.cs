@@ -158,7 +158,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         dtos.Add(Helpers.DocumentMapper.MapToDto(
                             document,
                             currentUser.Id.Value,
-                            gridType: BusinessObjects.GridColumn.TypeOfGrid.CheckOut,
+                            gridType: BusinessObjects.GridColumn.TypeOfGrid.CheckedOut,
                             id: dco.Id,
                             mapperBatch: mapperBatch));
                     }
@@ -197,7 +197,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (format != "csv" && format != "xlsx")
                     return Error("INVALID_FORMAT", "Format must be 'csv' or 'xlsx'");
 
-                var gridType = BusinessObjects.GridColumn.TypeOfGrid.CheckOut;
+                var gridType = BusinessObjects.GridColumn.TypeOfGrid.CheckedOut;
 
                 // Unlike the list endpoint, no Top limit is set here, so every checkout row of the
                 // user is exported or queued.
@@ -358,7 +358,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     .Select(doc => Helpers.DocumentMapper.MapToDto(
                         doc,
                         user.Id.Value,
-                        gridType: BusinessObjects.GridColumn.TypeOfGrid.History,
+                        gridType: BusinessObjects.GridColumn.TypeOfGrid.Search,
                         id: doc.Id,
                         mapperBatch: mapperBatch))
                     .ToList();

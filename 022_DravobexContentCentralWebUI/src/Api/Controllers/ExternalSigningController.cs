@@ -112,7 +112,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Only date fields of this signatory get a preview built from the prepare
                     // time; other saved date values go through the same format check.
                     var isPreparerDateSignature = signature.SignatureSessionSignatoryId == grant.SignatoryId
-                        && signature.SignatureType == (int)SignatureSignatureType.Date;
+                        && signature.SignatureType == (int)SignatureSessionSignatorySignature.SignatureTypeType.DateAutoPopulated;
                     if (!SignatureSubmissionPolicy.TryGetDatePreview(
                         isPreparerDateSignature,
                         preparedAtUtc,
@@ -131,7 +131,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         PageIndex = signature.Page ?? -1,
                         FontFamily = signature.FontName,
                         FontSize = signature.FontSize ?? 0,
-                        Text = signature.SignatureType == (int)SignatureSignatureType.Date ? datePreview : signature.Value,
+                        Text = signature.SignatureType == (int)SignatureSessionSignatorySignature.SignatureTypeType.DateAutoPopulated ? datePreview : signature.Value,
                         LocationX = signature.Left ?? 0,
                         LocationY = signature.Top ?? 0,
                         LocationIsLocked = signature.LocationIsLocked != false,

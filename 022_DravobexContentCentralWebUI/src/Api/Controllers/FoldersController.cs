@@ -758,7 +758,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var docType = new DocumentVersionFileCB();
                 var idField = docType.es.Source;
                 string orderByField = "BaseName";
-                DocTypeFieldDataType orderByFieldDataType = DocTypeFieldDataType.String;
+                DocTypeFieldDataType orderByFieldDataType = DocTypeFieldDataType.Text;
 
                 bool sortDesc = string.Equals(sortDirection, "desc", StringComparison.OrdinalIgnoreCase);
                 switch ((sortField ?? string.Empty).ToLowerInvariant())
@@ -768,7 +768,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         break;
                     case "modifieddate":
                         orderByField = "DocVersionCreatedUtc";
-                        orderByFieldDataType = DocTypeFieldDataType.DateTime;
+                        orderByFieldDataType = DocTypeFieldDataType.Date;
                         break;
                     case "modifiedby":
                         orderByField = "DomainUserName";
@@ -786,7 +786,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var agFilters = BuildCardViewFilters(filter);
 
                 // Resolve field columns from the master column info for filter/sort SQL.
-                var masterColumns = GridColumn.GetMasterGridColumnInfoByGridType(GridColumn.TypeOfGrid.Document);
+                var masterColumns = GridColumn.GetMasterGridColumnInfoByGridType(GridColumn.TypeOfGrid.Search);
 
                 int totalDocuments;
                 DocumentVersionFileCBCollection documents;
@@ -860,7 +860,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 for (int i = 0; i < cacheReadableDocuments.Count; i++)
                 {
                     mappedDocs.Add(DocumentMapper.MapToDtoWithFields(cacheReadableDocuments[i], user.Id.Value, includeFieldValues,
-                        entryPointGrid: GridColumn.TypeOfGrid.Document,
+                        entryPointGrid: GridColumn.TypeOfGrid.Search,
                         entryPointDocumentVersionId: cacheReadableVersionIds[i],
                         cache: docBatch));
                 }
@@ -940,7 +940,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var searchFolderPath = folderPath.TrimEnd('\\', '/') + "\\";
                 var workQueueSettings = new XmlKeyedSection.WorkQueueSettings();
                 var approvalProcessSettings = new XmlKeyedSection.ApprovalProcessSettings();
-                var masterColumns = GridColumn.GetMasterGridColumnInfoByGridType(GridColumn.TypeOfGrid.Document);
+                var masterColumns = GridColumn.GetMasterGridColumnInfoByGridType(GridColumn.TypeOfGrid.Search);
 
                 // Server-side filter model -> ColumnFilters2. Resolve the data types of
                 // document type field filters first so date and numeric filters are typed.
@@ -960,7 +960,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         if (!string.IsNullOrEmpty(dtf.DataType))
                         {
                             var dt = dtf.DataType.ToLowerInvariant();
-                            if (dt == "numeric" || dt == "currency") ty = GridColumn.TypeOfData.Number;
+                            if (dt == "numeric" || dt == "currency") ty = GridColumn.TypeOfData.Numeric;
                             else if (dt == "date" || dt == "datetime") ty = GridColumn.TypeOfData.Date;
                         }
                         filterTypeOverrides[key] = ty;
@@ -984,7 +984,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         var matched = agFilters.FirstOrDefault(f => f.ColumnKey == columnKey);
                         GridColumn.TypeOfData ty = matched != null ? matched.DataType : GridColumn.TypeOfData.Text;
                         masterColumns.Add(new GridColumn.ColumnInfo(
-                            GridColumn.TypeOfField.DocTypeField, dtf.Name, ty, null, null, null));
+                            GridColumn.TypeOfField.DocType, dtf.Name, ty, null, null, null));
                     }
                 }
 
@@ -1066,7 +1066,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     {
                         var dto = DocumentMapper.MapToDtoWithFields(
                             cacheReadableDocs[i], user.Id.Value, request.IncludeFieldValues,
-                            entryPointGrid: GridColumn.TypeOfGrid.Document,
+                            entryPointGrid: GridColumn.TypeOfGrid.Search,
                             entryPointDocumentVersionId: cacheReadableVersionIds[i],
                             cache: docBatch);
                         rows.Add(new FolderInfiniteRow { RowType = "document", Document = dto });

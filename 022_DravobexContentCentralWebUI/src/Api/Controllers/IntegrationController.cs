@@ -650,7 +650,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 entry.IPAddress = HttpContext.Current != null && HttpContext.Current.Request != null
                     ? HttpContext.Current.Request.UserHostAddress ?? "Unknown"
                     : "Unknown";
-                entry.Action = LogEntry.ActionType.PerformSearch.ToString();
+                entry.Action = LogEntry.ActionType.Search.ToString();
                 entry.SearchString = LogEntry.BuildSearchAuditString(
                     null,
                     new List<string> { page.DocumentTypeName },
@@ -682,7 +682,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 entry.IPAddress = HttpContext.Current != null && HttpContext.Current.Request != null
                     ? HttpContext.Current.Request.UserHostAddress ?? "Unknown"
                     : "Unknown";
-                entry.Action = LogEntry.ActionType.ViewedDocument.ToString();
+                entry.Action = LogEntry.ActionType.View.ToString();
                 entry.DocumentPath = path;
                 entry.Save();
             }

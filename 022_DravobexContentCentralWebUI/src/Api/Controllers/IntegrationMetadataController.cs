@@ -51,8 +51,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     DocTypeFieldCollection fields = new DocTypeFieldCollection();
                     fields.LoadByDocTypeIdAndFieldType(
                         document.DocTypeId.Value,
-                        DocTypeFieldType.MetaData,
-                        DocTypeFieldLineItemType.NA);
+                        DocTypeFieldType.All,
+                        DocTypeFieldLineItemType.Both);
                     // Reads stop at 1000 metadata fields so that a single response stays bounded
                     // in size.
                     if (fields.Count > 1000)
@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             HttpStatusCode.BadRequest);
                     }
                     Dictionary<Guid, string> values = document.GetFieldsAndValues(
-                        DocTypeFieldLineItemType.NA);
+                        DocTypeFieldLineItemType.Both);
                     Dictionary<Guid, FieldSelectionValue> selections =
                         document.GetFieldSelectionValues();
                     var payload = new

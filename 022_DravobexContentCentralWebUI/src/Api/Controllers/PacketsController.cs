@@ -194,7 +194,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // which apply to any non-empty reason.
                 if (string.IsNullOrEmpty(reason)
                     && ActionRouterHelper.IsReasonForAccessRequired(
-                        GridColumn.TypeOfGrid.Context,
+                        GridColumn.TypeOfGrid.PacketSearch,
                         ActionRouterHelper.ActionRouterAction.download,
                         docIds,
                         false))
@@ -212,7 +212,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 var prepared = DownloadHelper.PrepareDownload(
-                    GridColumn.TypeOfGrid.Context,
+                    GridColumn.TypeOfGrid.PacketSearch,
                     docIds,
                     user,
                     HttpContext.Current.Session,
@@ -855,18 +855,18 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             // file base name.
             if (contextSortField != null)
             {
-                fieldDataType = DocTypeFieldDataType.TEXT;
+                fieldDataType = DocTypeFieldDataType.Text;
                 switch (contextSortField)
                 {
                     case "modifiedDate":
                         table = new Document().es.Source;
                         column = "ModifiedUtc";
-                        fieldDataType = DocTypeFieldDataType.DATETIME;
+                        fieldDataType = DocTypeFieldDataType.Date;
                         break;
                     case "createdDate":
                         table = new Document().es.Source;
                         column = "CreatedUtc";
-                        fieldDataType = DocTypeFieldDataType.DATETIME;
+                        fieldDataType = DocTypeFieldDataType.Date;
                         break;
                     case "catalogName":
                         table = new Catalog().es.Source;
@@ -879,12 +879,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     case "size":
                         table = new DocumentVersionFile().es.Source;
                         column = "FileSize";
-                        fieldDataType = DocTypeFieldDataType.NUMERIC;
+                        fieldDataType = DocTypeFieldDataType.Numeric;
                         break;
                     case "pageCount":
                         table = new DocumentVersion().es.Source;
                         column = "PagesCaptured";
-                        fieldDataType = DocTypeFieldDataType.NUMERIC;
+                        fieldDataType = DocTypeFieldDataType.Numeric;
                         break;
                     default:
                         table = new DocumentVersionFile().es.Source;

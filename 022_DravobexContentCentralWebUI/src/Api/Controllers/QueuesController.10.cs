@@ -163,7 +163,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         null,
                         1,
                         Int32.MaxValue,
-                        DocTypeFieldDataType.String,
+                        DocTypeFieldDataType.Text,
                         (new ApprovalProcessStep()).es.Source,
                         "OrderByMemberDeadline",
                         null,

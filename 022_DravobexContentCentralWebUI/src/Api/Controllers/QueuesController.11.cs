@@ -11,7 +11,6 @@ using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using DocTypeCollection = Dravobex.ContentCentral.BusinessObjects.DocTypeCollection;
-using MicrosoftGraphClient = Dravobex.ContentCentral.BusinessObjects.MicrosoftGraph.MicrosoftGraphClient;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
@@ -128,7 +127,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                         // Execute premature final step (removal)
                         approvalProcessStep.DoPrematureFinalStep(
-                            BusinessObjects.ApprovalProcessStep.RemovalType.Other,
+                            BusinessObjects.ApprovalProcessStep.RemovalType.Administrator,
                             currentUser,
                             true,
                             BusinessObjects.Licensing.ContentCentralEdition.Workgroup,
@@ -285,7 +284,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             IEnumerable<DocType>? adminWorkDocTypes = null,
             Guid? linkedDocumentId = null)
         {
-            if (adminWorkDocTypes != null && gridType != TypeOfGrid.Alcs | deferScopeMembershipValidation)
+            if (adminWorkDocTypes != null && gridType != TypeOfGrid.AdminWorkQueue | deferScopeMembershipValidation)
             {
                 throw new ArgumentException("Admin Work document types require immediate Admin Work scope validation.");
             }
@@ -394,11 +393,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
             switch (gridType)
             {
-                case TypeOfGrid.Review:
+                case TypeOfGrid.ReviewApprovalQueue:
                     return LoadLimitingFieldAllowedAdminApprovalSteps(user, query, true).Count > 0;
-                case TypeOfGrid.MySignatureQueue:
+                case TypeOfGrid.SignatureQueue:
                     return LoadLimitingFieldAllowedSignatureQueueRows(user, query, true).Count > 0;
-                case TypeOfGrid.AwaitingSignatures:
+                case TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                     return LoadLimitingFieldAllowedAwaitingSignatureSessions(user, query, true).Count > 0;
                 default:
                     return false;
@@ -441,16 +440,16 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
             switch (gridType)
             {
-                case TypeOfGrid.MyWork:
+                case TypeOfGrid.WorkQueue:
                     docTypeCollection.LoadPersonalWorkQueueScopes(
                         user.Id!.Value,
                         docPropsSettings.EnableFieldForLimitingPermissions ? docPropsSettings.GlobalDocTypeFieldIdForLimitingPermissions : null,
                         globalLimitingValues);
                     break;
-                case TypeOfGrid.Alcs:
+                case TypeOfGrid.AdminWorkQueue:
                     docTypeCollection.LoadByAdminWQDs(user.Id!.Value, queueQuery.Filters, queueQuery.Columns);
                     break;
-                case TypeOfGrid.MyApprovals:
+                case TypeOfGrid.ApprovalQueue:
                     docTypeCollection.LoadByApprovalProcessSteps(
                         user.Id!.Value,
                         docPropsSettings.EnableFieldForLimitingPermissions ? docPropsSettings.GlobalDocTypeFieldIdForLimitingPermissions : null,
@@ -458,7 +457,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         queueQuery.Filters,
                         queueQuery.Columns);
                     break;
-                case TypeOfGrid.Review:
+                case TypeOfGrid.ReviewApprovalQueue:
                     if (!user.IsAdministrator())
                     {
                         var authorizedSteps = LoadLimitingFieldAllowedAdminApprovalSteps(
@@ -471,16 +470,16 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                     docTypeCollection.LoadByAdminApprovalProcessSteps(user.Id!.Value, queueQuery.Filters, queueQuery.Columns);
                     break;
-                case TypeOfGrid.PrivateSubscriptions:
+                case TypeOfGrid.CodingQueue:
                     docTypeCollection.LoadByPSDs(user.Id!.Value, queueQuery.Filters);
                     break;
-                case TypeOfGrid.PrivateSubscriptionsAdmin:
+                case TypeOfGrid.AdminCodingQueue:
                     docTypeCollection.LoadByAdminPSDs(user.Id!.Value, queueQuery.Filters);
                     break;
-                case TypeOfGrid.MySignatureQueue:
+                case TypeOfGrid.SignatureQueue:
                     return BuildQueueScopesFromSignatories(
                         LoadLimitingFieldAllowedSignatureQueueRows(user, queueQuery, false));
-                case TypeOfGrid.AwaitingSignatures:
+                case TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                     return BuildQueueScopesFromSessions(
                         LoadLimitingFieldAllowedAwaitingSignatureSessions(user, queueQuery, false));
                 default:

@@ -53,8 +53,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var allFields = new DocTypeFieldCollection();
             allFields.LoadByDocTypeIdAndFieldType(
                 docTypeId,
-                DocTypeFieldType.Index,
-                DocTypeFieldLineItemType.Header);
+                DocTypeFieldType.All,
+                DocTypeFieldLineItemType.NonLineItem);
 
             var visibleFields = allFields
                 .Cast<DocTypeField>()
@@ -133,7 +133,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var field = selected[fieldIndex];
                 var dataType = MapQueueGridDataType(field);
                 var column = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(
-                    Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfField.Index,
+                    Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfField.DocType,
                     field.Name,
                     dataType,
                     field.Format,
@@ -210,11 +210,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             switch (field.DataTypeEnum)
             {
                 case DocTypeFieldDataType.Date:
-                    return GridColumn.TypeOfData.DateTime;
-                case DocTypeFieldDataType.Decimal:
-                    return GridColumn.TypeOfData.Decimal;
+                    return GridColumn.TypeOfData.Date;
+                case DocTypeFieldDataType.Numeric:
+                    return GridColumn.TypeOfData.Numeric;
                 default:
-                    return GridColumn.TypeOfData.String;
+                    return GridColumn.TypeOfData.Text;
             }
         }
 

@@ -30,7 +30,7 @@ public partial class QueuesController : ReactApiController
     {
         List<QueueItemDto> queueDtoItems = [];
         // A null query falls back to the default queue-item grid settings.
-        query ??= QueueQuery.Default(GridColumn.TypeOfGrid.QueueItem);
+        query ??= QueueQuery.Default(GridColumn.TypeOfGrid.WorkQueue);
 
         // These are declared outside the try block because the enrich loop after it needs them. If
         // the try block throws, the exception is rethrown, so that loop never sees them null.
@@ -210,7 +210,7 @@ public partial class QueuesController : ReactApiController
                 dto,
                 Guid.Parse(dto.DocumentId),
                 string.IsNullOrEmpty(dto.DocTypeId) ? null : Guid.Parse(dto.DocTypeId),
-                GridColumn.TypeOfGrid.QueueItem,
+                GridColumn.TypeOfGrid.WorkQueue,
                 Guid.Parse(dto.Id),
                 docTypeMap,
                 mapper);

@@ -431,7 +431,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         {
             try
             {
-                query = query ?? QueueQuery.Default(TypeOfGrid.DocsAwaitingSignatures);
+                query = query ?? QueueQuery.Default(TypeOfGrid.SignatureQueueDocsAwaitingSignatures);
 
                 // As with the signature queue, sessions are loaded and counted after the
                 // limiting-field check.

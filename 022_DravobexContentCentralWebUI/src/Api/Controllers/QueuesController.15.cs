@@ -177,7 +177,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             List<AwaitingSignatureItemDto> items = new List<AwaitingSignatureItemDto>();
 
             // A null query falls back to the in-progress signatures grid defaults.
-            query = query ?? QueueQuery.Default(GridColumn.TypeOfGrid.InProgressSignatures);
+            query = query ?? QueueQuery.Default(GridColumn.TypeOfGrid.SignatureQueueDocsAwaitingSignatures);
 
             try
             {
@@ -381,7 +381,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var lockedValues = ProjectCodingFieldValuesToTargetDocType(
                 originalDocTypeId,
                 targetDocTypeId,
-                locked.GetFieldsAndValues(DocTypeFieldLineItemType.NotLineItem));
+                locked.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem));
             // Any stored value changed since the caller read it raises a conflict. The count check
             // catches fields added or removed, and the per-key check catches edits. Null and empty
             // compare equal, so {A: null} matches {A: ""}. Comparison is ordinal, so "abc" and

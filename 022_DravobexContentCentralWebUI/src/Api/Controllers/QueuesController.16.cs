@@ -318,9 +318,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // group one by one. The user list is that group's members, ordered by name,
                     // with disabled or missing users skipped.
                     if (startingMember.LoadStartingMemberByApprovalProcess(member.ApprovalProcessId.Value) &&
-                        startingMember.TypeEnum == ApprovalProcessMember.MemberType.ByGroup &&
+                        startingMember.TypeEnum == ApprovalProcessMember.MemberType.Group &&
                         startingMember.GroupMemberRoutingTypeEnum ==
-                        ApprovalProcessMember.GroupRoutingType.OneByOne &&
+                        ApprovalProcessMember.GroupRoutingType.Single &&
                         startingMember.GroupId != null)
                     {
                         choiceDto.RequiresSingleUserSelection = true;

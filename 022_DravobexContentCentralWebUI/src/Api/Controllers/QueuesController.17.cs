@@ -228,7 +228,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 aps.DocumentId.Value,
                 1,
                 500,
-                DocTypeFieldDataType.DTFString,
+                DocTypeFieldDataType.Text,
                 new ApprovalProcessStep().es.Source,
                 "OrderByMemberDeadline",
                 null,
@@ -289,7 +289,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
             bool isSingleMemberIndividualStepAfterSelfStart = true;
             if (resolvedMember.TypeEnum == ApprovalProcessMember.MemberType.Group &&
-                resolvedMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.One)
+                resolvedMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
             {
                 ApprovalProcessStepCompletionCollection completions = new ApprovalProcessStepCompletionCollection();
                 completions.LoadByStep(aps.Id.Value);
@@ -358,7 +358,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             PostScanDocumentCollection ownedItems = new PostScanDocumentCollection();
             // A single-row page is enough, because only whether the item is present for the user
             // matters.
-            ownedItems.LoadByUserPaged(user.Id.Value, psd.Id.Value, 1, 1, DocTypeFieldDataType.DTFString,
+            ownedItems.LoadByUserPaged(user.Id.Value, psd.Id.Value, 1, 1, DocTypeFieldDataType.Text,
                 new PostScanDocument().es.Source, "CreatedUtc", null, false, null, null);
 
             return ownedItems.Count > 0;

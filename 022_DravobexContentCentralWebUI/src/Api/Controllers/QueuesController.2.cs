@@ -9,7 +9,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.SearchEngine;
 using Dravobex.ContentCentral.WebUI.Api.Models.Requests;
 using Dravobex.ContentCentral.WebUI.Api.Models.Responses;
-using AppFuncs = Dravobex.ContentCentral.BusinessObjects.AppFuncs;
 using Dravobex.ContentCentral.BusinessObjects.Properties;
 using ColumnInfoCollection = Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfoCollection;
 using TypeOfGrid = Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid;
@@ -169,7 +168,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // preloaded collection.
                 if (!TryResolveQueueRequest(
                         user,
-                        TypeOfGrid.ApprovalQueueAdmin,
+                        TypeOfGrid.AdminApprovalQueue,
                         docTypeId,
                         sortColumn,
                         sortDescending,
@@ -273,7 +272,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // docTypeCollection can follow it.
                 if (!TryResolveQueueRequest(
                         user,
-                        TypeOfGrid.WorkQueueAdmin,
+                        TypeOfGrid.AdminWorkQueue,
                         docTypeId,
                         sortColumn,
                         sortDescending,
@@ -350,7 +349,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!TryResolveQueueRequest(
                         user,
-                        TypeOfGrid.PostScanQueueAdmin,
+                        TypeOfGrid.AdminCodingQueue,
                         docTypeId,
                         sortColumn,
                         sortDescending,
@@ -559,7 +558,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // route is "signature". The awaiting route uses DocsAwaitingSignature instead.
                 if (!TryResolveQueueRequest(
                         user,
-                        TypeOfGrid.AwaitingSignature,
+                        TypeOfGrid.SignatureQueue,
                         docTypeId,
                         sortColumn,
                         sortDescending,
@@ -582,7 +581,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // permitted but empty type returns an empty page and an unavailable one returns
                 // 403. Without a scope, an empty result is simply an empty queue.
                 if (queueScope != null && filteredSignatureRows.Count == 0 &&
-                    !DeferredQueueScopeIsAvailable(user, TypeOfGrid.AwaitingSignature, queueScope))
+                    !DeferredQueueScopeIsAvailable(user, TypeOfGrid.SignatureQueue, queueScope))
                     return ForbiddenError("That document type is not available in this queue");
                 // The total is taken before paging, so it counts every permitted row, not just
                 // this page.
@@ -637,7 +636,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!TryResolveQueueRequest(
                         user,
-                        TypeOfGrid.DocsAwaitingSignature,
+                        TypeOfGrid.SignatureQueueDocsAwaitingSignatures,
                         docTypeId,
                         sortColumn,
                         sortDescending,
@@ -658,7 +657,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // The same disambiguation applies as in the signature queue: zero sessions in a
                 // scope is 403 only when the scope itself is not available.
                 if (queueScope != null && filteredSessions.Count == 0 &&
-                    !DeferredQueueScopeIsAvailable(user, TypeOfGrid.DocsAwaitingSignature, queueScope))
+                    !DeferredQueueScopeIsAvailable(user, TypeOfGrid.SignatureQueueDocsAwaitingSignatures, queueScope))
                     return ForbiddenError("That document type is not available in this queue");
                 var totalCount = filteredSessions.Count;
                 // With 120 sessions and pageSize 50, page 2 holds sessions 100 to 119.
@@ -713,7 +712,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // coding scope by itself.
                 if (!TryResolveQueueRequest(
                         user,
-                        TypeOfGrid.PostScanQueue,
+                        TypeOfGrid.CodingQueue,
                         docTypeId,
                         sortColumn,
                         sortDescending,

@@ -21,7 +21,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     bool includeFieldValues = false)
 {
     var items = new List<QueueItemDto>();
-    query = query ?? QueueQuery.Default(GridColumn.TypeOfGrid.Q_ApprovalQueue);
+    query = query ?? QueueQuery.Default(GridColumn.TypeOfGrid.AdminApprovalQueue);
 
     // Pre-defined catalog/doctype lookups — declared before try so they are accessible
     // in Phase 3 (EnrichQueueItem calls), which runs outside the try block.
@@ -136,7 +136,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // creator, falling back to "Creator" when that user was not loaded.
                 if (member.TypeEnum == ApprovalProcessMember.MemberType.Group)
                     assignedToDisplay = member.MemberName + " (Group)";
-                else if (member.TypeEnum == ApprovalProcessMember.MemberType.DocumentCreator && doc.CreatedByUserId.HasValue)
+                else if (member.TypeEnum == ApprovalProcessMember.MemberType.Creator && doc.CreatedByUserId.HasValue)
                     assignedToDisplay = creatorLookup.TryGetValue(doc.CreatedByUserId.Value, out var creatorUser)
                         ? GetUserDisplayName(creatorUser)
                         : "Creator";
@@ -243,7 +243,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             item,
             System.Guid.Parse(item.DocumentId),
             string.IsNullOrEmpty(item.DocTypeId) ? (System.Guid?)null : System.Guid.Parse(item.DocTypeId),
-            Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid.Q_ApprovalQueue,
+            Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid.AdminApprovalQueue,
             System.Guid.Parse(item.Id),
             docTypeLookup,
             docMapperBatch);

@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
             // A null query falls back to the default admin work-queue grid settings, so the paged
             // load always has ordering, filter and column values.
-            query = query ?? QueueQuery.Default(GridColumn.TypeOfGrid.ADMINWorkQueItems);
+            query = query ?? QueueQuery.Default(GridColumn.TypeOfGrid.AdminWorkQueue);
 
             Dictionary<Guid, DocType> docTypesById = null;
             DocumentMapperBatch batch = null;
@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // A GROUP row is routed only by GroupId. A GROUP row with a null GroupId falls
                     // through to UserId, which matches the branch used when the assignee is
                     // resolved below.
-                    if (wqDoc.TypeEnum == WorkQueueDocument.MemberType.GROUP && wqDoc.GroupId != null)
+                    if (wqDoc.TypeEnum == WorkQueueDocument.MemberType.Group && wqDoc.GroupId != null)
                         groupIds.Add(wqDoc.GroupId.Value);
                     else if (wqDoc.UserId != null)
                         userIds.Add(wqDoc.UserId.Value);
@@ -119,7 +119,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         }
 
                         string assignedTo = "Unknown";
-                        if (wqDoc.TypeEnum == WorkQueueDocument.MemberType.GROUP && wqDoc.GroupId != null)
+                        if (wqDoc.TypeEnum == WorkQueueDocument.MemberType.Group && wqDoc.GroupId != null)
                         {
                             if (groupsById.TryGetValue(wqDoc.GroupId.Value, out Group group))
                                 assignedTo = group.Name;
@@ -189,7 +189,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     item,
                     Guid.Parse(item.DocumentId),
                     string.IsNullOrEmpty(item.DocTypeId) ? (Guid?)null : Guid.Parse(item.DocTypeId),
-                    GridColumn.TypeOfGrid.ADMINWorkQueItems,
+                    GridColumn.TypeOfGrid.AdminWorkQueue,
                     Guid.Parse(item.Id),
                     docTypesById,
                     batch

@@ -223,9 +223,9 @@ public partial class QueuesController : ReactApiController
 
       // Signature queues and the approval admin view of a non-administrator
       // use the type-wide scope.
-      bool isTypeWideViewLocal = gridType == GridType.Signatures
-        || gridType == GridType.AwaitingSignature
-        || (gridType == GridType.ApprovalAdmin && !currentUser.IsAdministrator());
+      bool isTypeWideViewLocal = gridType == GridType.SignatureQueue
+        || gridType == GridType.SignatureQueueDocsAwaitingSignatures
+        || (gridType == GridType.AdminApprovalQueue && !currentUser.IsAdministrator());
 
       QueueScopeDto queueScopeLocal;
       List<ResultFieldConfigDto> columnsLocal;
@@ -263,8 +263,8 @@ public partial class QueuesController : ReactApiController
 
       // Coding queues carry post-scan document ids, not regular document ids, so they need a
       // different DataSet generator both here and in the background task.
-      bool isPostScanExport = gridType == GridType.PostScanDocumentUser
-        || gridType == GridType.PostScanDocumentAdmin;
+      bool isPostScanExport = gridType == GridType.CodingQueue
+        || gridType == GridType.AdminCodingQueue;
 
       // Determine if async execution is required
       // If 500 or more documents, create async task and return
@@ -377,23 +377,23 @@ public partial class QueuesController : ReactApiController
   {
     // Placeholder required for the out parameter. Callers must ignore it when the method returns
     // false.
-    gridType = GridType.User;
+    gridType = GridType.All;
 
     // Matching is case-insensitive, and a null queue type is unknown. "signature" ignores isAdmin;
     // the other three ignore isAwaiting.
     switch ((queueType ?? "").ToLowerInvariant())
     {
       case "approval":
-        gridType = isAdmin ? GridType.ApprovalAdmin : GridType.ApprovalUser;
+        gridType = isAdmin ? GridType.AdminApprovalQueue : GridType.ApprovalQueue;
         return true;
       case "work":
-        gridType = (isAdmin) ? GridType.WorkAdmin : GridType.WorkUser;
+        gridType = (isAdmin) ? GridType.AdminWorkQueue : GridType.WorkQueue;
         return true;
       case "signature":
-        gridType = (isAwaiting) ? GridType.AwaitingSignature : GridType.Signatures;
+        gridType = (isAwaiting) ? GridType.SignatureQueueDocsAwaitingSignatures : GridType.SignatureQueue;
         return true;
       case "coding":
-        gridType = isAdmin ? GridType.PostScanDocumentAdmin : GridType.PostScanDocumentUser;
+        gridType = isAdmin ? GridType.AdminCodingQueue : GridType.CodingQueue;
         return true;
       default:
         return false;

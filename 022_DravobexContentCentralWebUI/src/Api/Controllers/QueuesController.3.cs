@@ -86,7 +86,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (nextApprovalProcessMember.LoadNextMember(originalApprovalProcessStep.ApprovalProcessId.Value,
                     originalApprovalProcessStep.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value)
                     && nextApprovalProcessMember.TypeEnum == ApprovalProcessMember.MemberType.Group
-                    && nextApprovalProcessMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.OneUser)
+                    && nextApprovalProcessMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                 {
                     if (string.IsNullOrEmpty(request?.SingleUserId))
                     {
@@ -355,7 +355,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 try
                 {
                     SignatureSessionSignatoryCollection coll = new();
-                    coll.LoadForUnsubmittedSessionsByUserPaged(user.Id.Value, null, 1, 1, DocTypeFieldDataType.DotNetDataType, new SignatureSession().es.Source, "CreatedUtc", null, true);
+                    coll.LoadForUnsubmittedSessionsByUserPaged(user.Id.Value, null, 1, 1, DocTypeFieldDataType.Date, new SignatureSession().es.Source, "CreatedUtc", null, true);
                     for (int i = 0; i < coll.Count; i++)
                     {
                         var sig = coll[i];

@@ -170,7 +170,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             catch (Exception ex)
             {
                 LogException(ex);
-                return Error("SIGNING_DETAILS_ERROR", Diagnostics.ErrorCodes.GenericMessageFor("SIGNING_DETAILS_ERROR"));
+                return Error("SIGNING_DETAILS_ERROR", BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("SIGNING_DETAILS_ERROR"));
             }
         }
 
@@ -272,7 +272,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         return unsafeValueResult;
                     }
 
-                    Dictionary<Guid, string> existingValues = postscanDoc.GetFieldsAndValues(DocTypeFieldLineItemType.DocField);
+                    Dictionary<Guid, string> existingValues = postscanDoc.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                     var docTypeFields = new DocTypeFieldCollection();
                     docTypeFields.LoadCaptureFieldsInOrder(postscanDoc.DocTypeId.Value);
                     var validationErrors = CodingFieldValidator.ValidateFieldValues(
@@ -314,7 +314,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             catch (Exception ex)
             {
                 LogException(ex);
-                return Error("CODING_ERROR", Diagnostics.ErrorCodes.GenericMessageFor("CODING_ERROR"));
+                return Error("CODING_ERROR", BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("CODING_ERROR"));
             }
         }
 
@@ -425,7 +425,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             approvalProcessStep.ApprovalProcessId.Value,
                             approvalProcessStep.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value) &&
                             nextMember.TypeEnum == ApprovalProcessMember.MemberType.Group &&
-                            nextMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.ForwarderOnly)
+                            nextMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Review)
                         {
                             failedIds.Add(itemId);
                             continue;
@@ -439,7 +439,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         }
 
                         approvalProcessStep.Approve(note, null, user, false,
-                            Licensing.ContentCentralEdition.None, false, approvalSettings);
+                            BusinessObjects.Licensing.ContentCentralEdition.None, false, approvalSettings);
                         successCount++;
                     }
                     catch (ApprovalSignatureOperationException ex)
@@ -474,7 +474,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             catch (Exception ex)
             {
                 LogException(ex);
-                return Error("BULK_APPROVE_ERROR", Diagnostics.ErrorCodes.GenericMessageFor("BULK_APPROVE_ERROR"));
+                return Error("BULK_APPROVE_ERROR", BusinessObjects.Diagnostics.ErrorCodes.GenericMessageFor("BULK_APPROVE_ERROR"));
             }
         }
     }

@@ -14,7 +14,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt.IO;
-using ValidationResult = Dravobex.ContentCentral.WebUI.Api.Models.ValidationResult;
 using Group = Dravobex.ContentCentral.BusinessObjects.Group;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
@@ -118,7 +117,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         }
 
                         // Reject the item
-                        step.Reject(comments, null, user, false, Licensing.ContentCentralEdition.Standard, false, settings);
+                        step.Reject(comments, null, user, false, BusinessObjects.Licensing.ContentCentralEdition.Standard, false, settings);
                         successCount++;
                     }
                     catch

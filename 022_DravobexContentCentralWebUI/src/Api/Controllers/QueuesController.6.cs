@@ -389,7 +389,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             // Build set of valid line item field GUIDs for the doc type
                             var lineItemFields = new DocTypeFieldCollection();
                             lineItemFields.LoadByDocTypeIdAndFieldType(resolvedDocTypeId,
-                                DocTypeFieldType.Capture, DocTypeFieldLineItemType.LineItem);
+                                DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
                             var lineItemFieldGuids = new HashSet<Guid>();
                             foreach (var f in lineItemFields)
                             {

@@ -304,7 +304,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         {
                             var docTypeFields = new DocTypeFieldCollection();
                             docTypeFields.LoadByDocTypeIdAndFieldType(
-                                resolvedDocTypeId, DocTypeFieldType.IndexField, DocTypeFieldLineItemType.Yes);
+                                resolvedDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
 
                             var lineItemFieldIds = new HashSet<Guid>();
                             foreach (var field in docTypeFields)
@@ -406,7 +406,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             resolvedDocTypeId,
                             user,
                             destFilename1, committedDocPath, trackerToSave,
-                            ContentCentralEdition.ContentCentral4,
+                            new Dravobex.ContentCentral.BusinessObjects.Licensing.UserLicense().Edition,
                             keepOriginalThumbnail,
                             ref moveTarget);
 
@@ -564,8 +564,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         var makeSearchableQueueCard = new QCard();
                         makeSearchableQueueCard.AddNew();
                         makeSearchableQueueCard.SetMakeSearchablePdfAtomic(user.Id.Value, docType.Id.Value, committedDocument.Id.Value, true, false);
-                        makeSearchableQueueCard.CodingTimeEnum = QCardCodingTime.CaptureTime;
-                        makeSearchableQueueCard.ActionEnum = QCardAction.CodingScanDocumentAndValues;
+                        makeSearchableQueueCard.CodingTimeEnum = QCardCodingTime.PostCapture;
+                        makeSearchableQueueCard.ActionEnum = QCardAction.MakeSearchablePdf;
                         makeSearchableQueueCard.Save();
                         MakeSearchable.SaveQCardAndDocumentForCapture(
                             makeSearchableQueueCard,
@@ -586,7 +586,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     logEntry.UserId = user.Id.Value;
                     logEntry.DomainUserName = user.DomainUserName;
                     logEntry.IPAddress = System.Web.HttpContext.Current?.Request?.UserHostAddress ?? "unknown";
-                    logEntry.Action = LogEntry.ActionType.ProcessedFromQueue.ToString();
+                    logEntry.Action = LogEntry.ActionType.Capture.ToString();
                     logEntry.DocumentPath = committedDocPath;
                     logEntry.Save();
                 }

@@ -28,8 +28,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 bool isAdminQueue = request?.IsAdminQueue == true
                     && new DocTypeCollection().LoadByAdminPSDs(user.Id.Value);
                 GridColumn.TypeOfGrid typeOfGrid = isAdminQueue
-                    ? GridColumn.TypeOfGrid.CodingAdminUser
-                    : GridColumn.TypeOfGrid.Coding;
+                    ? GridColumn.TypeOfGrid.AdminCodingQueue
+                    : GridColumn.TypeOfGrid.CodingQueue;
 
                 QueueQuery queue;
                 QueueScopeDto queueScope;
@@ -298,7 +298,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Get line item fields
                 var docTypeFields = new DocTypeFieldCollection();
                 docTypeFields.LoadByDocTypeIdAndFieldType(docType.Id.Value,
-                    DocTypeFieldType.CaptureField, DocTypeFieldLineItemType.LineItemFields);
+                    DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
 
                 var lineItemFields = new List<LineItemFieldDto>();
                 var lineItemFieldIds = new List<Guid>();
@@ -403,8 +403,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var lineItemFields = new DocTypeFieldCollection();
                 lineItemFields.LoadByDocTypeIdAndFieldType(
                     docType.Id.Value,
-                    DocTypeFieldType.CaptureField,
-                    DocTypeFieldLineItemType.LineItemFields);
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.LineItem);
 
                 var validFieldIds = new HashSet<Guid>();
                 foreach (var field in lineItemFields)
@@ -511,7 +511,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 else
                 {
                     // Fall back to stored values if no current values provided
-                    fields = postScanDoc.GetFieldsAndValues(DocTypeFieldLineItemType.SingleEntryField);
+                    fields = postScanDoc.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                 }
 
                 var docFieldCollection = new DocTypeFieldCollection();

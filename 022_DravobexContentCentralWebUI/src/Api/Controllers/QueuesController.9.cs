@@ -40,7 +40,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         "Use the coding update or commit action to save multiple selections. No changes were saved.");
 
                 var historicalValues =
-                    ps.GetFieldsAndValues(DocTypeFieldLineItemType.Capture);
+                    ps.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
                 var schema = new DocTypeFieldCollection();
                 schema.LoadCaptureFieldsInOrder(ps.DocTypeId.Value);
                 // This is a snapshot of the submitted values keyed by field id, taken before any
@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // and that group is set. Any other routing returns an empty, not-required
                 // response.
                 if (nextMember.TypeEnum != ApprovalProcessMember.MemberType.Group
-                    || nextMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.SingleUser
+                    || nextMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single
                     || nextMember.GroupId == null)
                 {
                     return Success(new SingleUserOptionsResponse
@@ -298,7 +298,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (nextMemberForOptions.LoadNextMember(step.ApprovalProcessId.Value, step.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value))
                 {
                     if (nextMemberForOptions.TypeEnum == ApprovalProcessMember.MemberType.Group
-                        && nextMemberForOptions.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.SingleUser
+                        && nextMemberForOptions.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single
                         && nextMemberForOptions.GroupId != null)
                     {
                         singleUserRequired = true;

@@ -222,8 +222,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var destinationFieldDefinitions = new DocTypeFieldCollection();
                     destinationFieldDefinitions.LoadByDocTypeIdAndFieldType(
                         docTypeId,
-                        DocTypeFieldType.Normal,
-                        DocTypeFieldLineItemType.Normal);
+                        DocTypeFieldType.All,
+                        DocTypeFieldLineItemType.NonLineItem);
                     return destinationFieldDefinitions;
                 });
         }
@@ -357,7 +357,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // grid query.
                     approvalCount = user.IsAdministrator()
                         ? ApprovalProcessStepCollection.GetCountByAdmin(currentUserId)
-                        : LoadLimitingFieldAllowedAdminApprovalSteps(user, QueueQuery.Default(GridColumn.TypeOfGrid.ARCHIVE_APPROVAL_PROCESS_STEPS), includeDirectRecipientIds: false).Count;
+                        : LoadLimitingFieldAllowedAdminApprovalSteps(user, QueueQuery.Default(GridColumn.TypeOfGrid.HistoryApprovalQueue), includeDirectRecipientIds: false).Count;
                 }
 
                 // Work Queue Admin count
@@ -505,7 +505,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // to a non-empty Guid of at most 36 characters. Repeated documentId query values
                 // must all name the same document. Any failure clears the result and returns the
                 // invalid-link error instead of widening the scope.
-                if (gridType != GridColumn.TypeOfGrid.APPROVAL_PROCESS_STEPS ||
+                if (gridType != GridColumn.TypeOfGrid.ApprovalQueue ||
                     candidateValue == null ||
                     candidateValue.Length > 36 ||
                     !Guid.TryParse(candidateValue, out var parsedDocumentId) ||

@@ -34,7 +34,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Non-administrators need the Administration admin permission. currentUser.Id is
                 // assumed to be non-null here.
                 if (!currentUser.IsAdministrator() &&
-                    !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Administration))
+                    !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, AdminPermission.PermissionType.Workflow))
                     return ForbiddenError("Access denied");
 
                 // The edition check comes after the authorization checks, so an unauthorized
@@ -128,7 +128,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 if (!currentUser.IsAdministrator() &&
                     !AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value,
-                        AdminPermission.PermissionType.Administration))
+                        AdminPermission.PermissionType.Workflow))
                 {
                     return ForbiddenError("Access denied");
                 }

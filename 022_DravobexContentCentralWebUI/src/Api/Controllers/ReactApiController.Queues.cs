@@ -18,7 +18,6 @@ using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Brettle.Web.NeatUpload;
 using Infragistics.WebUI.UltraWebGrid;
 using Dravobex.ContentCentral.WebUI.Api.Models;
-using bQPW = Dravobex.ContentCentral.Controls.Util.QuickPromptWindow;
 using Infragistics.WebUI.WebDataInput;
 
 

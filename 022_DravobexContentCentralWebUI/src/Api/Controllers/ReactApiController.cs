@@ -19,7 +19,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
     [LicenseGateApiFilter]
     [SessionAuthFilter]
-    public abstract class ReactApiController : ApiController
+    public abstract partial class ReactApiController : ApiController
     {
         protected const int MaxUnboundedListResults = 5000;
 

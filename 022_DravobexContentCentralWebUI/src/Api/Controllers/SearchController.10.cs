@@ -183,7 +183,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Generate DataSet from document IDs using the existing export infrastructure
                 var dataSet = ExportDataSetGenerator.GenerateFromDocumentIds(
                     docIds,
-                    GridColumn.TypeOfGrid.SearchResults,
+                    GridColumn.TypeOfGrid.Search,
                     user,
                     request.IncludeLineItems,
                     null // No catalog restriction - already filtered by catalogIds list
@@ -380,7 +380,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 {
                     DocumentIds = docIds,
                     UserId = CurrentUserId.Value,
-                    GridType = GridColumn.TypeOfGrid.SearchResults.ToString(),
+                    GridType = GridColumn.TypeOfGrid.Search.ToString(),
                     Format = format,
                     IncludeLineItems = request.IncludeLineItems,
                     IsPostScanDocumentExport = false

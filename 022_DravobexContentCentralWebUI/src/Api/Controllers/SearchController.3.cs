@@ -72,7 +72,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         /// </summary>
         private static object GetLegacyFieldValue(DocTypeField field, string value)
         {
-            if (field.DataTypeEnum != DocTypeFieldDataType.DateTime)
+            if (field.DataTypeEnum != DocTypeFieldDataType.Date)
                 return value;
 
             DateTime dateValue;

@@ -391,8 +391,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
       var docTypeFields = new DocTypeFieldCollection();
       docTypeFields.LoadByDocTypeIdsAndFieldType(
         candidateDocTypes.Select(documentType => documentType.Id!.Value),
-        DocTypeFieldType.Normal,
-        DocTypeFieldLineItemType.Normal);
+        DocTypeFieldType.All,
+        DocTypeFieldLineItemType.NonLineItem);
       var fieldsByDocType = docTypeFields.Cast<DocTypeField>()
         .Where(field => field.DocTypeId.HasValue)
         .GroupBy(field => field.DocTypeId!.Value)

@@ -315,7 +315,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             }
                             DateTime parsedDate;
                             if (field != null
-                                && field.DataTypeEnum == DocTypeFieldDataType.DateTime
+                                && field.DataTypeEnum == DocTypeFieldDataType.Date
                                 && TryParseDocTypeDateConditionValue(
                                     fc.Value,
                                     GetEffectiveDocTypeFieldFormat(field, workBudget),
@@ -469,7 +469,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 entry.IPAddress = (HttpContext.Current != null && HttpContext.Current.Request != null)
                     ? HttpContext.Current.Request.UserHostAddress ?? string.Empty
                     : string.Empty;
-                entry.Action = LogEntry.ActionType.ContentCentralSearch.ToString();
+                entry.Action = LogEntry.ActionType.Search.ToString();
                 entry.SearchCatalogs = catalogNamesBuilder.ToString();
                 entry.SearchString = searchAuditString;
                 entry.Save();

@@ -314,8 +314,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var numericFields = new DocTypeFieldCollection();
                 numericFields.LoadByDocTypeIdsAndFieldType(
                     docTypeToCatalogId.Keys,
-                    DocTypeFieldType.Value,
-                    DocTypeFieldLineItemType.All,
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.Both,
                     effectiveWorkBudget.GetTimeoutSeconds(),
                     effectiveWorkBudget.Token);
                 var matches = DocumentSCollection.ConfiguredNumericFieldMatch.Plan(

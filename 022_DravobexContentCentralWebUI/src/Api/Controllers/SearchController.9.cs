@@ -15,8 +15,6 @@ using DocTypeField = Dravobex.ContentCentral.BusinessObjects.DocTypeField;
 using CatalogCollection = Dravobex.ContentCentral.BusinessObjects.CatalogCollection;
 using DocTypeFieldType = Dravobex.ContentCentral.BusinessObjects.DocTypeFieldType;
 using DocTypeFieldLineItemType = Dravobex.ContentCentral.BusinessObjects.DocTypeFieldLineItemType;
-using DocTypeFieldCommonSettings = Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.DocTypeFieldCommonSettings;
-using RetentionFormatSettings = Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.RetentionSettings.RetentionFormatSettings;
 
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
@@ -98,12 +96,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (normalizedSort.StartsWith("captured-", StringComparison.Ordinal))
                 {
                     sortField = "DocCreatedUtc";
-                    sortFieldType = DocTypeFieldDataType.YearMonthDay;
+                    sortFieldType = DocTypeFieldDataType.Date;
                 }
                 else if (normalizedSort.StartsWith("modified-", StringComparison.Ordinal))
                 {
                     sortField = "CurrentDocVersionCreatedUtc";
-                    sortFieldType = DocTypeFieldDataType.YearMonthDay;
+                    sortFieldType = DocTypeFieldDataType.Date;
                 }
             }
             // The page index is 0-based here but 1-based in the paged load, so pageIndex 0 asks
@@ -459,11 +457,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         var docTypeFields = new DocTypeFieldCollection();
                         if (useGlobalFields)
                         {
-                            docTypeFields.LoadGlobalFields(DocTypeFieldLineItemType.FieldData);
+                            docTypeFields.LoadGlobalFields(DocTypeFieldLineItemType.Both);
                         }
                         else
                         {
-                            docTypeFields.LoadByDocTypeIdAndFieldType(dtId, DocTypeFieldType.DocProp, DocTypeFieldLineItemType.FieldData);
+                            docTypeFields.LoadByDocTypeIdAndFieldType(dtId, DocTypeFieldType.Search, DocTypeFieldLineItemType.Both);
                         }
 
                         foreach (var field in docTypeFields)

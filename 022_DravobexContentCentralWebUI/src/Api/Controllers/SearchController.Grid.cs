@@ -406,7 +406,7 @@ public partial class SearchController
                         document,
                         user.Id.Value,
                         includeFormattedData: true,
-                        typeOfGridHint: GridColumn.TypeOfGrid.FormBuilder,
+                        typeOfGridHint: GridColumn.TypeOfGrid.Search,
                         gridDocumentIdHint: document.Id,
                         batch: mapperBatch))
                 .ToList();

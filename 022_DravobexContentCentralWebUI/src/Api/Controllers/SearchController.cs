@@ -360,7 +360,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var mapperBatch = DocumentMapperBatch.Build(results, userId, includeFields, true, true);
 
                 var documentDtos = results.Select(doc =>
-                    DocumentMapper.MapToDtoWithFields(doc, user.Id.Value, includeFields, null, GridColumn.TypeOfGrid.SearchResults, doc.Id, mapperBatch)).ToList();
+                    DocumentMapper.MapToDtoWithFields(doc, user.Id.Value, includeFields, null, GridColumn.TypeOfGrid.Search, doc.Id, mapperBatch)).ToList();
 
                 return Success(new SearchResultDto
                 {

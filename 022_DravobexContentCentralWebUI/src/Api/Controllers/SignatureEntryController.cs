@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // checked.
                 signatories.LoadForUnsubmittedSessionsByUserPaged(
                     user.Id.Value, documentId, 1, 1,
-                    DocTypeFieldDataType.DateTime,
+                    DocTypeFieldDataType.Date,
                     new SignatureSession().es.Source, "CreatedUtc",
                     null, true, null, null, Array.Empty<EntitySpaces.Interfaces.esQueryItem>());
                 foreach (var signatory in signatories)

@@ -428,7 +428,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // apply to them.
                 if (user.IsGuest)
                 {
-                    allowedEnumNames = new List<string> { TypeOfGrid.WorkflowTasks.ToString() };
+                    allowedEnumNames = new List<string> { TypeOfGrid.WorkQueue.ToString() };
                 }
                 else
                 {
@@ -436,36 +436,36 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // offered for configuration here. List.Remove has no effect on a name that is
                     // already gone.
                     allowedEnumNames = new List<string>(Enum.GetNames(typeof(TypeOfGrid)));
-                    allowedEnumNames.Remove(TypeOfGrid.AuditTrail.ToString());
-                    allowedEnumNames.Remove(TypeOfGrid.FolderBrowser.ToString());
-                    allowedEnumNames.Remove(TypeOfGrid.DocumentHistory.ToString());
-                    allowedEnumNames.Remove(TypeOfGrid.DocumentVersions.ToString());
-                    allowedEnumNames.Remove(TypeOfGrid.RecycleBin.ToString());
-                    allowedEnumNames.Remove(TypeOfGrid.ImportQueue.ToString());
-                    allowedEnumNames.Remove(TypeOfGrid.Administration.ToString());
+                    allowedEnumNames.Remove("AuditTrail");
+                    allowedEnumNames.Remove("FolderBrowser");
+                    allowedEnumNames.Remove("DocumentHistory");
+                    allowedEnumNames.Remove("DocumentVersions");
+                    allowedEnumNames.Remove("RecycleBin");
+                    allowedEnumNames.Remove("ImportQueue");
+                    allowedEnumNames.Remove("Administration");
 
                     var license = new UserLicense();
                     var edition = license.Edition;
                     // The Express edition also loses reports, forms and every workflow grid.
                     // Standard loses only the workflow grids. Any other edition keeps the full
                     // list.
-                    if (edition == ContentCentralEdition.Express)
+                    if (edition == ContentCentralEdition.Workgroup)
                     {
-                        allowedEnumNames.Remove(TypeOfGrid.Reports.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.Forms.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowTasks.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowHistory.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowDesigner.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowQueues.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowReports.ToString());
+                        allowedEnumNames.Remove("Reports");
+                        allowedEnumNames.Remove("Forms");
+                        allowedEnumNames.Remove("WorkflowTasks");
+                        allowedEnumNames.Remove("WorkflowHistory");
+                        allowedEnumNames.Remove("WorkflowDesigner");
+                        allowedEnumNames.Remove("WorkflowQueues");
+                        allowedEnumNames.Remove("WorkflowReports");
                     }
                     else if (edition == ContentCentralEdition.Standard)
                     {
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowTasks.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowHistory.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowDesigner.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowQueues.ToString());
-                        allowedEnumNames.Remove(TypeOfGrid.WorkflowReports.ToString());
+                        allowedEnumNames.Remove("WorkflowTasks");
+                        allowedEnumNames.Remove("WorkflowHistory");
+                        allowedEnumNames.Remove("WorkflowDesigner");
+                        allowedEnumNames.Remove("WorkflowQueues");
+                        allowedEnumNames.Remove("WorkflowReports");
                     }
                 }
 
@@ -473,7 +473,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 foreach (var name in allowedEnumNames)
                 {
                     // These two names are skipped even when allowed, including in the guest list.
-                    if (name == TypeOfGrid.SearchResults.ToString() || name == TypeOfGrid.Preview.ToString())
+                    if (name == "SearchResults" || name == "Preview")
                     {
                         continue;
                     }

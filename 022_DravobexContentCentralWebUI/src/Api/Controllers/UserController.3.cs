@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         bool loaded;
         // A browse path is used only for Browse grids. Other grid types ignore it and load their
         // general configuration.
-        if (typeOfGrid == GridColumn.TypeOfGrid.Browse && !string.IsNullOrWhiteSpace(browsePath))
+        if (typeOfGrid == GridColumn.TypeOfGrid.BrowseCatalog && !string.IsNullOrWhiteSpace(browsePath))
         {
           loaded = collection.LoadByGridTypeAndParameter(user.Id.Value, typeOfGrid, browsePath);
         }
@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         {
           // Retries without the path only when a path-specific lookup was attempted. Otherwise the
           // first load was already the general one.
-          if (typeOfGrid == GridColumn.TypeOfGrid.Browse && !string.IsNullOrWhiteSpace(browsePath))
+          if (typeOfGrid == GridColumn.TypeOfGrid.BrowseCatalog && !string.IsNullOrWhiteSpace(browsePath))
           {
             loaded = collection.LoadByGridType(user.Id.Value, typeOfGrid);
           }
@@ -80,8 +80,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         GridColumn.ColumnInfoCollection masterColumnInfoCollection = GridColumn.GetMasterGridColumnInfoByGridType(typeOfGrid);
         GridColumn.ColumnInfoCollection masterSystemFieldColumnInfoCollection = SystemField.GetMasterColumnInfo(
           user.Id.Value,
-          typeOfGrid == GridColumn.TypeOfGrid.Browse,
-          typeOfGrid == GridColumn.TypeOfGrid.Scan);
+          typeOfGrid == GridColumn.TypeOfGrid.BrowseCatalog,
+          typeOfGrid == GridColumn.TypeOfGrid.FieldOnlySearch);
         XmlKeyedSection.DocPropsSettings docPropsSettings = new XmlKeyedSection.DocPropsSettings();
 
         List<GridFieldDto> selected = new List<GridFieldDto>();
@@ -89,7 +89,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         {
           // sys_DocProps_* system fields are selectable regardless of the access flags.
           bool isSelectableReactFieldKey =
-            columnInfo.FieldTypeEnum == GridColumn.TypeOfField.SystemField &&
+            columnInfo.FieldTypeEnum == GridColumn.TypeOfField.System &&
             ReactDocPropSystemFieldKeys.Contains(columnInfo.Key);
           // Any other column must allow user access, and admin-only columns also need the global
           // setting or an administrator.
@@ -100,7 +100,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
           switch (columnInfo.FieldTypeEnum)
           {
-            case GridColumn.TypeOfField.GridColumn:
+            case GridColumn.TypeOfField.Grid:
               // Saved columns that no longer exist in the master schema for this grid are dropped
               // silently instead of being returned.
               if (!masterColumnInfoCollection.AllKeys.Contains(columnInfo.Key))
@@ -115,7 +115,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 FieldType = "Grid"
               });
               break;
-            case GridColumn.TypeOfField.SystemField:
+            case GridColumn.TypeOfField.System:
               {
                 if (!masterSystemFieldColumnInfoCollection.AllKeys.Contains(columnInfo.Key))
                 {
@@ -134,7 +134,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         }
 
         // Queue grids without a hidden fill row get the sys_DocProps_* system fields added.
-        if (!hasHiddenResultFieldRow && typeOfGrid == GridColumn.TypeOfGrid.Queue)
+        if (!hasHiddenResultFieldRow && typeOfGrid == GridColumn.TypeOfGrid.WorkQueue)
         {
           foreach (string sysKey in ReactDocPropSystemFieldKeysInOrder)
           {
@@ -277,7 +277,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         // runs. Only FieldType Field entries are kept to be re-inserted after the selection.
         List<GridColumn.ColumnInfo> masterColumnInfoCollection = collection.ColumnInfoCollectionInOrder.Items.ToList();
         List<GridColumn.ColumnInfo> masterSystemColumnInfoCollection = masterColumnInfoCollection
-          .Where(ci => ci.FieldTypeEnum == GridColumn.TypeOfField.Field)
+          .Where(ci => ci.FieldTypeEnum == GridColumn.TypeOfField.DocType)
           .ToList();
         GridColumn.ColumnInfoCollection masterDefinitions = GridColumn.GetMasterGridColumnInfoByGridType(typeOfGrid);
         List<GridColumn.ColumnInfo> selectedColumnsInfo = new List<GridColumn.ColumnInfo>();
@@ -371,7 +371,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
           // row yet get the missing sys_DocProps_* rows appended. Keys that already have a saved
           // row are skipped, so running this again adds no duplicates.
           if (reactUpdateKeysSet != null && !hasHiddenResultFieldRow
-            && typeOfGrid == GridColumn.TypeOfGrid.Queue)
+            && typeOfGrid == GridColumn.TypeOfGrid.WorkQueue)
           {
             foreach (string systemFieldKey in ReactDocPropSystemFieldKeysInOrder)
             {
@@ -397,7 +397,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
             // Field-type rows and keys outside the React-configurable set are left as stored. Only
             // React-managed columns are shown or hidden here.
-            if (savedField.FieldTypeEnum == GridColumn.TypeOfField.Field)
+            if (savedField.FieldTypeEnum == GridColumn.TypeOfField.DocType)
               continue;
             if (!ReactGridConfigFieldKeys.Contains(savedField.GridColumnKey))
               continue;
@@ -438,7 +438,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             GridResultsField hiddenFill = collection.AddNew();
             hiddenFill.UserId = user.Id.Value;
             hiddenFill.GridTypeEnum = typeOfGrid;
-            hiddenFill.FieldTypeEnum = GridColumn.TypeOfField.GridColumn;
+            hiddenFill.FieldTypeEnum = GridColumn.TypeOfField.Grid;
             hiddenFill.DisplayInGrid = false;
             hiddenFill.GridColumnKey = "x_Hidden";
           }
@@ -478,7 +478,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         GridResultsField hiddenField = deleteCollection.AddNew();
         hiddenField.UserId = user.Id.Value;
         hiddenField.GridTypeEnum = typeOfGrid;
-        hiddenField.FieldTypeEnum = GridColumn.TypeOfField.GridColumn;
+        hiddenField.FieldTypeEnum = GridColumn.TypeOfField.Grid;
         hiddenField.DisplayInGrid = false;
         hiddenField.GridColumnKey = "x_Hidden";
 

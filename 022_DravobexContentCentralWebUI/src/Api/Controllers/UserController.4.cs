@@ -148,7 +148,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var collection = new GridResultsFieldCollection();
             bool loadedFromDb;
 
-            if (gridType == GridColumn.TypeOfGrid.BrowseExplorerFolder && !string.IsNullOrWhiteSpace(browsePath))
+            if (gridType == GridColumn.TypeOfGrid.BrowseCatalog && !string.IsNullOrWhiteSpace(browsePath))
             {
                 loadedFromDb = collection.LoadByGridTypeAndParameter(userId, gridType, browsePath);
             }
@@ -161,7 +161,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             // through to the next source.
             if (!loadedFromDb || collection.Count == 0)
             {
-                if (gridType == GridColumn.TypeOfGrid.BrowseExplorerFolder && !string.IsNullOrWhiteSpace(browsePath))
+                if (gridType == GridColumn.TypeOfGrid.BrowseCatalog && !string.IsNullOrWhiteSpace(browsePath))
                 {
                     loadedFromDb = collection.LoadByGridType(userId, gridType, false);
                 }
@@ -280,8 +280,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var allFieldsCollection = new DocTypeFieldCollection();
                 allFieldsCollection.LoadByDocTypeIdAndFieldType(
                     docTypeIdGuid,
-                    DocTypeFieldType.DocTypeField,
-                    DocTypeFieldLineItemType.ParentField
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem
                 );
 
                 // Only parent fields of regular doc type fields are offered. Ids are compared as
@@ -366,8 +366,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var allFieldsCollection = new DocTypeFieldCollection();
                 allFieldsCollection.LoadByDocTypeIdAndFieldType(
                     docTypeIdGuid,
-                    DocTypeFieldType.DocTypeField,
-                    DocTypeFieldLineItemType.ParentField
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem
                 );
 
                 foreach (var field in allFieldsCollection)
@@ -486,8 +486,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // used for the search form.
                 allFieldsCollection.LoadByDocTypeIdAndFieldType(
                     docTypeIdGuid,
-                    DocTypeFieldType.ExposedDocTypeField,
-                    DocTypeFieldLineItemType.ParentField
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem
                 );
 
                 foreach (var field in allFieldsCollection)

@@ -39,7 +39,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var allowedGuids = new HashSet<Guid>();
                 var docTypeFields = new DocTypeFieldCollection();
-                docTypeFields.LoadByDocTypeIdAndFieldType(parsedId, DocTypeFieldType.Builtin, DocTypeFieldLineItemType.LineItemTable);
+                docTypeFields.LoadByDocTypeIdAndFieldType(parsedId, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
                 foreach (DocTypeField field in docTypeFields)
                 {
                     // Guest users may not pick fields whose name starts with "*". Non-guests can
@@ -372,7 +372,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Both Valid and NotEnoughInformation let the request through. Every other
                     // result rejects it with PASSWORD_INVALID, and nothing has been changed on the
                     // user at that point.
-                    if (authenticationResult != AuthenticationResult.Valid && authenticationResult != AuthenticationResult.NotEnoughInformation)
+                    if (authenticationResult != AuthenticationResult.Success && authenticationResult != AuthenticationResult.Failure)
                         return Error("PASSWORD_INVALID", "You entered an invalid password. Please try again.", HttpStatusCode.BadRequest);
                 }
 

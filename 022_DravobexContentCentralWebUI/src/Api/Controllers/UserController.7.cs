@@ -523,7 +523,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Only the first document id picks the link target, and the rest are ignored. Each
                 // candidate lookup shares codingDocTypeAdminMemo, so a document type's
                 // coding-admin check is worked out once per request and not once per lookup.
-                if (itemKind == CustomMenuItemv7.ItemType.URLv7)
+                if (itemKind == CustomMenuItemv7.ItemType.LaunchURL)
                 {
                     // Only the FIRST supplied document id may resolve the target; the rest are ignored.
                     var resolveStatus = CustomMenuItemTargetPolicy.Resolve(
@@ -577,7 +577,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         }
                     });
                 }
-                else if (itemKind == CustomMenuItemv7.ItemType.ExternalApplicationv7)
+                else if (itemKind == CustomMenuItemv7.ItemType.ExternalApplicationRun)
                 {
                     var results = new List<ExternalAppDocResultDto>();
                     var clickId = Guid.NewGuid();

@@ -382,7 +382,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 			field.UserId = userId;
 			field.GridType = gridType.ToString();
 			field.DocumentFolderId = documentFolderId;
-			field.FieldTypeEnum = GridColumn.TypeOfField.DocTypeField;
+			field.FieldTypeEnum = GridColumn.TypeOfField.DocType;
 			field.GridColumnKey = "dtf_" + fieldName;
 			field.DisplayInGrid = true;
 			field.SortIndex = 0;
@@ -392,10 +392,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 		private static bool UsesSearchResultFieldsForColumnOrder(GridColumn.TypeOfGrid gridType)
 		{
-			return gridType == GridColumn.TypeOfGrid.MainGrid
-				|| gridType == GridColumn.TypeOfGrid.DoctypeDefaultFields
+			return gridType == GridColumn.TypeOfGrid.Search
+				|| gridType == GridColumn.TypeOfGrid.Searchv7
 				|| gridType == GridColumn.TypeOfGrid.BrowseCatalog
-				|| gridType == GridColumn.TypeOfGrid.ItemListWithLineItems;
+				|| gridType == GridColumn.TypeOfGrid.FieldOnlySearch;
 		}
 
         private static bool UserHasQueueFieldWithName(User user, Guid? documentTypeId, string fieldName)
@@ -406,8 +406,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var docFields = new DocTypeFieldCollection();
             docFields.LoadByDocTypeIdAndFieldType(
                 documentTypeId.Value,
-                DocTypeFieldType.DOCTYPE_FIELD,
-                DocTypeFieldLineItemType.NOLINEITEM);
+                DocTypeFieldType.All,
+                DocTypeFieldLineItemType.NonLineItem);
 
             // Hidden, special result fields and, for guests, names starting with "*" are never
             // accepted.

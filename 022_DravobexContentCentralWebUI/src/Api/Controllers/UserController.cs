@@ -87,7 +87,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                     // Host Preferences
                     AutoPrintQCards = ((int)userOptions.AutoPrintQCardEnum) != 0,
-                    AutoPrintQCardsUseDefaultPrinter = userOptions.AutoPrintQCardEnum == AutoPrintQCardOnOpen.UseDefaultPrinterSilently,
+                    AutoPrintQCardsUseDefaultPrinter = userOptions.AutoPrintQCardEnum == AutoPrintQCardOnOpen.PrintNoDialog,
 
                     // Signature
                     Signature = new SignaturePreferencesDto
@@ -181,12 +181,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (request.AutoPrintQCards.HasValue || request.AutoPrintQCardsUseDefaultPrinter.HasValue)
                 {
                     var autoPrint = request.AutoPrintQCards ?? ((int)userOptions.AutoPrintQCardEnum != 0);
-                    var useDefaultPrinter = request.AutoPrintQCardsUseDefaultPrinter ?? (userOptions.AutoPrintQCardEnum == AutoPrintQCardOnOpen.UseDefaultPrinterSilently);
+                    var useDefaultPrinter = request.AutoPrintQCardsUseDefaultPrinter ?? (userOptions.AutoPrintQCardEnum == AutoPrintQCardOnOpen.PrintNoDialog);
 
                     if (!autoPrint)
-                        userOptions.AutoPrintQCardEnum = AutoPrintQCardOnOpen.Disabled;
+                        userOptions.AutoPrintQCardEnum = AutoPrintQCardOnOpen.NoPrint;
                     else
-                        userOptions.AutoPrintQCardEnum = useDefaultPrinter ? AutoPrintQCardOnOpen.UseDefaultPrinterSilently : AutoPrintQCardOnOpen.DisplayManualPrintDialog;
+                        userOptions.AutoPrintQCardEnum = useDefaultPrinter ? AutoPrintQCardOnOpen.PrintNoDialog : AutoPrintQCardOnOpen.PrintWithDialog;
                 }
 
                 // Signature settings
@@ -341,7 +341,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     BusinessObjects.User.SplitDomainUserName(user.DomainUserName, out domain, out username);
                     var authResult = BusinessObjects.User.Authenticate(domain, username, request.CurrentPassword);
 
-                    if (authResult != AuthenticationResult.Success && authResult != AuthenticationResult.Expired)
+                    if (authResult != AuthenticationResult.Success && authResult != AuthenticationResult.PasswordExpired)
                         return Error("PASSWORD_INVALID", "You entered an invalid password. Please try again.");
                 }
 
@@ -353,7 +353,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!isResetPasswordFlow)
                 {
                     LogEntry.WriteUserAdminEvent(
-                        LogEntry.ActionType.ChangePassword,
+                        LogEntry.ActionType.UserAdministration,
                         user,
                         HttpContext.Current?.Request?.UserHostAddress ?? "",
                         $"Changed own password: {user.DomainUserName}");
@@ -361,7 +361,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 else
                 {
                     LogEntry.WriteUserAdminEvent(
-                        LogEntry.ActionType.ChangePassword,
+                        LogEntry.ActionType.UserAdministration,
                         user,
                         HttpContext.Current?.Request?.UserHostAddress ?? "",
                         $"Reset password via account recovery: {user.DomainUserName}");

@@ -112,7 +112,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var isAdmin = user.IsAdministrator();
                 if (!isAdmin && !BO.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        BO.AdminPermission.PermissionType.ManageIntegrations))
+                        BO.AdminPermission.PermissionType.Integrations))
                     return ForbiddenError("Access denied");
 
                 if (pageNumber < 1) pageNumber = 1;
@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var isAdmin = user.IsAdministrator();
                 if (!isAdmin && !BO.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        BO.AdminPermission.PermissionType.ManageIntegrations))
+                        BO.AdminPermission.PermissionType.Integrations))
                     return ForbiddenError("Access denied");
 
                 // Ids are checked for count before the empty case, so an oversized list is refused
@@ -231,7 +231,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var isAdmin = user.IsAdministrator();
                 if (!isAdmin && !BO.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        BO.AdminPermission.PermissionType.ManageIntegrations))
+                        BO.AdminPermission.PermissionType.Integrations))
                     return ForbiddenError("Access denied");
 
                 var ids = NormalizeIds(request);
@@ -284,7 +284,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var isAdmin = user.IsAdministrator();
                 if (!isAdmin && !BO.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-                        BO.AdminPermission.PermissionType.ManageIntegrations))
+                        BO.AdminPermission.PermissionType.Integrations))
                     return ForbiddenError("Access denied");
 
                 // A reconciliation is refused unless the caller confirms they checked the

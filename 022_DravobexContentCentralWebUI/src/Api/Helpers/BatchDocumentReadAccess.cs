@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
             // approval step on this document.
             if (string.Equals(source, "approval", StringComparison.OrdinalIgnoreCase) &&
                 ApprovalProcessStepCollection.GetCountByDocumentAndUser(documentId, user.Id.Value) > 0)
-                type = GridColumn.TypeOfGrid.Approval;
+                type = GridColumn.TypeOfGrid.ApprovalQueue;
 
             document.CurrentVersionMajor.LoadCurrentMajor(documentId);
             if (document.CurrentVersionMajor.Id == null) return false;

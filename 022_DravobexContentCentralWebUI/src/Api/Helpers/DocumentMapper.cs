@@ -527,9 +527,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
                 else
                 {
                     nonLineItemFields = new DocTypeFieldCollection();
-                    nonLineItemFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Index, DocTypeFieldLineItemType.No);
+                    nonLineItemFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
                     lineItemFields = new DocTypeFieldCollection();
-                    lineItemFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Index, DocTypeFieldLineItemType.Yes);
+                    lineItemFields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
                 }
 
                 foreach (var field in nonLineItemFields)

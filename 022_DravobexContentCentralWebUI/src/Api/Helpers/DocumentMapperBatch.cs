@@ -352,10 +352,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
                 // When line-item values are excluded, only Standard line-item types are requested,
                 // so the LineItem schema stays empty.
                 schemasColl.LoadByDocTypeIdsAndFieldType(
-                    docTypeIds, DocTypeFieldType.StandardCustom,
+                    docTypeIds, DocTypeFieldType.All,
                     includeLineItemFieldValues
-                        ? DocTypeFieldLineItemType.LineItem | DocTypeFieldLineItemType.Standard
-                        : DocTypeFieldLineItemType.Standard);
+                        ? DocTypeFieldLineItemType.LineItem | DocTypeFieldLineItemType.NonLineItem
+                        : DocTypeFieldLineItemType.NonLineItem);
 
                 // Copied to a list because the loop below detaches entities from schemasColl while
                 // iterating.

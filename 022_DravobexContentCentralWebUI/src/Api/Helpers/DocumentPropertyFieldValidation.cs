@@ -48,12 +48,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers {
                     continue;
                 }
 
-                if (!(field.UseEntryList ?? false) && field.DataTypeEnum == DocTypeFieldDataType.Float) {
+                if (!(field.UseEntryList ?? false) && field.DataTypeEnum == DocTypeFieldDataType.Numeric) {
                     if (!decimal.TryParse(value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture, out _)) {
                         result.Add(BulkFieldValidationError(field, "INVALID_NUMBER", "Enter a valid number"));
                         continue;
                     }
-                } else if (!(field.UseEntryList ?? false) && field.DataTypeEnum == DocTypeFieldDataType.OleDate) {
+                } else if (!(field.UseEntryList ?? false) && field.DataTypeEnum == DocTypeFieldDataType.Date) {
                     // Dates before 1753 are rejected even when they parse.
                     if (!TryParseDocumentPropertyDate(field, value, out var parsedDate) || parsedDate.Year < 1753) {
                         result.Add(BulkFieldValidationError(field, "INVALID_DATE", "Enter a valid date in the configured format"));
@@ -258,7 +258,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers {
             if (enforceAutoCaptureDateRestriction && !docPropsSettings.AllowAutoCaptureDateEdit) {
                 foreach (var fieldId in submittedIds) {
                     if (fieldsById.TryGetValue(fieldId, out var field) &&
-                        field.DataTypeEnum == DocTypeFieldDataType.OleDate &&
+                        field.DataTypeEnum == DocTypeFieldDataType.Date &&
                         (field.AutoCaptureDate ?? false)
                     ) return "Auto-capture date fields cannot be edited";
                 }

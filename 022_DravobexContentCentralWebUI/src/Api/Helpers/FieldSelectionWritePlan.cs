@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
                         // document type; a plan spanning two types, or none, fails here.
                         var ownerDocTypeId=Definitions.Cast<DocTypeField>().Select(field=>field.DocTypeId).Where(id=>id.HasValue).Select(id=>id.Value).Distinct().Single();
                         var lockedEntryLists=new DocTypeFieldCollection();
-                        lockedEntryLists.LoadByDocTypeIdAndFieldType(ownerDocTypeId,DocTypeFieldType.EntryList,DocTypeFieldLineItemType.HeaderField);
+                        lockedEntryLists.LoadByDocTypeIdAndFieldType(ownerDocTypeId,DocTypeFieldType.All,DocTypeFieldLineItemType.NonLineItem);
                         // With no entry-list ids, "1=0" matches no rows, so every definition token
                         // then fails as changed. Ids are compared as "D"-format strings, e.g.
                         // 'a1b2c3d4-0000-0000-0000-000000000000'.

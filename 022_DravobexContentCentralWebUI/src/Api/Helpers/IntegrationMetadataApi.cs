@@ -30,8 +30,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
             var managedFields = new DocTypeFieldCollection();
             managedFields.LoadByDocTypeIdAndFieldType(
                 context.Document.DocTypeId.Value,
-                DocTypeFieldType.Document,
-                DocTypeFieldLineItemType.NonLineItemFields);
+                DocTypeFieldType.All,
+                DocTypeFieldLineItemType.NonLineItem);
             // Locks the definitions for the submitted field ids, so the reload below reads the
             // same state that the selection checks rely on.
             managedFields.LockAndReloadForFieldSelectionUpdate(request.Fields.Select(
@@ -42,8 +42,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
             var fields = new DocTypeFieldCollection();
             fields.LoadByDocTypeIdAndFieldType(
                 context.Document.DocTypeId.Value,
-                DocTypeFieldType.Document,
-                DocTypeFieldLineItemType.NonLineItemFields);
+                DocTypeFieldType.All,
+                DocTypeFieldLineItemType.NonLineItem);
             // Maps submitted ids to definition ids. Two submitted ids that resolve to the same
             // definition are caught by changedFieldIds.Add below.
             var submittedFieldIds = fields.BuildSubmittedNonLineItemFieldIdMap();

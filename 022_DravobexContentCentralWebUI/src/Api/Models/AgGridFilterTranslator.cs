@@ -156,7 +156,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 						dataType = GridColumn.TypeOfData.Numeric;
 						break;
 					case "date":
-						dataType = GridColumn.TypeOfData.DateTime;
+						dataType = GridColumn.TypeOfData.Date;
 						break;
 					default:
 						dataType = GridColumn.TypeOfData.Text;
@@ -180,7 +180,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 			{
 				switch (dataType)
 				{
-					case GridColumn.TypeOfData.DateTime:
+					case GridColumn.TypeOfData.Date:
 						filter.Condition = CreateDateCondition(agFilter);
 						break;
 					case GridColumn.TypeOfData.Text:
@@ -208,14 +208,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 		{
 			var filterType = MapTextFilterType(agFilter.Type);
 			// Unknown type strings return null, and the caller then drops the whole filter.
-			if (filterType == TextFilterRules2.Ignored)
+			if (filterType == TextFilterRules2.All)
 			{
 				return null;
 			}
 
 			// Blank/NotBlank filters don't need a value
-			if (filterType != TextFilterRules2.Blank &&
-			    filterType != TextFilterRules2.NotBlank &&
+			if (filterType != TextFilterRules2.IsNull &&
+			    filterType != TextFilterRules2.IsNotNull &&
 			    string.IsNullOrEmpty(agFilter.Filter))
 			{
 				// A value-based rule with an empty value would match everything or nothing, so it
@@ -236,7 +236,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 		private static RuleNumberNode2 CreateNumericCondition(AgGridFilterModel agFilter)
 		{
 			var filterType = MapNumericFilterType(agFilter.Type);
-			if (filterType == NumericFilterRules2.Ignored)
+			if (filterType == NumericFilterRules2.All)
 			{
 				return null;
 			}
@@ -262,7 +262,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 		private static RuleDateNode2 CreateDateCondition(AgGridFilterModel agFilter)
 		{
 			var filterType = MapDateFilterType(agFilter.Type);
-			if (filterType == DateTimeFilterRules2.Ignored)
+			if (filterType == DateTimeFilterRules2.All)
 			{
 				return null;
 			}
@@ -301,19 +301,19 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 				case "notcontains":
 					return TextFilterRules2.DoesNotContain;
 				case "equals":
-					return TextFilterRules2.IsEqual;
+					return TextFilterRules2.Equals;
 				case "notequal":
-					return TextFilterRules2.IsNotEqual;
+					return TextFilterRules2.DoesNotEqual;
 				case "startswith":
-					return TextFilterRules2.StartsWith;
+					return TextFilterRules2.BeginsWith;
 				case "endswith":
 					return TextFilterRules2.EndsWith;
 				case "blank":
-					return TextFilterRules2.Blank;
+					return TextFilterRules2.IsNull;
 				case "notblank":
-					return TextFilterRules2.NotBlank;
+					return TextFilterRules2.IsNotNull;
 				default:
-					return TextFilterRules2.Ignored;
+					return TextFilterRules2.All;
 			}
 		}
 
@@ -325,23 +325,23 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 			switch (agFilterType?.ToLowerInvariant())
 			{
 				case "equals":
-					return NumericFilterRules2.IsEqual;
+					return NumericFilterRules2.Equals;
 				case "notequal":
-					return NumericFilterRules2.IsNotEqual;
+					return NumericFilterRules2.DoesNotEqual;
 				case "lessthan":
-					return NumericFilterRules2.Less_Than;
+					return NumericFilterRules2.LessThan;
 				case "lessthanorequal":
-					return NumericFilterRules2.Less_Than_Or_Equal;
+					return NumericFilterRules2.LessThanOrEqualTo;
 				case "greaterthan":
-					return NumericFilterRules2.Greater_Than;
+					return NumericFilterRules2.GreaterThan;
 				case "greaterthanorequal":
-					return NumericFilterRules2.Greater_Than_Or_Equal;
+					return NumericFilterRules2.GreaterThanOrEqualTo;
 				case "blank":
-					return NumericFilterRules2.Blank;
+					return NumericFilterRules2.IsNull;
 				case "notblank":
-					return NumericFilterRules2.NotBlank;
+					return NumericFilterRules2.IsNotNull;
 				default:
-					return NumericFilterRules2.Ignored;
+					return NumericFilterRules2.All;
 			}
 		}
 
@@ -354,19 +354,19 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 			switch (agFilterType?.ToLowerInvariant())
 			{
 				case "equals":
-					return DateTimeFilterRules2.IsEqual;
+					return DateTimeFilterRules2.Equals;
 				case "notequal":
-					return DateTimeFilterRules2.IsNotEqual;
+					return DateTimeFilterRules2.DoesNotEqual;
 				case "lessthan":
-					return DateTimeFilterRules2.IsLessThan;
+					return DateTimeFilterRules2.Before;
 				case "greaterthan":
-					return DateTimeFilterRules2.IsGreaterThan;
+					return DateTimeFilterRules2.After;
 				case "blank":
-					return DateTimeFilterRules2.Blank;
+					return DateTimeFilterRules2.IsNull;
 				case "notblank":
-					return DateTimeFilterRules2.NotBlank;
+					return DateTimeFilterRules2.IsNotNull;
 				default:
-					return DateTimeFilterRules2.Ignored;
+					return DateTimeFilterRules2.All;
 			}
 		}
 	}

@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 			string defaultSortBy = "BaseName";
 			// The default source comes from a new DocumentVersionFileCB instance's es.Source.
 			string defaultEsqIndex = new DocumentVersionFileCB().es.Source;
-			var defaultDataType = DocTypeFieldDataType.TextShort;
+			var defaultDataType = DocTypeFieldDataType.Text;
 			string defaultFieldId = null;
 			var defaultDescending = false;
 
@@ -48,32 +48,32 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 			switch (colId?.ToLowerInvariant())
 			{
 				case "name":
-					return (cb.es.Source, "BaseName", DocTypeFieldDataType.TextShort, defaultFieldId, descending);
+					return (cb.es.Source, "BaseName", DocTypeFieldDataType.Text, defaultFieldId, descending);
 
 				case "catalog":
 				case "catalogname":
-					return (cb.es.Source, "CatalogName", DocTypeFieldDataType.TextShort, defaultFieldId, descending);
+					return (cb.es.Source, "CatalogName", DocTypeFieldDataType.Text, defaultFieldId, descending);
 
 				case "doctype":
 				case "doctypename":
-					return (cb.es.Source, "DocTypeName", DocTypeFieldDataType.TextShort, defaultFieldId, descending);
+					return (cb.es.Source, "DocTypeName", DocTypeFieldDataType.Text, defaultFieldId, descending);
 
 				case "modifieddate":
 				case "datemodified":
 					// Date columns sort against the Document source, not the file view.
-					return (doc.es.Source, "ModifiedUtc", DocTypeFieldDataType.DateTime, defaultFieldId, descending);
+					return (doc.es.Source, "ModifiedUtc", DocTypeFieldDataType.Date, defaultFieldId, descending);
 
 				case "createddate":
 				case "datecreated":
-					return (doc.es.Source, "CreatedUtc", DocTypeFieldDataType.DateTime, defaultFieldId, descending);
+					return (doc.es.Source, "CreatedUtc", DocTypeFieldDataType.Date, defaultFieldId, descending);
 
 				case "size":
 				case "filesize":
-					return (cb.es.Source, "FileSize", DocTypeFieldDataType.Number, defaultFieldId, descending);
+					return (cb.es.Source, "FileSize", DocTypeFieldDataType.Numeric, defaultFieldId, descending);
 
 				case "pages":
 				case "pagescaptured":
-					return (cb.es.Source, "PagesCaptured", DocTypeFieldDataType.Number, defaultFieldId, descending);
+					return (cb.es.Source, "PagesCaptured", DocTypeFieldDataType.Numeric, defaultFieldId, descending);
 
 				default:
 					// Check for dynamic fields: field_{GUID}
@@ -81,13 +81,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models
 					{
 						var fieldIdStr = colId.Substring("field_".Length);
 						// The GUID text is passed as FieldId without being parsed or checked here.
-						return (dtf.es.Source, "Name", DocTypeFieldDataType.TextShort, fieldIdStr, descending);
+						return (dtf.es.Source, "Name", DocTypeFieldDataType.Text, fieldIdStr, descending);
 					}
 					break;
 			}
 
 			// Default fallback
-			return (cb.es.Source, "BaseName", DocTypeFieldDataType.TextShort, defaultFieldId, descending);
+			return (cb.es.Source, "BaseName", DocTypeFieldDataType.Text, defaultFieldId, descending);
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace Dravobex.ContentCentral.WebUI.CCServiceClients.CCTransferService
 	[System.Serializable()]
 	[System.Diagnostics.DebuggerStepThrough()]
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "3.0.0.0")]
-	[System.Runtime.Serialization.DataContractAttribute(Name="RequesterCredentials", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
+	[System.Runtime.Serialization.DataContractAttribute(Name="RequesterCredentials", Namespace="http://www.docservices.example/services/ContentCentral/DataContracts/2010/01/01/")]
 	public class RequesterCredentials : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged
 	{
 		[System.NonSerializedAttribute()]
@@ -105,7 +105,7 @@ namespace Dravobex.ContentCentral.WebUI.CCServiceClients.CCTransferService
 	[System.Serializable()]
 	[System.Diagnostics.DebuggerStepThrough()]
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "3.0.0.0")]
-	[System.Runtime.Serialization.DataContractAttribute(Name="ContentDirectorRequesterCredentials", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
+	[System.Runtime.Serialization.DataContractAttribute(Name="ContentDirectorRequesterCredentials", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
 	public class ContentDirectorRequesterCredentials : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged
 	{
 		[System.NonSerializedAttribute()]

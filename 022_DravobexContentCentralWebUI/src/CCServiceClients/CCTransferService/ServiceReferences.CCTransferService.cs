@@ -4,7 +4,7 @@ namespace Dravobex.ContentCentral.WebUI.CCServiceClients.CCTransferService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "3.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Name="UploadCaptureDocumentFileRequestInfo", Namespace="http://www.dravobex.com/services/ContentCentral/DataContracts/2010/01/01/")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="UploadCaptureDocumentFileRequestInfo", Namespace="http://www.dravobex.example/services/ContentCentral/DataContracts/2010/01/01/")]
     public class UploadCaptureDocumentFileRequestInfo : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
         
         [System.NonSerializedAttribute()]

@@ -6,6 +6,7 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.ServiceModel;
+using Dravobex.ContentCentral.CCWebServices.CCVersionService.DataContracts;
 
 namespace Dravobex.ContentCentral.WebUI.CCServiceClients.CCVersionService
 {

@@ -1,3 +1,5 @@
+using Dravobex.ContentCentral.CCWebServices.Services_20100101;
+
 namespace Dravobex.ContentCentral.WebUI.CCServiceClients.CCWebService {
     
     

@@ -5,6 +5,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using Dravobex.ContentCentral.CCWebServices.Services_20100101.DataContracts;
 
 namespace Dravobex.ContentCentral.WebUI.CCServiceClients.CCWebService
 {

@@ -1,3 +1,5 @@
+using Dravobex.ContentCentral.CCWebServices.Services_20100101.DataContracts;
+
 namespace Dravobex.ContentCentral.WebUI.CCServiceClients.CCWebService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]

@@ -20,7 +20,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 {
                     // The permission must be set before base.OnInit, which uses it to check admin
                     // rights.
-                    PagePermissionType = AdminPermission.PermissionType.CanAdminDocType;
+                    PagePermissionType = AdminPermission.PermissionType.Catalogs;
                     base.OnInit(e);
             
         }
@@ -52,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         /// <returns>A bool which indicates the result.</returns>
         public override bool IsCurrentUserDocTypeAdminForSelectedDocType()
         {
-            // Always true here; access is decided only by the CanAdminDocType page permission.
+            // Always true here; access is decided only by the Catalogs page permission.
             return true;
         }
 		#endregion

@@ -16,7 +16,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 	{
 		protected override void OnInit(System.EventArgs e)
 		{
-			this.PagePermissionType = AdminPermission.PermissionType.AdminCustomMenu;
+			this.PagePermissionType = AdminPermission.PermissionType.CustomMenuItems;
 			base.OnInit(e);
 		}
 
@@ -62,7 +62,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 						case CustomMenuItem.ItemType.LaunchURL:
 							displayText = GetLocalResourceObject("SR_LaunchWebPage").ToString();
 							break;
-						case CustomMenuItem.ItemType.ExternalApplication:
+						case CustomMenuItem.ItemType.ExternalApplicationRun:
 							displayText = (string)GetLocalResourceObject("SR_RunExternalApplication");
 							break;
 					}
@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 						SourceItems.Add(item);						
 						break;
 
-					case CustomMenuItem.ItemType.ExternalApplication:
+					case CustomMenuItem.ItemType.ExternalApplicationRun:
 
 						SourceItem item_externalApp = new SourceItem();
 
@@ -199,7 +199,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				case CustomMenuItem.ItemType.LaunchURL:
 					RenderLaunchUrlSourceItems();
 					break;
-				case CustomMenuItem.ItemType.ExternalApplication:
+				case CustomMenuItem.ItemType.ExternalApplicationRun:
 					RenderExternalApplicationSourceItems();
 					break;
 			}
@@ -526,12 +526,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 							switch ((CustomMenuItemSource.LaunchURLType)Enum.Parse(typeof(CustomMenuItemSource.LaunchURLType), itemTypeStr))
 							{
 								#region case CustomMenuItemSource.LaunchURLType.DocTypeField:
-								case CustomMenuItemSource.LaunchURLType.DocTypeField:
+								case CustomMenuItemSource.LaunchURLType.Field:
 									listSourceItemType.Items.Add(new ListItem(GetLocalResourceObject("SR_ValueFromField").ToString(), itemTypeStr));
 									break;
 								#endregion
 								#region case CustomMenuItemSource.LaunchURLType.StaticValue:
-								case CustomMenuItemSource.LaunchURLType.StaticValue:
+								case CustomMenuItemSource.LaunchURLType.Static:
 									listSourceItemType.Items.Add(new ListItem(GetLocalResourceObject("SR_StaticValue").ToString(), itemTypeStr));
 									break;
 								#endregion
@@ -561,7 +561,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 						// If the stored field name is not among the loaded fields, setting
 						// SelectedValue throws.
-						if (listSourceItemType.SelectedValue == CustomMenuItemSource.LaunchURLType.DocTypeField.ToString())
+						if (listSourceItemType.SelectedValue == CustomMenuItemSource.LaunchURLType.Field.ToString())
 						{
 							if (!String.IsNullOrEmpty(source.DocTypeFieldName)) // Edit Mode or was previously selected.
 							{
@@ -581,7 +581,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 						textStatic.Style.Add(System.Web.UI.HtmlTextWriterStyle.MarginLeft, "5px");
 						textStatic.Width = 350;
 
-						if (listSourceItemType.SelectedValue == CustomMenuItemSource.LaunchURLType.StaticValue.ToString())
+						if (listSourceItemType.SelectedValue == CustomMenuItemSource.LaunchURLType.Static.ToString())
 						{
 							textStatic.Text = source.StaticValue;
 						}
@@ -626,7 +626,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 						// URL encoding applies only to field and system values; static text is
 						// used as entered.
 						if (listSourceItemType.SelectedValue == CustomMenuItemSource.LaunchURLType.SystemField.ToString() ||
-							listSourceItemType.SelectedValue == CustomMenuItemSource.LaunchURLType.DocTypeField.ToString())
+							listSourceItemType.SelectedValue == CustomMenuItemSource.LaunchURLType.Field.ToString())
 						{
 							checkBoxUrlEncoded.Checked = source.UrlEncoded;
 						}
@@ -679,7 +679,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 						switch (item.LaunchURLType)
 						{
-							case CustomMenuItemSource.LaunchURLType.DocTypeField:
+							case CustomMenuItemSource.LaunchURLType.Field:
 								#region listField
 								DropDownList listField = panelLaunchUrlSourceItems.FindControl(idListField + item.Id) as DropDownList;
 								if (listField != null)
@@ -688,7 +688,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 								}
 								#endregion
 								break;
-							case CustomMenuItemSource.LaunchURLType.StaticValue:
+							case CustomMenuItemSource.LaunchURLType.Static:
 								#region textStatic
 								TextBox textStatic = panelLaunchUrlSourceItems.FindControl(idTextStatic + item.Id) as TextBox;
 								if (textStatic != null)
@@ -710,7 +710,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 						break;
 
-					case CustomMenuItem.ItemType.ExternalApplication:
+					case CustomMenuItem.ItemType.ExternalApplicationRun:
 
 						#region listExternalApplication
 						// Every row receives the same application choice, because there is a
@@ -902,7 +902,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 							// Checks the trimmed static value; the StaticValue setter ignores
 							// empty input, so a blanked box keeps its previous text and passes
 							// this check.
-							if (source.LaunchURLType == CustomMenuItemSource.LaunchURLType.StaticValue && String.IsNullOrEmpty(source.StaticValue))
+							if (source.LaunchURLType == CustomMenuItemSource.LaunchURLType.Static && String.IsNullOrEmpty(source.StaticValue))
 							{
 								labelError.Text = GetLocalResourceObject("SR_StaticValuesEmpty").ToString();
 								panelError.Visible = true;
@@ -911,7 +911,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 						}
 						break;
 
-					case CustomMenuItem.ItemType.ExternalApplication:
+					case CustomMenuItem.ItemType.ExternalApplicationRun:
 
 						//------------------ NO EXTERNAL APPLICATION SELECTED ------------------
 						foreach (SourceItem source in this.SourceItems)
@@ -1055,10 +1055,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 							switch (source.LaunchURLType)
 							{
-								case CustomMenuItemSource.LaunchURLType.DocTypeField:
+								case CustomMenuItemSource.LaunchURLType.Field:
 									customMenuSourceItem.DocTypeFieldName = source.DocTypeFieldName;
 									break;
-								case CustomMenuItemSource.LaunchURLType.StaticValue:
+								case CustomMenuItemSource.LaunchURLType.Static:
 									// StaticValue is never null here, because validation has
 									// already rejected empty static values.
 									customMenuSourceItem.StaticValue = source.StaticValue.Trim();
@@ -1070,7 +1070,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 							break;
 
-						case CustomMenuItem.ItemType.ExternalApplication:
+						case CustomMenuItem.ItemType.ExternalApplicationRun:
 
 							customMenuSourceItem.ExternalApplicationId = source.ExternalApplicationId;
 
@@ -1195,7 +1195,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		[Serializable]
 		protected class SourceItem
 		{
-			private CustomMenuItemSource.LaunchURLType _LaunchURLType = CustomMenuItemSource.LaunchURLType.StaticValue;
+			private CustomMenuItemSource.LaunchURLType _LaunchURLType = CustomMenuItemSource.LaunchURLType.Static;
 
 			private string _DocTypeFieldName;
 			private string _StaticValue;

@@ -36,7 +36,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
       {
           // The permission type must be set before base.OnInit, which presumably checks it for the
           // page.
-          this.PagePermissionType = AdminPermission.PermissionType.manageCustomMenuItems;
+          this.PagePermissionType = AdminPermission.PermissionType.CustomMenuItems;
           base.OnInit(e);
       }
 

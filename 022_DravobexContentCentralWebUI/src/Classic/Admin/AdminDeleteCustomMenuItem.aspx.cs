@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.manageCustomMenuItems;
+            this.PagePermissionType = AdminPermission.PermissionType.CustomMenuItems;
             base.OnInit(e);
         }
 

@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.manageExternalDataSources;
+            this.PagePermissionType = AdminPermission.PermissionType.ExternalDataSources;
             base.OnInit(e);
         }
         /// <summary>

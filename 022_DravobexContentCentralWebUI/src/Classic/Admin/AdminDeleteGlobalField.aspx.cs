@@ -85,7 +85,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.manageGlobalFields;
+            this.PagePermissionType = AdminPermission.PermissionType.GlobalFields;
             base.OnInit(e);
         }
 

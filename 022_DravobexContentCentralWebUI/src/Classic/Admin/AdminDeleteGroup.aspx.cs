@@ -102,7 +102,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         foreach (ApprovalProcessMember apm in gm.UpToUserByUserId.ApprovalProcessMemberCollectionByUserId)
                         {
                             DocTypePermission dtPerm = new DocTypePermission();
-                            if (dtPerm.LoadByDocTypeAndGuid(apm.UpToApprovalProcessByApprovalProcessId.DocTypeId.Value, this.deleteGroup.Id.Value, GuidType.GroupId))
+                            if (dtPerm.LoadByDocTypeAndGuid(apm.UpToApprovalProcessByApprovalProcessId.DocTypeId.Value, this.deleteGroup.Id.Value, GuidType.Group))
                             {
                                 if (!userNames.Contains(gm.UpToUserByUserId.DomainUserName))
                                 {

@@ -41,7 +41,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             // Set before base.OnInit so the base page checks the workflow admin permission against
             // this value.
-            PagePermissionType = AdminPermission.PermissionType.AccessWorkflowAdminSection;
+            PagePermissionType = AdminPermission.PermissionType.Workflow;
 
             base.OnInit(e);
 

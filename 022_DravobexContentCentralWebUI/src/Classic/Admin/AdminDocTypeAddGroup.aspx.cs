@@ -130,7 +130,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin {
             else {
                 AdminPermissionSettings aps = new AdminPermissionSettings();
                 if (aps.LimitCatalogAdminMemberAccessByGroupMembership) {
-                    groups.LoadByGroupMembershipAndOptionalFilter(currentUser.Id.Value);
+                    groups.LoadByGroupMembershipAndOptionalFilter(currentUser.Id.Value, null);
                 }
                 else {
                     groups.LoadAll();

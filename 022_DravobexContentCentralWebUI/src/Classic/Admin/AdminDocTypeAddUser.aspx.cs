@@ -147,7 +147,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin {
             else {
                 AdminPermissionSettings aps = new AdminPermissionSettings();
                 if (aps.LimitCatalogAdminMemberAccessByGroupMembership) {
-                    users.LoadByCurrentUserGroupMembership(currentUser.Id.Value);
+                    users.LoadByCurrentUserGroupMembership(currentUser.Id.Value, null);
                 }
                 else {
                     users.LoadAll();

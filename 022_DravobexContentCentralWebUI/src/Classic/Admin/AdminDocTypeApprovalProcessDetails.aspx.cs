@@ -15,7 +15,6 @@ using Infragistics.Web.UI.EditorControls;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Controls;
 
-using myUtil = Dravobex.ContentCentral.WebUI.Util;
 using Group = Dravobex.ContentCentral.BusinessObjects.Group;
 using GroupCollection = Dravobex.ContentCentral.BusinessObjects.GroupCollection;
 
@@ -333,7 +332,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
           switch (enumType)
           {
-            case ApprovalProcess.DeadlineTypeEnum.ProcessOnly:
+            case ApprovalProcess.DeadlineTypeEnum.Process:
               {
                 localizedDeadlineType = this.GetLocalResourceObject("SR_ApprovalProcessOnly").ToString();
                 break;
@@ -343,7 +342,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 localizedDeadlineType = this.GetLocalResourceObject("SR_ApprovalProcessAndMembers").ToString();
                 break;
               }
-            case ApprovalProcess.DeadlineTypeEnum.MembersOnly:
+            case ApprovalProcess.DeadlineTypeEnum.Members:
               {
                 localizedDeadlineType = this.GetLocalResourceObject("SR_MembersOnly").ToString();
                 break;
@@ -366,32 +365,32 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
           switch (enumVal)
           {
-            case ApprovalProcess.DeadlineMessageTypeEnum.NoMessaging:
+            case ApprovalProcess.DeadlineMessageTypeEnum.None:
               {
                 localizedDeadlineMessageType = this.GetLocalResourceObject("SR_NoMessaging").ToString();
                 break;
               }
-            case ApprovalProcess.DeadlineMessageTypeEnum.MembersOnly:
+            case ApprovalProcess.DeadlineMessageTypeEnum.MemberOnly:
               {
                 localizedDeadlineMessageType = this.GetLocalResourceObject("SR_MembersOnly").ToString();
                 break;
               }
-            case ApprovalProcess.DeadlineMessageTypeEnum.MembersAndAPAdmins:
+            case ApprovalProcess.DeadlineMessageTypeEnum.MemberAndAPAdmins:
               {
                 localizedDeadlineMessageType = this.MemberAndAPAdminsLabel;
                 break;
               }
-            case ApprovalProcess.DeadlineMessageTypeEnum.MembersAndDocTypeAdmins:
+            case ApprovalProcess.DeadlineMessageTypeEnum.MemberAndDocTypeAdmins:
               {
                 localizedDeadlineMessageType = this.MemberAndDocTypeAdminsLabel;
                 break;
               }
-            case ApprovalProcess.DeadlineMessageTypeEnum.MembersAndSystemAdmins:
+            case ApprovalProcess.DeadlineMessageTypeEnum.MemberAndSystemAdmins:
               {
                 localizedDeadlineMessageType = this.MemberAndSystemAdminsLabel;
                 break;
               }
-            case ApprovalProcess.DeadlineMessageTypeEnum.MembersAndAllAdmins:
+            case ApprovalProcess.DeadlineMessageTypeEnum.MemberAndAllAdmins:
               {
                 localizedDeadlineMessageType = this.MemberAndAllAdminsLabel;
                 break;
@@ -409,7 +408,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         }
 
         listMessagingMessageType.Items.Add(new ListItem(MessageTemplate.MessageType.Email.ToLocalizedString(), MessageTemplate.MessageType.Email.ToString()));
-        listMessagingMessageType.Items.Add(new ListItem(MessageTemplate.MessageType.BusinessMessage.ToLocalizedString(), MessageTemplate.MessageType.BusinessMessage.ToString()));
+        listMessagingMessageType.Items.Add(new ListItem(MessageTemplate.MessageType.Internal.ToLocalizedString(), MessageTemplate.MessageType.Internal.ToString()));
         
         if (!isNew)
         {
@@ -422,22 +421,22 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
           switch (enumVal)
           {
-            case (ApprovalProcess.ApprovalRequirementType.OneUsersVote):
+            case (ApprovalProcess.ApprovalRequirementType.Single):
               {
                 localizedApprovalRequirement = GetLocalResourceObject("SR_SingleUserInGroup").ToString();
                 break;
               }
-            case (ApprovalProcess.ApprovalRequirementType.MajorityVote):
+            case (ApprovalProcess.ApprovalRequirementType.Majority):
               {
                 localizedApprovalRequirement = GetLocalResourceObject("SR_MajorityOfUsersInGroup").ToString();
                 break;
               }
-            case (ApprovalProcess.ApprovalRequirementType.NumberAsVotes):
+            case (ApprovalProcess.ApprovalRequirementType.Number):
               {
                 localizedApprovalRequirement = GetLocalResourceObject("SR_SpecifiedNumberOfUsersInGroup").ToString();
                 break;
               }
-            case (ApprovalProcess.ApprovalRequirementType.EveryoneToApprove):
+            case (ApprovalProcess.ApprovalRequirementType.All):
               {
                 localizedApprovalRequirement = GetLocalResourceObject("SR_AllUsersInGroup").ToString();
                 break;
@@ -460,22 +459,22 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
           switch (enumVal)
           {
-            case (ApprovalProcess.RejectionRequirementType.AllUsersReject):
+            case (ApprovalProcess.RejectionRequirementType.All):
               {
                 localizedRejectionRequirement = GetLocalResourceObject("SR_AllUsersInGroup").ToString();
                 break;
               }
-            case (ApprovalProcess.RejectionRequirementType.NumberAsRejectVotes):
+            case (ApprovalProcess.RejectionRequirementType.Number):
               {
                 localizedRejectionRequirement = GetLocalResourceObject("SR_SpecifiedNumberOfUsersInGroup").ToString();
                 break;
               }
-            case (ApprovalProcess.RejectionRequirementType.MajorityRejectVote):
+            case (ApprovalProcess.RejectionRequirementType.Majority):
               {
                 localizedRejectionRequirement = GetLocalResourceObject("SR_MajorityOfUsersInGroup").ToString();
                 break;
               }
-            case (ApprovalProcess.RejectionRequirementType.OneUsersRejectVote):
+            case (ApprovalProcess.RejectionRequirementType.Single):
               {
                 localizedRejectionRequirement = GetLocalResourceObject("SR_SingleUserInGroup").ToString();
                 break;
@@ -526,7 +525,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
           }
           else
           {
-            this.listProcessDeadlineInterval.SelectedValue = WorkflowRule.AgeIntervalType.Days.ToString();
+            this.listProcessDeadlineInterval.SelectedValue = WorkflowRule.AgeIntervalType.Day.ToString();
           }
           this.cbMembersHaveEqualDeadlines.Checked = editProcess.MembersHaveEqualDeadlines.Value;
           this.wneScheduleResetMultiplier.ValueInt = editProcess.ScheduleResetMultiplier.Value;
@@ -572,9 +571,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
           cbEnableProcess.Checked = true;
           cbAllowFirstRejection.Checked = true;
           wneProcessDeadlineMultiplier.ValueInt = 1;
-          listProcessDeadlineInterval.SelectedValue = WorkflowRule.AgeIntervalType.Days.ToString();
+          listProcessDeadlineInterval.SelectedValue = WorkflowRule.AgeIntervalType.Day.ToString();
           wneScheduleResetMultiplier.ValueInt = 1;
-          listScheduleResetInterval.SelectedValue = WorkflowRule.AgeIntervalType.Days.ToString();
+          listScheduleResetInterval.SelectedValue = WorkflowRule.AgeIntervalType.Day.ToString();
           cbEnableArrivalMessage.Checked = false;
           cbEnableAutoStart.Checked = false;
           cbRemoveOnOtherAssignment.Checked = false;
@@ -606,7 +605,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         panelDeadlines.Visible = false;
       }
 
-      if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessOnly.ToString())
+      if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Process.ToString())
       {
         this.panelProcessDeadline.Visible = true;
       }
@@ -617,7 +616,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
       // Equal member deadlines only make sense for ProcessAndMembers, so they are cleared for any
       // other deadline type.
-      if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.MembersOnly.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessOnly.ToString())
+      if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Members.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Process.ToString())
       {
         cbMembersHaveEqualDeadlines.Checked = false;
       }
@@ -631,7 +630,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         this.cbMembersHaveEqualDeadlines.Visible = false;
       }
 
-      if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.NoMessaging.ToString())
+      if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.None.ToString())
       {
         this.panelScheduleReset.Visible = false;
       }
@@ -642,17 +641,17 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
       // When members have no deadlines, the members-only messaging choice is disabled and the
       // labels read as admins only.
-      if (this.listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.MembersOnly.ToString() || this.listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString())
+      if (this.listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Members.ToString() || this.listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString())
       {
-        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MembersOnly.ToString()).Enabled = true;
-        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MembersAndDocTypeAdmins.ToString()).Text = this.MemberAndDocTypeAdminsLabel;
-        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MembersAndAllAdmins.ToString()).Text = MemberAndAllAdminsLabel;
+        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MemberOnly.ToString()).Enabled = true;
+        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MemberAndDocTypeAdmins.ToString()).Text = this.MemberAndDocTypeAdminsLabel;
+        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MemberAndAllAdmins.ToString()).Text = MemberAndAllAdminsLabel;
       }
       else
       {
-        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MembersOnly.ToString()).Enabled = false;
-        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MembersAndDocTypeAdmins.ToString()).Text = this.DocTypeAdminsLabel;
-        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MembersAndAllAdmins.ToString()).Text = this.AllAdminsLabel;
+        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MemberOnly.ToString()).Enabled = false;
+        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MemberAndDocTypeAdmins.ToString()).Text = this.DocTypeAdminsLabel;
+        this.listDeadlineMessageType.Items.FindByValue(ApprovalProcess.DeadlineMessageTypeEnum.MemberAndAllAdmins.ToString()).Text = this.AllAdminsLabel;
       }
 
       this.panelMessagingMessageType.Visible = !this.cbUseCustomMessageTemplates.Checked;
@@ -698,7 +697,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     private void SetMemberDeadlines()
     {
       int multiplier = 1;
-      WorkflowRule.AgeIntervalType interval = WorkflowRule.AgeIntervalType.Days;
+      WorkflowRule.AgeIntervalType interval = WorkflowRule.AgeIntervalType.Day;
 
       // When the option is off or there are no members, the defaults of 1 and Days stay in place,
       // but they are not written, because the rows are only enabled in that case.
@@ -747,7 +746,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
       {
         if (this.cbEnableDeadlines.Checked)
         {
-          if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.MembersOnly.ToString())
+          if (listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers.ToString() || listDeadlineType.SelectedValue == ApprovalProcess.DeadlineTypeEnum.Members.ToString())
           {
             return true;
           }
@@ -832,7 +831,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     private void GetDistributedDeadline(out int multiplier, out WorkflowRule.AgeIntervalType interval)
     {
       multiplier = 1;
-      interval = WorkflowRule.AgeIntervalType.Minutes;
+      interval = WorkflowRule.AgeIntervalType.Minute;
 
       // The Count check keeps the division below from hitting zero. With no members, the out
       // values keep their defaults of 1 and Minutes.
@@ -840,33 +839,33 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
       {
         switch ((WorkflowRule.AgeIntervalType)Enum.Parse(typeof(WorkflowRule.AgeIntervalType), this.listProcessDeadlineInterval.SelectedValue))
         {
-          case WorkflowRule.AgeIntervalType.Weeks:
+          case WorkflowRule.AgeIntervalType.Week:
             {
               int maxAge = 7 * this.wneProcessDeadlineMultiplier.ValueInt;
               multiplier = (int)Math.Floor((decimal)maxAge / this.ApprovalProcessMembers.Count);
-              interval = WorkflowRule.AgeIntervalType.Days;
+              interval = WorkflowRule.AgeIntervalType.Day;
               break;
             }
-          case WorkflowRule.AgeIntervalType.Days:
+          case WorkflowRule.AgeIntervalType.Day:
             {
               int maxAge = 24 * this.wneProcessDeadlineMultiplier.ValueInt;
               multiplier = (int)Math.Floor((decimal)maxAge / this.ApprovalProcessMembers.Count);
-              interval = WorkflowRule.AgeIntervalType.Hours;
+              interval = WorkflowRule.AgeIntervalType.Hour;
               break;
             }
-          case WorkflowRule.AgeIntervalType.Hours:
+          case WorkflowRule.AgeIntervalType.Hour:
             {
               int maxAge = 60 * this.wneProcessDeadlineMultiplier.ValueInt;
               multiplier = (int)Math.Floor((decimal)maxAge / this.ApprovalProcessMembers.Count);
-              interval = WorkflowRule.AgeIntervalType.Minutes;
+              interval = WorkflowRule.AgeIntervalType.Minute;
               break;
             }
-          case WorkflowRule.AgeIntervalType.Minutes:
+          case WorkflowRule.AgeIntervalType.Minute:
             {
               // Minutes cannot be split any finer, so the result may be 0. For example, 3 minutes
               // across 4 members gives 0.
               multiplier = (int)Math.Floor((decimal)this.wneProcessDeadlineMultiplier.ValueInt / this.ApprovalProcessMembers.Count);
-              interval = WorkflowRule.AgeIntervalType.Minutes;
+              interval = WorkflowRule.AgeIntervalType.Minute;
               break;
             }
           case WorkflowRule.AgeIntervalType.None:
@@ -1028,11 +1027,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
           }
           if (field.HeaderText == GetLocalResourceObject("SR_ApprovalReq").ToString())
           {
-            field.Visible = this.listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.NumberAsVotes.ToString();
+            field.Visible = this.listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.Number.ToString();
           }
           if (field.HeaderText == GetLocalResourceObject("SR_RejectionReq").ToString())
           {
-            field.Visible = this.listRejectionRequirement.SelectedValue == ApprovalProcess.RejectionRequirementType.NumberAsRejectVotes.ToString();
+            field.Visible = this.listRejectionRequirement.SelectedValue == ApprovalProcess.RejectionRequirementType.Number.ToString();
           }
           if (field.HeaderText == GetLocalResourceObject("SR_RejectTo").ToString())
           {
@@ -1221,11 +1220,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
           listGroupType.Visible = (ApprovalProcessMembers[nRow].TypeEnum == ApprovalProcessMember.MemberType.Group);
 
-          // StopAfterFirstVote is offered only for groups whose membership count is exactly 2. For
+          // Single routing is offered only for groups whose membership count is exactly 2. For
           // any other group the option is removed from the list.
           if (ApprovalProcessMembers[nRow].UpToGroupByMemberId != null && ApprovalProcessMembers[nRow].UpToGroupByMemberId.GroupMembershipCollectionByGroupId.Count != 2)
           {
-            listGroupType.Items.Remove(listGroupType.Items.FindByValue(ApprovalProcessMember.GroupRoutingType.StopAfterFirstVote.ToString()));
+            listGroupType.Items.Remove(listGroupType.Items.FindByValue(ApprovalProcessMember.GroupRoutingType.Single.ToString()));
           }
 
           listGroupType.SelectedValue = ApprovalProcessMembers[nRow].GroupMemberRoutingTypeEnum.ToString();
@@ -1234,10 +1233,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         DropDownList listRequirement = e.Row.FindControl("listRequirement") as DropDownList;
         if (listRequirement != null)
         {
-          listRequirement.Visible = (ApprovalProcessMembers[nRow].TypeEnum == ApprovalProcessMember.MemberType.Group && ApprovalProcessMembers[nRow].GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.GetAllVotes);
+          listRequirement.Visible = (ApprovalProcessMembers[nRow].TypeEnum == ApprovalProcessMember.MemberType.Group && ApprovalProcessMembers[nRow].GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi);
 
           listRequirement.Items.Clear();
-          if (listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.NumberAsVotes.ToString())
+          if (listApprovalRequirement.SelectedValue == ApprovalProcess.ApprovalRequirementType.Number.ToString())
           {
             // The choices run from 1 up to the number of group members, so a group of 4 offers 1
             // to 4 votes.
@@ -1256,9 +1255,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         DropDownList listRejRequirement = e.Row.FindControl("listRejRequirement") as DropDownList;
         if (listRejectionRequirement != null)
         {
-          listRejRequirement.Visible = (ApprovalProcessMembers[nRow].TypeEnum == ApprovalProcessMember.MemberType.Group && ApprovalProcessMembers[nRow].GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.GetAllVotes);
+          listRejRequirement.Visible = (ApprovalProcessMembers[nRow].TypeEnum == ApprovalProcessMember.MemberType.Group && ApprovalProcessMembers[nRow].GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Multi);
           listRejRequirement.Items.Clear();
-          if (listRejectionRequirement.SelectedValue == ApprovalProcess.RejectionRequirementType.NumberAsRejectVotes.ToString())
+          if (listRejectionRequirement.SelectedValue == ApprovalProcess.RejectionRequirementType.Number.ToString())
           {
             GroupMembershipCollection gmc = GroupMembershipCollection.LoadByGroupOrderedByName(ApprovalProcessMembers[nRow].MemberId);
             for (int i = 1; i <= gmc.Count; i++)
@@ -1870,7 +1869,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
           Member dbMemberInfo = new Member(apMemberInDB.MemberId, apMemberInDB.TypeEnum, this._editDocTypeId);
           dbMemberInfo.Id = apMemberInDB.Id.Value;
-          if (ApprovalProcessStepCollection.GetCountByApprovalProcessMember(dbMemberInfo.Id) > 0)
+          if (ApprovalProcessStepCollection.GetCountByApprovalProcessMember(dbMemberInfo.Id, false) > 0)
           {
             // Contains uses Member.Equals, which compares only Id and not MemberId or type. A
             // member that was removed and then added again gets a new empty Id, so it still counts
@@ -2013,7 +2012,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         newMember.Position = memberPosition++;
 
-        if (editProcess.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.NumberAsVotes.ToString() && apMemberAvailable.Requirement.HasValue)
+        if (editProcess.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString() && apMemberAvailable.Requirement.HasValue)
         {
           newMember.ApprovalRequirementNumber = apMemberAvailable.Requirement.Value;
         }
@@ -2022,7 +2021,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
           newMember.ApprovalRequirementNumber = null;
         }
 
-        if (editProcess.RejectionRequirement == ApprovalProcess.RejectionRequirementType.NumberAsRejectVotes.ToString() && apMemberAvailable.RejRequirement.HasValue)
+        if (editProcess.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Number.ToString() && apMemberAvailable.RejRequirement.HasValue)
         {
           newMember.RejectionRequirementNumber = apMemberAvailable.RejRequirement.Value;
         }
@@ -2093,7 +2092,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         }
         sf.ApprovalProcessId = this.editProcess.Id.Value;
         sf.Name = this.textSystemFieldName.Text.Trim();
-        sf.FieldTypeEnum = Dravobex.ContentCentral.BusinessObjects.SystemField.TypeOfField.Varchar;
+        sf.FieldTypeEnum = Dravobex.ContentCentral.BusinessObjects.SystemField.TypeOfField.ApprovalProcessStatus;
         sf.Save();
       }
       else
@@ -2149,11 +2148,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
       }
       catch
       { }
-      // MembersOnly messaging does not use the process-level deadline records, so it takes the
-      // remove branch here as NoMessaging does.
-      if (this.cbEnableDeadlines.Checked && this.MessageType != ApprovalProcess.DeadlineMessageTypeEnum.MembersOnly && this.MessageType != ApprovalProcess.DeadlineMessageTypeEnum.NoMessaging)
+      // MemberOnly messaging does not use the process-level deadline records, so it takes the
+      // remove branch here as None does.
+      if (this.cbEnableDeadlines.Checked && this.MessageType != ApprovalProcess.DeadlineMessageTypeEnum.MemberOnly && this.MessageType != ApprovalProcess.DeadlineMessageTypeEnum.None)
       {
-        if (this.DeadlineType == ApprovalProcess.DeadlineTypeEnum.ProcessOnly || this.DeadlineType == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers)
+        if (this.DeadlineType == ApprovalProcess.DeadlineTypeEnum.Process || this.DeadlineType == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers)
         {
           this.editProcess.HandleMessageTemplateAndWorkflowRecordsForDeadlines(this.wneProcessDeadlineMultiplier.ValueInt, this.DeadlineInterval, this.wneScheduleResetMultiplier.ValueInt, this.ScheduleResetInterval, messageType, serverURL, this.SendMessageToAPAdmins, this.SendMessageToDocTypeAdmins, this.SendMessageToSystemAdmins, this.SendMessageToAllAdmins, this.cbUseCustomMessageTemplates.Checked);
         }
@@ -2210,10 +2209,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         // Member deadline records are removed unless deadlines are enabled, messaging is on, the
         // deadline type covers members, and the member's interval is not None.
-        if (cbEnableDeadlines.Checked && this.MessageType != ApprovalProcess.DeadlineMessageTypeEnum.NoMessaging)
+        if (cbEnableDeadlines.Checked && this.MessageType != ApprovalProcess.DeadlineMessageTypeEnum.None)
         {
           //messaging on DOCUMENT Deadlines ONLY for ALL positions
-          if (this.DeadlineType == ApprovalProcess.DeadlineTypeEnum.MembersOnly || this.DeadlineType == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers)
+          if (this.DeadlineType == ApprovalProcess.DeadlineTypeEnum.Members || this.DeadlineType == ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers)
           {
             if (member.DeadlineInterval != WorkflowRule.AgeIntervalType.None)
             {
@@ -2309,7 +2308,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
       get
       {
         // If parsing fails, each of these getters falls back to the default shown.
-        ApprovalProcess.DeadlineTypeEnum dType = ApprovalProcess.DeadlineTypeEnum.ProcessOnly;
+        ApprovalProcess.DeadlineTypeEnum dType = ApprovalProcess.DeadlineTypeEnum.Process;
         try
         {
           dType = (ApprovalProcess.DeadlineTypeEnum)Enum.Parse(typeof(ApprovalProcess.DeadlineTypeEnum), this.listDeadlineType.SelectedValue);
@@ -2327,7 +2326,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
       get
       {
-        ApprovalProcess.DeadlineMessageTypeEnum messageType = ApprovalProcess.DeadlineMessageTypeEnum.NoMessaging;
+        ApprovalProcess.DeadlineMessageTypeEnum messageType = ApprovalProcess.DeadlineMessageTypeEnum.None;
         try
         {
           messageType = (ApprovalProcess.DeadlineMessageTypeEnum)Enum.Parse(typeof(ApprovalProcess.DeadlineMessageTypeEnum), this.listDeadlineMessageType.SelectedValue);
@@ -2344,7 +2343,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
       get
       {
-        WorkflowRule.AgeIntervalType deadlineInterval = WorkflowRule.AgeIntervalType.Days;
+        WorkflowRule.AgeIntervalType deadlineInterval = WorkflowRule.AgeIntervalType.Day;
         try
         {
           deadlineInterval = (WorkflowRule.AgeIntervalType)Enum.Parse(typeof(WorkflowRule.AgeIntervalType), listProcessDeadlineInterval.SelectedValue);
@@ -2361,7 +2360,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
       get
       {
-        WorkflowRule.AgeIntervalType resetInterval = WorkflowRule.AgeIntervalType.Days;
+        WorkflowRule.AgeIntervalType resetInterval = WorkflowRule.AgeIntervalType.Day;
         try
         {
           resetInterval = (WorkflowRule.AgeIntervalType)Enum.Parse(typeof(WorkflowRule.AgeIntervalType), listScheduleResetInterval.SelectedValue);
@@ -2378,7 +2377,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
       get
       {
-        if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.MembersAndAPAdmins.ToString())
+        if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.MemberAndAPAdmins.ToString())
         {
           return true;
         }
@@ -2390,7 +2389,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
       get
       {
-        if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.MembersAndDocTypeAdmins.ToString())
+        if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.MemberAndDocTypeAdmins.ToString())
         {
           return true;
         }
@@ -2402,7 +2401,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
       get
       {
-        if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.MembersAndSystemAdmins.ToString())
+        if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.MemberAndSystemAdmins.ToString())
         {
           return true;
         }
@@ -2414,7 +2413,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     {
       get
       {
-        if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.MembersAndAllAdmins.ToString())
+        if (listDeadlineMessageType.SelectedValue == ApprovalProcess.DeadlineMessageTypeEnum.MemberAndAllAdmins.ToString())
         {
           return true;
         }
@@ -2444,7 +2443,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
       string _Name = "";
       string _NameOverride = "";
       string _Description = "";
-      WorkflowRule.AgeIntervalType _DeadlineInterval = WorkflowRule.AgeIntervalType.Days;
+      WorkflowRule.AgeIntervalType _DeadlineInterval = WorkflowRule.AgeIntervalType.Day;
       int _DeadlineMultiplier = 1;
       ApprovalProcessMember.GroupRoutingType _GroupMemberRoutingTypeEnum;
       int? _RejectTo = null;
@@ -2461,7 +2460,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         MemberId = memberId;
         TypeEnum = type;
         DocTypeFieldCollection fields = new DocTypeFieldCollection();
-        if (fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.SingleLine, DocTypeFieldLineItemType.NotLineItem))
+        if (fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
         {
           foreach (DocTypeField field in fields)
           {

@@ -272,14 +272,14 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     }
 
     /// <summary>
-    /// These rules apply only in the Standard and Basic editions. Each box is enabled only if both
+    /// These rules apply only in the Standard and Corporate editions. Each box is enabled only if both
     /// its prerequisite box is checked and the admin holds the matching right, and a disabled box
     /// is also unchecked. The order matters because each step reads boxes that earlier steps may
     /// have cleared: view, queue view, download, then edit, share and annotations.
     /// </summary>
     private void checkViewUpdateControls()
     {
-      if ((_edition == ContentCentralEdition.Standard) || (_edition == ContentCentralEdition.Basic))
+      if ((_edition == ContentCentralEdition.Standard) || (_edition == ContentCentralEdition.Corporate))
       {
         // Queue view only matters when full View is off. Checking View disables the queue box and
         // clears it.

@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
             // Centimetres are chosen by comparing only the two-letter language code of the current
             // UI culture with that of the centimetre language.
-            if (System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName == CultureInfo.CreateSpecificCulture(Language.CentimetersEnglish.ToCultureString()).TwoLetterISOLanguageName)
+            if (System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName == CultureInfo.CreateSpecificCulture(Language.FR_CA.ToCultureString()).TwoLetterISOLanguageName)
             {
                 useCentimeters = true;            
             }
@@ -168,14 +168,14 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				}
 				
 				var recognitionType = "";
-				// Recognition types other than CustomBarcode and OCR fall through and show an
+				// Recognition types other than Barcode and Ocr fall through and show an
 				// empty type.
 				switch (zone.RecognitionTypeEnum)
 				{
-					case ZonalRecognitionType.CustomBarcode:
+					case ZonalRecognitionType.Barcode:
 						recognitionType = GetLocalResourceObject("SR_CustomBarcode").ToString();
 						break;
-					case ZonalRecognitionType.OCR:
+					case ZonalRecognitionType.Ocr:
 						recognitionType = GetLocalResourceObject("SR_OCR").ToString();
 						break;
 				}

@@ -35,14 +35,14 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             base.OnInit(e);
             // This check is here to handle the case where a user somehow
-            // navigates to this page in ccSecureExpress.ccSecure mode.
+            // navigates to this page in the Standard edition.
             // The check in the content area is a bit more transparent but the
             // page was still being built first, resulting in an exception due
             // to the shortcuts tree's being empty.
             // Rather than making sure that ILayoutController is controlling 
             // this page, simply redirect to the list page since it will check 
             // the edition and redirect to its content area if it needs to.
-            if (_edition == ContentCentralEdition.ccSecureExpress)
+            if (_edition == ContentCentralEdition.Standard)
             {
                 RemoveSessionParms();
                 Response.Redirect("~/Classic/Admin/Catalogs/AdminDocTypes.aspx");
@@ -56,9 +56,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
 
             // Only the two-letter language names are compared, so any UI culture with the same
-            // language as British English switches the page to centimetres and the centimetre
+            // language as Canadian French switches the page to centimetres and the centimetre
             // labels.
-            if (Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName == CultureInfo.CreateSpecificCulture(Language.BritishEnglish.ToCultureString()).TwoLetterISOLanguageName)
+            if (Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName == CultureInfo.CreateSpecificCulture(Language.FR_CA.ToCultureString()).TwoLetterISOLanguageName)
             {
                 useCentimeters = true;
                 label6.Text = GetLocalResourceObject("SR_CmTopEdge").ToString();
@@ -121,9 +121,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     trDocTypeDescription.Visible = false;
                 }
 
-                listZoneType.Items.Add(new ListItem(GetLocalResourceObject("SR_CustomBarcode").ToString(), ZonalRecognitionType.CustomBarcode.ToString()));
-                listZoneType.Items.Add(new ListItem(GetLocalResourceObject("SR_OCR").ToString(), ZonalRecognitionType.OCR.ToString()));
-                listZoneType.SelectedValue = ZonalRecognitionType.OCR.ToString();
+                listZoneType.Items.Add(new ListItem(GetLocalResourceObject("SR_CustomBarcode").ToString(), ZonalRecognitionType.Barcode.ToString()));
+                listZoneType.Items.Add(new ListItem(GetLocalResourceObject("SR_OCR").ToString(), ZonalRecognitionType.Ocr.ToString()));
+                listZoneType.SelectedValue = ZonalRecognitionType.Ocr.ToString();
 
                 AddCustomBarcodeTypesToList();
                 listCustomBarcodeType.SelectedValue = GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Any);
@@ -133,7 +133,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 listConditionOperator.SelectedValue = RecognitionZoneConditionOperator.Equals.ToString();
 
                 DocTypeFieldCollection dfc = new DocTypeFieldCollection();
-                dfc.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Field, DocTypeFieldLineItemType.FieldInformation);
+                dfc.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
                 dfc.Query.Load();
 
                 listDocTypeFieldName.DataSource = dfc;
@@ -248,7 +248,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             // The zone type is compared without regard to case. The condition notice appears with
             // the custom barcode settings.
-            panelCustomBarcodeSettings.Visible = String.Compare(listZoneType.SelectedValue, ZonalRecognitionType.CustomBarcode.ToString(), StringComparison.InvariantCultureIgnoreCase) == 0;
+            panelCustomBarcodeSettings.Visible = String.Compare(listZoneType.SelectedValue, ZonalRecognitionType.Barcode.ToString(), StringComparison.InvariantCultureIgnoreCase) == 0;
             labelConditionDoesNotApply.Visible = panelCustomBarcodeSettings.Visible;
             // A break on a new value depends on the document break option. It cannot stay checked
             // while the document break is off.
@@ -271,7 +271,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             // OCR zones use width and height. Barcode zones use the horizontal and vertical
             // tolerances instead.
-            if (listZoneType.SelectedValue.Equals(ZonalRecognitionType.OCR.ToString()))
+            if (listZoneType.SelectedValue.Equals(ZonalRecognitionType.Ocr.ToString()))
             {
                 wneWidth.Visible = true;
                 label7.Visible = true;
@@ -306,7 +306,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             FillConditionFieldList();
 
             DocTypeFieldCollection dfc = new DocTypeFieldCollection();
-            dfc.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Field, DocTypeFieldLineItemType.FieldInformation);
+            dfc.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             foreach (DocTypeField dt in dfc)
             {
                 // Controls are found by the name given in CreateConditionValueControl: the prefix
@@ -351,7 +351,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             listConditionField.Items.Clear();
 
             DocTypeFieldCollection dfc = new DocTypeFieldCollection();
-            dfc.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Field, DocTypeFieldLineItemType.FieldInformation);
+            dfc.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             // The zone's own field is excluded so a condition cannot depend on the field being
             // recognised.
             dfc.Query.Where(dfc.Query.Id.NotEqual(new Guid(listDocTypeFieldName.SelectedValue)));
@@ -392,11 +392,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         protected void CreateConditionValueControl()
         {
             DocTypeFieldCollection dfc = new DocTypeFieldCollection();
-            dfc.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Field, DocTypeFieldLineItemType.FieldInformation);
+            dfc.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             foreach (DocTypeField dt in dfc)
             {
                 // Set the control usage
-                dt.WebControl.ControlUsage = IGControlUsage.DocEntry;
+                dt.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
 
                 //Make sure no Default values are going to be used
                 dt.DefaultEntryValue = "";
@@ -635,7 +635,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         // validated against that field's rules.
                         f.LoadByPrimaryKey(new Guid(listConditionField.SelectedValue));
 
-                        f.WebControl.ControlUsage = IGControlUsage.DocEntry;
+                        f.WebControl.ControlUsage = IGControlUsage.CaptureEntry;
 
                         //We have to override this here..
                         f.RequiredEntry = true;
@@ -673,12 +673,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             listCustomBarcodeType.Items.Add(new ListItem("Any", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Any)));
             listCustomBarcodeType.Items.Add(new ListItem("Codabar", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Codabar)));
             listCustomBarcodeType.Items.Add(new ListItem("Code 128", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code128)));
-            listCustomBarcodeType.Items.Add(new ListItem("Code 3 of 9", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code3Of9)));
+            listCustomBarcodeType.Items.Add(new ListItem("Code 3 of 9", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Code39)));
             listCustomBarcodeType.Items.Add(new ListItem("EAN-13", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Ean13)));
             listCustomBarcodeType.Items.Add(new ListItem("EAN-8", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Ean8)));
-            listCustomBarcodeType.Items.Add(new ListItem("Industrial 2 of 5 (Code 25)", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Industrial2Of5)));
-            listCustomBarcodeType.Items.Add(new ListItem("Interleaved 2 of 5", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Interleaved2Of5)));
-            listCustomBarcodeType.Items.Add(new ListItem("Matrix 2 of 5", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Matrix2Of5)));
+            listCustomBarcodeType.Items.Add(new ListItem("Industrial 2 of 5 (Code 25)", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Industrial2of5)));
+            listCustomBarcodeType.Items.Add(new ListItem("Interleaved 2 of 5", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Interleaved2of5)));
+            listCustomBarcodeType.Items.Add(new ListItem("Matrix 2 of 5", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.Matrix2of5)));
             listCustomBarcodeType.Items.Add(new ListItem("UPC-A", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.UpcA)));
             listCustomBarcodeType.Items.Add(new ListItem("UPC-E", GdImage.ConvertBarcodeTypeToString(GdImage.BarcodeType.UpcE)));
         }

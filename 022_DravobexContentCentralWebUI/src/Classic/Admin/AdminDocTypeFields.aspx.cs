@@ -113,8 +113,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		void BuildFields()
 		{
             FieldDataSource.LoadByDocTypeIdAndFieldType(_editDocTypeId,
-                                                        DocTypeFieldType.Capture,
-                                                        DocTypeFieldLineItemType.All);
+                                                        DocTypeFieldType.All,
+                                                        DocTypeFieldLineItemType.Both);
             if (!viewAllFields)
             {
                 FieldDataSource.Filter = string.Format("{0} = {1}",
@@ -486,7 +486,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             if (colExisting.LoadByDocTypeIdAndFieldType(_editDocTypeId, 
                                                         DocTypeFieldType.All, 
-                                                        DocTypeFieldLineItemType.Regular))
+                                                        DocTypeFieldLineItemType.NonLineItem))
 			{
 				foreach (DocTypeField obj in colExisting)
 				{

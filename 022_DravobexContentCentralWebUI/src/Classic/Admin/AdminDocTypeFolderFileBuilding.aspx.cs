@@ -450,12 +450,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				{
 					// Separators are added only through their own button, so they are not offered
 					// in this list.
-					if (dtfbit == DocTypeFolderBuildItemType.Separator)
+					if (dtfbit == DocTypeFolderBuildItemType.NewFolder)
 					{
 						continue;
 					}
 
-					if (dtfbit == DocTypeFolderBuildItemType.DocTypeField && !_hasAtLeastOneField)
+					if (dtfbit == DocTypeFolderBuildItemType.Field && !_hasAtLeastOneField)
 					{
 						continue;
 					}
@@ -463,13 +463,13 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 					dlFolderItemType.Items.Add(new ListItem(dtfbit.ToLocalizedString(), dtfbit.ToString()));
 				}
 
-				dlFolderItemType.Items.FindByValue(DocTypeFolderBuildItemType.DocTypeName.ToString()).Selected = true;
+				dlFolderItemType.Items.FindByValue(DocTypeFolderBuildItemType.DocumentType.ToString()).Selected = true;
 				spanFolderText.Visible = false;
 				spanFolderField.Visible = false;
 
 				foreach (DocTypeFileBuildItemType dtfbit in Enum.GetValues(typeof(DocTypeFileBuildItemType)))
 				{
-					if (dtfbit == DocTypeFileBuildItemType.DocTypeField && !_hasAtLeastOneField)
+					if (dtfbit == DocTypeFileBuildItemType.Field && !_hasAtLeastOneField)
 					{
 						continue;
 					}
@@ -477,11 +477,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 					dlFileItemType.Items.Add(new ListItem(dtfbit.ToLocalizedString(), dtfbit.ToString()));
 				}
 
-				dlFileItemType.Items.FindByValue(DocTypeFileBuildItemType.DocTypeName.ToString()).Selected = true;
+				dlFileItemType.Items.FindByValue(DocTypeFileBuildItemType.DocumentType.ToString()).Selected = true;
 				spanFileText.Visible = false;
 				spanFileField.Visible = false;
 
-				_fieldDataSource.LoadByDocTypeIdAndFieldType(_editDocType.Id.Value, DocTypeFieldType.Data, DocTypeFieldLineItemType.Normal);
+				_fieldDataSource.LoadByDocTypeIdAndFieldType(_editDocType.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
 				dlFolderFields.DataSource = _fieldDataSource;
 				dlFolderFields.DataTextField = "Name";
@@ -538,17 +538,17 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		{
 			DocTypeFolderBuildItemType dtfbit = (DocTypeFolderBuildItemType)Enum.Parse(typeof(DocTypeFolderBuildItemType), dlFolderItemType.SelectedValue, true);
 
-			if (dtfbit == DocTypeFolderBuildItemType.DocTypeName)
+			if (dtfbit == DocTypeFolderBuildItemType.DocumentType)
 			{
 				DocTypeFolderBuildItem fbi = new DocTypeFolderBuildItem();
 				fbi.AddNew();
-				fbi.ItemTypeEnum = DocTypeFolderBuildItemType.DocTypeName;
+				fbi.ItemTypeEnum = DocTypeFolderBuildItemType.DocumentType;
 				fbi.DocTypeId = _editDocType.Id.Value;
 				fbi.DocTypeFieldId = null;
 				fbi.ItemText = _editDocType.Name;
 				_folderDataSource.Add(fbi);
 			}
-			else if (dtfbit == DocTypeFolderBuildItemType.DocTypeField)
+			else if (dtfbit == DocTypeFolderBuildItemType.Field)
 			{
 				if (string.IsNullOrEmpty(dlFolderFields.SelectedValue))
 				{
@@ -567,7 +567,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				{
 					DocTypeFolderBuildItem fbi = new DocTypeFolderBuildItem();
 					fbi.AddNew();
-					fbi.ItemTypeEnum = DocTypeFolderBuildItemType.DocTypeField;
+					fbi.ItemTypeEnum = DocTypeFolderBuildItemType.Field;
 					fbi.DocTypeId = _editDocType.Id.Value;
 					fbi.DocTypeFieldId = new Guid(dlFolderFields.SelectedValue);
 					fbi.ItemText = "";
@@ -635,7 +635,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		{
 			DocTypeFolderBuildItem fbi = new DocTypeFolderBuildItem();
 			fbi.AddNew();
-			fbi.ItemTypeEnum = DocTypeFolderBuildItemType.Separator;
+			fbi.ItemTypeEnum = DocTypeFolderBuildItemType.NewFolder;
 			fbi.DocTypeId = _editDocType.Id.Value;
 			fbi.DocTypeFieldId = null;
 			fbi.ItemText = "";
@@ -648,17 +648,17 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		{
 			DocTypeFileBuildItemType dtfbit = (DocTypeFileBuildItemType)Enum.Parse(typeof(DocTypeFileBuildItemType), dlFileItemType.SelectedValue, true);
 
-			if (dtfbit == DocTypeFileBuildItemType.DocTypeName)
+			if (dtfbit == DocTypeFileBuildItemType.DocumentType)
 			{
 				DocTypeFileBuildItem fbi = new DocTypeFileBuildItem();
 				fbi.AddNew();
-				fbi.ItemTypeEnum = DocTypeFileBuildItemType.DocTypeName;
+				fbi.ItemTypeEnum = DocTypeFileBuildItemType.DocumentType;
 				fbi.DocTypeId = _editDocType.Id.Value;
 				fbi.DocTypeFieldId = null;
 				fbi.ItemText = _editDocType.Name;
 				_fileDataSource.Add(fbi);
 			}
-			else if (dtfbit == DocTypeFileBuildItemType.DocTypeField)
+			else if (dtfbit == DocTypeFileBuildItemType.Field)
 			{
 				if (string.IsNullOrEmpty(dlFileFields.SelectedValue))
 				{
@@ -670,7 +670,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				{
 					DocTypeFileBuildItem fbi = new DocTypeFileBuildItem();
 					fbi.AddNew();
-					fbi.ItemTypeEnum = DocTypeFileBuildItemType.DocTypeField;
+					fbi.ItemTypeEnum = DocTypeFileBuildItemType.Field;
 					fbi.DocTypeId = _editDocType.Id.Value;
 					fbi.DocTypeFieldId = new Guid(dlFileFields.SelectedValue);
 					fbi.ItemText = "";
@@ -750,7 +750,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			using (FilingConfigurationLock.Acquire(_editDocType.Id.Value))
 			{
 				// remove any not-needed delimiters before we save them
-				while (_folderDataSource.Count > 0 && _folderDataSource[_folderDataSource.Count - 1].ItemTypeEnum == DocTypeFolderBuildItemType.Separator)
+				while (_folderDataSource.Count > 0 && _folderDataSource[_folderDataSource.Count - 1].ItemTypeEnum == DocTypeFolderBuildItemType.NewFolder)
 				{
 					_folderDataSource.RemoveAt(_folderDataSource.Count - 1);
 				}
@@ -868,7 +868,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			spanFolderField.Visible = false;
 			spanFolderText.Visible = false;
 			DocTypeFolderBuildItemType dtfbit = (DocTypeFolderBuildItemType)Enum.Parse(typeof(DocTypeFolderBuildItemType), dlFolderItemType.SelectedValue, true);
-			if (dtfbit == DocTypeFolderBuildItemType.DocTypeField)
+			if (dtfbit == DocTypeFolderBuildItemType.Field)
 			{
 				spanFolderField.Visible = true;
 				// Updates the date portion list for the field that is already selected.
@@ -915,7 +915,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			spanFileField.Visible = false;
 			spanFileText.Visible = false;
 			DocTypeFileBuildItemType dtfbit = (DocTypeFileBuildItemType)Enum.Parse(typeof(DocTypeFileBuildItemType), dlFileItemType.SelectedValue, true);
-			if (dtfbit == DocTypeFileBuildItemType.DocTypeField)
+			if (dtfbit == DocTypeFileBuildItemType.Field)
 			{
 				spanFileField.Visible = true;
 				dlFileFields_SelectedIndexChanged(sender, e);
@@ -1135,7 +1135,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			string matchText;
 			foreach (DocTypeFolderBuildItem fbi in _folderDataSource)
 			{
-				if (fbi.ItemTypeEnum == DocTypeFolderBuildItemType.DocTypeField)
+				if (fbi.ItemTypeEnum == DocTypeFolderBuildItemType.Field)
 				{
 					matchText = fbi.FieldNameOrText;
 					if (fbi.NumFieldSubfolderChars.HasValue)
@@ -1164,7 +1164,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			string fileExample = GetLocalResourceObject("SR_ExampleColon").ToString() + " ";
 			foreach (DocTypeFileBuildItem fbi in _fileDataSource)
 			{
-				if (fbi.ItemTypeEnum == DocTypeFileBuildItemType.DocTypeField)
+				if (fbi.ItemTypeEnum == DocTypeFileBuildItemType.Field)
 				{
 					fileExample += "<" + fbi.FieldNameOrText + ">";
 				}

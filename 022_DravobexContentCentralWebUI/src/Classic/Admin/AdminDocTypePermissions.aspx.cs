@@ -181,7 +181,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 currentUser.IsDocTypeAdminByDocTypeAdminOnly(currentDocType.CatalogId.Value, currentDocType.Id.Value)
                )
             {
-                GroupPermissionDataSource.LoadByDocTypeAndType(_editDocTypeId, GuidType.GroupGuidType);
+                GroupPermissionDataSource.LoadByDocTypeAndType(_editDocTypeId, GuidType.Group);
             }
             else if(limitCatalogAdminMemberAccessByGroupMembership)
             {
@@ -192,7 +192,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
             else
             {
-                GroupPermissionDataSource.LoadByDocTypeAndType(_editDocTypeId, GuidType.GroupGuidType);
+                GroupPermissionDataSource.LoadByDocTypeAndType(_editDocTypeId, GuidType.Group);
             }
 
 			//
@@ -222,7 +222,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 currentUser.IsDocTypeAdminByDocTypeAdminOnly(currentDocType.CatalogId.Value, currentDocType.Id.Value)
                )			
             {
-                UserPermissionDataSource.LoadByDocTypeAndType(_editDocTypeId, GuidType.UserGuidType);
+                UserPermissionDataSource.LoadByDocTypeAndType(_editDocTypeId, GuidType.User);
             }
             else if (limitCatalogAdminMemberAccessByGroupMembership)
 			{
@@ -233,7 +233,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			}
 			else
 			{
-				UserPermissionDataSource.LoadByDocTypeAndType(_editDocTypeId, GuidType.UserGuidType);	
+				UserPermissionDataSource.LoadByDocTypeAndType(_editDocTypeId, GuidType.User);	
 			}
 
 			//
@@ -345,7 +345,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			// The download column appears only in the Professional edition with the content viewer
 			// turned on. The same test gates the annotation columns, and the user and creator
 			// grids use it too.
-			if (_edition == ContentCentralEdition.ProfessionalEdition && ContentViewerSettings.UseContentViewer == true)
+			if (_edition == ContentCentralEdition.Professional && ContentViewerSettings.UseContentViewer == true)
 				{
 					//
 					// AllowDocDownload
@@ -418,7 +418,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 				// Sharing applies only to the Professional and Business editions, and the approval
 				// and work queue columns below use the same test.
-				if (_edition == ContentCentralEdition.ProfessionalEdition || _edition == ContentCentralEdition.BusinessEdition)
+				if (_edition == ContentCentralEdition.Professional || _edition == ContentCentralEdition.Ultimate)
 				{
 					//
 					// AllowDocShare
@@ -447,7 +447,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 				dgGroups.Columns.Add(boundColumn);
 
-				if (_edition == ContentCentralEdition.ProfessionalEdition || _edition == ContentCentralEdition.BusinessEdition)
+				if (_edition == ContentCentralEdition.Professional || _edition == ContentCentralEdition.Ultimate)
 				{
 					//
 					// AllowDocViewInApprovalQueue
@@ -554,7 +554,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 					dgGroups.Columns.Add(boundColumn);
 				}
 
-				if (_edition == ContentCentralEdition.ProfessionalEdition && ContentViewerSettings.UseContentViewer == true)
+				if (_edition == ContentCentralEdition.Professional && ContentViewerSettings.UseContentViewer == true)
 				{
 					//
 					// AllowAnnotationWrite
@@ -585,8 +585,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				}
 
 				// Retention override and doc type admin columns are shown in every edition except
-				// Desktop.
-				if (_edition != ContentCentralEdition.DesktopEdition)
+				// Workgroup.
+				if (_edition != ContentCentralEdition.Workgroup)
 				{
 					//
 					// AllowRetentionOverride
@@ -715,7 +715,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 				dgUsers.Columns.Add(boundColumn);
 
-				if (_edition == ContentCentralEdition.ProfessionalEdition && ContentViewerSettings.UseContentViewer == true)
+				if (_edition == ContentCentralEdition.Professional && ContentViewerSettings.UseContentViewer == true)
 				{
 					//
 					// AllowDocDownload
@@ -784,7 +784,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 				dgUsers.Columns.Add(boundColumn);
 
-				if (_edition == ContentCentralEdition.ProfessionalEdition || _edition == ContentCentralEdition.BusinessEdition)
+				if (_edition == ContentCentralEdition.Professional || _edition == ContentCentralEdition.Ultimate)
 				{
 					//
 					// AllowDocShare
@@ -813,7 +813,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 				dgUsers.Columns.Add(boundColumn);
 
-				if (_edition == ContentCentralEdition.ProfessionalEdition || _edition == ContentCentralEdition.BusinessEdition)
+				if (_edition == ContentCentralEdition.Professional || _edition == ContentCentralEdition.Ultimate)
 				{
 					//
 					// AllowDocViewInApprovalQueue
@@ -920,7 +920,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 					dgUsers.Columns.Add(boundColumn);
 				}
 
-				if (_edition == ContentCentralEdition.ProfessionalEdition && ContentViewerSettings.UseContentViewer == true)
+				if (_edition == ContentCentralEdition.Professional && ContentViewerSettings.UseContentViewer == true)
 				{
 					//
 					// AllowAnnotationWrite
@@ -950,7 +950,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				}
 
 
-				if (_edition != ContentCentralEdition.DesktopEdition)
+				if (_edition != ContentCentralEdition.Workgroup)
 				{
 					//
 					// AllowRetentionOverride
@@ -1031,7 +1031,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 			dgCreator.Columns.Add(boundColumn);
 
-			if (_edition == ContentCentralEdition.ProfessionalEdition && ContentViewerSettings.UseContentViewer == true)
+			if (_edition == ContentCentralEdition.Professional && ContentViewerSettings.UseContentViewer == true)
 			{
 				//
 				// AllowDocDownload
@@ -1087,7 +1087,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 			dgCreator.Columns.Add(boundColumn);
 
-			if (_edition == ContentCentralEdition.ProfessionalEdition || _edition == ContentCentralEdition.BusinessEdition)
+			if (_edition == ContentCentralEdition.Professional || _edition == ContentCentralEdition.Ultimate)
 			{
 				//
 				// AllowDocShare
@@ -1116,7 +1116,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 			dgCreator.Columns.Add(boundColumn);
 
-			if (_edition == ContentCentralEdition.ProfessionalEdition || _edition == ContentCentralEdition.BusinessEdition)
+			if (_edition == ContentCentralEdition.Professional || _edition == ContentCentralEdition.Ultimate)
 			{
 				//
 				// AllowDocViewInApprovalQueue
@@ -1171,7 +1171,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				dgCreator.Columns.Add(boundColumn);
 			}
 
-			if (_edition == ContentCentralEdition.ProfessionalEdition && ContentViewerSettings.UseContentViewer == true)
+			if (_edition == ContentCentralEdition.Professional && ContentViewerSettings.UseContentViewer == true)
 			{
 				//
 				// AllowAnnotationWrite
@@ -1201,7 +1201,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 			}
 
-			if (_edition != ContentCentralEdition.DesktopEdition)
+			if (_edition != ContentCentralEdition.Workgroup)
 			{
 				//
 				// AllowRetentionOverride
@@ -1233,7 +1233,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 				docTypePermission.AddNew();
 
 				docTypePermission.DocTypeId 	= _editDocTypeId;
-				docTypePermission.TypeEnum 		= GuidType.CreatorGuidType;
+				docTypePermission.TypeEnum 		= GuidType.Creator;
 			}
 
 			DocTypePermissionCollection tempCollection = new DocTypePermissionCollection();

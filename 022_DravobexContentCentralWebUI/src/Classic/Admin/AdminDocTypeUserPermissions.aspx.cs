@@ -223,7 +223,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             // Standard and Express keep only the basic document rights. Download and share are set
             // twice, which has no further effect.
-            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.Standard || _edition == BusinessObjects.Licensing.ContentCentralEdition.Express)
+            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.Standard || _edition == BusinessObjects.Licensing.ContentCentralEdition.Workgroup)
             {
                 cbOrder[checkDocDownload] = false;
                 cbOrder[checkDocShare] = false;
@@ -241,8 +241,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
 
             // Annotation and download rights need the content viewer. They are hidden in
-            // HostedStandard and whenever the viewer is off.
-            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.HostedStandard || !cvs.UseContentViewer)
+            // Hosting and whenever the viewer is off.
+            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.Hosting || !cvs.UseContentViewer)
             {
                 cbOrder[checkAllowAnnotationWrite] = false;
                 cbOrder[checkAllowAnnotationPrint] = false;
@@ -351,7 +351,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                             DocTypePermission tmpDP = new DocTypePermission();
                             // Only group-level permission records count here. A user-level record
                             // would be the one being edited.
-                            if (tmpDP.LoadByDocTypeAndGuid(editDP.DocTypeId.Value, g.Id.Value, GuidType.GroupId))
+                            if (tmpDP.LoadByDocTypeAndGuid(editDP.DocTypeId.Value, g.Id.Value, GuidType.Group))
                             {
                                 if (tmpDP.AllowDocTypeAdmin.Value)
                                 {
@@ -398,7 +398,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         // the flag, so the result is the same.
                         if (tmpDP.LoadByDocTypeAndGuid(editDP.DocTypeId.Value,
                             g.Id.Value,
-                            GuidType.GroupId))
+                            GuidType.Group))
                         {
                             foundAPMemberGroup = true;
                         }
@@ -526,10 +526,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         private void checkViewUpdateControls()
         {
-            // The dependency rules between checkboxes apply only in CloudEnterprise and
-            // HostedStandard. In other editions, each checkbox is independent on the page.
-            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.CloudEnterprise ||
-                _edition == BusinessObjects.Licensing.ContentCentralEdition.HostedStandard)
+            // The dependency rules between checkboxes apply only in Enterprise and
+            // Hosting. In other editions, each checkbox is independent on the page.
+            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.Enterprise ||
+                _edition == BusinessObjects.Licensing.ContentCentralEdition.Hosting)
             {
 
                 // View in approval queue is offered only as an alternative to full view. Checking
@@ -550,18 +550,18 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     checkDocDownload.Checked = false;
                 }
 
-                // With CloudEnterprise and the content viewer, edit depends on download. Otherwise
+                // With Enterprise and the content viewer, edit depends on download. Otherwise
                 // edit follows view only.
-                if (_edition == BusinessObjects.Licensing.ContentCentralEdition.CloudEnterprise && cvs.UseContentViewer)
+                if (_edition == BusinessObjects.Licensing.ContentCentralEdition.Enterprise && cvs.UseContentViewer)
                 {
-                    //If CloudEnterprise edition allow them to edit on checked out file, if they have view permissions.
+                    //If Enterprise edition allow them to edit on checked out file, if they have view permissions.
                     checkEdit.Enabled = (checkDocDownload.Checked &&
                                          (catalogAdminPermissions.AllowDocEdit.GetValueOrDefault() ||
                                           DocTypeOrSuperAdmin));
                 }
                 else
                 {
-                    //If edition is not CloudEnterprise then allow edit to check out file if they have view permissions
+                    //If edition is not Enterprise then allow edit to check out file if they have view permissions
                     checkEdit.Enabled = checkView.Checked;
                 }
                 if (!checkEdit.Enabled)
@@ -569,9 +569,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     checkEdit.Checked = false;
                 }
 
-                // Share is re-gated only in CloudEnterprise with the viewer. In other cases it
+                // Share is re-gated only in Enterprise with the viewer. In other cases it
                 // keeps its earlier Enabled state and is cleared only if that was already false.
-                if (_edition == BusinessObjects.Licensing.ContentCentralEdition.CloudEnterprise && cvs.UseContentViewer)
+                if (_edition == BusinessObjects.Licensing.ContentCentralEdition.Enterprise && cvs.UseContentViewer)
                 {
                     checkDocShare.Enabled = (checkDocDownload.Checked &&
                                              (catalogAdminPermissions.AllowDocShare.GetValueOrDefault() ||
@@ -611,8 +611,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         private void checkApprovalProcessAdminUpdateControls()
         {
-            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.CloudEnterprise ||
-                _edition == BusinessObjects.Licensing.ContentCentralEdition.HostedStandard)
+            if (_edition == BusinessObjects.Licensing.ContentCentralEdition.Enterprise ||
+                _edition == BusinessObjects.Licensing.ContentCentralEdition.Hosting)
             {
                 // On the page, admin and review are exclusive. This matches the rule enforced
                 // again on save.

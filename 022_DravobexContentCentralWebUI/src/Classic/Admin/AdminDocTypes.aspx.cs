@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             AdminPermissionSettings adminPermissionSettings = new AdminPermissionSettings();
             limitCatalogAdminCatalogAccessByCatalogMembership = adminPermissionSettings.LimitCatalogAdminCatalogAccessByCatalogMembership;
             hasCatalogAdminPermission = currentUser.HasSpecifiedAdminPermissions(
-                PermissionType.CatalogAdministration);
+                PermissionType.Catalogs);
 
             isAdminOrHasCatalogAdminPermission =
                 isAdmin ||
@@ -257,7 +257,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 "../../images/catalogs_fields.png");
 
             // Add the Zonal Recognition nav item
-            if (_edition != ContentCentralEdition.Basic)
+            if (_edition != ContentCentralEdition.Workgroup)
             {
                 itemBuilder.AddNavItem(
                 GetLocalResourceObject("SR_ZonalRecognition").ToString(),
@@ -267,7 +267,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
 
             // Add the Field Lookup Integration nav item
-            if (_edition != ContentCentralEdition.Basic)
+            if (_edition != ContentCentralEdition.Workgroup)
             {
                 itemBuilder.AddNavItem(
                 GetLocalResourceObject("SR_FieldLookupIntegration").ToString(),
@@ -277,7 +277,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
 
             // Add the Approval Process nav item
-            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Std2007)
+            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
             {
             itemBuilder.AddNavItem(
                 GetLocalResourceObject("SR_ApprovalProcesses").ToString(),
@@ -287,7 +287,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
 
             // Add the Workflow nav item
-            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Std2007)
+            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
             {
                 itemBuilder.AddNavItem(
                     GetLocalResourceObject("SR_Workflow").ToString(),
@@ -297,7 +297,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
 
             // Add the Message Templates nav item
-            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Std2007)
+            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
             {
                 itemBuilder.AddNavItem(
                 GetLocalResourceObject("SR_MessageTemplates").ToString(),
@@ -314,7 +314,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 "../../images/catalogs_folderfilebuilding.png");
 
             // Add the Capture Form Nav item
-            if (_edition != ContentCentralEdition.Basic)
+            if (_edition != ContentCentralEdition.Workgroup)
             {
                 itemBuilder.AddNavItem(
                 GetLocalResourceObject("SR_CaptureForms").ToString(),

@@ -103,12 +103,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         /// <summary>
         /// The copy keeps the source's catalog and document type. The map of replaced field ids it
-        /// returns is not used here.
+        /// fills is not used here.
         /// </summary>
         protected void ibConfirm_Click(object sender, ButtonEventArgs e)
         {
             Dictionary<Guid, Guid> replacedFieldIdDictionary = new Dictionary<Guid, Guid>();
-            WorkflowAction.CreateNewFromExisting(this.Action, this.Action.CatalogId, this.Action.DocTypeId, out replacedFieldIdDictionary, true, false);
+            WorkflowAction.CreateNewFromExisting(this.Action, this.Action.CatalogId, this.Action.DocTypeId, ref replacedFieldIdDictionary, true, false);
             this.RemoveSessionParms();
             base.Response.Redirect("~/Classic/Admin/Catalogs/Workflow/AdminDocTypeWorkflowActions.aspx");
         }

@@ -82,7 +82,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         protected void ibConfirm_Click(object sender, ButtonEventArgs e)
         {
             Dictionary<Guid, Guid> replacedFieldIdDictionary = new Dictionary<Guid, Guid>();
-            WorkflowRule.CreateNewFromExisting(this.Rule, this.Rule.DocTypeId, out replacedFieldIdDictionary, true);
+            WorkflowRule.CreateNewFromExisting(this.Rule, this.Rule.DocTypeId, ref replacedFieldIdDictionary, true);
             this.RemoveSessionParms();
             base.Response.Redirect("~/Classic/Admin/Catalogs/Workflow/AdminDocTypeWorkflowRules.aspx");
         }

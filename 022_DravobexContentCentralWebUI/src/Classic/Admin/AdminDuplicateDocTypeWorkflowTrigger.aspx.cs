@@ -86,12 +86,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         /// <summary>
         /// The copy keeps the source's catalog and document type. The map of replaced field ids it
-        /// returns is not used here.
+        /// fills is not used here.
         /// </summary>
         protected void ibConfirm_Click(object sender, ButtonEventArgs e)
         {
             Dictionary<Guid, Guid> replacedFieldIdDictionary = new Dictionary<Guid, Guid>();
-            WorkflowTrigger.CreateNewFromExisting(this.Trigger, this.Trigger.CatalogId, this.Trigger.DocTypeId, out replacedFieldIdDictionary, true);
+            WorkflowTrigger.CreateNewFromExisting(this.Trigger, this.Trigger.CatalogId, this.Trigger.DocTypeId, ref replacedFieldIdDictionary, true);
             this.RemoveSessionParms();
             base.Response.Redirect("~/Classic/Admin/Catalogs/Workflow/AdminDocTypeWorkflowTriggers.aspx");
         }

@@ -47,7 +47,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             // Set before base.OnInit so the base page checks the workflow admin permission against
             // this value.
-            PagePermissionType = AdminPermission.PermissionType.AccessWorkflowAdminSection;
+            PagePermissionType = AdminPermission.PermissionType.Workflow;
 
             base.OnInit(e);
 
@@ -127,7 +127,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             WorkflowAction.CreateNewFromExisting(Action,
                 this.Action.CatalogId,
                 this.Action.DocTypeId,
-                ref clonedOldNewLookupTable);
+                ref clonedOldNewLookupTable, true, false);
 
             // Go back to the main search page
             RemoveSessionParms();

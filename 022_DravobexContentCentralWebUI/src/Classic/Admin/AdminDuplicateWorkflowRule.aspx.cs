@@ -42,7 +42,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             // Set before base.OnInit so the base page checks the workflow admin permission against
             // this value.
-            PagePermissionType = AdminPermission.PermissionType.AccessWorkflowAdminSection;
+            PagePermissionType = AdminPermission.PermissionType.Workflow;
 
             base.OnInit(e);
 
@@ -99,7 +99,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             // Create a duplicate of the rule
             WorkflowRule.CreateNewFromExisting(Rule,
                 this.Rule.DocTypeId,
-                ref clonedOldNewLookupTable);
+                ref clonedOldNewLookupTable, true);
 
             // Go back to the main search page
             RemoveSessionParms();

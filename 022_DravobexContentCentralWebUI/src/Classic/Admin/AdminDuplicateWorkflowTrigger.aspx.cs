@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = PermissionType.AdminWorkflow;
+            this.PagePermissionType = PermissionType.Workflow;
 
             base.OnInit(e);
 

@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             // This is set before base.OnInit runs so the value is already in place during the base
             // class's initialization.
-            PagePermissionType = BusinessObjects.AdminPermission.PermissionType.LogsView;
+            PagePermissionType = BusinessObjects.AdminPermission.PermissionType.EventViewer;
             base.OnInit(e);
         }
 
@@ -165,18 +165,17 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             // All adds no action filter at all.
             if (action != LogEntry.ActionType.All.ToString())
             {
-                if (action == LogEntry.ActionType.Coding.ToString())
+                if (action == LogEntry.ActionType.AllCapture.ToString())
                 {
-                    // Coding matches any action whose text contains the Code name anywhere, so it
-                    // also picks up CodeDocument, CodeCategoriesOnly and MultiCodeSimple, not only
-                    // Code itself.
-                    col.Query.Where(col.Query.Action.Like("%" + LogEntry.ActionType.Code + "%"));
+                    // AllCapture matches any action whose text contains the Capture name anywhere,
+                    // so it also picks up PreCapture, not only Capture itself.
+                    col.Query.Where(col.Query.Action.Like("%" + LogEntry.ActionType.Capture + "%"));
                 }
                 else
                 {
                     // Every other action is a prefix match, so a name that starts another one also
-                    // returns that one; for example Email returns EmailDocs and EmailZip rows as
-                    // well.
+                    // returns that one; for example CheckIn returns CheckInUndo and CheckInForce
+                    // rows as well.
                     col.Query.Where(col.Query.Action.Like(action + "%"));
                 }
             }
@@ -349,14 +348,14 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     gvLog.Columns.Add(dc);
                     break;
 
-                case LogEntry.ActionType.DeleteDoc:
+                case LogEntry.ActionType.Delete:
                     dc = new BoundField();
                     dc.DataField = col.Query.DocumentPath;
                     dc.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
                     gvLog.Columns.Add(dc);
                     break;
 
-                case LogEntry.ActionType.ViewDoc:
+                case LogEntry.ActionType.View:
                     dc = new BoundField();
                     dc.DataField = col.Query.DocumentPath;
                     dc.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
@@ -377,7 +376,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     gvLog.Columns.Add(dc);
                     break;
 
-                case LogEntry.ActionType.FaxDoc:
+                case LogEntry.ActionType.Fax:
                     dc = new BoundField();
                     dc.DataField = col.Query.DocumentPath;
                     dc.HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString();
@@ -456,7 +455,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     gvLog.Columns.Add(dc);
                     break;
 
-                case LogEntry.ActionType.Coding:
+                case LogEntry.ActionType.AllCapture:
                     dc = new BoundField();
                     dc.DataField = col.Query.QCardId;
                     dc.HeaderText = GetLocalResourceObject("SR_Id").ToString();
@@ -474,7 +473,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     gvLog.Columns.Add(dc);
                     break;
 
-                case LogEntry.ActionType.Code:
+                case LogEntry.ActionType.Capture:
                     dc = new BoundField();
                     dc.DataField = col.Query.QCardId;
                     dc.HeaderText = GetLocalResourceObject("SR_Id").ToString();
@@ -492,7 +491,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     gvLog.Columns.Add(dc);
                     break;
 
-                case LogEntry.ActionType.CodeCategoriesOnly:
+                case LogEntry.ActionType.PreCapture:
                     dc = new BoundField();
                     dc.DataField = col.Query.QCardId;
                     dc.HeaderText = GetLocalResourceObject("SR_Id").ToString();
@@ -504,7 +503,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     gvLog.Columns.Add(dc);
                     break;
 
-                case LogEntry.ActionType.CodingInfo:
+                case LogEntry.ActionType.PropertiesUpdate:
                     dc = new BoundField();
                     dc.DataField = col.Query.Details;
                     dc.HeaderText = GetLocalResourceObject("SR_Details").ToString();
@@ -539,8 +538,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 e.Row.Cells[colCreatedIndex].Text = adjustedDate.ToString();
             }
 
-            // Only All, Coding and Code record this index, so other actions, including
-            // CodeCategoriesOnly, show their QCardId values unchanged.
+            // Only All, AllCapture and Capture record this index, so other actions, including
+            // PreCapture, show their QCardId values unchanged.
             if (colQCardIdIndex > -1)
             {
                 // A QCardId of 0 is shown as an empty cell rather than a number.

@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.AdministerExternalDataSources;
+			PagePermissionType = AdminPermission.PermissionType.ExternalDataSources;
 			base.OnInit(e);
 		}
 
@@ -122,7 +122,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 		private void GatherSettingsFromUI(ExternalDataSource eds)
 		{
-			eds.DataSourceTypeEnum = ExternalDataSourceType.ODBC;
+			eds.DataSourceTypeEnum = ExternalDataSourceType.Odbc;
 			eds.Description = uxDescription.Text;
 			eds.Name = uxName.Text;
 			eds.OdbcDsn = uxDsnList.SelectedValue;

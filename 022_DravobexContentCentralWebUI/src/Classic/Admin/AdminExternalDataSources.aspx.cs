@@ -29,7 +29,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.AdministerExternalDataSources;
+			PagePermissionType = AdminPermission.PermissionType.ExternalDataSources;
 			base.OnInit(e);
 		}
 

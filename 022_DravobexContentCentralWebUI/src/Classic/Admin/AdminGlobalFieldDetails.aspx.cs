@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		#region Field Click Events
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.ManageGlobalFields;
+			PagePermissionType = AdminPermission.PermissionType.GlobalFields;
 			base.OnInit(e);
 		}
 

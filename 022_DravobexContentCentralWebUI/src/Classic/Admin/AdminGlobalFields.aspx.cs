@@ -32,7 +32,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.ManageGlobalFields;
+			PagePermissionType = AdminPermission.PermissionType.GlobalFields;
 			base.OnInit(e);
 		}
 
@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 		private void BuildFields()
 		{
-			GlobalFields.LoadGlobalFields( DocTypeFieldLineItemType.Header);
+			GlobalFields.LoadGlobalFields( DocTypeFieldLineItemType.NonLineItem);
 
 			for (int i = 0; i < GlobalFields.Count; i++)
 			{

@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.GroupUsers;
+            PagePermissionType = AdminPermission.PermissionType.Groups;
             base.OnInit(e);
             currentUser = myUtil.GetCurrentUser(this);
         }

@@ -29,8 +29,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             base.OnLoad(e);
 
-            RegularExpressionValidatorGroupName.ValidationExpression = User.regxUserName;
-            RegularExpressionValidatorGroupName.ErrorMessage = User.regxUserNameAllowedText;
+            RegularExpressionValidatorGroupName.ValidationExpression = BusinessObjects.User.regxUserName;
+            RegularExpressionValidatorGroupName.ErrorMessage = BusinessObjects.User.regxUserNameAllowedText;
 
             textGroupName.Focus();
 

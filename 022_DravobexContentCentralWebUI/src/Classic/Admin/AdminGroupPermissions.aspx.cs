@@ -108,21 +108,21 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 return;
             }
 
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.Search, (string)GetLocalResourceObject("SR_Search"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.View, (string)GetLocalResourceObject("SR_View"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.Download, (string)GetLocalResourceObject("SR_Download"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.Edit, (string)GetLocalResourceObject("SR_Edit"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.Add, (string)GetLocalResourceObject("SR_Add"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.FieldBrowseEdit, (string)GetLocalResourceObject("SR_FieldBrEdit"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.Delete, (string)GetLocalResourceObject("SR_Delete"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.SearchAlways, (string)GetLocalResourceObject("SR_ViewAQ"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.Share, (string)GetLocalResourceObject("SR_Share"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAssign, (string)GetLocalResourceObject("SR_APBrAssign"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.WorkQueueBrwsAssign, (string)GetLocalResourceObject("SR_WQBrAssign"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin, (string)GetLocalResourceObject("SR_APBrAdmin"));
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview, (string)GetLocalResourceObject("SR_APBrReview"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocSearch, (string)GetLocalResourceObject("SR_Search"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocView, (string)GetLocalResourceObject("SR_View"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocDownload, (string)GetLocalResourceObject("SR_Download"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocEdit, (string)GetLocalResourceObject("SR_Edit"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocAdd, (string)GetLocalResourceObject("SR_Add"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocMetaEdit, (string)GetLocalResourceObject("SR_FieldBrEdit"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocDelete, (string)GetLocalResourceObject("SR_Delete"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue, (string)GetLocalResourceObject("SR_ViewAQ"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocShare, (string)GetLocalResourceObject("SR_Share"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAssign, (string)GetLocalResourceObject("SR_APBrAssign"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.WorkQueueAssign, (string)GetLocalResourceObject("SR_WQBrAssign"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin, (string)GetLocalResourceObject("SR_APBrAdmin"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview, (string)GetLocalResourceObject("SR_APBrReview"));
 
-            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.WorkQueueBrwsAdmin, (string)GetLocalResourceObject("SR_WQBrAdmin"));
+            this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.WorkQueueAdmin, (string)GetLocalResourceObject("SR_WQBrAdmin"));
             this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.RetentionOverride, (string)GetLocalResourceObject("SR_RetentionBrOverride"));
             this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.DocTypeAdmin, (string)GetLocalResourceObject("SR_DocTypeBrAdmin"));
             this.permHeaders.Add(BusinessObjects.DocTypePermission.PermissionType.AnnotationWrite, (string)GetLocalResourceObject("SR_AnnotationWrite"));
@@ -250,72 +250,72 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         cb.CheckedChanged += new EventHandler(this.cb_CheckedChanged);
                         cb.AutoPostBack = true;
                     }
-                    else if (p == BusinessObjects.DocTypePermission.PermissionType.View.ToString())
+                    else if (p == BusinessObjects.DocTypePermission.PermissionType.DocView.ToString())
                     {
                         cb.CheckedChanged += new EventHandler(cbChanged);
                         cb.AutoPostBack = true;
                     }
-                    else if (p == BusinessObjects.DocTypePermission.PermissionType.Download.ToString())
+                    else if (p == BusinessObjects.DocTypePermission.PermissionType.DocDownload.ToString())
                     {
-                        // Download is usable only when View or SearchAlways is granted.
-                        cb.Enabled = PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.View.ToString()]
-                                     || PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()];
+                        // Download is usable only when View or DocViewInApprovalQueue is granted.
+                        cb.Enabled = PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()]
+                                     || PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
                         cb.CheckedChanged += new EventHandler(cbChanged);
                         cb.AutoPostBack = true;
                     }
-                    else if (p == BusinessObjects.DocTypePermission.PermissionType.Edit.ToString())
+                    else if (p == BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString())
                     {
-                        // In the single-user edition with the content viewer, Edit and Share
+                        // In the Workgroup edition with the content viewer, Edit and Share
                         // depend on Download. In all other cases Edit follows its stored enabled
                         // flag, which tracks View.
-                        if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.SingleUser
+                        if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Workgroup
                             && this.ContentViewerSettings.UseContentViewer)
                         {
-                            cb.Enabled = PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Download.ToString()];
+                            cb.Enabled = PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocDownload.ToString()];
                         }
                         else
                         {
-                            cb.Enabled = PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Edit.ToString()];
+                            cb.Enabled = PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString()];
                         }
                     }
                     else if (p == BusinessObjects.DocTypePermission.PermissionType.AnnotationPrint.ToString())
                     {
-                        cb.Enabled = (PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.View.ToString()]
-                                     || PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()]);
+                        cb.Enabled = (PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()]
+                                     || PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()]);
                     }
                     else if (p == BusinessObjects.DocTypePermission.PermissionType.AnnotationWrite.ToString())
                     {
-                        cb.Enabled = (PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.View.ToString()]
-                                     || PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()]);
+                        cb.Enabled = (PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()]
+                                     || PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()]);
                     }
-                    else if (p == BusinessObjects.DocTypePermission.PermissionType.Share.ToString())
+                    else if (p == BusinessObjects.DocTypePermission.PermissionType.DocShare.ToString())
                     {
-                        if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.SingleUser
+                        if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Workgroup
                             && this.ContentViewerSettings.UseContentViewer)
                         {
-                            cb.Enabled = PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Download.ToString()];
+                            cb.Enabled = PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocDownload.ToString()];
                         }
                     }
-                    else if (p == BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString())
+                    else if (p == BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString())
                     {
-                        // SearchAlways and View exclude each other: SearchAlways is disabled while
+                        // DocViewInApprovalQueue and View exclude each other: DocViewInApprovalQueue is disabled while
                         // View is checked.
-                        cb.Enabled = !PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.View.ToString()];
+                        cb.Enabled = !PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()];
                         cb.CheckedChanged += new EventHandler(cbChanged);
                         cb.AutoPostBack = true;
                     }
-                    else if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin.ToString())
+                    else if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                     {
                         cb.CheckedChanged += new EventHandler(cbChanged);
                         cb.AutoPostBack = true;
                     }
-                    else if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString())
+                    else if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
                     {
                         // Set only on first load. On later postbacks the Enabled value comes back
                         // from view state or is recomputed by the change handlers.
                         if (IsPostBack == false)
                         {
-                            cb.Enabled = !PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin.ToString()];
+                            cb.Enabled = !PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()];
                         }
                     }
                 }
@@ -489,20 +489,20 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         }
 
                         // The enabled rules read earlier entries of alp. View must come before
-                        // Edit and SearchAlways, and ApprovalsBrwsAdmin before
-                        // ApprovalsBrwsReview, in Permissions, or the lookup throws
+                        // Edit and DocViewInApprovalQueue, and ApprovalProcessAdmin before
+                        // ApprovalProcessReview, in Permissions, or the lookup throws
                         // KeyNotFoundException.
-                        if (p == BusinessObjects.DocTypePermission.PermissionType.Edit.ToString())
+                        if (p == BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString())
                         {
-                            alpEnabled.Add(p, alp[BusinessObjects.DocTypePermission.PermissionType.View.ToString()]);
+                            alpEnabled.Add(p, alp[BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()]);
                         }
-                        else if (p == BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString())
+                        else if (p == BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString())
                         {
-                            alpEnabled.Add(p, !alp[BusinessObjects.DocTypePermission.PermissionType.View.ToString()]);
+                            alpEnabled.Add(p, !alp[BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()]);
                         }
-                        else if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString())
+                        else if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
                         {
-                            alpEnabled.Add(p, !alp[BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin.ToString()]);
+                            alpEnabled.Add(p, !alp[BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()]);
                         }
                         else
                         {
@@ -646,7 +646,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         /// <summary>
         /// Recomputes the dependent checkboxes of one row after a change and writes them to state.
         /// A checkbox that becomes disabled is also unchecked. For example, clearing View while
-        /// SearchAlways is unchecked disables and clears Download and Edit.
+        /// DocViewInApprovalQueue is unchecked disables and clears Download and Edit.
         /// </summary>
         private void cbChanged(object sender, EventArgs e)
         {
@@ -660,8 +660,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             bool viewOrSearchAlways = false;
 
-            CheckBox viewCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.View.ToString()) as CheckBox;
-            CheckBox searchAlwaysCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()) as CheckBox;
+            CheckBox viewCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()) as CheckBox;
+            CheckBox searchAlwaysCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()) as CheckBox;
 
             if (searchAlwaysCB != null)
             {
@@ -673,7 +673,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 }
             }
 
-            CheckBox downloadCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.Download.ToString()) as CheckBox;
+            CheckBox downloadCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.DocDownload.ToString()) as CheckBox;
             if (downloadCB != null)
             {
                 downloadCB.Enabled = viewCB.Checked || searchAlwaysCB.Checked;
@@ -694,10 +694,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 viewOrSearchAlways = true; 
             }
 
-            CheckBox editCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.Edit.ToString()) as CheckBox;
+            CheckBox editCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString()) as CheckBox;
             if (editCB != null)
             {
-                if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.SingleUser
+                if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Workgroup
                             && this.ContentViewerSettings.UseContentViewer)
                 {
                     editCB.Enabled = viewOrSearchAlways;
@@ -713,10 +713,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 }
             }
 
-            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.SingleUser
+            if (_edition == Dravobex.ContentCentral.BusinessObjects.Licensing.ContentCentralEdition.Workgroup
                             && this.ContentViewerSettings.UseContentViewer)
             {
-                CheckBox shareCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.Share.ToString()) as CheckBox;
+                CheckBox shareCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.DocShare.ToString()) as CheckBox;
                 if (shareCB != null)
                 {
                     shareCB.Enabled = viewOrSearchAlways;
@@ -751,25 +751,25 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                 PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.AnnotationPrint.ToString()] = annotationPrintCB.Checked;
                 PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.AnnotationWrite.ToString()] = shareAnnotsCB.Checked;
-                PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Share.ToString()] = shareCB.Enabled;
-                PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Download.ToString()] = downloadCB.Checked;
+                PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocShare.ToString()] = shareCB.Enabled;
+                PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocDownload.ToString()] = downloadCB.Checked;
 
                 PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.AnnotationPrint.ToString()] = annotationPrintCB.Enabled;
                 PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.AnnotationWrite.ToString()] = shareAnnotsCB.Enabled;
-                PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Share.ToString()] = shareCB.Enabled;
-                PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Download.ToString()] = downloadCB.Enabled;
+                PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocShare.ToString()] = shareCB.Enabled;
+                PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocDownload.ToString()] = downloadCB.Enabled;
 
-                PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()] = searchAlwaysCB.Checked;
-                PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()] = searchAlwaysCB.Enabled;
+                PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = searchAlwaysCB.Checked;
+                PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = searchAlwaysCB.Enabled;
             }
 
-            PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Edit.ToString()] = editCB.Checked;
-            PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.View.ToString()] = viewCB.Checked;
-            PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.Edit.ToString()] = editCB.Enabled;
-            PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()] = viewCB.Enabled;
+            PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString()] = editCB.Checked;
+            PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()] = viewCB.Checked;
+            PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString()] = editCB.Enabled;
+            PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = viewCB.Enabled;
 
-            CheckBox approvalsAdminCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin.ToString()) as CheckBox;
-            CheckBox approvalsReviewCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString()) as CheckBox;
+            CheckBox approvalsAdminCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()) as CheckBox;
+            CheckBox approvalsReviewCB = gvr.FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString()) as CheckBox;
 
             if (approvalsAdminCB != null && approvalsReviewCB != null)
             {
@@ -781,8 +781,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 }
             }
 
-            PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString()] = approvalsReviewCB.Checked;
-            PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString()] = approvalsReviewCB.Enabled;
+            PermState[docTypeId][BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = approvalsReviewCB.Checked;
+            PermStateEnabled[docTypeId][BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = approvalsReviewCB.Enabled;
 
             Session.Add(Session_PermState, this.PermState);
             Session.Add(Session_PermStateEnabled, this.PermStateEnabled);
@@ -813,18 +813,18 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     // Index 0 is the header row itself, whose dependents are not adjusted.
                     if (row.RowIndex > 0)
                     {
-                        if (p == BusinessObjects.DocTypePermission.PermissionType.View.ToString())
+                        if (p == BusinessObjects.DocTypePermission.PermissionType.DocView.ToString())
                         {
-                            if (Permissions.Contains(BusinessObjects.DocTypePermission.PermissionType.Edit.ToString()))
+                            if (Permissions.Contains(BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString()))
                             {
                                 CheckBox editCB = (cb.NamingContainer as GridViewRow).FindControl("cb"
-                                    + BusinessObjects.DocTypePermission.PermissionType.Edit.ToString()) as CheckBox;
+                                    + BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString()) as CheckBox;
                                 editCB.Enabled = cb.Checked;
                             }
 
-                            if (Permissions.Contains(BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()))
+                            if (Permissions.Contains(BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()))
                             {
-                                CheckBox searchAlwaysCB = (cb.NamingContainer as GridViewRow).FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()) as CheckBox;
+                                CheckBox searchAlwaysCB = (cb.NamingContainer as GridViewRow).FindControl("cb" + BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()) as CheckBox;
                                 searchAlwaysCB.Enabled = !cb.Checked;
                             }
                         }
@@ -832,12 +832,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     if (row.RowIndex > 0)
                     {
-                        if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin.ToString())
+                        if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                         {
-                            if (Permissions.Contains(BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString()))
+                            if (Permissions.Contains(BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString()))
                             {
                                 CheckBox reviewCB = (cb.NamingContainer as GridViewRow).FindControl("cb"
-                                    + BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString()) as CheckBox;
+                                    + BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString()) as CheckBox;
                                 reviewCB.Enabled = ! cb.Checked;
                             }
                         }
@@ -845,12 +845,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     if (row.RowIndex > 0)
                     {
-                        if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString())
+                        if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
                         {
-                            if (Permissions.Contains(BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString()))
+                            if (Permissions.Contains(BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString()))
                             {
                                 CheckBox adminCB = (cb.NamingContainer as GridViewRow).FindControl("cb"
-                                    + BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin.ToString()) as CheckBox;
+                                    + BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()) as CheckBox;
                                 cb.Enabled = !adminCB.Checked;
                             }
                         }
@@ -881,25 +881,25 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     // Re-derive the dependent enabled flags from the new checked values, using the
                     // same rules as PreparePermState.
-                    if (p == BusinessObjects.DocTypePermission.PermissionType.Edit.ToString()
-                        || p == BusinessObjects.DocTypePermission.PermissionType.View.ToString())
+                    if (p == BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString()
+                        || p == BusinessObjects.DocTypePermission.PermissionType.DocView.ToString())
                     {
-                        this.PermStateEnabled[key][BusinessObjects.DocTypePermission.PermissionType.Edit.ToString()]
-                        = this.PermState[key][BusinessObjects.DocTypePermission.PermissionType.View.ToString()];
+                        this.PermStateEnabled[key][BusinessObjects.DocTypePermission.PermissionType.DocEdit.ToString()]
+                        = this.PermState[key][BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()];
                     }
 
-                    if (p == BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()
-                           || p == BusinessObjects.DocTypePermission.PermissionType.View.ToString())
+                    if (p == BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()
+                           || p == BusinessObjects.DocTypePermission.PermissionType.DocView.ToString())
                     {
-                        this.PermStateEnabled[key][BusinessObjects.DocTypePermission.PermissionType.SearchAlways.ToString()]
-                            = !this.PermState[key][BusinessObjects.DocTypePermission.PermissionType.View.ToString()];
+                        this.PermStateEnabled[key][BusinessObjects.DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()]
+                            = !this.PermState[key][BusinessObjects.DocTypePermission.PermissionType.DocView.ToString()];
                     }
 
-                    if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString()
-                        || p == BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin.ToString())
+                    if (p == BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString()
+                        || p == BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                     {
-                        this.PermStateEnabled[key][BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsReview.ToString()]
-                            = !this.PermState[key][BusinessObjects.DocTypePermission.PermissionType.ApprovalsBrwsAdmin.ToString()];
+                        this.PermStateEnabled[key][BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessReview.ToString()]
+                            = !this.PermState[key][BusinessObjects.DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()];
                     }
                 }
             }

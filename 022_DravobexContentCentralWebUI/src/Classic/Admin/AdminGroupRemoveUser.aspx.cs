@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		override protected void OnInit(System.EventArgs e)
 		{
 			// Set before base.OnInit so the base page checks this permission for the request.
-			this.PagePermissionType = cc.AdminPermission.PermissionType.AccessGroups_Edit;
+			this.PagePermissionType = cc.AdminPermission.PermissionType.Groups;
 			base.OnInit(e);
 			currentUser = this.myUtil.GetCurrentUser(this);
 		}

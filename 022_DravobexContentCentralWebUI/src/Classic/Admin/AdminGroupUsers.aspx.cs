@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             // The permission type is set before base.OnInit, because the base page runs its
             // permission check from that value.
-            PagePermissionType = BusinessObjects.AdminPermission.PermissionType.UsersAndGroups;
+            PagePermissionType = BusinessObjects.AdminPermission.PermissionType.Users;
             base.OnInit(e);
             currentUser = myUtil.GetCurrentUser(this);
             AdminPermissionSettings settings = new AdminPermissionSettings();

@@ -39,16 +39,16 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		#region Web Form Designer generated code
 		override protected void OnInit(System.EventArgs e)
 		{
-			this.PagePermissionType = cc.AdminPermission.PermissionType.GroupsAndRolesPermissions_View;
+			this.PagePermissionType = cc.AdminPermission.PermissionType.Groups;
 			base.OnInit(e);
 			currentUser = this.myUtil.GetCurrentUser(this);
 
 			bool isAdministrator = currentUser.IsAdministrator();
-			hasUserAdminPermission = cc.AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, cc.AdminPermission.PermissionType.AccessGroups_Edit);
+			hasUserAdminPermission = cc.AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, cc.AdminPermission.PermissionType.Groups);
 			// The restriction applies only to non-administrators while the membership-limit
 			// setting is on. It hides the Delete and Details buttons on every row.
 			hasGroupAccessRestriction = (isAdministrator == false && new cc.XmlKeyedSection.AdminPermissionSettings().LimitGroupAdminGroupAccessByGroupMembership == true);
-			hasCatalogAdminPermission = cc.AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, cc.AdminPermission.PermissionType.CatalogAdmin);
+			hasCatalogAdminPermission = cc.AdminPermission.UserHasSpecifiedPermissions(currentUser.Id.Value, cc.AdminPermission.PermissionType.Catalogs);
 			limitCatalogAdminMemberAccessByGroupMembership = new cc.XmlKeyedSection.AdminPermissionSettings().LimitCatalogAdminMemberAccessByGroupMembership;
 			// Administrators, or any catalog admin when membership limiting is off, may edit
 			// permissions for every group. Otherwise the check is made per row against group

@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         protected override void OnInit(EventArgs e)
         {
             // The permission type must be set before base.OnInit, which checks it.
-            PagePermissionType = BusinessObjects.AdminPermission.PermissionType.AdministrativeMenu;
+            PagePermissionType = BusinessObjects.AdminPermission.PermissionType.MainMenu;
             base.OnInit(e);
         }
 
@@ -40,37 +40,35 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             User currentUser = myUtil.GetCurrentUser(this);
             bool isAdmin = currentUser.IsAdministrator();
 
-            // PermissionType.None marks an item for full administrators only. AddNavItem never
+            // PermissionType.NotAllowed marks an item for full administrators only. AddNavItem never
             // shows it to anyone else.
-            builder.AddNavItem(GetLocalResourceObject("SR_SystemSettings").ToString(), GetLocalResourceObject("SR_SystemSettingsDesc").ToString(), "~/Classic/Admin/AdminSystemSettings.aspx", "../images/admin_systemSettings.png", isAdmin, currentUser, PermissionType.None);
+            builder.AddNavItem(GetLocalResourceObject("SR_SystemSettings").ToString(), GetLocalResourceObject("SR_SystemSettingsDesc").ToString(), "~/Classic/Admin/AdminSystemSettings.aspx", "../images/admin_systemSettings.png", isAdmin, currentUser, PermissionType.NotAllowed);
             // External data sources, workflow and message templates are offered only in the
-            // DocumentManagement and WorkflowManagement editions.
-            if (_edition == ContentCentralEdition.DocumentManagement || _edition == ContentCentralEdition.WorkflowManagement)
+            // Enterprise and Hosting editions.
+            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
             {
                 builder.AddNavItem(GetLocalResourceObject("SR_ExternalDataSources").ToString(), GetLocalResourceObject("SR_ExternalDataSourcesDesc").ToString(), "~/Classic/Admin/AdminExternalDataSources.aspx", "../images/admin_datasource.png", isAdmin, currentUser, PermissionType.ExternalDataSources);
             }
-            builder.AddNavItem(GetLocalResourceObject("SR_Users").ToString(), GetLocalResourceObject("SR_UsersDesc").ToString(), "~/Classic/Admin/AdminUsers.aspx", "../images/admin_users.png", isAdmin, currentUser, PermissionType.UsersAndGroups);
+            builder.AddNavItem(GetLocalResourceObject("SR_Users").ToString(), GetLocalResourceObject("SR_UsersDesc").ToString(), "~/Classic/Admin/AdminUsers.aspx", "../images/admin_users.png", isAdmin, currentUser, PermissionType.Users);
             builder.AddNavItem(GetLocalResourceObject("SR_Groups").ToString(), GetLocalResourceObject("SR_GroupsDesc").ToString(), "~/Classic/Admin/AdminGroups.aspx", "../images/admin_groups.png", isAdmin, currentUser, PermissionType.Groups);
 
             builder.AddNavItem(GetLocalResourceObject("SR_GlobalFields").ToString(), GetLocalResourceObject("SR_GlobalFieldsDesc").ToString(), "~/Classic/Admin/AdminGlobalFields.aspx", "../images/admin_fields.png", isAdmin, currentUser, PermissionType.GlobalFields);
             builder.AddNavItem(GetLocalResourceObject("SR_SystemFields").ToString(), GetLocalResourceObject("SR_SystemFieldsDesc").ToString(), "~/Classic/Admin/AdminSystemFields.aspx", "../images/admin_fields.png", isAdmin, currentUser, PermissionType.SystemFields);
-            builder.AddNavItem(GetLocalResourceObject("SR_CatalogsDocumentTypes").ToString(), GetLocalResourceObject("SR_CatalogsDocumentTypesDesc").ToString(), "~/Classic/Admin/Catalogs/AdminDocTypes.aspx", "../images/admin_catalogs.png", isAdmin, currentUser, PermissionType.CatalogsDocumentTypes);
-            // The Express edition gets no packets, reports, export templates or menu tools.
-            if (_edition != ContentCentralEdition.Express)
+            builder.AddNavItem(GetLocalResourceObject("SR_CatalogsDocumentTypes").ToString(), GetLocalResourceObject("SR_CatalogsDocumentTypesDesc").ToString(), "~/Classic/Admin/Catalogs/AdminDocTypes.aspx", "../images/admin_catalogs.png", isAdmin, currentUser, PermissionType.Catalogs);
+            // The Workgroup edition gets no packets, reports, export templates or menu tools.
+            if (_edition != ContentCentralEdition.Workgroup)
             {
-                builder.AddNavItem(GetLocalResourceObject("SR_PacketTemplates").ToString(), GetLocalResourceObject("SR_PacketTemplatesDesc").ToString(), "~/Classic/Admin/AdminPacketTemplates.aspx", "../images/admin_packets.png", isAdmin, currentUser, PermissionType.Packets);
+                builder.AddNavItem(GetLocalResourceObject("SR_PacketTemplates").ToString(), GetLocalResourceObject("SR_PacketTemplatesDesc").ToString(), "~/Classic/Admin/AdminPacketTemplates.aspx", "../images/admin_packets.png", isAdmin, currentUser, PermissionType.PacketTemplates);
             }
-            if (_edition == ContentCentralEdition.DocumentManagement || _edition == ContentCentralEdition.WorkflowManagement)
+            if (_edition == ContentCentralEdition.Enterprise || _edition == ContentCentralEdition.Hosting)
             {
-                builder.AddNavItem(GetLocalResourceObject("SR_Workflow").ToString(), GetLocalResourceObject("SR_WorkflowDesc").ToString(), "~/Classic/Admin/Workflow/AdminWorkflow.aspx", "../images/admin_workflow.png", isAdmin, currentUser, PermissionType.WorkflowQueries);
+                builder.AddNavItem(GetLocalResourceObject("SR_Workflow").ToString(), GetLocalResourceObject("SR_WorkflowDesc").ToString(), "~/Classic/Admin/Workflow/AdminWorkflow.aspx", "../images/admin_workflow.png", isAdmin, currentUser, PermissionType.Workflow);
                 builder.AddNavItem(GetLocalResourceObject("SR_MessageTemplates").ToString(), GetLocalResourceObject("SR_MessageTemplatesDesc").ToString(), "~/Classic/Admin/AdminMessageTemplates.aspx", "../images/admin_messagetemplates.png", isAdmin, currentUser, PermissionType.MessageTemplates);
             }
-            if (_edition != ContentCentralEdition.Express)
+            if (_edition != ContentCentralEdition.Workgroup)
             {
                 builder.AddNavItem(GetLocalResourceObject("SR_ReportTemplates").ToString(), GetLocalResourceObject("SR_ReportTemplatesDesc").ToString(), "~/Classic/Admin/AdminReportTemplates.aspx", "../images/admin_reports.png", isAdmin, currentUser, PermissionType.ReportTemplates);
-                // Export templates are gated by the WorkflowEmailTemplates permission, not by a
-                // permission of their own.
-                builder.AddNavItem(GetLocalResourceObject("SR_ExportTemplates").ToString(), GetLocalResourceObject("SR_ExportTemplatesDesc").ToString(), "~/Classic/Admin/Workflow/AdminWorkflowExportTemplates.aspx", "../images/workflowexporttemplates.png", isAdmin, currentUser, PermissionType.WorkflowEmailTemplates);
+                builder.AddNavItem(GetLocalResourceObject("SR_ExportTemplates").ToString(), GetLocalResourceObject("SR_ExportTemplatesDesc").ToString(), "~/Classic/Admin/Workflow/AdminWorkflowExportTemplates.aspx", "../images/workflowexporttemplates.png", isAdmin, currentUser, PermissionType.ExportDataTemplates);
                 builder.AddNavItem(GetLocalResourceObject("SR_CustomMenuItems").ToString(), GetLocalResourceObject("SR_CustomMenuItemsDesc").ToString(), "~/Classic/Admin/AdminCustomMenuItems.aspx", "../images/admin_menuitems.png", isAdmin, currentUser, PermissionType.CustomMenuItems);
                 builder.AddNavItem(GetLocalResourceObject("SR_UserMenus").ToString(), GetLocalResourceObject("SR_UserMenusDesc").ToString(), "~/Classic/Admin/AdminuserMenus.aspx", "../images/admin_menuitems.png", isAdmin, currentUser, PermissionType.UserMenus);
             }
@@ -97,10 +95,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             public void AddNavItem(string navText, string navDescription, string navUrl, string imageSource, bool isAdministrator, User currentUser, PermissionType permissionRequired)
             {
                 // Administrators see every item. Anyone else needs the item's specific permission,
-                // and a None item is hidden from them.
+                // and a NotAllowed item is hidden from them.
                 if (!isAdministrator)
                 {
-                    if (permissionRequired == PermissionType.None || !currentUser.HasSpecifiedAdminPermissions(permissionRequired))
+                    if (permissionRequired == PermissionType.NotAllowed || !currentUser.HasSpecifiedAdminPermissions(permissionRequired))
                     {
                         return;
                     }

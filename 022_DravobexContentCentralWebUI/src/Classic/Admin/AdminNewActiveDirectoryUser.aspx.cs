@@ -404,9 +404,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
       UserLicense license = new UserLicense();
       // The limit applies only to the named-user model. Example: 48 licensable users + 3 new > 50
       // licensed, so nothing is added.
-      if (license.UserModel == UserModel.NamedUsers)
+      if (license.UserModel == UserModel.Named)
       {
-        int totalLicensedUsers = User.TotalLicensableUserCount();
+        int totalLicensedUsers = BusinessObjects.User.TotalLicensableUserCount();
         if (totalLicensedUsers + usersToAdd.Count > license.NumberOfUsers)
         {
           // Throw an error:  SR_LicensedUsers

@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.UsersAndGroups;
+            PagePermissionType = AdminPermission.PermissionType.Users;
 
             base.OnInit(e);
             currentUser = myUtil.GetCurrentUser(this);
@@ -49,12 +49,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             // Validator patterns are set on every load, including postbacks, so IsValid in
             // ibApply_Click is checked against the User rules.
-            RegularExpressionValidatorUserName.ValidationExpression = User.regxUserName;
-            RegularExpressionValidatorUserName.ErrorMessage = User.regxUserNameAllowedText;
+            RegularExpressionValidatorUserName.ValidationExpression = BusinessObjects.User.regxUserName;
+            RegularExpressionValidatorUserName.ErrorMessage = BusinessObjects.User.regxUserNameAllowedText;
 
-            RegularExpressionValidatorEmail.ValidationExpression = User.regxEmail;
+            RegularExpressionValidatorEmail.ValidationExpression = BusinessObjects.User.regxEmail;
 
-            RegularExpressionValidatorPass.ValidationExpression = User.regxPassword;
+            RegularExpressionValidatorPass.ValidationExpression = BusinessObjects.User.regxPassword;
 
             textUser.Focus();
 
@@ -83,9 +83,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             }
 
             UserLicense license = new UserLicense();
-            if (license.UserModel == UserModel.Seat)
+            if (license.UserModel == UserModel.Named)
             {
-                int userCount = User.TotalLicensableUserCount();
+                int userCount = BusinessObjects.User.TotalLicensableUserCount();
                 // The check is >= because the new account would add one seat; with 10 licensed
                 // seats and 10 counted users, the add is refused.
                 if (userCount >= license.NumberOfUsers)

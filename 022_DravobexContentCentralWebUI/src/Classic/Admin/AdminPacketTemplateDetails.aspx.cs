@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         #region Public methods
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = PermissionType.PacketTemplatesManage;
+            PagePermissionType = PermissionType.PacketTemplates;
             base.OnInit(e);
         }
 
@@ -56,7 +56,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 DocTypeFieldCollection globalFields = new DocTypeFieldCollection();
                 // The template's key field must be a global field. When none can be loaded, only
                 // the "no object" panel and the Back button are shown.
-                if (!globalFields.LoadGlobalFields(DocTypeFieldLineItemType.Global))
+                if (!globalFields.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem))
                 {
                     panelContent.Visible = false;
                     panelNoObject.Visible = true;
@@ -619,7 +619,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 }
                 systemField.PacketTemplateId = _editTemplate.Id.Value;
                 systemField.Name = textSystemFieldName.Text.Trim();
-                systemField.FieldTypeEnum = SystemField.TypeOfField.Text;
+                systemField.FieldTypeEnum = SystemField.TypeOfField.PacketCompletionStatus;
                 systemField.Save();
             }
             else if (systemField.LoadByPacketTemplate(

@@ -66,7 +66,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin {
         protected override void OnInit(EventArgs e) {
             // The permission type is set before base.OnInit runs, so the base page sees it during
             // its own init.
-            PagePermissionType = PermissionType.Packets;
+            PagePermissionType = PermissionType.PacketTemplates;
             base.OnInit(e);
         }
 

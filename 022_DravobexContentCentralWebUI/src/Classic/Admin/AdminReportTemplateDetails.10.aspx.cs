@@ -72,7 +72,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 										case DocTypeFieldDataType.Numeric:
                                             detailStr += EnumExtensions.ToLocalizedString<ReportTemplate.ReportFilterNumericMatchType>(match.NumericMatchType);
                                             detailStr = detailStr + " " + match.Value;
-											if (match.NumericMatchType == ReportTemplate.ReportFilterNumericMatchType.isBetween)
+											if (match.NumericMatchType == ReportTemplate.ReportFilterNumericMatchType.Range)
 											{
                                                 detailStr = detailStr + LocalizedResources.SR_ReportTemplate_SpaceAndSpace + match.Value2;
 											}
@@ -82,18 +82,18 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                             detailStr += EnumExtensions.ToLocalizedString<ReportTemplate.ReportFilterDateMatchType>(match.DateMatchType);
                                             switch (match.DateMatchType)
 											{
-												case ReportTemplate.ReportFilterDateMatchType.isBetween:
+												case ReportTemplate.ReportFilterDateMatchType.Range:
                                                     detailStr = detailStr + " " + match.Value;
                                                     detailStr = detailStr + LocalizedResources.SR_ReportTemplate_SpaceAndSpace + match.Value2;
 													break;
 
-												case ReportTemplate.ReportFilterDateMatchType.exactDate:
+												case ReportTemplate.ReportFilterDateMatchType.Equals:
                                                     detailStr = detailStr + " " + match.Value;
 													break;
 
-												case ReportTemplate.ReportFilterDateMatchType.last:
-												case ReportTemplate.ReportFilterDateMatchType.lastAfterCurrent:
-												case ReportTemplate.ReportFilterDateMatchType.next:
+												case ReportTemplate.ReportFilterDateMatchType.PrevDays:
+												case ReportTemplate.ReportFilterDateMatchType.PrevWeeks:
+												case ReportTemplate.ReportFilterDateMatchType.PrevMonths:
                                                     // Relative date matches put the count between two
                                                     // forms of the same enum; the form rendered with
                                                     // true follows the number, as in "last 3" then the
@@ -132,7 +132,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 										case SystemFieldDataType.Numeric:
                                             detailStr += EnumExtensions.ToLocalizedString<ReportTemplate.ReportFilterNumericMatchType>(match.NumericMatchType);
                                             detailStr = detailStr + " " + match.Value;
-											if (match.NumericMatchType == ReportTemplate.ReportFilterNumericMatchType.isBetween)
+											if (match.NumericMatchType == ReportTemplate.ReportFilterNumericMatchType.Range)
 											{
                                                 detailStr = detailStr + LocalizedResources.SR_ReportTemplate_SpaceAndSpace + match.Value2;
 											}
@@ -142,18 +142,18 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                             detailStr += EnumExtensions.ToLocalizedString<ReportTemplate.ReportFilterDateMatchType>(match.DateMatchType);
                                             switch (match.DateMatchType)
 											{
-												case ReportTemplate.ReportFilterDateMatchType.isBetween:
+												case ReportTemplate.ReportFilterDateMatchType.Range:
                                                     detailStr = detailStr + " " + match.Value;
                                                     detailStr = detailStr + LocalizedResources.SR_ReportTemplate_SpaceAndSpace + match.Value2;
 													break;
 
-												case ReportTemplate.ReportFilterDateMatchType.exactDate:
+												case ReportTemplate.ReportFilterDateMatchType.Equals:
                                                     detailStr = detailStr + " " + match.Value;
 													break;
 
-												case ReportTemplate.ReportFilterDateMatchType.last:
-												case ReportTemplate.ReportFilterDateMatchType.lastAfterCurrent:
-												case ReportTemplate.ReportFilterDateMatchType.next:
+												case ReportTemplate.ReportFilterDateMatchType.PrevDays:
+												case ReportTemplate.ReportFilterDateMatchType.PrevWeeks:
+												case ReportTemplate.ReportFilterDateMatchType.PrevMonths:
                                                     detailStr = detailStr + " " + match.Value + " " + EnumExtensions.ToLocalizedString<ReportTemplate.ReportFilterDateMatchType>(match.DateMatchType, true);
 													break;
 											}
@@ -180,18 +180,18 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                     detailStr += EnumExtensions.ToLocalizedString<ReportTemplate.ReportFilterDateMatchType>(match.DateMatchType);
 									switch (match.DateMatchType)
 									{
-										case ReportTemplate.ReportFilterDateMatchType.isBetween:
+										case ReportTemplate.ReportFilterDateMatchType.Range:
                                             detailStr = detailStr + " " + match.Value;
                                             detailStr = detailStr + LocalizedResources.SR_ReportTemplate_SpaceAndSpace + match.Value2;
 											break;
 
-										case ReportTemplate.ReportFilterDateMatchType.exactDate:
+										case ReportTemplate.ReportFilterDateMatchType.Equals:
                                             detailStr = detailStr + " " + match.Value;
 											break;
 
-										case ReportTemplate.ReportFilterDateMatchType.last:
-										case ReportTemplate.ReportFilterDateMatchType.lastAfterCurrent:
-										case ReportTemplate.ReportFilterDateMatchType.next:
+										case ReportTemplate.ReportFilterDateMatchType.PrevDays:
+										case ReportTemplate.ReportFilterDateMatchType.PrevWeeks:
+										case ReportTemplate.ReportFilterDateMatchType.PrevMonths:
                                             detailStr = detailStr + " " + match.Value + " " + EnumExtensions.ToLocalizedString<ReportTemplate.ReportFilterDateMatchType>(match.DateMatchType, true);
 											break;
 									}
@@ -216,13 +216,13 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                     detailStr += EnumExtensions.ToLocalizedString<ReportTemplate.ReportFilterTimeMatchType>(match.TimeMatchType);
 									switch (match.TimeMatchType)
 									{
-										case ReportTemplate.ReportFilterTimeMatchType.lessThan:
-										case ReportTemplate.ReportFilterTimeMatchType.moreThan:
-										case ReportTemplate.ReportFilterTimeMatchType.exactly:
+										case ReportTemplate.ReportFilterTimeMatchType.LTE:
+										case ReportTemplate.ReportFilterTimeMatchType.GTE:
+										case ReportTemplate.ReportFilterTimeMatchType.Equals:
                                             detailStr = detailStr + " " + match.Value;
 											break;
 
-										case ReportTemplate.ReportFilterTimeMatchType.isBetween:
+										case ReportTemplate.ReportFilterTimeMatchType.Range:
                                             detailStr = detailStr + " " + match.Value;
                                             detailStr = detailStr + LocalizedResources.SR_ReportTemplate_SpaceAndSpace + match.Value2;
 											break;
@@ -480,9 +480,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 					bool uses = false;
 					switch (this.DateMatchType)
 					{
-						case ReportTemplate.ReportFilterDateMatchType.last:
-						case ReportTemplate.ReportFilterDateMatchType.lastAfterCurrent:
-						case ReportTemplate.ReportFilterDateMatchType.next:
+						case ReportTemplate.ReportFilterDateMatchType.PrevDays:
+						case ReportTemplate.ReportFilterDateMatchType.PrevWeeks:
+						case ReportTemplate.ReportFilterDateMatchType.PrevMonths:
 							uses = true;
 							break;
 					}
@@ -491,7 +491,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			}
 
 			/// <summary>
-			/// Fixed date ranges such as today or month-to-date take no value from the user; every
+			/// Fixed date ranges such as today or this month take no value from the user; every
 			/// other date match type, including its default, accepts one.
 			/// </summary>
 			public bool AcceptsUserValue
@@ -502,16 +502,16 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 					switch (this.DateMatchType)
 					{
-						case ReportTemplate.ReportFilterDateMatchType.today:
-						case ReportTemplate.ReportFilterDateMatchType.tomorrow:
-						case ReportTemplate.ReportFilterDateMatchType.yesterday:
-						case ReportTemplate.ReportFilterDateMatchType.thisCalendarWeek:
-						case ReportTemplate.ReportFilterDateMatchType.thisWeekSunToSat:
-						case ReportTemplate.ReportFilterDateMatchType.weekToDate:
-						case ReportTemplate.ReportFilterDateMatchType.lastCalendarWeek:
-						case ReportTemplate.ReportFilterDateMatchType.lastWeekSunToSat:
-						case ReportTemplate.ReportFilterDateMatchType.monthToDate:
-						case ReportTemplate.ReportFilterDateMatchType.yearToDate:
+						case ReportTemplate.ReportFilterDateMatchType.Today:
+						case ReportTemplate.ReportFilterDateMatchType.LastMonth:
+						case ReportTemplate.ReportFilterDateMatchType.Yesterday:
+						case ReportTemplate.ReportFilterDateMatchType.ThisWeek:
+						case ReportTemplate.ReportFilterDateMatchType.ThisQuarter:
+						case ReportTemplate.ReportFilterDateMatchType.LastQuarter:
+						case ReportTemplate.ReportFilterDateMatchType.LastWeek:
+						case ReportTemplate.ReportFilterDateMatchType.LastYear:
+						case ReportTemplate.ReportFilterDateMatchType.ThisMonth:
+						case ReportTemplate.ReportFilterDateMatchType.ThisYear:
 							doesAccept = false;
 							break;
 					}

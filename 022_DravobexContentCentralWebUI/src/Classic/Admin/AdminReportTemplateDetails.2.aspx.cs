@@ -123,7 +123,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         docTypes.Add(rf.DocTypeId);
 
                         DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-                        if (dtfc.LoadByDocTypeIdAndFieldType(rf.DocTypeId, DocTypeFieldType.Standard, DocTypeFieldLineItemType.HeaderFields))
+                        if (dtfc.LoadByDocTypeIdAndFieldType(rf.DocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
                         {
                             AddDocTypeFieldsToList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
                         }
@@ -155,7 +155,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                     docTypes.Add(dt.Id.Value);
 
                                     DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-                                    if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.Standard, DocTypeFieldLineItemType.HeaderFields))
+                                    if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
                                     {
                                         AddDocTypeFieldsToList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
                                     }
@@ -189,7 +189,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                     docTypes.Add(dt.Id.Value);
 
                                     DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-                                    if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.Standard, DocTypeFieldLineItemType.HeaderFields))
+                                    if (dtfc.LoadByDocTypeIdAndFieldType(dt.Id.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem))
                                     {
                                         AddDocTypeFieldsToList(dtfc, ref docTypeFields, ref globalDocTypeFields, ref likeNamedNonGlobalDocTypeFields);
                                     }

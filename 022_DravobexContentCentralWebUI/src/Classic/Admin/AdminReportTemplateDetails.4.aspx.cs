@@ -443,7 +443,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                 // Only the elapsed-time key posts a time match type and a numeric
                                 // value. For other keys Value is never set here, so it passes only
                                 // if it already holds text.
-                                if (_reportFilter.WorkQueueArrivalKeyEnum.Value == ReportFilterWorkQueueArrivalKeyType.ElapsedTimeInWorkQueue)
+                                if (_reportFilter.WorkQueueArrivalKeyEnum.Value == ReportFilterWorkQueueArrivalKeyType.ArrivalHour)
                                 {
                                     workQueueArrivalMatch.TimeMatchType = (ReportFilterTimeMatchType)Enum.Parse(typeof(ReportFilterTimeMatchType), base.Request.Form[formKeys]);
                                 }
@@ -451,7 +451,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                 WebControl workQueueArrivalMatchInput = panelWorkQueueArrivalMatches.FindControl(wqaMatchInputPrefix + workQueueArrivalMatchId.ToString("N")) as WebControl;
                                 if (workQueueArrivalMatchInput != null && workQueueArrivalMatch.AcceptsUserValue)
                                 {
-                                    if (_reportFilter.WorkQueueArrivalKeyEnum.Value == ReportFilterWorkQueueArrivalKeyType.ElapsedTimeInWorkQueue)
+                                    if (_reportFilter.WorkQueueArrivalKeyEnum.Value == ReportFilterWorkQueueArrivalKeyType.ArrivalHour)
                                     {
                                         WebNumericEditor workQueueArrivalMatchNumericInput = workQueueArrivalMatchInput as WebNumericEditor;
                                         // ValueInt is stored as a whole number string, for example
@@ -472,7 +472,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                 workQueueArrivalMatchInput = panelWorkQueueArrivalMatches.FindControl(wqaMatchInput2Prefix + workQueueArrivalMatchId.ToString("N")) as WebControl;
                                 if (workQueueArrivalMatchInput != null)
                                 {
-                                    if (_reportFilter.WorkQueueArrivalKeyEnum.Value == ReportFilterWorkQueueArrivalKeyType.ElapsedTimeInWorkQueue)
+                                    if (_reportFilter.WorkQueueArrivalKeyEnum.Value == ReportFilterWorkQueueArrivalKeyType.ArrivalHour)
                                     {
                                         WebNumericEditor workQueueArrivalMatchNumericInput = workQueueArrivalMatchInput as WebNumericEditor;
                                         workQueueArrivalMatch.Value2 = workQueueArrivalMatchNumericInput.ValueInt.ToString();

@@ -81,7 +81,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     break;
 
-                case DocTypeFieldDataType.Number:
+                case DocTypeFieldDataType.Numeric:
 
                     foreach (ReportFilterNumericMatchType matchType in Enum.GetValues(typeof(ReportFilterNumericMatchType)))
                     {
@@ -97,8 +97,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         string localizedString = matchType.ToLocalizedString<ReportFilterDateMatchType>();
 
                         // If this is one of the previous types, append the time period
-                        if ((int)matchType >= (int)ReportFilterDateMatchType.Previous &&
-                            (int)matchType <= (int)ReportFilterDateMatchType.PreviousDayMonthYear)
+                        if ((int)matchType >= (int)ReportFilterDateMatchType.PrevDays &&
+                            (int)matchType <= (int)ReportFilterDateMatchType.PrevMonths)
                         {
                             // If we are re-rendering due to postbacks, use whatever we posted, otherwise
                             // look at what's loaded from the database
@@ -142,7 +142,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         docTypeFieldMatch.TextMatchType = (ReportFilterTextMatchType)Enum.Parse(typeof(ReportFilterTextMatchType), selectedMatchType.Value);
                         break;
 
-                    case DocTypeFieldDataType.Number:
+                    case DocTypeFieldDataType.Numeric:
 
                         docTypeFieldMatch.NumericMatchType = (ReportFilterNumericMatchType)Enum.Parse(typeof(ReportFilterNumericMatchType), selectedMatchType.Value);
                         break;
@@ -164,7 +164,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         selectedMatchType = listFilterDocTypeFieldMatch.Items.FindByValue(docTypeFieldMatch.TextMatchType.ToString());
                         break;
 
-                    case DocTypeFieldDataType.Number:
+                    case DocTypeFieldDataType.Numeric:
 
                         selectedMatchType = listFilterDocTypeFieldMatch.Items.FindByValue(docTypeFieldMatch.NumericMatchType.ToString());
                         break;
@@ -199,7 +199,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     unitWidth = "250px";
                     break;
 
-                case DocTypeFieldDataType.Number:
+                case DocTypeFieldDataType.Numeric:
 
                     unitWidth = "100px";
                     break;
@@ -267,7 +267,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     WebControl fieldValueInput = docTypeField.WebControl.CreateControl(
                         Page,
                         valueInputContainer,
-                        dtfMatchInputPrefix + docTypeFieldMatch.Id.ToString("N"));
+                        dtfMatchInputPrefix + docTypeFieldMatch.Id.ToString("N"),
+                        false);
 
                     // Since the current value saved on the model is in minDate/maxDate format, we convert to the
                     // display format to see it in the control
@@ -300,11 +301,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     switch (_reportFilter.DocTypeFieldType)
                     {
-                        case DocTypeFieldDataType.Number:
+                        case DocTypeFieldDataType.Numeric:
 
                             switch (docTypeFieldMatch.NumericMatchType)
                             {
-                                case ReportFilterNumericMatchType.Between:
+                                case ReportFilterNumericMatchType.Range:
 
                                     requiresSecondInput = true;
                                     break;
@@ -316,7 +317,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                             switch (docTypeFieldMatch.DateMatchType)
                             {
-                                case ReportFilterDateMatchType.Between:
+                                case ReportFilterDateMatchType.Range:
 
                                     requiresSecondInput = true;
                                     break;
@@ -346,7 +347,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         fieldValueInput = docTypeField.WebControl.CreateControl(
                             Page,
                             valueInputContainer,
-                            dtfMatchInput2Prefix + docTypeFieldMatch.Id.ToString("N"));
+                            dtfMatchInput2Prefix + docTypeFieldMatch.Id.ToString("N"),
+                            false);
 
                         // Since the current value saved on the model is in minDate/maxDate format, we convert to the
                         // display format to see it in the control
@@ -471,14 +473,14 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         /// </summary>
         protected void ShowAnyApprovalProcessTimeframeMatchControls()
         {
-            if (_reportFilter != null && _reportFilter.Type == ReportFilterType.ApprovalProcessTimeframes)
+            if (_reportFilter != null && _reportFilter.Type == ReportFilterType.ApprovalProcessTimeframe)
             {
                 // Clear any existing controls
                 panelApprovalProcessTimeframeMatches.Controls.Clear();
 
                 // The comparison is against the enum member name, so the list item values must be
                 // those names.
-                if (listFilterApprovalProcessTimeframes.SelectedValue == ReportFilterApprovalProcessTimeframeKeyType.SpecificTimeframe.ToString())
+                if (listFilterApprovalProcessTimeframes.SelectedValue == ReportFilterApprovalProcessTimeframeKeyType.Specific.ToString())
                 {
                     hrApprovalProcessTimeframeMatches.Visible = true;
 
@@ -578,8 +580,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 string localizedString = matchType.ToLocalizedString<ReportFilterDateMatchType>();
 
                 // If this is one of the previous types, append the time period
-                if ((int)matchType >= (int)ReportFilterDateMatchType.Previous &&
-                    (int)matchType <= (int)ReportFilterDateMatchType.PreviousDayMonthYear)
+                if ((int)matchType >= (int)ReportFilterDateMatchType.PrevDays &&
+                    (int)matchType <= (int)ReportFilterDateMatchType.PrevMonths)
                 {
                     // If we are re-rendering due to postbacks, use whatever we posted, otherwise
                     // look at what's loaded from the database
@@ -716,7 +718,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     // Only Between adds the second date editor.
                     switch (apTimeframeMatch.DateMatchType)
                     {
-                        case ReportFilterDateMatchType.Between:
+                        case ReportFilterDateMatchType.Range:
 
                             requiresSecondInput = true;
                             break;

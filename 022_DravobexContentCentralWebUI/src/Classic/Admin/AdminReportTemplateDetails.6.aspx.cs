@@ -38,10 +38,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             Unit unitWidth = Unit.Pixel(250);
             switch (_reportFilter.SystemFieldType)
             {
-                case SystemFieldDataType.ShortText:
+                case SystemFieldDataType.Text:
                     controlWidth = "250px";
                     break;
-                case SystemFieldDataType.Number:
+                case SystemFieldDataType.Numeric:
                     controlWidth = "100px";
                     break;
                 case SystemFieldDataType.Date:
@@ -93,12 +93,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     WebControl inputControl = new WebControl(HtmlTextWriterTag.Unknown);
                     switch (_reportFilter.SystemFieldType)
                     {
-                        case SystemFieldDataType.ShortText:
+                        case SystemFieldDataType.Text:
                             WebTextEditor shortTextInput = new WebTextEditor();
                             shortTextInput.Text = systemFieldMatch.Value;
                             inputControl = shortTextInput;
                             break;
-                        case SystemFieldDataType.Number:
+                        case SystemFieldDataType.Numeric:
                             WebNumericEditor numericInput = new WebNumericEditor();
                             numericInput.DataMode = NumericDataMode.Double;
                             numericInput.ValueText = systemFieldMatch.Value;
@@ -138,10 +138,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     bool isBetween = false;
                     switch (_reportFilter.SystemFieldType)
                     {
-                        case SystemFieldDataType.Number:
+                        case SystemFieldDataType.Numeric:
                             ReportTemplate.ReportFilterNumericMatchType matchTypeNumeric =
                                 systemFieldMatch.NumericMatchType;
-                            if (matchTypeNumeric == ReportTemplate.ReportFilterNumericMatchType.Between)
+                            if (matchTypeNumeric == ReportTemplate.ReportFilterNumericMatchType.Range)
                             {
                                 isBetween = true;
                             }
@@ -149,7 +149,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         case SystemFieldDataType.Date:
                             ReportTemplate.ReportFilterDateMatchType matchTypeDate =
                                 systemFieldMatch.DateMatchType;
-                            if (matchTypeDate == ReportTemplate.ReportFilterDateMatchType.Between)
+                            if (matchTypeDate == ReportTemplate.ReportFilterDateMatchType.Range)
                             {
                                 isBetween = true;
                             }
@@ -175,12 +175,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         inputControl = new WebControl(HtmlTextWriterTag.Unknown);
                         switch (_reportFilter.SystemFieldType)
                         {
-                            case SystemFieldDataType.ShortText:
+                            case SystemFieldDataType.Text:
                                 WebTextEditor shortTextInput = new WebTextEditor();
                                 shortTextInput.Text = systemFieldMatch.Value2;
                                 inputControl = shortTextInput;
                                 break;
-                            case SystemFieldDataType.Number:
+                            case SystemFieldDataType.Numeric:
                                 WebNumericEditor numericInput = new WebNumericEditor();
                                 numericInput.DataMode = NumericDataMode.Double;
                                 numericInput.ValueText = systemFieldMatch.Value2;
@@ -332,10 +332,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                             continue;
                         }
                         break;
-                    case ReportTemplate.ReportSegmentType.ApprovalProcessInstance:
+                    case ReportTemplate.ReportSegmentType.ApprovalProcess:
                         // An approval process segment is offered only once, and only on approval
                         // process instance reports.
-                        if (ReportSegmentsHaveApprovalProcessSegment || _report.TypeEnum.Value != ReportTemplate.ReportType.ApprovalProcessInstance)
+                        if (ReportSegmentsHaveApprovalProcessSegment || _report.TypeEnum.Value != ReportTemplate.ReportType.ApprovalProcessDocuments)
                         {
                             continue;
                         }
@@ -810,7 +810,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 foreach (ReportSegment r in _reportSegments)
                 {
-                    if (r.TypeEnum == ReportTemplate.ReportSegmentType.ApprovalProcessInstance)
+                    if (r.TypeEnum == ReportTemplate.ReportSegmentType.ApprovalProcess)
                     {
                         return true;
                     }

@@ -138,7 +138,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             switch (_reportSegment.TypeEnum)
             {
-                case ReportTemplate.ReportSegmentType.DocTypeGrouping:
+                case ReportTemplate.ReportSegmentType.DocType:
                     // Only a doc-type grouping segment carries a field; SelectedValue holds the
                     // Guid as text, so an empty list would make the Guid constructor throw.
                     _reportSegment.DocTypeFieldId = new Guid(listSegmentDocTypeFields.SelectedValue);
@@ -225,7 +225,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     }
                     break;
 
-                case ReportTemplate.ReportType.DocumentsCaptured:
+                case ReportTemplate.ReportType.CapturedDocuments:
                     foreach (ReportTemplate.ReportColumnReportTypeDocumentsCapturedTypeRequired item in
                         Enum.GetValues(typeof(ReportTemplate.ReportColumnReportTypeDocumentsCapturedTypeRequired)))
                     {
@@ -235,7 +235,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     }
                     break;
 
-                case ReportTemplate.ReportType.PagesCaptured:
+                case ReportTemplate.ReportType.CapturedPages:
                     foreach (ReportTemplate.ReportColumnReportTypePagesCapturedTypeRequired item in
                         Enum.GetValues(typeof(ReportTemplate.ReportColumnReportTypePagesCapturedTypeRequired)))
                     {
@@ -293,7 +293,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             List<Guid> documentOutputColumnIds = new List<Guid>();
             foreach (ReportColumn reportColumn in _reportColumns)
             {
-                if (reportColumn.TypeEnum == ReportTemplate.ReportColumnType.Document)
+                if (reportColumn.TypeEnum == ReportTemplate.ReportColumnType.Segment)
                     documentOutputColumnIds.Add(reportColumn.Id.Value);
             }
             foreach (Guid documentOutputColumnId in documentOutputColumnIds)
@@ -306,13 +306,13 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 // columns were removed above, so none are duplicated.
                 ReportColumn newReportColumn = tempCollection.AddNew();
                 newReportColumn.Id = Guid.NewGuid();
-                newReportColumn.TypeEnum = ReportTemplate.ReportColumnType.Document;
+                newReportColumn.TypeEnum = ReportTemplate.ReportColumnType.Segment;
                 newReportColumn.SegmentTypeKeyEnum = reportSegment.TypeEnum;
                 newReportColumn.ReportType = _report.TypeEnum.Value;
 
                 switch (reportSegment.TypeEnum)
                 {
-                    case ReportTemplate.ReportSegmentType.DocTypeGrouping:
+                    case ReportTemplate.ReportSegmentType.DocType:
                         // DocTypeFieldId must be set on grouping segments; ibApplySegment_Click
                         // sets it from the list.
                         newReportColumn.DocTypeFieldId = reportSegment.DocTypeFieldId.Value;
@@ -344,7 +344,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 // Document and ReportTypeRequired columns are produced by the page itself, so they
                 // are not offered as user-selectable types.
-                if (reportColumnType != ReportTemplate.ReportColumnType.Document &&
+                if (reportColumnType != ReportTemplate.ReportColumnType.Segment &&
                     reportColumnType != ReportTemplate.ReportColumnType.ReportTypeRequired)
                 {
                     listOutputColumnType.Items.Add(
@@ -496,12 +496,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     continue;
                 }
 
-                // DocumentsCaptured and PagesCaptured reports offer no system fields, so the list
+                // CapturedDocuments and CapturedPages reports offer no system fields, so the list
                 // is always empty for them.
                 switch (_report.TypeEnum)
                 {
-                    case ReportTemplate.ReportType.DocumentsCaptured:
-                    case ReportTemplate.ReportType.PagesCaptured:
+                    case ReportTemplate.ReportType.CapturedDocuments:
+                    case ReportTemplate.ReportType.CapturedPages:
                         continue;
                 }
 
@@ -548,25 +548,25 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     {
                         switch (reportType)
                         {
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage1_ElapsedTimeMinutes:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage1_ElapsedTimeDisplay:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage1_User:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage1_WorkGroup:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage1_DateTimeIn:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage1_DateTimeOut:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage2_ElapsedTimeMinutes:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage2_ElapsedTimeDisplay:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage2_User:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage2_WorkGroup:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage2_DateTimeIn:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage2_DateTimeOut:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage3_ElapsedTimeMinutes:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage3_ElapsedTimeDisplay:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage3_User:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage3_WorkGroup:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage3_DateTimeIn:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.Stage3_DateTimeOut:
-                                // Stage 1 to 3 columns are offered only when some approval process
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
+                                // Stage columns are offered only when some approval process
                                 // has more than one stage.
                                 if (HighestStageCountOnApprovalProcesses <= 1)
                                     continue;

@@ -39,17 +39,17 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     {
                         switch (fieldType)
                         {
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PreviousApprovers:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PreviousApproversAll:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProgress:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProgressAll:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalDateTime:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApproverDate:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastPreviousApproverDate:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PreviousApproversActions:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PreviousApproversActionsAll:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
                                 // With several approval processes the stages are listed
-                                // generically. A column about previous approvers can only report
+                                // generically. A column about approvals to a stage can only report
                                 // on a stage that has one before it, so the list runs from 2 up to
                                 // and including the highest member count. For example, with a
                                 // highest count of 4 it offers stages 2, 3 and 4. The property is
@@ -58,16 +58,16 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                 for (int counter = 2; counter <= HighestStageCountOnApprovalProcesses; counter++)
                                     listOutputColumnApprovalProcessStage.Items.Add(new ListItem(GetLocalResourceObject("SR_Stage").ToString() + " " + counter.ToString(), counter.ToString()));
                                 break;
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApprovers:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversAll:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversWithDueDates:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversWithDueDatesAll:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversDueDates:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstCurrentApproverDueDate:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversReminderDateTimes:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversUsernames:
-                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversIds:
-                                // A column about current approvers leaves out the last stage, so
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+                            case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
+                                // A column about rejections to a stage leaves out the last stage, so
                                 // the list runs from 1 up to the highest count minus one. For
                                 // example, with a highest count of 4 it offers stages 1, 2 and 3.
                                 for (int counter = 1; counter < HighestStageCountOnApprovalProcesses; counter++)
@@ -89,30 +89,30 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                             {
                                 switch (fieldType)
                                 {
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PreviousApprovers:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PreviousApproversAll:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProgress:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.ApprovalProgressAll:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalDateTime:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApproverDate:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LastPreviousApproverDate:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PreviousApproversActions:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.PreviousApproversActionsAll:
-                                        // A previous-approver column on a single process skips
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
+                                        // An approval-to-stage column on a single process skips
                                         // position 1, because no stage comes before the first one.
                                         if (apm.Position > 1)
                                             listOutputColumnApprovalProcessStage.Items.Add(new ListItem(apm.Position.ToString() + ": " + apm.MemberName, apm.Position.Value.ToString()));
                                         break;
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApprovers:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversAll:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversWithDueDates:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversWithDueDatesAll:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversDueDates:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstCurrentApproverDueDate:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversReminderDateTimes:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversUsernames:
-                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.CurrentApproversIds:
-                                        // A current-approver column skips the member whose
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+                                    case ReportTemplate.ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
+                                        // A rejection-to-stage column skips the member whose
                                         // position equals the member count. This treats positions
                                         // as running 1..Count, so the last position is the final
                                         // stage.
@@ -197,37 +197,37 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             // CommandArgument stores the page-relative row, which RowCommand converts back to a
             // collection index.
             ib.CommandArgument = e.Row.RowIndex.ToString();
-            // hide if first row, a free text row or right below a free text row
+            // hide if first row, a required row or right below a required row
             if (rtcIndex == 0)
             {
                 ib.Visible = false;
             }
-            else if (_reportColumns[rtcIndex].TypeEnum == ReportTemplate.ReportColumnType.FreeText)
+            else if (_reportColumns[rtcIndex].TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired)
             {
                 ib.Visible = false;
             }
-            else if (rtcIndex > 0 && _reportColumns[rtcIndex - 1].TypeEnum == ReportTemplate.ReportColumnType.FreeText)
+            else if (rtcIndex > 0 && _reportColumns[rtcIndex - 1].TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired)
             {
                 ib.Visible = false;
             }
 
-            // hide if last row or a free text row
+            // hide if last row or a required row
             ib = e.Row.FindControl("ibMoveItemDown") as ImageButton;
             ib.CommandArgument = e.Row.RowIndex.ToString();
             if (rtcIndex == _reportColumns.Count - 1)
             {
                 ib.Visible = false;
             }
-            else if (_reportColumns[rtcIndex].TypeEnum == ReportTemplate.ReportColumnType.FreeText)
+            else if (_reportColumns[rtcIndex].TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired)
             {
                 ib.Visible = false;
             }
 
-            // hide for free text and file size rows
+            // hide for required and segment rows
             ib = e.Row.FindControl("uxDelete") as ImageButton;
             ib.CommandArgument = e.Row.RowIndex.ToString();
-            // Free text and file size columns cannot be deleted from the grid.
-            if (_reportColumns[rtcIndex].TypeEnum == ReportTemplate.ReportColumnType.FreeText || _reportColumns[rtcIndex].TypeEnum == ReportTemplate.ReportColumnType.FileSize)
+            // Required and segment columns cannot be deleted from the grid.
+            if (_reportColumns[rtcIndex].TypeEnum == ReportTemplate.ReportColumnType.ReportTypeRequired || _reportColumns[rtcIndex].TypeEnum == ReportTemplate.ReportColumnType.Segment)
                 ib.Visible = false;
 
             TextBox tb = e.Row.FindControl("colHeaderText") as TextBox;
@@ -357,8 +357,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             switch ((ReportTemplate.ReportColumnType)Enum.Parse(
                 typeof(ReportTemplate.ReportColumnType), listOutputColumnType.SelectedValue))
             {
-                // Free text needs no field selection, so no view is changed.
-                case ReportTemplate.ReportColumnType.FreeText:
+                // A required column needs no field selection, so no view is changed.
+                case ReportTemplate.ReportColumnType.ReportTypeRequired:
                     break;
                 case ReportTemplate.ReportColumnType.ReportType:
                     if (!FillOutputColumnReportTypeFields())

@@ -101,10 +101,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 this.Type = type;
                 switch (this.Type)
                 {
-                    case ReportFilterType.DocumentCatalog:
+                    case ReportFilterType.Catalog:
                         this.CatalogId = itemId;
                         break;
-                    case ReportFilterType.DocumentType:
+                    case ReportFilterType.DocType:
                         this.DocTypeId = itemId;
                         break;
                     case ReportFilterType.ApprovalProcess:
@@ -241,7 +241,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             // catalog
             foreach (var filter in this._reportFilters)
             {
-                if (filter.Type == ReportFilterType.DocumentCatalog)
+                if (filter.Type == ReportFilterType.Catalog)
                 {
                     sortedList.Add(filter);
                 }
@@ -249,7 +249,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             // doc type
             foreach (var filter in this._reportFilters)
             {
-                if (filter.Type == ReportFilterType.DocumentType)
+                if (filter.Type == ReportFilterType.DocType)
                 {
                     sortedList.Add(filter);
                 }
@@ -257,7 +257,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             // doc type field
             foreach (var filter in this._reportFilters)
             {
-                if (filter.Type == ReportFilterType.DocumentTypeField)
+                if (filter.Type == ReportFilterType.DocTypeField)
                 {
                     sortedList.Add(filter);
                 }
@@ -309,7 +309,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 foreach (var filter in this._reportFilters)
                 {
-                    if (filter.Type == ReportFilterType.DocumentCatalog)
+                    if (filter.Type == ReportFilterType.Catalog)
                     {
                         return true;
                     }
@@ -324,7 +324,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 foreach (var filter in this._reportFilters)
                 {
-                    if (filter.Type == ReportFilterType.DocumentType)
+                    if (filter.Type == ReportFilterType.DocType)
                     {
                         return true;
                     }
@@ -339,7 +339,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 foreach (var filter in this._reportFilters)
                 {
-                    if (filter.Type == ReportFilterType.DocumentTypeField)
+                    if (filter.Type == ReportFilterType.DocTypeField)
                     {
                         return true;
                     }
@@ -436,34 +436,34 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 case ReportColumnType.ReportType:
                     _reportColumn.ReportTypeKey = listOutputColumnReportTypeFields.SelectedValue;
-                    if (_reportColumn.ReportType == ReportType.ApprovalProcessDocumentsCount)
+                    if (_reportColumn.ReportType == ReportType.ApprovalProcessDocuments)
                     {
                         // Enum.Parse throws if ReportTypeKey is not a member name of this enum, so
                         // every entry in listOutputColumnReportTypeFields must be one while the
-                        // report type is ApprovalProcessDocumentsCount.
+                        // report type is ApprovalProcessDocuments.
                         switch ((ReportColumnReportTypeApprovalProcessDocumentsType)Enum.Parse(typeof(ReportColumnReportTypeApprovalProcessDocumentsType), _reportColumn.ReportTypeKey))
                         {
-                            // Only the elapsed-length measures below are per stage, so only they
+                            // Only the to-stage measures below are per stage, so only they
                             // read the stage list; int.Parse throws if that list's value is not an
-                            // integer. Other document-count measures leave the stage unset.
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.ElapsedStageLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.ElapsedStageLengthFromCompletionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.CumulativeElapsedStageLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.CumulativeElapsedStageLengthFromCompletionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.AverageElapsedStageLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.AverageElapsedStageLengthFromCompletionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.AverageElapsedProcessLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.AverageElapsedProcessLengthFromCompletionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.ElapsedProcessLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.ElapsedProcessLengthFromCompletionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.CumulativeElapsedProcessLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.CumulativeElapsedProcessLengthFromCompletionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.MinimumElapsedStageLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.MinimumElapsedStageLengthFromCompletionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.MaximumElapsedStageLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.MaximumElapsedStageLengthFromCompletionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.MedianElapsedStageLengthFromSubmissionSeconds:
-                            case ReportColumnReportTypeApprovalProcessDocumentsType.MedianElapsedStageLengthFromCompletionSeconds:
+                            // integer. Other approval process measures leave the stage unset.
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstApprovalToStage_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStage_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestApprovalToStageMultiple_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_User:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.FirstRejectionToStage_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStage_Notes:
+                            case ReportColumnReportTypeApprovalProcessDocumentsType.LatestRejectionToStageMultiple_Notes:
                                 ((esReportColumn)_reportColumn).ApprovalProcessStage = int.Parse(listOutputColumnApprovalProcessStage.SelectedValue);
                                 break;
                         }
@@ -474,7 +474,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     _reportColumn.SystemFieldTypeKey = listOutputColumnSystemFields.SelectedValue;
                     break;
 
-                case ReportColumnType.DocumentTypeField:
+                case ReportColumnType.DocTypeField:
                     // A value that begins with outputColumnLikeNamedFieldPrefix selects fields by
                     // name across document types, so the prefix is stripped and the rest stored as
                     // a name; any other value must parse as a Guid, or the Guid constructor throws

@@ -52,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 panelWorkQueueArrivalMatches.Controls.Clear();
 
                 // based on the selected report filter dropdown item, make some adjustments
-                if (listFilterWorkQueueArrivals.SelectedValue == ReportFilterWorkQueueArrivalKeyType.HourOfDay.ToString())
+                if (listFilterWorkQueueArrivals.SelectedValue == ReportFilterWorkQueueArrivalKeyType.ArrivalHour.ToString())
                 {
                     // show the horizontal rule above the match inputs
                     hrWorkQueueArrivalMatches.Visible = true;
@@ -139,7 +139,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
             {
-                case ReportFilterWorkQueueArrivalKeyType.HourOfDay:
+                case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                     foreach (ReportFilterTimeMatchType mt in Enum.GetValues(typeof(ReportFilterTimeMatchType)))
                         listFilterWorkQueueArrivalMatch.Items.Add(new ListItem(mt.ToLocalizedString(), mt.ToString()));
                     break;
@@ -156,7 +156,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 selectedItem = listFilterWorkQueueArrivalMatch.Items.FindByValue(Request.Form[listFilterWorkQueueArrivalMatch.ID]);
                 switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
                 {
-                    case ReportFilterWorkQueueArrivalKeyType.HourOfDay:
+                    case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                         // Enum.Parse throws if FindByValue returned null or the posted text is not
                         // a member name; only values from the list built above parse cleanly.
                         wqArrivalMatch.TimeMatchType = (ReportFilterTimeMatchType)Enum.Parse(typeof(ReportFilterTimeMatchType), selectedItem.Value);
@@ -167,7 +167,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
                 {
-                    case ReportFilterWorkQueueArrivalKeyType.HourOfDay:
+                    case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                         selectedItem = listFilterWorkQueueArrivalMatch.Items.FindByValue(wqArrivalMatch.TimeMatchType.ToString());
                         break;
                 }
@@ -187,7 +187,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
             {
-                case ReportFilterWorkQueueArrivalKeyType.HourOfDay:
+                case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                     // Hour values hold at most two digits, so the narrow width replaces the 150px
                     // default.
                     valueInputWidth = "25px";
@@ -205,7 +205,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 WebControl inputControl = new WebControl(HtmlTextWriterTag.Unknown);
                 switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
                 {
-                    case ReportFilterWorkQueueArrivalKeyType.HourOfDay:
+                    case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                         WebNumericEditor nControl = new WebNumericEditor();
                         nControl.DataMode = NumericDataMode.Int;
                         // Defaults of 12 and 13 (below) give a one-hour span to start from; a
@@ -233,14 +233,14 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                 // create the 'AND' label and additional match input for some match types that need them
                 bool needsAndInput = false;
-                // Only Between_Inclusive takes a second bound, so it alone adds the "and" label
+                // Only Range takes a second bound, so it alone adds the "and" label
                 // and a second hour editor.
                 switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
                 {
-                    case ReportFilterWorkQueueArrivalKeyType.HourOfDay:
+                    case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                         switch (wqArrivalMatch.TimeMatchType)
                         {
-                            case ReportFilterTimeMatchType.Between_Inclusive:
+                            case ReportFilterTimeMatchType.Range:
                                 needsAndInput = true;
                                 break;
                         }
@@ -262,7 +262,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     WebControl inputControl2 = new WebControl(HtmlTextWriterTag.Unknown);
                     switch (_reportFilter.WorkQueueArrivalKeyEnum.Value)
                     {
-                        case ReportFilterWorkQueueArrivalKeyType.HourOfDay:
+                        case ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                             WebNumericEditor nControl2 = new WebNumericEditor();
                             nControl2.DataMode = NumericDataMode.Int;
                             nControl2.Value = 13;
@@ -413,16 +413,16 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     foreach (ReportFilterNumericMatchType nt in Enum.GetValues(typeof(ReportFilterNumericMatchType)))
                         listFilterSystemFieldMatch.Items.Add(new ListItem(nt.ToLocalizedString(), nt.ToString()));
                     break;
-                case SystemFieldDataType.DateTime:
+                case SystemFieldDataType.Date:
                     foreach (ReportFilterDateMatchType dt in Enum.GetValues(typeof(ReportFilterDateMatchType)))
                     {
                         string matchTypeDisplayValue = dt.ToLocalizedString();
 
                         switch (dt)
                         {
-                            case ReportFilterDateMatchType.Previous_Days:
-                            case ReportFilterDateMatchType.Previous_Weeks:
-                            case ReportFilterDateMatchType.Previous_Months:
+                            case ReportFilterDateMatchType.PrevDays:
+                            case ReportFilterDateMatchType.PrevWeeks:
+                            case ReportFilterDateMatchType.PrevMonths:
                                 // For the Previous_* date types, the longer display format is used
                                 // unless the item is the one being chosen. It is skipped when the
                                 // posted value equals this type, or, when nothing is posted, for
@@ -464,7 +464,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     case SystemFieldDataType.Numeric:
                         systemFieldMatch.NumericMatchType = (ReportFilterNumericMatchType)Enum.Parse(typeof(ReportFilterNumericMatchType), selectedItem.Value);
                         break;
-                    case SystemFieldDataType.DateTime:
+                    case SystemFieldDataType.Date:
                         systemFieldMatch.DateMatchType = (ReportFilterDateMatchType)Enum.Parse(typeof(ReportFilterDateMatchType), selectedItem.Value);
                         break;
                 }
@@ -481,7 +481,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     case SystemFieldDataType.Numeric:
                         selectedItem = listFilterSystemFieldMatch.Items.FindByValue(systemFieldMatch.NumericMatchType.ToString());
                         break;
-                    case SystemFieldDataType.DateTime:
+                    case SystemFieldDataType.Date:
                         selectedItem = listFilterSystemFieldMatch.Items.FindByValue(systemFieldMatch.DateMatchType.ToString());
                         break;
                 }

@@ -214,7 +214,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.EditReportTemplates;
+            PagePermissionType = AdminPermission.PermissionType.ReportTemplates;
             base.OnInit(e);
 
             if (!IsPostBack)
@@ -469,8 +469,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     if (docTypeFields2.LoadByDocTypeIdAndFieldType(
                         filter.DocTypeId,
-                        DocTypeFieldType.DocType,
-                        DocTypeFieldLineItemType.Header))
+                        DocTypeFieldType.All,
+                        DocTypeFieldLineItemType.NonLineItem))
                     {
                         AddDocTypeFieldsToList(docTypeFields2, ref docTypeFieldCount, ref docTypeFieldNames);
                     }
@@ -506,8 +506,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                                     if (docTypeFields2.LoadByDocTypeIdAndFieldType(
                                         dt.Id.Value,
-                                        DocTypeFieldType.DocType,
-                                        DocTypeFieldLineItemType.Header))
+                                        DocTypeFieldType.All,
+                                        DocTypeFieldLineItemType.NonLineItem))
                                     {
                                         AddDocTypeFieldsToList(docTypeFields2, ref docTypeFieldCount, ref docTypeFieldNames);
                                     }
@@ -544,8 +544,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                                         if (docTypeFields2.LoadByDocTypeIdAndFieldType(
                                             dt.Id.Value,
-                                            DocTypeFieldType.DocType,
-                                            DocTypeFieldLineItemType.Header))
+                                            DocTypeFieldType.All,
+                                            DocTypeFieldLineItemType.NonLineItem))
                                         {
                                             AddDocTypeFieldsToList(docTypeFields2, ref docTypeFieldCount, ref docTypeFieldNames);
                                         }

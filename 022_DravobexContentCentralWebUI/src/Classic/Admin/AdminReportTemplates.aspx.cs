@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.EditReporting;
+            this.PagePermissionType = AdminPermission.PermissionType.ReportTemplates;
             base.OnInit(e);
         }
 
@@ -106,7 +106,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 			var hadLoaded = tempReportTemplate.LoadByPrimaryKey(idValue);
 
-			var isPackeTemplate = hadLoaded && tempReportTemplate.TypeEnum == ReportTemplate.ReportType.Packet;
+			var isPackeTemplate = hadLoaded && tempReportTemplate.TypeEnum == ReportTemplate.ReportType.IncompletePackets;
 
 			// Details button
 			var imgButton = e.Row.FindControl("uxDetails") as ImageButton;

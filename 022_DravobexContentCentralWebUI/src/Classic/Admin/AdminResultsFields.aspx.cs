@@ -107,8 +107,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin {
 
             DocTypeFieldCollection dtfCol = new DocTypeFieldCollection();
 
-            dtfCol.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Capture,
-                DocTypeFieldLineItemType.Basic);
+            dtfCol.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All,
+                DocTypeFieldLineItemType.NonLineItem);
 
             foreach (DocTypeField dtf in dtfCol) {
 

@@ -12,12 +12,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		protected System.Web.UI.HtmlControls.HtmlForm form1;
 
 		/// <summary>
-		/// Setting the permission type before base.OnInit lets the base page check EditTheme
+		/// Setting the permission type before base.OnInit lets the base page check Themes
 		/// access.
 		/// </summary>
 		protected override void OnInit(System.EventArgs e)
 		{
-			this.PagePermissionType = AdminPermission.PermissionType.EditTheme;
+			this.PagePermissionType = AdminPermission.PermissionType.Themes;
 			base.OnInit(e);
 		}
 

@@ -94,7 +94,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin {
             DocTypeFieldCollection dtfCol = new DocTypeFieldCollection();
 
             dtfCol.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Search,
-                DocTypeFieldLineItemType.Basic);
+                DocTypeFieldLineItemType.NonLineItem);
 
             foreach (DocTypeField dtf in dtfCol) {
 

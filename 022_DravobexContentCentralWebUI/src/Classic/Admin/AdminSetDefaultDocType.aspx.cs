@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         protected override void OnInit(EventArgs e)
         {
             // The permission must be set before base.OnInit, which presumably checks it.
-            PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.DefaultCatalogDocTypeAdministration;
+            PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Catalogs;
             base.OnInit(e);
 
             // Without the session doc type id, OnInit returns early and editDocType stays

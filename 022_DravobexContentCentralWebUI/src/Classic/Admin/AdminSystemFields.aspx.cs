@@ -19,7 +19,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         protected override void OnInit(EventArgs e)
         {
             // Set before base.OnInit so the base page sees the required permission.
-            this.PagePermissionType = BusinessObjects.AdminPermission.PermissionType.UpdateUserSystemFields;
+            this.PagePermissionType = BusinessObjects.AdminPermission.PermissionType.SystemFields;
             base.OnInit(e);
         }
         #endregion

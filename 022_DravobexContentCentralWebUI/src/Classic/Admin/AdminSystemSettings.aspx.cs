@@ -52,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin {
         protected override void OnInit(EventArgs e) {
             PrepareBusinessHoursGrid();
             PrepareBusinessHoursHolidaysGrid();
-            PagePermissionType = PermissionType.System;
+            PagePermissionType = AdminPermission.PermissionType.NotAllowed;
             base.OnInit(e);
         }
  
@@ -98,17 +98,17 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin {
             barSettings.Groups.FromValue("groupWorkQueueSettings").Visible = false;
             ((Label)ebiEmailServer.FindControl("labelConfirmPassword")).Visible = false;
             ((Label)ebiFax.FindControl("labelConfirmationConfirmPassword")).Visible = false;
-            // These groups are shown only in the ContentCentral and Enterprise editions. Document
-            // type admin is hidden only in the Viewer edition. This runs on every request, so
+            // These groups are shown only in the Hosting and Enterprise editions. Document
+            // type admin is hidden only in the Workgroup edition. This runs on every request, so
             // visibility does not depend on view state.
-            if (_edition == ContentCentralEdition.ContentCentral || _edition == ContentCentralEdition.Enterprise) {
+            if (_edition == ContentCentralEdition.Hosting || _edition == ContentCentralEdition.Enterprise) {
                 barSettings.Groups.FromValue("groupAdminPermissionSettings").Visible = true;
                 barSettings.Groups.FromValue("groupApprovalProcessSettings").Visible = true;
                 barSettings.Groups.FromValue("groupWorkQueueSettings").Visible = true;
             }
             // The Content Viewer group is always hidden. Its fields are still loaded and saved.
             barSettings.Groups.FromValue("groupContentViewerSettings").Visible = false;
-            if (_edition != ContentCentralEdition.Viewer) {
+            if (_edition != ContentCentralEdition.Workgroup) {
                 barSettings.Groups.FromValue("groupDocTypeAdminSettings").Visible = true;
             }
  
@@ -470,7 +470,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin {
             case EmailEncryptionType.None:
                 ((TextBox)ebiFax.FindControl("textConfirmationPort")).Text = "110";
                 break;
-            case EmailEncryptionType.SSL:
+            case EmailEncryptionType.SslTls:
                 ((TextBox)ebiFax.FindControl("textConfirmationPort")).Text = "995";
                 break;
             }

@@ -84,7 +84,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.ConfigValues;
+			PagePermissionType = AdminPermission.PermissionType.Themes;
 			base.OnInit(e);
 		}
 

@@ -57,7 +57,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         override protected void OnInit(System.EventArgs e)
         {
-    		PagePermissionType = AdminPermission.PermissionType.CustomizeThemes;
+    		PagePermissionType = AdminPermission.PermissionType.Themes;
 			base.OnInit(e);
 		}
 

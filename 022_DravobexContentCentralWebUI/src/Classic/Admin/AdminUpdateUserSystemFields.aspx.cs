@@ -49,7 +49,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 		override protected void OnInit(System.EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.SetUpSystemFields;
+			PagePermissionType = AdminPermission.PermissionType.SystemFields;
 			base.OnInit(e);
 		}
 
@@ -198,10 +198,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             foreach(var user in users)
             {
-                // Every grid type except SelectUpload is updated for every user.
+                // Every grid type except All is updated for every user.
                 foreach(var typeOfGrid in Enum.GetValues(typeof(TypeOfGrid)))
                 {
-                    if((TypeOfGrid)typeOfGrid != TypeOfGrid.SelectUpload)
+                    if((TypeOfGrid)typeOfGrid != TypeOfGrid.All)
                     {
                         GridResultsFieldCollection coll = new GridResultsFieldCollection();
                         // A user with no saved layout for this grid first gets the full master
@@ -218,7 +218,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                 newField.UserId = user.Id.Value;
                                 newField.FieldOrder = minFieldOrder++;
                                 newField.GridTypeEnum = (TypeOfGrid)typeOfGrid;
-                                newField.FieldTypeEnum = TypeOfField.TopLevelField;
+                                newField.FieldTypeEnum = GridColumn.TypeOfField.Grid;
                                 newField.GridColumnKey = someField.Key;
                             }
                         }
@@ -238,7 +238,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                 gridField.GridColumnKey = listItem.Value;
                                 gridField.UserId = user.Id.Value;
                                 gridField.GridTypeEnum = (TypeOfGrid)typeOfGrid;
-                                gridField.FieldTypeEnum = TypeOfField.SystemField;
+                                gridField.FieldTypeEnum = GridColumn.TypeOfField.System;
                                 gridField.DisplayInGrid = true;
                                 gridField.FieldOrder = fieldOrder;
                             }

@@ -84,7 +84,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.UserMembership;
+            this.PagePermissionType = AdminPermission.PermissionType.Users;
             base.OnInit(e);
             this.currentUser = this.myUtil.GetCurrentUser(this);
         }

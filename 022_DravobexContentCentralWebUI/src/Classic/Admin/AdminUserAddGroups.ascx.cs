@@ -91,7 +91,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.GroupMembership;
+            this.PagePermissionType = AdminPermission.PermissionType.Users;
             base.OnInit(e);
             this.currentUser = this.myUtil.GetCurrentUser(this);
             // The one-group limit applies only to non-administrators, and only when the setting is

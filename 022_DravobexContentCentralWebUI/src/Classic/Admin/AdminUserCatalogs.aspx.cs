@@ -38,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.UserMngtShow;
+            PagePermissionType = AdminPermission.PermissionType.Users;
 
             base.OnInit(e);
             currentUser = myUtil.GetCurrentUser(this);

@@ -251,7 +251,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         // An empty entry counts as a wrong password and is never sent to Authenticate.
         if (String.IsNullOrEmpty(textVerifyPassword.Text))
         {
-          result = AuthenticationResult.InvalidPassword;
+          result = AuthenticationResult.Failure;
         }
         else
         {
@@ -266,7 +266,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             string msg = "";
             switch (result)
             {
-              case AuthenticationResult.InvalidPassword:
+              case AuthenticationResult.Failure:
                 msg = GetLocalResourceObject("SR_InvalidPassword").ToString();
                 break;
 

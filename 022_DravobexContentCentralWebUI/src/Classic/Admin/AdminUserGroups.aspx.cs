@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 protected override void OnInit(EventArgs e)
 {
     // The permission type must be set before base.OnInit, which may rely on it.
-    PagePermissionType = AdminPermission.PermissionType.AdminUserMembership;
+    PagePermissionType = AdminPermission.PermissionType.Users;
     base.OnInit(e);
     currentUser = myUtil.GetCurrentUser(this);
 }
@@ -40,7 +40,7 @@ protected override void OnLoad(EventArgs e)
     base.OnLoad(e);
 
     // Get the id...
-    if ((Request.QueryString["id"] == null) || (_SR(editUser.LoadByPrimaryKey(new Guid(Request.QueryString["id"]))) == false))
+    if ((Request.QueryString["id"] == null) || (editUser.LoadByPrimaryKey(new Guid(Request.QueryString["id"])) == false))
     {
         RemoveSessionParms();
         Response.Redirect("~/Classic/Admin/AdminUsers.aspx");

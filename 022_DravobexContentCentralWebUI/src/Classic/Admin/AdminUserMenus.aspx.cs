@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         protected override void OnInit(EventArgs e)
         {
             // The page permission is set before the base OnInit.
-            this.PagePermissionType = PermissionType.Admin_UserMenus;
+            this.PagePermissionType = PermissionType.UserMenus;
 
             base.OnInit(e);
 

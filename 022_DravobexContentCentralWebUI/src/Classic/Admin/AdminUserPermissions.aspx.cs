@@ -75,7 +75,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.AccessUsersGroups;
+            this.PagePermissionType = AdminPermission.PermissionType.Users;
             base.OnInit(e);
             ContentViewerSettings = new ContentViewerSettings();
             currentUser = myUtil.GetCurrentUser(this);
@@ -95,7 +95,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 panelBackButton.Visible = true;
                 panelPermissions.Visible = false;
             }
-            else if (!currentUser.IsAdministrator() && !currentUser.HasSpecifiedAdminPermissions(AdminPermission.PermissionType.CatalogAdmin))
+            else if (!currentUser.IsAdministrator() && !currentUser.HasSpecifiedAdminPermissions(AdminPermission.PermissionType.Catalogs))
             {
                 // If user is NOT an admin and user does NOT have Catalog Admin permissions, show error message
                 labelError.Text = GetLocalResourceObject("SR_NotCatalogAdmin").ToString();
@@ -108,22 +108,22 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 // Every name in DocTypePermission.PermissionTypesForUI needs an entry here, or the
                 // header lookup in AddPermissionColumns throws KeyNotFoundException.
-                permHeaders.Add(DocTypePermission.PermissionType.Search, GetLocalResourceObject("SR_Search").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.View, GetLocalResourceObject("SR_View").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Download, GetLocalResourceObject("SR_Download").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Edit, GetLocalResourceObject("SR_Edit").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Add, GetLocalResourceObject("SR_Add").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.FieldBrEdit, GetLocalResourceObject("SR_FieldBrEdit").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.Delete, GetLocalResourceObject("SR_Delete").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.ViewAQ, GetLocalResourceObject("SR_ViewAQ").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.DocLinks, GetLocalResourceObject("SR_Share").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.APBrAssign, GetLocalResourceObject("SR_APBrAssign").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.WQBrAssign, GetLocalResourceObject("SR_WQBrAssign").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.APBrAdmin, GetLocalResourceObject("SR_APBrAdmin").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.APBrReview, GetLocalResourceObject("SR_APBrReview").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.WQBrAdmin, GetLocalResourceObject("SR_WQBrAdmin").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.RetentionBrOverride, GetLocalResourceObject("SR_RetentionBrOverride").ToString());
-                permHeaders.Add(DocTypePermission.PermissionType.DocTypeBrAdmin, GetLocalResourceObject("SR_DocTypeBrAdmin").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocSearch, GetLocalResourceObject("SR_Search").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocView, GetLocalResourceObject("SR_View").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocDownload, GetLocalResourceObject("SR_Download").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocEdit, GetLocalResourceObject("SR_Edit").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocAdd, GetLocalResourceObject("SR_Add").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocMetaEdit, GetLocalResourceObject("SR_FieldBrEdit").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocDelete, GetLocalResourceObject("SR_Delete").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocViewInApprovalQueue, GetLocalResourceObject("SR_ViewAQ").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocShare, GetLocalResourceObject("SR_Share").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessAssign, GetLocalResourceObject("SR_APBrAssign").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.WorkQueueAssign, GetLocalResourceObject("SR_WQBrAssign").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessAdmin, GetLocalResourceObject("SR_APBrAdmin").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.ApprovalProcessReview, GetLocalResourceObject("SR_APBrReview").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.WorkQueueAdmin, GetLocalResourceObject("SR_WQBrAdmin").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.RetentionOverride, GetLocalResourceObject("SR_RetentionBrOverride").ToString());
+                permHeaders.Add(DocTypePermission.PermissionType.DocTypeAdmin, GetLocalResourceObject("SR_DocTypeBrAdmin").ToString());
                 permHeaders.Add(DocTypePermission.PermissionType.AnnotationWrite, GetLocalResourceObject("SR_AnnotationWrite").ToString());
                 permHeaders.Add(DocTypePermission.PermissionType.AnnotationPrint, GetLocalResourceObject("SR_AnnotationPrint").ToString());
 
@@ -262,7 +262,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                         continue;
                     }
 
-                    if (perm == DocTypePermission.PermissionType.View.ToString())
+                    if (perm == DocTypePermission.PermissionType.DocView.ToString())
                     {
                         cb.CheckedChanged += new EventHandler(cbChanged);
                         cb.AutoPostBack = true;
@@ -270,61 +270,61 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     }
 
-                    if (perm == DocTypePermission.PermissionType.Download.ToString())
+                    if (perm == DocTypePermission.PermissionType.DocDownload.ToString())
                     {
-                        // Download is only available when View or ViewAQ is checked.
-                        cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.ViewAQ.ToString()];
+                        // Download is only available when View or DocViewInApprovalQueue is checked.
+                        cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
                         cb.CheckedChanged += new EventHandler(cbChanged);
                         cb.AutoPostBack = true;
                         continue;
                     }
 
-                    if (perm == DocTypePermission.PermissionType.Edit.ToString())
+                    if (perm == DocTypePermission.PermissionType.DocEdit.ToString())
                     {
                         // In Standard edition with the content viewer, Edit depends on Download.
                         // Otherwise Edit uses the stored enabled flag, which PreparePermState
                         // seeds from View.
                         if (_edition == ContentCentralEdition.Standard && ContentViewerSettings.UseContentViewer)
                         {
-                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()];
+                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()];
                         }
                         else
                         {
-                            cb.Enabled = PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()];
+                            cb.Enabled = PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()];
                         }
                     }
 
                     if (perm == DocTypePermission.PermissionType.AnnotationPrint.ToString())
                     {
-                        cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.ViewAQ.ToString()];
+                        cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
                     }
                     if (perm == DocTypePermission.PermissionType.AnnotationWrite.ToString())
                     {
-                        cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.ViewAQ.ToString()];
+                        cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] || PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()];
                     }
-                    if (perm == DocTypePermission.PermissionType.DocLinks.ToString())
+                    if (perm == DocTypePermission.PermissionType.DocShare.ToString())
                     {
                         if (_edition == ContentCentralEdition.Standard && ContentViewerSettings.UseContentViewer)
-                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()];
+                            cb.Enabled = PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()];
                     }
-                    if (perm == DocTypePermission.PermissionType.ViewAQ.ToString())
+                    if (perm == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString())
                     {
-                        // View and ViewAQ exclude each other: ViewAQ is enabled only while View is
+                        // View and DocViewInApprovalQueue exclude each other: DocViewInApprovalQueue is enabled only while View is
                         // unchecked.
-                        cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()];
+                        cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()];
                         cb.CheckedChanged += new EventHandler(cbChanged);
                         cb.AutoPostBack = true;
                     }
-                    if (perm == DocTypePermission.PermissionType.APBrAdmin.ToString())
+                    if (perm == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                     {
                         cb.CheckedChanged += new EventHandler(cbChanged);
                         cb.AutoPostBack = true;
                     }
-                    // APBrReview is locked while APBrAdmin is checked. This is only set on the
+                    // ApprovalProcessReview is locked while ApprovalProcessAdmin is checked. This is only set on the
                     // first load. After that, the change handlers and view state keep it.
-                    if (perm == DocTypePermission.PermissionType.APBrReview.ToString() && !IsPostBack)
+                    if (perm == DocTypePermission.PermissionType.ApprovalProcessReview.ToString() && !IsPostBack)
                     {
-                        cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.APBrAdmin.ToString()];
+                        cb.Enabled = !PermState[docTypeId][DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()];
                     }
                 }
             }
@@ -479,8 +479,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     permRow = new Dictionary<string, bool>();
                     permEnabled = new Dictionary<string, bool>();
 
-                    // View must come before Edit and ViewAQ in Permissions, and APBrAdmin before
-                    // APBrReview. Otherwise the permRow lookups below throw KeyNotFoundException.
+                    // View must come before Edit and DocViewInApprovalQueue in Permissions, and ApprovalProcessAdmin before
+                    // ApprovalProcessReview. Otherwise the permRow lookups below throw KeyNotFoundException.
                     foreach (string fieldPerm in Permissions)
                     {
                         DocTypePermission docPerms = new DocTypePermission();
@@ -496,17 +496,17 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                             permRow.Add(fieldPerm, false);
                         }
 
-                        if (fieldPerm == DocTypePermission.PermissionType.Edit.ToString())
+                        if (fieldPerm == DocTypePermission.PermissionType.DocEdit.ToString())
                         {
-                            permEnabled.Add(fieldPerm, permRow[DocTypePermission.PermissionType.View.ToString()]);
+                            permEnabled.Add(fieldPerm, permRow[DocTypePermission.PermissionType.DocView.ToString()]);
                         }
-                        else if (fieldPerm == DocTypePermission.PermissionType.ViewAQ.ToString())
+                        else if (fieldPerm == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString())
                         {
-                            permEnabled.Add(fieldPerm, !permRow[DocTypePermission.PermissionType.View.ToString()]);
+                            permEnabled.Add(fieldPerm, !permRow[DocTypePermission.PermissionType.DocView.ToString()]);
                         }
-                        else if (fieldPerm == DocTypePermission.PermissionType.APBrReview.ToString())
+                        else if (fieldPerm == DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
                         {
-                            permEnabled.Add(fieldPerm, !permRow[DocTypePermission.PermissionType.APBrAdmin.ToString()]);
+                            permEnabled.Add(fieldPerm, !permRow[DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()]);
                         }
                         else
                         {
@@ -629,8 +629,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         }
 
         /// <summary>
-        /// Recomputes the dependent permissions for one row after View, ViewAQ, Download or
-        /// APBrAdmin changes, then writes the row back to state.
+        /// Recomputes the dependent permissions for one row after View, DocViewInApprovalQueue, Download or
+        /// ApprovalProcessAdmin changes, then writes the row back to state.
         /// </summary>
         private void cbChanged(object sender, EventArgs e)
         {
@@ -643,12 +643,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             bool isEnabled = false;
 
-            CheckBox cbr1 = gvr.FindControl("cb" + DocTypePermission.PermissionType.View.ToString()) as CheckBox;
-            CheckBox cbr9 = gvr.FindControl("cb" + DocTypePermission.PermissionType.ViewAQ.ToString()) as CheckBox;
+            CheckBox cbr1 = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocView.ToString()) as CheckBox;
+            CheckBox cbr9 = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()) as CheckBox;
 
             if (cbr9 != null)
             {
-                // Checking View disables and clears ViewAQ.
+                // Checking View disables and clears DocViewInApprovalQueue.
                 cbr9.Enabled = !cbr1.Checked;
 
                 if (!cbr9.Enabled)
@@ -657,11 +657,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 }
             }
 
-            CheckBox cbr2 = gvr.FindControl("cb" + DocTypePermission.PermissionType.Download.ToString()) as CheckBox;
+            CheckBox cbr2 = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocDownload.ToString()) as CheckBox;
 
             if (cbr2 != null)
             {
-                // Unchecking both View and ViewAQ disables and clears Download.
+                // Unchecking both View and DocViewInApprovalQueue disables and clears Download.
                 cbr2.Enabled = cbr1.Checked || cbr9.Checked;
 
                 if (!cbr2.Enabled)
@@ -669,7 +669,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     cbr2.Checked = false;
                 }
 
-                // Edit and DocLinks follow Download. Without a Download column, they are treated
+                // Edit and DocShare follow Download. Without a Download column, they are treated
                 // as available.
                 isEnabled = cbr2.Checked;
             }
@@ -678,7 +678,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 isEnabled = true;
             }
 
-            CheckBox cbr4 = gvr.FindControl("cb" + DocTypePermission.PermissionType.Edit.ToString()) as CheckBox;
+            CheckBox cbr4 = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocEdit.ToString()) as CheckBox;
 
             if (cbr4 != null)
             {
@@ -701,7 +701,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             if (_edition == ContentCentralEdition.Standard && ContentViewerSettings.UseContentViewer)
             {
-                CheckBox cbr18 = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocLinks.ToString()) as CheckBox;
+                CheckBox cbr18 = gvr.FindControl("cb" + DocTypePermission.PermissionType.DocShare.ToString()) as CheckBox;
                 if (cbr18 != null)
                 {
                     cbr18.Enabled = isEnabled;
@@ -733,26 +733,26 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                 PermState[docTypeId][DocTypePermission.PermissionType.AnnotationPrint.ToString()] = cbr17.Checked;
                 PermState[docTypeId][DocTypePermission.PermissionType.AnnotationWrite.ToString()] = cbr16.Checked;
-                PermState[docTypeId][DocTypePermission.PermissionType.DocLinks.ToString()] = cbr18.Enabled;
-                PermState[docTypeId][DocTypePermission.PermissionType.Download.ToString()] = cbr2.Checked;
+                PermState[docTypeId][DocTypePermission.PermissionType.DocShare.ToString()] = cbr18.Enabled;
+                PermState[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()] = cbr2.Checked;
                 PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AnnotationPrint.ToString()] = cbr17.Enabled;
                 PermStateEnabled[docTypeId][DocTypePermission.PermissionType.AnnotationWrite.ToString()] = cbr16.Enabled;
-                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocLinks.ToString()] = cbr18.Enabled;
-                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Download.ToString()] = cbr2.Enabled;
-                PermState[docTypeId][DocTypePermission.PermissionType.ViewAQ.ToString()] = cbr9.Checked;
-                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ViewAQ.ToString()] = cbr9.Enabled;
+                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocShare.ToString()] = cbr18.Enabled;
+                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocDownload.ToString()] = cbr2.Enabled;
+                PermState[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbr9.Checked;
+                PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbr9.Enabled;
             }
 
-            PermState[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = cbr4.Checked;
-            PermState[docTypeId][DocTypePermission.PermissionType.View.ToString()] = cbr1.Checked;
-            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = cbr4.Enabled;
-            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ViewAQ.ToString()] = cbr1.Enabled;
+            PermState[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = cbr4.Checked;
+            PermState[docTypeId][DocTypePermission.PermissionType.DocView.ToString()] = cbr1.Checked;
+            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = cbr4.Enabled;
+            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = cbr1.Enabled;
 
-            CheckBox cbr11 = gvr.FindControl("cb" + DocTypePermission.PermissionType.APBrAdmin.ToString()) as CheckBox;
-            CheckBox cbr12 = gvr.FindControl("cb" + DocTypePermission.PermissionType.APBrReview.ToString()) as CheckBox;
+            CheckBox cbr11 = gvr.FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()) as CheckBox;
+            CheckBox cbr12 = gvr.FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessReview.ToString()) as CheckBox;
             if ((cbr11 != null) && (cbr12 != null))
             {
-                // Checking APBrAdmin disables and clears APBrReview.
+                // Checking ApprovalProcessAdmin disables and clears ApprovalProcessReview.
                 cbr12.Enabled = !cbr11.Checked;
 
                 if (!cbr12.Enabled)
@@ -760,8 +760,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     cbr12.Checked = false;
                 }
             }
-            PermState[docTypeId][DocTypePermission.PermissionType.APBrReview.ToString()] = cbr12.Checked;
-            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.APBrReview.ToString()] = cbr12.Enabled;
+            PermState[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = cbr12.Checked;
+            PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = cbr12.Enabled;
             Session.Add(Session_PermState, PermState);
             Session.Add(Session_PermStateEnabled, PermStateEnabled);
         }
@@ -790,16 +790,16 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     // re-enabled or disabled.
                     if (gvrow.RowIndex > 0)
                     {
-                        if (fieldname == DocTypePermission.PermissionType.View.ToString())
+                        if (fieldname == DocTypePermission.PermissionType.DocView.ToString())
                         {
-                            if (Permissions.Contains(DocTypePermission.PermissionType.Edit.ToString()))
+                            if (Permissions.Contains(DocTypePermission.PermissionType.DocEdit.ToString()))
                             {
-                                CheckBox cbr1 = cbr.NamingContainer.FindControl("cb" + DocTypePermission.PermissionType.Edit.ToString()) as CheckBox;
+                                CheckBox cbr1 = cbr.NamingContainer.FindControl("cb" + DocTypePermission.PermissionType.DocEdit.ToString()) as CheckBox;
                                 cbr1.Enabled = cbr.Checked;
                             }
-                            if (Permissions.Contains(DocTypePermission.PermissionType.ViewAQ.ToString()))
+                            if (Permissions.Contains(DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()))
                             {
-                                CheckBox cbr2 = cbr.NamingContainer.FindControl("cb" + DocTypePermission.PermissionType.ViewAQ.ToString()) as CheckBox;
+                                CheckBox cbr2 = cbr.NamingContainer.FindControl("cb" + DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()) as CheckBox;
                                 cbr2.Enabled = !cbr.Checked;
                             }
                         }
@@ -807,11 +807,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     if (gvrow.RowIndex > 0)
                     {
-                        if (fieldname == DocTypePermission.PermissionType.APBrAdmin.ToString())
+                        if (fieldname == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                         {
-                            if (Permissions.Contains(DocTypePermission.PermissionType.APBrReview.ToString()))
+                            if (Permissions.Contains(DocTypePermission.PermissionType.ApprovalProcessReview.ToString()))
                             {
-                                CheckBox cbr1 = cbr.NamingContainer.FindControl("cb" + DocTypePermission.PermissionType.APBrReview.ToString()) as CheckBox;
+                                CheckBox cbr1 = cbr.NamingContainer.FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessReview.ToString()) as CheckBox;
                                 cbr1.Enabled = !cbr.Checked;
                             }
                         }
@@ -819,11 +819,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                     if (gvrow.RowIndex > 0)
                     {
-                        if (fieldname == DocTypePermission.PermissionType.APBrReview.ToString())
+                        if (fieldname == DocTypePermission.PermissionType.ApprovalProcessReview.ToString())
                         {
-                            if (Permissions.Contains(DocTypePermission.PermissionType.APBrReview.ToString()))
+                            if (Permissions.Contains(DocTypePermission.PermissionType.ApprovalProcessReview.ToString()))
                             {
-                                CheckBox cbr1 = cbr.NamingContainer.FindControl("cb" + DocTypePermission.PermissionType.APBrAdmin.ToString()) as CheckBox;
+                                CheckBox cbr1 = cbr.NamingContainer.FindControl("cb" + DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()) as CheckBox;
                                 cbr.Enabled = !cbr1.Checked;
                             }
                         }
@@ -854,24 +854,24 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     // Permissions list.
                     rowitem.Value[fieldname] = cb.Checked;
 
-                    if (fieldname == DocTypePermission.PermissionType.Edit.ToString()
-                       || fieldname == DocTypePermission.PermissionType.View.ToString())
+                    if (fieldname == DocTypePermission.PermissionType.DocEdit.ToString()
+                       || fieldname == DocTypePermission.PermissionType.DocView.ToString())
                     {
                         // Edit stays enabled only while View is checked.
-                        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.Edit.ToString()] = rowitem.Value[DocTypePermission.PermissionType.View.ToString()];
+                        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocEdit.ToString()] = rowitem.Value[DocTypePermission.PermissionType.DocView.ToString()];
                     }
 
-                    if (fieldname == DocTypePermission.PermissionType.ViewAQ.ToString()
-                       || fieldname == DocTypePermission.PermissionType.View.ToString())
+                    if (fieldname == DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()
+                       || fieldname == DocTypePermission.PermissionType.DocView.ToString())
                     {
-                        // ViewAQ stays enabled only while View is unchecked.
-                        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ViewAQ.ToString()] = !rowitem.Value[DocTypePermission.PermissionType.View.ToString()];
+                        // DocViewInApprovalQueue stays enabled only while View is unchecked.
+                        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.DocViewInApprovalQueue.ToString()] = !rowitem.Value[DocTypePermission.PermissionType.DocView.ToString()];
                     }
-                    if (fieldname == DocTypePermission.PermissionType.APBrReview.ToString()
-                        || fieldname == DocTypePermission.PermissionType.APBrAdmin.ToString())
+                    if (fieldname == DocTypePermission.PermissionType.ApprovalProcessReview.ToString()
+                        || fieldname == DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString())
                     {
-                        // APBrReview stays enabled only while APBrAdmin is unchecked.
-                        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.APBrReview.ToString()] = !rowitem.Value[DocTypePermission.PermissionType.APBrAdmin.ToString()];
+                        // ApprovalProcessReview stays enabled only while ApprovalProcessAdmin is unchecked.
+                        PermStateEnabled[docTypeId][DocTypePermission.PermissionType.ApprovalProcessReview.ToString()] = !rowitem.Value[DocTypePermission.PermissionType.ApprovalProcessAdmin.ToString()];
                     }
                 }
             }

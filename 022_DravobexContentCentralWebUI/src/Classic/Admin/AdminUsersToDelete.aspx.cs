@@ -73,7 +73,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.UserAdmin;
+            this.PagePermissionType = AdminPermission.PermissionType.Users;
             base.OnInit(e);
 
             this.currentUser = myUtil.GetCurrentUser(this);
@@ -81,9 +81,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             this.isAdmin = this.currentUser.IsAdministrator();
 
             this.hasGroupAdminPermission = AdminPermission.UserHasSpecifiedPermissions(
-                (Guid)this.currentUser.Id, AdminPermission.PermissionType.GroupAdmin);
+                (Guid)this.currentUser.Id, AdminPermission.PermissionType.Groups);
             this.hasCatalogAdminPermission = AdminPermission.UserHasSpecifiedPermissions(
-                (Guid)this.currentUser.Id, AdminPermission.PermissionType.CatalogAdmin);
+                (Guid)this.currentUser.Id, AdminPermission.PermissionType.Catalogs);
 
             #region Permission Limits
             //--------------------------------------------------------------
@@ -124,7 +124,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             // edition is not Workgroup.
             this._adDomains.LoadEnabled();
             this.ibNewActiveDirectoryUser.Visible = (this._adDomains.Count > 0) &&
-                !(this._license.Edition == ContentCentralEdition.WorkgroupEdition);
+                !(this._license.Edition == ContentCentralEdition.Workgroup);
 
             //--------------------------------------------------------------
             // Add the ImageButton's ID to the __EVENTTARGET input
@@ -449,7 +449,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             // The user count is enforced only under the concurrent user model. Count at or above
             // the limit blocks: with a limit of 10 and 10 licensable users, adding an 11th is
             // refused.
-            if (_license.UserModel == UserModel.ConcurrentUser)
+            if (_license.UserModel == UserModel.Concurrent)
             {
                 int userCount = Dravobex.ContentCentral.BusinessObjects.User.TotalLicensableUserCount();
                 if (userCount >= _license.NumberOfUsers)
@@ -472,7 +472,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         {
             // The Workgroup edition is checked before the user limit, so that message wins when
             // both apply.
-            if (_license.Edition == ContentCentralEdition.WorkgroupEdition)
+            if (_license.Edition == ContentCentralEdition.Workgroup)
             {
 				labelError.Text = String.Format(GetLocalResourceObject("SR_WorkgroupDoesNotSupportActiveDirectory").ToString(), DravobexLink);
 
@@ -481,7 +481,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 return;
             }
 
-            if (_license.UserModel == UserModel.ConcurrentUser)
+            if (_license.UserModel == UserModel.Concurrent)
             {
                 int userCount = Dravobex.ContentCentral.BusinessObjects.User.TotalLicensableUserCount();
                 if (userCount >= _license.NumberOfUsers)

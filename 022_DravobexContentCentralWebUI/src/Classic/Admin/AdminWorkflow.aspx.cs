@@ -17,7 +17,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = PermissionType.AdminWorkflow;
+            this.PagePermissionType = PermissionType.Workflow;
 
 			base.OnInit(e);
 		}
@@ -59,7 +59,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
                 // The message templates entry also needs its own admin permission, on top of
                 // workflow admin rights.
-                if (myUtil.GetCurrentUser(this).HasSpecifiedAdminPermissions(PermissionType.AdminMessageTemplates))
+                if (myUtil.GetCurrentUser(this).HasSpecifiedAdminPermissions(PermissionType.MessageTemplates))
                     navBuilder.AddNavItem(GetLocalResourceObject("SR_MessageTemplates").ToString(),
                                           GetLocalResourceObject("SR_MessageTemplatesDesc").ToString(),
                                           "~/Classic/Admin/AdminMessageTemplates.aspx?workflow=1",

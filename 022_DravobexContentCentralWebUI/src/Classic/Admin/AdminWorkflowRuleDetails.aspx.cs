@@ -18,7 +18,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = PermissionType.AdminWorkflow;
+            this.PagePermissionType = PermissionType.Workflow;
 
             base.OnInit(e);
         }

@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = PermissionType.AdminWorkflow;
+            this.PagePermissionType = PermissionType.Workflow;
 
             base.OnInit(e);
         }

@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     protected override void OnInit(EventArgs e)
     {
       // The permission type is set before base.OnInit, which receives it already assigned.
-      PagePermissionType = PermissionType.DeleteObject;
+      PagePermissionType = PermissionType.Catalogs;
       base.OnInit(e);
       object sessionData = null;
       

@@ -20,7 +20,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
     /// </summary>
     protected override void OnInit(EventArgs e)
     {
-      PagePermissionType = PermissionType.DeleteObject;
+      PagePermissionType = PermissionType.Catalogs;
       base.OnInit(e);
       if (Session["parmAdminCatalogs_DocTypeId_string"] != null)
 	    {

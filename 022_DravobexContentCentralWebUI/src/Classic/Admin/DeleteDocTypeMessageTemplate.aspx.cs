@@ -76,7 +76,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
       }
       // Templates marked as not UI-editable, and those with document scope, are treated as system
       // templates.
-      if (Template.DisableUIEdit.Value || Template.Scope == MessageTemplate.ScopeType.Document.ToString())
+      if (Template.DisableUIEdit.Value || Template.Scope == MessageTemplate.ScopeType.DocType.ToString())
       {
         //System templates can't be deleted.
         labelError.Text = GetLocalResourceObject("SR_IsSystemTemplate").ToString();

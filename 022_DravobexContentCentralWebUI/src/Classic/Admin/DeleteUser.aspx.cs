@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         protected override void OnInit(EventArgs e)
         {
             // This must be set before base.OnInit so the base page checks the users permission.
-            base.PagePermissionType = AdminPermission.PermissionType.USERS;
+            base.PagePermissionType = AdminPermission.PermissionType.Users;
 
             base.OnInit(e);
         }

@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
         protected override void OnInit(EventArgs e)
         {
-            base.PagePermissionType = AdminPermission.PermissionType.TEMPLATES;
+            base.PagePermissionType = AdminPermission.PermissionType.MessageTemplates;
 
             base.OnInit(e);
             // The workflow flag is applied before the template load, so even the redirect after a

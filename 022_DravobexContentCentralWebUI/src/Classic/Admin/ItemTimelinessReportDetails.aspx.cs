@@ -107,7 +107,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                         reportFilterDocTypeFieldMatch.MatchType = fieldMatch.TextMatchType.ToString();
                                         break;
 
-                                    case DocTypeFieldDataType.Number:
+                                    case DocTypeFieldDataType.Numeric:
                                         reportFilterDocTypeFieldMatch.MatchType = fieldMatch.NumericMatchType.ToString();
                                         break;
 
@@ -145,7 +145,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                         reportFilterSystemFieldMatch.MatchType = fieldMatch.TextMatchType.ToString();
                                         break;
 
-                                    case Dravobex.ContentCentral.BusinessObjects.SystemFieldDataType.Number:
+                                    case Dravobex.ContentCentral.BusinessObjects.SystemFieldDataType.Numeric:
                                         reportFilterSystemFieldMatch.MatchType = fieldMatch.NumericMatchType.ToString();
                                         break;
 
@@ -202,11 +202,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                                 reportFilterWorkQueueArrivalMatch.ItemOrder = matchOrder;
 
                                 // .Value on the nullable key throws if WorkQueueArrivalKeyEnum is
-                                // null. Only TimeInQueueInclusive sets MatchType, and other keys
+                                // null. Only ArrivalHour sets MatchType, and other keys
                                 // store the values without a match type.
                                 switch (reportFilter.WorkQueueArrivalKeyEnum.Value)
                                 {
-                                    case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.TimeInQueueInclusive:
+                                    case ReportTemplate.ReportFilterWorkQueueArrivalKeyType.ArrivalHour:
                                         reportFilterWorkQueueArrivalMatch.MatchType = fieldMatch.TimeMatchType.ToString();
                                         break;
                                 }
@@ -387,17 +387,17 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     case ReportTemplate.ReportFilterType.ApprovalProcess:
                         // An approval process filter is offered only on approval process reports
                         // that have no approval process column yet.
-                        if (listReportType.SelectedValue != ReportTemplate.ReportType.ApprovalProcess.ToString() || ReportColumnsHaveApprovalProcessColumn) continue;
+                        if (listReportType.SelectedValue != ReportTemplate.ReportType.ApprovalProcessDocuments.ToString() || ReportColumnsHaveApprovalProcessColumn) continue;
                         break;
 
                     // disable if report is not an approval process report
                     case ReportTemplate.ReportFilterType.ApprovalProcessTimeframe:
-                        if (listReportType.SelectedValue != ReportTemplate.ReportType.ApprovalProcess.ToString()) continue;
+                        if (listReportType.SelectedValue != ReportTemplate.ReportType.ApprovalProcessDocuments.ToString()) continue;
                         break;
 
                     case ReportTemplate.ReportFilterType.WorkQueueArrival:
                         // Work queue arrival filters are offered only on work queue reports.
-                        if (listReportType.SelectedValue != ReportTemplate.ReportType.WorkQueues.ToString()) continue;
+                        if (listReportType.SelectedValue != ReportTemplate.ReportType.WorkQueueDocuments.ToString()) continue;
                         break;
                 }
 

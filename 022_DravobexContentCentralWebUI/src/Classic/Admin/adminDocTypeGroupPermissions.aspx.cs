@@ -142,8 +142,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             cbOrder.Add(checkAllowAnnotationPrint, true);
             cbOrder.Add(checkDocViewInApprovalQueue, true);
 
-            // handle Word and HERW
-            if (_edition == ContentCentralEdition.HazmatExpress || _edition == ContentCentralEdition.Word)
+            // handle Workgroup and Corporate
+            if (_edition == ContentCentralEdition.Workgroup || _edition == ContentCentralEdition.Corporate)
             {
                 cbOrder[checkDocDownload] = false;
                 cbOrder[checkDocShare] = false;
@@ -159,9 +159,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 cbOrder[checkDocViewInApprovalQueue] = false;
                 cbOrder[checkApprovalProcessReview] = false;
             }
-            // Without the content viewer, or in ProfessionalPlus, annotation and download rights
+            // Without the content viewer, or in Hosting, annotation and download rights
             // are not offered.
-            if (_edition == ContentCentralEdition.ProfessionalPlus || cvs.UseContentViewer == false)
+            if (_edition == ContentCentralEdition.Hosting || cvs.UseContentViewer == false)
             {
                 cbOrder[checkAllowAnnotationWrite] = false;
                 cbOrder[checkAllowAnnotationPrint] = false;
@@ -427,13 +427,13 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         }
 
         /// <summary>
-        /// This applies only to ProfessionalPlus and Enterprise, and it enforces the chain view,
+        /// This applies only to Hosting and Enterprise, and it enforces the chain view,
         /// then download, then edit and share. Any box that becomes disabled is also cleared, so a
         /// greyed box never stays checked.
         /// </summary>
         private void checkViewUpdateControls()
         {
-            if (_edition == ContentCentralEdition.ProfessionalPlus || _edition == ContentCentralEdition.Enterprise)
+            if (_edition == ContentCentralEdition.Hosting || _edition == ContentCentralEdition.Enterprise)
             {
                 // Viewing in the approval queue is offered only while full view is off. Otherwise
                 // it stays enabled only if the catalog limit or admin status allows it.
@@ -487,12 +487,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
         }
 
         /// <summary>
-        /// In ProfessionalPlus and Enterprise, the review right is offered only while approval
+        /// In Hosting and Enterprise, the review right is offered only while approval
         /// admin is unchecked, and it is cleared when approval admin is checked.
         /// </summary>
         private void checkApprovalProcessAdminUpdateControls()
         {
-            if (_edition == ContentCentralEdition.ProfessionalPlus || _edition == ContentCentralEdition.Enterprise)
+            if (_edition == ContentCentralEdition.Hosting || _edition == ContentCentralEdition.Enterprise)
             {
                 checkApprovalProcessReview.Enabled = checkApprovalProcessAdmin.Checked == false;
                 if (!checkApprovalProcessReview.Enabled)

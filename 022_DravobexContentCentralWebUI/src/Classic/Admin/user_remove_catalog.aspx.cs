@@ -44,11 +44,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		#region Events
 
 		/// <summary>
-		/// The permission type is set before base.OnInit so that the base page checks EditUsers.
+		/// The permission type is set before base.OnInit so that the base page checks Users.
 		/// </summary>
 		protected override void OnInit( EventArgs e )
 		{
-			this.PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.EditUsers;
+			this.PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Users;
 
 			base.OnInit( e );
 

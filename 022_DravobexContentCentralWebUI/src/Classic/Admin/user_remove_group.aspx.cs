@@ -46,11 +46,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 		/// <summary>
 		/// The permission type must be set before base.OnInit so that the base page enforces
-		/// EditGroupsOfUsers.
+		/// Users.
 		/// </summary>
 		protected override void OnInit( EventArgs e )
 		{
-			this.PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.EditGroupsOfUsers;
+			this.PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Users;
 
 			base.OnInit( e );
 

@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 if (!(IsGlobalField))
                 {
                     DocTypeFieldCollection globalFieldCollection = new DocTypeFieldCollection();
-                    globalFieldCollection.LoadGlobalFields(DocTypeFieldLineItemType.All);
+                    globalFieldCollection.LoadGlobalFields(DocTypeFieldLineItemType.Both);
                     foreach (DocTypeField globalField in globalFieldCollection)
                     {
                         listGlobalFields.Items.Add(new ListItem(globalField.Name, ((Guid) globalField.Id).ToString("N")));
@@ -328,7 +328,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             else
             {
                 // Formatted text fields get no choice list. Plain text, numbers and dates do.
-                if ((newDataType == DocTypeFieldDataType.Text) && (wddTextFormat.SelectedValue != CatalogTextFieldFormat.Text.ToString()))
+                if ((newDataType == DocTypeFieldDataType.Text) && (wddTextFormat.SelectedValue != CatalogTextFieldFormat.FreeEntry.ToString()))
                 {
                     panelFieldChoices.Visible = false;
                     panelFieldOptions1.Visible = false;
@@ -375,7 +375,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 // A multi-line field is forced to plain Text format, and UpdateFormat re-hides the
                 // options that format controls.
-                wddTextFormat.SelectedValue = CatalogTextFieldFormat.Text.ToString();
+                wddTextFormat.SelectedValue = CatalogTextFieldFormat.FreeEntry.ToString();
                 UpdateFormat();
             }
         }
@@ -594,12 +594,12 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             DocTypeFieldCollection dtFields = new DocTypeFieldCollection();
             if (IsGlobalField)
             {
-                dtFields.LoadGlobalFields(DocTypeFieldLineItemType.Indexing);
+                dtFields.LoadGlobalFields(DocTypeFieldLineItemType.NonLineItem);
             }
             else
             {
-                dtFields.LoadByDocTypeIdAndFieldType((Guid)EditDocTypeId, DocTypeFieldType.Index,
-                    DocTypeFieldLineItemType.Indexing);
+                dtFields.LoadByDocTypeIdAndFieldType((Guid)EditDocTypeId, DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem);
             }
 
             if (!(IsNew))
@@ -850,7 +850,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             // Any text format other than plain Text hides the choice list and multi-line options.
             // Plain Text shows choices only when it is not multi-line.
-            if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.Text.ToString())
+            if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.FreeEntry.ToString())
             {
                 panelMultiLineOptions.Visible = false;
                 panelFieldChoices.Visible = false;
@@ -862,7 +862,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 panelFieldOptions1.Visible = true;
             }
 
-            if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.CustomMaskAndPadding.ToString())
+            if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.Custom.ToString())
             {
                 igtxtCustomMask.Visible = true;
                 lblCustomMask.Visible = true;
@@ -902,7 +902,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             tempField.Id = Guid.NewGuid();
 
-            tempField.WebControl.ControlUsage = IGControlUsage.CatalogEntry;
+            tempField.WebControl.ControlUsage = IGControlUsage.EditEntry;
             tempField.CheckForDuplicateValue = false;
             tempField.RequireUniqueValue = false;
             tempField.UseFreeTextSearchInput = false;
@@ -922,7 +922,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             switch (selectedDataType)
             {
                 case DocTypeFieldDataType.Text:
-                    if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.CustomMaskAndPadding.ToString())
+                    if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.Custom.ToString())
                     {
                         tempField.UseCustomMask = true;
                         tempField.Format = igtxtCustomMask.Text;
@@ -1000,11 +1000,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             DocTypeFieldDataType selectedDataType = (DocTypeFieldDataType)(listFieldType.SelectedIndex + 1);
 
-            // The comparer follows the field type, so "10" sorts after "9" for Decimal, and dates
+            // The comparer follows the field type, so "10" sorts after "9" for Numeric, and dates
             // sort chronologically rather than as text.
             switch (selectedDataType)
             {
-                case DocTypeFieldDataType.Decimal:
+                case DocTypeFieldDataType.Numeric:
                     comparer = StringNumericComparer.Default;
                     break;
                 case DocTypeFieldDataType.Date:
@@ -1219,13 +1219,13 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 CatalogDateFieldFormat format = DocTypeField.Format2DateEnum(fromField.Format);
                 wddDateFormat.SelectedValue = format.ToString();
             }
-            else if (fromField.DataTypeEnum != DocTypeFieldDataType.Decimal)
+            else if (fromField.DataTypeEnum != DocTypeFieldDataType.Numeric)
             {
                 CatalogTextFieldFormat format = DocTypeField.Format2TextEnum(fromField.Format);
 
                 if ((Boolean) fromField.UseCustomMask)
                 {
-                    wddTextFormat.SelectedValue = CatalogTextFieldFormat.CustomMaskAndPadding.ToString();
+                    wddTextFormat.SelectedValue = CatalogTextFieldFormat.Custom.ToString();
                 }
                 else
                 {
@@ -1589,7 +1589,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
             switch (selectedDataType)
             {
-                case DocTypeFieldDataType.Decimal:
+                case DocTypeFieldDataType.Numeric:
                     // Only the text branch sets the external data source properties; numeric and
                     // date fields leave them as they are on EditField.
                     EditField.SetNumericAtomic(EditDocTypeId, 
@@ -1667,7 +1667,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     String textFormat = DocTypeField.TextEnum2Format((CatalogTextFieldFormat)Enum.Parse(typeof(CatalogTextFieldFormat), wddTextFormat.SelectedValue));
                     // Non-plain text formats (for example the masked formats) cannot use entry
                     // lists, so those flags are forced off even if the boxes stayed checked.
-                    if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.Text.ToString())
+                    if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.FreeEntry.ToString())
                     {
                         useEntryList = false;
                         allowNewEntry = false;
@@ -1677,7 +1677,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     Boolean useCustomMask = false;
                     // For a custom mask the stored format is the user's mask text, not the pattern
                     // from TextEnum2Format.
-                    if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.CustomMaskAndPadding.ToString())
+                    if (wddTextFormat.SelectedValue == CatalogTextFieldFormat.Custom.ToString())
                     {
                         useCustomMask = true;
                         textFormat = igtxtCustomMask.Value.ToString();
@@ -1782,7 +1782,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
             {
                 requiredFieldValidatorRightPad.Enabled = false;
             }
-            if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.CustomMaskAndPadding.ToString())
+            if (wddTextFormat.SelectedValue != CatalogTextFieldFormat.Custom.ToString())
             {
                 requiredFieldValidatorCustomMask.Enabled = false;
             }   

@@ -142,7 +142,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 
 				// If the user cannot edit the details then we need the Okay button.
 				if ((Template.DisableUIEdit.HasValue && Template.DisableUIEdit.Value) ||
-                    !Template.IsNew && IsDocType && !string.IsNullOrEmpty(Template.Scope) && Template.Scope == MessageTemplate.ScopeType.Document.ToString())
+                    !Template.IsNew && IsDocType && !string.IsNullOrEmpty(Template.Scope) && Template.Scope == MessageTemplate.ScopeType.DocType.ToString())
 				{
 					// Read-only templates, or existing document-scoped templates on a document
 					// type, get only the Back button; ibApply_Click checks the same condition.
@@ -205,7 +205,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 		{
 			// If we don't have a button then go back.
 			if (Template.DisableUIEdit.HasValue && Template.DisableUIEdit.Value ||
-                !this.Template.IsNew && this.IsDocType && !string.IsNullOrEmpty(this.Template.Scope) && this.Template.Scope == MessageTemplate.ScopeType.Document.ToString())
+                !this.Template.IsNew && this.IsDocType && !string.IsNullOrEmpty(this.Template.Scope) && this.Template.Scope == MessageTemplate.ScopeType.DocType.ToString())
 			{
 				// Same read-only test as OnLoad; Redirect ends the request, so nothing below runs
 				// for read-only templates.

@@ -521,7 +521,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 }
                 // In the classic interface, Producer-visibility templates cannot be opened,
                 // deleted or duplicated. A tooltip explains why.
-                bool notUserEditable = IsClassicInterface && template.Visibility == MessageTemplate.VisibilityType.Producer.ToString();
+                bool notUserEditable = IsClassicInterface && template.Visibility == MessageTemplate.VisibilityType.Signature.ToString();
                 // Templates locked against UI edit, and global templates seen from a document
                 // type, can still be viewed but not deleted.
                 bool isHardCodedForEmail = (template.DisableUIEdit.Value || (IsDocType && template.Scope == MessageTemplate.ScopeType.Global.ToString())) || notUserEditable;
@@ -552,7 +552,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                     }
 
                     // From a document type, only local templates can be duplicated.
-                    if ((IsDocType && template.Scope != MessageTemplate.ScopeType.Local.ToString()) ||
+                    if ((IsDocType && template.Scope != MessageTemplate.ScopeType.DocType.ToString()) ||
                         notUserEditable)
                     {
                         ImageButton ibDuplicate = e.Item.FindControl("ibDuplicate") as ImageButton;

@@ -12,7 +12,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Controls;
 using Dravobex.NetExt;
 using Brettle.Web.NeatUpload;
-using PIC = Dravobex.ContentCentral.CCWebServices.PostInlineControls;
 
 #endregion // Usings
 

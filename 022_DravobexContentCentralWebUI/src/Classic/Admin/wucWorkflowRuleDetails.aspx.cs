@@ -839,7 +839,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 			get {
 				foreach (Action action in WorkflowRuleActions) {
 					// if any action is not in the same scope nor all, return false
-					if (action.ScopeType != WorkflowRule.ScopeType.All && action.ScopeType != PrimaryWorkflowRuleTrigger.ScopeType) {
+					if (action.ScopeType != WorkflowRule.ScopeType.Any && action.ScopeType != PrimaryWorkflowRuleTrigger.ScopeType) {
 						return false;
 					}
 					switch (action.ScopeType) {
@@ -1388,11 +1388,11 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 					// --- or one which is scoped to all
 					// -- or scoped to catalog or global when the primary trigger is at the doc type level
 					else if (CombineMethodIsAND && trigger.EventType != WorkflowTrigger.TriggerType.EventType.Live) {
-						if (trigger.ObjectType == WorkflowRule.ObjectType.Annotation) {
+						if (trigger.ObjectType == WorkflowRule.ObjectType.Boolean) {
 							availableSecondaryTriggerList.Add(trigger);
 						}
 						else if (!PrimaryWorkflowRuleTrigger.IsDelete) {
-							if (trigger.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType || (trigger.ObjectType == WorkflowRule.ObjectType.Page && PrimaryWorkflowRuleTrigger.ObjectType == WorkflowRule.ObjectType.Document)) {
+							if (trigger.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType || (trigger.ObjectType == WorkflowRule.ObjectType.Packet && PrimaryWorkflowRuleTrigger.ObjectType == WorkflowRule.ObjectType.Document)) {
 								switch (PrimaryWorkflowRuleTrigger.ScopeType) {
 									case WorkflowRule.ScopeType.DocType:
 										if (trigger.ScopeType == WorkflowRule.ScopeType.DocType) {
@@ -1467,9 +1467,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 							// For Document or Packet primaries, an action must be scope All with
 							// object All, scope All with a matching object, or the same scope and
 							// object as the primary.
-							if ((action.ScopeType == WorkflowRule.ScopeType.All && action.ObjectType == WorkflowRule.ObjectType.All) || (action.ScopeType == WorkflowRule.ScopeType.All && action.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType) || (action.ScopeType == PrimaryWorkflowRuleTrigger.ScopeType && action.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType)) {
+							if ((action.ScopeType == WorkflowRule.ScopeType.Any && action.ObjectType == WorkflowRule.ObjectType.Any) || (action.ScopeType == WorkflowRule.ScopeType.Any && action.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType) || (action.ScopeType == PrimaryWorkflowRuleTrigger.ScopeType && action.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType)) {
 								switch (action.ScopeType) {
-									case WorkflowRule.ScopeType.All:
+									case WorkflowRule.ScopeType.Any:
 										// also make sure empty place holders are not loaded
 										if (action.CatalogId == Guid.Empty && action.DocTypeId == Guid.Empty) {
 											availableActions.Add(action);
@@ -1513,10 +1513,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 								}
 							}
 						}
-						else if (PrimaryWorkflowRuleTrigger.ObjectType == WorkflowRule.ObjectType.Page) {
+						else if (PrimaryWorkflowRuleTrigger.ObjectType == WorkflowRule.ObjectType.Packet) {
 							// Page primaries accept Page or All actions, and Document actions only
 							// when AllowPacket is set.
-							if (action.ObjectType == WorkflowRule.ObjectType.Page || action.ObjectType == WorkflowRule.ObjectType.All) {
+							if (action.ObjectType == WorkflowRule.ObjectType.Packet || action.ObjectType == WorkflowRule.ObjectType.Any) {
 								availableActions.Add(action);
 							}
 							else if (action.ObjectType == WorkflowRule.ObjectType.Document) {
@@ -1525,7 +1525,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
 								}
 							}
 						}
-						else if (action.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType || action.ObjectType == WorkflowRule.ObjectType.All) {
+						else if (action.ObjectType == PrimaryWorkflowRuleTrigger.ObjectType || action.ObjectType == WorkflowRule.ObjectType.Any) {
 							availableActions.Add(action);
 						}
 					}

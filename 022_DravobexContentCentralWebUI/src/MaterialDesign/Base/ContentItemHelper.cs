@@ -133,7 +133,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
         {
             var result = new List<Guid>();
 
-            foreach (string key in formData.AllKeys.Reverse())
+            foreach (string key in formData.AllKeys.AsEnumerable().Reverse())
             {
                 Guid objId;
                 // Null keys occur in NameValueCollection for values posted without a name, so the

@@ -277,5 +277,18 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 		{
 			return (_view as Dravobex.ContentCentral.WebUI.Base.IViewBase).VerifyLogin();
 		}
+
+		/// <summary>
+		/// Presenters with no Ajax content or paging of their own answer with nothing.
+		/// </summary>
+		public override string Ajax_GetContent(string targetTypeOptional)
+		{
+			return null;
+		}
+
+		public override string Ajax_GetNextPage()
+		{
+			return null;
+		}
 	}
 }

@@ -3,6 +3,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 using System;
@@ -272,7 +273,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 								localView.ContentLocation.Value,
 								localView.ContentItemId.Value,
 								_formData,
-								backwards: true);
+								excludeCurrentItem: true);
 						}
 
 						if (string.IsNullOrEmpty(nextDetailsScript))
@@ -457,6 +458,19 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 		protected override bool VerifyLogin()
 		{
 			return (_view as Dravobex.ContentCentral.WebUI.Base.IUserControlViewBase).VerifyLogin();
+		}
+
+		/// <summary>
+		/// Presenters with no Ajax content or paging of their own answer with nothing.
+		/// </summary>
+		public override string Ajax_GetContent(string targetTypeOptional)
+		{
+			return null;
+		}
+
+		public override string Ajax_GetNextPage()
+		{
+			return null;
 		}
 	}
 }

@@ -66,7 +66,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
         /// Values are explicit so that each request type keeps its number if the members are
         /// reordered.
         /// </summary>
-        private enum _FAS_RequestType
+        protected enum _FAS_RequestType
         {
             None = 0,
             GetNewFilterRow = 1,

@@ -108,40 +108,40 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
             switch (gridType)
             {
                 case TypeOfGrid.TaskQueue:
-                    dataSource = new ContentCardCollectionApprovalQueueDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionApprovalQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.TaskQueueAdmin:
-                    dataSource = new ContentCardCollectionAdminApprovalQueueDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionAdminApprovalQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.TaskQueueReview:
-                    dataSource = new ContentCardCollectionReviewApprovalQueueDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionReviewApprovalQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.TaskQueueHistory:
-                    dataSource = new ContentCardCollectionHistoryApprovalQueueDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionHistoryApprovalQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.WorkQueue:
-                    dataSource = new ContentCardCollectionWorkQueueDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionWorkQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.WorkQueueAdmin:
-                    dataSource = new ContentCardCollectionAdminWorkQueueDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionAdminWorkQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.RetentionPolicies:
-                    dataSource = new ContentCardCollectionRetentionPoliciesDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionRetentionPoliciesDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.CodingQueue:
-                    dataSource = new ContentCardCollectionCodingQueueDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionCodingQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.CodingQueueAdmin:
-                    dataSource = new ContentCardCollectionAdminCodingQueueDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionAdminCodingQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.Messages:
-                    dataSource = new ContentCardCollectionMessagesDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionMessagesDataSource(page, _currentUser, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.CheckedOutItems:
-                    dataSource = new ContentCardCollectionCheckedOutDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionCheckedOutDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.Favorites:
-                    dataSource = new ContentCardCollectionFavoritesDataSource(page, _currentUser);
+                    dataSource = new ContentCardCollectionFavoritesDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.Search:
                     dataSource = new ContentCardCollectionSearchDataSource(page, _currentUser, null, ((FilterSortBase)_view).GetSessionState(), _formData);
@@ -364,6 +364,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
         #region Members
 
         private Nullable<TypeOfGrid> _contentLocation;
+
+        /// <summary>
+        /// The filter or sort panel this presenter serves.
+        /// </summary>
+        protected new FilterSortBaseView_I _view => (FilterSortBaseView_I)base._view;
         protected LocalContentCardCollectionDataSource _dataSource;
 
         #endregion

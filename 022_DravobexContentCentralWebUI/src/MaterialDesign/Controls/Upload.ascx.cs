@@ -90,7 +90,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
             {
                 // The hidden input is found by its CSS class among the child controls, so the
                 // markup must contain it before this setter runs.
-                HtmlInputHidden input = HtmlHelper.GetInputControlByClassName(Controls, "__upload_ClientEvents_OnFileAdded");
+                HtmlInputHidden input = (HtmlInputHidden)HtmlHelper.GetInputControlByClassName(Controls, "__upload_ClientEvents_OnFileAdded");
                 input.Value = value;
             }
         }
@@ -101,7 +101,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
             {
                 // This setter needs the hidden input with this class to exist in the markup in the
                 // same way.
-                HtmlInputHidden input = HtmlHelper.GetInputControlByClassName(Controls, "__upload_ClientEvents_OnUploadComplete");
+                HtmlInputHidden input = (HtmlInputHidden)HtmlHelper.GetInputControlByClassName(Controls, "__upload_ClientEvents_OnUploadComplete");
                 input.Value = value;
             }
         }

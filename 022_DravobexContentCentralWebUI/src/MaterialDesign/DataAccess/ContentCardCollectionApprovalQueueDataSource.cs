@@ -11,7 +11,6 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
-using DocPropsUtilities2 = Dravobex.ContentCentral.BusinessObjects.Utilities.DocPropsUtilities;
 using Dravobex.ContentCentral.WebUI.PacketList;
 using Dravobex.ContentCentral.WebUI.ApprovalQueue;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;

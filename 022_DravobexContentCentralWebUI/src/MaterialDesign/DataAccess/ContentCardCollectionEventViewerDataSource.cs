@@ -3,6 +3,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
 using Dravobex.ContentCentral.WebUI.Base;
+using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.FilterPresenter;
 using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortPresenter;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
@@ -24,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
     {
         #region Member Variables
         private ColumnInfoCollection _fieldsForFilteringOrSorting;
-        private DataOrder _sortOrder;
+        private SortPresenter.DataOrder _sortOrder;
         private ColumnFilters2 _filters;
         private Dictionary<string, FilterRestrictions> _filterRestrictions;
         private string _action; // Current action
@@ -75,7 +76,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         /// <summary>
         /// The sort order that should be applied.
         /// </summary>
-        public DataOrder SortOrder
+        public SortPresenter.DataOrder SortOrder
         {
             get { return _sortOrder; }
         }
@@ -103,7 +104,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         private void InitMetadata()
         {
             ColumnFilters2 filtersFromSession;
-            List<DataOrder> sortFromSession;
+            List<SortPresenter.DataOrder> sortFromSession;
             bool defaultSort = true;
             // Try to get filters from the session, else default to the login action
             if (GetFilterFromSession(_sessionState, out filtersFromSession))
@@ -139,7 +140,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             {
                 // An empty column key keeps IsSortApplied false, while the descending flag still
                 // orders the query by creation time, newest first.
-                _sortOrder = new DataOrder { ColumnInfoKey = String.Empty, Descending = true };
+                _sortOrder = new SortPresenter.DataOrder { ColumnInfoKey = String.Empty, Descending = true };
             }
             // The columns depend on the action, so this must run after _action is set above.
             var fieldsForTableCollection = CreateFieldsForLogTable(_action);
@@ -208,7 +209,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         /// <param name="session">The current Http Session State.</param>
         /// <param name="sortedColumns">The sorted columns to return.</param>
         /// <returns>A boolean indicating if the sort was retrieved.</returns>
-        public static bool GetSortFromSession(HttpSessionState session, out List<DataOrder> sortedColumns)
+        public static bool GetSortFromSession(HttpSessionState session, out List<SortPresenter.DataOrder> sortedColumns)
         {
             return GetFilterOrSortFromSessionInternal(session, WebSessionKeys.WebSession_EventViewer_SortedColumns, out sortedColumns);
         }
@@ -656,7 +657,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         }
         #endregion
         #region ISortableDataSource Implementation
-        public void ApplySort(List<DataOrder> sortedColumns, bool isSavingCatalogSort)
+        public void ApplySort(List<SortPresenter.DataOrder> sortedColumns, bool isSavingCatalogSort)
         {
             // The catalog-save flag is not passed on, and only the column list reaches the
             // presenter.

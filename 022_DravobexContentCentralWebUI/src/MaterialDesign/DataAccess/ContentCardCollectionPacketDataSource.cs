@@ -15,9 +15,7 @@ using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 
-using ac = Dravobex.ContentCentral.BusinessObjects.AppConstants;
 
-using Action = Dravobex.ContentCentral.BusinessObjects.GridColumn.Action;
 
 using dat = Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess;
 using dasb = Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base;
@@ -25,7 +23,6 @@ using actions = Dravobex.ContentCentral.WebUI.Action;
 using favorites = Dravobex.ContentCentral.WebUI.Favorites;
 
 using res = Dravobex.ContentCentral.WebUI.Properties.Resources;
-using wuiac = Dravobex.ContentCentral.WebUI.AppConstants;
 
 using Brettle.Web.NeatUpload;
 

@@ -137,7 +137,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             GroupMembershipCollection col = new GroupMembershipCollection();
             // BeginsWith and every other filter style both run the same contains-match query on
             // the login.
-            if (filterStyle == OnDemandComboBox._ODCB_FilterStyle.BeginsWith)
+            if (filterStyle == OnDemandComboBox._ODCB_FilterStyle.StartsWith)
             {
                 if (!col.LoadByGroupAndContainsDomainUserName(_groupId.Value, displayText))
                 {

@@ -14,6 +14,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using EpicorRestAPI;
+using EpicorLicenseType = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.EpicorLicenseType;
 using ContentContainer = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 
 namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Epicor
@@ -54,7 +55,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Epicor
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.Header;
+			ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.evenpadding;
 			// The presenter is built from the query string, so the connection id must be in the
 			// URL for the first render.
 			_presenter = new IntegrationPresenter(this, Request.QueryString, false);

@@ -43,7 +43,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Epicor
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.Content;
+			ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.cards;
 			ContentContainer_CustomThemeCssPath = "~/css/md/theme/integrationItems";
 			Toolbar_Title = Resources.ContentCardCollectionIntegrationApplicationsDataSource_IntegrationApplication_Epicor;
 			// The list is reloaded on browser Back, so a connection added or removed on the detail

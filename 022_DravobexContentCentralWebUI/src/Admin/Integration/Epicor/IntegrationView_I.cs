@@ -1,4 +1,5 @@
 using EpicorRestAPI;
+using EpicorLicenseType = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.EpicorLicenseType;
 
 using Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;

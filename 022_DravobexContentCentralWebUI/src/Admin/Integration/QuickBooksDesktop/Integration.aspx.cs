@@ -53,7 +53,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksDesktop
         {
             base.OnLoad(e);
                 
-            this.ContentContainer_ForcedContentMode = ContentModeType.Page;
+            this.ContentContainer_ForcedContentMode = ContentModeType.evenpadding;
 
             _presenter = new IntegrationPresenter(this, Request.QueryString, false);
         }
@@ -66,7 +66,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksDesktop
         protected Integration()
         {
             RequireAdmin = true;
-            AdminPermission = BusinessObjects.AdminPermission.PermissionType.Administration_ModifySettingsAndTemplates;
+            AdminPermission = BusinessObjects.AdminPermission.PermissionType.Integrations;
         }
 
         public override MaterialDesignPresenter Ajax_GetPresenter(NameValueCollection formData)
@@ -276,7 +276,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksDesktop
         {
             try
             {
-                if (task.Type == BusinessObjects.DocTypeField.CacheRefreshTaskType.DocTypeField_Index)
+                if (task.Type == BusinessObjects.DocTypeField.CacheRefreshTaskType.SelectiveField)
                 {
                     // This is a specific field - get its name
                     DocTypeField field = new DocTypeField();

@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksDesktop
         {
             base.OnLoad(e);
                 
-            this.ContentContainer_ForcedContentMode = ContentModeType.Collection;
+            this.ContentContainer_ForcedContentMode = ContentModeType.cards;
             this.ContentContainer_CustomThemeCssPath = "~/css/md/theme/integrationItems";
             Toolbar_Title = Properties.Resources.ContentCardCollectionIntegrationApplicationsDataSource_IntegrationApplication_QuickBooksDesktop;
 
@@ -44,7 +44,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksDesktop
         protected IntegrationCollection()
         {
             RequireAdmin = true;
-            AdminPermission = BusinessObjects.AdminPermission.PermissionType.Administration_ModifySettingsAndTemplates;
+            AdminPermission = BusinessObjects.AdminPermission.PermissionType.Integrations;
         }
 
         public override MaterialDesignPresenter Ajax_GetPresenter(NameValueCollection formData)
@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksDesktop
 
         #region Protected Members
 
-        protected ContentAddButton contentaddbutton;
+        protected Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX.ContentAddButton contentaddbutton;
         protected HtmlGenericControl div_noItemsHint;
 
         #endregion

@@ -59,14 +59,14 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline
         protected Integration()
         {
             RequireAdmin = true;
-            AdminPermission = PermissionType.Integration;
+            AdminPermission = PermissionType.Integrations;
         }
 
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
 
-            ContentContainer_ForcedContentMode = ContentModeType.Small;
+            ContentContainer_ForcedContentMode = ContentModeType.evenpadding;
 
             _presenter = new IntegrationPresenter(this, Request.QueryString);
         }

@@ -41,7 +41,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline
         protected IntegrationCollection()
         {
             RequireAdmin = true;
-            AdminPermission = PermissionType.Integration;
+            AdminPermission = PermissionType.Integrations;
         }
 
         protected override void OnLoad(EventArgs e)
@@ -49,7 +49,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline
             base.OnLoad(e);
 
             // content
-            ContentContainer_ForcedContentMode = ContentModeType.Large;
+            ContentContainer_ForcedContentMode = ContentModeType.cards;
             ContentContainer_CustomThemeCssPath = "~/css/md/theme/integrationItems";
 
             // toolbar

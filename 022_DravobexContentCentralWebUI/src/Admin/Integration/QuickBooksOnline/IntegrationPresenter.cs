@@ -1,7 +1,6 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
-using MaterialDesignViewBase = Dravobex.ASPNET.Controls.MaterialDesign.Base.MaterialDesignViewBase;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Web;
 using Dravobex.ContentCentral.CCWebServices;
@@ -185,7 +184,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline
                 string qboRealmId = IntegrationHelper.GetQboRealmIdFromFormData(_formData);
                 if (!String.IsNullOrEmpty(qboRealmId))
                 {
-                    integrationApplicationId = IntegrationApplicationKeyValuePair.GetIntegrationApplicationIdByKeyAndStringValue(IntegrationApplication.QuickBooksOnline_Key.QboRealmId.ToString(), qboRealmId);
+                    integrationApplicationId = IntegrationApplicationKeyValuePair.GetIntegrationApplicationIdByKeyAndStringValue(IntegrationApplication.QuickBooksOnline_Key.RealmId.ToString(), qboRealmId);
                 }
             }
 

@@ -42,7 +42,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50
         protected IntegrationCollection()
         {
             RequireAdmin = true;
-            AdminPermission = PermissionType.Integration;
+            AdminPermission = PermissionType.Integrations;
         }
 
         protected override void OnLoad(EventArgs e)
@@ -50,7 +50,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50
             base.OnLoad(e);
 
             // content
-            ContentContainer_ForcedContentMode = ContentModeType.Large;
+            ContentContainer_ForcedContentMode = ContentModeType.cards;
             ContentContainer_CustomThemeCssPath = "~/css/md/theme/integrationItems";
 
             // toolbar

@@ -61,7 +61,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50Canada {
     /// </summary>
     protected Integration() {
       RequireAdmin = true;
-      AdminPermission = PermissionType.Admin_Integration;
+      AdminPermission = PermissionType.Integrations;
     }
 
     #endregion
@@ -73,7 +73,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50Canada {
     protected override void OnLoad( EventArgs e ) {
       base.OnLoad( e );
 
-      this.ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.CardToFullScreen;
+      this.ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.evenpadding;
       this._presenter = new IntegrationPresenter(this, Request.QueryString);
     }
 

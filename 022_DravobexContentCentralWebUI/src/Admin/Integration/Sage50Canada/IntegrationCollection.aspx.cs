@@ -32,7 +32,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50Canada {
     /// </summary>
     protected IntegrationCollection() {
       RequireAdmin = true;
-      AdminPermission = PermissionType.Admin_Integration;
+      AdminPermission = PermissionType.Integrations;
     }
 
     #endregion
@@ -42,7 +42,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50Canada {
     protected override void OnLoad( EventArgs e ) {
       base.OnLoad( e );
 
-      ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.FullScreen;
+      ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.cards;
       ContentContainer_CustomThemeCssPath = "~/css/md/theme/integrationItems";
       this.Toolbar_Title = Dravobex.ContentCentral.WebUI.Properties.Resources.ContentCardCollectionIntegrationApplicationsDataSource_IntegrationApplication_Sage50Canada;
       

@@ -85,7 +85,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.SageX3 {
     /// </summary>
     protected Integration() {
       RequireAdmin = true;
-      AdminPermission = PermissionType.Admin_Integration;
+      AdminPermission = PermissionType.Integrations;
     }
 
     #endregion
@@ -97,7 +97,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.SageX3 {
     protected override void OnLoad( EventArgs e ) {
       base.OnLoad( e );
 
-      this.ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.CardToFullScreen;
+      this.ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.evenpadding;
       // The presenter loads the stored settings into the controls on a normal request.
       this._presenter = new IntegrationPresenter(this, Request.QueryString);
     }

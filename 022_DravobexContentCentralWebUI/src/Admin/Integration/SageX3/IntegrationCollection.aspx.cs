@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.SageX3 {
     /// </summary>
     protected IntegrationCollection() {
       RequireAdmin = true;
-      AdminPermission = PermissionType.Admin_Integration;
+      AdminPermission = PermissionType.Integrations;
     }
 
     #endregion
@@ -38,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.SageX3 {
     protected override void OnLoad( EventArgs e ) {
       base.OnLoad( e );
 
-      ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.FullScreen;
+      ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.cards;
       ContentContainer_CustomThemeCssPath = "~/css/md/theme/integrationItems";
       this.Toolbar_Title = Dravobex.ContentCentral.WebUI.Properties.Resources.ContentCardCollectionIntegrationApplicationsDataSource_IntegrationApplication_SageX3;
       

@@ -187,11 +187,11 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday
 				switch (eventType)
 				{
 					case EventType.Cancel:
-						return Components.Core.Ajax_GetRedirectScript("~/Admin/Integration/Workday/IntegrationCollection.aspx", false);
+						return Core.Ajax_GetRedirectScript("~/Admin/Integration/Workday/IntegrationCollection.aspx", false);
 
 					case EventType.UpdateProperties:
 						this.UpdateSettings();
-						return Components.Core.Ajax_GetRedirectScript("~/Admin/Integration/Workday/IntegrationCollection.aspx", false);
+						return Core.Ajax_GetRedirectScript("~/Admin/Integration/Workday/IntegrationCollection.aspx", false);
 
 					// Removal is offered only when no workflow action, field list or field lookup
 					// still refers to this link. The first dependency found is reported, and the
@@ -201,20 +201,20 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday
 						{
 							if (integrationApplication.WorkflowActionCollectionByIntegrationApplicationId.Count > 0)
 							{
-								return Components.Core.Ajax_GetShowExceptionMessageBoxScript(WebUI.Properties.Resources.exception_integration_WorkflowActionExists, string.Empty);
+								return Core.Ajax_GetShowExceptionMessageBoxScript(WebUI.Properties.Resources.exception_integration_WorkflowActionExists, string.Empty);
 							}
 
 							if (integrationApplication.DocTypeFieldListWorkdayCollectionByIntegrationApplicationId.Count > 0)
 							{
-								return Components.Core.Ajax_GetShowExceptionMessageBoxScript(WebUI.Properties.Resources.exception_integration_FieldListsExists, string.Empty);
+								return Core.Ajax_GetShowExceptionMessageBoxScript(WebUI.Properties.Resources.exception_integration_FieldListsExists, string.Empty);
 							}
 
 							if (DocTypeFieldExternalLookup.DoAnyReferenceWorkdayIntegrationApplicationId(integrationApplicationIdOptional.Value))
 							{
-								return Components.Core.Ajax_GetShowExceptionMessageBoxScript(WebUI.Properties.Resources.exception_integration_FieldLookupsExists, string.Empty);
+								return Core.Ajax_GetShowExceptionMessageBoxScript(WebUI.Properties.Resources.exception_integration_FieldLookupsExists, string.Empty);
 							}
 
-							return Components.Core.Ajax_GetShowConfirmationMessageBoxScript(WebUI.Properties.Resources.messagebox_title_DisconnectIntegration, WebUI.Properties.Resources.messagebox_body_ConfirmDisconnectAndRemoveIntegration, string.Format("{0}={1}", "__eventType", EventType.Remove.ToString()));
+							return Core.Ajax_GetShowConfirmationMessageBoxScript(WebUI.Properties.Resources.messagebox_title_DisconnectIntegration, WebUI.Properties.Resources.messagebox_body_ConfirmDisconnectAndRemoveIntegration, string.Format("{0}={1}", "__eventType", EventType.Remove.ToString()));
 						}
 						// When the record is not found, nothing is shown and null is returned.
 						break;
@@ -228,15 +228,15 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday
 							integrationApplication.Save();
 						}
 
-						return Components.Core.Ajax_GetRedirectScript("~/Admin/Integration/Workday/IntegrationCollection.aspx", false);
+						return Core.Ajax_GetRedirectScript("~/Admin/Integration/Workday/IntegrationCollection.aspx", false);
 
 					case EventType.TestConnection:
 						this.TestWorkdayConnection();
 
-						return Components.Core.Ajax_GetShowInfoMessageBoxScript(WebUI.Properties.Resources.md_MessageBox_Title_Success, WebUI.Properties.Resources.messagebox_body_ConnectionTestSuccessful);
+						return Core.Ajax_GetShowInfoMessageBoxScript(WebUI.Properties.Resources.md_MessageBox_Title_Success, WebUI.Properties.Resources.messagebox_body_ConnectionTestSuccessful);
 
 					case EventType.CustomReports:
-						return Components.Core.Ajax_GetRedirectScript($"~/Admin/Integration/Workday/CustomReports/CustomReportCollection.aspx{IntegrationHelper.GetQueryStringForIntegrationApplication(integrationApplication.Id.Value)}", false);
+						return Core.Ajax_GetRedirectScript($"~/Admin/Integration/Workday/CustomReports/CustomReportCollection.aspx{IntegrationHelper.GetQueryStringForIntegrationApplication(integrationApplication.Id.Value)}", false);
 				}
 			}
 
@@ -272,8 +272,8 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday
 					IntegrationApplicationId = tempIntegrationApplication.Id.Value,
 					Service = BusinessObjects.IntegrationApplication.Workday.ServiceService.Resource_Management.ToString(),
 					ServiceField = "CustomProperty__Supplier_Connection_ID",
-					ServiceOperation = BusinessObjects.IntegrationApplication.Workday.Services.Resource_ManagementOperation.Resource_Management_Get_Supplier_Connections.ToString(),
-					ServiceType = (int)BusinessObjects.IntegrationApplication.Workday.ServiceType.String,
+					ServiceOperation = BusinessObjects.IntegrationApplication.Workday.Services.Resource_ManagementOperation.Get_Supplier_Connections.ToString(),
+					ServiceType = (int)BusinessObjects.IntegrationApplication.Workday.ServiceType.Service,
 					LastCacheRefreshUtc = DateHelper.GetMinimumTSqlDateUtc()
 				};
 

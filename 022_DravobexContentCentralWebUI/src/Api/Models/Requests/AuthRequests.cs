@@ -41,4 +41,20 @@ namespace Dravobex.ContentCentral.WebUI.Api.Models.Requests
 		public string RecoveryCode { get; set; }
 		public bool RememberLogin { get; set; }
 	}
+
+	public class LoginRequest
+	{
+		public string Username { get; set; }
+		public string Password { get; set; }
+		public string Domain { get; set; }
+		public bool KeepLoggedIn { get; set; }
+	}
+
+	public class ExpiredPasswordChangeRequest
+	{
+		public string Token { get; set; }
+		public string CurrentPassword { get; set; }
+		public string NewPassword { get; set; }
+		public string ConfirmPassword { get; set; }
+	}
 }

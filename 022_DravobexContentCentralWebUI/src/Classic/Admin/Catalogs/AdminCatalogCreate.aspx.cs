@@ -20,7 +20,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 		#region Page Events
 		protected override void OnInit(EventArgs e)
 		{
-			PagePermissionType = AdminPermission.PermissionType.DocTypeSetup;
+			PagePermissionType = AdminPermission.PermissionType.Catalogs;
 			base.OnInit(e);
 			this.currentUser = myUtil.GetCurrentUser(this);			
 		}

@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
     {
       // The required admin permission has to be set before base.OnInit runs, since the base page
       // may check it during its own initialization.
-      PagePermissionType = AdminPermission.PermissionType.AdminCatalogs;
+      PagePermissionType = AdminPermission.PermissionType.Catalogs;
 
       base.OnInit(e);
     }

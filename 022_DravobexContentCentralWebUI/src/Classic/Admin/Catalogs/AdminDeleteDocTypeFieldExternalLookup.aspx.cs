@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
       ExternalDataSource sourceInfo = this._deleteItem.UpToExternalDataSourceByExternalDataSourceId;
       // A table name is shown only for ODBC sources; for any other source type the table label
       // stays as the markup leaves it.
-      if (sourceInfo.DataSourceTypeEnum == ExternalDataSourceType.ODBC)
+      if (sourceInfo.DataSourceTypeEnum == ExternalDataSourceType.Odbc)
       {
         // The stored DSN and credentials are used only to build the command object that formats
         // the schema and table name the way that source expects.

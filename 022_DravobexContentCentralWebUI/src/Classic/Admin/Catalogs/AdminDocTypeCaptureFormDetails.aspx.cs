@@ -43,9 +43,9 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
         {
             base.OnInit(e);
 
-            // The public portal edition has no capture form administration, so the visitor is sent
+            // The Workgroup edition has no capture form administration, so the visitor is sent
             // back to the doc type list.
-            if (this._edition == BusinessObjects.Licensing.ContentCentralEdition.PublicPortal)
+            if (this._edition == BusinessObjects.Licensing.ContentCentralEdition.Workgroup)
             {
                 this.RemoveSessionParms();
                 Response.Redirect("~/Classic/Admin/Catalogs/AdminDocTypes.aspx");
@@ -330,7 +330,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
             // extension.
             string fileName = "CaptureForm";
             BusinessObjects.CaptureFormType FormType = this._editItem.FormTypeEnum;
-            if (FormType == BusinessObjects.CaptureFormType.PDFFormCapture)
+            if (FormType == BusinessObjects.CaptureFormType.Pdf)
             {
                 fileName += ".pdf";
             }
@@ -452,8 +452,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
             // process the form for submit fields
             // ////////////////////////////////////////////////////////
 
-            BusinessObjects.CaptureFormType formType = BusinessObjects.CaptureFormType.PDFFormCapture;
-            DocTypeCaptureForm.VisibilityType submitVisibilityType = DocTypeCaptureForm.VisibilityType.AlwaysEnabled;
+            BusinessObjects.CaptureFormType formType = BusinessObjects.CaptureFormType.Pdf;
+            DocTypeCaptureForm.VisibilityType submitVisibilityType = DocTypeCaptureForm.VisibilityType.Visible;
 
             List<O2S.Components.PDF4NET.Forms.PDFField> tabOrder = null;
 
@@ -467,10 +467,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
                 }
 
                 // ProcessForm may rewrite the form bytes, and it returns the submit button's
-                // visibility and the tab order through its ref arguments. The rewritten bytes are
-                // what gets saved. For dynamic forms the type stays PDFFormCapture and visibility
-                // stays AlwaysEnabled.
-                formType = BusinessObjects.DocTypeCaptureForm.ProcessForm(ref form, this.uxFormButtonList.SelectedValue, ref submitVisibilityType, ref tabOrder);
+                // visibility and the tab order through its out arguments. The rewritten bytes are
+                // what gets saved. For dynamic forms the type stays Pdf and visibility
+                // stays Visible.
+                formType = BusinessObjects.DocTypeCaptureForm.ProcessForm(ref form, this.uxFormButtonList.SelectedValue, out submitVisibilityType, out tabOrder);
             }
 
             // ////////////////////////////////////////////////////////
@@ -571,7 +571,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
                 // ////////////////////////
                 if (pdfDoc.XFAForm.Subforms.Count > 0)
                 {
-                    List<O2S.Components.PDF4NET.Forms.XFA.XFAField> fields = BusinessObjects.DocTypeCaptureForm.GetAllXFAFieldsFromPDF(pdfDoc);
+                    O2S.Components.PDF4NET.Forms.XFA.XFAField[] fields = BusinessObjects.DocTypeCaptureForm.GetAllXFAFieldsFromPDF(pdfDoc);
 
                     foreach (O2S.Components.PDF4NET.Forms.XFA.XFAField field in fields)
                     {

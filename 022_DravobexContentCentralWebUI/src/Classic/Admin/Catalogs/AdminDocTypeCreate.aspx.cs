@@ -56,7 +56,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 		{
 			// The permission must be set before base.OnInit, which runs first on the base page and
 			// can use it.
-			this.PagePermissionType = Permissions.PermissionType.DocType_Create;
+			this.PagePermissionType = Permissions.PermissionType.Catalogs;
 
 			base.OnInit(e);
 		}

@@ -149,8 +149,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 			// which are checked below.
 			base.OnInit(e);
 
-			// Only allowed in non-Personal editions
-			if (_edition == ContentCentralEdition.Personal)
+			// Only allowed in non-Workgroup editions
+			if (_edition == ContentCentralEdition.Workgroup)
 			{
 
 				RemoveSessionParms();
@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 			_docTypeFields = new DocTypeFieldCollection();
 			// These fields are loaded on every request, postbacks included, because every rendered
 			// destination and field dropdown is filled from them.
-			_docTypeFields.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.Field, DocTypeFieldLineItemType.NotLineItem);
+			_docTypeFields.LoadByDocTypeIdAndFieldType(_editDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
 			// Dynamic controls are rebuilt on every request from these ViewState lists. The lists
 			// must be restored before the rendering below, so that posted values and button events
@@ -675,7 +675,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 		{
 			LookupItems = new List<LookupItem>();
 			// A new lookup starts with one ValueFromField row at group 0, order 0.
-			LookupItems.Add(new LookupItem(DocTypeFieldExternalLookupItem.LookupType.ValueFromField.ToString(), 0, 0));
+			LookupItems.Add(new LookupItem(DocTypeFieldExternalLookupItem.LookupType.Field.ToString(), 0, 0));
 
 			ViewState.Add(VS_LookupItems, LookupItems);
 
@@ -807,10 +807,10 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 				// field and static, never turned into a group.
 				switch ((DocTypeFieldExternalLookupItem.LookupType)Enum.Parse(typeof(DocTypeFieldExternalLookupItem.LookupType), type))
 				{
-					case DocTypeFieldExternalLookupItem.LookupType.ValueFromField:
+					case DocTypeFieldExternalLookupItem.LookupType.Field:
 						listTypeList.Items.Add(new System.Web.UI.WebControls.ListItem(GetLocalResourceObject("SR_ValueFromField").ToString(), type));
 						break;
-					case DocTypeFieldExternalLookupItem.LookupType.StaticValue:
+					case DocTypeFieldExternalLookupItem.LookupType.Static:
 						listTypeList.Items.Add(new System.Web.UI.WebControls.ListItem(GetLocalResourceObject("SR_StaticValue").ToString(), type));
 						break;
 					default:
@@ -832,7 +832,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 			{
 				listFieldList.Items.Add(new System.Web.UI.WebControls.ListItem(field.Name, field.Id.Value.ToString("N")));
 			}
-			if (listTypeList.SelectedValue == DocTypeFieldExternalLookupItem.LookupType.ValueFromField.ToString())
+			if (listTypeList.SelectedValue == DocTypeFieldExternalLookupItem.LookupType.Field.ToString())
 			{
 				if (lookupItem.DocTypeFieldId != null)
 				{
@@ -853,7 +853,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 			txtStaticValue.ID = idTextStatic + lookupItem.Id;
 			txtStaticValue.CssClass = "textBox";
 			txtStaticValue.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
-			if (listTypeList.SelectedValue == DocTypeFieldExternalLookupItem.LookupType.StaticValue.ToString())
+			if (listTypeList.SelectedValue == DocTypeFieldExternalLookupItem.LookupType.Static.ToString())
 			{
 				txtStaticValue.Text = lookupItem.StaticValue;
 			}
@@ -1224,7 +1224,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 
 			//Create the new lookupItem
 			var itemOrder = GetNewItemOrder(group);
-			var lookItm = new LookupItem(DocTypeFieldExternalLookupItem.LookupType.ValueFromField.ToString(), group, itemOrder);
+			var lookItm = new LookupItem(DocTypeFieldExternalLookupItem.LookupType.Field.ToString(), group, itemOrder);
 
 			LookupItems.Add(lookItm);
 			LookupItems.Sort(new LookupItemByIdComparer());
@@ -1267,7 +1267,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 
 
 			//Create the new lookupItem
-			lookItm = new LookupItem(DocTypeFieldExternalLookupItem.LookupType.ValueFromField.ToString(), newGroup, 0);
+			lookItm = new LookupItem(DocTypeFieldExternalLookupItem.LookupType.Field.ToString(), newGroup, 0);
 			LookupItems.Add(lookItm);
 			LookupItems.Sort(new LookupItemByIdComparer());
 			ViewState.Add(VS_LookupItems, LookupItems);
@@ -1451,7 +1451,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 			{
 				// A new lookup is placed after the existing ones. For example, with 3 lookups on
 				// the doc type, it gets order 4.
-				_editLookup.ItemOrder = DocTypeFieldExternalLookupCollection.GetCount(_editDocTypeId) + 1;
+				_editLookup.ItemOrder = DocTypeFieldExternalLookupCollection.GetCount(_editDocTypeId, null) + 1;
 			}
 			// The lookup is saved first so a new one has its key before child rows are attached to
 			// it.
@@ -1497,7 +1497,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 				lookupItem.Group = lookItm.Group;
 				lookupItem.ItemOrder = lookItm.ItemOrder;
 
-				if (lookItm.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.ValueFromField)
+				if (lookItm.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.Field)
 				{
 					lookupItem.ExternalColumn = lookItm.ExternalColumn;
 					lookupItem.Operator = lookItm.Operator;
@@ -1505,7 +1505,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 					// exists for every condition row.
 					lookupItem.DocTypeFieldId = lookItm.DocTypeFieldId.Value;
 				}
-				else if (lookItm.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.StaticValue)
+				else if (lookItm.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.Static)
 				{
 					lookupItem.ExternalColumn = lookItm.ExternalColumn;
 					lookupItem.Operator = lookItm.Operator;
@@ -1585,7 +1585,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
 			/// <summary>
 			/// The constructor always overwrites this default.
 			/// </summary>
-			private string _Type = DocTypeFieldExternalLookupItem.LookupType.StaticValue.ToString();
+			private string _Type = DocTypeFieldExternalLookupItem.LookupType.Static.ToString();
 			/// <summary>
 			/// The type of operation this LookupItem will do.
 			/// </summary>

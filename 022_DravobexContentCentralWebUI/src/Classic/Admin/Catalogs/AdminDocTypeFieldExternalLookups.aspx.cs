@@ -162,7 +162,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
         private void BuildLookupItems()
         {
             DocTypeFieldExternalLookupCollection doctypeFieldExternalLookupCollection = new DocTypeFieldExternalLookupCollection();
-            doctypeFieldExternalLookupCollection.LoadByDocTypeId(_editDocTypeId);
+            doctypeFieldExternalLookupCollection.LoadByDocTypeId(_editDocTypeId, null);
             // DetachEntity takes each entity out of the collection, so the count drops by one each
             // pass and the loop ends when the collection is empty.
             while (doctypeFieldExternalLookupCollection.Count > 0)
@@ -190,13 +190,13 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
             string tableName = null;
             switch (externalDataSource.DataSourceTypeEnum)
             {
-                case ExternalDataSourceType.OdbcDatabase:
+                case ExternalDataSourceType.Odbc:
                     OdbcDataSource cds = new OdbcDataSource(externalDataSource.OdbcDsn, externalDataSource.OdbcUsername, externalDataSource.OdbcPassword, externalDataSource.UseBracketedConnectionString.Value);
                     OdbcDataSourceCommand cdsc = cds.CreateOdbcDataSourceCommand();
                     tableName = cdsc.FormatTableIdentifier(new TableInfo(dtfel.ExternalTableSchema, dtfel.ExternalTableName));
                     break;
 
-                case ExternalDataSourceType.Workday:
+                case ExternalDataSourceType.WorkdayIntegration:
                     tableName = dtfel.ExternalTableSchema + "." + dtfel.ExternalTableName;
                     break;
             }
@@ -266,7 +266,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
             if (docTypeFieldExternalLookupFound)
             {
                 externalDataSource = doctypeFieldExternalLookup.UpToExternalDataSourceByExternalDataSourceId;
-                enableButtons = externalDataSource.DataSourceTypeEnum != ExternalDataSourceType.OdbcDatabase;
+                enableButtons = externalDataSource.DataSourceTypeEnum != ExternalDataSourceType.Odbc;
             }
 
             // The row index is counted from the top of the whole list, not from the top of the
@@ -339,7 +339,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
                 string query = String.Empty;
                 switch (externalDataSource.DataSourceTypeEnum)
                 {
-                    case ExternalDataSourceType.OdbcDatabase:
+                    case ExternalDataSourceType.Odbc:
                         OdbcDataSource cds = new OdbcDataSource(externalDataSource.OdbcDsn, externalDataSource.OdbcUsername, externalDataSource.OdbcPassword, externalDataSource.UseBracketedConnectionString.Value);
                         OdbcDataSourceCommand cdsc = cds.CreateOdbcDataSourceCommand();
                         try
@@ -355,7 +355,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
                         }
                         break;
 
-                    case ExternalDataSourceType.Workday:
+                    case ExternalDataSourceType.WorkdayIntegration:
                         var workdayIntegration = doctypeFieldExternalLookup.DataSourceSpecificAsWorkdayIntegration;
                         query = workdayIntegration.Service + "." + workdayIntegration.ServiceOperation;
                         break;

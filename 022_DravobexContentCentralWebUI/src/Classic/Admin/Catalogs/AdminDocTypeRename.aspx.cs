@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs
         protected override void OnInit(EventArgs e)
         {
             // The permission must be set before base.OnInit, which uses it to authorise the page.
-            this.PagePermissionType = AdminPermission.PermissionType.CanAdministerDocTypes;
+            this.PagePermissionType = AdminPermission.PermissionType.Catalogs;
             base.OnInit(e); // must do this for authentication to work.
         }
 

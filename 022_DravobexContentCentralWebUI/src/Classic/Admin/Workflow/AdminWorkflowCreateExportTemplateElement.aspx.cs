@@ -91,7 +91,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.Admin_Workflow;
+            PagePermissionType = Dravobex.ContentCentral.BusinessObjects.AdminPermission.PermissionType.ExportDataTemplates;
 
             base.OnInit(e);
 
@@ -236,7 +236,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
 
                                 // The date format row is shown only for date fields. The type is
                                 // read from the field itself, not from the Format text.
-                                if (field.DataTypeEnum == DocTypeFieldDataType.DateData)
+                                if (field.DataTypeEnum == DocTypeFieldDataType.Date)
                                 {
                                     trDateFormat.Visible = true;
 
@@ -425,7 +425,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
             listFields.Items.Clear();
 
             // Looking like it is always Global Fields
-            fields.LoadByDocTypeIdAndFieldType(docTypeId.Value, DocTypeFieldType.Global, DocTypeFieldLineItemType.HeaderField);
+            fields.LoadByDocTypeIdAndFieldType(docTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
             foreach (DocTypeField field in fields)
             {
@@ -734,7 +734,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
                 DocTypeField field = new DocTypeField();
                 field.LoadByPrimaryKey(docTypeFieldId);
 
-                if (field.DataTypeEnum == DocTypeFieldDataType.DateData)
+                if (field.DataTypeEnum == DocTypeFieldDataType.Date)
                 {
                     trDateFormat.Visible = true;
                 }

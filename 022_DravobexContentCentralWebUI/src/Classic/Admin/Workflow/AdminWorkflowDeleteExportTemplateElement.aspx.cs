@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
         #region Page Events
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.ManageCaptureTemplates;
+            this.PagePermissionType = AdminPermission.PermissionType.ExportDataTemplates;
             base.OnInit(e);
 
             // A missing id or one that loads no element sends the user back to the template list;

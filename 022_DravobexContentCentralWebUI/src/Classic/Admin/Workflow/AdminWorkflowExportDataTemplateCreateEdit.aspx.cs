@@ -64,7 +64,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
         #region Page Events
         protected override void OnInit(EventArgs e)
         {
-            this.PagePermissionType = AdminPermission.PermissionType.ManageCaptureTemplates;
+            this.PagePermissionType = AdminPermission.PermissionType.ExportDataTemplates;
             base.OnInit(e);
 
             currentUser = myUtil.GetCurrentUser(this);
@@ -84,7 +84,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
             else
             {
                 if (!editTemplate.LoadByPrimaryKey(new Guid(Request.QueryString["id"])) ||
-                    editTemplate.TemplateTypeEnum != ExportDataTemplateTemplateType.ExportDataElement)
+                    editTemplate.TemplateTypeEnum != ExportDataTemplateTemplateType.File)
                 {
                     RemoveSessionParms();
                     Response.Redirect("~/Classic/Admin/Workflow/AdminWorkflowExportTemplates.aspx");
@@ -273,7 +273,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
                 editTemplate.DocTypeFieldIdForFilenameAppend = null;
                 if (checkAppendFieldValueToFilename.Checked && listFieldToAppend.SelectedIndex >= 0)
                     editTemplate.DocTypeFieldIdForFilenameAppend = new Guid(listFieldToAppend.SelectedValue);
-                editTemplate.TemplateTypeEnum = ExportDataTemplateTemplateType.ExportDataElement;
+                editTemplate.TemplateTypeEnum = ExportDataTemplateTemplateType.File;
 
                 editTemplate.Save();
                 Response.Redirect("~/Classic/Admin/Workflow/AdminWorkflowExportTemplates.aspx");
@@ -403,8 +403,8 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
                 // Only header-level indexing fields are offered for the filename.
                 if (listDocType.SelectedIndex >= 0 && fields.LoadByDocTypeIdAndFieldType(
                     new Guid(listDocType.SelectedValue),
-                    DocTypeFieldType.Indexing,
-                    DocTypeFieldLineItemType.Header))
+                    DocTypeFieldType.All,
+                    DocTypeFieldLineItemType.NonLineItem))
                 {
                     foreach (DocTypeField field in fields)
                     {

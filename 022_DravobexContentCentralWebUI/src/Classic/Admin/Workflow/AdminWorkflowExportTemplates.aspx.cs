@@ -56,7 +56,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin.Workflow
         #region Page Events
         protected override void OnInit(EventArgs e)
         {
-            PagePermissionType = AdminPermission.PermissionType.ExportDataSetup;
+            PagePermissionType = AdminPermission.PermissionType.ExportDataTemplates;
 
             base.OnInit(e);
 

@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline.Creat
         {
             base.OnLoad(e);
 
-            ContentContainer_ForcedContentMode = ContentModeType.Page;
+            ContentContainer_ForcedContentMode = ContentModeType.evenpadding;
 
             Toolbar_Title = Properties.Resources.ContentCardCollectionIntegrationApplicationsDataSource_IntegrationApplication_QuickBooksOnline;
 
@@ -42,7 +42,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.QuickBooksOnline.Creat
         protected Default()
         {
             RequireAdmin = true;
-            AdminPermission = BusinessObjects.AdminPermission.PermissionType.Administration_ModifySettingsAndTemplates;
+            AdminPermission = BusinessObjects.AdminPermission.PermissionType.Integrations;
         }
 
         #endregion

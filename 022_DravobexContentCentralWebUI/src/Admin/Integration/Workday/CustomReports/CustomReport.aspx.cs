@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday.CustomReports
 		protected CustomReport()
 		{
 			this.RequireAdmin = true;
-			this.AdminPermission = ContentCentral.BusinessObjects.AdminPermission.PermissionType.IntegrationCustomReportsModify;
+			this.AdminPermission = ContentCentral.BusinessObjects.AdminPermission.PermissionType.Integrations;
 		}
 
 		#endregion
@@ -36,7 +36,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday.CustomReports
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			this.ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.Standard;
+			this.ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.evenpadding;
 			this.Toolbar_Title = WebUI.Properties.Resources.ContentCardCollectionIntegrationApplicationsDataSource_IntegrationApplication_Workday_CustomReport;
 			this._presenter = new CustomReportPresenter(this, Request.QueryString);
 		}

@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday.CustomReports
 		protected CustomReportCollection()
 		{
 			this.RequireAdmin = true;
-			this.AdminPermission = ContentCentral.BusinessObjects.AdminPermission.PermissionType.IntegrationCustomReportsModify;
+			this.AdminPermission = ContentCentral.BusinessObjects.AdminPermission.PermissionType.Integrations;
 		}
 
 		#endregion
@@ -38,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday.CustomReports
 		{
 			base.OnLoad(e);
 			// Back navigation refreshes the list, so a report created in the last step appears.
-			this.ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.TopLevelContentCardCollection;
+			this.ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.cards;
 			this.ContentContainer_CustomThemeCssPath = "~/css/md/theme/integrationItems";
 			this.Toolbar_Title = WebUI.Properties.Resources.ContentCardCollectionIntegrationApplicationsDataSource_IntegrationApplication_Workday_CustomReports;
 			this.ContentContainer_RefreshContentOnBrowserBackButton = true;

@@ -1,4 +1,5 @@
 using Dravobex.ASPNET.Controls.MaterialDesign;
+using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomReports;
@@ -222,16 +223,16 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday.CustomReports
                                 // deleted report.
                                 if (DocTypeFieldExternalLookup.DoAnyReferenceWorkdayIntegrationCustomReport(_intApp.Id.Value, customReportRequestIdAsString))
                                 {
-                                    return Components.Core.Ajax_GetShowExceptionMessageBoxScript(Properties.Resources.exception_integration_FieldLookupsExists);
+                                    return Core.Ajax_GetShowExceptionMessageBoxScript(Properties.Resources.exception_integration_FieldLookupsExists, string.Empty);
                                 }
 
                                 DocTypeFieldCollection dtfColl = new DocTypeFieldCollection();
                                 if (dtfColl.LoadByWorkdayIntegrationApplicationIdAndService(_intApp.Id.Value, customReportRequestIdAsString))
                                 {
-                                    return Components.Core.Ajax_GetShowExceptionMessageBoxScript(Properties.Resources.exception_integration_FieldListsExists);
+                                    return Core.Ajax_GetShowExceptionMessageBoxScript(Properties.Resources.exception_integration_FieldListsExists, string.Empty);
                                 }
 
-                                return Components.Core.Ajax_GetShowConfirmationMessageBoxScript
+                                return Core.Ajax_GetShowConfirmationMessageBoxScript
                                 (
                                     Properties.Resources.messagebox_title_DeleteCustomReport
                                   , Properties.Resources.messagebox_body_ConfirmDeleteCustomReport
@@ -265,10 +266,10 @@ namespace Dravobex.ContentCentral.WebUI.Admin.Integration.Workday.CustomReports
 
         private string GetRedirectBackToCustomReportCollectionPageScript(Guid integrationApplicationId)
         {
-            return Components.Core.Ajax_GetRedirectScript
+            return Core.Ajax_GetRedirectScript
             (
                 @"~/Admin/Integration/Workday/CustomReports/CustomReportCollection.aspx" + IntegrationHelper.GetQueryStringForIntegrationApplication(integrationApplicationId)
-              , brokenOutOfWindowFrame: false
+              , false
             );
         }
 
