@@ -87,28 +87,28 @@ namespace Dravobex.ContentCentral.WebUI
             _numLicensedUsers = userLicense.NumberOfUsers;
             switch (_licenseStatus)
             {
-                case LegacyLicenseStatus.EvaluationExpired:
+                case LegacyLicenseStatus.EvalExpired:
                     labelLicense.Text = GetLocalResourceObject("SR_EvalExpiredRequestExtension").ToString()
                         + "<br />" + String.Format(GetLocalResourceObject("SR_EvalExpiredRequestExtension2").ToString(), "<a class=\"license\" href=\"http://www.docvendor.example/products/content-central/extend-evaluation/\" target=\"dravobexWeb\">", "</a>");
                     break;
-                case LegacyLicenseStatus.ErrorWithLicense:
+                case LegacyLicenseStatus.EvalInvalid:
                     labelLicense.Text = GetLocalResourceObject("SR_UnknownLicenseError").ToString()
                         + "<br />" + GetLocalResourceObject("SR_ContactAdmin").ToString();
                     break;
-                case LegacyLicenseStatus.LicenseExpired:
+                case LegacyLicenseStatus.Expired:
                     labelLicense.Text = String.Format(GetLocalResourceObject("SR_LicenseExpired").ToString(), userLicense.ExpirationDate.Value.ToShortDateString())
                         + "<br />" + GetLocalResourceObject("SR_ContactAdmin").ToString();
                     break;
-                case LegacyLicenseStatus.NeedsLicenseKeyInput:
+                case LegacyLicenseStatus.Invalid:
                     labelLicense.Text = GetLocalResourceObject("SR_UnknownLicenseError").ToString()
                         + "<br />" + GetLocalResourceObject("SR_ContactAdmin").ToString();
                     break;
-                case LegacyLicenseStatus.NoLicenseRequired:
+                case LegacyLicenseStatus.Licensed:
                     trLicense.Visible = false;
                     break;
-                case LegacyLicenseStatus.UnderEvaluationPeriod:
+                case LegacyLicenseStatus.Eval:
                 default:
-                    if (userLicense.LicenseStatus == LegacyLicenseStatus.UnderEvaluationPeriod)
+                    if (userLicense.LicenseStatus == LegacyLicenseStatus.Eval)
                     {
                         labelLicense.Text = String.Format(GetLocalResourceObject("SR_EvalDaysLeft").ToString() + "<br />", userLicense.DaysLeft);
 
@@ -350,7 +350,7 @@ namespace Dravobex.ContentCentral.WebUI
                 labelError.Text = Dravobex.ContentCentral.WebUI.AppCode.LoginLicenseGate.GetLoginBlockedMessage();
                 return;
             }
-            if (_licenseStatus != LegacyLicenseStatus.UnderEvaluationPeriod && _licenseStatus != LegacyLicenseStatus.NoLicenseRequired)
+            if (_licenseStatus != LegacyLicenseStatus.Eval && _licenseStatus != LegacyLicenseStatus.Licensed)
                 trError.Visible = false;
             else
 			{

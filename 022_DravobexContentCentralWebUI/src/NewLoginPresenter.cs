@@ -163,7 +163,7 @@ namespace Dravobex.ContentCentral.WebUI
             message = "";
             switch (_licenseStatus)
             {
-                case LegacyLicenseStatus.EvaluationExpired:
+                case LegacyLicenseStatus.EvalExpired:
                     message = ContentCentral.WebUI.Properties.Resources.exception_Login_EvalExpiredRequestExtension + "<br />" +
                         string.Format(ContentCentral.WebUI.Properties.Resources.exception_Login_EvalExpiredRequestExtension2,
                             "<a class=\"license\" href=\"http://www.vendor.example/products/content-central/extend-evaluation/\" target=\"vendorWeb\">",
@@ -171,28 +171,28 @@ namespace Dravobex.ContentCentral.WebUI
 
 
                     break;
-                case LegacyLicenseStatus.InvalidLicense:
+                case LegacyLicenseStatus.Invalid:
                     message = ContentCentral.WebUI.Properties.Resources.exception_Login_UnknownLicenseError + "<br />" +
                         ContentCentral.WebUI.Properties.Resources.exception_Login_ContactAdmin;
                     break;
-                case LegacyLicenseStatus.LicenseExpired:
+                case LegacyLicenseStatus.Expired:
                     message = string.Format(
                         ContentCentral.WebUI.Properties.Resources.exception_Login_LicenseExpired,
                         _userLicense.ExpirationDate.Value.ToShortDateString()) + "<br />" +
                         ContentCentral.WebUI.Properties.Resources.exception_Login_ContactAdmin;
                     break;
-                case LegacyLicenseStatus.UnknownError:
+                case LegacyLicenseStatus.EvalInvalid:
                     message = ContentCentral.WebUI.Properties.Resources.exception_Login_UnknownLicenseError + "<br />" +
                         ContentCentral.WebUI.Properties.Resources.exception_Login_ContactAdmin;
                     break;
-                case LegacyLicenseStatus.Ok:
+                case LegacyLicenseStatus.Licensed:
                     rtVal = false;
                     break;
-                case LegacyLicenseStatus.EvaluationOk:
+                case LegacyLicenseStatus.Eval:
                 default:
                     // The default branch also lands here, but only a running evaluation clears the
                     // block; any other unknown status still prevents login.
-                    if (_userLicense.LicenseStatus == LegacyLicenseStatus.EvaluationOk)
+                    if (_userLicense.LicenseStatus == LegacyLicenseStatus.Eval)
                     {
                         rtVal = false;
                         string evMessage = string.Format(ContentCentral.WebUI.Properties.Resources.exception_Login_EvalDaysLeft + "<br />", _userLicense.DaysLeft);

@@ -246,7 +246,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 if (_localView.RemovePolicyIsChecked)
                 {
                     DocumentVersion markDocVersion = ret.UpToDocument.AddVersionMinor(
-                        _currentUser.DomainUserName, DocumentVersion.ActionEnum.RevisedProperties, addToAuditTrail: false);
+                        _currentUser.DomainUserName, DocumentVersion.ActionEnum.RevisedProperties, isWorkflowAction: false);
                     ret.UpToDocument.Save();
 
                     ret.MarkAsDeleted();
@@ -295,7 +295,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             ret.Save();
 
             DocumentVersion newDocVersion = ret.UpToDocument.AddVersionMinor(
-                _currentUser.DomainUserName, DocumentVersion.ActionEnum.Retention, addToAuditTrail: false);
+                _currentUser.DomainUserName, DocumentVersion.ActionEnum.Retention, isWorkflowAction: false);
             newDocVersion.XmlKeyValuePairs =
                     DocumentRetentionPolicy.DetailsToXml(ret.PeriodDescription);
             newDocVersion.Save();

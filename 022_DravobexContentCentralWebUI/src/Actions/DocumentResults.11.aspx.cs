@@ -224,8 +224,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                     var start = new DateTimeOffset(DateTime.SpecifyKind(step.CreatedUtc.Value, DateTimeKind.Utc));
                                     var dueDate = bhc.GetResultingDateFromIntervalInFuture(
                                         start,
-                                        multiplier: deadlineMultiplier.Value,
-                                        interval: deadlineInterval.Value
+                                        interval: deadlineMultiplier.Value,
+                                        intervalType: deadlineInterval.Value
                                         );
 
                                     // A due date equal to now already counts as expired.
@@ -303,7 +303,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             break;
                         case "PrevMember":
                             var prevMember = new ApprovalProcessMember();
-                            if (prevMember.LoadPreviousMember(step.ApprovalProcessId.Value, member.Position.Value))
+                            if (prevMember.LoadPreviousMember(step.ApprovalProcessId.Value, member.Position.Value, null))
                             {
                                 if ((Boolean)process.AllowMemberNameOverride
                                     && !string.IsNullOrEmpty(prevMember.MemberNameOverride)

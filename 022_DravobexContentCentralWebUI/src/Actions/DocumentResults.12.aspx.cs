@@ -12,7 +12,6 @@ using System.Web.UI.WebControls;
 using static Dravobex.ContentCentral.BusinessObjects.DocType;
 using Document = Dravobex.ContentCentral.BusinessObjects.Document;
 using GridColumnInfo = Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo;
-using TaskType = Dravobex.ContentCentral.BusinessObjects.ApprovalProcessMemberTask.TaskType;
 
 namespace Dravobex.ContentCentral.WebUI.Actions
 {
@@ -92,7 +91,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 								// type has thumbnails disabled, so the cell still shows an image.
 								if (!doc.UpToDocTypeByDocTypeId.EnableThumbnails.Value)
 								{
-									thumbnailPath = this.disabledThumbnail;
+									thumbnailPath = disabledThumbnail;
 								}
 
 								value = thumbnailPath;
@@ -269,7 +268,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 							break;
 						case "PrevMember":
 							var prevMember = new ApprovalProcessMember();
-							bool prevMemberExists = prevMember.LoadPreviousMember(step.ApprovalProcessId.Value, approvalProcMember.Position.Value);
+							bool prevMemberExists = prevMember.LoadPreviousMember(step.ApprovalProcessId.Value, approvalProcMember.Position.Value, null);
 							if (prevMemberExists)
 							{
 								// A member name override is used only when the process allows

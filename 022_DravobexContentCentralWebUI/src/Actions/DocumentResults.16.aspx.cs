@@ -466,7 +466,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                 // move and a copy resolve it by different rules, and a refusal
                                 // here skips the document before any permission lookup.
                                 var refusal = docClipboardInfo.IsCut
-                                    ? transfer.CheckMoveBeforePermissions(sourceType, ref resolved)
+                                    ? transfer.CheckMoveBeforePermissions(sourceType, out resolved)
                                     : transfer.ResolveCopyType(sourceType, out resolved);
                                 if (refusal != null)
                                 {

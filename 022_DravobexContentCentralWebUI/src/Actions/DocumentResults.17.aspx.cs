@@ -1,4 +1,5 @@
 using Dravobex.ContentCentral.BusinessObjects;
+using Dravobex.ContentCentral.WebUI.FolderBrowser;
 using System;
 using System.Collections.Generic;
 using System.Web.UI;

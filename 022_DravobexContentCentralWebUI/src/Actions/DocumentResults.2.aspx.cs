@@ -46,7 +46,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             GridResultsField gridResultsField;
 
             // get columnfilters
-            if (gridResultsFields.LoadByGridType(this.currentUserId, this.gridType))
+            if (gridResultsFields.LoadByGridType(this.currentUserId, this.gridType, false))
             {
                 // Only Catalog and DocumentType filters are collected here. They are passed to the
                 // loaders that accept columnFilters, so the doc types in view match what the grid
@@ -57,7 +57,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     // IsFiltered must have a value. A filter with an empty condition is ignored.
                     if (gridResultsField.IsFiltered.Value && !string.IsNullOrEmpty(gridResultsField.FilterCondition))
                     {
-                        columnFilters.Add(this.GetColumnFilterFromGridResultField(gridResultsField, GridColumn.TypeOfData.Text));
+                        columnFilters.Add(this.GetColumnFilterFromGridResultField(gridResultsField, GridColumn.TypeOfData.Text, null));
                     }
                 }
 
@@ -66,7 +66,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 {
                     if (gridResultsField.IsFiltered.Value && !string.IsNullOrEmpty(gridResultsField.FilterCondition))
                     {
-                        columnFilters.Add(this.GetColumnFilterFromGridResultField(gridResultsField, GridColumn.TypeOfData.Text));
+                        columnFilters.Add(this.GetColumnFilterFromGridResultField(gridResultsField, GridColumn.TypeOfData.Text, null));
                     }
                 }
             }

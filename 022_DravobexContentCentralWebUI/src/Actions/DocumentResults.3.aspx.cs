@@ -180,14 +180,14 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 {
                     GridColumn.ColumnInfo columnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail,
                         "Thumbnail",
-                        GridColumn.TypeOfData.String);
+                        GridColumn.TypeOfData.String, null, null, null);
                     ColumnInfoItems.Add(columnInfo);
                 }
                 // The document name column is created with the Thumbnail field type and the
                 // "dtf_*DocName" key. That key is exempt from the tally removal below.
                 GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail,
                     "dtf_*DocName",
-                    GridColumn.TypeOfData.String);
+                    GridColumn.TypeOfData.String, null, null, null);
                 docNameColumnInfo.LocalizedHeader =
                     "*" + LocalizedResources.SR_DocTypeField_SpecialResultsFields_DocName;
                 ColumnInfoItems.Add(docNameColumnInfo);
@@ -209,10 +209,10 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 {
                     GridColumn.ColumnInfo columnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail,
                         "Thumbnail",
-                        GridColumn.TypeOfData.String);
+                        GridColumn.TypeOfData.String, null, null, null);
                     ColumnInfoItems.Add(columnInfo);
                 }
-                ColumnInfoItems.Add(new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail, "Version", GridColumn.TypeOfData.String));
+                ColumnInfoItems.Add(new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail, "Version", GridColumn.TypeOfData.String, null, null, null));
             }
 
             //search for data fields from each of the searched docTypes using user's default search results fields
@@ -294,7 +294,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             {
                 GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail,
                     "dtf_*DocName",
-                    GridColumn.TypeOfData.String);
+                    GridColumn.TypeOfData.String, null, null, null);
                 docNameColumnInfo.LocalizedHeader =
                     "*" + LocalizedResources.SR_DocTypeField_SpecialResultsFields_DocName;
                 ColumnInfoItems.Add(docNameColumnInfo);
@@ -305,7 +305,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             // so adding this column is necessary for the JavaScript work to gather the download path
             if (ColumnInfoItems.AllKeys.Contains("Thumbnail"))
             {
-                ColumnInfoItems.Add(new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail, "ThumbnailPathHidden", GridColumn.TypeOfData.String));
+                ColumnInfoItems.Add(new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail, "ThumbnailPathHidden", GridColumn.TypeOfData.String, null, null, null));
             }
         }
 
@@ -315,11 +315,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         /// </summary>
         protected void AddMultipleDocTypeSearchColumnsToColumnInfo(GridColumn.ColumnInfoCollection columnInfoItems)
         {
-            if (!columnInfoItems.AllKeys.Contains(DocTypeField.DocNameColumnKey))
+            if (!columnInfoItems.AllKeys.Contains(DocTypeField.SpecialResultsFieldDocName))
             {
                 GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocTypeField,
-                    DocTypeField.DocNameColumnKey,
-                    GridColumn.TypeOfData.String);
+                    DocTypeField.SpecialResultsFieldDocName,
+                    GridColumn.TypeOfData.String, null, null, null);
                 docNameColumnInfo.LocalizedHeader =
                     DocTypeField.PREFIX_FOR_LOCALIZED_FIELD + LocalizedResources.SR_DocTypeField_SpecialResultsFields_DocName;
 
@@ -330,8 +330,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             }
 
             GridColumn.ColumnInfo catalogColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocTypeField,
-                DocTypeField.CatalogColumnKey,
-                GridColumn.TypeOfData.String);
+                DocTypeField.SpecialResultsFieldCatalog,
+                GridColumn.TypeOfData.String, null, null, null);
             catalogColumnInfo.LocalizedHeader =
                 DocTypeField.PREFIX_FOR_LOCALIZED_FIELD + LocalizedResources.SR_DocTypeField_SpecialResultsFields_Catalog;
 
@@ -340,8 +340,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 columnInfoItems.Add(catalogColumnInfo);
             }
             GridColumn.ColumnInfo docTypeColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocTypeField,
-                DocTypeField.DocTypeColumnKey,
-                GridColumn.TypeOfData.String);
+                DocTypeField.SpecialResultsFieldDocType,
+                GridColumn.TypeOfData.String, null, null, null);
             docTypeColumnInfo.LocalizedHeader =
                 DocTypeField.PREFIX_FOR_LOCALIZED_FIELD + LocalizedResources.SR_DocTypeField_SpecialResultsFields_DocType;
 

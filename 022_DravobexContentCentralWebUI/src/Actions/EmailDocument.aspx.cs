@@ -494,7 +494,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                int index = i - 1;
                emails[index] = emails[index].Trim();
 
-               Regex exEmail = new Regex(User.regxEmail);
+               Regex exEmail = new Regex(BusinessObjects.User.regxEmail);
                if (!exEmail.IsMatch(emails[index]))
                {
                   error += GetLocalResourceObject("SR_EmailNotValid").ToString() + HttpUtility.HtmlEncode(emails[index]) + " <br />";
@@ -507,7 +507,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                int index = i - 1;
                ccs[index] = ccs[index].Trim();
 
-               Regex exEmail = new Regex(User.regxEmail);
+               Regex exEmail = new Regex(BusinessObjects.User.regxEmail);
                if (!exEmail.IsMatch(ccs[index]))
                {
                   error += GetLocalResourceObject("SR_EmailNotValid").ToString() + HttpUtility.HtmlEncode(ccs[index]) + " <br />";
@@ -1081,8 +1081,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                   if (nextByte != -1)
                   {
                      byte[] temp = new byte[readBuffer.Length * 2];
-                     Buffer.BlockCopy(readBuffer, 0, temp, 0, readBuffer.Length);
-                     Buffer.SetByte(temp, totalBytesRead, (byte)nextByte);
+                     System.Buffer.BlockCopy(readBuffer, 0, temp, 0, readBuffer.Length);
+                     System.Buffer.SetByte(temp, totalBytesRead, (byte)nextByte);
                      readBuffer = temp;
                      totalBytesRead++;
                   }
@@ -1095,7 +1095,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             if (readBuffer.Length != totalBytesRead)
             {
                buffer = new byte[totalBytesRead];
-               Buffer.BlockCopy(readBuffer, 0, buffer, 0, totalBytesRead);
+               System.Buffer.BlockCopy(readBuffer, 0, buffer, 0, totalBytesRead);
             }
             return buffer;
          }

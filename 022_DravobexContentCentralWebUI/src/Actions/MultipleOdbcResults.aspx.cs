@@ -196,7 +196,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 			if (updateOpener)
 				closingScript += "window.opener.receiveMultipleOdbcResult();";
 			closingScript += "window.close();";
-			ClientScript.RegisterStartupScript(GetType(), "close", closingScript, addScriptTag: true);
+			ClientScript.RegisterStartupScript(GetType(), "close", closingScript, addScriptTags: true);
 		}
 
 		protected void SetThemeProperties()

@@ -150,7 +150,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 				}
 			}
 			closingScript = "window.close();";
-			ClientScript.RegisterStartupScript(GetType(), "close", closingScript, addScriptTag: true);
+			ClientScript.RegisterStartupScript(GetType(), "close", closingScript, addScriptTags: true);
 			// window.open with an empty URL and a named target returns the existing main window,
 			// so its upper frame can be reloaded in place.
 			string reloadResultsScript = "var reloadResults = window.open('','ContentCentral',''); " +
@@ -162,7 +162,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 				reloadResultsScript += "var reloadVersions = window.open('','documentversions',''); " +
 					"if (reloadVersions) { reloadVersions.window.close(); }";
 			}
-			ClientScript.RegisterStartupScript(GetType(), "reloadResults", reloadResultsScript, addScriptTag: true);
+			ClientScript.RegisterStartupScript(GetType(), "reloadResults", reloadResultsScript, addScriptTags: true);
 		}
 
 		private void ShowError(string error, bool hideControls)

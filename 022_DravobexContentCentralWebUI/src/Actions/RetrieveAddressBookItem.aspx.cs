@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 			}
 
 			// The client script reads recipientType to decide which address fields to use.
-			Page.ClientScript.RegisterStartupScript(GetType(), "setRecipientType", "var recipientType = '" + RecipientType.ToString() + "';", addScriptTag: true);
+			Page.ClientScript.RegisterStartupScript(GetType(), "setRecipientType", "var recipientType = '" + RecipientType.ToString() + "';", addScriptTags: true);
 			#endregion
 
 		}
@@ -133,7 +133,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 			foreach (string rawEmail in emails)
 			{
 				string email = rawEmail.Trim();
-				Regex emailRegex = new Regex(User.regxEmail);
+				Regex emailRegex = new Regex(BusinessObjects.User.regxEmail);
 				if (emailRegex.IsMatch(email))
 				{
 					UserAddressBookItem uabiTemp = new UserAddressBookItem();

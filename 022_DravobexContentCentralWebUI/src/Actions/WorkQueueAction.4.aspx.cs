@@ -103,7 +103,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             foreach (WorkQueueIntervalType wqit in Enum.GetValues(typeof(WorkQueueIntervalType)))
             {
                 string displayString = "";
-                wqit.TryToLocalizedString<WorkQueueIntervalType>(true, ref displayString);
+                wqit.TryToLocalizedString<WorkQueueIntervalType>(true, out displayString);
                 intervalDropDownList.Items.Add(new ListItem(displayString, wqit.ToString()));
             }
             if (expnInterval.HasValue)

@@ -198,7 +198,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
 		private void btnAssign_Click(object sender, ButtonEventArgs e)
 		{
-			foreach (var docInfo in docInfoList)
+			foreach (DocIdDocInfo docInfo in docInfoList)
 			{
 				// See if the document needs to be moved and do it if so
 				if (isMove)
@@ -210,12 +210,12 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
 				string docTypeIdString = docInfo.DocTypeId.ToString("N");
 
-				WorkQueueIntervalType? intervalType;
-				int? intervalValue;
+				WorkQueueIntervalType? intervalType = null;
+				int? intervalValue = null;
 
 				// Expiration controls are found per document type by the "N" form of its ID, which
 				// is the suffix used on every per-type control ID.
-				GetExpiration(divAssignmentMainContent, out intervalType, out intervalValue, docTypeIdString);
+				GetExpiration(divAssignmentMainContent, ref intervalType, ref intervalValue, docTypeIdString);
 				CheckBox cb = divAssignmentMainContent.FindControl(idCheckboxSendToPersonalPrefix + docTypeIdString) as CheckBox;
 
 				// Store all of the data
@@ -227,7 +227,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 					if (!wqDoc.LoadByDocumentAndUser(docInfo.DocId, currentUser.Id.Value))
 					{
 						WorkQueueDocument.CreateNew(docInfo.DocId, null, currentUser.Id.Value, WorkQueueDocument.MemberType.User,
-							intervalType, intervalValue, currentUser, false, true);
+							intervalType, intervalValue, currentUser, false, true, false);
 					}
 				}
 				else if (AssigneeCollection.ContainsKey(docInfo.DocTypeId))
@@ -241,7 +241,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 								if (!wqDoc.LoadByDocumentAndUser(docInfo.DocId, assignee.Id))
 								{
 									WorkQueueDocument.CreateNew(docInfo.DocId, null, assignee.Id, assignee.Type,
-										intervalType, intervalValue, currentUser, false, true);
+										intervalType, intervalValue, currentUser, false, true, false);
 								}
 								break;
 
@@ -259,7 +259,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 								else
 								{
 									WorkQueueDocument.CreateNew(docInfo.DocId, null, assignee.Id, assignee.Type,
-										intervalType, intervalValue, currentUser, false, true);
+										intervalType, intervalValue, currentUser, false, true, false);
 
 								}
 								break;
@@ -330,10 +330,10 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 		{
 			ApplyLimitingFieldBoundaryToDocumentsToShare();
 
-			WorkQueueIntervalType? intervalType;
-			int? intervalValue;
+			WorkQueueIntervalType? intervalType = null;
+			int? intervalValue = null;
 
-			GetExpiration(divAssignmentMainContent, out intervalType, out intervalValue, idForShareExpirationControls);
+			GetExpiration(divAssignmentMainContent, ref intervalType, ref intervalValue, idForShareExpirationControls);
 
 			// Check if any recipients will require one of our guest users, and if so, see
 			// if we need a license activation key

@@ -119,18 +119,18 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
                     Ajax_GetShowInfoMessageBoxScript(defaultTitle, LoginLicenseGate.LoginBlockedMessage, "");
             }
 
-            // Listed statuses get a styled dialog, and RecheckDue is shown as the unactivated
+            // Listed statuses get a styled dialog, and Unactivated is shown as the unactivated
             // dialog. Any other status falls through to the plain message box, using the
             // status-specific title and message.
             switch (status)
             {
                 case LicenseStatus.Suspended:
                     return LicenseBlockedDialog.Suspended();
-                case LicenseStatus.RecheckDue:
+                case LicenseStatus.Unactivated:
                     return LicenseBlockedDialog.Unactivated();
                 case LicenseStatus.TrialExpired:
                     return LicenseBlockedDialog.TrialExpired();
-                case LicenseStatus.MachineRejected:
+                case LicenseStatus.DeviceRejected:
                     return LicenseBlockedDialog.DeviceRejected();
                 case LicenseStatus.Invalid:
                     return LicenseBlockedDialog.Invalid();
@@ -192,7 +192,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
                         : string.Empty;
                     return "Your Content Central trial expired" + ended +
                         ". Contact Dravobex Support to purchase a license and continue using Content Central.";
-                case LicenseStatus.MachineRejected:
+                case LicenseStatus.DeviceRejected:
                     return "This Content Central installation has been deactivated by your administrator. " +
                         "Contact Dravobex Support to re-enable this machine.";
                 case LicenseStatus.ProductMismatch:
@@ -201,7 +201,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
                 case LicenseStatus.Invalid:
                     return "The license key on this installation is invalid. " +
                         "Contact Dravobex Support to install a valid key.";
-                case LicenseStatus.RecheckDue:
+                case LicenseStatus.Unactivated:
                     return "Content Central is not yet activated on this machine. " +
                         "Contact Dravobex Support to set up your license.";
                 default:

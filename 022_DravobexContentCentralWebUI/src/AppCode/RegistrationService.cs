@@ -141,7 +141,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
                 view.ShowBackToLogin = true;
             }
 
-            if (status == LicenseStatus.Licensed)
+            if (status == LicenseStatus.Active)
             {
                 view.Mode = RegistrationMode.ReadOnly;
                 view.ReadOnly = true;
@@ -154,7 +154,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
 
             // Expired still shows the form, but gives no "not reached yet" hint when the row was
             // never synced, unlike the update branch below.
-            if (status == LicenseStatus.Expired)
+            if (status == LicenseStatus.TrialExpired)
             {
                 view.Headline = Headline_TrialExpired;
                 view.BodyText = BodyText_TrialExpired;
@@ -406,8 +406,8 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
 
                 // A local Licensed or Trial state is never downgraded here; only the success time
                 // is recorded.
-                if (state.LicenseStatus == LicenseStatus.Licensed
-                    || state.LicenseStatus == LicenseStatus.Trial)
+                if (state.LicenseStatus == LicenseStatus.Active
+                    || state.LicenseStatus == LicenseStatus.TrialActive)
                 {
                     state.LastPhoneHomeSuccessUtc = DateTime.UtcNow;
                     state.LastPhoneHomeFailureCode = null;
@@ -418,7 +418,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
 
                 if (string.Equals(status, "TrialActive", StringComparison.OrdinalIgnoreCase))
                 {
-                    state.LicenseStatus = LicenseStatus.Trial;
+                    state.LicenseStatus = LicenseStatus.TrialActive;
                     // Keeps an existing trial start, so a resubmit does not restart the trial.
                     if (!state.TrialStartedUtc.HasValue)
                     {
@@ -427,7 +427,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
                 }
                 else if (string.Equals(status, "TrialExpired", StringComparison.OrdinalIgnoreCase))
                 {
-                    state.LicenseStatus = LicenseStatus.Expired;
+                    state.LicenseStatus = LicenseStatus.TrialExpired;
                 }
                 else if (string.Equals(status, "Released", StringComparison.OrdinalIgnoreCase))
                 {
@@ -435,7 +435,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
                 }
                 else if (string.Equals(status, "Bound", StringComparison.OrdinalIgnoreCase))
                 {
-                    state.LicenseStatus = LicenseStatus.Licensed;
+                    state.LicenseStatus = LicenseStatus.Active;
                 }
                 else if (string.Equals(status, "Suspended", StringComparison.OrdinalIgnoreCase))
                 {
@@ -557,7 +557,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
                 }
                 if (state.IsTrialElapsed(DateTime.UtcNow))
                 {
-                    return LicenseStatus.Expired;
+                    return LicenseStatus.TrialExpired;
                 }
                 return state.LicenseStatus;
             }

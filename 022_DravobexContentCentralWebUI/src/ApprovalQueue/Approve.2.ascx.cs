@@ -268,7 +268,7 @@ namespace Dravobex.ContentCentral.WebUI.ApprovalQueue
                 _localView.SingleUserId,
                 this._currentUser,
                 _localView.ContentLocation == TypeOfGrid.AdminApprovalQueue,
-                default(ContentCentralEdition),
+                ContentCentralEdition.Workgroup,
                 false,
                 apSettings);
 

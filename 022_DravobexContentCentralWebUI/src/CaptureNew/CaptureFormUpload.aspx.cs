@@ -92,8 +92,8 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 				{
 					switch (action)
 					{
-						case QCardAction.GoToCapture: redirectResponse += "&postResponseRedirectToCapturePage=1"; break;
-						case QCardAction.GoBack: redirectResponse += "&postResponseRedirectBack=1"; break;
+						case QCardAction.Create: redirectResponse += "&postResponseRedirectToCapturePage=1"; break;
+						case QCardAction.Replace: redirectResponse += "&postResponseRedirectBack=1"; break;
 					}
 				}
 
@@ -112,8 +112,8 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 				{
 					switch (action)
 					{
-						case (QCardAction.GoToCapture): frameResponse += "&postResponseRedirectToCapturePage=1"; break;
-						case (QCardAction.GoBack): frameResponse += "&postResponseRedirectBack=1"; break;
+						case (QCardAction.Create): frameResponse += "&postResponseRedirectToCapturePage=1"; break;
+						case (QCardAction.Replace): frameResponse += "&postResponseRedirectBack=1"; break;
 					}
 				}
 

@@ -119,7 +119,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
             DocTypeFieldCollection fields = new DocTypeFieldCollection();
             // Only standalone data fields of the doc type are checked for date auto-capture.
-            fields.LoadByDocTypeIdAndFieldType(qc.DocTypeId.Value, DocTypeFieldType.DataField, DocTypeFieldLineItemType.Standalone);
+            fields.LoadByDocTypeIdAndFieldType(qc.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 
             foreach (DocTypeField field in fields)
             {
@@ -165,15 +165,15 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
             // Snapshot of the values before the upload. It is compared with newFieldIdValues after
             // saving to build the list of changed fields for the workflow trigger.
-            Dictionary<Guid, string> fieldIdValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.All);
+            Dictionary<Guid, string> fieldIdValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
 
             // Separate copy that the form processing and the permission checks below are allowed
             // to modify.
-            Dictionary<Guid, string> newFieldIdValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.All);
+            Dictionary<Guid, string> newFieldIdValues = doc.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
 
             Dictionary<string, string> formInputFieldsValues = new Dictionary<string, string>();
             DocTypeFieldCollection formFields = new DocTypeFieldCollection();
-            formFields.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.DataField, DocTypeFieldLineItemType.Standalone);
+            formFields.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
             int numberOfSignatures = 0;
             bool hasAnnotations = false;
 
@@ -317,7 +317,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             {
                 // Save a version of the document so that it can be potentially rolled back.
 
-                doc.AddVersionMajor(qc.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.FormUpload);
+                doc.AddVersionMajor(qc.UpToUserByUserId.DomainUserName, DocumentVersion.ActionEnum.UploadNew);
 
                 // The path is taken after AddVersionMajor, so the file is written to the new
                 // version's location, not the old one.
@@ -423,7 +423,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             entry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
             entry.UserId = qc.UserId.Value;
             entry.DomainUserName = qc.UpToUserByUserId.DomainUserName;
-            entry.Action = LogEntry.ActionType.DocumentFormUploaded.ToString();
+            entry.Action = LogEntry.ActionType.UploadRevision.ToString();
             entry.DocumentPath = pdfFilePath;
             try
             {

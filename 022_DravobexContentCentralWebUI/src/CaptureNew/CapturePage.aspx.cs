@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
@@ -24,9 +25,9 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         {
             base.OnLoad(e);
             ContentContainer_CustomThemeCssPath = "~/css/md/theme/capture";
-            ContentContainer_ForcedContentMode = ContentModeType.Normal;
+            ContentContainer_ForcedContentMode = ContentModeType.evenpadding;
             ContentContainer_RefreshContentOnBrowserBackButton = true;
-            ContentLocation = TypeOfGrid.CaptureNew;
+            ContentLocation = GridColumn.TypeOfGrid.Capture;
             SetOnDemandComboBoxesDataSource();
             // The false flag marks this as a full page load, as opposed to the Ajax path below,
             // which passes true.

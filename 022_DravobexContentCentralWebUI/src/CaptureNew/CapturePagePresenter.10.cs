@@ -74,7 +74,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             // dftCollection stays empty.
             if (docTypeFieldsFromDocumentList == null)
             {
-                dftCollection.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Regular, DocTypeFieldLineItemType.SingleOrMulti);
+                dftCollection.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.Both);
             }
             var idToGlobalFieldDictionaryForUpdate = new Dictionary<Guid, DocTypeField>();
             foreach (var globalField in dftCollection)

@@ -2,7 +2,6 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 
 using Dravobex.ContentCentral.WebUI.DocumentDetail;
-using Webforms = Dravobex.ContentCentral.WebForms;
 using Documents = Dravobex.ContentCentral.BusinessObjects.Document;
 
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;

@@ -49,11 +49,11 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     break;
 
                 case CaptureType.DirectScanZonal:
-                    csType = WorkflowTrigger.TriggerType.CaptureSourceType.DirectScanZonal;
+                    csType = WorkflowTrigger.TriggerType.CaptureSourceType.Zonal;
                     break;
 
                 case CaptureType.Form:
-                    csType = WorkflowTrigger.TriggerType.CaptureSourceType.Form;
+                    csType = WorkflowTrigger.TriggerType.CaptureSourceType.CaptureFormSubmission;
                     break;
             }
 

@@ -40,9 +40,9 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             }
             DocType currentDocType = new DocType();
             currentDocType.LoadByPrimaryKey(currentDocTypeId.Value);
-            // Coding time decides the whole route below. PreCodeMetadata turns on field checks
+            // Coding time decides the whole route below. PreCapture turns on field checks
             // during validation, while any other coding time turns on approval group checks.
-            QCardCodingTime? codingTime = GetCodingTime(CaptureType.ElectronicOnlyDocument);
+            QCardCodingTime? codingTime = GetCodingTime(CaptureType.Electronic);
             if (!codingTime.HasValue)
             {
                 throw new MissingFieldException(Properties.Resources.capture_CannotDetermineCodingTime);
@@ -75,18 +75,18 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 // validation message at once.
                 bool isValidFieldSelection =
                     AreAllFieldsValid(
-                        CaptureType.ElectronicOnlyDocument,
-                        AjaxEventType.UploadElectronicButtonClicked,
+                        CaptureType.Electronic,
+                        AjaxEventType.submit,
                         out fieldsById, out lineItemsByFieldId,
                         out hasOcrField,
                         currentDocTypeId.Value,
-                        codingTime == QCardCodingTime.PreCodeMetadata,
+                        codingTime == QCardCodingTime.PreCapture,
                         ref script);
                 isNewValidAP =
                     DocumentPropertiesHelper.AreAllAPGroupSelectionsValid(
                         out approvalGroupIdsByFieldId,
                         out approvalProcessIdsByGroupId,
-                        codingTime != QCardCodingTime.PreCodeMetadata,
+                        codingTime != QCardCodingTime.PreCapture,
                         _formData, _session,
                         ref script);
 
@@ -104,7 +104,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 // Auto capture date fields are stamped with the server's local time in their own
                 // format and the invariant culture, overwriting whatever the user entered.
                 DocTypeFieldCollection docTypeFieldsForAutoCaptureDate = new DocTypeFieldCollection();
-                docTypeFieldsForAutoCaptureDate.LoadByDocTypeIdAndFieldType(currentDocTypeId.Value, DocTypeFieldType.Information, DocTypeFieldLineItemType.None);
+                docTypeFieldsForAutoCaptureDate.LoadByDocTypeIdAndFieldType(currentDocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
                 foreach (DocTypeField docTypeField in docTypeFieldsForAutoCaptureDate)
                 {
                     if (docTypeField.AutoCaptureDate.Value)
@@ -115,7 +115,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
                 // Line items must be merged before the PDF, DWG and Office extractors run, because
                 // those extractors fill matching fields from fieldsById.
-                MergeLineItemsIntoFieldsCollection(fieldsById, hasOcrField, lineItemsByFieldId, currentDocTypeId.Value);
+                MergeLineItemsIntoFieldsCollection(fieldsById, hasOcrField, lineItemsByFieldId, currentDocTypeId.Value, false);
 
                 QCardQueueType queueType = GetCodingQueueDestination();
                 bool queuedForMakeSearchable = false;
@@ -146,7 +146,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     makeSearchable.ExistingDocumentId = null;
                     makeSearchable.FieldsXml = Document.FieldsByIdToXml(fieldsById);
                     makeSearchable.ApprovalProcessesXml = Document.ApprovalProcessesToXml(approvalGroupIdsByFieldId, approvalProcessIdsByGroupId);
-                    makeSearchable.MakeSearchableActionEnum = MakeSearchableAction.AddNewDocumentRecord;
+                    makeSearchable.MakeSearchableActionEnum = MakeSearchableAction.CaptureAsIs;
                     makeSearchable.UserId = _currentUser.Id.Value; // not null because they have to be a valid cc2 user to access this functionality, guaranteed by page access
                     makeSearchable.CodingTimeEnum = codingTime;
                     makeSearchable.QueueTypeEnum = queueType;
@@ -174,8 +174,8 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 {
                     switch (codingTime.Value)
                     {
-                        case QCardCodingTime.PreCodeMetadata:
-                        case QCardCodingTime.CodeMetaDataWithApproval:
+                        case QCardCodingTime.PreCapture:
+                        case QCardCodingTime.OcrOnly:
                             // The base stream is handed over together with the length from the
                             // upload metadata, not from the file on disk.
                             using (StreamReader reader = new StreamReader(fileMetadata.Path))
@@ -186,11 +186,11 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                                     fieldsById, approvalGroupIdsByFieldId, approvalProcessIdsByGroupId,
                                     _currentUser, HttpContext.Current.Request.UserHostAddress.ToString(), null, null,
                                     fileMetadata.Length,
-                                    WorkflowTrigger.TriggerType.CaptureSourceType.CaptureElectronic,
+                                    WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                     false,
-                                    LogEntry.CaptureActionType.CaptureElectronic,
+                                    LogEntry.CaptureActionType.CaptureElectronicUpload,
                                     codingTime.Value,
-                                    ContentCentralEdition.NONE,
+                                    ContentCentralEdition.None,
                                     true,
                                     null,
                                     null,
@@ -198,8 +198,8 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                                     null);
                             }
                             break;
-                        case QCardCodingTime.PostCodeMetadata:
-                        case QCardCodingTime.PostCodeMetadataWithApproval:
+                        case QCardCodingTime.PostCapture:
+                        case QCardCodingTime.Versatile:
                             #region handle DWG attribute extraction
                             // DWG and Office extraction only fill fields in the post-code routes.
                             // These values end up in the built file name and the queue record.
@@ -266,7 +266,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                                     _currentUser.Id.Value, _currentUser.Id.Value, _currentUser.DomainUserName,
                                     fullProposedPath,
                                     fieldsById, 1,
-                                    WorkflowTrigger.TriggerType.CaptureSourceType.CaptureElectronic,
+                                    WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                     null);
 
                                 // Each approval group is set with its process when one was chosen,
@@ -287,11 +287,11 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                                 WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(
                                     postScan.Id.Value, postScan.UpToDocTypeByDocTypeId.CatalogId.Value,
                                     postScan.DocTypeId.Value,
-                                    WorkflowTrigger.TriggerType.CaptureSourceType.CaptureElectronic,
+                                    WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                     postScan.DocumentPath,
                                     fieldsById, approvalGroupIdsByFieldId, approvalProcessIdsByGroupId,
                                     postScan.UserId.Value,
-                                    false, ContentCentralEdition.NONE);
+                                    false, ContentCentralEdition.None);
 
                                 // now move file to actual PostScan queue location
                                 try
@@ -324,7 +324,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                             // failed log save does not fail the capture.
                             LogEntry logEntry = new LogEntry();
                             logEntry.AddNew();
-                            logEntry.Action = LogEntry.CaptureActionType.CaptureElectronic.ToString();
+                            logEntry.Action = LogEntry.CaptureActionType.CaptureElectronicUpload.ToString();
                             logEntry.CodingTimeEnum = codingTime;
                             logEntry.UserId = _currentUser.Id.Value;
                             logEntry.DomainUserName = _currentUser.DomainUserName;
@@ -364,7 +364,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             // Auto-increment fields advance only for these two coding times, and only after the
             // capture succeeded. Any exception above skips this step. The new values are pushed to
             // the page controls.
-            if ((codingTime == QCardCodingTime.PreCodeMetadata) || (codingTime == QCardCodingTime.PostCodeMetadataWithApproval))
+            if ((codingTime == QCardCodingTime.PreCapture) || (codingTime == QCardCodingTime.Versatile))
             {
                 Dictionary<Guid, Int64> incrementedFieldValuesById = DocumentPropertiesHelper.IncrementAutoIncrementFieldsAndReturnValues(currentDocType, _session);
                 foreach (KeyValuePair<Guid, Int64> kvp in incrementedFieldValuesById)
@@ -404,7 +404,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 #region log entry
                 LogEntry logEntry = new LogEntry();
                 logEntry.AddNew();
-                logEntry.Action = LogEntry.PreCaptureActionType.DirectScanFinish.ToString();
+                logEntry.Action = LogEntry.PreCaptureActionType.PreCaptureDirectScan.ToString();
                 // Log details come from the session's queue card and its user, not from the
                 // current request user. Only the IP address is taken from the view.
                 logEntry.CodingTimeEnum = directScan.UpToQCardByQCardId.CodingTimeEnum;

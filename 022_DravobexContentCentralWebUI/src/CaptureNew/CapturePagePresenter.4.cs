@@ -71,7 +71,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     using (var ms = new MemoryStream())
                     {
                         var qpdf = new QCardPdf();
-                        qpdf.CreateQCardPdf(qcard, ms);
+                        qpdf.CreateQCardPdf(qcard, ms, null, AutoPrintQCardOnOpen.NoPrint);
                         // Rewind before reading, otherwise the reader starts at the end of the
                         // written PDF and returns no bytes.
                         ms.Position = 0;
@@ -111,7 +111,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 if (!isZonal)
                 {
                     var lastItemQCard = new QCard();
-                    lastItemQCard.LoadCustom(QCardReserved.DirectScanQuickCoderQCard);
+                    lastItemQCard.LoadCustom(QCardReserved.SystemStop);
 
                     var lastCaptureJobInputItem = new CaptureJobInputItem();
                     lastCaptureJobInputItem.AddNew();
@@ -128,7 +128,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     using (var ms = new MemoryStream())
                     {
                         var qpdf = new QCardPdf();
-                        qpdf.CreateQCardPdf(lastItemQCard, ms);
+                        qpdf.CreateQCardPdf(lastItemQCard, ms, null, AutoPrintQCardOnOpen.NoPrint);
                         ms.Position = 0;
                         using (var br = new BinaryReader(ms))
                         {
@@ -252,7 +252,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 x += "capture_form_previewSubmit();";
             else if (_isAjax && eventType.HasValue)
             {
-                if (eventType.Value == AjaxEventType.all || eventType.Value == AjaxEventType.catalogchange || eventType.Value == AjaxEventType.doctypechange || eventType.Value == AjaxEventType.formchange)
+                if (eventType.Value == AjaxEventType.reset || eventType.Value == AjaxEventType.catalogchange || eventType.Value == AjaxEventType.doctypechange || eventType.Value == AjaxEventType.formchange)
                     x += "ReplaceOutputContentPrimary('<br />');";
             }
 
@@ -311,7 +311,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         private QCardCodingTime? GetCodingTime(CapturePagePresenter.CaptureType captureType, QCardCodingTime? defaultCodingTime = null)
         {
             if (captureType == CaptureType.QCardPacket || captureType == CaptureType.DocTypeQCard || captureType == CaptureType.Form)
-                return QCardCodingTime.Pre;
+                return QCardCodingTime.PreCapture;
             if (captureType == CaptureType.DirectScanAppend || captureType == CaptureType.DirectScanReplace)
                 return null;
             if (_formData == null || _formData.Count == 0)
@@ -324,15 +324,15 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     switch (qlcmValue)
                     {
                         case qlCodingMethod.pre:
-                            return QCardCodingTime.Pre;
+                            return QCardCodingTime.PreCapture;
                         case qlCodingMethod.post:
-                            return QCardCodingTime.Post;
+                            return QCardCodingTime.PostCapture;
                         case qlCodingMethod.versatile:
                             return QCardCodingTime.Versatile;
                         case qlCodingMethod.ocronly:
                         // Both quick-link values map to the same coding time.
                         case qlCodingMethod.captureonly:
-                            return QCardCodingTime.OCROnly;
+                            return QCardCodingTime.OcrOnly;
                         default:
                             break;
                     }
@@ -350,12 +350,12 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
         /// <summary>
         /// Resolution order matches GetCodingTime: quick-link "dq" on non-Ajax requests, then the
-        /// list. Personal is the fallback.
+        /// list. User is the fallback.
         /// </summary>
         private QCardQueueType GetCodingQueueDestination()
         {
             if (_formData == null || _formData.Count == 0)
-                return QCardQueueType.Personal;
+                return QCardQueueType.User;
             if (!_isAjax && !string.IsNullOrEmpty(_formData["dq"]))
             {
                 qlQueueType qlqtValue;
@@ -364,9 +364,9 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     switch (qlqtValue)
                     {
                         case qlQueueType.personal:
-                            return QCardQueueType.Personal;
+                            return QCardQueueType.User;
                         case qlQueueType.shared:
-                            return QCardQueueType.Shared;
+                            return QCardQueueType.Catalog;
                         default:
                             break;
                     }
@@ -375,10 +375,10 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
             var qcQueueTypeString = OnDemandComboBox.GetSelectedValueByFormDataAndId(_formData, _localView.GetIdForCodingQueueDestinationList());
             if (qcQueueTypeString == null || string.IsNullOrEmpty(qcQueueTypeString.Value))
-                return QCardQueueType.Personal;
+                return QCardQueueType.User;
             QCardQueueType qcQueueType;
             if (!Enum.TryParse(qcQueueTypeString.Value, out qcQueueType))
-                return QCardQueueType.Personal;
+                return QCardQueueType.User;
             return qcQueueType;
         }
 
@@ -440,25 +440,25 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         }
 
         /// <summary>
-        /// NotCoded is always excluded; the other coding times are excluded when the capture UI
+        /// PostCaptureDS is always excluded; the other coding times are excluded when the capture UI
         /// settings hide them.
         /// </summary>
         public static Dravobex.ContentCentral.BusinessObjects.QCardCodingTime[] GetExcludedQCardCodingTimes()
         {
             List<QCardCodingTime> result = new List<QCardCodingTime>();
 
-            result.Add(QCardCodingTime.NotCoded);
+            result.Add(QCardCodingTime.PostCaptureDS);
 
             var captureUISettings = new Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.CaptureUISettings();
 
             if (!captureUISettings.CaptureUIShowMethodPreCapture)
             {
-                result.Add(QCardCodingTime.Pre);
+                result.Add(QCardCodingTime.PreCapture);
             }
 
             if (!captureUISettings.CaptureUIShowMethodPostCapture)
             {
-                result.Add(QCardCodingTime.Post);
+                result.Add(QCardCodingTime.PostCapture);
             }
 
             if (!captureUISettings.CaptureUIShowMethodVersatile)
@@ -468,7 +468,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
             if (!captureUISettings.CaptureUIShowMethodOcrOnly)
             {
-                result.Add(QCardCodingTime.OCROnly);
+                result.Add(QCardCodingTime.OcrOnly);
             }
 
             return result.ToArray();
@@ -498,7 +498,6 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                         string triggerValue = null;
                         GetTriggerValuesForDocTypeFieldFromFormData(
                             docTypeField,
-                            _formData,
                             out masterDocTypeFieldId,
                             out triggerValue);
 

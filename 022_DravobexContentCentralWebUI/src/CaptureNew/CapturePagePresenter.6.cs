@@ -91,7 +91,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 
                 // Combined includes both regular and line item fields of the found document. Empty
                 // source values are skipped so they never blank out what the user typed.
-                foreach (var kp in foundDocument.GetFieldNamesAndValues(DocTypeFieldLineItemType.Combined))
+                foreach (var kp in foundDocument.GetFieldNamesAndValues(DocTypeFieldLineItemType.Both))
                 {
                     if (string.IsNullOrEmpty(kp.Value)) continue;
                     var kpKey = kp.Key;
@@ -330,9 +330,9 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                             captureType != default(CaptureType) &&
                             captureType != CaptureType.DirectScanZonal)
                         {
-                            showCatalogDocTypeList = codingTime == QCardCodingTime.BeforeCapture ||
-                                                     codingTime == QCardCodingTime.BeforeAndAfterCapture ||
-                                                     codingTime == QCardCodingTime.DuringCapture;
+                            showCatalogDocTypeList = codingTime == QCardCodingTime.PreCapture ||
+                                                     codingTime == QCardCodingTime.Versatile ||
+                                                     codingTime == QCardCodingTime.OcrOnly;
                         }
                         else
                         {
@@ -434,8 +434,8 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 case CaptureType.DirectScan:
                 case CaptureType.QCard:
                 case CaptureType.Electronic:
-                    showDocTypeFields = codingTime == QCardCodingTime.BeforeCapture ||
-                                        codingTime == QCardCodingTime.BeforeAndAfterCapture;
+                    showDocTypeFields = codingTime == QCardCodingTime.PreCapture ||
+                                        codingTime == QCardCodingTime.Versatile;
                     break;
                 case CaptureType.QCardPacket:
                 case CaptureType.Form:

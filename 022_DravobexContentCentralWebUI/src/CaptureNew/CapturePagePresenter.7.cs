@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             else if (captureType == CaptureType.Form)
                 hasResults = catalogCollection.LoadCatalogsWhereUserCanAddDocumentsAndCaptureFormsExist(_currentUser.Id.Value);
             else
-                hasResults = catalogCollection.LoadCatalogsByMembershipAndOptionalPermission(_currentUser, "AllowDocAdd");
+                hasResults = catalogCollection.LoadCatalogsByMembershipAndOptionalPermission(_currentUser, "AllowDocAdd", false);
             // Load can return true with no rows, so both the flag and the count are checked. An
             // empty list would leave no catalog to select, so the page stops with the "no
             // catalogs" message.
@@ -141,7 +141,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             // Only doc types the user may add documents to are listed. This is the same
             // AllowDocAdd permission used for the catalog list.
             docTypeCollection.LoadByCatalogAndSpecifiedPermission(
-                currentCatalogId.Value, _currentUser, "AllowDocAdd");
+                currentCatalogId.Value, _currentUser, "AllowDocAdd", false);
 
             // if a QCard can never be coded (required fields with no default values)
             // remove it from the list
@@ -150,7 +150,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             {
                 // check if the user only codes using default values
                 // and if so, test that the selected QCard can be coded via defaults only
-                if (codingTime == QCardCodingTime.CodeWithDefaultValues)
+                if (codingTime == QCardCodingTime.OcrOnly)
                 {
                     var dtfCollectionCaptureFields = new DocTypeFieldCollection();
                     dtfCollectionCaptureFields.Query.Select(
@@ -282,7 +282,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             // This throws the "no packet templates" message when none are enabled for the user's
             // add rights, so packetTemplateCollection[0] below is always present.
             if (!packetTemplateCollection.LoadEnabledByUserAndPermissionAndOptionalDocType(
-                    _currentUser.Id.Value, "AllowDocAdd") || packetTemplateCollection.Count == 0)
+                    _currentUser.Id.Value, "AllowDocAdd", null) || packetTemplateCollection.Count == 0)
                 throw new Exception(Properties.Resources.capture_NoAvailablePacketTemplates);
 
             // create a name/value datatable

@@ -115,7 +115,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                             ? DocumentPropertiesHelper.GetDocTypeFieldControlId(field.Id.Value)
                             : DocumentPropertiesHelper.GetDocTypeFieldControlId(field.Id.Value,
                             isForLineItem: true,
-                            lineItemNumIdSuffix: lineItemNumIdSuffixPlaceholder)
+                            lineItemNumberSuffix: lineItemNumIdSuffixPlaceholder)
                     };
 
                     fieldControl.LabelText = field.DisplayName; // Initial value.
@@ -233,20 +233,20 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     bool showTheField = true;
                     // Do not show DEX1 & DEX2 if their Format is a Date
                     if (System.Threading.Thread.CurrentThread.CurrentCulture.Name ==
-                        CultureInfo.CreateSpecificCulture(Language.Spanish.ToCultureString()).Name &&
+                        CultureInfo.CreateSpecificCulture(Language.ES.ToCultureString()).Name &&
                         dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Date)
                     {
                         if (dtfc.DocTypeField.Format ==
-                                DocTypeField.DateEnum2Format(CatalogDateFieldFormat.FormLongDateEncoded) ||
-                            dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.FormDateEncoded) ||
+                                "FormLongDateEncoded" ||
+                            dtfc.DocTypeField.Format == "FormDateEncoded" ||
                             dtfc.DocTypeField.Format ==
-                                DocTypeField.DateEnum2Format(CatalogDateFieldFormat.FormShortDateEncoded) ||
-                            dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.LongDateEncoded) ||
-                            dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DateEncoded) ||
+                                "FormShortDateEncoded" ||
+                            dtfc.DocTypeField.Format == "LongDateEncoded" ||
+                            dtfc.DocTypeField.Format == "DateEncoded" ||
                             dtfc.DocTypeField.Format ==
-                                DocTypeField.DateEnum2Format(CatalogDateFieldFormat.ShortDateEncoded) ||
-                            dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.LongDate) ||
-                            dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.Date))
+                                "ShortDateEncoded" ||
+                            dtfc.DocTypeField.Format == "LongDate" ||
+                            dtfc.DocTypeField.Format == "Date")
                         {
                             showTheField = false;
                         }

@@ -129,7 +129,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                         // The user dropdown applies only when the process starts with a group
                         // member whose routing sends separate documents, so one user can be picked
                         // to receive it.
-                        if (apm.LoadStartingMemberByApprovalProcess(apgm.ApprovalProcessId.Value) && apm.TypeEnum == ApprovalProcessMember.MemberType.Group && apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.MultipleDocuments)
+                        if (apm.LoadStartingMemberByApprovalProcess(apgm.ApprovalProcessId.Value) && apm.TypeEnum == ApprovalProcessMember.MemberType.Group && apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                         {
                             // The ID is set only on this path. If it stays unset, dt2 is empty and
                             // the control is never added.

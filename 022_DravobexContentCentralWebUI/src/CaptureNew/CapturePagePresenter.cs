@@ -66,17 +66,17 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     QCardCodingTime[] validCodingTimes = Enum.GetValues(typeof(QCardCodingTime)).Cast<QCardCodingTime>().Where(x => !excludedCodingTimes.Contains(x)).ToArray();
 
                     QCardCodingTime? initialCodingTime;
-                    // The starting stage is picked in this order: FormSinglePage, then
-                    // FormDocTypeBased, then FormCommon. Queue is used when none of them is
+                    // The starting stage is picked in this order: PreCapture, then
+                    // PostCapture, then Versatile. OcrOnly is used when none of them is
                     // allowed.
-                    if (validCodingTimes.Contains(QCardCodingTime.FormSinglePage))
-                        initialCodingTime = QCardCodingTime.FormSinglePage;
-                    else if (validCodingTimes.Contains(QCardCodingTime.FormDocTypeBased))
-                        initialCodingTime = QCardCodingTime.FormDocTypeBased;
-                    else if (validCodingTimes.Contains(QCardCodingTime.FormCommon))
-                        initialCodingTime = QCardCodingTime.FormCommon;
+                    if (validCodingTimes.Contains(QCardCodingTime.PreCapture))
+                        initialCodingTime = QCardCodingTime.PreCapture;
+                    else if (validCodingTimes.Contains(QCardCodingTime.PostCapture))
+                        initialCodingTime = QCardCodingTime.PostCapture;
+                    else if (validCodingTimes.Contains(QCardCodingTime.Versatile))
+                        initialCodingTime = QCardCodingTime.Versatile;
                     else
-                        initialCodingTime = QCardCodingTime.Queue;
+                        initialCodingTime = QCardCodingTime.OcrOnly;
 
                     bool? isLegacyForm;
                     DocPropInit(captureType.Value, GetCodingTime(captureType.Value, initialCodingTime), out isLegacyForm);
@@ -251,21 +251,20 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             if (captureType == CaptureType.Electronic)
             {
                 // The throw above guarantees a coding time here, because Electronic is not a
-                // direct-scan type. The form stages are mapped to FormCommon so the Electronic
-                // path validates the same fields as common coding.
-                if (codingTime.Value == QCardCodingTime.FormSinglePage ||
-                    codingTime.Value == QCardCodingTime.FormMultiPage) // If we're in electronic capture mode, the stages might still have been set to Form. Set to Common for purpose of determining whether fields are valid.
+                // direct-scan type. Single-document post-capture is a direct-scan stage, so the
+                // Electronic path uses batch post-capture instead.
+                if (codingTime.Value == QCardCodingTime.PostCaptureDS)
                 {
-                    codingTime = QCardCodingTime.FormCommon;
+                    codingTime = QCardCodingTime.PostCapture;
                 }
             }
 
             // Zonal capture is not in the isDirectScan set, so it reaches this point with whatever
-            // stage the form posted. It is forced to FormCommon because zonal OCR reads the
+            // stage the form posted. It is forced to PreCapture because zonal OCR reads the
             // capture form's fields.
             if (captureType == CaptureType.DirectScanZonal) // Zonal OCR on the EL is defined in terms of the capture form on the fly.
             {
-                codingTime = QCardCodingTime.FormCommon;
+                codingTime = QCardCodingTime.PreCapture;
             }
 
             QCardQueueType codingQueueDestination = GetCodingQueueDestination();
@@ -294,7 +293,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             if (captureType != CaptureType.DocTypeQCard && captureType != CaptureType.DirectScanZonal && isDirectScan == false)
             {
                 bool allFieldsValid = false;
-                if (codingTime.Value == QCardCodingTime.FormSinglePage)
+                if (codingTime.Value == QCardCodingTime.PostCapture)
                 {
                     allFieldsValid = true; // No fields are shown on this page in this coding stage.
                 }
@@ -302,7 +301,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 {
                     // Duplicate checking only applies at the doc-type-based stage. It is turned
                     // off when previewing a non-legacy form, because a preview saves nothing.
-                    bool performDupeCheck = codingTime.Value == QCardCodingTime.FormDocTypeBased;
+                    bool performDupeCheck = codingTime.Value == QCardCodingTime.PreCapture;
                     if (captureType == CaptureType.Form && eventType == AjaxEventType.preview && form != null && form.IsLegacy.Value == false)
                         performDupeCheck = false;
                     allFieldsValid = AreAllFieldsValid(captureType, eventType, out fieldValuesByDocTypeFieldId, out lineItemsDictionary, out lineItemsLoaded, docTypeId, performDupeCheck, ref scriptContent);
@@ -312,7 +311,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 (
                     out destinationIdsByLookupGroupId,
                     out destinationIdsByLookupFieldId,
-                    codingTime.Value != QCardCodingTime.FormDocTypeBased,
+                    codingTime.Value != QCardCodingTime.PreCapture,
                     _formData,
                     _session,
                     ref scriptContent
@@ -417,11 +416,11 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                                             destinationIdsByLookupFieldId,
                                             _currentUser,
                                             _localView.AuthenticatedUser_IpAddress, null, null, formPDFStream.Length,
-                                            WorkflowTrigger.TriggerType.CaptureSourceType.Form,
+                                            WorkflowTrigger.TriggerType.CaptureSourceType.CaptureFormSubmission,
                                             false,
-                                            LogEntry.CaptureActionType.CaptureFormAtCCCapture,
-                                            QCardCodingTime.FormDocTypeBased,
-                                            ContentCentralEdition.UnrestrictedFullDesktop,
+                                            LogEntry.CaptureActionType.CaptureForm,
+                                            QCardCodingTime.PreCapture,
+                                            ContentCentralEdition.Enterprise,
                                             true,
                                             formPdfPageCount,
                                             form.Id.Value
@@ -455,7 +454,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                         if (form.IsLegacy.Value == true)
                             captureFormSession.SetExpiration(nowUtc, captureFormSession.UpToDocTypeCaptureFormByDocTypeCaptureFormId.ExpirationMultiplier.Value, captureFormSession.UpToDocTypeCaptureFormByDocTypeCaptureFormId.ExpirationIntervalEnum);
                         else
-                            captureFormSession.SetExpiration(nowUtc, 999999, DocTypeCaptureForm.ExpirationIntervalType.Years);
+                            captureFormSession.SetExpiration(nowUtc, 999999, DocTypeCaptureForm.ExpirationIntervalType.Day);
 
                         captureFormSession.Save();
 
@@ -469,7 +468,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             // the next capture starts from it.
             if (captureType != CaptureType.DocTypeQCard && captureType != CaptureType.DirectScanZonal)
             {
-                if (codingTime == QCardCodingTime.FormCommon || codingTime == QCardCodingTime.FormDocTypeBased)
+                if (codingTime == QCardCodingTime.Versatile || codingTime == QCardCodingTime.PreCapture)
                 {
                     DocType docType = new DocType();
                     if (docType.LoadByPrimaryKey(docTypeId) == true)

@@ -370,7 +370,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         {
             string retVal = GetScriptContentToCancelTwainCapturing(sessionId);
 
-            retVal += ComponentWithFormData.Ajax_GetShowExceptionMessageBoxScriptContent(errorMessage);
+            retVal += Core.Ajax_GetShowExceptionMessageBoxScriptContent(errorMessage, "");
 
             return retVal;
         }

@@ -148,7 +148,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             // 65535 rows are requested so the whole list is sent in one reload instead of being
             // paged on demand. The selected key is JavaScript-encoded because it can come from
             // device names or stored user settings.
-            return String.Format(@"_ODCB_Reload('{0}','{1}','{2}');", controlId, ds.GetNextRowsAsJavascriptStringArray(0, 65535, false, false, null, ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBox._ODCB_FilterStyle.StartsWithOnly)
+            return String.Format(@"_ODCB_Reload('{0}','{1}','{2}');", controlId, ds.GetNextRowsAsJavascriptStringArray(0, 65535, false, false, null, ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBox._ODCB_FilterStyle.StartsWith)
                 , System.Web.HttpUtility.JavaScriptStringEncode(firstItemKey));
         }
 

@@ -15,6 +15,8 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 	using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 	using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
 	using Core = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core;
+	using ContentCard = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentCard;
+	using ContentCardAction = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentCardAction;
 
 	/// <summary>
 	/// Handles the scan client's AJAX events: starting a scan, receiving each uploaded page, and

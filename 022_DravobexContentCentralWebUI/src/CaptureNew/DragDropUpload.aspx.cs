@@ -136,7 +136,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
                 // Autocapture date fields
                 var fields = new DocTypeFieldCollection();
-                fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.VerificationIndex, DocTypeFieldLineItemType.NonLineItem);
+                fields.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
                 foreach(var field in fields)
                 {
                     if(field.AutoCaptureDate.Value)
@@ -166,11 +166,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 // External lookups
                 var externalLookups = new DocTypeFieldExternalLookupCollection();
                 externalLookups.LoadNonWorkflowByDocTypeId(docTypeId, true);
-                autoCaptureFieldValues = externalLookups.PerformLookupsNoLineItems(autoCaptureFieldValues)[0];
-
-                // "dateadded" field
-                var dateAddedId = DocTypeFieldTypes.GetLive(DocTypeFieldType.DateAdded).Id;
-                autoCaptureFieldValues.Add(dateAddedId.Value, DateTime.Now.ToString("yyyy-MM-dd"));
+                autoCaptureFieldValues = externalLookups.PerformLookupsNoLineItems(autoCaptureFieldValues, false, false, true)[0];
 
                 // Get any defaults that weren't filled in, for insertion
                 DocTypeFieldCollection.AddDefaultNonLineItemFieldValuesIfNotExists(docTypeId, autoCaptureFieldValues, false);
@@ -197,27 +193,27 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     using(var contents = uploadedFile.OpenRead())
                     {
                         Document.CaptureElectronicDocument(
-                            masterDocId: null,
+                            reservedDocumentId: null,
                             docTypeId: docTypeId,
-                            fileName: Path.GetFileName(uploadedFile.FileName),
-                            contents: contents,
-                            fieldValues: autoCaptureFieldValues,
-                            userRowTypes: new Dictionary<Guid, Guid>(),
-                            userLlTypes: new Dictionary<Guid, Guid>(),
-                            user: user,
-                            userHost: Request.UserHostAddress.ToString(),
-                            cabinetAndPath: directoryOrFilePath,
-                            originalFileName: uploadedFileAndMetadata.Metadata.FileName,
-                            originalFileSize: uploadedFile.ContentLength,
-                            sourceType: TriggerType.CaptureSourceType.Dnd,
-                            sourceCommitStarted: false,
-                            captureMethod: LogEntry.CaptureActionType.Dnd,
-                            timeInType: null,
-                            edition: new UserLicense().Edition,
-                            usePages: true,
-                            estimatedPageCount: null,
-                            importId: null,
-                            useTransactions: true);
+                            inputFileName: Path.GetFileName(uploadedFile.FileName),
+                            inputFileContents: contents,
+                            fieldsAndValues: autoCaptureFieldValues,
+                            approvalProcesses: new Dictionary<Guid, Guid>(),
+                            approvalProcessUsers: new Dictionary<Guid, Guid>(),
+                            currentUser: user,
+                            ipAddressOrSource: Request.UserHostAddress.ToString(),
+                            folderOverrideRootedPath: directoryOrFilePath,
+                            fileNameOverride: uploadedFileAndMetadata.Metadata.FileName,
+                            fileSize: uploadedFile.ContentLength,
+                            captureSource: TriggerType.CaptureSourceType.DragAndDropUpload,
+                            skipWorkflowEvent: false,
+                            logActionType: LogEntry.CaptureActionType.CaptureDragAndDrop,
+                            logCodingTime: null,
+                            ccEdition: new UserLicense().Edition,
+                            indexNow: true,
+                            totalPages: null,
+                            createdFromCaptureFormTemplateId: null,
+                            ensureImageOnlyPdfSearchable: true);
 
                     }
                 }
@@ -286,10 +282,10 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
                 uploadedFilesWithMetadata.Add(new UploadHelper.UploadedFileWithMetadata(
                                                 uploadedFile: uploadedFile,
-                                                guidString: fileNameId,
-                                                genericClientFileName: fileNameGenericClientFileName,
-                                                metadata: json,
-                                                fileSize: uploadedFile.ContentLength));
+                                                number: fileNameId,
+                                                fileName: fileNameGenericClientFileName,
+                                                path: json,
+                                                length: uploadedFile.ContentLength));
             }
 
             return uploadedFilesWithMetadata;
@@ -313,7 +309,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     savePathsFilesizes.Add(new UploadHelper.UploadedFileMetadata(
                         fileName: uploadedFileAndMetadata.Metadata.FileName,
                         path: savePath,
-                        size: uploadedFile.ContentLength));
+                        length: uploadedFile.ContentLength));
                 }
 
                 // Save in session so it can be retrieved later

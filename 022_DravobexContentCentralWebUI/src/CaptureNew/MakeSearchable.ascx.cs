@@ -46,7 +46,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             odcb_action.DataBind();
             if(defaultAction != null)
             {
-                odcb_action.SetSelectedValue(new OnDemandComboBoxValue(defaultAction.ToString(), isLiveValue: false));
+                odcb_action.SetSelectedValue(new OnDemandComboBoxValue(defaultAction.ToString(), false));
             }
         }
 

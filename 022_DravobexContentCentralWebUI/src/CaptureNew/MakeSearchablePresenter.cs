@@ -47,11 +47,11 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     // list so those actions are never offered.
                     var unavailableValues = new List<MakeSearchableAction>(3);
                     if (!pdfCaptureSettings.PdfCaptureOriginal)
-                        unavailableValues.Add(MakeSearchableAction.OriginalNoOcr);
+                        unavailableValues.Add(MakeSearchableAction.CaptureAsIs);
                     if (!pdfCaptureSettings.PdfCaptureMakeSearchable)
-                        unavailableValues.Add(MakeSearchableAction.MakeSearchable);
+                        unavailableValues.Add(MakeSearchableAction.MakeSearchablePdf);
                     if (!pdfCaptureSettings.PdfCaptureMakeSearchableOriginalForm)
-                        unavailableValues.Add(MakeSearchableAction.OriginalOcr);
+                        unavailableValues.Add(MakeSearchableAction.StoreOcrInDbCaptureAsIs);
 
                     // Stays null when all three actions are disabled. In that case the list is
                     // bound with no default and the search-safe resolution below is skipped.
@@ -127,11 +127,11 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                 stateAction = ResolveSearchSafeAction(stateAction, ms, new XmlKeyedSection.PdfCaptureSettings());
 
                 //Capture or OCR:
-                if (stateAction == MakeSearchableAction.OriginalNoOcr)
+                if (stateAction == MakeSearchableAction.CaptureAsIs)
                     CaptureAsIs(ms);
-                else if (stateAction == MakeSearchableAction.MakeSearchable)
+                else if (stateAction == MakeSearchableAction.MakeSearchablePdf)
                     MakeSearchablePdf(ms);
-                else if (stateAction == MakeSearchableAction.OriginalOcr)
+                else if (stateAction == MakeSearchableAction.StoreOcrInDbCaptureAsIs)
                 {
                     //Store OCR in DB & capture as-is:
                     StoreOcrInDbCaptureAsIs(ms);
@@ -209,7 +209,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             Dictionary<Guid, Guid> approvalProcessTypeAudithItemIds = new Dictionary<Guid, Guid>();
             // Fills approvalProcessTypeAudithItemIds through ref as well as returning the process
             // map. Both are passed on to the card creators.
-            Dictionary<Guid, Guid> preDocTypeApprovalProcesses = Dravobex.ContentCentral.BusinessObjects.Document.XmlToApprovalProcesses(ms.ApprovalProcessesXml, ref approvalProcessTypeAudithItemIds);
+            Dictionary<Guid, Guid> preDocTypeApprovalProcesses = Dravobex.ContentCentral.BusinessObjects.Document.XmlToApprovalProcesses(ms.ApprovalProcessesXml, out approvalProcessTypeAudithItemIds);
 
             // ms.UserId and ms.DocTypeId are read with .Value here and in the later steps. A
             // record without them throws before the card is saved. Versatile also needs
@@ -217,17 +217,17 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             switch (ms.CodingTimeEnum)
             {
                 case QCardCodingTime.PreCapture:
-                    qCard.SetCreatePreCaptureAtomic(null, ms.UserId.Value, ms.DocTypeId.Value, Dravobex.ContentCentral.BusinessObjects.Document.XmlToFieldsById(ms.FieldsXml), preDocTypeApprovalProcesses, approvalProcessTypeAudithItemIds, 0, true, false);
+                    qCard.SetCreatePreCaptureAtomic(null, ms.UserId.Value, ms.DocTypeId.Value, Dravobex.ContentCentral.BusinessObjects.Document.XmlToFieldsById(ms.FieldsXml), preDocTypeApprovalProcesses, approvalProcessTypeAudithItemIds, 0, true, false, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, null, null, false);
                     break;
                 case QCardCodingTime.PostCapture:
-                    qCard.SetCreatePostCaptureAtomic(null, ms.UserId.Value, 0);
+                    qCard.SetCreatePostCaptureAtomic(null, ms.UserId.Value, 0, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, false);
                     qCard.DocTypeId = ms.DocTypeId;
                     break;
                 case QCardCodingTime.Versatile:
-                    qCard.SetCreateVersatileAtomic(null, ms.UserId.Value, ms.DocTypeId.Value, ms.QueueTypeEnum.Value, Dravobex.ContentCentral.BusinessObjects.Document.XmlToFieldsById(ms.FieldsXml), preDocTypeApprovalProcesses, approvalProcessTypeAudithItemIds, 0, true, false, WorkflowTrigger.TriggerType.CaptureSourceType.MultiFileCapture, false);
+                    qCard.SetCreateVersatileAtomic(null, ms.UserId.Value, ms.DocTypeId.Value, ms.QueueTypeEnum.Value, Dravobex.ContentCentral.BusinessObjects.Document.XmlToFieldsById(ms.FieldsXml), preDocTypeApprovalProcesses, approvalProcessTypeAudithItemIds, 0, true, false, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, false);
                     break;
                 case QCardCodingTime.OcrOnly:
-                    qCard.SetCreateOcrOnlyAtomic(null, ms.UserId.Value, ms.DocTypeId.Value, 0);
+                    qCard.SetCreateOcrOnlyAtomic(null, ms.UserId.Value, ms.DocTypeId.Value, 0, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, false);
                     break;
             };
 
@@ -238,7 +238,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             //Log this action
             LogEntry logEntry = new LogEntry();
             logEntry.AddNew();
-            logEntry.Action = LogEntry.PreCaptureActionType.CaptureOriginalFile.ToString();
+            logEntry.Action = LogEntry.PreCaptureActionType.PreCaptureElectronicUpload.ToString();
             logEntry.CodingTimeEnum = ms.CodingTimeEnum;
             logEntry.UserId = ms.UserId.Value;
             logEntry.DomainUserName = ms.UpToUserByUserId.DomainUserName;
@@ -281,9 +281,9 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     captureCard.AddNew();
                     // A card is created only when capture produced a Document (PreCapture or
                     // OcrOnly). Post-scan items carry the flag on the PostScanDocument instead.
-                    captureCard.SetMakeSearchablePdfAtomic(ms.UserId.Value, ms.DocTypeId.Value, captureResultDoc.Id.Value, captureCodingTimeMatchesCaptureStatus: true, captureAutoIndexingMatchesDocStateReady: false);
+                    captureCard.SetMakeSearchablePdfAtomic(ms.UserId.Value, ms.DocTypeId.Value, captureResultDoc.Id.Value, true, false);
                     captureCard.CodingTime = ms.CodingTime;
-                    captureCard.ActionEnum = QCardAction.CaptureAsIs;
+                    captureCard.ActionEnum = QCardAction.MakeSearchableAsIsStoreOcr;
                     captureCard.Save();
 
                     //Copy text from MS to the document.
@@ -303,7 +303,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
             //Log this action
             LogEntry logEntry = new LogEntry();
             logEntry.AddNew();
-            logEntry.Action = LogEntry.PreCaptureActionType.CaptureOriginalFile.ToString();
+            logEntry.Action = LogEntry.PreCaptureActionType.PreCaptureElectronicUpload.ToString();
             logEntry.CodingTimeEnum = ms.CodingTimeEnum;
             logEntry.UserId = ms.UserId.Value;
             logEntry.DomainUserName = ms.UpToUserByUserId.DomainUserName;
@@ -337,7 +337,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
             //Set all Auto Capture Date fields to now...
             DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-            dtfc.LoadByDocTypeIdAndFieldType(ms.DocTypeId.Value, DocTypeFieldType.Index, DocTypeFieldLineItemType.NotLineItem);
+            dtfc.LoadByDocTypeIdAndFieldType(ms.DocTypeId.Value, DocTypeFieldType.Search, DocTypeFieldLineItemType.NonLineItem);
 
             // Auto-capture date fields overwrite any value the user supplied. They use local time
             // formatted with the field's own format and the invariant culture.
@@ -356,7 +356,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
 
                         // Create a dictionary to hold the approval processes we're initiating
                         Dictionary<Guid, Guid> approvalProcessTypeAudithItemIds = new Dictionary<Guid, Guid>();
-                        Dictionary<Guid, Guid> preDocTypeApprovalProcesses = Dravobex.ContentCentral.BusinessObjects.Document.XmlToApprovalProcesses(ms.ApprovalProcessesXml, ref approvalProcessTypeAudithItemIds);
+                        Dictionary<Guid, Guid> preDocTypeApprovalProcesses = Dravobex.ContentCentral.BusinessObjects.Document.XmlToApprovalProcesses(ms.ApprovalProcessesXml, out approvalProcessTypeAudithItemIds);
 
                         // The coding time passed here is always PreCapture, even when the record
                         // is OcrOnly.
@@ -365,9 +365,9 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                             dwFields, preDocTypeApprovalProcesses, approvalProcessTypeAudithItemIds,
                             _currentUser, HttpContext.Current.Request.UserHostAddress.ToString(),
                             null, null, ms.ElectronicCaptureDocument.Length,
-                            WorkflowTrigger.TriggerType.CaptureSourceType.MultiFileCapture, false,
-                            LogEntry.CaptureActionType.CaptureFile, QCardCodingTime.PreCapture, 
-                            Licensing.ContentCentralEdition.Professional, indexNow);
+                            WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, false,
+                            LogEntry.CaptureActionType.CaptureElectronicUpload, QCardCodingTime.PreCapture, 
+                            BusinessObjects.Licensing.ContentCentralEdition.Professional, indexNow, null);
 
                         captureResultObj = newApprovedDocument;
 
@@ -435,11 +435,11 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                             }
                         }
 
-                        PostScanDocument psd = PostScanDocument.AddDocToPostScanQueue(null, ms.DocTypeId.Value, ms.QueueTypeEnum.Value, _currentUser.Id.Value, _currentUser.Id.Value, _currentUser.DomainUserName, pspAbsoluteFilePath, dwFields, pagesCaptured, WorkflowTrigger.TriggerType.CaptureSourceType.MultiFileCapture, null);
+                        PostScanDocument psd = PostScanDocument.AddDocToPostScanQueue(null, ms.DocTypeId.Value, ms.QueueTypeEnum.Value, _currentUser.Id.Value, _currentUser.Id.Value, _currentUser.DomainUserName, pspAbsoluteFilePath, dwFields, pagesCaptured, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, null);
                         
                         //Update the approval processes...
                         Dictionary<Guid, Guid> approvalProcessTypeAuditItemIds = new Dictionary<Guid, Guid>();
-                        Dictionary<Guid, Guid> preDocTypeApprovalProcesses = Dravobex.ContentCentral.BusinessObjects.Document.XmlToApprovalProcesses(ms.ApprovalProcessesXml, ref approvalProcessTypeAuditItemIds);
+                        Dictionary<Guid, Guid> preDocTypeApprovalProcesses = Dravobex.ContentCentral.BusinessObjects.Document.XmlToApprovalProcesses(ms.ApprovalProcessesXml, out approvalProcessTypeAuditItemIds);
                         // An approval process with no matching audit item is set with a null audit
                         // id.
                         foreach (KeyValuePair<Guid, Guid> kvp in preDocTypeApprovalProcesses)
@@ -454,7 +454,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                         captureResultObj = psd;
 
                         //Create the workflow trigger...
-                        WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(psd.Id.Value, psd.UpToDocTypeByDocTypeId.CatalogId.Value, psd.DocTypeId.Value, WorkflowTrigger.TriggerType.CaptureSourceType.MultiFileCapture, psd.DocumentPath, dwFields, preDocTypeApprovalProcesses, approvalProcessTypeAuditItemIds, psd.UserId.Value);
+                        WorkflowTrigger.CreateCodingQueueArrivalServiceCommand(psd.Id.Value, psd.UpToDocTypeByDocTypeId.CatalogId.Value, psd.DocTypeId.Value, WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload, psd.DocumentPath, dwFields, preDocTypeApprovalProcesses, approvalProcessTypeAuditItemIds, psd.UserId.Value, false, BusinessObjects.Licensing.ContentCentralEdition.Professional);
 
                         //Save the MS document to disk...
                         using (FileStream fs = new FileStream(pspAbsoluteFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
@@ -476,7 +476,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
                     //DOCUMENT A LOG ENTRY...
                     LogEntry logEntry = new LogEntry();
                     logEntry.AddNew();
-                    logEntry.Action = LogEntry.CaptureActionType.CaptureFile.ToString();
+                    logEntry.Action = LogEntry.CaptureActionType.CaptureElectronicUpload.ToString();
                     logEntry.CodingTimeEnum = ms.CodingTimeEnum;
                     logEntry.UserId = _currentUser.Id.Value;
                     logEntry.DomainUserName = _currentUser.DomainUserName;
@@ -502,7 +502,7 @@ namespace Dravobex.ContentCentral.WebUI.CaptureNew
         /// original-form setting to the shared policy. The return value of that policy is used as
         /// the final action.
         /// </summary>
-        private static MakeSearchableAction ResolveSearchSafeAction(MakeSearchableAction requestedAction, MakeSearchable makeSearchable, XmlKeyedSection.PdfCaptureSettings pdfCaptureSettings)
+        private static MakeSearchableAction ResolveSearchSafeAction(MakeSearchableAction requestedAction, BusinessObjects.MakeSearchable makeSearchable, XmlKeyedSection.PdfCaptureSettings pdfCaptureSettings)
         {
             var semanticSettings = new XmlKeyedSection.SearchSettings();
             return Dravobex.ContentCentral.BusinessObjects.Imaging.Pdf.ElectronicPdfCaptureSearchabilityPolicy.ResolveAction(requestedAction, makeSearchable.ElectronicCaptureDocumentName, semanticSettings.SemanticSearchEnabled, pdfCaptureSettings.PdfCaptureMakeSearchableOriginalForm, makeSearchable.ElectronicCaptureDocument);

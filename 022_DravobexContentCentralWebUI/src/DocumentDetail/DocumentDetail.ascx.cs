@@ -164,6 +164,30 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 			}
 		}
 
+		public void AddContentToDetailRightPacketTab(string content, string itemName)
+		{
+			Control packetTabContent = Base.Utility.Utility.FindControlRecursive(Page, "__detailRight_Tab_Packet_Content");
+			if (packetTabContent != null)
+			{
+				// The item name labels the packet content; it is encoded, the card content is
+				// already HTML.
+				if (!string.IsNullOrEmpty(itemName))
+				{
+					packetTabContent.Controls.Add(new LiteralControl("<div class=\"detailright_tab_packet_itemname\">" + HttpUtility.HtmlEncode(itemName) + "</div>"));
+				}
+				packetTabContent.Controls.Add(new LiteralControl(content));
+			}
+		}
+
+		public void AddDocPropTabMouseDownScriptContent(string scriptContent)
+		{
+			Tab docPropTab = Base.Utility.Utility.FindControlRecursive(Page, "__detailRight_Tab_DocProp") as Tab;
+			if (docPropTab != null)
+			{
+				docPropTab.ClientEvents_OnMouseDown += scriptContent;
+			}
+		}
+
 		public void EnablePacketTabContentPager()
 		{
 			ContentPager pager = GetPacketTabContentPager();

@@ -43,6 +43,8 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
         private string _pdfStreamingAction = null;
 
+        private readonly ViewerSettings _viewerSettings = new ViewerSettings();
+
         private const string _ajaxEventTypeKey = "__eventType";
 
         private const string _contentListScrollYKey = "__scrollY";
@@ -579,7 +581,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                 }
                 else
                 {
-                    nextFunction = ContentItemHelper.GetNextContentItemFunctionString(_localView.ContentLocation.Value, contentItemIds, currentIndex, _formData);
+                    nextFunction = ContentItemHelper.GetNextContentItemFunctionString(_localView.ContentLocation.Value, contentItemIds, currentIndex, _formData, false);
                 }
                 if (!String.IsNullOrEmpty(nextFunction))
                 {

@@ -10,11 +10,7 @@ using Dravobex.ContentCentral.BusinessObjects.Properties;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using EntitySpaces.Interfaces;
 using Newtonsoft.Json;
-using _Details = Dravobex.ContentCentral.WebUI.DocumentDetail;
-using FlashString = Dravobex.ContentCentral.WebUI.DocumentDetail.FlashString;
-using MessageType = Dravobex.ContentCentral.WebUI.DocumentDetail.MessageType;
 using Ads = Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
-using ODCB = Dravobex.ASPNET.Controls.MaterialDesign.OnDemandComboBox;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 {

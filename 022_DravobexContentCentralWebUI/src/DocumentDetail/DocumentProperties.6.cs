@@ -516,7 +516,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             // The header is HTML-encoded before it is used as the label.
             textBox.LabelText = ((Page)_localView.GetPage()).Server.HtmlEncode(systemField.LocalizedHeader);
 
-            if (systemField.SystemFieldType.HasValue && systemField.SystemFieldType.Value == TypeOfField.MultiLineTextBox)
+            if (systemField.SystemFieldType.HasValue && systemField.SystemFieldType.Value == SystemField.TypeOfField.ApprovalProcessStatus)
             {
                 textBox.IsMultiLine = true;
             }

@@ -13,7 +13,6 @@ using static Dravobex.ContentCentral.BusinessObjects.DocumentPropertiesCommon;
 
 using EntitySpaces.Interfaces;
 
-using gvControl = Dravobex.ASPNET.Controls.MaterialDesign.Controls.GridView;
 
 namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 {

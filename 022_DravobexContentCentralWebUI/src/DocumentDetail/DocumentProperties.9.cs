@@ -500,7 +500,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                     {
                         // Filing rules build the folder and file name from the saved main panel
                         // field values, so they must run after the field data is stored and saved.
-                        destinationDir = DocTypeFolderBuildItemCollection.BuildFolderPath(currentDocTypeId.Value, docFields, destinationDir, null, true, ref fbdtt);
+                        destinationDir = DocTypeFolderBuildItemCollection.BuildFolderPath(currentDocTypeId.Value, docFields, destinationDir, null, true, out fbdtt);
                         fileName = DocTypeFileBuildItemCollection.BuildFileName(currentDocTypeId.Value, docFields, fileName, null);
                     }
 

@@ -51,16 +51,16 @@ namespace Dravobex.ContentCentral.WebUI.Mobile {
 			_numLicensedUsers = lic.NumberOfUsers;
 
 			divLicense.Visible = true;
-			// Only Valid hides the banner. Every other status leaves divLicense visible, and
-			// Evaluation_NotExpired shares the default branch.
+			// Only Licensed hides the banner. Every other status leaves divLicense visible, and
+			// Eval shares the default branch.
 			switch (_licenseStatus) {
-				case LegacyLicenseStatus.Evaluation_Expired:
+				case LegacyLicenseStatus.EvalExpired:
 					lblLicense.Text = GetLocalResourceObject("SR_EvalExpiredRequestExtension").ToString() + "<br />" +
 						string.Format(GetLocalResourceObject("SR_EvalExpiredRequestExtension2").ToString(),
 						"<a class=\"license\" href=\"http://www.vendor.example/products/content-central/extend-evaluation/\" target=\"dravobexWeb\">",
 						"</a>");
 					break;
-				case LegacyLicenseStatus.Unknown_Exception:
+				case LegacyLicenseStatus.EvalInvalid:
 					lblLicense.Text = GetLocalResourceObject("SR_UnknownLicenseError").ToString() + "<br />" +
 						GetLocalResourceObject("SR_ContactAdmin").ToString();
 					break;
@@ -71,16 +71,16 @@ namespace Dravobex.ContentCentral.WebUI.Mobile {
 						lic.ExpirationDate.Value.ToShortDateString()) + "<br />" +
 						GetLocalResourceObject("SR_ContactAdmin").ToString();
 					break;
-				case LegacyLicenseStatus.Invalid_Key:
+				case LegacyLicenseStatus.Invalid:
 					lblLicense.Text = GetLocalResourceObject("SR_UnknownLicenseError").ToString() + "<br />" +
 						GetLocalResourceObject("SR_ContactAdmin").ToString();
 					break;
-				case LegacyLicenseStatus.Valid:
+				case LegacyLicenseStatus.Licensed:
 					divLicense.Visible = false;
 					break;
-				case LegacyLicenseStatus.Evaluation_NotExpired:
+				case LegacyLicenseStatus.Eval:
 				default:
-					if (lic.LicenseStatus == LegacyLicenseStatus.Evaluation_NotExpired) {
+					if (lic.LicenseStatus == LegacyLicenseStatus.Eval) {
 						lblLicense.Text = string.Format(GetLocalResourceObject("SR_EvalDaysLeft").ToString() + "<br />",
 							lic.DaysLeft);
 						// The extension link is added only in the last three days: DaysLeft 3

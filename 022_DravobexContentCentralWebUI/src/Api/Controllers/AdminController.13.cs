@@ -180,9 +180,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     DependentFields = field.DocTypeFieldCollectionByGlobalDocTypeFieldId
                         .Select(d => new DependentFieldInfo
                         {
-                            DocTypeName = d.DocTypeName,
-                            CatalogName = d.CatalogName,
-                            FieldName = d.FieldName
+                            DocTypeName = d.UpToDocTypeByDocTypeId?.Name,
+                            CatalogName = d.UpToDocTypeByDocTypeId?.UpToCatalogByCatalogId?.Name,
+                            FieldName = d.Name
                         })
                         .OrderBy(d => d.CatalogName)
                         .ThenBy(d => d.DocTypeName)

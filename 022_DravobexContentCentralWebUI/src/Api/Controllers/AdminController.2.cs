@@ -319,7 +319,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // seats. For example, with 25 seats and 25 licensable users the 26th create
                 // returns 409.
                 if (userLicense.UserModel == UserModel.Named
-                    && User.TotalLicensableUserCount() >= userLicense.NumberOfUsers)
+                    && BusinessObjects.User.TotalLicensableUserCount() >= userLicense.NumberOfUsers)
                 {
                     return Error("USER_LICENSE_LIMIT_REACHED",
                         "The named-user license limit has been reached.",
@@ -416,9 +416,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
                     // The stored DomainUserName is split so authentication uses the same domain
                     // and name pair the user logs in with.
-                    User.SplitDomainUserName(currentUser.DomainUserName,
+                    BusinessObjects.User.SplitDomainUserName(currentUser.DomainUserName,
                         out string verifyDomain, out string verifyUserName);
-                    AuthenticationResult verifyResult = User.Authenticate(
+                    AuthenticationResult verifyResult = BusinessObjects.User.Authenticate(
                         verifyDomain, verifyUserName, request.AdminPassword);
                     if (verifyResult != AuthenticationResult.Success)
                     {

@@ -396,7 +396,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     // whose usage flags lack GetData, are left out. Only
                                     // operations that can read data are offered for list options.
                                     if (serviceOperationAttributes.Length == 0 ||
-                                        (serviceOperationAttributes[0].OperationUsage & IntegrationApplication.Workday.OperationUsage.GetData) == 0)
+                                        (serviceOperationAttributes[0].OperationUsage & IntegrationApplication.Workday.OperationUsage.FieldList) == 0)
                                     {
                                         continue;
                                     }
@@ -460,7 +460,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     parsedServiceType,
                                     service,
                                     serviceOperation,
-                                    IntegrationApplication.Workday.OperationUsage.GetData,
+                                    IntegrationApplication.Workday.OperationUsage.FieldList,
                                     instance.ApiVersion,
                                     workdayReportId);
                                 workdayProperties = serviceOperationMetadata

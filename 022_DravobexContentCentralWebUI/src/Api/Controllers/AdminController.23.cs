@@ -386,9 +386,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 qbo.Disconnect();
                 // These three settings are cleared together so that no partial set of them is left
                 // on the instance after a disconnect.
-                application.UpdateSettingByKey(IntegrationApplication.QuickBooksOnline_Key.RessurectionCode, string.Empty);
-                application.UpdateSettingByKey(IntegrationApplication.QuickBooksOnline_Key.RessurectionCodeDate, string.Empty);
-                application.UpdateSettingByKey(IntegrationApplication.QuickBooksOnline_Key.RessurectionCodeSignature, string.Empty);
+                application.UpdateSettingByKey(IntegrationApplication.QuickBooksOnline_Key.AccessToken, string.Empty);
+                application.UpdateSettingByKey(IntegrationApplication.QuickBooksOnline_Key.AccessTokenExpiration, string.Empty);
+                application.UpdateSettingByKey(IntegrationApplication.QuickBooksOnline_Key.RefreshToken, string.Empty);
                 return Success(new { message = "Disconnected successfully" });
             }
             catch (Exception ex)

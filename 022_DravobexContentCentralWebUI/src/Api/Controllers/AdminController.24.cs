@@ -604,7 +604,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             UpdateSecureSetting(
                                 "Password",
                                 passwordValue,
-                                value => workdaySettings.Password = value);
+                                value => workdaySettings.PasswordClearText = value);
                         if (TryGetSetting(settings, "ApiVersion", out var apiVersionValue))
                             UpdateStringSetting(
                                 integrationApp,

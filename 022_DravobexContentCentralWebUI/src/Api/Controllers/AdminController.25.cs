@@ -151,7 +151,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 var docTypeField = new DocTypeFieldListWorkday
                                 {
                                     IntegrationApplicationId = (Guid)workdayApp.Id,
-                                    Service = IntegrationApplication.Workday.ServiceService.HumanResources_v37_1.ToString(),
+                                    Service = IntegrationApplication.Workday.ServiceService.Resource_Management.ToString(),
                                     ServiceField = "CustomProperty__Supplier_Connection_ID",
                                     ServiceOperation = IntegrationApplication.Workday.Services.Resource_ManagementOperation.Get_Suppliers.ToString(),
                                     ServiceType = 0,

@@ -13,6 +13,7 @@ using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.BusinessObjects.Diagnostics;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes;
+using Erp_BO_APInvoiceSvc = Dravobex.ContentCentral.BusinessObjects.Integration.Epicor.API.Classes.Erp_BO_APInvoiceSvc;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday;
 using Dravobex.ContentCentral.BusinessObjects.Integration.Workday.API.CustomReports;
 using Dravobex.NetExt;
@@ -120,17 +121,17 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     switch (applicationType)
                     {
                         case IntegrationApplication.ApplicationType.QuickBooksOnline:
-                            settingValue = apps[i].GetSetting<IntegrationApplication.QuickBooksOnline_Key>(IntegrationApplication.QuickBooksOnline_Key.QuickBooks_Company_Name)?.ValueString; break;
+                            settingValue = apps[i].GetSetting<IntegrationApplication.QuickBooksOnline_Key>(IntegrationApplication.QuickBooksOnline_Key.Company)?.ValueString; break;
                         case IntegrationApplication.ApplicationType.QuickBooksDesktop:
-                            settingValue = apps[i].GetSetting<IntegrationApplication.QuickBooksDesktop_Key>(IntegrationApplication.QuickBooksDesktop_Key.AppName)?.ValueString; break;
+                            settingValue = apps[i].GetSetting<IntegrationApplication.QuickBooksDesktop_Key>(IntegrationApplication.QuickBooksDesktop_Key.Company)?.ValueString; break;
                         case IntegrationApplication.ApplicationType.Sage50:
-                            settingValue = apps[i].GetSetting<IntegrationApplication.Sage50.Key>(IntegrationApplication.Sage50.Key.Setup_Company_Name)?.ValueString; break;
+                            settingValue = apps[i].GetSetting<IntegrationApplication.Sage50.Key>(IntegrationApplication.Sage50.Key.CompanyName)?.ValueString; break;
                         case IntegrationApplication.ApplicationType.Sage50Canada:
-                            settingValue = apps[i].GetSetting<IntegrationApplication.Sage50Canada.Key>(IntegrationApplication.Sage50Canada.Key.Setup_Company_Name)?.ValueString; break;
+                            settingValue = apps[i].GetSetting<IntegrationApplication.Sage50Canada.Key>(IntegrationApplication.Sage50Canada.Key.CompanyName)?.ValueString; break;
                         case IntegrationApplication.ApplicationType.Workday:
-                            settingValue = apps[i].GetSetting<IntegrationApplication.Workday.Key>(IntegrationApplication.Workday.Key.Application_Name)?.ValueString; break;
+                            settingValue = apps[i].GetSetting<IntegrationApplication.Workday.Key>(IntegrationApplication.Workday.Key.ConnectionName)?.ValueString; break;
                         case IntegrationApplication.ApplicationType.Epicor:
-                            settingValue = apps[i].GetSetting<IntegrationApplication.Epicor.Key>(IntegrationApplication.Epicor.Key.Connection_Name)?.ValueString; break;
+                            settingValue = apps[i].GetSetting<IntegrationApplication.Epicor.Key>(IntegrationApplication.Epicor.Key.ConnectionName)?.ValueString; break;
                         default:
                             // Types without a dedicated name setting fall back to the connection
                             // id in "N" form (32 hex digits, no dashes). These entries show the
@@ -205,7 +206,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // other value falls back to GetSourceData.
                 var usageFlag = string.Equals(usage, "ExportData", StringComparison.OrdinalIgnoreCase)
                     ? IntegrationApplication.Workday.OperationUsage.ExportData
-                    : IntegrationApplication.Workday.OperationUsage.GetSourceData;
+                    : IntegrationApplication.Workday.OperationUsage.FieldLookup;
 
                 var serviceTypes = new List<object>
                 {
@@ -230,12 +231,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                     if (selectedType == IntegrationApplication.Workday.ServiceType.Service)
                     {
-                        services.Add(new { id = IntegrationApplication.Workday.ServiceService.ResourceManagement.ToString(), name = "Resource Management" });
+                        services.Add(new { id = IntegrationApplication.Workday.ServiceService.Resource_Management.ToString(), name = "Resource Management" });
 
                         // Enum.TryParse here is case-sensitive, so the service id must match the
                         // ResourceManagement member name exactly as the list above sends it.
                         if (!string.IsNullOrWhiteSpace(service) && Enum.TryParse(service, out IntegrationApplication.Workday.ServiceService svcEnum)
-                            && svcEnum == IntegrationApplication.Workday.ServiceService.ResourceManagement)
+                            && svcEnum == IntegrationApplication.Workday.ServiceService.Resource_Management)
                         {
                             foreach (var opVal in Enum.GetValues(typeof(IntegrationApplication.Workday.Services.Resource_ManagementOperation)))
                             {
@@ -245,7 +246,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 // when any of its usage bits overlaps the requested flag.
                                 // Operations with no WorkdayServiceOperation attribute are never
                                 // listed.
-                                if (attrs.Length > 0 && (attrs[0].OperationUsage & usageFlag) != IntegrationApplication.Workday.OperationUsage.None)
+                                if (attrs.Length > 0 && (attrs[0].OperationUsage & usageFlag) != (IntegrationApplication.Workday.OperationUsage)0)
                                     operations.Add(new { id = opVal.ToString(), name = opVal.ToString() });
                             }
                         }
@@ -309,7 +310,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 var usageFlag = string.Equals(usage, "ExportData", StringComparison.OrdinalIgnoreCase)
                     ? IntegrationApplication.Workday.OperationUsage.ExportData
-                    : IntegrationApplication.Workday.OperationUsage.GetSourceData;
+                    : IntegrationApplication.Workday.OperationUsage.FieldLookup;
 
                 string version = apiVersion;
                 if (string.IsNullOrWhiteSpace(version))

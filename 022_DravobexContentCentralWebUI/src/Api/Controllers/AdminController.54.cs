@@ -19,10 +19,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 					return UnauthorizedError("Unauthorized");
 
 				// Administrators bypass the specific permission check. Everyone else needs
-				// REACT_MODIFY_WORKFLOW_TRIGGERS.
+				// the Workflow permission.
 				if (!user.IsAdministrator() &&
 					!BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(
-						user.Id.Value, new[] { AD.REACT_MODIFY_WORKFLOW_TRIGGERS }))
+						user.Id.Value, new[] { AD.Workflow }))
 					return ForbiddenError("Access denied");
 
 				if (!Guid.TryParse(id, out Guid triggerId))
@@ -150,7 +150,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 				if (!user.IsAdministrator() &&
 					!BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(
-						user.Id.Value, new[] { AD.REACT_MODIFY_WORKFLOW_TRIGGERS }))
+						user.Id.Value, new[] { AD.Workflow }))
 					return ForbiddenError("Access denied");
 
 				if (!Guid.TryParse(id, out Guid triggerId))
@@ -193,7 +193,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 				if (!user.IsAdministrator() &&
 					!BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(
-						user.Id.Value, new[] { AD.REACT_MODIFY_WORKFLOW_TRIGGERS }))
+						user.Id.Value, new[] { AD.Workflow }))
 					return ForbiddenError("Access denied");
 
 				var trigger = new BusinessObjects.WorkflowTrigger();
@@ -248,7 +248,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 				// permission.
 				if (!user.IsAdministrator() &&
 					!BusinessObjects.AdminPermission.UserHasSpecifiedPermissions(user.Id.Value,
-						new[] { AD.REACT_MODIFY_WORKFLOW_ACTIONS }))
+						new[] { AD.Workflow }))
 					return ForbiddenError("Access denied");
 
 				var templates = new BusinessObjects.ExportDataTemplateCollection();

@@ -55,7 +55,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var seatEnforced = license.UserModel == UserModel.Named;
                 // Uses >=, so at exactly the limit the client already shows no free seats. Import
                 // itself rejects only when the total would go above the limit.
-                var licenseLimitReached = seatEnforced && User.TotalLicensableUserCount() >= license.NumberOfUsers;
+                var licenseLimitReached = seatEnforced && BusinessObjects.User.TotalLicensableUserCount() >= license.NumberOfUsers;
 
                 // The empty-GUID entry comes first. The import endpoint reads an empty GUID as "no
                 // theme".
@@ -286,7 +286,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         // seat check uses the count taken at save time. Example: 48 licensable
                         // users, 3 candidates and a limit of 50 gives 51 > 50, so the whole batch
                         // is rejected and nothing is saved.
-                        var licensable = User.TotalLicensableUserCount();
+                        var licensable = BusinessObjects.User.TotalLicensableUserCount();
                         if (licensable + candidates.Count > license.NumberOfUsers)
                         {
                             // Returning before scope.Complete() means the scope is disposed

@@ -298,7 +298,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Check if already selected (for single-instance segment types)
                 var hasCatalog = currentSegments.Any(s => s.Type == ReportSegmentType.Catalog.ToString());
                 var hasDocType = currentSegments.Any(s => s.Type == ReportSegmentType.DocType.ToString());
-                var hasDocumentList = currentSegments.Any(s => s.Type == ReportSegmentType.DocType.ToString());
 
                 var response = new List<LookupOptionResponse>();
 
@@ -336,11 +335,6 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             // filters offered.
                             this.GetCommonDocTypeFieldsByFiltersApi(currentFilters, ref docTypeFieldIds, ref docTypeFieldNames);
                             shouldInclude = docTypeFieldIds.Count > 0;
-                            break;
-
-                        case ReportSegmentType.DocType:
-                            // Only include if not already added AND this is ReportDefinition
-                            shouldInclude = !hasDocumentList && reportType == ReportType.Documents.ToString();
                             break;
 
                         case ReportSegmentType.PacketTemplate:

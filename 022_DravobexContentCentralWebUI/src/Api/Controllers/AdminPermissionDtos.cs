@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-	public class AddDocTypeGroupRequest
+	public class AddDocTypeGroupRequest : UpdateDocTypePermissionRequest
 	{
 		public string GroupId { get; set; }
 	}
 
-	public class AddDocTypeUserRequest
+	public class AddDocTypeUserRequest : UpdateDocTypePermissionRequest
 	{
 		public string UserId { get; set; }
 	}

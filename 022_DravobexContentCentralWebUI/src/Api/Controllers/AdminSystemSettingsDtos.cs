@@ -3,11 +3,6 @@ using System.Collections.Generic;
 
 namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 {
-	public class AzureAuthTokenResult
-	{
-		public string ErrorMessage { get; set; }
-	}
-
 	public class BusinessHoursHolidayDto
 	{
 		public string Date { get; set; }
@@ -149,12 +144,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 			public bool? AllowDelete { get; set; }
 			public bool? AllowFieldEditLimiter { get; set; }
 			public string ApproveLabelCustomText { get; set; }
-			public bool? ApproveLabelMode { get; set; }
+			public int? ApproveLabelMode { get; set; }
 			public bool? HideFromSystem { get; set; }
 			public bool? HideWhenCheckedOut { get; set; }
 			public int? PinLength { get; set; }
 			public string RejectLabelCustomText { get; set; }
-			public bool? RejectLabelMode { get; set; }
+			public int? RejectLabelMode { get; set; }
 			public bool? RequirePINForApproval { get; set; }
 		}
 
@@ -417,7 +412,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 		{
 			public bool? HideFromSystem { get; set; }
 			public bool? LimitExpiration { get; set; }
-			public bool? MaxExpirationInterval { get; set; }
+			public int? MaxExpirationInterval { get; set; }
 			public int? MaxExpirationMultiplier { get; set; }
 		}
 	}

@@ -82,7 +82,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // When no service type is supplied, the parse falls back to WWS.
                 var workdayServiceType = ParseWorkdayServiceType(
                     request.WorkdayServiceType,
-                    IntegrationApplication.Workday.ServiceType.WWS);
+                    IntegrationApplication.Workday.ServiceType.Service);
 
                 // The count checks run before any source is loaded. A request that would otherwise
                 // save a lookup with no mappings or no criteria is rejected here.

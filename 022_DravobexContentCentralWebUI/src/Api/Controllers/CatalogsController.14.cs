@@ -138,7 +138,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             DocTypeFieldExternalLookup.DataSourceSpecificWorkdayIntegration workdayConfig = lookup.DataSourceSpecificAsWorkdayIntegration;
                             // Existing custom Workday services have no generated query, so the
                             // preview is just "Service.Operation".
-                            if (workdayConfig.ServiceType == DocTypeFieldExternalLookup.DataSourceSpecificWorkdayIntegration.class_WorkdayServiceType.ExistingCustomService)
+                            if (workdayConfig.ServiceType == (int)IntegrationApplication.Workday.ServiceType.Report)
                                 return workdayConfig.Service + "." + workdayConfig.ServiceOperation;
 
                             return lookup.CreateWorkdayIntegrationQuery(

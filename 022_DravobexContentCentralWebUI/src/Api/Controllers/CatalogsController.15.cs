@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var integrationApplicationId = "";
             var integrationApplicationType = "";
             var integrationResourceType = "";
-            var workdayServiceType = IntegrationApplication.Workday.ServiceType.Get;
+            var workdayServiceType = IntegrationApplication.Workday.ServiceType.Service;
             var workdayService = "";
             var workdayServiceOperation = "";
 

@@ -50,12 +50,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                     options.WorkdayRestrictBooleanToAnd = true;
                     options.SelectedWorkdayServiceType = workdayServiceType.ToString();
 
-                    if (workdayServiceType == IntegrationApplication.Workday.ServiceType.Services) {
-                        options.WorkdayServices.Add(new FieldLookupOptionItemResponse { Value = IntegrationApplication.Workday.ServiceService.RaaS.ToString(), Label = IntegrationApplication.Workday.ServiceService.RaaS.ToString() });
+                    if (workdayServiceType == IntegrationApplication.Workday.ServiceType.Service) {
+                        options.WorkdayServices.Add(new FieldLookupOptionItemResponse { Value = IntegrationApplication.Workday.ServiceService.Resource_Management.ToString(), Label = IntegrationApplication.Workday.ServiceService.Resource_Management.ToString() });
                         // A blank service defaults to RaaS, the only service offered in this
                         // branch, so the property lookup below always gets a service name.
                         if (string.IsNullOrWhiteSpace(workdayService))
-                            workdayService = IntegrationApplication.Workday.ServiceService.RaaS.ToString();
+                            workdayService = IntegrationApplication.Workday.ServiceService.Resource_Management.ToString();
 
                         List<string> operationNames = GetWorkdayFieldLookupOperationNames();
                         foreach (string operationName in operationNames)
@@ -72,7 +72,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                             workdayServiceType,
                             workdayService,
                             workdayOperation,
-                            IntegrationApplication.Workday.OperationUsage.Response,
+                            IntegrationApplication.Workday.OperationUsage.FieldLookup,
                             workday.ApiVersion,
                             null
                         );
@@ -90,11 +90,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                         if (string.IsNullOrWhiteSpace(workdayService) && options.WorkdayServices.Count > 0)
                             workdayService = options.WorkdayServices[0].Value;
 
-                        options.WorkdayOperations.Add(new FieldLookupOptionItemResponse { Value = IntegrationApplication.Workday.Reports.AllReportsOperation.GetReportData.ToString(), Label = IntegrationApplication.Workday.Reports.AllReportsOperation.GetReportData.ToString() });
+                        options.WorkdayOperations.Add(new FieldLookupOptionItemResponse { Value = IntegrationApplication.Workday.Reports.AllReportsOperation.Execute.ToString(), Label = IntegrationApplication.Workday.Reports.AllReportsOperation.Execute.ToString() });
                         // The Reports branch always uses GetReportData, whatever operation the
                         // caller passed, so the selected operation can never point at a Services
                         // operation.
-                        workdayOperation = IntegrationApplication.Workday.Reports.AllReportsOperation.GetReportData.ToString();
+                        workdayOperation = IntegrationApplication.Workday.Reports.AllReportsOperation.Execute.ToString();
 
                         // A report key that is not a Guid (for example, a service name kept from
                         // an earlier Services selection) gives a null report id rather than
@@ -109,7 +109,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                             workdayServiceType,
                             workdayService,
                             workdayOperation,
-                            IntegrationApplication.Workday.OperationUsage.Response,
+                            IntegrationApplication.Workday.OperationUsage.FieldLookup,
                             workday.ApiVersion,
                             reportId
                         );
@@ -230,7 +230,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 IntegrationApplication.Workday.OperationUsage usage = attrs[0].OperationUsage;
                 // OperationUsage is tested as a flag set, so an operation marked for both request
                 // and response still qualifies.
-                if ((usage & IntegrationApplication.Workday.OperationUsage.Response) != IntegrationApplication.Workday.OperationUsage.Response)
+                if ((usage & IntegrationApplication.Workday.OperationUsage.FieldLookup) != IntegrationApplication.Workday.OperationUsage.FieldLookup)
                     continue;
 
                 operations.Add(operation.ToString());
@@ -255,14 +255,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                     case IntegrationApplication.ApplicationType.QuickBooksOnline:
                     case IntegrationApplication.ApplicationType.Sage50Canada:
                         operators = new[] {
-                            DocTypeFieldExternalLookupItem.OperatorType.Equals,
+                            DocTypeFieldExternalLookupItem.OperatorType.EQ,
                             DocTypeFieldExternalLookupItem.OperatorType.LIKE
                         };
                         break;
                     case IntegrationApplication.ApplicationType.Workday:
                     case IntegrationApplication.ApplicationType.Epicor:
                         // Workday and Epicor support only equality matching.
-                        operators = new[] { DocTypeFieldExternalLookupItem.OperatorType.Equals };
+                        operators = new[] { DocTypeFieldExternalLookupItem.OperatorType.EQ };
                         break;
                     case IntegrationApplication.ApplicationType.Sage50:
                         operators = Enum.GetValues(typeof(DocTypeFieldExternalLookupItem.OperatorType)).Cast<DocTypeFieldExternalLookupItem.OperatorType>();
@@ -285,7 +285,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
         /// Parses case-insensitively; null, blank or unknown text returns the fallback, which is
         /// Reports unless the caller passes another value.
         /// </summary>
-        private static IntegrationApplication.Workday.ServiceType ParseWorkdayServiceType(string workdayServiceType, IntegrationApplication.Workday.ServiceType fallback = IntegrationApplication.Workday.ServiceType.Reports) {
+        private static IntegrationApplication.Workday.ServiceType ParseWorkdayServiceType(string workdayServiceType, IntegrationApplication.Workday.ServiceType fallback = IntegrationApplication.Workday.ServiceType.Report) {
             IntegrationApplication.Workday.ServiceType parsed;
             if (Enum.TryParse<IntegrationApplication.Workday.ServiceType>(workdayServiceType ?? "", true, out parsed))
                 return parsed;
@@ -330,7 +330,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 if (string.Equals(lookupOperator, operatorValue.ToString(), StringComparison.InvariantCultureIgnoreCase))
                     return operatorValue.ToString();
             }
-            return DocTypeFieldExternalLookupItem.OperatorType.Equals.ToString();
+            return DocTypeFieldExternalLookupItem.OperatorType.EQ.ToString();
         }
 
         /// <summary>
@@ -396,7 +396,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
 
                 // Services lookups are shown as "Service.Operation"; report lookups show the
                 // operation alone.
-                if (workday.ServiceType == (int)IntegrationApplication.Workday.ServiceType.Services)
+                if (workday.ServiceType == (int)IntegrationApplication.Workday.ServiceType.Service)
                     return workday.Service + "." + workday.ServiceOperation;
 
                 return workday.ServiceOperation ?? "";

@@ -267,7 +267,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 newForm.AddNew();
                 newForm.DocTypeId = docTypeId;
                 newForm.Enabled = request.Enabled ?? true;
-                newForm.SubmitButtonVisibilityEnum = DocTypeCaptureForm.VisibilityType.UserAndWorkflow;
+                newForm.SubmitButtonVisibilityEnum = DocTypeCaptureForm.VisibilityType.Visible;
                 newForm.ExpirationMultiplier = request.ExpirationMultiplier ?? 0;
                 newForm.ExpirationInterval = request.ExpirationInterval
                     ?? DocTypeCaptureForm.ExpirationIntervalType.Day.ToString();

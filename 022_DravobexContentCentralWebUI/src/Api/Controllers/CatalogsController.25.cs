@@ -52,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 process.EnableDeadlines = request.EnableDeadlines ?? false;
                 // Enum-backed settings are stored as their names; request strings are copied as
                 // sent and not checked against the enums here.
-                process.DeadlineType = request.DeadlineType ?? ApprovalProcess.DeadlineTypeEnum.None.ToString();
+                process.DeadlineType = request.DeadlineType ?? ApprovalProcess.DeadlineTypeEnum.Process.ToString();
                 process.DeadlineMultiplier = request.DeadlineMultiplier ?? 1;
                 process.DeadlineInterval = request.DeadlineInterval ?? WorkflowRule.AgeIntervalType.Day.ToString();
                 process.MembersHaveEqualDeadlines = true;
@@ -60,8 +60,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 process.DeadlineMessageMessageType = MessageTemplate.MessageType.Internal.ToString();
                 process.ScheduleResetMultiplier = 1;
                 process.ScheduleResetInterval = WorkflowRule.AgeIntervalType.Day.ToString();
-                process.ApprovalRequirement = request.ApprovalRequirement ?? ApprovalProcess.ApprovalRequirementType.OneDecides.ToString();
-                process.RejectionRequirement = request.RejectionRequirement ?? ApprovalProcess.RejectionRequirementType.OneDecides.ToString();
+                process.ApprovalRequirement = request.ApprovalRequirement ?? ApprovalProcess.ApprovalRequirementType.Single.ToString();
+                process.RejectionRequirement = request.RejectionRequirement ?? ApprovalProcess.RejectionRequirementType.Single.ToString();
                 process.AllowFirstRejection = true;
                 process.AllowCustomRejectToPositions = false;
                 process.RequireNote = false;

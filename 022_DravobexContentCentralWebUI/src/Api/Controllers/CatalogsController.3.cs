@@ -105,7 +105,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         DataTypeEnum = (int)field.DataTypeEnum,
                         // For custom masks, show "Custom"; for text fields, show the text format name
                         Format = field.UseCustomMask == true
-                            ? DocTypeField.TextFormatEnum.Custom.ToString()
+                            ? CatalogTextFieldFormat.Custom.ToString()
                             : (field.DataTypeEnum == DocTypeFieldDataType.Text
                                 ? DocTypeField.Format2TextEnum(field.Format ?? "").ToString()
                                 : field.Format ?? ""),

@@ -216,13 +216,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var label = value.ToString();
                 switch (value)
                 {
-                    case ApprovalProcess.DeadlineTypeEnum.ApprovalProcessOnly:
+                    case ApprovalProcess.DeadlineTypeEnum.Process:
                         label = "Approval process only";
                         break;
-                    case ApprovalProcess.DeadlineTypeEnum.ApprovalProcessAndMembers:
+                    case ApprovalProcess.DeadlineTypeEnum.ProcessAndMembers:
                         label = "Approval process and members";
                         break;
-                    case ApprovalProcess.DeadlineTypeEnum.MembersOnly:
+                    case ApprovalProcess.DeadlineTypeEnum.Members:
                         label = "Members only";
                         break;
                 }
@@ -312,16 +312,16 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var label = value.ToString();
                 switch (value)
                 {
-                    case ApprovalRequirementType.SingleUserInGroup:
+                    case ApprovalRequirementType.Single:
                         label = "Single user in group";
                         break;
-                    case ApprovalRequirementType.MajorityInGroup:
+                    case ApprovalRequirementType.Majority:
                         label = "Majority of users in group";
                         break;
-                    case ApprovalRequirementType.NumberOfUsersInGroup:
+                    case ApprovalRequirementType.Number:
                         label = "Specified number of users in group";
                         break;
-                    case ApprovalRequirementType.AllUsersInGroup:
+                    case ApprovalRequirementType.All:
                         label = "All users in group";
                         break;
                 }
@@ -345,16 +345,16 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var label = value.ToString();
                 switch (value)
                 {
-                    case RejectionRequirementType.SingleUserInGroup:
+                    case RejectionRequirementType.Single:
                         label = "Single user in group";
                         break;
-                    case RejectionRequirementType.MajorityInGroup:
+                    case RejectionRequirementType.Majority:
                         label = "Majority of users in group";
                         break;
-                    case RejectionRequirementType.NumberOfUsersInGroup:
+                    case RejectionRequirementType.Number:
                         label = "Specified number of users in group";
                         break;
-                    case RejectionRequirementType.AllUsersInGroup:
+                    case RejectionRequirementType.All:
                         label = "All users in group";
                         break;
                 }

@@ -143,13 +143,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 phase = "resolve-user";
                 var user = new ClaudeConnectionStore().ResolveActiveUser(
                     request.GrantId, request.UserId, request.ClientId, scope);
-                // Grant-status answers before the per-user limit and before any audit entry; it
-                // only says whether the grant still resolves to an active user.
+                // Grant-status answers before the per-user limit and before any audit entry; it says
+                // whether the grant still resolves to an active user, and that the target was verified above.
                 if (operation == "grant-status")
                     return Ok(new
                     {
                         active = user != null,
-                        enabled = true
+                        enabled = true,
+                        targetVerified = true
                     });
                 if (user == null) return StatusCode(HttpStatusCode.Unauthorized);
                 auditUser = user;

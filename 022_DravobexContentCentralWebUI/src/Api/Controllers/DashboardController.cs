@@ -340,7 +340,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var filterStyle = legacySettings
                     .UseContainsFilterStyleInOnDemandComboBox
                     ? OnDemandComboBox._ODCB_FilterStyle.Contains
-                    : OnDemandComboBox._ODCB_FilterStyle.StartsWithThenContains;
+                    : OnDemandComboBox._ODCB_FilterStyle.StartsWith;
                 var matches = filteringDataSource.GetFilteredStringArray(
                     choiceList, request.Filter ?? "", filterStyle);
                 // Page size is clamped to 1..200, so a zero or negative setting still gives pages

@@ -208,7 +208,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Check total attachment size for Azure limit (150MB)
                 var mailSettings = new Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection.MailSettings();
                 if (mailSettings.EmailServerTypeEnum == Dravobex.ContentCentral.BusinessObjects.OutgoingEmailServerType.SMTP
-                    && mailSettings.OAuth2ProviderEnum == OAuth2ProviderType.NotApplicable)
+                    && string.IsNullOrEmpty(mailSettings.OAuth2Provider))
                 {
                     // The total is taken after the zip is attached, so in zip mode it measures the
                     // compressed archive rather than the original files. Example: three 60 MB

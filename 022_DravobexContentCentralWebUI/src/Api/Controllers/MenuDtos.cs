@@ -70,6 +70,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 	public class CustomMenuItemSourceRequest
 	{
+		public string Type { get; set; }
+		public string StaticValue { get; set; }
 		public string DocTypeFieldName { get; set; }
 		public string ExternalApplicationId { get; set; }
 		public string SystemFieldKey { get; set; }

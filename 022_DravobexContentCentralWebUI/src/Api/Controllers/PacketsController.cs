@@ -619,8 +619,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 foreach (var item in docType.PacketTemplateDocTypeCollectionByDocTypeId)
                 {
-                    var template = item.UpToPacketTemplateByPacketTemplateId;
-                    if (template?.Id == null || template.KeyDocTypeFieldId == null)
+                    var packetTemplate = item.UpToPacketTemplateByPacketTemplateId;
+                    if (packetTemplate?.Id == null || packetTemplate.KeyDocTypeFieldId == null)
                     {
                         continue;
                     }
@@ -628,25 +628,25 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var keyFieldValue = GetKeyFieldValueForDocument(
                         document,
                         docType.Id!.Value,
-                        template.KeyDocTypeFieldId!.Value);
+                        packetTemplate.KeyDocTypeFieldId!.Value);
 
                     // The key value is read before the duplicate check, so a template reached
                     // through more than one row is still read each time. Only the first row is
                     // kept.
-                    if (candidates.Any(x => x.PacketTemplateId == template.Id.Value))
+                    if (candidates.Any(x => x.PacketTemplateId == packetTemplate.Id.Value))
                     {
                         continue;
                     }
 
                     candidates.Add(new PacketTemplateCandidate
                     {
-                        PacketTemplateId = template.Id!.Value,
-                        PacketTemplateName = template.Name ?? "",
+                        PacketTemplateId = packetTemplate.Id!.Value,
+                        PacketTemplateName = packetTemplate.Name ?? "",
                         KeyFieldValue = string.IsNullOrWhiteSpace(keyFieldValue)
                             ? null
                             : keyFieldValue.Trim(),
-                        KeyFieldName = template.UpToDocTypeFieldByKeyDocTypeFieldId?.DisplayName
-                                      ?? template.UpToDocTypeFieldByKeyDocTypeFieldId?.Name
+                        KeyFieldName = packetTemplate.UpToDocTypeFieldByKeyDocTypeFieldId?.DisplayName
+                                      ?? packetTemplate.UpToDocTypeFieldByKeyDocTypeFieldId?.Name
                                       ?? "Key Field"
                     });
                 }

@@ -42,7 +42,7 @@ public partial class QueuesController : ReactApiController
             var gridRows = new WorkQueueDocumentCollection();
             var hoursCalc = new BusinessHoursCalculation("AdmCCWebsite");
 
-            DocPropsSettings docPropsSettings = new();
+            XmlKeyedSection.DocPropsSettings docPropsSettings = new();
 
             var docsPermittedByFieldValues = user.UserDocTypePermissionLimitingFieldValueCollectionByUserId
                 .Select(fv => fv.FieldValue).ToArray();

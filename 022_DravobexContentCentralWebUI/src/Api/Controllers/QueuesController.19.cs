@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             }
             DocTypeFieldCollection docTypeFieldCollection = new DocTypeFieldCollection();
             docTypeFieldCollection.LoadByDocTypeIdsAndFieldType((IEnumerable<Guid>)from document in documents
-                                                                                   select document.DocTypeId.Value, DocTypeFieldType.All);
+                                                                                   select document.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             // Only standard fields the user may see are kept. Each doc type maps to its fields in
             // the order the collection loaded them, and that order becomes the display order.
             Dictionary<Guid, List<DocTypeField>> codingQueueFieldsByDocType = docTypeFieldCollection.Cast<DocTypeField>().Where(delegate(DocTypeField field)

@@ -32,12 +32,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     {
         // ---- Pass 1: fetch ApprovalProcessStep rows ----
         var steps = suppliedSteps
-            ?? new ApprovalProcessStepCollection()
-                .LoadByAdminPaged(user.Id.Value, null, pageIndex + 1, pageSize,
-                    query.OrderDataType, query.OrderTable, query.OrderColumn,
-                    query.OrderCustom, query.Descending, query.Filters, query.Columns)
-                .Cast<ApprovalProcessStep>()
-                .ToList();
+            ?? LoadAdminApprovalStepsPage(user.Id.Value, pageIndex + 1, pageSize, query);
 
         // Collect DocumentIds and ApprovalProcessIds
         var businessHoursCalc = new BusinessHoursCalculation("AdmCCWebsite");
@@ -251,5 +246,17 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
     return items;
 }
+
+        /// <summary>
+        /// One page (pageNumber is one-based) of the steps the administrator oversees.
+        /// </summary>
+        private static List<ApprovalProcessStep> LoadAdminApprovalStepsPage(Guid userId, int pageNumber, int pageSize, QueueQuery query)
+        {
+            var page = new ApprovalProcessStepCollection();
+            page.LoadByAdminPaged(userId, null, pageNumber, pageSize,
+                query.OrderDataType, query.OrderTable, query.OrderColumn,
+                query.OrderCustom, query.Descending, query.Filters, query.Columns);
+            return page.Cast<ApprovalProcessStep>().ToList();
+        }
     }
 }

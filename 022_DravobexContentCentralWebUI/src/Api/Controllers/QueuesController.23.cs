@@ -65,7 +65,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             public bool MaxExpiresInLabelIsVisible { set { } }
 
             public WorkQueueIntervalType? TimeInterval { get; set; }
-            public OnDemandComboBox.IOnDemandComboBoxDataSource TimeIntervalDataSource { set { } }
+            public Dravobex.ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.IOnDemandComboBoxDataSource TimeIntervalDataSource { set { } }
         }
 
         private class QueueExportIds

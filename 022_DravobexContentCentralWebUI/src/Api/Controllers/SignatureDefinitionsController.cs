@@ -32,7 +32,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Every action resolves the user first; no permission check runs without one.
                 var actor = GetCurrentUser(); if (actor == null) return UnauthorizedError();
                 var document = Authorize(actor, docTypeId, documentId);
-                var layout = Layout.Read(actor, docTypeId, definitionId);
+                var layout = SignatureDefinitionLayout.Read(actor, docTypeId, definitionId);
                 var version = CurrentVersion(document);
                 IList<PageSize> sizes;
                 // Page sizes come from the PDF of the current major version, the same source Save
@@ -76,7 +76,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (version.Id != request.DocumentVersionId) return Error("SAMPLE_DOCUMENT_CHANGED", "The sample document changed. Reload it before saving locations.", HttpStatusCode.Conflict);
                 // Page sizes are re-read from the PDF here rather than taken from the request, so
                 // locations are checked against the actual document.
-                using (var pdf = SignatureLayoutPdf.Open(version)) return Success(Layout.Save(actor, request.Layout, pdf.ReadPageSizes(), request.DocumentId, request.DocumentVersionId));
+                using (var pdf = SignatureLayoutPdf.Open(version)) return Success(SignatureDefinitionLayout.Save(actor, request.Layout, pdf.ReadPageSizes(), request.DocumentId, request.DocumentVersionId));
             }
             catch (LayoutException layoutException) { return LayoutError(layoutException); }
             catch (ApprovalSignatureConfigurationException configurationException) { return Error(configurationException.Code, configurationException.Message, (HttpStatusCode)(configurationException.Code == "FORBIDDEN" ? 403 : 409)); }
@@ -97,7 +97,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var document = Authorize(actor, docTypeId, documentId);
                 // Called only for its checks; a missing or forbidden definition throws before any
                 // image is rendered.
-                Layout.Read(actor, docTypeId, definitionId);
+                SignatureDefinitionLayout.Read(actor, docTypeId, definitionId);
                 var version = CurrentVersion(document);
                 if (version.Id != documentVersionId) return new HttpResponseMessage(HttpStatusCode.Conflict);
                 pdf = SignatureLayoutPdf.Open(version);
@@ -134,7 +134,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             // Non-administrators need catalog admin rights, and a type with no catalog is denied
             // to them outright.
             if (!actor.IsAdministrator() && (!docType.CatalogId.HasValue || !actor.IsAdminOrCatalogAdminForCatalog(docType.CatalogId.Value))) throw new LayoutException("FORBIDDEN", "You do not have permission to manage this catalog's signature layouts.");
-            Layout.EnsurePermission(actor, docTypeId);
+            SignatureDefinitionLayout.EnsurePermission(actor, docTypeId);
             var document = new Document();
             if (!document.LoadByPrimaryKey(documentId) || !SignaturesPresenter.CanUseSignatureBackdrop(actor, document, docTypeId)) throw new LayoutException("FORBIDDEN", "You cannot use this document as a signature layout sample.");
             return document;

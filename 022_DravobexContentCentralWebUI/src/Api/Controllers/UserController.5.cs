@@ -366,9 +366,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     if (string.IsNullOrWhiteSpace(request.CurrentPassword))
                         return Error("INVALID_REQUEST", "Current password is required to apply changes", HttpStatusCode.BadRequest);
 
-                    User.SplitDomainUserName(user.DomainUserName, out var userDomain, out var userName);
+                    BusinessObjects.User.SplitDomainUserName(user.DomainUserName, out var userDomain, out var userName);
 
-                    var authenticationResult = User.Authenticate(userDomain, userName, request.CurrentPassword);
+                    var authenticationResult = BusinessObjects.User.Authenticate(userDomain, userName, request.CurrentPassword);
                     // Both Valid and NotEnoughInformation let the request through. Every other
                     // result rejects it with PASSWORD_INVALID, and nothing has been changed on the
                     // user at that point.

@@ -248,7 +248,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
                 }
 
-                var emailRegex = new Regex(User.regxEmail);
+                var emailRegex = new Regex(BusinessObjects.User.regxEmail);
                 var addressBook = new UserAddressBookItemCollection();
                 var importedEntries = new List<AddressBookEntryDto>();
 

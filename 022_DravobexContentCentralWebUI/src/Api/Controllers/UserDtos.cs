@@ -188,7 +188,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 	{
 		public string GridKey { get; set; }
 		public string LayoutJson { get; set; }
-		public IEnumerable<string> MergePropertyNames { get; set; }
+		public string[] MergePropertyNames { get; set; }
 		public int Version { get; set; }
 	}
 
@@ -234,7 +234,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
 	public class UpdateSubstitutesRequest
 	{
-		public bool? Enabled { get; set; }
+		public bool Enabled { get; set; }
 		public string FromDate { get; set; }
 		public List<string> SubstituteUserIds { get; set; }
 		public string ToDate { get; set; }

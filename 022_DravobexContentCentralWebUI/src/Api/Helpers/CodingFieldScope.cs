@@ -32,6 +32,25 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
         }
 
         /// <summary>
+        /// The field definitions a coding submission is checked against: the capture fields,
+        /// unless the submission names a field outside them while reclassifying, when the
+        /// destination type's non-line-item fields are loaded instead.
+        /// </summary>
+        public static DocTypeFieldCollection Select(
+            IEnumerable<Guid> submittedFieldIds,
+            bool isReclassification,
+            DocTypeFieldCollection captureFields,
+            IEnumerable<Guid> captureFieldIds,
+            Func<DocTypeFieldCollection> loadDestinationFields)
+        {
+            var known = new HashSet<Guid>(captureFieldIds ?? Enumerable.Empty<Guid>());
+            bool allKnown = (submittedFieldIds ?? Enumerable.Empty<Guid>()).All(known.Contains);
+            return allKnown || !isReclassification || loadDestinationFields == null
+                ? captureFields
+                : loadDestinationFields();
+        }
+
+        /// <summary>
         /// Drops blank values of fields hidden in the UI (the form never showed them, so a blank
         /// is no edit), unless a selection was sent for the field.
         /// </summary>

@@ -54,8 +54,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
         {
             var sourceFields = new DocTypeFieldCollection();
             sourceFields.LoadByDocTypeIdAndFieldType(sourceDocTypeId,
-                Dravobex.ContentCentral.BusinessObjects.DocTypeFieldType.Option,
-                Dravobex.ContentCentral.BusinessObjects.DocTypeFieldLineItemType.MainFields);
+                Dravobex.ContentCentral.BusinessObjects.DocTypeFieldType.All,
+                Dravobex.ContentCentral.BusinessObjects.DocTypeFieldLineItemType.NonLineItem);
             // Names are matched case-insensitively under the current culture; when several source
             // fields share a name, the first one wins.
             var sourceIdsByName = sourceFields

@@ -19,6 +19,30 @@ namespace Dravobex.ContentCentral.WebUI.Api.Services
         public Uri PublicApplication { get; private set; }
         [JsonIgnore]
         public byte[] Key { get; private set; }
+        [JsonIgnore]
+        public string ProxyKey => BridgeKey;
+        [JsonIgnore]
+        public int MaximumRequestBytes => 64 * 1024;
+        [JsonIgnore]
+        public int MaximumResponseBytes => 1024 * 1024;
+
+        /// <summary>
+        /// False, with null, when the connector is not configured or its settings cannot be read.
+        /// </summary>
+        public static bool TryGet(out ClaudeConnectorConfiguration configuration)
+        {
+            try { configuration = Read(); }
+            catch (Exception) { configuration = null; }
+            return configuration != null;
+        }
+
+        /// <summary>
+        /// The connector's loopback address for path and query: http://127.0.0.1:ListenPort/path?query.
+        /// </summary>
+        public bool TryCreateTarget(string path, string query, out Uri target)
+        {
+            return Uri.TryCreate("http://127.0.0.1:" + ListenPort + "/" + path + query, UriKind.Absolute, out target);
+        }
 
         public static ClaudeConnectorConfiguration Read()
         {

@@ -1,3 +1,4 @@
+using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
@@ -593,7 +594,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 
             // Lazy defers the default lookup, so the creator navigation is not touched when an
             // override wins.
-            string GetDefinedMemberName(Lazy<string> defaultValue)
+            string GetDefinedMemberName(System.Lazy<string> defaultValue)
             {
                 // AllowMemberNameOverride is read with .Value, so a null flag on the process would
                 // throw.
@@ -616,10 +617,10 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             // (member name)". Anything else shows the member name. A permitted override replaces
             // the member or creator name in every branch.
             return apm.TypeEnum == ApprovalProcessMember.MemberType.Originator && d.CreatedByUserId.HasValue
-                ? GetDefinedMemberName(new Lazy<string>(() => d.UpToUserByCreatedByUserId?.DomainUserName))
+                ? GetDefinedMemberName(new System.Lazy<string>(() => d.UpToUserByCreatedByUserId?.DomainUserName))
                 : memberIsGroup && apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Anyone && aps.UserId.HasValue
-                    ? $"{ (preResolvedUser == null || preResolvedUser.Id == null || preResolvedUser.Id.Value != aps.UserId.Value ? GetUserName(aps.UserId.Value) : preResolvedUser.UserName) } ({GetDefinedMemberName(new Lazy<string>(() => apm.MemberName))})"
-                : GetDefinedMemberName(new Lazy<string>(() => apm.MemberName));
+                    ? $"{ (preResolvedUser == null || preResolvedUser.Id == null || preResolvedUser.Id.Value != aps.UserId.Value ? GetUserName(aps.UserId.Value) : preResolvedUser.UserName) } ({GetDefinedMemberName(new System.Lazy<string>(() => apm.MemberName))})"
+                : GetDefinedMemberName(new System.Lazy<string>(() => apm.MemberName));
         }
 
         public override bool IsAnApprovalQueue { get { return true; } }

@@ -366,8 +366,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 card.AllowSelect = true;
                 card.Info0_SecondaryText = doc.CatalogName + "<br />" + doc.DocTypeName;
 
-                card.AddServerSideMetadataToCard(new ContentCardMetadata(this.ServerSideMetadataName_Catalog, doc.CatalogName));
-                card.AddServerSideMetadataToCard(new ContentCardMetadata(this.ServerSideMetadataName_DocType, doc.DocTypeName));
+                card.AddServerSideMetadataToCard(new ContentCardMetadata(ServerSideMetadataName_Catalog, doc.CatalogName));
+                card.AddServerSideMetadataToCard(new ContentCardMetadata(ServerSideMetadataName_DocType, doc.DocTypeName));
 
                 foreach (var CustomCols in this.Fields.Items)
                 {

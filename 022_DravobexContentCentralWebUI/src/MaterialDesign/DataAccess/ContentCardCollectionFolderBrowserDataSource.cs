@@ -138,7 +138,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                         this._browseCatalogId,
                         this.BrowseContext
                     );
-                    var folderInfos = fbh.GetSubFolderInfos(this._folderInfo);
+                    var folderInfos = fbh.GetSubFolderInfos(this._folderInfo, false);
                     // Only folders that should be shown are counted. This keeps the count matching
                     // what AddSubFolderContentCards pages through.
                     var folderInfosToShow = fbh.GetOnlyFoldersThatShouldBeShown(folderInfos);
@@ -181,7 +181,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                     this._currentUser,
                     pageNumber + 1,
                     pageSize,
-                    null,
+                    (Guid?)null,
                     this.BrowseContext
                 );
 
@@ -403,8 +403,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             // moves forward locally only. The loop always ends because an empty page breaks it.
             do
             {
-                var fbh = new FolderBrowserHelper(this._currentUser, pageNumber + 1, pageSize, null, this.BrowseContext);
-                var subFolderInfos = fbh.GetSubFolderInfos(this._folderInfo);
+                var fbh = new FolderBrowserHelper(this._currentUser, pageNumber + 1, pageSize, (Guid?)null, this.BrowseContext);
+                var subFolderInfos = fbh.GetSubFolderInfos(this._folderInfo, false);
 
                 // this whole thing is also done to exclude the disabled volumes
                 var forPaging = fbh.GetOnlyFoldersThatShouldBeShown(subFolderInfos).ToList<FolderInfo>();

@@ -70,7 +70,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 
             foreach (var item in items)
             {
-                var card = _page.GetMaterialDesignUserControlByPageAndWrapperVirtualPath<ContentCard>("~/MaterialDesign/UserControlWrappers/ContentCardWrapper.ascx");
+                var card = MaterialDesignUserControlWrapper.GetMaterialDesignUserControlByPageAndWrapperVirtualPath<ContentCard>(_page, "~/MaterialDesign/UserControlWrappers/ContentCardWrapper.ascx");
                 card.ID = ComponentHelper.GetContentCardIdForGuid(item.Id.Value);
 
                 var document = item.UpToDocumentByDocumentId;
@@ -190,14 +190,14 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 }
 
                 card.ClientEvents_OnClick = ActionGenerator.GetDocumentDetailAction(_contentLocation, item.Id.Value, document.Id.Value);
-                card.AddViewHistoryDynamicActionToCard(item.Id.Value);
+                ViewHistoryHelper.AddViewHistoryDynamicActionToCard(card, item.Id.Value);
 
-                card.AddViewPacketDynamicActionToCard(document);
+                PacketHelper.AddViewPacketDynamicActionToCard(card, document);
 
-                card.AddDownloadDynamicActionToCard(item.Id.Value);
-                card.AddEmailDynamicActionToCard(item.Id.Value);
-                card.AddEditDynamicActionToCard(item.Id.Value);
-                card.AddToggleUserDocumentFavoriteStaticActionToCard(item.Id.Value, _currentUser, document.Id.Value);
+                DownloadHelper.AddDownloadDynamicActionToCard(card, item.Id.Value);
+                EmailHelper.AddEmailDynamicActionToCard(card, item.Id.Value);
+                EditHelper.AddEditDynamicActionToCard(card, item.Id.Value);
+                FavoritesHelper.AddToggleUserDocumentFavoriteStaticActionToCard(card, item.Id.Value, _currentUser, document.Id.Value);
                 cards.Add(card);
             }
             return cards;

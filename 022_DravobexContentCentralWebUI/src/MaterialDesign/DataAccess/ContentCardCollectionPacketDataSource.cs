@@ -57,7 +57,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         public ContentCardCollectionPacketDataSource(Page page, User currentUser, Packet packet, HttpSessionState sessionState,
             bool isPacketSearch, bool isSecondaryCollection = false, Guid? highlightedDocumentId = null, string highlightedDocumentStyle = null,
             Func<Guid, string> customOnClickActionGeneratorForDocumentId = null)
-            : base(page: page, currentUser: currentUser, documentId: null, packet: packet, sessionState: sessionState, typeOfGrid: TypeOfGrid.Packet)
+            : base(page: page, currentUser: currentUser, documentId: null, packet: packet, sessionState: sessionState, contentLocation: TypeOfGrid.Packet)
         {
             _isPacketSearch = isPacketSearch;
             _isSecondaryCollection = isSecondaryCollection;
@@ -97,11 +97,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 TotalFilesCached = DocumentCollection.GetCountByPacketAndUserAndPermission(
                     packet: _packet,
                     userId: ((esUser)_currentUser).Id.Value,
-                    permissionMask: "AllowDocSearch",
-                    hideWqDocs: _wqSettings.HideFromSystem,
-                    hideApDocs: _apSettings.HideFromSystem,
-                    filters: _filters,
-                    fields: Fields);
+                    permission: "AllowDocSearch",
+                    hideWorkQueueDocuments: _wqSettings.HideFromSystem,
+                    hideAPDocuments: _apSettings.HideFromSystem,
+                    columnFilters: _filters,
+                    columnInfoItems: Fields);
             }
 
             return TotalFilesCached.Value;
@@ -117,18 +117,18 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             documentCol.LoadByPacketAndUserAndPermissionPaged(
                 packet: _packet,
                 userId: ((esUser)_currentUser).Id.Value,
-                permissionMask: "AllowDocSearch",
-                pageIndex: 1 + pageNumber,
+                permission: "AllowDocSearch",
+                pageNumber: 1 + pageNumber,
                 pageSize: pageSize,
-                dataOrderFieldDataType: _dataOrder.FieldDataType,
-                dataOrderDataTable: _dataOrder.DataTable,
-                dataOrderDataColumn: _dataOrder.DataColumn,
-                dataOrderCustom: _dataOrder.Custom,
-                dataOrderDescending: _dataOrder.Descending,
-                hideWqDocs: _isPacketSearch && _wqSettings.HideFromSystem,
-                hideApDocs: _isPacketSearch && _apSettings.HideFromSystem,
-                filters: _filters,
-                fields: Fields);
+                orderDataType: _dataOrder.FieldDataType,
+                orderTable: _dataOrder.DataTable,
+                orderColumn: _dataOrder.DataColumn,
+                orderCustom: _dataOrder.Custom,
+                orderDescending: _dataOrder.Descending,
+                hideWorkQueueDocuments: _isPacketSearch && _wqSettings.HideFromSystem,
+                hideAPDocuments: _isPacketSearch && _apSettings.HideFromSystem,
+                columnFilters: _filters,
+                columnInfoItems: Fields);
 
             foreach (var packetDoc in documentCol)
             {

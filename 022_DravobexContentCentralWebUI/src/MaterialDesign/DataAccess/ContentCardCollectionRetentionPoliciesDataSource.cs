@@ -40,11 +40,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             page: page,
             currentUser: currentUser,
             documentId: documentId,
-            executeType: null,
+            packet: null,
             sessionState: sessionState,
-            searchType: TypeOfGrid.DocumentRetentionPolicy,
-            executeParm: null,
-            actionState: null)
+            contentLocation: TypeOfGrid.DocumentRetentionPolicy,
+            encryptedFolderInfo: null,
+            formData: null)
         {
 
         }
@@ -61,8 +61,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             DocTypeCollection collection = new DocTypeCollection();
             collection.LoadByDRPs(
                 userId: _currentUser.Id.Value,
-                userDocTypePermissionLimitingFieldGlobalFieldId: _docPropSettings.EnableFieldForLimitingPermissions ? _docPropSettings.GlobalDocTypeFieldIdForLimitingPermissions : (Guid?)null,
-                userDocTypePermissionLimitingFieldValuesToMatch: _currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray());
+                globalFieldIdToLimitAccess: _docPropSettings.EnableFieldForLimitingPermissions ? _docPropSettings.GlobalDocTypeFieldIdForLimitingPermissions : (Guid?)null,
+                accessLimitingFieldValues: _currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray());
             return collection;
         }
 
@@ -73,10 +73,10 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             if (!TotalFilesCached.HasValue)
                 TotalFilesCached = DocumentRetentionPolicyCollection.GetCountByUser(
                     userId: _currentUser.Id.Value,
-                    userDocTypePermissionLimitingFieldGlobalFieldId: _docPropSettings.EnableFieldForLimitingPermissions ? _docPropSettings.GlobalDocTypeFieldIdForLimitingPermissions : (Guid?)null,
-                    userDocTypePermissionLimitingFieldValuesToMatch: _currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray(),
-                    filters: _filters,
-                    detailColumns: Fields);
+                    globalFieldIdToLimitAccess: _docPropSettings.EnableFieldForLimitingPermissions ? _docPropSettings.GlobalDocTypeFieldIdForLimitingPermissions : (Guid?)null,
+                    accessLimitingFieldValues: _currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray(),
+                    columnFilters: _filters,
+                    columnInfoItems: Fields);
 
             return TotalFilesCached.Value;
         }
@@ -92,13 +92,13 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 userId: _currentUser.Id.Value,
                 pageNumber: 1 + pageNumber,
                 pageSize: pageSize,
-                dataOrderDataFieldDataType: _dataOrder.FieldDataType,
-                dataOrderDataTable: _dataOrder.DataTable, dataOrderDataColumn: _dataOrder.DataColumn, dataOrderCustom: _dataOrder.Custom, dataOrderDescending: _dataOrder.Descending,
-                userDocTypePermissionLimitingFieldGlobalFieldId: _docPropSettings.EnableFieldForLimitingPermissions ? _docPropSettings.GlobalDocTypeFieldIdForLimitingPermissions : (Guid?)null,
-                userDocTypePermissionLimitingFieldValuesToMatch: _currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray(),
-                filters: _filters,
-                detailColumns: Fields,
-                parms: new esQueryItem[] { });
+                orderDataType: _dataOrder.FieldDataType,
+                orderTable: _dataOrder.DataTable, orderColumn: _dataOrder.DataColumn, orderCustom: _dataOrder.Custom, orderDescending: _dataOrder.Descending,
+                globalFieldIdToLimitAccess: _docPropSettings.EnableFieldForLimitingPermissions ? _docPropSettings.GlobalDocTypeFieldIdForLimitingPermissions : (Guid?)null,
+                accessLimitingFieldValues: _currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray(),
+                columnFilters: _filters,
+                columnInfoItems: Fields,
+                fieldsToReturn: new esQueryItem[] { });
 
             foreach (DocumentRetentionPolicy item in collection)
             {
@@ -216,13 +216,13 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 contentCard.ClientEvents_OnClick = ActionGenerator.GetDocumentDetailAction(_contentLocation, item.DocumentId.Value, document.Id.Value, false);
                 // Actions are keyed by the card's document id. The packet action needs the whole
                 // loaded document.
-                contentCard.AddViewHistoryDynamicActionToCard(item.DocumentId.Value);
-                contentCard.AddViewPacketDynamicActionToCard(document);
-                contentCard.AddDownloadDynamicActionToCard(item.DocumentId.Value);
-                contentCard.AddEmailDynamicActionToCard(item.DocumentId.Value);
-                contentCard.AddEditDynamicActionToCard(item.DocumentId.Value);
+                ViewHistoryHelper.AddViewHistoryDynamicActionToCard(contentCard, item.DocumentId.Value);
+                PacketHelper.AddViewPacketDynamicActionToCard(contentCard, document);
+                DownloadHelper.AddDownloadDynamicActionToCard(contentCard, item.DocumentId.Value);
+                EmailHelper.AddEmailDynamicActionToCard(contentCard, item.DocumentId.Value);
+                EditHelper.AddEditDynamicActionToCard(contentCard, item.DocumentId.Value);
                 // The favourite toggle depends on the current user as well as the document.
-                contentCard.AddToggleUserDocumentFavoriteStaticActionToCard(item.DocumentId.Value, _currentUser, document.Id.Value);
+                FavoritesHelper.AddToggleUserDocumentFavoriteStaticActionToCard(contentCard, item.DocumentId.Value, _currentUser, document.Id.Value);
                 
                 contentCards.Add(contentCard);
             }

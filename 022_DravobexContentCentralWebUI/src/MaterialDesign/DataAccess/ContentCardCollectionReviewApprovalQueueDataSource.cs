@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 			{
 				// Card building is shared with the admin approval queue, so both queues render
 				// steps the same way.
-				contentCardList.Add(ContentCardCollectionAdminApprovalQueueDataSource.GetContentCardForApprovalProcessStep(_page, approvalProcessStep, ref distinctThumbnailPathsFromDataset, Fields, approvalProcessSettings, docPropsSettings, businessHoursCalculation, _currentUser, _contentLocation));
+				contentCardList.Add(ContentCardCollectionAdminApprovalQueueDataSource.GetContentCardForApprovalProcessStep(_page, approvalProcessStep, ref distinctThumbnailPathsFromDataset, Fields, approvalProcessSettings, docPropsSettings, businessHoursCalculation, _currentUser, _contentLocation, includeApproveRejectActions: false));
 			}
 
 			return contentCardList;

@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
         private Dictionary<string, DocumentS> _dsByDocPathCache { get; set; }
 
         public ContentCardCollectionSearchDataSource(Page page, User currentUser, Guid? documentId, HttpSessionState sessionState, NameValueCollection formData = null)
-                    : base(page, currentUser, documentId, contentLocation: null, sessionState, GridColumn.TypeOfGrid.SearchResults, queryString: null, formData) {
+                    : base(page, currentUser, documentId, null, sessionState, GridColumn.TypeOfGrid.SearchResults, null, formData) {
         }
 
         protected override void SetFilterRestrictions() {
@@ -386,7 +386,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
                             break;
                         default:
                             //Get Value of Metadata
-                            if(column.GetValueByDocumentAndDocumentVersionCached(customFields, document, currentVersion, false, includeTime: true, isHexIfNoMapping: false, isFormatTime: false, docPropsSettings.DisplayTimeComponentOfDateInDocumentLists) is object v) {
+                            if(column.GetValueByDocumentAndDocumentVersionCached(customFields, document, currentVersion, false, true, true, false, docPropsSettings.DisplayTimeComponentOfDateInDocumentLists) is object v) {
                                 val = v.ToString();
                             }
                             break;
@@ -397,11 +397,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
 
                 // Size, hits and relevance come from the index result, not the document, and are
                 // always shown.
-                var fileSizeColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*DocSize", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character) { LocalizedHeader = Resources.dtsearch_DocSize };
+                var fileSizeColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*DocSize", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character, null, null, null) { LocalizedHeader = Resources.dtsearch_DocSize };
                 AddMetadataToCard(fileSizeColumn, result.Size.ToString(), card);
-                var nHitsColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*Hits", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character) { LocalizedHeader = Resources.dtsearch_Hits };
+                var nHitsColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*Hits", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character, null, null, null) { LocalizedHeader = Resources.dtsearch_Hits };
                 AddMetadataToCard(nHitsColumn, result.HitCount.ToString(), card);
-                var scoreColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*Relevance", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character) { LocalizedHeader = Resources.dtsearch_Relevance };
+                var scoreColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*Relevance", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character, null, null, null) { LocalizedHeader = Resources.dtsearch_Relevance };
                 AddMetadataToCard(scoreColumn, result.Score.ToString(), card);
 
                 card.ClientEvents_OnClick = ActionGenerator.GetActionRouterActionForDocumentDetailAction(_contentLocation, documentId);
@@ -417,7 +417,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
                 Dravobex.ContentCentral.WebUI.Action.EmailHelper.AddEmailDynamicActionToCard(card, documentId);
                 Dravobex.ContentCentral.WebUI.Action.EditHelper.AddEditDynamicActionToCard(card, documentId);
 
-                Dravobex.ContentCentral.WebUI.Favorites.FavoritesHelper.AddToggleUserDocumentFavoriteStaticActionToCard(card, documentId, _currentUser, contentItemId: documentId);
+                Dravobex.ContentCentral.WebUI.Favorites.FavoritesHelper.AddToggleUserDocumentFavoriteStaticActionToCard(card, documentId, _currentUser, documentId: documentId);
 
                 cards.Add(card);
             }

@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         /// No packet is passed; documentId, when set, narrows the queue to one document.
         /// </summary>
         public ContentCardCollectionSignatureQueueDataSource(Page page, User currentUser, Guid? documentId, HttpSessionState sessionState)
-               : base(page: page, currentUser: currentUser, documentId: documentId, packet: null, sessionState: sessionState, typeOfGrid: TypeOfGrid.SignatureQueue)
+               : base(page: page, currentUser: currentUser, documentId: documentId, packet: null, sessionState: sessionState, contentLocation: TypeOfGrid.SignatureQueue)
         { }
 
         public override DocTypeCollection GetDocTypesInDataset(ColumnFilters2 filters)
@@ -56,7 +56,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             var docTypes = new DocTypeCollection();
             // Doc types come from the same signatory/session data as the cards, so filter choices
             // match what the queue can show.
-            docTypes.LoadBySignatureSessionSignatories(currentUserId: ((esUser)_currentUser).Id.Value, filters: filters, fields: null);
+            docTypes.LoadBySignatureSessionSignatories(userId: ((esUser)_currentUser).Id.Value, columnFilters: filters, columnInfoItems: null);
 
             return docTypes;
         }
@@ -70,8 +70,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 TotalFilesCached = SignatureSessionSignatoryCollection.GetCountForUnsubmittedSessionsByUser(
                     userId: ((esUser)_currentUser).Id.Value,
                     documentId: _documentId,
-                    filters: _filters,
-                    fields: Fields);
+                    columnFilters: _filters,
+                    columnInfoItems: Fields);
             }
 
             return TotalFilesCached.Value;
@@ -85,17 +85,17 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         {
             var col = new SignatureSessionSignatoryCollection();
             col.LoadForUnsubmittedSessionsByUserPaged(
-                currentUserId: ((esUser)_currentUser).Id.Value,
+                userId: ((esUser)_currentUser).Id.Value,
                 documentId: _documentId,
-                pageIndex: 1,
+                pageNumber: 1,
                 pageSize: 1,
-                dataOrderFieldDataType: _dataOrder.FieldDataType,
-                dataOrderDataTable: _dataOrder.DataTable,
-                dataOrderDataColumn: _dataOrder.DataColumn,
-                dataOrderCustom: _dataOrder.Custom,
-                dataOrderDescending: _dataOrder.Descending,
-                filters: _filters,
-                fields: Fields);
+                orderDataType: _dataOrder.FieldDataType,
+                orderTable: _dataOrder.DataTable,
+                orderColumn: _dataOrder.DataColumn,
+                orderCustom: _dataOrder.Custom,
+                orderDescending: _dataOrder.Descending,
+                columnFilters: _filters,
+                columnInfoItems: Fields);
 
             if (((esEntityCollection)col).Count == 0)
                 return null;
@@ -113,17 +113,17 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 
             var signatureSessionSignatoryCol = new SignatureSessionSignatoryCollection();
             signatureSessionSignatoryCol.LoadForUnsubmittedSessionsByUserPaged(
-                currentUserId: ((esUser)_currentUser).Id.Value,
+                userId: ((esUser)_currentUser).Id.Value,
                 documentId: _documentId,
-                pageIndex: 1 + pageNumber,
+                pageNumber: 1 + pageNumber,
                 pageSize: pageSize,
-                dataOrderFieldDataType: _dataOrder.FieldDataType,
-                dataOrderDataTable: _dataOrder.DataTable,
-                dataOrderDataColumn: _dataOrder.DataColumn,
-                dataOrderCustom: _dataOrder.Custom,
-                dataOrderDescending: _dataOrder.Descending,
-                filters: _filters,
-                fields: Fields);
+                orderDataType: _dataOrder.FieldDataType,
+                orderTable: _dataOrder.DataTable,
+                orderColumn: _dataOrder.DataColumn,
+                orderCustom: _dataOrder.Custom,
+                orderDescending: _dataOrder.Descending,
+                columnFilters: _filters,
+                columnInfoItems: Fields);
 
             // Created once per call and not used inside the loop.
             var bhCalculation = new BusinessHoursCalculation("AdmCCWebsite");

@@ -37,7 +37,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             // the queue.
             DocTypeCollection doctypes = new DocTypeCollection();
             FolderSettings settings = new FolderSettings();
-            doctypes.LoadBySpecifiedPermission(_currentUser, foldersHavingAtLeast: settings.CheckCreatedByWhenLoadingCatalogList);
+            doctypes.LoadBySpecifiedPermission(_currentUser, "AllowDocView", settings.CheckCreatedByWhenLoadingCatalogList);
             return doctypes;
         }
 
@@ -117,8 +117,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 // names are joined as HTML.
                 cc.Info0_SecondaryText = cat.Name + "<br />" + type.Name;
 
-                cc.AddClientMetadata(new ContentCardMetadata(Resources.signaturequeue_CompletedSignatories, GetSignatoriesFromSignatureSessionAndSignatureStatus(ss, true)));
-                cc.AddClientMetadata(new ContentCardMetadata(Resources.signaturequeue_PendingSignatories, GetSignatoriesFromSignatureSessionAndSignatureStatus(ss, false)));
+                cc.AddClientMetadata(ContentCard.MetadataGroup.Client, new ContentCardMetadata(Resources.signaturequeue_CompletedSignatories, GetSignatoriesFromSignatureSessionAndSignatureStatus(ss, true)));
+                cc.AddClientMetadata(ContentCard.MetadataGroup.Client, new ContentCardMetadata(Resources.signaturequeue_PendingSignatories, GetSignatoriesFromSignatureSessionAndSignatureStatus(ss, false)));
 
                 cc.AddServerSideMetadataToCard(new ContentCardMetadata(ServerSideMetadataName_Catalog, cat.Name));
                 cc.AddServerSideMetadataToCard(new ContentCardMetadata(ServerSideMetadataName_DocType, type.Name));
@@ -145,7 +145,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                             value = GetDateAsString(ss.CreatedUtc.Value.ToLocalTime());
                             break;
                         default:
-                            object currentVersionPropValue = ci.GetValueByDocumentAndDocumentVersion(doc, dv, includeTimeComponentForDates: this._docPropSettings.DisplayTimeComponentOfDateInDocumentLists);
+                            object currentVersionPropValue = ci.GetValueByDocumentAndDocumentVersion(doc, dv, false, true, true, false, this._docPropSettings.DisplayTimeComponentOfDateInDocumentLists);
                             if (currentVersionPropValue != null)
                             {
                                 value = currentVersionPropValue.ToString();

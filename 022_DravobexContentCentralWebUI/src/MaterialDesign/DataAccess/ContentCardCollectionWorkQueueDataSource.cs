@@ -161,7 +161,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                         // Any other column is read from the document and its current version,
                         // using the batch's field definitions.
                         default: object columnValue = columnInfo.GetValueByDocumentAndDocumentVersionCached(cardBatch.DocFieldsByName, document, documentVersion,
-                                dateTimeFormatting: _docPropSettings.DisplayTimeComponentOfDateInDocumentLists);
+                                false, true, true, false, _docPropSettings.DisplayTimeComponentOfDateInDocumentLists);
                             if (columnValue != null)
                             {
                                 fieldValueString = columnValue.ToString();

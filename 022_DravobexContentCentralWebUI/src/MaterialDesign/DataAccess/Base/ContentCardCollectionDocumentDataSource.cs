@@ -198,8 +198,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
             var isPostScanDocumentCenter = _contentLocation == TypeOfGrid.PostScanDocumentCenter;
             var infos_systemFields = SystemField.GetMasterColumnInfo
             (
-                currentUserId: _currentUser.Id,
-                isArchived, isCatalog, isPostScanDocumentCenter
+                userId: _currentUser.Id,
+                isForCatalogBrowser: isCatalog, isForFieldOnlySearch: false, isForCodingQueue: isPostScanDocumentCenter
             );
 
             //Filter out any fields that should not be allowed by the user account

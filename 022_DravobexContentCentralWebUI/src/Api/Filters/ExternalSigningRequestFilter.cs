@@ -10,8 +10,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Filters
     /// they run without session state and every response is private, never stored by a browser
     /// or proxy and never sent on as a referrer.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class ExternalSigningRequestFilterAttribute : ActionFilterAttribute
+    public static class ExternalSigningRequestFilter
     {
         private const string RouteSegment = "/api/react/external-signing";
 
@@ -57,9 +56,17 @@ namespace Dravobex.ContentCentral.WebUI.Api.Filters
             return response;
         }
 
+    }
+
+    /// <summary>
+    /// Makes every response of the controller private (see ExternalSigningRequestFilter).
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    public sealed class ExternalSigningRequestFilterAttribute : ActionFilterAttribute
+    {
         public override void OnActionExecuted(HttpActionExecutedContext actionExecutedContext)
         {
-            PrivateResponse(actionExecutedContext.Response);
+            ExternalSigningRequestFilter.PrivateResponse(actionExecutedContext.Response);
         }
     }
 }
