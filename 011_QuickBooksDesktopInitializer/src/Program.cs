@@ -69,6 +69,11 @@ QuickBooksDesktopInitializer -timing
 				return;
 			}
 
+			AuthorizeIntegrations(debug);
+		}
+
+		private static void AuthorizeIntegrations(bool debug)
+		{
 			QuickBooksDesktop intApp = null;
 
 			try
@@ -213,8 +218,8 @@ QuickBooksDesktopInitializer -timing
 			for(int i = 0; i < apps.Count; i++)
 			{
 				var app = apps[i];
-				var intApp = new QuickBooksDesktop(app.Id.Value);
-				Console.WriteLine($"{(i + 1).ToString().PadLeft(padWidth)}. [{app.Id}] {intApp.CompanyFileLocation}");
+				var menuIntApp = new QuickBooksDesktop(app.Id.Value);
+				Console.WriteLine($"{(i + 1).ToString().PadLeft(padWidth)}. [{app.Id}] {menuIntApp.CompanyFileLocation}");
 			}
 
 			Console.Write($"\nSelect an integration (1-{apps.Count}) or 0 to exit: ");
