@@ -293,14 +293,14 @@ namespace Dravobex.ContentCentral.WebUI
                     bool clientIsMultiCapable = true;
                     switch (cmi.ItemTypeEnum)
                     {
-                        case CustomMenuItemv7.ItemType.Webpage:
+                        case CustomMenuItemv7.ItemType.LaunchURL:
                             // Each item opens its page or program against the selected documents
                             // on the server, so the client handler needs only the item type and
                             // id.
                             clientIsMultiCapable = false;// can't "multi-select" a bunch of html pages, there's no facility for it
                             clickScript = "actiondrawer_customMenuItemHandler('" + cmi.ItemTypeEnum.ToString() + "', '" + cmiId + "');";
                             break;
-                        case CustomMenuItemv7.ItemType.Executable:
+                        case CustomMenuItemv7.ItemType.ExternalApplicationRun:
                             clientIsMultiCapable = false;
                             clickScript = "actiondrawer_customMenuItemHandler('" + cmi.ItemTypeEnum.ToString() + "', '" + cmiId + "');";
                             break;
@@ -428,7 +428,7 @@ namespace Dravobex.ContentCentral.WebUI
                     returnItem = null;
                     switch (cmi.ItemTypeEnum)
                     {
-                        case CustomMenuItemv7.ItemType.Webpage:
+                        case CustomMenuItemv7.ItemType.LaunchURL:
                             var cmiOptions = cmi.GetOptionsFromXmlKeyValuePairs();
 
                             // built their defaults
@@ -490,22 +490,22 @@ namespace Dravobex.ContentCentral.WebUI
                             returnItem = returnItem + @"    if (window.focus && newwindow) { newwindow.focus() }
 			                        }
 			                        else {
-				                        " + Resources.actiondrawermenu_CustomMenuItem_CannotLaunchWebpage.Ajax_GetShowExceptionMessageBoxScriptContent(string.Empty) + @"
+				                        " + Dravobex.ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetShowExceptionMessageBoxScriptContent(Resources.actiondrawermenu_CustomMenuItem_CannotLaunchWebpage, string.Empty) + @"
 			                        };";
                             // The script is wrapped in a script element so the client runs it when
                             // the AJAX result is inserted.
                             returnItem = Dravobex.ASPNET.Controls.MaterialDesign.Utility.HtmlHelper.GetScriptElementAsString(returnItem);
                             break;
-                        case CustomMenuItemv7.ItemType.Executable:
+                        case CustomMenuItemv7.ItemType.ExternalApplicationRun:
                             // The process is started on the server here. The client receives only
                             // a success or failure message box.
                             if (ExternalApplicationRun(cmi.Id.Value, docInfoList))
                             {
-                                returnItem = Resources.md_MessageBox_Title_Success.Ajax_GetShowInfoMessageBoxScript(Resources.actiondrawermenu_CustomMenuItem_ProcessLaunchedSuccessfully);
+                                returnItem = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetShowInfoMessageBoxScript(Resources.md_MessageBox_Title_Success, Resources.actiondrawermenu_CustomMenuItem_ProcessLaunchedSuccessfully);
                             }
                             else
                             {
-                                returnItem = Resources.actiondrawermenu_CustomMenuItem_ProblemLaunchingProcess.Ajax_GetShowExceptionMessageBoxScript(string.Empty);
+                                returnItem = Dravobex.ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetShowExceptionMessageBoxScript(Resources.actiondrawermenu_CustomMenuItem_ProblemLaunchingProcess, string.Empty);
                             }
                             break;
                         default:
@@ -644,8 +644,8 @@ namespace Dravobex.ContentCentral.WebUI
             {// parseable value, return data
                 switch (eventType)
                 {
-                    case CustomMenuItemv7.ItemType.Executable:
-                    case CustomMenuItemv7.ItemType.Webpage:
+                    case CustomMenuItemv7.ItemType.ExternalApplicationRun:
+                    case CustomMenuItemv7.ItemType.LaunchURL:
                         return HandleCustomMenuItemAjaxRequest();
                     default:
                         break;

@@ -14,7 +14,6 @@ using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Utility = Dravobex.ContentCentral.WebUI.Base.Utility.Utility;
 using myUtil = Dravobex.ContentCentral.WebUI.Base.Utility.Utility;
-using myDates = Dravobex.ContentCentral.WebUI.Base.Dates;
 
 namespace Dravobex.ContentCentral.WebUI
 {
@@ -72,8 +71,8 @@ namespace Dravobex.ContentCentral.WebUI
 			myUtil.ClientScripts.FrameScripts.BreakContentCentralFrames(this);
 
             //Set the Regular Expression Validator and Regular Expression error message
-			RegularExpressionValidatorUserName.ValidationExpression = User.regxUserName;
-            RegularExpressionValidatorUserName.ErrorMessage = User.regxUserNameAllowedText + "<br />";
+			RegularExpressionValidatorUserName.ValidationExpression = BusinessObjects.User.regxUserName;
+            RegularExpressionValidatorUserName.ErrorMessage = BusinessObjects.User.regxUserNameAllowedText + "<br />";
             textUser.Text = textUser.Text.Trim();
             if (IsPostBack && textUser.Text.Length > 0)
                 textPass.Focus();
@@ -128,7 +127,7 @@ namespace Dravobex.ContentCentral.WebUI
                         dropDomains.Items.Add(new ListItem(item.Fqdn, item.Id.Value.ToString("N")));
                 }
 
-                int localUserCount = User.TotalLocalActiveUserCount();
+                int localUserCount = BusinessObjects.User.TotalLocalActiveUserCount();
                 if (localUserCount > 0)
                     dropDomains.Items.Insert(0, new ListItem(GetLocalResourceObject("SR_None").ToString(), ""));
 
@@ -177,7 +176,7 @@ namespace Dravobex.ContentCentral.WebUI
                     if (cookieUserNameAndPassword != null)
                     {
                         Guid userId, series, token;
-                        bool valid = RememberLogin.SplitRememberLoginCookieValue(cookieUserNameAndPassword.Value, out userId, out series, out token);
+                        RememberLogin.SplitRememberLoginCookieValue(cookieUserNameAndPassword.Value, out userId, out series, out token);
                         
                         RememberLogin objRememberLogin = new RememberLogin();
                         if (objRememberLogin.LoadCustom(userId, series, token))
@@ -372,7 +371,7 @@ namespace Dravobex.ContentCentral.WebUI
 					domain = dropDomains.SelectedItem.Value.Length < 1 ? null : dropDomains.SelectedItem.Text;
 				}
 
-				AuthenticationResult authResult = User.Authenticate(domain, userName, textPass.Text);
+				AuthenticationResult authResult = BusinessObjects.User.Authenticate(domain, userName, textPass.Text);
 
 				if (authResult != AuthenticationResult.Success)
 				{
@@ -382,7 +381,7 @@ namespace Dravobex.ContentCentral.WebUI
 						case AuthenticationResult.AccountDisabled:
 							errMsg = GetLocalResourceObject("SR_AccountDisabled").ToString() + "<br />" + GetLocalResourceObject("SR_ContactAdmin").ToString();
 							break;
-						case AuthenticationResult.InvalidUserNameOrPassword:
+						case AuthenticationResult.Failure:
 							errMsg = GetLocalResourceObject("SR_InvalidUserOrPassEntered").ToString();
 							break;
 						case AuthenticationResult.PasswordExpired:
@@ -414,7 +413,7 @@ namespace Dravobex.ContentCentral.WebUI
 						string actualUserDomain;
 						string actualUserUsername;
 						user = new User();
-						User.SplitDomainUserName(actualUser, out actualUserDomain, out actualUserUsername);
+						BusinessObjects.User.SplitDomainUserName(actualUser, out actualUserDomain, out actualUserUsername);
 						if (!user.LoadByOptionalDomainAndUsername(actualUserDomain, actualUserUsername))
 						{
 							//The actual username doesn't exist.

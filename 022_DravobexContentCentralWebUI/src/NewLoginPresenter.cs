@@ -414,20 +414,20 @@ namespace Dravobex.ContentCentral.WebUI
             }
 
             AuthenticationResult authenticationResult = BusinessObjects.User.Authenticate(selectedDomainName, username, _localView.Password_ClearText);
-            if (authenticationResult != AuthenticationResult.Ok)
+            if (authenticationResult != AuthenticationResult.Success)
             {
                 string errorMessage = "";
                 switch (authenticationResult)
                 {
-                    case AuthenticationResult.Disabled:
+                    case AuthenticationResult.AccountDisabled:
                         errorMessage = ContentCentral.WebUI.Properties.Resources.exception_Login_AccountDisabled + " " + ContentCentral.WebUI.Properties.Resources.exception_Login_ContactAdmin;
                         break;
-                    case AuthenticationResult.InvalidUserName:
+                    case AuthenticationResult.Failure:
                         errorMessage = ContentCentral.WebUI.Properties.Resources.exception_Login_InvalidUserOrPassEntered;
                         break;
                     // An expired password starts the change-password dialog rather than failing
                     // outright, and is logged as rejected.
-                    case AuthenticationResult.Expired:
+                    case AuthenticationResult.PasswordExpired:
                         Security.Authentication.RecordRejectedLogin(HttpContext.Current,
                             selectedDomainName, username, "Expired", null, "Login", true);
                         userOut = null;
@@ -439,7 +439,7 @@ namespace Dravobex.ContentCentral.WebUI
                 }
                 // Every other failure signs out any partial session and is logged before the
                 // message is thrown to the caller.
-                Security.Authentication.Logout();
+                Security.Authentication.Logout(false, null, false, null);
                 Security.Authentication.RecordRejectedLogin(HttpContext.Current,
                     selectedDomainName, username, ContentCentral.WebUI.Properties.Resources.exception_Login_Failure, null, ContentCentral.WebUI.Properties.Resources.exception_Login_Login, true);
                 throw new Exception(errorMessage);

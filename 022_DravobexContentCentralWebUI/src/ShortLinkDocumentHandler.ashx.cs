@@ -92,7 +92,7 @@ namespace Dravobex.ContentCentral.WebUI
             entry.UserId = System.Guid.Empty;
             entry.DomainUserName = "ShortLinkShare";
             entry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-            entry.Action = LogEntry.ActionType.DocumentShortLinkShare.ToString();
+            entry.Action = LogEntry.ActionType.View.ToString();
             entry.DocumentPath = docPath;
             // A failed log save is swallowed so that logging never turns a completed download into
             // an error.

@@ -46,7 +46,10 @@ namespace Dravobex.ContentCentral.BusinessObjects
             [EnumLocalization("SR_ApprovalProcess_ApprovalRequirementType_Number")]
             Number,
             [EnumLocalization("SR_ApprovalProcess_ApprovalRequirementType_All")]
-            All
+            All,
+            None,
+            AtLeastOne,
+            Percent
         }
         /// <summary>
         /// This enum reuses the approval requirement's localization keys. Its names are stored as
@@ -61,7 +64,11 @@ namespace Dravobex.ContentCentral.BusinessObjects
             [EnumLocalization("SR_ApprovalProcess_ApprovalRequirementType_Number")]
             Number,
             [EnumLocalization("SR_ApprovalProcess_ApprovalRequirementType_All")]
-            All
+            All,
+            None,
+            AtLeastOne,
+            Percent,
+            Absolute
         }
         /// <summary>
         /// Stored as text in DeadlineType. Process and ProcessAndMembers switch on

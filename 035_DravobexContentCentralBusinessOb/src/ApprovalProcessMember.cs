@@ -930,7 +930,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
             Group,
 
             [EnumLocalization("SR_ApprovalProcessMember_MemberType_Creator")]
-            Creator
+            Creator,
+            Background
         }
 
         #endregion

@@ -102,7 +102,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
                 Fail("CONFIGURATION_CONFLICT", "This approval process changed while you were editing it. Reload it and apply your changes again.");
         }
 
-        public static void ValidateAndAuthorizeChange(User actor, Snapshot before, ApprovalProcess proposed, IEnumerable<ApprovalProcessMember> proposedMembers, string expectedToken, bool explicitSigningApply, bool explicitlyDisabled)
+        public static void ValidateAndAuthorizeChange(User actor, Snapshot before, ApprovalProcess proposed, IEnumerable<ApprovalProcessMember> proposedMembers, string expectedToken, bool explicitSigningApply = false, bool explicitlyDisabled = false)
         {
             // Missing actor, snapshot, proposal or source type is reported as forbidden rather
             // than as a validation error.

@@ -682,7 +682,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// </summary>
         /// <param name="userId">ID of admin user who is viewing PSD grid</param>
         /// <param name="columnFilters">filters to apply to PSD grid</param>
-        public bool LoadByAdminPSDs(Guid userId, ColumnFilters2 columnFilters)
+        public bool LoadByAdminPSDs(Guid userId, ColumnFilters2 columnFilters = null)
         {
             PostScanDocument psdEntity = new PostScanDocument();
             Document documentEntity = new Document();
@@ -815,7 +815,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// Returns the doc types with a WorkQueueDocument record that the <paramref name="userId">user</paramref> can access
         /// </summary>
         /// <param name="userId">ID of user who is viewing WorkQueueDocument grid</param>
-        public bool LoadByWQDs(Guid userId, Nullable<Guid> globalFieldIdToLimitAccess, string[] accessLimitingFieldValues, ColumnFilters2 columnFilters, GridColumn.ColumnInfoCollection columnInfoItems)
+        public bool LoadByWQDs(Guid userId, Nullable<Guid> globalFieldIdToLimitAccess, string[] accessLimitingFieldValues, ColumnFilters2 columnFilters, GridColumn.ColumnInfoCollection columnInfoItems = null)
         {
             return LoadWorkQueueDocumentTypes(
                 userId,
@@ -953,7 +953,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// <param name="userId">ID of user who is viewing WorkQueueDocument grid</param>
         /// <param name="columnInfoItems">optional column info items so that the 
         /// Status created datetime range can be customized</param>
-        public bool LoadByAdminWQDs(Guid userId, ColumnFilters2 columnFilters, GridColumn.ColumnInfoCollection columnInfoItems)
+        public bool LoadByAdminWQDs(Guid userId, ColumnFilters2 columnFilters = null, GridColumn.ColumnInfoCollection columnInfoItems = null)
         {
             WorkQueueDocument workQueueDocumentEntity = new WorkQueueDocument();
 
@@ -1179,7 +1179,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// approval process step records
         /// </summary>
         /// <param name="userId">ID of user who is viewing the approval queue</param>
-        public bool LoadByApprovalProcessSteps(Guid userId, Nullable<Guid> globalFieldIdToLimitAccess, string[] accessLimitingFieldValues, ColumnFilters2 columnFilters, GridColumn.ColumnInfoCollection columnInfoItems)
+        public bool LoadByApprovalProcessSteps(Guid userId, Nullable<Guid> globalFieldIdToLimitAccess, string[] accessLimitingFieldValues, ColumnFilters2 columnFilters, GridColumn.ColumnInfoCollection columnInfoItems = null)
         {
             ApprovalProcessStep apsEntity = new ApprovalProcessStep();
             ApprovalProcessMember apmEntity = new ApprovalProcessMember();
@@ -1256,7 +1256,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// <param name="columnFilters">optional column filters gathered from the view</param>
         /// <param name="columnInfoItems">optional column info items so that the 
         /// Status created datetime range can be customized</param>
-        public bool LoadByAdminApprovalProcessSteps(Guid userId, ColumnFilters2 columnFilters, GridColumn.ColumnInfoCollection columnInfoItems)
+        public bool LoadByAdminApprovalProcessSteps(Guid userId, ColumnFilters2 columnFilters = null, GridColumn.ColumnInfoCollection columnInfoItems = null)
         {
             ApprovalProcessStep apsEntity = new ApprovalProcessStep();
             ApprovalProcessMember apmEntity = new ApprovalProcessMember();
@@ -1370,7 +1370,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// <param name="columnFilters">optional column filters gathered from the view</param>
         /// <param name="columnInfoItems">optional column info items so that the 
         /// Status created datetime range can be customized</param>
-        public bool LoadByReviewApprovalProcessSteps(Guid userId, ColumnFilters2 columnFilters, GridColumn.ColumnInfoCollection columnInfoItems)
+        public bool LoadByReviewApprovalProcessSteps(Guid userId, ColumnFilters2 columnFilters = null, GridColumn.ColumnInfoCollection columnInfoItems = null)
         {
             ApprovalProcessStep apsEntity = new ApprovalProcessStep();
             ApprovalProcessMember apmEntity = new ApprovalProcessMember();
@@ -1454,7 +1454,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// approval process completion records
         /// </summary>
         /// <param name="userId">ID of user who is viewing the completed process status view</param>
-        public bool LoadByCompletedApprovalProcesses(Guid userId, ColumnFilters2 columnFilters, GridColumn.ColumnInfoCollection columnInfoItems)
+        public bool LoadByCompletedApprovalProcesses(Guid userId, ColumnFilters2 columnFilters = null, GridColumn.ColumnInfoCollection columnInfoItems = null)
         {
             ApprovalProcessCompletion apcEntity = new ApprovalProcessCompletion();
 

@@ -87,6 +87,10 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
 		#region Special Case Result Fields
 
+		/// <summary>
+		/// Leads the localized header of a special results field, e.g. "*Catalog".
+		/// </summary>
+		public const string PREFIX_FOR_LOCALIZED_FIELD = "*";
 		public const string SpecialResultsFieldCatalog = "*Catalog";
 		public const string SpecialResultsFieldDocType = "*DocType";
 		public const string SpecialResultsFieldDocName = "*DocName";

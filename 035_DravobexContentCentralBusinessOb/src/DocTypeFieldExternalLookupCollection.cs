@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
             return base.LoadAll();
         }
 
-        public bool LoadByDocTypeId(Guid DocTypeId, bool? enabled)
+        public bool LoadByDocTypeId(Guid DocTypeId, bool? enabled = null)
         {
             var query = this.Query;
 
@@ -458,7 +458,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
         /// <summary>
         /// Retrieves the number of external lookups associated with a specified doc type.
         /// </summary>
-        public static int GetCount(Guid docTypeId, bool? enabled)
+        public static int GetCount(Guid docTypeId, bool? enabled = null)
         {
             var fel = new DocTypeFieldExternalLookup();
             var query = fel.Query;

@@ -1008,6 +1008,22 @@ namespace Dravobex.ContentCentral.BusinessObjects
             SignatureSubmission = 25,
             SignatureCompletion = 26,
             ReasonForAccess = 27,
+            DocumentCreatedFromTemplate = 28,
+            ApprovalProcessStepAssigned = 29,
+            ApprovalProcessStepCanceled = 30,
+            ApprovalProcessStepReassigned = 31,
+            ApprovalRequestExpired = 32,
+            ApprovalStepCompleted = 33,
+            ApprovalStepDelegated = 34,
+            ApprovalStepError = 35,
+            WorkQueueItemCanceled = 36,
+            WorkQueueItemCompleted = 37,
+            WorkQueueItemForceUnassigned = 38,
+            WorkQueueItemUnassigned = 39,
+            IndexingError = 40,
+            DocumentIndexed = 41,
+            IndexingInProgress = 42,
+            WorkflowWired = 43
 
         }
 		

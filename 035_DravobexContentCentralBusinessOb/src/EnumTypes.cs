@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 
     public enum ActionDrawerActionMakeChangesType { CustomMenuItem = 0, SubMenuItem = 1, Edit = 2, EditProperties = 3, Rename = 4, CheckOut = 5, UploadRevision = 6, Append = 7, Replace = 8, SetRetentionPolicy = 9, Rotate = 10 }
 
-    public enum ActionDrawerActionSendAndRouteType { CustomMenuItem = 0, SubMenuItem = 1, Download = 2, Email = 3, Share = 4, Signatures = 5, StartApprovalProcess = 6, SendToWorkQueue = 7, AddToFavorites = 8, Print = 9, GoToFolder = 10 }
+    public enum ActionDrawerActionSendAndRouteType { CustomMenuItem = 0, SubMenuItem = 1, Download = 2, Email = 3, Share = 4, Signatures = 5, StartApprovalProcess = 6, SendToWorkQueue = 7, AddToFavorites = 8, Print = 9, GoToFolder = 10, WebView = 11 }
 
     public enum ActionDrawerActionWorkQueueType { CustomMenuItem = 0, SubMenuItem = 1, CopyToQueues = 2, MoveToQueues = 3, RemoveFromQueue = 4, SetExpiration = 5 }
 
@@ -287,7 +287,14 @@ namespace Dravobex.ContentCentral.BusinessObjects
         YearToDate = 19,
         IsNull = 20,
         IsNotNull = 21,
-        DoesNotEqual = 22
+        DoesNotEqual = 22,
+        OnOrBefore = 23,
+        OnOrAfter = 24,
+        Between = 25,
+        NotBetween = 26,
+        Within = 27,
+        WithinTheLast = 28,
+        OlderThan = 29
     }
 
     public enum DeferredFolderCleanupResult { Complete = 0, Retry = 1, Blocked = 2 }
@@ -497,7 +504,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
     /// </summary>
     public enum MakeSearchableAction { CaptureAsIs = 0, MakeSearchablePdf = 1, StoreOcrInDbCaptureAsIs = 2 }
 
-    public enum NumericFilterRules2 { All = 0, Equals = 1, DoesNotEqual = 2, GreaterThan = 3, GreaterThanOrEqualTo = 4, LessThan = 5, LessThanOrEqualTo = 6, IsNull = 7, IsNotNull = 8 }
+    public enum NumericFilterRules2 { All = 0, Equals = 1, DoesNotEqual = 2, GreaterThan = 3, GreaterThanOrEqualTo = 4, LessThan = 5, LessThanOrEqualTo = 6, IsNull = 7, IsNotNull = 8, Between = 9, NotBetween = 10 }
 
     public enum OAuth2ProviderType
     {

@@ -1071,7 +1071,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			MDCRM,
 			Epicor,
 			SageX3,
-			NucleusOne
+			NucleusOne,
+			DravobexCCStandardIntegration
 		}
 
 		public enum QuickBooksOnline_Key

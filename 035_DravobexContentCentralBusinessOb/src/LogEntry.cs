@@ -391,6 +391,26 @@ namespace Dravobex.ContentCentral.BusinessObjects
 			EmailZip,
 			CodeDocument,
 			MultiCodeSimple,
+			ApplyLink,
+			DeleteLink,
+			ConvertLink,
+			Restore,
+			Move,
+			EmailLink,
+			PrintLabels,
+			FileAdd,
+			FolderIndexes,
+			ExceptionEx,
+			DocumentPassedQC,
+			PrintedMT,
+			AnnotateCard,
+			ViewImage,
+			EmailError,
+			RestoreCard,
+			CreateCard,
+			ModifyCard,
+			MoveCard,
+			Other
 		}
 		#endregion
 		#region enum CaptureActionType

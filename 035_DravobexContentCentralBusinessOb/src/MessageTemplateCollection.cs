@@ -15,7 +15,7 @@ namespace Dravobex.ContentCentral.BusinessObjects
 		/// </summary>
 		public bool LoadCustom(System.Nullable<System.Guid> catalogId, System.Nullable<System.Guid> docTypeId, bool onlyEnabled,
 			bool onlyUser, bool onlyWorkflow, bool onlySignature, bool onlyWorkflowAndSignature, bool loadAll, bool loadForGlobal, bool loadForDocType,
-			System.Nullable<MessageTemplate.MessageType> messageType, string textFilter, bool hidePreBuilt)
+			System.Nullable<MessageTemplate.MessageType> messageType, string textFilter = null, bool hidePreBuilt = false)
 		{
 			Catalog cat = new Catalog();
 			DocType doc = new DocType();

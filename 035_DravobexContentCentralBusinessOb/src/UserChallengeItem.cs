@@ -158,7 +158,9 @@ namespace Dravobex.ContentCentral.BusinessObjects
             FavoriteChildhoodFriend = 7,
             ParentsMetInCity = 8,
             NineElevenLocation = 9,
-            SpouseMetInCity = 10
+            SpouseMetInCity = 10,
+            // No question chosen yet (the unset value).
+            _null = 0
         }
 
         public QuestionType Question

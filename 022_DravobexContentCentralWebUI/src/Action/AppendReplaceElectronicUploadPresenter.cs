@@ -42,12 +42,12 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
                 _localView.ItemName = docName;
 
-                _localView.SetActionListDataSource(new OnDemandComboBoxEnumDataSource<MakeSearchableAction>(MakeSearchableAction.None), MakeSearchableAction.AppendText);
+                _localView.SetActionListDataSource(new OnDemandComboBoxEnumDataSource<MakeSearchableAction>(MakeSearchableAction.StoreOcrInDbCaptureAsIs), MakeSearchableAction.CaptureAsIs);
 
                 // The position control is shown only for append, and only when inserting at the
                 // start is allowed.
                 _localView.AppendPositionControlIsVisible = _isAppend && new PdfCaptureSettings().PdfAllowAppendingAtBeginningOfDoc;
-                _localView.SetAppendPositionDataSource(new OnDemandComboBoxEnumDataSource<PdfAppendPosition>(), PdfAppendPosition.AppendAtEnd);
+                _localView.SetAppendPositionDataSource(new OnDemandComboBoxEnumDataSource<PdfAppendPosition>(), PdfAppendPosition.End);
 
                 string actionName = _isAppend ? Resources.appendreplaceelectronicupload_title_AppendElectronicUpload :
                     Resources.appendreplaceelectronicupload_title_ReplaceElectronicUpload;
@@ -98,7 +98,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             // && binds tighter than ||, so edit rights are enough on their own; approval-queue
             // edit rights count only in the capture approval queue grid.
             bool isValid = unifiedPermissions.AllowDocEdit.Value ||
-                _localView.ContentLocation.GetValueOrDefault() == GridColumn.TypeOfGrid.CaptureApprovalQueueGrid &&
+                _localView.ContentLocation.GetValueOrDefault() == GridColumn.TypeOfGrid.ApprovalQueue &&
                     unifiedPermissions.AllowDocEditInApprovalQueue.Value;
             if (!isValid)
             {
@@ -145,7 +145,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 MakeSearchableAction action = (MakeSearchableAction)Enum.Parse(typeof(MakeSearchableAction), _localView.SelectedAction.Value);
 
                 bool replace = false;
-                if (action == MakeSearchableAction.ReplaceImageFile) { replace = true; }
+                if (action == MakeSearchableAction.MakeSearchablePdf) { replace = true; }
                 // Any upload that is not a PDF is queued as a capture job even in append mode,
                 // because only PDF pages can be merged here; the file name was lowercased above,
                 // so ".PDF" also counts as a PDF.
@@ -156,7 +156,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 bool insertAtBeginningOfDoc =
                     new PdfCaptureSettings().PdfAllowAppendingAtBeginningOfDoc &&
                     _localView.SelectedAppendPosition != null &&
-                    (PdfAppendPosition)Enum.Parse(typeof(PdfAppendPosition), _localView.SelectedAppendPosition.Value) == PdfAppendPosition.AppendAtBeginningOfDocument;
+                    (PdfAppendPosition)Enum.Parse(typeof(PdfAppendPosition), _localView.SelectedAppendPosition.Value) == PdfAppendPosition.Beginning;
 
                 if (replace)
                 {
@@ -164,7 +164,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                     return;
                 }
 
-                if (_isAppend && action == MakeSearchableAction.AppendText)
+                if (_isAppend && action == MakeSearchableAction.CaptureAsIs)
                 {
                     Guid docId = _docInfo.DocId;
                     Document doc = new Document();
@@ -247,9 +247,9 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
                                     // Insert form field contents into the header fields
                                     var lineItemVisibleHiddenFields = new DocTypeFieldCollection();
-                                    lineItemVisibleHiddenFields.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.Capture, DocTypeFieldLineItemType.LineItemVisibleAndHidden);
+                                    lineItemVisibleHiddenFields.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
 
-                                    var fieldsByIdToUpdateForHeader = doc.GetFieldsAndValues(DocTypeFieldLineItemType.HeaderVisibleAndHidden);
+                                    var fieldsByIdToUpdateForHeader = doc.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 
                                     foreach (var kvp in formFieldsByName)
                                     {
@@ -381,9 +381,9 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
                                     // Insert form field contents into the header fields
                                     var lineItemVisibleHiddenFields = new DocTypeFieldCollection();
-                                    lineItemVisibleHiddenFields.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.Capture, DocTypeFieldLineItemType.LineItemVisibleAndHidden);
+                                    lineItemVisibleHiddenFields.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
 
-                                    var fieldsByIdToUpdateForHeader = doc.GetFieldsAndValues(DocTypeFieldLineItemType.HeaderVisibleAndHidden);
+                                    var fieldsByIdToUpdateForHeader = doc.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 
                                     foreach (var kvp in formFieldsByName)
                                     {
@@ -505,7 +505,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 {
                     // Create QCard as PDF
                     QCardPdf qcardPdf = new QCardPdf();
-                    qcardPdf.CreateQCardPdf(qcard, memStream, null, AutoPrintQCardOnOpen.No);
+                    qcardPdf.CreateQCardPdf(qcard, memStream, null, AutoPrintQCardOnOpen.NoPrint);
                     memStream.Position = 0;
                     using (BinaryReader reader = new BinaryReader(memStream))
                     {
@@ -536,7 +536,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
                 // third - blank separator
                 QCard qcardBlank = new QCard();
-                qcardBlank.LoadCustom(QCardReserved.SeparatorBlankPage);
+                qcardBlank.LoadCustom(QCardReserved.SystemStop);
                 cjii = new CaptureJobInputItem();
                 cjii.AddNew();
                 cjii.CaptureJobId = cj.Id;
@@ -555,7 +555,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 {
                     // Create QCard as PDF
                     QCardPdf qcardPdf = new QCardPdf();
-                    qcardPdf.CreateQCardPdf(qcardBlank, memStream, null, AutoPrintQCardOnOpen.No);
+                    qcardPdf.CreateQCardPdf(qcardBlank, memStream, null, AutoPrintQCardOnOpen.NoPrint);
                     memStream.Position = 0;
                     using (BinaryReader reader = new BinaryReader(memStream))
                     {

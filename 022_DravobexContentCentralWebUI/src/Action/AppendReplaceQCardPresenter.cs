@@ -44,7 +44,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
                 _localView.SetAppendPositionDataSource(
                     new OnDemandComboBoxEnumDataSource<PdfAppendPosition>(),
-                    PdfAppendPosition.Append);
+                    PdfAppendPosition.End);
 
                 var showActionBoxTitle = isAppend
                     ? Properties.Resources.appendreplaceqcard_title_AppendQCard
@@ -146,7 +146,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             var qcard = new QCard();
             qcard.LoadCustom(_localView.QCardBarcodeId);
             qcard.ActionEnum = insertAtBeginningOfDoc
-                ? QCardAction.AppendBeginning
+                ? QCardAction.Prepend
                 : QCardAction.Append;
             qcard.Save();
 

@@ -43,7 +43,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
             // Items shown in the Collection grid may be edited by users holding only the
             // approval-queue edit right; everywhere else plain AllowDocEdit is required.
-            bool bypassPermissionCheck = gridType == GridColumn.TypeOfGrid.Collection && (bool)permissions.AllowDocEditInApprovalQueue;
+            bool bypassPermissionCheck = gridType == GridColumn.TypeOfGrid.ApprovalQueue && (bool)permissions.AllowDocEditInApprovalQueue;
             bool userCanUpdateContent = bypassPermissionCheck || (bool)permissions.AllowDocEdit;
             if (userCanUpdateContent)
             {
@@ -139,7 +139,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             entry.UserId = currentUser.Id.Value;
             entry.DomainUserName = currentUser.DomainUserName;
             entry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-            entry.Action = LogEntry.ActionType.DocumentCheckOut.ToString();
+            entry.Action = LogEntry.ActionType.CheckOut.ToString();
             entry.DocumentPath = docInfo.DocPath;
             // A failure to write the audit log must not undo a check-out that has already been
             // saved.
@@ -197,7 +197,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             };
             
             Document.ReplaceDocument(docCheckedOut, currentUser, fileData.Path, fileData.FileName, fileData.Length, null, deleteCheckedOutRow, createServiceCommand,
-                DocumentVersion.ActionEnum.CheckIn, HttpContext.Current.Request.UserHostAddress.ToString(), LogEntry.CheckInActionType.DocumentCheckedIn.ToString());
+                DocumentVersion.ActionEnum.CheckIn, HttpContext.Current.Request.UserHostAddress.ToString(), LogEntry.CheckInActionType.CheckIn.ToString());
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             Document doc = new Document();
             if (doc.LoadByPrimaryKey(documentId))
             {
-                doc.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.UndoCheckOut, matchKeyFieldSettings);
+                doc.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.CheckOutUndo, matchKeyFieldSettings);
             }
 
             // LOG ENTRY
@@ -258,7 +258,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             entry.UserId = currentUser.Id.Value;
             entry.DomainUserName = currentUser.DomainUserName;
             entry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-            entry.Action = LogEntry.CheckInActionType.DocumentUndoCheckOut.ToString();
+            entry.Action = LogEntry.CheckInActionType.CheckInUndo.ToString();
             entry.DocumentPath = docInfo.DocPath;
             try
             {
@@ -299,7 +299,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 Document doc = new Document();
                 if (doc.LoadByPrimaryKey(documentId))
                 {
-                    doc.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.UndoCheckOut, matchKeyFieldSettings);
+                    doc.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.CheckOutUndo, matchKeyFieldSettings);
                 }
     
                 // LOG ENTRY
@@ -308,7 +308,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 entry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
                 entry.UserId = currentUser.Id.Value;
                 entry.DomainUserName = currentUser.DomainUserName;
-                entry.Action = LogEntry.CheckInActionType.DocumentForceUndoCheckOut.ToString();
+                entry.Action = LogEntry.CheckInActionType.CheckInForce.ToString();
                 entry.DocumentPath = docInfo.DocPath;
                 try
                 {

@@ -102,11 +102,11 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 if (docInfo is DocIdDocInfo)
                 {
                     Guid docId = (docInfo as DocIdDocInfo).DocId;
-                    success = DeletedContent.AddAndDeleteOriginal(docId, DeletedContent.DocumentType.Document, _currentUser.Id.Value, userHostAddress, ContentCentralEdition.ContentCentralDms);
+                    success = DeletedContent.AddAndDeleteOriginal(docId, DeletedContent.DocumentType.Document, _currentUser.Id.Value, userHostAddress, ContentCentralEdition.Enterprise);
                 }
                 else if (docInfo is PostScanDocInfo)
                 {
-                    success = DeletedContent.AddAndDeleteOriginal((docInfo as PostScanDocInfo).PostScanId, DeletedContent.DocumentType.PostScan, _currentUser.Id.Value, userHostAddress, ContentCentralEdition.ContentCentralDms);
+                    success = DeletedContent.AddAndDeleteOriginal((docInfo as PostScanDocInfo).PostScanId, DeletedContent.DocumentType.PostScan, _currentUser.Id.Value, userHostAddress, ContentCentralEdition.Enterprise);
                 }
 
                 if (!success)

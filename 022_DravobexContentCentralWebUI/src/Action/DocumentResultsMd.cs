@@ -74,18 +74,18 @@ namespace Dravobex.ContentCentral.WebUI.Action
             {
                 switch (gridType)
                 {
-                    case TypeOfGrid.DocHistory:
+                    case TypeOfGrid.DocumentHistory:
                         NameValueCollection nvc = context.Request.QueryString;
                         Guid? docGuid = KeyValueUtility.GetDocumentHistoryDocGuidFromCollection(nvc);
                         cardCollection = new ContentCardCollectionDocumentHistoryDataSource(dummyPage, currentUser, docGuid, context.Session);
                         break;
 
-                    case TypeOfGrid.FolderBrowser:
+                    case TypeOfGrid.BrowseCatalog:
                         string encryptedParentFolderInfo = KeyValueUtility.GetEncryptedParentFolderInfoFromCollection(context.Request.QueryString);
                         cardCollection = new ContentCardCollectionFolderBrowserDataSource(dummyPage, currentUser, null, encryptedParentFolderInfo, context.Session);
                         break;
 
-                    case TypeOfGrid.PacketList:
+                    case TypeOfGrid.PacketSearch:
                         int nPacketRevision = 0;
                         bool bRevisionSpecified = true;
                         // The packet's revision number is read but not used. Only the
@@ -95,15 +95,15 @@ namespace Dravobex.ContentCentral.WebUI.Action
                         cardCollection = new ContentCardCollectionPacketDataSource(dummyPage, currentUser, packet, context.Session, bRevisionSpecified);
                         break;
 
-                    case TypeOfGrid.FieldOnlySearchResults:
+                    case TypeOfGrid.FieldOnlySearch:
                         cardCollection = new ContentCardCollectionFieldOnlySearchDataSource(dummyPage, currentUser, null, context.Session);
                         break;
 
-                    case TypeOfGrid.CheckedOutDocuments:
+                    case TypeOfGrid.CheckedOut:
                         cardCollection = new ContentCardCollectionCheckedOutDataSource(dummyPage, currentUser, null, context.Session);
                         break;
 
-                    case TypeOfGrid.UserApprovalQueue:
+                    case TypeOfGrid.ApprovalQueue:
                         cardCollection = new ContentCardCollectionApprovalQueueDataSource(dummyPage, currentUser, null, context.Session);
                         break;
 
@@ -127,7 +127,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                         cardCollection = new ContentCardCollectionAdminWorkQueueDataSource(dummyPage, currentUser, null, context.Session);
                         break;
 
-                    case TypeOfGrid.RetentionPolicyList:
+                    case TypeOfGrid.Retention:
                         cardCollection = new ContentCardCollectionRetentionPoliciesDataSource(dummyPage, currentUser, null, context.Session);
                         break;
 
@@ -139,7 +139,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                         cardCollection = new ContentCardCollectionCodingQueueDataSource(dummyPage, currentUser, null, context.Session);
                         break;
 
-                    case TypeOfGrid.AdvancedSearchResults:
+                    case TypeOfGrid.Search:
                         cardCollection = new ContentCardCollectionSearchDataSource(dummyPage, currentUser, null, context.Session, null);
                         break;
 
@@ -147,7 +147,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                         cardCollection = new ContentCardCollectionFavoritesDataSource(dummyPage, currentUser, null, context.Session);
                         break;
 
-                    case TypeOfGrid.UserSignatureQueue:
+                    case TypeOfGrid.SignatureQueue:
                         cardCollection = new ContentCardCollectionSignatureQueueDataSource(dummyPage, currentUser, null, context.Session);
                         break;
 
@@ -199,14 +199,14 @@ namespace Dravobex.ContentCentral.WebUI.Action
 				// session) besides the document. For them the document IDs are collected from the
 				// queue tables, not from the cards.
 				bool includesWorkflowStepData = (
-						gridType == TypeOfGrid.UserApprovalQueue ||
+						gridType == TypeOfGrid.ApprovalQueue ||
 						gridType == TypeOfGrid.AdminApprovalQueue ||
 						gridType == TypeOfGrid.ReviewApprovalQueue ||
 						gridType == TypeOfGrid.HistoryApprovalQueue ||
 						gridType == TypeOfGrid.WorkQueue ||
 						gridType == TypeOfGrid.AdminWorkQueue ||
-						gridType == TypeOfGrid.CheckedOutDocuments ||
-						gridType == TypeOfGrid.UserSignatureQueue ||
+						gridType == TypeOfGrid.CheckedOut ||
+						gridType == TypeOfGrid.SignatureQueue ||
 						gridType == TypeOfGrid.SignatureQueueDocsAwaitingSignatures);
 
 				if (includesWorkflowStepData)
@@ -225,9 +225,9 @@ namespace Dravobex.ContentCentral.WebUI.Action
 					var columnInfoCollection = cardCollection.Fields;
 					switch (gridType)
 					{
-						case TypeOfGrid.CheckedOutDocuments:
+						case TypeOfGrid.CheckedOut:
 							var docs = new DocumentCheckedOutCollection();
-							docs.LoadByUserPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new DocumentVersionFile().es.Source, DocumentVersionFile.ColumnNames.BaseName, null, false, fieldGuidForDynamicLimitationValues, userAssignedFieldValues, columnFilters, columnInfoCollection);
+							docs.LoadByUserPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new DocumentVersionFile().es.Source, DocumentVersionFile.ColumnNames.BaseName, null, false, fieldGuidForDynamicLimitationValues, userAssignedFieldValues, columnFilters, columnInfoCollection);
 							foreach (DocumentCheckedOut doc in docs)
 							{
 								if (doc.DocumentId.HasValue)
@@ -240,11 +240,11 @@ namespace Dravobex.ContentCentral.WebUI.Action
 							}
 							break;
 
-						case TypeOfGrid.UserApprovalQueue:
+						case TypeOfGrid.ApprovalQueue:
 							var steps = new ApprovalProcessStepCollection();
 							// Page 1 with int.MaxValue as the page size loads every row that
 							// matches the grid's current column filters in one call.
-							steps.LoadByUserPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new ApprovalProcessStep().es.Source, ApprovalProcessStep.ColumnNames.CreatedUtc, null, false, fieldGuidForDynamicLimitationValues, userAssignedFieldValues, columnFilters, columnInfoCollection);
+							steps.LoadByUserPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new ApprovalProcessStep().es.Source, ApprovalProcessStep.ColumnNames.CreatedUtc, null, false, fieldGuidForDynamicLimitationValues, userAssignedFieldValues, columnFilters, columnInfoCollection);
 							foreach (ApprovalProcessStep step in steps)
 							{
 								if (step.DocumentId.HasValue)
@@ -260,7 +260,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 						case TypeOfGrid.AdminApprovalQueue:
 							var adminSteps = new ApprovalProcessStepCollection();
 							// ROWACCESS_NOTE: Under ApprovalProcessStepQuery's QueryAsAdminPaged, rows will filter by user's approval queues and not row access.
-							adminSteps.LoadByAdminPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new ApprovalProcessStep().es.Source, ApprovalProcessStep.ColumnNames.CreatedUtc, null, false, columnFilters, columnInfoCollection);
+							adminSteps.LoadByAdminPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new ApprovalProcessStep().es.Source, ApprovalProcessStep.ColumnNames.CreatedUtc, null, false, columnFilters, columnInfoCollection);
 							foreach (ApprovalProcessStep adminStep in adminSteps)
 							{
 								if (adminStep.DocumentId.HasValue)
@@ -274,7 +274,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 						case TypeOfGrid.ReviewApprovalQueue:
 							var reviewSteps = new ApprovalProcessStepCollection();
 							// ROWACCESS_NOTE: Under ApprovalProcessStepQuery's QueryAsReviewPaged, rows will filter by user's approval queues and not row access.
-							reviewSteps.LoadByReviewPaged(currentUser.Id.Value, null, null, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new ApprovalProcessStep().es.Source, ApprovalProcessStep.ColumnNames.CreatedUtc, null, false, columnFilters, columnInfoCollection);
+							reviewSteps.LoadByReviewPaged(currentUser.Id.Value, null, null, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new ApprovalProcessStep().es.Source, ApprovalProcessStep.ColumnNames.CreatedUtc, null, false, columnFilters, columnInfoCollection);
 							foreach (ApprovalProcessStep reviewStep in reviewSteps)
 							{
 								if (reviewStep.DocumentId.HasValue)
@@ -288,7 +288,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 						case TypeOfGrid.HistoryApprovalQueue:
 							var completions = new ApprovalProcessCompletionCollection();
 							// ROWACCESS_NOTE: Under ApprovalProcessCompletionQuery's QueryAsAdminPaged, rows will filter by user's approval queues and not row access.
-							completions.LoadByAdminPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new ApprovalProcessCompletion().es.Source, ApprovalProcessCompletion.ColumnNames.EndDateUtc, null, false, columnFilters, columnInfoCollection);
+							completions.LoadByAdminPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new ApprovalProcessCompletion().es.Source, ApprovalProcessCompletion.ColumnNames.EndDateUtc, null, false, columnFilters, columnInfoCollection);
 							foreach (ApprovalProcessCompletion completion in completions)
 							{
 								if (completion.DocumentId.HasValue)
@@ -301,7 +301,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
 						case TypeOfGrid.WorkQueue:
 							var work = new WorkQueueDocumentCollection();
-							work.LoadByUserPaged(currentUser.Id.Value, null, null, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new DocumentVersionFile().es.Source, DocumentVersionFile.ColumnNames.BaseName, null, false, fieldGuidForDynamicLimitationValues, userAssignedFieldValues, columnFilters, columnInfoCollection);
+							work.LoadByUserPaged(currentUser.Id.Value, null, null, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new DocumentVersionFile().es.Source, DocumentVersionFile.ColumnNames.BaseName, null, false, fieldGuidForDynamicLimitationValues, userAssignedFieldValues, columnFilters, columnInfoCollection);
 							foreach (WorkQueueDocument doc in work)
 							{
 								if (doc.DocumentId.HasValue)
@@ -315,7 +315,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 						case TypeOfGrid.AdminWorkQueue:
 							var adminWork = new WorkQueueDocumentCollection();
 							// ROWACCESS_NOTE: Under WorkQueueDocumentQuery's QueryAsAdminPaged, rows will filter by user's approval queues and not row access.
-							adminWork.LoadByAdminPaged(currentUser.Id.Value, null, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new DocumentVersionFile().es.Source, DocumentVersionFile.ColumnNames.BaseName, null, false, columnFilters, columnInfoCollection);
+							adminWork.LoadByAdminPaged(currentUser.Id.Value, null, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new DocumentVersionFile().es.Source, DocumentVersionFile.ColumnNames.BaseName, null, false, columnFilters, columnInfoCollection);
 							foreach (WorkQueueDocument doc in adminWork)
 							{
 								if (doc.DocumentId.HasValue)
@@ -326,9 +326,9 @@ namespace Dravobex.ContentCentral.WebUI.Action
 							}
 							break;
 
-						case TypeOfGrid.UserSignatureQueue:
+						case TypeOfGrid.SignatureQueue:
 							SignatureSessionSignatoryCollection signatures = new SignatureSessionSignatoryCollection();
-							signatures.LoadForUnsubmittedSessionsByUserPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new SignatureSessionSignatory().es.Source, SignatureSessionSignatory.ColumnNames.Id, null, false, columnFilters, columnInfoCollection);
+							signatures.LoadForUnsubmittedSessionsByUserPaged(currentUser.Id.Value, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new SignatureSessionSignatory().es.Source, SignatureSessionSignatory.ColumnNames.Id, null, false, columnFilters, columnInfoCollection);
 							// One signatory row per session is enough. Repeated session IDs are
 							// dropped here, so each session is looked up and listed only once.
 							List<Guid> stepIds = new List<Guid>();
@@ -384,7 +384,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
 						case TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
 							var queueSessions = new SignatureSessionCollection();
-							queueSessions.LoadIncompleteSessionsForWhichUserHasDocTypePermissionPaged(currentUser, null, 1, int.MaxValue, DocTypeFieldDataType.TimeStamp, new SignatureSession().es.Source, SignatureSession.ColumnNames.Id, null, false, columnFilters, columnInfoCollection);
+							queueSessions.LoadIncompleteSessionsForWhichUserHasDocTypePermissionPaged(currentUser, null, 1, int.MaxValue, DocTypeFieldDataType.Date, new SignatureSession().es.Source, SignatureSession.ColumnNames.Id, null, false, columnFilters, columnInfoCollection);
 							foreach (SignatureSession ss in queueSessions)
 							{
 								if (ss.DocumentId.HasValue)
@@ -443,7 +443,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
             // Columns are added as custom, then system, then indexed fields. A field whose key is
             // already a column is not added twice, so the first one added owns that column.
-            var typeOfFields = new TypeOfField[] { TypeOfField.Custom, TypeOfField.System, TypeOfField.Indexed };
+            var typeOfFields = new TypeOfField[] { TypeOfField.Grid, TypeOfField.System, TypeOfField.DocType };
             foreach (var typeOfField in typeOfFields)
             {
                 foreach (var columnInfo in cardCollection.Fields.Items.Where(x => x.FieldTypeEnum == typeOfField))
@@ -501,9 +501,9 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 switch (columnInfo.FieldTypeEnum)
                 {
                     // Custom columns keep their key as the header.
-                    case TypeOfField.Custom:
+                    case TypeOfField.Grid:
                         break;
-                    case TypeOfField.Indexed:
+                    case TypeOfField.DocType:
                         sColName = string.Format(LocalizedResources.SR_FieldColon + " {0}", columnInfo.LocalizedHeader);
                         // If the prefixed header already exists, for example when two fields share
                         // a localized header, the column keeps its key, so no duplicate name is

@@ -147,8 +147,8 @@ namespace Dravobex.ContentCentral.WebUI.Action {
             }
 
             // Check that all of the DocVersions that the user wants to download exist (once for confidential, once for regular)
-            bool checkDocVersionDir = contentLocation == GridColumn.TypeOfGrid.ConfidentialContentList ||
-                                      contentLocation == GridColumn.TypeOfGrid.ConfidentialContentListWithMetadata;
+            bool checkDocVersionDir = contentLocation.ToString() == "ConfidentialContentList" ||
+                                      contentLocation.ToString() == "ConfidentialContentListWithMetadata";
 
             // A multi-doc download always produces a ZIP; so does a single-doc download
             // when zipFileName is non-null.
@@ -339,8 +339,8 @@ namespace Dravobex.ContentCentral.WebUI.Action {
             }
 
             bool isConfidentialContentList =
-                entry.ContentLocation == GridColumn.TypeOfGrid.ConfidentialContentList ||
-                entry.ContentLocation == GridColumn.TypeOfGrid.ConfidentialContentListWithMetadata;
+                entry.ContentLocation.ToString() == "ConfidentialContentList" ||
+                entry.ContentLocation.ToString() == "ConfidentialContentListWithMetadata";
 
             // Must follow the same rule as PrepareDownload, or a one-file packet would be sent
             // unzipped.
@@ -644,7 +644,7 @@ namespace Dravobex.ContentCentral.WebUI.Action {
             entryLog.UserId = currentUser.Id.Value;
             entryLog.DomainUserName = currentUser.DomainUserName;
             entryLog.IPAddress = HttpContext.Current.Request.UserHostAddress;
-            entryLog.Action = LogEntry.ActionType.DocumentVersionDownloaded.ToString();
+            entryLog.Action = LogEntry.ActionType.DownloadDoc.ToString();
             entryLog.DocumentPath = docPath;
             entryLog.ReasonForAccess = reasonForAccess_optional;
 

@@ -55,7 +55,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 				logEntry.UserId = _currentUser.Id.Value;
 				logEntry.DomainUserName = _currentUser.DomainUserName;
 				logEntry.IPAddress = _localView.AuthenticatedUser_IpAddress;
-				logEntry.Action = LogEntry.ActionType.Launch.ToString();
+				logEntry.Action = LogEntry.ActionType.CheckOut.ToString();
 				// The logged path is the current major version's path, along with the reason for
 				// access supplied by the view.
 				logEntry.DocumentPath = doc.CurrentVersionMajor.GetDocPath();

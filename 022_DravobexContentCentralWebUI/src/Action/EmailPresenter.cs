@@ -44,7 +44,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 return;
             // Must be set before GetDocInfoByContentItemId runs, because that method reads it to
             // decide whether ids are version ids or content item ids.
-            _isDocumentHistory = (_localView.ContentLocation == BusinessObjects.GridColumn.TypeOfGrid.CreatedDocumentHistory);
+            _isDocumentHistory = (_localView.ContentLocation == BusinessObjects.GridColumn.TypeOfGrid.DocumentHistory);
             if (_localView.ContentItemId != null)
             {
                 // A direct ContentItemId always means a single document, so _isMulti stays false.
@@ -117,7 +117,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             var allDocumentsHaveTheSameDocumentType = true;
 
             MessageTemplateCollection templates;
-            var templateType = MessageTemplate.MessageType.Mail;
+            var templateType = MessageTemplate.MessageType.Email;
             var templateList = new List<KeyValuePair<string, string>>();
             if (_isMulti)
             {
@@ -749,11 +749,11 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
             // if this is a graph exchange user, ensure we won't hit that 4MB limitation...
             var smtpConfig = new XmlKeyedSection.MailSettings();
-            var isGraph = smtpConfig.EmailServerTypeEnum == OutgoingEmailServerType.Exchange;
+            var isGraph = smtpConfig.EmailServerTypeEnum == OutgoingEmailServerType.OAuth2;
             // The limit applies only to Exchange with the Microsoft OAuth2 provider. Example: 150
             // * 1024 * 1024 = 157,286,400 bytes. The check runs after zipping, so it sees the
             // compressed size.
-            if (isGraph && smtpConfig.OAuth2ProviderEnum == OAuth2ProviderType.Microsoft)
+            if (isGraph && smtpConfig.OAuth2ProviderEnum == OAuth2ProviderType.Azure)
             {
                 // 150MB max for attachments
                 var totalSize = Enumerable.Range(0, mail.NumAttachments).Sum(x => mail.GetAttachmentSize(x));

@@ -36,7 +36,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             // loader there.
             switch (gridType)
             {
-                case TypeOfGrid.Results:
+                case TypeOfGrid.Search:
                 case TypeOfGrid.ApprovalQueue:
                 case TypeOfGrid.AdminApprovalQueue:
                 case TypeOfGrid.ReviewApprovalQueue:
@@ -47,7 +47,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 case TypeOfGrid.AdminWorkQueue:
                 case TypeOfGrid.CheckedOut:
                 case TypeOfGrid.Favorites:
-                case TypeOfGrid.BatchingSearch:
+                case TypeOfGrid.Searchv7:
                 case TypeOfGrid.SignatureQueue:
                 case TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                     return true;
@@ -215,7 +215,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             List<Guid> documentIds = new List<Guid>();
             List<Guid> contentItemIds = null;
 
-            if (gridType == TypeOfGrid.Results)
+            if (gridType == TypeOfGrid.Search)
             {
                 // Results needs special preparation (catalog/doc type/filter/query) - reuse the grid's data source
                 var selectedCatalogIds = context.Session[WebSessionKeys.WebSession_SearchResults_SelectedCatalogIds] as List<Guid> ?? new List<Guid>();
@@ -274,7 +274,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                                     selectedDocTypeIds,
                                                     ++offset,
                                                     1000,
-                                                    DocTypeFieldDataType.String,
+                                                    DocTypeFieldDataType.Text,
                                                     sortKeyName,
                                                     sortKeyValue,
                                                     null,
@@ -313,7 +313,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                     }
                 }
             }
-            else if (gridType == TypeOfGrid.BatchingSearch)
+            else if (gridType == TypeOfGrid.Searchv7)
             {
                 // Session-based grid: read the search result IDs directly out of session
                 // and attempt to convert them to document IDs we can use for data retrieval.
@@ -344,7 +344,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 List<Guid> resolvedIds = DocumentSCollection.ResolveDocumentIdsByPathsBatched(searchPaths, pathResolveBatchSize);
                 documentIds.AddRange(resolvedIds);
             }
-            else if (IsAsyncEligibleGridType(gridType) && gridType != TypeOfGrid.Results && gridType != TypeOfGrid.BatchingSearch)
+            else if (IsAsyncEligibleGridType(gridType) && gridType != TypeOfGrid.Search && gridType != TypeOfGrid.Searchv7)
             {
                 // For all other eligible grids, use the data sources to get filters/fields
                 // and load ALL matching document IDs (no pagination limit)
@@ -427,7 +427,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // AllUsersTheCurrentUserIsMemberOf
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new ApprovalProcessStep().es.Source,
                                 "CreatedUtc",
                                 null,
@@ -460,7 +460,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // AllUsersTheCurrentUserIsMemberOf
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new ApprovalProcessStep().es.Source,
                                 "CreatedUtc",
                                 null,
@@ -490,7 +490,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // selectedStatus
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new ApprovalProcessStep().es.Source,
                                 "CreatedUtc",
                                 null,
@@ -518,7 +518,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // selectedApprovalProcessCompletionIdsToInclude
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new ApprovalProcessCompletion().es.Source,
                                 "EndDateUtc",
                                 null,
@@ -545,7 +545,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // AllUsersTheCurrentUserIsMemberOf
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new PostScanDocument().es.Source,
                                 "CreatedUtc",
                                 null,
@@ -573,7 +573,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // AllUsersTheCurrentUserIsMemberOf
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new PostScanDocument().es.Source,
                                 "CreatedUtc",
                                 null,
@@ -602,7 +602,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // ByApprovalProcessId
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new DocumentVersionFile().es.Source,
                                 "BaseName",
                                 null,
@@ -633,7 +633,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // ByUserId
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new DocumentVersionFile().es.Source,
                                 "BaseName",
                                 null,
@@ -662,7 +662,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // AllUsersTheCurrentUserIsMemberOf
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new SignatureSessionSignatory().es.Source,
                                 "Id",
                                 null,
@@ -723,7 +723,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // AllUsersTheCurrentUserIsMemberOf
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new SignatureSession().es.Source,
                                 "Id",
                                 null,
@@ -751,7 +751,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 null,  // AllUsersTheCurrentUserIsMemberOf
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 new DocumentVersionFile().es.Source,
                                 "BaseName",
                                 null,
@@ -782,7 +782,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                                 userId.Value,
                                 1,
                                 int.MaxValue,
-                                DocTypeFieldDataType.String,
+                                DocTypeFieldDataType.Text,
                                 null,
                                 null,
                                 null,
@@ -832,7 +832,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             WorkflowServiceTask task = new WorkflowServiceTask();
             task.Id = Guid.NewGuid();
             task.CreatedUtc = DateTime.UtcNow;
-            task.TaskEnum = WorkflowServiceTask.TaskType.GenerateSearchResultsExport;
+            task.TaskEnum = WorkflowServiceTask.TaskType.ExportSearchResults;
             task.TaskComplete = false;
             // The whole request is serialized to XML into the task row. The in-process work ends
             // here, and the export file is produced later by whatever processes

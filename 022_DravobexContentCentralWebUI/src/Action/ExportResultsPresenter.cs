@@ -97,7 +97,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                     case TypeOfGrid.FieldOnlySearch:
                         return new ContentCardCollectionFieldOnlySearchDataSource(page, currentUser, null, context.Session);
                         
-                    case TypeOfGrid.Results:
+                    case TypeOfGrid.Search:
                         return new ContentCardCollectionSearchDataSource(page, currentUser, null, context.Session, _formData);
                         
                     case TypeOfGrid.ApprovalQueue:
@@ -127,10 +127,10 @@ namespace Dravobex.ContentCentral.WebUI.Action
                     case TypeOfGrid.SignatureQueue:
                         return new ContentCardCollectionSignatureQueueDataSource(page, currentUser, null, context.Session);
                         
-                    case TypeOfGrid.DocsAwaitingSignature:
+                    case TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                         return new ContentCardCollectionSignatureQueueDocsAwaitingSignaturesDataSource(page, currentUser, null, context.Session);
                         
-                    case TypeOfGrid.CheckedOutDocuments:
+                    case TypeOfGrid.CheckedOut:
                         return new ContentCardCollectionCheckedOutDataSource(page, currentUser, null, context.Session);
                         
                     case TypeOfGrid.Favorites:

@@ -434,7 +434,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             logEntry.UserId = currentUser.Id.Value;
             logEntry.DomainUserName = currentUser.DomainUserName;
             logEntry.IPAddress = _localView.AuthenticatedUser_IpAddress;
-            logEntry.Action = LogEntry.ActionType.Printed.ToString();
+            logEntry.Action = LogEntry.ActionType.PrintDoc.ToString();
             logEntry.DocumentPath = docPath;
             logEntry.ReasonForAccess = _localView.ReasonForAccess;
 

@@ -39,8 +39,8 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
         private void InitCurrentItem()
         {
-            // Documents in personal or private file lists cannot take a retention policy.
-            if (_localView.ContentLocation == BT.PersonalDocFiles || _localView.ContentLocation == BT.PrivateDocFiles)
+            // Documents in the coding queues cannot take a retention policy.
+            if (_localView.ContentLocation == BT.CodingQueue || _localView.ContentLocation == BT.AdminCodingQueue)
             {
                 throw new Exception(Resources.action_setretentionpolicy_CannotInCodingQueue);
             }
@@ -246,7 +246,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                 if (_localView.RemovePolicyIsChecked)
                 {
                     DocumentVersion markDocVersion = ret.UpToDocument.AddVersionMinor(
-                        _currentUser.DomainUserName, DocumentVersion.ActionEnum.RevisedProperties, isWorkflowAction: false);
+                        _currentUser.DomainUserName, DocumentVersion.ActionEnum.RetentionPolicyRemove, isWorkflowAction: false);
                     ret.UpToDocument.Save();
 
                     ret.MarkAsDeleted();
@@ -295,7 +295,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
             ret.Save();
 
             DocumentVersion newDocVersion = ret.UpToDocument.AddVersionMinor(
-                _currentUser.DomainUserName, DocumentVersion.ActionEnum.Retention, isWorkflowAction: false);
+                _currentUser.DomainUserName, DocumentVersion.ActionEnum.RetentionPolicyAddUpdate, isWorkflowAction: false);
             newDocVersion.XmlKeyValuePairs =
                     DocumentRetentionPolicy.DetailsToXml(ret.PeriodDescription);
             newDocVersion.Save();

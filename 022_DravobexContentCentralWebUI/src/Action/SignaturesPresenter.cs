@@ -112,7 +112,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 			SetPredefinedSignatureLocationsSource(); 
 			SetPredefinedSignatureLocationsDefinitions();
 			var signatureSession = new SignatureSession();
-			if (!signatureSession.LoadNewestByDocument(doc.Id!.Value, true, SignatureSession.SessionPurposeType.UploadAndOrSign))
+			if (!signatureSession.LoadNewestByDocument(doc.Id!.Value, true, SignatureSession.SessionPurposeType.Regular))
 				{
 				_localView.MinimumSignaturesRequiredPerSignatory = 1;
 				_localView.ShowDefineSignatureLocationsButton = CanDefineSignatureLocationsBeShown(0);
@@ -452,7 +452,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 				foreach (var doc in documents)
 					{
 					var signatureSession = new SignatureSession();
-					if (signatureSession.LoadNewestByDocument(doc.Id!.Value, true, SignatureSession.SessionPurposeType.UploadAndOrSign))
+					if (signatureSession.LoadNewestByDocument(doc.Id!.Value, true, SignatureSession.SessionPurposeType.Regular))
 						signatureSession.EnsureUnversionedRegularCompletionAllowed();
 					}
 
@@ -511,7 +511,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
 			foreach (var doc in documents)
 				{
-				var signatureSession = SignatureHelper.LoadOrCreateSignatureSession(SignatureSession.SessionPurposeType.UploadAndOrSign, doc.Id!.Value, _currentUser!.Id!.Value, _localView.MinimumSignaturesRequiredPerSignatory, _localView.SendDocToRecipientsWhenSigningComplete, selectedPredefinedSignatureLocationsSource, selectedPredefinedSignatureLocationsSourceDefinitionId, _localView.CustomizeSignatureRequestEmailSubject.Trim(), _localView.CustomizeSignatureRequestEmailBody.Trim(), messageTemplateId);
+				var signatureSession = SignatureHelper.LoadOrCreateSignatureSession(SignatureSession.SessionPurposeType.Regular, doc.Id!.Value, _currentUser!.Id!.Value, _localView.MinimumSignaturesRequiredPerSignatory, _localView.SendDocToRecipientsWhenSigningComplete, selectedPredefinedSignatureLocationsSource, selectedPredefinedSignatureLocationsSourceDefinitionId, _localView.CustomizeSignatureRequestEmailSubject.Trim(), _localView.CustomizeSignatureRequestEmailBody.Trim(), messageTemplateId);
 
 				signatureSessions.Add(signatureSession);
 				originatingDocTypes.Add(signatureSession, doc.DocTypeId!.Value);
@@ -901,7 +901,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 			using (SignatureSession.AcquireDocumentSigningLock(doc.Id!.Value))
 				{
 				var signatureSession = new SignatureSession();
-				if (!signatureSession.LoadNewestByDocument(doc.Id!.Value, true, SignatureSession.SessionPurposeType.UploadAndOrSign))
+				if (!signatureSession.LoadNewestByDocument(doc.Id!.Value, true, SignatureSession.SessionPurposeType.Regular))
 					throw new Exception(Properties.Resources.signatures_SignatureSessionCannotBeDetermined);
 
 				signatureSession.EnsureUnversionedRegularCompletionAllowed();
@@ -1083,7 +1083,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 			// Add a minor version to the document history that records the recipients of this signature distribution.
 			try
 				{
-				var historyEntry = doc.AddVersionMinor(_currentUser!.DomainUserName!, DocumentVersion.ActionEnum.DistributeSignId, false);
+				var historyEntry = doc.AddVersionMinor(_currentUser!.DomainUserName!, DocumentVersion.ActionEnum.SignatureDistribution, false);
 
 				string details = string.Empty;
 
@@ -1161,7 +1161,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 					{
 					var templateList = new List<KeyValuePair<string, string>>();
 					var messageTemplates = new MessageTemplateCollection();
-					if (messageTemplates.LoadCustom(null, _currentItemDocTypeId, true, false, false, true, false, false, false, true, MessageTemplate.MessageType.EntireEmail, "", false))
+					if (messageTemplates.LoadCustom(null, _currentItemDocTypeId, true, false, false, true, false, false, false, true, MessageTemplate.MessageType.Email, "", false))
 						{
 						foreach (MessageTemplate msg in messageTemplates)
 							templateList.Add(new KeyValuePair<string, string>(msg.Name!, msg.Id!.Value.ToString("N")));
@@ -1232,7 +1232,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 				// Only SpecificSavedLocations means user-saved locations. Every other source reads
 				// the document-type definitions. userLocations stays null when no source was
 				// posted, and the send and update branches then throw on .Value.
-				userLocations = source == PredefinedSignatureLocationsSourceType.SpecificSavedLocations;
+				userLocations = source == PredefinedSignatureLocationsSourceType.DocTypeUser;
 				}
 
 			if (_localView.SkippedActionItemId != null)

@@ -68,7 +68,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
 			// The new major version is created before the file is moved, so that
 			// CurrentVersionMajor and its path refer to the revision being uploaded.
-			doc.AddVersionMajor(_currentUser.DomainUserName, DocumentVersion.ActionEnum.Update);
+			doc.AddVersionMajor(_currentUser.DomainUserName, DocumentVersion.ActionEnum.UploadNew);
 			var currentDocPath = doc.CurrentVersionMajor.GetDocPath();
 
 			var docExtension = Path.GetExtension(fileData.FileName);
@@ -123,11 +123,11 @@ namespace Dravobex.ContentCentral.WebUI.Action
 						var docTypeFieldNames = new DocTypeFieldCollection();
 						docTypeFieldNames.LoadByDocTypeIdAndFieldType(
 							doc.DocTypeId.Value,
-							DocTypeFieldType.FormCaptured,
-							DocTypeFieldLineItemType.IndexFields);
+							DocTypeFieldType.All,
+							DocTypeFieldLineItemType.Both);
 
 						// Now update the doc index fields we have just extracted from the Capture Form PDF form fields
-						var indexFieldGuidsByValue = doc.GetFieldsAndValues(DocTypeFieldLineItemType.All);
+						var indexFieldGuidsByValue = doc.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
 						// Every form value is sanitized before any of them is written, so a
 						// rejected value leaves the index fields and form XML unchanged.
 						foreach (var kvp in fieldValuesByName)
@@ -238,7 +238,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
 
 			var hasEditRight = (perm.AllowDocEdit.Value == true
 								||
-								(_localView.ContentLocation == GridColumn.TypeOfGrid.Approval &&
+								(_localView.ContentLocation == GridColumn.TypeOfGrid.ApprovalQueue &&
 								perm.AllowDocEditInApprovalQueue.Value == true)
 							   );
 

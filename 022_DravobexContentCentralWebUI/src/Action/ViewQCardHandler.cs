@@ -75,7 +75,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                     qCardPdf.CreateQCardPacketPdf(
                         idList,
                         memoryStream,
-                        (extractOnDemand) ? (QCardReserved?)QCardReserved.ExtractOnDemand : null,
+                        (extractOnDemand) ? (QCardReserved?)QCardReserved.Stop : null,
                         user.UserOptions.AutoPrintQCardEnum);
                 }
                 else
@@ -83,7 +83,7 @@ namespace Dravobex.ContentCentral.WebUI.Action
                     qCardPdf.CreateQCardPdf(
                         qCard,
                         memoryStream,
-                        (extractOnDemand) ? (QCardReserved?)QCardReserved.ExtractOnDemand : null,
+                        (extractOnDemand) ? (QCardReserved?)QCardReserved.Stop : null,
                         user.UserOptions.AutoPrintQCardEnum);
                 }
 

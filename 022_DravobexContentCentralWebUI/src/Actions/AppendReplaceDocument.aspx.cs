@@ -400,8 +400,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             {
                 radioOptions.ID = "uxAppendReplaceOptions";
                 radioOptions.CssClass = "labelSmall";
-                radioOptions.Items.Add(new ListItem(GetLocalResourceObject("SR_Form").ToString(), MakeSearchableAction.None.ToString()));
-                radioOptions.Items.Add(new ListItem(GetLocalResourceObject("SR_MakeSearchablePdf").ToString(), MakeSearchableAction.SearchablePdf.ToString()));
+                radioOptions.Items.Add(new ListItem(GetLocalResourceObject("SR_Form").ToString(), MakeSearchableAction.CaptureAsIs.ToString()));
+                radioOptions.Items.Add(new ListItem(GetLocalResourceObject("SR_MakeSearchablePdf").ToString(), MakeSearchableAction.MakeSearchablePdf.ToString()));
 
                 // On the first request the first item, "form" (None), is selected. On postback the
                 // posted value is restored.
@@ -416,8 +416,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             {
                 radioOptions.ID = "uxAppendReplaceOptions";
                 radioOptions.CssClass = "labelSmall";
-                radioOptions.Items.Add(new ListItem(GetLocalResourceObject("SR_Form").ToString(), MakeSearchableAction.None.ToString()));
-                radioOptions.Items.Add(new ListItem(GetLocalResourceObject("SR_MakeSearchablePdf").ToString(), MakeSearchableAction.SearchablePdf.ToString()));
+                radioOptions.Items.Add(new ListItem(GetLocalResourceObject("SR_Form").ToString(), MakeSearchableAction.CaptureAsIs.ToString()));
+                radioOptions.Items.Add(new ListItem(GetLocalResourceObject("SR_MakeSearchablePdf").ToString(), MakeSearchableAction.MakeSearchablePdf.ToString()));
                 if (options == null)
                     radioOptions.SelectedIndex = 0;
                 else
@@ -498,7 +498,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             using (MemoryStream ms = new MemoryStream())
             {
                 QCardPdf qcardPdf = new QCardPdf();
-                qcardPdf.CreateQCardPdf(qcard, ms, QCardReserved.Separator, _currentUser.UserOptions.AutoPrintQCardEnum);
+                qcardPdf.CreateQCardPdf(qcard, ms, QCardReserved.Stop, _currentUser.UserOptions.AutoPrintQCardEnum);
                 ms.Seek(0, SeekOrigin.Begin);
                 Response.Clear();
                 Response.ClearHeaders();
@@ -626,7 +626,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         // The new major version is created only after the merged file exists, and
                         // its path is taken after AddVersionMajor so that the file lands in the
                         // new version.
-                        document.AddVersionMajor(_currentUser.UserName, DocumentVersion.ActionEnum.AppendedDocument);
+                        document.AddVersionMajor(_currentUser.UserName, DocumentVersion.ActionEnum.Append);
                         string docPath2 = document.CurrentVersionMajor.GetDocPath();
 
 
@@ -655,8 +655,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                     int signatureCount = DocTypeCaptureForm.GetSignatureCount(pdfDoc);
                                     document.CurrentVersionMajor.DocumentVersionForm.SignatureCount = signatureCount;
                                     var dtflc = new DocTypeFieldCollection();
-                                    dtflc.LoadByDocTypeIdAndFieldType(document.DocTypeId.Value, DocTypeFieldType.Normal, DocTypeFieldLineItemType.NoneLineItem);
-                                    var fieldsById = document.GetFieldsAndValues(DocTypeFieldLineItemType.NLine);
+                                    dtflc.LoadByDocTypeIdAndFieldType(document.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
+                                    var fieldsById = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                                     // PDF field names are matched to document type fields without
                                     // regard to case. Names with no matching field are not kept as
                                     // field values, though all of them still go into
@@ -744,7 +744,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             return;
                         }
 
-                        document.AddVersionMajor(_currentUser.UserName, DocumentVersion.ActionEnum.ReplacedDocument);
+                        document.AddVersionMajor(_currentUser.UserName, DocumentVersion.ActionEnum.Replace);
                         string docPath2 = document.CurrentVersionMajor.GetDocPath();
 
                         System.IO.File.Copy(strTempFileName, docPath2, true);
@@ -790,8 +790,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                     document.CurrentVersionMajor.DocumentVersionForm.SignatureCount = signatureCount;
 
                                     var dtflc = new DocTypeFieldCollection();
-                                    dtflc.LoadByDocTypeIdAndFieldType(document.DocTypeId.Value, DocTypeFieldType.Normal, DocTypeFieldLineItemType.NoneLineItem);
-                                    var fieldsById = document.GetFieldsAndValues(DocTypeFieldLineItemType.NLine);
+                                    dtflc.LoadByDocTypeIdAndFieldType(document.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
+                                    var fieldsById = document.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                                     foreach (var kvp in fieldsByName)
                                     {
                                         var docTypeField = dtflc.FirstOrDefault(x => string.Compare(x.Name, kvp.Key, StringComparison.InvariantCultureIgnoreCase) == 0);
@@ -890,7 +890,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 using (MemoryStream ms = new MemoryStream())
                 {
                     QCardPdf qcardPdf = new QCardPdf();
-                    qcardPdf.CreateQCardPdf(qCard, ms, null, AutoPrintQCardOnOpen.UsePaperBeingInjected);
+                    qcardPdf.CreateQCardPdf(qCard, ms, null, AutoPrintQCardOnOpen.PrintNoDialog);
                     ms.Position = 0;
                     using (BinaryReader br = new BinaryReader(ms))
                     {
@@ -923,7 +923,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 QCard idbqCard = new QCard();
                 // The reserved last page card marks the end of the document for capture. Its item
                 // is the only one with DirectScanLastPage and LastItemInGroup set.
-                idbqCard.LoadCustom(QCardReserved.LastPage);
+                idbqCard.LoadCustom(QCardReserved.SystemStop);
                 job = new CaptureJobInputItem();
                 job.AddNew();
                 job.CaptureJobId = idbCaptureJob.Id;
@@ -938,7 +938,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 using (MemoryStream ms = new MemoryStream())
                 {
                     QCardPdf qcardPdf = new QCardPdf();
-                    qcardPdf.CreateQCardPdf(idbqCard, ms, null, AutoPrintQCardOnOpen.UsePaperBeingInjected);
+                    qcardPdf.CreateQCardPdf(idbqCard, ms, null, AutoPrintQCardOnOpen.PrintNoDialog);
                     ms.Position = 0;
                     using (BinaryReader br = new BinaryReader(ms))
                     {

@@ -237,20 +237,20 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                 AddNoCreatorItem(docInfo.DocId, sDocName, sProcessName);
                                 continue;
                             }
-                            else if (apm.TypeEnum == ApprovalProcessMember.MemberType.UserGroup)
+                            else if (apm.TypeEnum == ApprovalProcessMember.MemberType.Group)
                             {
-                                isRouteForGroupUser = apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.GroupRoutesForSelectedUser;
+                                isRouteForGroupUser = apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single;
                                 groupId = apm.GroupId.Value;
                             }
                         }
 
-                        if (step.UpToApprovalProcessByApprovalProcessId.ApprovalRequirementEnum != ApprovalProcess.ApprovalRequirementType.Regardless && step.UpToApprovalProcessByApprovalProcessId.RejectionRequirementEnum != ApprovalProcess.RejectionRequirementType.Regardless)
+                        if (step.UpToApprovalProcessByApprovalProcessId.ApprovalRequirementEnum != ApprovalProcess.ApprovalRequirementType.None && step.UpToApprovalProcessByApprovalProcessId.RejectionRequirementEnum != ApprovalProcess.RejectionRequirementType.None)
                         {
                             ApprovalProcessStepCompletion firstCompletion = new ApprovalProcessStepCompletion();
 
                             if (firstCompletion.LoadFirstCompletionByApprovalProcessStep(step.Id.Value))
                             {
-                                showDirChanged = (firstCompletion.DirectionEnum == ApprovalProcessStepCompletion.DirectionType.Rejected);
+                                showDirChanged = (firstCompletion.DirectionEnum == ApprovalProcessStepCompletion.DirectionType.Rejection);
 
                                 if (showDirChanged)
                                     hasMoreThanOneApprovedForPacket = true;
@@ -268,13 +268,13 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     {
                         bool showDirChanged = false;
 
-                        if (step.UpToApprovalProcessByApprovalProcessId.ApprovalRequirementEnum != ApprovalProcess.ApprovalRequirementType.Regardless && step.UpToApprovalProcessByApprovalProcessId.RejectionRequirementEnum != ApprovalProcess.RejectionRequirementType.Regardless)
+                        if (step.UpToApprovalProcessByApprovalProcessId.ApprovalRequirementEnum != ApprovalProcess.ApprovalRequirementType.None && step.UpToApprovalProcessByApprovalProcessId.RejectionRequirementEnum != ApprovalProcess.RejectionRequirementType.None)
                         {
                             ApprovalProcessStepCompletion firstCompletion = new ApprovalProcessStepCompletion();
 
                             if (firstCompletion.LoadFirstCompletionByApprovalProcessStep(step.Id.Value))
                             {
-                                showDirChanged = (firstCompletion.DirectionEnum == ApprovalProcessStepCompletion.DirectionType.Approved);
+                                showDirChanged = (firstCompletion.DirectionEnum == ApprovalProcessStepCompletion.DirectionType.Approval);
                             }
 
                             if (showDirChanged)
@@ -304,8 +304,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         if (!rejectSpecificOverride)
                         {
 							bool isFirstMemberCheck = true;
-							if (step.UpToApprovalProcessMemberByApprovalProcessMemberId.TypeEnum == ApprovalProcessMember.MemberType.UserGroup && 
-								step.UpToApprovalProcessMemberByApprovalProcessMemberId.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.SpecificUserApprovalReroutesToSame)
+							if (step.UpToApprovalProcessMemberByApprovalProcessMemberId.TypeEnum == ApprovalProcessMember.MemberType.Group && 
+								step.UpToApprovalProcessMemberByApprovalProcessMemberId.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
 							{
 								// the first member check only applies when this user is the only one
 								// who has completed the step for the group
@@ -339,9 +339,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         }
                         else
                         {
-                            if (apm.TypeEnum == ApprovalProcessMember.MemberType.UserGroup)
+                            if (apm.TypeEnum == ApprovalProcessMember.MemberType.Group)
                             {
-                                isRouteForGroupUser = apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.GroupRoutesForSelectedUser;
+                                isRouteForGroupUser = apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single;
                                 groupId = apm.GroupId.Value;
                             }
 
@@ -1289,9 +1289,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             // only need to check for a document creator
             // if 1) document doesn't have a creator and 2) a member in the process is the creator
             if (apm.LoadStartingMemberByApprovalProcess(processGuid) &&
-                apm.TypeEnum == ApprovalProcessMember.MemberType.UserGroup)
+                apm.TypeEnum == ApprovalProcessMember.MemberType.Group)
             {
-                isRouteForGroupUser = apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.GroupRoutesForSelectedUser;
+                isRouteForGroupUser = apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single;
                 groupId = apm.GroupId.Value;
             }
 
@@ -2405,7 +2405,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     le.UserId = currentUser.Id.Value;
                     le.DomainUserName = currentUser.DomainUserName;
                     le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-                    le.Action = LogEntry.ActionType.ApprovalRemove.ToString();
+                    le.Action = LogEntry.ActionType.Other.ToString();
                     try
                     {
                         le.Save();
@@ -2429,7 +2429,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         step.LoadByPrimaryKey(((object)docInfoList[itemIndex] as ApprovalProcessDocInfo).ApprovalProcessStepId);
 
                         step.DoPrematureFinalStep(
-                            ApprovalProcessStep.RemovalType.Withdraw,
+                            ApprovalProcessStep.RemovalType.Administrator,
                             currentUser,
                             true,
                             _edition,

@@ -281,14 +281,14 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 Document doc = new Document();
                 if (doc.LoadByPrimaryKey(docId))
                     doc.AddVersionMinor(currentUser.DomainUserName,
-                        DocumentVersion.ActionEnum.UndoCheckOut, false);
+                        DocumentVersion.ActionEnum.CheckOutUndo, false);
 
                 LogEntry log = new LogEntry();
                 log.AddNew();
                 log.UserId = new Guid?(currentUser.Id.Value);
                 log.DomainUserName = currentUser.DomainUserName;
                 log.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-                log.Action = LogEntry.CheckInActionType.Undo.ToString();
+                log.Action = LogEntry.CheckInActionType.CheckInUndo.ToString();
                 log.DocumentPath = docPath;
                 try { log.Save(); }
                 catch (Exception) { }
@@ -344,8 +344,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         int signatureCount = DocTypeCaptureForm.GetSignatureCount(formDocument);
                         checkedOut.UpToDocumentByDocumentId.CurrentVersionMajor.DocumentVersionForm.SignatureCount = signatureCount;
                         DocTypeFieldCollection docTypeFields = new DocTypeFieldCollection();
-                        docTypeFields.LoadByDocTypeIdAndFieldType(checkedOut.UpToDocumentByDocumentId.DocTypeId.Value, DocTypeFieldType.User, DocTypeFieldLineItemType.GlobalFields);
-                        Dictionary<Guid, string> fieldsAndValues = checkedOut.UpToDocumentByDocumentId.GetFieldsAndValues(DocTypeFieldLineItemType.Header);
+                        docTypeFields.LoadByDocTypeIdAndFieldType(checkedOut.UpToDocumentByDocumentId.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
+                        Dictionary<Guid, string> fieldsAndValues = checkedOut.UpToDocumentByDocumentId.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                         foreach (KeyValuePair<string, string> kvp in formFields)
                         {
                             var field = docTypeFields.FirstOrDefault(x => string.Compare(x.Name, kvp.Key, StringComparison.InvariantCultureIgnoreCase) == 0);
@@ -425,7 +425,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             log.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
             log.UserId = new Guid?(currentUser.Id.Value);
             log.DomainUserName = currentUser.DomainUserName;
-            log.Action = LogEntry.CheckInActionType.Upload.ToString();
+            log.Action = LogEntry.CheckInActionType.CheckIn.ToString();
             log.DocumentPath = docPath;
             try { log.Save(); }
             catch (Exception) { }
@@ -475,7 +475,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 Document doc = new Document();
                 if (doc.LoadByPrimaryKey(docId))
                     doc.AddVersionMinor(currentUser.DomainUserName,
-                        DocumentVersion.ActionEnum.UndoCheckOut, false);
+                        DocumentVersion.ActionEnum.CheckOutUndo, false);
 
                 string jscript = "var reloadResults = window.open('','ContentCentral',''); " +
                     "reloadResults.ccUpperFrame.location.replace(reloadResults.ccUpperFrame.location.href);";
@@ -492,7 +492,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 log.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
                 log.UserId = new Guid?(currentUser.Id.Value);
                 log.DomainUserName = currentUser.DomainUserName;
-                log.Action = LogEntry.CheckInActionType.Forced.ToString();
+                log.Action = LogEntry.CheckInActionType.CheckInForce.ToString();
                 log.DocumentPath = docPath;
                 try { log.Save(); }
                 catch (Exception ) { }

@@ -1526,7 +1526,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 										dco.UpToDocumentByDocumentId.CurrentVersionMajor.DocumentVersionForm.SignatureCount = signatureCount;
 
 										DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
-										dtfc.LoadByDocTypeIdAndFieldType(dco.UpToDocumentByDocumentId.DocTypeId.Value, DocTypeFieldType.GlobalDocTypeField, DocTypeFieldLineItemType.DocField);
+										dtfc.LoadByDocTypeIdAndFieldType(dco.UpToDocumentByDocumentId.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
 										// Get original fields and values
 										Dictionary<Guid, string> fieldsandvalues = dco.UpToDocumentByDocumentId.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
@@ -1622,7 +1622,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 							le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
 							le.UserId = currentUser.Id.Value;
 							le.DomainUserName = currentUser.DomainUserName;
-							le.Action = LogEntry.CheckInActionType.Modified.ToString();
+							le.Action = LogEntry.CheckInActionType.CheckIn.ToString();
 							le.DocumentPath = filename;
 
 							try
@@ -1700,7 +1700,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 						{
 							// The undo version is added even when deleting the checked-out record
 							// throws.
-							doc.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.UndoCheckOut, false);
+							doc.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.CheckOutUndo, false);
 						}
 
 
@@ -1709,7 +1709,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 						le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
 						le.UserId = currentUser.Id.Value;
 						le.DomainUserName = currentUser.DomainUserName;
-						le.Action = LogEntry.CheckInActionType.Undo.ToString();
+						le.Action = LogEntry.CheckInActionType.CheckInUndo.ToString();
 						le.DocumentPath = docCurrentMajorPath;
 
 						try
@@ -1905,7 +1905,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 						{
 							// The forced release is recorded with the UndoCheckOut version action.
 							// The log entry uses the Forced action.
-							doc.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.UndoCheckOut, false);
+							doc.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.CheckOutUndo, false);
 						}
 
 
@@ -1914,7 +1914,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 						le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
 						le.UserId = currentUser.Id.Value;
 						le.DomainUserName = currentUser.DomainUserName;
-						le.Action = LogEntry.CheckInActionType.Forced.ToString();
+						le.Action = LogEntry.CheckInActionType.CheckInForce.ToString();
 						le.DocumentPath = docCurrentMajorPath;
 
 						try
@@ -2023,7 +2023,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             le.UserId = currentUser.Id.Value;
             le.DomainUserName = currentUser.DomainUserName;
 			le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-			le.Action = LogEntry.ActionType.CheckedOut.ToString();
+			le.Action = LogEntry.ActionType.CheckOut.ToString();
 			le.DocumentPath = docCurrentMajorPath;
 
 			try

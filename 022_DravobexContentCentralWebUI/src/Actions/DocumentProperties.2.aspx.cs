@@ -25,7 +25,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             // grab all the doc type fields so we can display them
             DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
             Guid docTypeId = new Guid(this.listDocType.SelectedValue);
-            dtfc.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.User, DocTypeFieldLineItemType.DocLevel);
+            dtfc.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
             dtfc.Filter = string.Format("{0} <> 'Filename'", SQLHelper.DataViewExpression.EscapeColumnName("Name"));
             dtfc.Sort = string.Format("{0} DESC, {1} ASC, {2} ASC", SQLHelper.DataViewExpression.EscapeColumnName("TemplateField"),
                 SQLHelper.DataViewExpression.EscapeColumnName("TemplateFieldOrder"), SQLHelper.DataViewExpression.EscapeColumnName("Name"));
@@ -380,7 +380,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         // starts with a group routed to any one member, so the submitter can
                         // choose which user receives it.
                         if (firstmember.TypeEnum == ApprovalProcessMember.MemberType.Group &&
-                            firstmember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Any)
+                            firstmember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                         {
                             gm.ControlId = _loaApgMemberControlPrefix + apg.Id.Value.ToString("N") + firstmember.Id.Value.ToString("N");
                             gm.ErrorControlId = _loaAgpMemberErrorLabelPrefix + apg.Id.Value.ToString("N") + firstmember.Id.Value.ToString("N");

@@ -150,7 +150,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 {
                     foreach (DocTypeFieldExternalLookupItem dtfexli in dtfexl.DocTypeFieldExternalLookupItemCollectionByDocTypeFieldExternalLookupId)
                     {
-                        if (dtfexli.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.Input)
+                        if (dtfexli.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.Field)
                         {
                             if (!odbcInputFields.Contains(dtfexli.DocTypeFieldId.Value))
                                 odbcInputFields.Add(dtfexli.DocTypeFieldId.Value);
@@ -306,18 +306,18 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                 // Under the English culture, fields with these numeric date formats are always
                 // shown read-only.
-                if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == CultureInfo.CreateSpecificCulture(Language.English.ToCultureString()).Name &&
+                if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == CultureInfo.CreateSpecificCulture(Language.EN_US.ToCultureString()).Name &&
                     itemField.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Date)
                 {
                     //Deactivated this for US - The system automatically check the entry and are able to update the date automatically.
-                    if (itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMyyyy_Dash) ||
-                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MMddyyyy_Dash) ||
-                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMyyyy_Slash) ||
-                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MMddyyyy_Slash) ||
-                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMyyyy_Dot) ||
-                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MMddyyyy_Dot) ||
-                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMyyyy_Space) ||
-                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MMddyyyy_Space))
+                    if (itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.ddMMyyyy_dash) ||
+                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MMddyyyy_dash) ||
+                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.ddMMyyyy_slash) ||
+                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.MMddyyyy_slash) ||
+                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.dMyyyy_slash) ||
+                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.Mdyyyy_slash) ||
+                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.dMyyyy_dash) ||
+                        itemField.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.Mdyyyy_dash))
                     {
                         allowDocFieldUpdate = false;
                     }

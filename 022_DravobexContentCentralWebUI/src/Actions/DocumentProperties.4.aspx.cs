@@ -189,9 +189,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     // carried over from the filing, non-line-item field with the same name in the
                     // old type. If no such field exists, the value stays empty.
                     DocTypeFieldCollection oldDoctypeNotLineItem = new DocTypeFieldCollection();
-                    oldDoctypeNotLineItem.LoadByDocTypeIdAndFieldType((Guid)_editDoc.DocTypeId, DocTypeFieldType.Filing, DocTypeFieldLineItemType.None);
+                    oldDoctypeNotLineItem.LoadByDocTypeIdAndFieldType((Guid)_editDoc.DocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
                     DocTypeFieldCollection newDoctypeNotLineItem = new DocTypeFieldCollection();
-                    newDoctypeNotLineItem.LoadByDocTypeIdAndFieldType(new Guid(listDocType.SelectedValue), DocTypeFieldType.Filing, DocTypeFieldLineItemType.None);
+                    newDoctypeNotLineItem.LoadByDocTypeIdAndFieldType(new Guid(listDocType.SelectedValue), DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
                     // find field with the same name and get its data
                     DocTypeField retrievedfields = oldDoctypeNotLineItem.Where(dtf => dtf.Name == editField.DocTypeField.Name && dtf.IsLineItem == false).FirstOrDefault();
@@ -526,7 +526,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         {
                             // Loop thru all the not line item fields
                             foreach (KeyValuePair<string, string> keyValue in doc.GetFieldNamesAndValues(
-                                DocTypeFieldLineItemType.All, null))
+                                DocTypeFieldLineItemType.Both, null))
                             {
                                 // Empty packet values are skipped so they do not blank fields the
                                 // user filled.

@@ -103,7 +103,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     psd.ChangeDocType(docTypeIdSelected);
 
                 // check for changes
-                Dictionary<Guid, string> oldValues = psd.GetFieldsAndValues(DocTypeFieldLineItemType.NoLineItem);
+                Dictionary<Guid, string> oldValues = psd.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                 Dictionary<Guid, Guid> dtfToAp;
                 Dictionary<Guid, Guid> oldApGroups = psd.GetApprovalProcesses(out dtfToAp);
 
@@ -211,7 +211,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 // Coding-queue workflow triggers are created only in these two editions; other
                 // editions save and rename without raising them.
                 if (_edition == ContentCentralEdition.Corporate ||
-                    _edition == ContentCentralEdition.Small_Business)
+                    _edition == ContentCentralEdition.Enterprise)
                 {
                     WorkflowTrigger.CodingQueueField.Update psdTrigger = new WorkflowTrigger.CodingQueueField.Update(null, false);
                     Dictionary<string, string> psdServiceParameters = new Dictionary<string, string>();
@@ -316,7 +316,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     psd.ChangeDocType(docTypeIdSelected);
 
                 // check for changes
-                Dictionary<Guid, string> oldValues = psd.GetFieldsAndValues(DocTypeFieldLineItemType.NoLineItem);
+                Dictionary<Guid, string> oldValues = psd.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                 Dictionary<Guid, Guid> dtfToAp;
                 Dictionary<Guid, Guid> oldApGroups = psd.GetApprovalProcesses(out dtfToAp);
 
@@ -404,7 +404,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 catch { }
 
                 if (_edition == ContentCentralEdition.Corporate ||
-                    _edition == ContentCentralEdition.Small_Business)
+                    _edition == ContentCentralEdition.Enterprise)
                 {
                     WorkflowTrigger.CodingQueueField.Update psdTrigger = new WorkflowTrigger.CodingQueueField.Update(null, false);
                     Dictionary<string, string> psdServiceParameters = new Dictionary<string, string>();

@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         private System.Collections.Generic.Dictionary<string, string> readOnlyAutoCaptureDateFieldValuesByName = new System.Collections.Generic.Dictionary<string, string>();
         private readonly string sessionReadOnlyAutoCaptureDateFieldsValuesByName = "sessionReadOnlyAutoCaptureDateFieldsValuesByName";
 
-        private IGControlUsage _igControlUsage = IGControlUsage.DocumentProperties;
+        private IGControlUsage _igControlUsage = IGControlUsage.EditEntry;
 
         private List<EditFieldItem> _editFields = new List<EditFieldItem>();
         private class EditFieldItem
@@ -173,7 +173,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                 }
 
                                 // use last auto-increment number if control is blank
-                                if (docTypeField.DataTypeEnum == DocTypeFieldDataType.Number &&
+                                if (docTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric &&
                                     docTypeField.AutoIncrement.Value &&
                                     !docTypeField.AllowIncrementOverride.Value &&
                                     string.IsNullOrEmpty(fieldValue))

@@ -56,7 +56,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 }
                 try
                 {
-                    Dictionary<Guid, string> dOriginalFieldsAndValues = psd.GetFieldsAndValues(DocTypeFieldLineItemType.Standard);
+                    Dictionary<Guid, string> dOriginalFieldsAndValues = psd.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 
                     // first, update any field/values specified from the page...simple
                     foreach (Guid fieldId in dFieldsFromUi.Keys)
@@ -158,7 +158,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         // rules it is only the base that BuildFolderPath extends.
                         sourceJpgFilePath = dtSelected.UpToCatalogByCatalogId.CaptureBaseDestinationPath;
                         string strName = Path.GetFileName(psd.DocumentPath);
-                        Dictionary<Guid, string> fieldValues = psd.GetFieldsAndValues(DocTypeFieldLineItemType.Standard);
+                        Dictionary<Guid, string> fieldValues = psd.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 
                         DocTypeFolderBuildItemCollection.FolderBuilderDocTypeTracker folderBuilderDocTypeTracker = null;
                         if (useFilingRules)
@@ -258,8 +258,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             QCard qcMakePdf = new QCard();
                             qcMakePdf.AddNew();
                             qcMakePdf.SetMakeSearchablePdfAtomic(cwq._currentUser.Id.Value, docTypeIdSelected, d.Id.Value, true, false);
-                            qcMakePdf.CodingTimeEnum = QCardCodingTime.AfterIndexing;
-                            qcMakePdf.ActionEnum = QCardAction.ReIndex;
+                            qcMakePdf.CodingTimeEnum = QCardCodingTime.PostCapture;
+                            qcMakePdf.ActionEnum = QCardAction.MakeSearchablePdf;
                             qcMakePdf.Save();
                             MakeSearchable.SaveQCardAndDocumentForCapture(qcMakePdf, newName, Dravobex.ContentCentral.BusinessObjects.Utility.FileBytes.ReadAll(Document.GetDocPathByDocId(d.Id.Value)));
                         }
@@ -279,7 +279,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 logEntry.UserId = cwq._currentUser.Id.Value;
                 logEntry.DomainUserName = cwq._currentUser.DomainUserName;
                 logEntry.IPAddress = System.Web.HttpContext.Current.Request.UserHostAddress.ToString();
-                logEntry.Action = Dravobex.ContentCentral.BusinessObjects.LogEntry.ActionType.DocUpdate.ToString();
+                logEntry.Action = Dravobex.ContentCentral.BusinessObjects.LogEntry.ActionType.PropertiesUpdate.ToString();
                 logEntry.DocumentPath = sourceJpgFilePath;
                 try
                 {
@@ -301,7 +301,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 }
                 // The original field values and approval processes are captured before any edit.
                 // The workflow triggers compare against them to find what changed.
-                Dictionary<Guid, string> dOriginalFieldsAndValues = d.GetFieldsAndValues(DocTypeFieldLineItemType.Standard);
+                Dictionary<Guid, string> dOriginalFieldsAndValues = d.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                 Dictionary<Guid, Guid> dOriginalApprovalProcesses = new Dictionary<Guid, Guid>();
                 Dictionary<Guid, Guid> dOriginalApprovalProcessUsers = d.GetApprovalProcesses(out dOriginalApprovalProcesses);
                 try
@@ -425,7 +425,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 {
                     if (d != null)
                     {
-                        Dictionary<Guid, string> dCurrentFields = d.GetFieldsAndValues(DocTypeFieldLineItemType.Standard);
+                        Dictionary<Guid, string> dCurrentFields = d.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 
                         // When the doc type changes, the values are looked up by name under the
                         // selected type. This gives ids that match the filing rules and triggers
@@ -434,14 +434,14 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         {
                             dCurrentFields = Document.ConvertFieldsByNameToId(docTypeIdSelected,
                                 d.GetFieldNamesAndValues(docTypeIdSelected,
-                                DocTypeFieldLineItemType.Standard));
+                                DocTypeFieldLineItemType.NonLineItem));
                         }
 
                         try
                         {
                             // Every edit adds a minor metadata version. Its XML holds the field
                             // values plus the doc type and approval process names.
-                            DocumentVersion dvNew = d.AddVersionMinor(cwq._currentUser.DomainUserName, DocumentVersion.ActionEnum.MetadataUpdate, false);
+                            DocumentVersion dvNew = d.AddVersionMinor(cwq._currentUser.DomainUserName, DocumentVersion.ActionEnum.Properties, false);
                             Dictionary<string, string> dXmlKeyValuePairs = Document.ConvertFieldsByIdToName(dCurrentFields);
                             if (!dXmlKeyValuePairs.ContainsKey("Document Type"))
                             {
@@ -518,7 +518,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         sDocPath = d.CurrentVersionMajor.GetDocPath();
 
                         // field update trigger & AP update trigger
-                        if (cwq._edition == ContentCentralEdition.Department
+                        if (cwq._edition == ContentCentralEdition.Hosting
                             || cwq._edition == ContentCentralEdition.Enterprise
                             )
                         {
@@ -582,7 +582,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                 // from document values.
                                 if (d.CurrentVersionMajor.DocumentVersionForm.AllowFieldUpdatesFromDocuments.Value)
                                 {
-                                    Dictionary<string, string> fieldValues = d.GetFieldNamesAndValues(d.DocTypeId.Value, DocTypeFieldLineItemType.Standard);
+                                    Dictionary<string, string> fieldValues = d.GetFieldNamesAndValues(d.DocTypeId.Value, DocTypeFieldLineItemType.NonLineItem);
                                     if (DocTypeCaptureForm.UpdateCaptureFormFields(sDocPath, d.DocTypeId.Value, fieldValues,
                                         d.CurrentVersionMajor.DocumentVersionForm.FormTypeEnum,
                                         d.CurrentVersionMajor.DocumentVersionForm.SignatureCount.Value))
@@ -609,7 +609,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 logEntry.UserId = cwq._currentUser.Id.Value;
                 logEntry.DomainUserName = cwq._currentUser.DomainUserName;
                 logEntry.IPAddress = System.Web.HttpContext.Current.Request.UserHostAddress.ToString();
-                logEntry.Action = Dravobex.ContentCentral.BusinessObjects.LogEntry.ActionType.DocUpdate.ToString();
+                logEntry.Action = Dravobex.ContentCentral.BusinessObjects.LogEntry.ActionType.PropertiesUpdate.ToString();
                 logEntry.DocumentPath = sDocPath;
                 try
                 {

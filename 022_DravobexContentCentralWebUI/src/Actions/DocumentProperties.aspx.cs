@@ -314,7 +314,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
       if (firstDocInfo is PostScanDocInfo)
       {
         _isPostScan = true;
-        _igControlUsage = IGControlUsage.PostScanDocumentProperties;
+        _igControlUsage = IGControlUsage.CaptureEntry;
 
         bSeparator.Visible = true;
         ibUpdate.Visible = true;
@@ -326,7 +326,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
       }
       else
       {
-        _igControlUsage = IGControlUsage.PropertyViewer;
+        _igControlUsage = IGControlUsage.EditEntry;
       }
 
       if (firstDocInfo is CheckedOutDocInfo)

@@ -395,7 +395,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             {
                 // The menu item key is the enum type name joined with the member name, e.g.
                 // "UserMenuApprovalQueueTypeAssignDocument".
-                HideMenuItem(typeof(UserMenuApprovalQueueType).Name + UserMenuApprovalQueueType.AssignDocument.ToString());
+                HideMenuItem(typeof(UserMenuApprovalQueueType).Name + "AssignDocument");
             }
         }
 

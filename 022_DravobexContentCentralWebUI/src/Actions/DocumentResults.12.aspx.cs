@@ -191,11 +191,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 							{
 								// When a single rejection is enough there is nothing to tally, so
 								// the cell stays empty.
-								if (approvalProc.RejectionRequirement != ApprovalProcess.RejectionRequirementType.One.ToString())
+								if (approvalProc.RejectionRequirement != ApprovalProcess.RejectionRequirementType.Single.ToString())
 								{
 									// The default is Approve, so a step with no completion yet
 									// shows no rejection tally.
-									var approvalSetting = ApprovalProcessStepCompletion.DirectionType.Approve;
+									var approvalSetting = ApprovalProcessStepCompletion.DirectionType.Approval;
 									var firstCompletionForStep = new ApprovalProcessStepCompletion();
 									if (firstCompletionForStep.LoadFirstCompletionByApprovalProcessStep(step.Id.Value))
 									{
@@ -203,14 +203,14 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 									}
 
 									//  Only want to display this value when  the first completion is a rejection
-									if (approvalSetting == ApprovalProcessStepCompletion.DirectionType.Reject)
+									if (approvalSetting == ApprovalProcessStepCompletion.DirectionType.Rejection)
 									{
 										// This counts every completion on the step. It is only
 										// shown as a rejection count when the first completion was
 										// a rejection.
 										decimal currentRejections = ApprovalProcessStepCompletionCollection.GetCount(step.Id.Value);
 
-										if (approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.UnlimitedReject)
+										if (approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Review)
 										{
 											// Unlimited-reject routing is always shown against a
 											// fixed denominator of 2, for example "1/2".
@@ -218,13 +218,13 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 										}
 										else if (approvalProc.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Number.ToString()
 											&& approvalProcMember.RejectionRequirementNumber != null
-											&& approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.FirstRejectLast)
+											&& approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
 										{
 											decimal numberInReqs = (decimal)approvalProcMember.RejectionRequirementNumber;
 											value = currentRejections.ToString() + "/" + numberInReqs.ToString();
 										}
-										else if (approvalProc.RejectionRequirement != ApprovalProcess.RejectionRequirementType.One.ToString()
-											&& approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.FirstRejectLast)
+										else if (approvalProc.RejectionRequirement != ApprovalProcess.RejectionRequirementType.Single.ToString()
+											&& approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
 										{
 											// Percentage and other group requirements are measured
 											// against the whole group. For example, 3 rejections
@@ -233,7 +233,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 											// make the division throw.
 											decimal groupCount = (decimal)GroupMembershipCollection.GetCount((Guid)approvalProcMember.GroupId);
 											value = currentRejections.ToString() + "/" + groupCount.ToString();
-											if (approvalProc.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Percentage.ToString())
+											if (approvalProc.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Percent.ToString())
 											{
 												value += " (" + Convert.ToString(Math.Round((currentRejections / groupCount) * 100)) + "%)";
 											}
@@ -282,7 +282,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 										value = value + " (" + LocalizedResources.SR_Group + ")";
 									}
 								}
-								else if (prevMember.TypeEnum == ApprovalProcessMember.MemberType.ApproverOperator)
+								else if (prevMember.TypeEnum == ApprovalProcessMember.MemberType.Creator)
 								{
 									// For an approver operator, the reviewer is the document's
 									// creator. If the creator id is set but the user cannot be
@@ -320,7 +320,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 									value = value + " (" + LocalizedResources.SR_Group + ")";
 								}
 							}
-							else if (approvalProcMember.TypeEnum == ApprovalProcessMember.MemberType.ApproverOperator && doc.CreatedByUserId != null)
+							else if (approvalProcMember.TypeEnum == ApprovalProcessMember.MemberType.Creator && doc.CreatedByUserId != null)
 							{
 								var approvalUser = doc.UpToUserByCreatedByUserId;
 								if (approvalUser != null)
@@ -328,7 +328,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 									value = step.UpToDocumentByDocumentId.UpToUserByCreatedByUserId.DomainUserName;
 								}
 							}
-							else if (approvalProcMember.TypeEnum == ApprovalProcessMember.MemberType.Group && approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.FirstRejectLast && step.UserId != null)
+							else if (approvalProcMember.TypeEnum == ApprovalProcessMember.MemberType.Group && approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single && step.UserId != null)
 							{
 								var firstApprovalUser = new User();
 								firstApprovalUser.LoadByPrimaryKey((Guid)step.UserId);
@@ -352,7 +352,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 										value = value + " (" + LocalizedResources.SR_Group + ")";
 									}
 								}
-								else if (nextMember.TypeEnum == ApprovalProcessMember.MemberType.ApproverOperator)
+								else if (nextMember.TypeEnum == ApprovalProcessMember.MemberType.Creator)
 								{
 									if (doc.CreatedByUserId != null)
 									{
@@ -385,18 +385,18 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 									// This mirrors the rejection tally with the default flipped to
 									// Reject, so a step with no completions shows no approval
 									// count.
-									ApprovalProcessStepCompletion.DirectionType approvalSetting = ApprovalProcessStepCompletion.DirectionType.Reject;
+									ApprovalProcessStepCompletion.DirectionType approvalSetting = ApprovalProcessStepCompletion.DirectionType.Rejection;
 									var firstCompletionForStep = new ApprovalProcessStepCompletion();
 									if (firstCompletionForStep.LoadFirstCompletionByApprovalProcessStep(step.Id.Value))
 									{
 										approvalSetting = firstCompletionForStep.DirectionEnum;
 									}
 
-									if (approvalSetting == ApprovalProcessStepCompletion.DirectionType.Approve)
+									if (approvalSetting == ApprovalProcessStepCompletion.DirectionType.Approval)
 									{
 										decimal currentApprovals = ApprovalProcessStepCompletionCollection.GetCount(step.Id.Value);
 
-										if (approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.UnlimitedReject)
+										if (approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Review)
 										{
 											// Unlimited-reject routing uses the same fixed
 											// denominator of 2 here as in the rejection column.
@@ -404,17 +404,17 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 										}
 										else if (approvalProc.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString()
 											&& approvalProcMember.ApprovalRequirementNumber != null
-											&& approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.FirstRejectLast)
+											&& approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
 										{
 											decimal numberInReqs = (decimal)approvalProcMember.ApprovalRequirementNumber;
 											value = currentApprovals.ToString() + "/" + numberInReqs.ToString();
 										}
 										else if (approvalProc.ApprovalRequirement != ApprovalProcess.ApprovalRequirementType.All.ToString()
-											&& approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.FirstRejectLast)
+											&& approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
 										{
 											decimal groupCount = (decimal)GroupMembershipCollection.GetCount((Guid)approvalProcMember.GroupId);
 											value = currentApprovals.ToString() + "/" + groupCount.ToString();
-											if (approvalProc.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Percentage.ToString())
+											if (approvalProc.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Percent.ToString())
 											{
 												// For example, 2 approvals in a group of 5 gives
 												// "2/5 (40%)".
@@ -442,17 +442,17 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 							{
 								// The unlimited-reject check comes first, so it wins over any
 								// configured approval requirement.
-								if (approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.UnlimitedReject)
+								if (approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Review)
 								{
-									value = ApprovalProcess.ApprovalRequirementType.FirstReceived.ToString();
+									value = ApprovalProcess.ApprovalRequirementType.All.ToString();
 								}
 								else if (approvalProc.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString()
-									&& approvalProcMember.ApprovalRequirementNumber != null && approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.FirstRejectLast)
+									&& approvalProcMember.ApprovalRequirementNumber != null && approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
 								{
 									int numberInReqs = (int)approvalProcMember.ApprovalRequirementNumber;
 									value = numberInReqs.ToString();
 								}
-								else if (approvalProc.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.All.ToString() || approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.FirstRejectLast)
+								else if (approvalProc.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.All.ToString() || approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
 								{
 									value = ApprovalProcess.ApprovalRequirementType.All.ToString();
 								}
@@ -471,19 +471,19 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 						case "RejectionsRequired":
 							if (approvalProcMember.TypeEnum == ApprovalProcessMember.MemberType.Group)
 							{
-								if (approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.UnlimitedReject)
+								if (approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Review)
 								{
-									value = ApprovalProcess.RejectionRequirementType.Unlimited.ToString();
+									value = ApprovalProcess.RejectionRequirementType.All.ToString();
 								}
 								else if (approvalProc.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Number.ToString()
-									&& approvalProcMember.RejectionRequirementNumber != null && approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.FirstRejectLast)
+									&& approvalProcMember.RejectionRequirementNumber != null && approvalProcMember.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
 								{
 									int numberInReqs = (int)approvalProcMember.RejectionRequirementNumber;
 									value = numberInReqs.ToString();
 								}
-								else if (approvalProc.RejectionRequirement == ApprovalProcess.RejectionRequirementType.One.ToString() || approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.FirstRejectLast)
+								else if (approvalProc.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Single.ToString() || approvalProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
 								{
-									value = ApprovalProcess.RejectionRequirementType.One.ToString();
+									value = ApprovalProcess.RejectionRequirementType.Single.ToString();
 								}
 								else
 								{
@@ -492,7 +492,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 							}
 							else
 							{
-								value = ApprovalProcess.RejectionRequirementType.One.ToString();
+								value = ApprovalProcess.RejectionRequirementType.Single.ToString();
 							}
 							break;
 						case "Assigner":

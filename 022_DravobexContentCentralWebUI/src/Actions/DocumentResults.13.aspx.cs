@@ -722,7 +722,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 							default:
 								// Only document-type columns get the "missing" marker. Every other
 								// column of a placeholder row is left unset.
-								if (columnInfo.DataType == TypeOfData.Document)
+								if (columnInfo.FieldTypeEnum == TypeOfField.DocType)
 								{
 									value = LocalizedResources.SR_DocumentResults_PacketSearch_Missing;
 								}

@@ -74,82 +74,82 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 // and data empty.
                 switch ((DocumentVersion.ActionEnum)Enum.Parse(typeof(DocumentVersion.ActionEnum), docVersion.ActionType, true))
                 {
-                    case DocumentVersion.ActionEnum.Added:
+                    case DocumentVersion.ActionEnum.Creation:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionAdded;
                         data = ConvertXmlFieldsToString(docVersion);
                         break;
-                    case DocumentVersion.ActionEnum.AddedAsCopy:
+                    case DocumentVersion.ActionEnum.Copy:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionAddedAsCopy;
                         data = ConvertXmlFieldsToString(docVersion);
                         break;
-                    case DocumentVersion.ActionEnum.Moved:
+                    case DocumentVersion.ActionEnum.Move:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionMoved;
                         data = Document.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.CheckedOut:
+                    case DocumentVersion.ActionEnum.CheckOut:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionCheckedOut;
                         break;
-                    case DocumentVersion.ActionEnum.CheckOutUndone:
+                    case DocumentVersion.ActionEnum.CheckOutUndo:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionCheckOutUndo;
                         break;
-                    case DocumentVersion.ActionEnum.CheckedIn:
+                    case DocumentVersion.ActionEnum.CheckIn:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionCheckedIn;
                         break;
-                    case DocumentVersion.ActionEnum.Appended:
+                    case DocumentVersion.ActionEnum.Append:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionAppended;
                         data = ConvertXmlFieldsToString(docVersion);
                         break;
-                    case DocumentVersion.ActionEnum.Replaced:
+                    case DocumentVersion.ActionEnum.Replace:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionReplaced;
                         data = ConvertXmlFieldsToString(docVersion);
                         break;
-                    case DocumentVersion.ActionEnum.PropertiesUpdated:
+                    case DocumentVersion.ActionEnum.Properties:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionPropertiesUpdated;
                         data = ConvertXmlFieldsToString(docVersion);
                         break;
-                    case DocumentVersion.ActionEnum.UploadedRevision:
+                    case DocumentVersion.ActionEnum.UploadNew:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionUploadedRevision;
                         break;
-                    case DocumentVersion.ActionEnum.BeginApprovalProcess:
+                    case DocumentVersion.ActionEnum.ApprovalProcessBegin:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionBeginAP;
                         data = ApprovalProcessStep.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.EndApprovalProcess:
+                    case DocumentVersion.ActionEnum.ApprovalProcessEnd:
                         action = Dravobex.ContentCentral.BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionEndAP;
                         data = ApprovalProcessStep.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.SetPriority:
+                    case DocumentVersion.ActionEnum.ApprovalProcessPriorityAssign:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionSetPriority;
                         data = ApprovalProcessStep.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.RetentionPolicyAddedUpdated:
+                    case DocumentVersion.ActionEnum.RetentionPolicyAddUpdate:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionAddUpdateRetention;
                         data = DocumentRetentionPolicy.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.RetentionPolicyRemoved:
+                    case DocumentVersion.ActionEnum.RetentionPolicyRemove:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionRemovedRetention;
                         break;
-                    case DocumentVersion.ActionEnum.Approved:
+                    case DocumentVersion.ActionEnum.ApprovalProcessApprove:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionApproved;
                         data = ApprovalProcessStep.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.ProcessVote:
+                    case DocumentVersion.ActionEnum.ApprovalProcessVote:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionProcessVote;
                         data = ApprovalProcessStep.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.Rejected:
+                    case DocumentVersion.ActionEnum.ApprovalProcessReject:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionRejected;
                         data = ApprovalProcessStep.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.WorkQueueAssignment:
+                    case DocumentVersion.ActionEnum.WorkQueueAssign:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionWorkQAssignment;
                         data = WorkQueueDocument.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.WorkQueueDeparture:
+                    case DocumentVersion.ActionEnum.WorkQueueRemove:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionWorkQDeparture;
                         data = WorkQueueDocument.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.WorkQueueExpirationChange:
+                    case DocumentVersion.ActionEnum.WorkQueueExpirationAssign:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionWorkQExpirationChange;
                         data = WorkQueueDocument.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
@@ -157,13 +157,13 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionWorkQExpiration;
                         data = WorkQueueDocument.XmlToDetails(docVersion.XmlKeyValuePairs);
                         break;
-                    case DocumentVersion.ActionEnum.AnnotationsUpdated:
+                    case DocumentVersion.ActionEnum.Annotations:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionAnnotationsUpdated;
                         break;
-                    case DocumentVersion.ActionEnum.MadeSearchable:
+                    case DocumentVersion.ActionEnum.MakeSearchable:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionMakeSearchable;
                         break;
-                    case DocumentVersion.ActionEnum.DistributedSignatures:
+                    case DocumentVersion.ActionEnum.SignatureDistribution:
                         action = BusinessObjects.ResourceFiles.LocalizedResources.SR_AVActionSignatureDistribution;
                         break;
                     case DocumentVersion.ActionEnum.SignatureSubmission:

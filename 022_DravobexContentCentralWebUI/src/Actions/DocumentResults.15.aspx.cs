@@ -25,8 +25,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             // queries per row.
             switch (gridType)
             {
-                case GridColumn.TypeOfGrid.CodingMyQueue:
-                case GridColumn.TypeOfGrid.CodingAdminQueue:
+                case GridColumn.TypeOfGrid.CodingQueue:
+                case GridColumn.TypeOfGrid.AdminCodingQueue:
                     // Use Type of Queue of document to add queue icons
                     gri = e.Row.Items.FindItemByKey("fldQueueType");
                     typeToken = gri.Text;
@@ -46,17 +46,17 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         }
                         catch
                         {
-                            qType = QCardQueueType.Shared;
+                            qType = QCardQueueType.Catalog;
                         }
 
                         // Enum values other than Personal and Shared leave the image unchanged.
-                        if (qType == QCardQueueType.Personal)
+                        if (qType == QCardQueueType.User)
                         {
                             // Set image for personal
                             imgCtrl.ImageUrl = "~/Classic/images/cq_personal.png";
                             imgCtrl.AlternateText = GetLocalResourceObject("SR_DocBelongsPersonalQueue").ToString();
                         }
-                        else if (qType == QCardQueueType.Shared)
+                        else if (qType == QCardQueueType.Catalog)
                         {
                             // Set image for shared
                             imgCtrl.ImageUrl = "~/Classic/images/cq_shared.png";
@@ -65,8 +65,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     }
                     break;
 
-                case GridColumn.TypeOfGrid.ApprovalMyQueue:
-                case GridColumn.TypeOfGrid.ApprovalAdminQueue:
+                case GridColumn.TypeOfGrid.ApprovalQueue:
+                case GridColumn.TypeOfGrid.AdminApprovalQueue:
                     // Use Approval Process status of document to add arrow icons
                     gri = e.Row.Items.FindItemByKey(fldQueueType);
                     typeToken = gri.Text;
@@ -86,7 +86,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         }
                         catch
                         {
-                            dirType = ApprovalProcessStep.DirectionType.Received;
+                            dirType = ApprovalProcessStep.DirectionType.Approved;
                         }
 
                         switch (dirType)
@@ -96,11 +96,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                 imgCtrl.ImageUrl = "~/Classic/images/ap_new.png";
                                 // The New icon's alt text depends on whether the admin queue or
                                 // the user's own queue is being viewed.
-                                if (gridType == GridColumn.TypeOfGrid.ApprovalAdminQueue) imgCtrl.AlternateText = GetLocalResourceObject("SR_UserFirstReceive").ToString();
-                                if (gridType == GridColumn.TypeOfGrid.ApprovalMyQueue) imgCtrl.AlternateText = GetLocalResourceObject("SR_YouFirstReceive").ToString();
+                                if (gridType == GridColumn.TypeOfGrid.AdminApprovalQueue) imgCtrl.AlternateText = GetLocalResourceObject("SR_UserFirstReceive").ToString();
+                                if (gridType == GridColumn.TypeOfGrid.ApprovalQueue) imgCtrl.AlternateText = GetLocalResourceObject("SR_YouFirstReceive").ToString();
                                 break;
 
-                            case ApprovalProcessStep.DirectionType.Received:
+                            case ApprovalProcessStep.DirectionType.Approved:
                                 // Set image for document in ap queue
                                 imgCtrl.ImageUrl = "~/Classic/images/ap_approved.png";
                                 imgCtrl.AlternateText = GetLocalResourceObject("SR_PreviousUserApproved").ToString();
@@ -370,7 +370,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         protected void wgResults1_ColumnSorted(object sender, SortingEventArgs e)
         {
             // disable sorting for these grids...
-            if (gridType == GridColumn.TypeOfGrid.ApprovalMyQueue && disableAPSelect) return;
+            if (gridType == GridColumn.TypeOfGrid.ApprovalQueue && disableAPSelect) return;
 
             GetSortedColumnsFromGrid();
             SaveGridLayout();
@@ -400,7 +400,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         protected void wgResults1_DataFiltered(object sender, FilteredEventArgs e)
         {
             // disable filtering for these grids...
-            if (gridType == GridColumn.TypeOfGrid.ApprovalMyQueue && disableAPSelect) return;
+            if (gridType == GridColumn.TypeOfGrid.ApprovalQueue && disableAPSelect) return;
 
             GetSortedColumnsFromDB();
             SaveGridLayout();
@@ -482,16 +482,16 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
         protected void lbAdminQueue_Click(object sender, EventArgs e)
         {
-            if (gridType == GridColumn.TypeOfGrid.ApprovalMyQueue ||
-                gridType == GridColumn.TypeOfGrid.ApprovalHistory)
+            if (gridType == GridColumn.TypeOfGrid.ApprovalQueue ||
+                gridType == GridColumn.TypeOfGrid.HistoryApprovalQueue)
             {
                 Response.Redirect("~/Classic/Actions/DocumentResults.aspx?" + "adminapprovalqueue=1");
             }
-            else if (gridType == GridColumn.TypeOfGrid.CodingMyQueue)
+            else if (gridType == GridColumn.TypeOfGrid.CodingQueue)
             {
                 Response.Redirect("~/Classic/Actions/DocumentResults.aspx?" + "admincodingqueue=1");
             }
-            else if (gridType == GridColumn.TypeOfGrid.WorkMyQueue)
+            else if (gridType == GridColumn.TypeOfGrid.WorkQueue)
             {
                 Response.Redirect("~/Classic/Actions/DocumentResults.aspx?" + "adminworkqueue=1");
             }
@@ -499,8 +499,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
         protected void lbHistoryQueue_Click(object sender, EventArgs e)
         {
-            if (gridType == GridColumn.TypeOfGrid.ApprovalMyQueue || 
-                gridType == GridColumn.TypeOfGrid.ApprovalAdminQueue)
+            if (gridType == GridColumn.TypeOfGrid.ApprovalQueue || 
+                gridType == GridColumn.TypeOfGrid.AdminApprovalQueue)
             {
                 Response.Redirect("~/Classic/Actions/DocumentResults.aspx?" + "historyapprovalqueue=1");
             }
@@ -508,16 +508,16 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
         protected void lbMyQueue_Click(object sender, EventArgs e)
         {
-            if (gridType == GridColumn.TypeOfGrid.ApprovalAdminQueue || 
-                gridType == GridColumn.TypeOfGrid.ApprovalHistory)
+            if (gridType == GridColumn.TypeOfGrid.AdminApprovalQueue || 
+                gridType == GridColumn.TypeOfGrid.HistoryApprovalQueue)
             {
                 Response.Redirect("~/Classic/Actions/DocumentResults.aspx?" + "approvalqueue=1");
             }
-            else if (gridType == GridColumn.TypeOfGrid.CodingAdminQueue)
+            else if (gridType == GridColumn.TypeOfGrid.AdminCodingQueue)
             {
                 Response.Redirect("~/Classic/Actions/DocumentResults.aspx?" + "codingqueue=1");
             }
-            else if (gridType == GridColumn.TypeOfGrid.WorkAdminQueue)
+            else if (gridType == GridColumn.TypeOfGrid.AdminWorkQueue)
             {
                 Response.Redirect("~/Classic/Actions/DocumentResults.aspx?" + "workqueue=1");
             }
@@ -536,7 +536,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         public bool LoadUserGridResultsFields(GridResultsFieldCollection grfc, bool allowBrowserTemplate)
         {
             // Folder grids are saved by folder name
-            if (gridType == GridColumn.TypeOfGrid.DocumentFolder)
+            if (gridType == GridColumn.TypeOfGrid.BrowseCatalog)
             {
                 // Folder grids are looked up by folder path first. The grid-type template is used
                 // only if the caller allows it.
@@ -548,7 +548,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             else
             {
                 // no special gridResultsFields for grids of 'GridType.CheckedOutDocuments'
-                GridColumn.TypeOfGrid gt = GridColumn.TypeOfGrid.CheckedOutDocuments == gridType ? GridColumn.TypeOfGrid.Category : gridType;
+                GridColumn.TypeOfGrid gt = GridColumn.TypeOfGrid.CheckedOut == gridType ? GridColumn.TypeOfGrid.Search : gridType;
                 return grfc.LoadByGridType(currentUserId, gt, false);
             }
         }
@@ -558,7 +558,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         {
             // Get document folder for "Browse of Folders" settings
             Guid gFolderId = Guid.Empty;
-            if (gridType == GridColumn.TypeOfGrid.DocumentFolder)
+            if (gridType == GridColumn.TypeOfGrid.BrowseCatalog)
             {
                 DocumentFolder docFolder = new DocumentFolder();
                 if (docFolder.LoadByFolder(browsePath))
@@ -599,7 +599,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 if (!gFolderId.Equals(Guid.Empty)) grf.DocumentFolderId = gFolderId;
 
                 // no special gridResultsFields for grids of 'GridType.CheckedOutDocuments'
-                GridColumn.TypeOfGrid gt = GridColumn.TypeOfGrid.CheckedOutDocuments == gridType ? GridColumn.TypeOfGrid.Category : gridType;
+                GridColumn.TypeOfGrid gt = GridColumn.TypeOfGrid.CheckedOut == gridType ? GridColumn.TypeOfGrid.Search : gridType;
 
                 grf.GridType = gt.ToString(); // Set Grid Type...
                 // FieldOrder is the position in the list. SortIndex is 0 for an unsorted column

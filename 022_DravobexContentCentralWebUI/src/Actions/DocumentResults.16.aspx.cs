@@ -171,8 +171,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         docInfoList.Add(docInfo);
                         break;
 
-                    case TypeOfGrid.ApproveDocs:
-                    case TypeOfGrid.ApprovalsCheckedOut:
+                    case TypeOfGrid.ApprovalQueue:
+                    case TypeOfGrid.AdminApprovalQueue:
                         Guid approvalProcessLogId = Guid.Empty;
                         try
                         {
@@ -185,13 +185,13 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         break;
 
                     case TypeOfGrid.Favorites:
-                    case TypeOfGrid.Browse:
+                    case TypeOfGrid.BrowseCatalog:
                         docInfo = new BrowseDocInfo(docTypeId, docId, docVersionId);
                         docInfoList.Add(docInfo);
                         break;
 
-                    case TypeOfGrid.WorkQueueEntry:
-                    case TypeOfGrid.WorkQueueExit:
+                    case TypeOfGrid.WorkQueue:
+                    case TypeOfGrid.AdminWorkQueue:
                         Guid workQueueQueuePathLogId = Guid.Empty;
                         try
                         {
@@ -203,8 +203,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         docInfoList.Add(docInfo);
                         break;
 
-                    case TypeOfGrid.PostScan:
-                    case TypeOfGrid.ReplaceMedia:
+                    case TypeOfGrid.CodingQueue:
+                    case TypeOfGrid.AdminCodingQueue:
                         Guid postScanId = Guid.Empty;
                         try
                         {
@@ -218,7 +218,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         docInfoList.Add(docInfo);
                         break;
 
-                    case TypeOfGrid.Versions:
+                    case TypeOfGrid.AllVersions:
                         docInfo = new VersionsDocInfo(docTypeId, docId, docVersionId);
                         docInfoList.Add(docInfo);
                         break;
@@ -314,8 +314,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         docInfoList.Add(docInfo);
                         break;
 
-                    case TypeOfGrid.ApproveDocs:
-                    case TypeOfGrid.ApprovalsCheckedOut:
+                    case TypeOfGrid.ApprovalQueue:
+                    case TypeOfGrid.AdminApprovalQueue:
                         Guid approvalProcessLogId = Guid.Empty;
                         try
                         {
@@ -328,13 +328,13 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         break;
 
                     case TypeOfGrid.Favorites:
-                    case TypeOfGrid.Browse:
+                    case TypeOfGrid.BrowseCatalog:
                         docInfo = new BrowseDocInfo(docTypeId, docId, docVersionId);
                         docInfoList.Add(docInfo);
                         break;
 
-                    case TypeOfGrid.WorkQueueEntry:
-                    case TypeOfGrid.WorkQueueExit:
+                    case TypeOfGrid.WorkQueue:
+                    case TypeOfGrid.AdminWorkQueue:
                         Guid workQueueQueuePathLogId = Guid.Empty;
                         try
                         {
@@ -346,8 +346,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         docInfoList.Add(docInfo);
                         break;
 
-                    case TypeOfGrid.PostScan:
-                    case TypeOfGrid.ReplaceMedia:
+                    case TypeOfGrid.CodingQueue:
+                    case TypeOfGrid.AdminCodingQueue:
                         Guid postScanId = Guid.Empty;
                         try
                         {
@@ -359,7 +359,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         docInfoList.Add(docInfo);
                         break;
 
-                    case TypeOfGrid.Versions:
+                    case TypeOfGrid.AllVersions:
                         docInfo = new VersionsDocInfo(docTypeId, docId, docVersionId);
                         docInfoList.Add(docInfo);
                         break;
@@ -387,7 +387,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 docClipboardInfo = (ClipboardDocInfo)docClipboardInfoObject;
 
             // Documents from other grids than browse cannot be pasted
-            if (gridType != TypeOfGrid.Browse)
+            if (gridType != TypeOfGrid.BrowseCatalog)
                 return "";
 
             // Nothing happens without a clipboard list and a target folder, and the reply is then
@@ -507,7 +507,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                                 // A copy that loses field values or lands on an unmatched type
                                 // still pastes, but it is listed with a note on what changed.
-                                if (!docClipboardInfo.IsCut && (copyImpact.Any || resolved.Match != CrossCatalogTransfer.TypeMatch.Matched))
+                                if (!docClipboardInfo.IsCut && (copyImpact.Any || resolved.Match != CrossCatalogTransfer.TypeMatch.SameName))
                                     pasteOutcome = Path.GetFileName(docInfo.DocPath) + ": " + PastePresenter.DescribeCopyNotes(resolved, copyImpact);
                             }
 
@@ -533,7 +533,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                      // whose type does not allow bypassing file building.
                                      newFileName = DocTypeFileBuildItemCollection.BuildFileName(
                                         docTypeId,
-                                        doc.GetFieldsAndValues(DocTypeFieldLineItemType.ToAll), 
+                                        doc.GetFieldsAndValues(DocTypeFieldLineItemType.Both), 
                                         newFileName,
                                         null
                                         );

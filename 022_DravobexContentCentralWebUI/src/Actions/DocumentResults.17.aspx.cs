@@ -112,10 +112,10 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 {
                     switch (DataType)
                     {
-                        case GridColumn.TypeOfData.Integer:
-                            return DocTypeFieldDataType.Integer;
-                        case GridColumn.TypeOfData.DateTime:
-                            return DocTypeFieldDataType.DateTime;
+                        case GridColumn.TypeOfData.Numeric:
+                            return DocTypeFieldDataType.Numeric;
+                        case GridColumn.TypeOfData.Date:
+                            return DocTypeFieldDataType.Date;
                         default:
                             return DocTypeFieldDataType.Text;
                     }

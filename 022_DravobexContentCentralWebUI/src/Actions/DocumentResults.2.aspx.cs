@@ -79,7 +79,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             {
                 selectedColumnInfo = SystemField.MasterColumnInfoForCatalogBrowser;
             }
-            else if (this.gridType == GridColumn.TypeOfGrid.DocumentResults)
+            else if (this.gridType == GridColumn.TypeOfGrid.FieldOnlySearch)
             {
                 selectedColumnInfo = SystemField.MasterColumnInfoForFieldOnlySearch;
             }
@@ -91,7 +91,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             // get grid specific docTypes
             switch (this.gridType)
             {
-                case GridColumn.TypeOfGrid.PacketDocumentResults:
+                case GridColumn.TypeOfGrid.PacketSearch:
 
                     // Packet results keep the template's item order rather than sorting by name.
                     this.dataOrder.DataTable = packetTemplatesDocTypes.es.Source;
@@ -108,7 +108,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     this.AddUserResultFieldsToColumnInfo(docTypes, masterColumnInfo);
                     break;
 
-                case GridColumn.TypeOfGrid.DocumentResults:
+                case GridColumn.TypeOfGrid.FieldOnlySearch:
 
                     this.dataOrder.DataTable = documentS.es.Source;
                     this.dataOrder.DataColumn = "CurrentBaseName";
@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                     break;
 
-                case GridColumn.TypeOfGrid.AdminPostScanBatches:
+                case GridColumn.TypeOfGrid.CodingQueue:
 
                     this.dataOrder.DataTable = postScanDocument.es.Source;
                     // Scan batch documents sort by creation time.
@@ -206,7 +206,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                     break;
 
-                case GridColumn.TypeOfGrid.PostScanBatches:
+                case GridColumn.TypeOfGrid.AdminCodingQueue:
 
                     this.dataOrder.DataTable = postScanDocument.es.Source;
                     this.dataOrder.DataColumn = "CreatedUtc";
@@ -220,7 +220,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                     break;
 
-                case GridColumn.TypeOfGrid.DocumentLibrary:
+                case GridColumn.TypeOfGrid.CheckedOut:
 
                     this.dataOrder.DataTable = documentVersionFile.es.Source;
                     this.dataOrder.DataColumn = "BaseName";
@@ -237,7 +237,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                 // This grid adds no user result fields, so its columns come only from the master
                 // and system lists.
-                case GridColumn.TypeOfGrid.DocumentFileVersions:
+                case GridColumn.TypeOfGrid.AllVersions:
 
                     // File versions list newest major version first.
                     this.dataOrder.DataTable = documentVersion.es.Source;
@@ -245,7 +245,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     this.dataOrder.Descending = true;
                     break;
 
-                case GridColumn.TypeOfGrid.AdminDocumentRetentionPolicyExpirations:
+                case GridColumn.TypeOfGrid.Retention:
 
                     this.dataOrder.DataTable = documentRetentionPolicies.es.Source;
                     this.dataOrder.DataColumn = "OrderByExpiration";
@@ -260,7 +260,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                     break;
 
-                case GridColumn.TypeOfGrid.ApprovalProcessSteps:
+                case GridColumn.TypeOfGrid.ApprovalQueue:
 
                     this.dataOrder.DataTable = approvalProcessSteps.es.Source;
                     this.dataOrder.DataColumn = "OrderByMemberDeadline";
@@ -275,7 +275,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                     break;
 
-                case GridColumn.TypeOfGrid.AdminApprovalProcessSteps:
+                case GridColumn.TypeOfGrid.AdminApprovalQueue:
 
                     this.dataOrder.DataTable = "OrderByProcessDeadline";
                     this.dataOrder.DataColumn = "CreatedUtc";
@@ -289,7 +289,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                     break;
 
-                case GridColumn.TypeOfGrid.CompletedApprovalProcesses:
+                case GridColumn.TypeOfGrid.HistoryApprovalQueue:
 
                     // Completed approvals show the most recent end date first.
                     this.dataOrder.DataTable = approvalProcessCompletions.es.Source;
@@ -305,7 +305,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                     break;
 
-                case GridColumn.TypeOfGrid.PacketSearch:
+                case GridColumn.TypeOfGrid.WorkQueue:
 
                     this.dataOrder.DataTable = documentVersionFile.es.Source;
                     this.dataOrder.DataColumn = "BaseName";
@@ -320,7 +320,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                     break;
 
-                case GridColumn.TypeOfGrid.AdminPacketSearch:
+                case GridColumn.TypeOfGrid.AdminWorkQueue:
 
                     this.dataOrder.DataTable = documentVersionFile.es.Source;
                     this.dataOrder.DataColumn = "BaseName";
@@ -359,7 +359,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         switch (gr.FieldTypeEnum)
                         {
 
-                            case GridColumn.TypeOfField.ColumnInfo:
+                            case GridColumn.TypeOfField.Grid:
                                 // The thumbnail is skipped whenever thumbnails are disabled, even
                                 // if the user saved it as visible. Continue moves on to the next
                                 // saved field.
@@ -371,7 +371,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                 col = masterColumnInfo.FromKey(gr.GridColumnKey);
                                 break;
 
-                            case GridColumn.TypeOfField.SystemField:
+                            case GridColumn.TypeOfField.System:
                                 // The lookup set is chosen by grid type above: catalog browser,
                                 // field-only search, or the general list. The same key can
                                 // therefore resolve differently per grid.
@@ -389,7 +389,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                         switch (systemField.SystemFieldType.Value)
                                         {
 
-                                            case SystemField.TypeOfField.LatestApprovalProcessState:
+                                            case SystemField.TypeOfField.ApprovalProcessStatus:
                                                 ApprovalProcess ap = new ApprovalProcess();
                                                 if (ap.LoadByPrimaryKey(systemField.CustomGuid.Value))
                                                 {
@@ -403,7 +403,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                                 }
                                                 break;
 
-                                            case SystemField.TypeOfField.PacketCountsForTemplate:
+                                            case SystemField.TypeOfField.PacketCompletionStatus:
                                                 PacketTemplateDocTypeCollection templateDocTypes = new PacketTemplateDocTypeCollection();
                                                 if (templateDocTypes.LoadByPacketTemplate(systemField.CustomGuid.Value))
                                                 {
@@ -438,7 +438,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                 break;
 
 
-                            case GridColumn.TypeOfField.CustomField:
+                            case GridColumn.TypeOfField.DocType:
                                 col = masterColumnInfo.FromKey(gr.GridColumnKey);
                                 break;
                         }
@@ -459,7 +459,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 // it's easy to forget new userGridResultsFields, so double check here and add any missing
                 foreach (GridColumn.ColumnInfo col in masterColumnInfo.Items)
                 {
-                    if (col.FieldTypeEnum == GridColumn.TypeOfField.CustomField && !this.ColumnInfoItems.AllKeys.Contains(col.Key))
+                    if (col.FieldTypeEnum == GridColumn.TypeOfField.DocType && !this.ColumnInfoItems.AllKeys.Contains(col.Key))
                     {
                         this.ColumnInfoItems.Add(col);
                     }
@@ -486,7 +486,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             }
 
             // last minute hacks
-            if (this.gridType == GridColumn.TypeOfGrid.DocumentResults)
+            if (this.gridType == GridColumn.TypeOfGrid.FieldOnlySearch)
             {
                 // document search results
 

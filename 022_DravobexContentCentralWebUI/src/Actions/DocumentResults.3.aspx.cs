@@ -83,7 +83,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         GridColumn.ColumnInfo masterGridColumn = null;
                         switch (userField.FieldTypeEnum)
                         {
-                            case GridColumn.TypeOfField.Thumbnail:
+                            case GridColumn.TypeOfField.Grid:
                                 // Only the column keyed "Thumbnail" depends on the thumbnail
                                 // setting. Other Thumbnail-typed columns, such as Version, are
                                 // still looked up.
@@ -93,7 +93,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                 }
                                 masterGridColumn = masteGridColumns.FromKey(userField.GridColumnKey);
                                 break;
-                            case GridColumn.TypeOfField.SystemField:
+                            case GridColumn.TypeOfField.System:
                                 GridColumn.ColumnInfo masterSystemColumn = masterColumnInfo.FromKey(userField.GridColumnKey);
                                 // A system column that has both a field type and a CustomGuid is
                                 // tied to one workflow object. It is shown only when that object
@@ -108,7 +108,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                     // null, so such columns are never shown.
                                     switch (systemFieldType)
                                     {
-                                        case SystemField.TypeOfField.CurrentStepId:
+                                        case SystemField.TypeOfField.ApprovalProcessStatus:
                                             ApprovalProcess apQueue = new ApprovalProcess();
                                             if (apQueue.LoadByPrimaryKey(masterSystemColumn.CustomGuid.Value))
                                             {
@@ -121,7 +121,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                                 }
                                             }
                                             break;
-                                        case SystemField.TypeOfField.AttachmentPacketTemplateId:
+                                        case SystemField.TypeOfField.PacketCompletionStatus:
                                             PacketTemplateDocTypeCollection ptDocTypes = new PacketTemplateDocTypeCollection();
                                             // A packet template can cover several doc types. One
                                             // searched match is enough to show the column.
@@ -147,7 +147,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                     masterGridColumn = masterColumnInfo.FromKey(userField.GridColumnKey);
                                 }
                                 break;
-                            case GridColumn.TypeOfField.DocTypeField:
+                            case GridColumn.TypeOfField.DocType:
                                 masterGridColumn = masteGridColumns.FromKey(userField.GridColumnKey);
                                 break;
                         }
@@ -178,16 +178,16 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 // default to the Document Name
                 if (!ColumnInfoItems.AllKeys.Contains("Thumbnail") && gridSettings.EnableThumbnails)
                 {
-                    GridColumn.ColumnInfo columnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail,
+                    GridColumn.ColumnInfo columnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid,
                         "Thumbnail",
-                        GridColumn.TypeOfData.String, null, null, null);
+                        GridColumn.TypeOfData.Text, null, null, null);
                     ColumnInfoItems.Add(columnInfo);
                 }
                 // The document name column is created with the Thumbnail field type and the
                 // "dtf_*DocName" key. That key is exempt from the tally removal below.
-                GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail,
+                GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid,
                     "dtf_*DocName",
-                    GridColumn.TypeOfData.String, null, null, null);
+                    GridColumn.TypeOfData.Text, null, null, null);
                 docNameColumnInfo.LocalizedHeader =
                     "*" + LocalizedResources.SR_DocTypeField_SpecialResultsFields_DocName;
                 ColumnInfoItems.Add(docNameColumnInfo);
@@ -207,12 +207,12 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 // unique before Version is added.
                 if (!ColumnInfoItems.AllKeys.Contains("Thumbnail") && gridSettings.EnableThumbnails)
                 {
-                    GridColumn.ColumnInfo columnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail,
+                    GridColumn.ColumnInfo columnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid,
                         "Thumbnail",
-                        GridColumn.TypeOfData.String, null, null, null);
+                        GridColumn.TypeOfData.Text, null, null, null);
                     ColumnInfoItems.Add(columnInfo);
                 }
-                ColumnInfoItems.Add(new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail, "Version", GridColumn.TypeOfData.String, null, null, null));
+                ColumnInfoItems.Add(new GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid, "Version", GridColumn.TypeOfData.Text, null, null, null));
             }
 
             //search for data fields from each of the searched docTypes using user's default search results fields
@@ -227,9 +227,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 foreach (DocTypeDefaultUserSearchResultField field in resultFields)
                 {
                     string docFieldName = field.UpToDocTypeFieldByDocTypeFieldId.Name;
-                    GridColumn.ColumnInfo fieldInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocTypeField,
+                    GridColumn.ColumnInfo fieldInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocType,
                         docFieldName,
-                        GridColumn.TypeOfData.String,
+                        GridColumn.TypeOfData.Text,
                         field.UpToDocTypeFieldByDocTypeFieldId.Format,
                         null, null);
 
@@ -292,9 +292,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             // Add default field if there is no values in ColumnInfoItems
             if (ColumnInfoItems.Items.Count == 0)
             {
-                GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail,
+                GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid,
                     "dtf_*DocName",
-                    GridColumn.TypeOfData.String, null, null, null);
+                    GridColumn.TypeOfData.Text, null, null, null);
                 docNameColumnInfo.LocalizedHeader =
                     "*" + LocalizedResources.SR_DocTypeField_SpecialResultsFields_DocName;
                 ColumnInfoItems.Add(docNameColumnInfo);
@@ -305,7 +305,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             // so adding this column is necessary for the JavaScript work to gather the download path
             if (ColumnInfoItems.AllKeys.Contains("Thumbnail"))
             {
-                ColumnInfoItems.Add(new GridColumn.ColumnInfo(GridColumn.TypeOfField.Thumbnail, "ThumbnailPathHidden", GridColumn.TypeOfData.String, null, null, null));
+                ColumnInfoItems.Add(new GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid, "ThumbnailPathHidden", GridColumn.TypeOfData.Text, null, null, null));
             }
         }
 
@@ -317,9 +317,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         {
             if (!columnInfoItems.AllKeys.Contains(DocTypeField.SpecialResultsFieldDocName))
             {
-                GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocTypeField,
+                GridColumn.ColumnInfo docNameColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocType,
                     DocTypeField.SpecialResultsFieldDocName,
-                    GridColumn.TypeOfData.String, null, null, null);
+                    GridColumn.TypeOfData.Text, null, null, null);
                 docNameColumnInfo.LocalizedHeader =
                     DocTypeField.PREFIX_FOR_LOCALIZED_FIELD + LocalizedResources.SR_DocTypeField_SpecialResultsFields_DocName;
 
@@ -329,9 +329,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 }
             }
 
-            GridColumn.ColumnInfo catalogColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocTypeField,
+            GridColumn.ColumnInfo catalogColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocType,
                 DocTypeField.SpecialResultsFieldCatalog,
-                GridColumn.TypeOfData.String, null, null, null);
+                GridColumn.TypeOfData.Text, null, null, null);
             catalogColumnInfo.LocalizedHeader =
                 DocTypeField.PREFIX_FOR_LOCALIZED_FIELD + LocalizedResources.SR_DocTypeField_SpecialResultsFields_Catalog;
 
@@ -339,9 +339,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             {
                 columnInfoItems.Add(catalogColumnInfo);
             }
-            GridColumn.ColumnInfo docTypeColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocTypeField,
+            GridColumn.ColumnInfo docTypeColumnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocType,
                 DocTypeField.SpecialResultsFieldDocType,
-                GridColumn.TypeOfData.String, null, null, null);
+                GridColumn.TypeOfData.Text, null, null, null);
             docTypeColumnInfo.LocalizedHeader =
                 DocTypeField.PREFIX_FOR_LOCALIZED_FIELD + LocalizedResources.SR_DocTypeField_SpecialResultsFields_DocType;
 
@@ -375,7 +375,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 {
                     DocTypeField docTypeField = field.UpToDocTypeFieldByDocTypeFieldId;
                     // Ignore "special results" fields for document search and show them for Datagrid and webpart
-                    if (gridType != GridColumn.TypeOfGrid.DataGridView)
+                    if (gridType.ToString() != "DataGridView")
                     {
                         bool isSpecialFieldToIgnore = DocTypeField.SpecialResultsFields.Contains(docTypeField.Name, StringComparer.InvariantCulture);
                         if (isSpecialFieldToIgnore)
@@ -383,9 +383,9 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             continue;
                         }
                     }
-                    GridColumn.ColumnInfo columnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocTypeField,
+                    GridColumn.ColumnInfo columnInfo = new GridColumn.ColumnInfo(GridColumn.TypeOfField.DocType,
                         docTypeField.Name,
-                        GridColumn.TypeOfData.String,
+                        GridColumn.TypeOfData.Text,
                         docTypeField.Format,
                         docTypeField.UseNumberGroupSeparator.Value,
                         docTypeField.ZeroFillDecimal.Value,
@@ -398,10 +398,10 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         // Unknown data types fall through to Text and display as strings.
                         default:
                         case DocTypeFieldDataType.Text:
-                            columnInfo.DataType = GridColumn.TypeOfData.String;
+                            columnInfo.DataType = GridColumn.TypeOfData.Text;
                             break;
                         case DocTypeFieldDataType.Numeric:
-                            columnInfo.DataType = GridColumn.TypeOfData.Number;
+                            columnInfo.DataType = GridColumn.TypeOfData.Numeric;
                             break;
                         case DocTypeFieldDataType.Date:
                             columnInfo.DataType = GridColumn.TypeOfData.Date;
@@ -426,7 +426,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     {
                         if (columnInfoItems.FromKey(columnInfo.Key).DataType != columnInfo.DataType)
                         {
-                            columnInfoItems.FromKey(columnInfo.Key).DataType = GridColumn.TypeOfData.String;
+                            columnInfoItems.FromKey(columnInfo.Key).DataType = GridColumn.TypeOfData.Text;
                             doTypeColumnStringKeyList.Add(columnInfo.Key);
                         }
                     }

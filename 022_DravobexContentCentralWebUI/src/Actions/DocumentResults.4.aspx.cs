@@ -162,7 +162,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     string dmiKey = "custom" + cmiID;
                     switch (cmi.ItemTypeEnum)
                     {
-                        case CustomMenuItem.ItemType.WebPage:
+                        case CustomMenuItem.ItemType.LaunchURL:
                             {
                                 var options = cmi.GetOptionsFromXmlKeyValuePairs();
                                 // Window defaults apply when an option is missing; every feature
@@ -236,12 +236,12 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 								break;";
                             }
                             break;
-                        case CustomMenuItem.ItemType.ExternalApplication:
+                        case CustomMenuItem.ItemType.ExternalApplicationRun:
                             script += "case '" + cmiID + "':" +
                                 @"
 								var docInfoId = StoreDocInfoList(aryRows);
 								var success = Anthem_InvokePageMethod('ExternalApplicationRun', [customMenuId, docInfoId]);
-                                if (success)
+                                if (success.value)
                                     alert('" + GetLocalResourceObject("CustomMenuItem_ProcessLaunchedSuccessfully").ToString() + @"');
                                 else
                                     alert('" + GetLocalResourceObject("CustomMenuItem_ProblemLaunchingProcess").ToString() + @"');
@@ -249,7 +249,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             break;
                     }
                     
-                    // Item types other than WebPage and ExternalApplication still produce a menu
+                    // Item types other than LaunchURL and ExternalApplicationRun still produce a menu
                     // item, but with no script case.
                     return new DataMenuItem(cmi.Title) { Key = dmiKey };
                 }

@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         /// </summary>
         protected void BuildGrid(bool buildForExport)
         {
-            if (IsPostBack && gridType != GridColumn.TypeOfGrid.None)
+            if (IsPostBack && gridType != GridColumn.TypeOfGrid.Search)
             {
                 // after the first time through, if we're looking at a packet search result 
                 // that is not a user search we have to BuildGrid to pick up the correct columns
@@ -60,7 +60,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
             switch (gridType)
             {
-                case GridColumn.TypeOfGrid.History:
+                case GridColumn.TypeOfGrid.AllVersions:
                     HideMenuItem(typeof(UserMenuEditType).Name);
                     HideMenuItem(typeof(UserMenuModifyType).Name + UserMenuModifyType.CheckOut);
                     HideMenuItem(typeof(UserMenuViewType).Name);
@@ -108,14 +108,14 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         (ColumnFilters2)wgResults1.Behaviors.Filtering.ColumnFilters,
                         true);
                     break;
-                case GridColumn.TypeOfGrid.Packet:
+                case GridColumn.TypeOfGrid.PacketSearch:
                     // A fresh Document is created on every Packet build, so packetPrimaryDocument
                     // never carries a primary from an earlier request.
                     packetPrimaryDocument = new Document();
                     // SplitPacket is shown only in these two editions, and only when the packet
                     // has a primary document that loads.
-                    if (_edition == ContentCentralEdition.UnlimitedDocumentsOrPagesStandard ||
-                        _edition == ContentCentralEdition.UnlimitedDocumentsOrPagesClm)
+                    if (_edition == ContentCentralEdition.Enterprise ||
+                        _edition == ContentCentralEdition.Hosting)
                     {
                         if (packet != null &&
                             packetPrimaryDocument.LoadPrimaryByPacket(packet))
@@ -143,7 +143,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         (ColumnFilters2)wgResults1.Behaviors.Filtering.ColumnFilters,
                         true);
                     break;
-                case GridColumn.TypeOfGrid.FieldOnly:
+                case GridColumn.TypeOfGrid.FieldOnlySearch:
                     HideMenuItem(typeof(UserMenuApprovalQueueType).Name);
                     HideMenuItem(typeof(UserMenuWorkQueueType).Name);
                     HideMenuItem(typeof(UserMenuEditType).Name);
@@ -182,7 +182,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     HideMenuItem(typeof(UserMenuFileType).Name + UserMenuFileType.AddToWorkQueue);
                     // This is the one approval grid that hides Enqueue, and it has no approval
                     // equivalent of Dequeue.
-                    HideMenuItem(typeof(UserMenuApprovalQueueType).Name + UserMenuApprovalQueueType.Enqueue);
+                    HideMenuItem(typeof(UserMenuApprovalQueueType).Name + "Enqueue");
 
                     if (!apSettings.AllowCheckOut)
                     {
@@ -271,7 +271,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         (ColumnFilters2)wgResults1.Behaviors.Filtering.ColumnFilters,
                         true);
                     break;
-                case GridColumn.TypeOfGrid.WebIndex:
+                case GridColumn.TypeOfGrid.CodingQueue:
                     // In the coding queue, File keeps only Delete and AddToClipboard, and Modify
                     // keeps only CheckOut and Undelete. Items whose keys start with "custom" are
                     // skipped here, so they keep their visibility.
@@ -332,7 +332,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         (ColumnFilters2)wgResults1.Behaviors.Filtering.ColumnFilters,
                         true);
                     break;
-                case GridColumn.TypeOfGrid.WebAdminIndex:
+                case GridColumn.TypeOfGrid.AdminCodingQueue:
                     // This matches the WebIndex loop except that it has no "custom" check, so
                     // custom items under File and Modify are hidden too.
                     foreach (DataMenuItem dmi in uwmResultsMenu.Items)
@@ -382,7 +382,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         (ColumnFilters2)wgResults1.Behaviors.Filtering.ColumnFilters,
                         true);
                     break;
-                case GridColumn.TypeOfGrid.None:
+                case GridColumn.TypeOfGrid.Search:
                     HideMenuItem(typeof(UserMenuApprovalQueueType).Name);
                     HideMenuItem(typeof(UserMenuWorkQueueType).Name);
                     HideMenuItem(typeof(UserMenuEditType).Name);
@@ -421,7 +421,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 // Plain search results (None) get no column filtering at all. The other grids lose
                 // filtering only on columns marked not filterable.
                 if (!ci.IsFilterable
-                    || gridType == GridColumn.TypeOfGrid.None)
+                    || gridType == GridColumn.TypeOfGrid.Search)
                 {
                     ColumnFilteringSetting cfs = new ColumnFilteringSetting(wgResults1, ci.Key);
 
@@ -480,12 +480,12 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             // The remove filters link appears only when filters are active, and never for plain
             // search, which has no filtering.
             if (wgResults1.Behaviors.Filtering.ColumnFilters.Count > 0
-                && gridType != GridColumn.TypeOfGrid.None)
+                && gridType != GridColumn.TypeOfGrid.Search)
             {
                 lbRemoveFilters.Visible = true;
             }
 
-            if (gridType == GridColumn.TypeOfGrid.None)
+            if (gridType == GridColumn.TypeOfGrid.Search)
             {
                 // The "as" cast plus the null check let plain search work when the grid has no
                 // thumbnail path column.
@@ -512,7 +512,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     this.SetColumnAsCenterAlignment("RejectionVotes");
                     this.SetColumnAsCenterAlignment("RejectionsRequired");
                 }
-                else if (gridType == GridColumn.TypeOfGrid.History)
+                else if (gridType == GridColumn.TypeOfGrid.AllVersions)
                 {
                     this.SetColumnAsCenterAlignment("V");
                 }
@@ -544,8 +544,8 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 // For users who are not guests, an empty result set outside History and Packet
                 // swaps the frames through the top window. History and Packet keep the current
                 // layout.
-                if (gridType != GridColumn.TypeOfGrid.History
-                    && gridType != GridColumn.TypeOfGrid.Packet
+                if (gridType != GridColumn.TypeOfGrid.AllVersions
+                    && gridType != GridColumn.TypeOfGrid.PacketSearch
                     && !currentUser.IsGuest)
                 {
                     string scriptInitialFrames = "window.ccTop.fs5_hideRightFrame(); window.ccTop.fs5_showLeftFrame();";

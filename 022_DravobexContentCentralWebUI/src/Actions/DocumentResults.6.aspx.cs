@@ -73,7 +73,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             #region SET SORTED COLUMNS
 
             //build the sorted columns collection for current built data table and the associated grid settings
-            if (gridType == TypeOfGrid.ApprovalProcessQueue && disableAPSelect)
+            if (gridType == TypeOfGrid.ApprovalQueue && disableAPSelect)
             {
                 SortedColumns.Clear();
                 SortedColumns.Add(new SortedColumn(disableAPSelectSortColumn, SortDirection2.Ascending));
@@ -134,7 +134,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             // tell it NOT to HTML encode
                             dataField.HtmlEncode = false;
                             break;
-                        case TypeOfData.Number:
+                        case TypeOfData.Numeric:
                             if (ThisIsForSaveAllResults)
                             {
                                 dtResults.Columns.Add(new DataColumn(key, typeof(string)));
@@ -227,7 +227,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
             #endregion
 
-            if (gridType == TypeOfGrid.ApprovalProcessQueue || gridType == TypeOfGrid.AdvancedSearchResults)
+            if (gridType == TypeOfGrid.ApprovalQueue || gridType == TypeOfGrid.AdminApprovalQueue)
             {
                 #region ADD AP DIRECTION COLUMN
 
@@ -242,7 +242,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 #endregion
             }
 
-            if (gridType == TypeOfGrid.QueueResults || gridType == TypeOfGrid.National)
+            if (gridType == TypeOfGrid.CodingQueue || gridType == TypeOfGrid.AdminCodingQueue)
             {
                 #region ADD QUEUE TYPE COLUMN
 
@@ -314,7 +314,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
             switch (dataType)
             {
-                case TypeOfData.Number:
+                case TypeOfData.Numeric:
                     RuleNumberNode2 numberNode = new RuleNumberNode2();
                     numberNode.Rule = (NumericFilterRules2)Enum.Parse(typeof(NumericFilterRules2), grf.FilterCondition);
                     if (grf.FilterNumeric.HasValue)
@@ -358,7 +358,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                 {
                     bool issqlsortable = ColumnInfoItems.FromKey(scii.ColumnKey).IsSQLSortable;
 
-                    if (issqlsortable || gridType == TypeOfGrid.CheckOutQueue)
+                    if (issqlsortable || gridType == TypeOfGrid.CheckedOut)
                     {
                         if (!sortingIsHandled)
                         {
@@ -397,11 +397,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                 switch (ci.FieldTypeEnum)
                 {
-                    case TypeOfField.TemplateField:
+                    case TypeOfField.DocType:
                         dataOrder.Custom = ci.DocTypeFieldName;
                         break;
 
-                    case TypeOfField.GlobalField:
+                    case TypeOfField.System:
                         if (ci.CustomGuid.HasValue)
                         {
                             dataOrder.Custom = ci.CustomGuid.Value.ToString("N");

@@ -182,7 +182,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                             // It's set now get the real doc value
                             Dictionary<Guid, string> fields = dvf.UpToDocumentVersion.UpToDocumentByDocumentId.GetFieldsAndValues(
-                                DocTypeFieldLineItemType.DocumentProperty);
+                                DocTypeFieldLineItemType.NonLineItem);
                             if (!fields.ContainsKey(dtf.Id.Value))
                             {
                                 noPermIssueCount++;
@@ -329,7 +329,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         // counted 11 times.
                         if (kvPair.Value == dtResults.Rows.Count) // Add the column
                         {
-                            ColumnInfo newInfo = new ColumnInfo(TypeOfField.DocTypeField, kvPair.Key, TypeOfData.Text, null, false, false, null, null, null);
+                            ColumnInfo newInfo = new ColumnInfo(TypeOfField.DocType, kvPair.Key, TypeOfData.Text, null, false, false, null, null, null);
                             // The header keeps the original name, while the key has quotes written
                             // as %27, the same encoding used for the search result links.
                             if (newInfo.Key.Contains('\''))

@@ -192,7 +192,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             o = d.DocTypeName;
                             break;
 
-                        case BusinessObjects.GridColumn.ColumnInfo.ColumnKeys.Thumbnail:
+                        case BusinessObjects.GridColumn.ColumnKeyForThumbnails:
                             if (dvtLoaded)
                             {
                                 var thumbnailPath = dvt.ThumbnailPath;
@@ -211,7 +211,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
                         // The remaining two case values (Document, dtf_*DocName) force the base name
                         // into the proper column for any document-name column.
-                        case BusinessObjects.GridColumn.ColumnInfo.ColumnKeys.Document:
+                        case BusinessObjects.GridColumn.ColumnKeyforDocumentName:
                             o = d.CurrentBaseName;
                             break;
 
@@ -305,7 +305,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     object o = null;
                     switch (ci.Key)
                     {
-                        case BusinessObjects.GridColumn.ColumnInfo.ColumnKeys.Thumbnail:
+                        case BusinessObjects.GridColumn.ColumnKeyForThumbnails:
                             // A missing thumbnail record leaves the cell empty. This differs from
                             // the field-only path, which tests the result of the load call
                             // instead.
@@ -321,21 +321,21 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             }
 
                             break;
-                        case BusinessObjects.GridColumn.ColumnInfo.ColumnKeys.DateCheckedOut:
+                        case BusinessObjects.GridColumn.keyCodDateCheckedOut:
                             // The checkout time is stored in UTC and converted to the web server's
                             // local time zone, not the browser's.
                             o = d.CheckedOutUtc.Value.ToLocalTime();
                             break;
 
-                        case BusinessObjects.GridColumn.ColumnInfo.ColumnKeys.Catalog:
+                        case BusinessObjects.GridColumn.ColumnKeyForCatalog:
                             o = d.UpToDocumentByDocumentId.UpToDocTypeByDocTypeId.UpToCatalogByCatalogId.Name;
                             break;
 
-                        case BusinessObjects.GridColumn.ColumnInfo.ColumnKeys.DocumentType:
+                        case BusinessObjects.GridColumn.ColumnKeyForDocumentType:
                             o = d.UpToDocumentByDocumentId.UpToDocTypeByDocTypeId.Name;
                             break;
 
-                        case BusinessObjects.GridColumn.ColumnInfo.ColumnKeys.Document:
+                        case BusinessObjects.GridColumn.ColumnKeyforDocumentName:
                             o = dvf.BaseName;
                             break;
 

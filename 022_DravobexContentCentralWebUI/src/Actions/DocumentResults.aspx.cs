@@ -229,7 +229,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             _defaultFrameSetUrl = myUtil.CCBaseUrl + "/"; //default out to the basepath
             switch (gridType)
             {
-                case GridColumn.TypeOfGrid.ApprovalPackets:
+                case GridColumn.TypeOfGrid.AdminApprovalQueue:
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=approvalqueue";
                     break;
 
@@ -237,7 +237,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=approvalqueue";
                     break;
 
-                case GridColumn.TypeOfGrid.AutoApprovalQueue:
+                case GridColumn.TypeOfGrid.HistoryApprovalQueue:
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=approvalqueue";
                     break;
 
@@ -245,7 +245,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=catalogbrowser";
                     break;
 
-                case GridColumn.TypeOfGrid.CheckInQueue:
+                case GridColumn.TypeOfGrid.CheckedOut:
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=checkedout";
                     break;
 
@@ -253,11 +253,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=codingqueue";
                     break;
 
-                case GridColumn.TypeOfGrid.NewDocuments:
+                case GridColumn.TypeOfGrid.AdminCodingQueue:
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=codingqueue";
                     break;
 
-                case GridColumn.TypeOfGrid.CustomPolicies:
+                case GridColumn.TypeOfGrid.Retention:
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=custompolicies";
                     break;
 

@@ -128,7 +128,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
             // Browse mode stores the encrypted folder path in the session as received. If the path
             // resolves to the root, the edit catalog item is disabled.
             if ((Request.QueryString["browsecatalog"] != null) && (Request.QueryString["browsecatalog"] == "1")) {
-                gridType = GridColumn.TypeOfGrid.BrowseCatalogFolders;
+                gridType = GridColumn.TypeOfGrid.BrowseCatalog;
                 if (Request.QueryString["path"] != null) {
                     // keep encrypted path - make it available to others
                     string pathEncryptedString = Request.QueryString["path"];
@@ -150,17 +150,17 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
                 // "helpChange" key, and ASP.NET emits only the first script registered under a
                 // given type and key.
                 SetPacketSearchVariables();
-                this.gridType = GridColumn.TypeOfGrid.PacketSearchResults;
+                this.gridType = GridColumn.TypeOfGrid.PacketSearch;
             }
             // if this is the field only search page
             if ((this.Request.QueryString["fieldonlysearch"] != null) && (this.Request.QueryString["fieldonlysearch"] == "1")) {
-                this.gridType = GridColumn.TypeOfGrid.FieldOnlySearchResults;
+                this.gridType = GridColumn.TypeOfGrid.FieldOnlySearch;
             }
             // if this is the checked out page
             if ((this.Request.QueryString["checkedout"] != null) && (this.Request.QueryString["checkedout"] == "1")) {
                 string codingQueueScript = "window.ccTop.helpLocation = 'User/c_managing_checkoutin_checkin.html';";
                 ClientScript.RegisterStartupScript(GetType(), "helpChange", codingQueueScript, true);
-                this.gridType = GridColumn.TypeOfGrid.CheckedOutResults;
+                this.gridType = GridColumn.TypeOfGrid.CheckedOut;
             }
             // if this is the coding queue
             if ((this.Request.QueryString["codingqueue"] != null) && (this.Request.QueryString["codingqueue"] == "1")) {
@@ -176,11 +176,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
                 string isAdminQueueScript = "isAdminQueue = 1;";
                 ClientScript.RegisterStartupScript(GetType(), "isAdminQueueChange", isAdminQueueScript, true);
 
-                this.gridType = GridColumn.TypeOfGrid.AdministratorCodingQueue;
+                this.gridType = GridColumn.TypeOfGrid.AdminCodingQueue;
             }
             // if this is the all versions search
             if ((this.Request.QueryString["allversions"] != null) && (this.Request.QueryString["allversions"] == "1")) {
-                this.gridType = GridColumn.TypeOfGrid.AllVersionSearchResults;
+                this.gridType = GridColumn.TypeOfGrid.AllVersions;
                 this.gridResultsBody.Attributes["onload"] = "SetRow(0);";
             }
             // if this is the approval queue
@@ -199,7 +199,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
                     ClientScript.RegisterStartupScript(GetType(), "disableAPSelectChange", disableAPSelectScript, true);
                 }
 
-                this.gridType = GridColumn.TypeOfGrid.ApprovalProcessResults;
+                this.gridType = GridColumn.TypeOfGrid.ApprovalQueue;
             }
             // if this is the approval queue for administrators
             if ((this.Request.QueryString["adminapprovalqueue"] != null) && (this.Request.QueryString["adminapprovalqueue"] == "1")) {
@@ -209,21 +209,21 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
                 string isAdminQueueScript = "isAdminQueue = 1;";
                 ClientScript.RegisterStartupScript(GetType(), "isAdminQueueChange", isAdminQueueScript, true);
 
-                this.gridType = GridColumn.TypeOfGrid.AdminApprovalProcessResults;
+                this.gridType = GridColumn.TypeOfGrid.AdminApprovalQueue;
             }
             // if this is the approval history queue
             if ((this.Request.QueryString["historyapprovalqueue"] != null) && (this.Request.QueryString["historyapprovalqueue"] == "1")) {
                 string approvalProcessScript = "window.ccTop.helpLocation = 'User/c_managing_approvalprocess.html';";
                 ClientScript.RegisterStartupScript(GetType(), "helpChange", approvalProcessScript, true);
 
-                this.gridType = GridColumn.TypeOfGrid.HistoryApprovalProcessResults;
+                this.gridType = GridColumn.TypeOfGrid.HistoryApprovalQueue;
             }
             // if this is the work queue
             if ((this.Request.QueryString["workqueue"] != null) && (this.Request.QueryString["workqueue"] == "1")) {
                 string workQueueScript = "window.ccTop.helpLocation = 'User/c_managing_workqueue.html';";
                 ClientScript.RegisterStartupScript(GetType(), "helpChange", workQueueScript, true);
 
-                this.gridType = GridColumn.TypeOfGrid.WorkQueueResults;
+                this.gridType = GridColumn.TypeOfGrid.WorkQueue;
             }
             // if this is the work queue for administrators
             if ((this.Request.QueryString["adminworkqueue"] != null) && (this.Request.QueryString["adminworkqueue"] == "1")) {
@@ -233,14 +233,14 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
                 string isAdminQueueScript = "isAdminQueue = 1;";
                 ClientScript.RegisterStartupScript(GetType(), "isAdminQueueChange", isAdminQueueScript, true);
 
-                this.gridType = GridColumn.TypeOfGrid.AdminWorkQueueResults;
+                this.gridType = GridColumn.TypeOfGrid.AdminWorkQueue;
             }
             // if this is the retention queue
             if ((this.Request.QueryString["retention"] != null) && (this.Request.QueryString["retention"] == "1")) {
                 string retentionScript = "window.ccTop.helpLocation = 'User/c_managing_retention.html';";
                 ClientScript.RegisterStartupScript(GetType(), "helpChange", retentionScript, true);
 
-                this.gridType = GridColumn.TypeOfGrid.RetentionManagerResults;
+                this.gridType = GridColumn.TypeOfGrid.Retention;
             }
 
             // On a first load the grid type is saved to the session and global items are reloaded
@@ -261,7 +261,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
             // set up doc properties if we're in the coding queue, 
             // or we came from the catalog 
             if ((this.gridType == GridColumn.TypeOfGrid.CodingQueue) ||
-                (this.gridType == GridColumn.TypeOfGrid.AdministratorCodingQueue)) {
+                (this.gridType == GridColumn.TypeOfGrid.AdminCodingQueue)) {
                 // only do this part if we're in the coding queue
                 if (folderSettings.OpenDocumentPropertiesInCodingQueue) {
                     // only do this part if the user has this set
@@ -309,7 +309,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
             }
 
             // don't add things here if the grid type is the search all versions type or the packet search grid type
-            if ((this.gridType != GridColumn.TypeOfGrid.AllVersionSearchResults) && (this.gridType != GridColumn.TypeOfGrid.PacketSearchResults)) {
+            if ((this.gridType != GridColumn.TypeOfGrid.AllVersions) && (this.gridType != GridColumn.TypeOfGrid.PacketSearch)) {
                 this.Session.Add(WebSessionKeys.WebSession_TypeOfGrid_PrimaryGridType, this.gridType);
             }
 
@@ -359,7 +359,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
 
             // Global search builds its columns from search info and honors the all-versions flag
             // saved in the session. All other grid types use the standard column info.
-            if (this.gridType == GridColumn.TypeOfGrid.GlobalSearchResults) {
+            if (this.gridType == GridColumn.TypeOfGrid.Search) {
                 if (Session["parmSearchResults_SearchAllVersions_bool"] != null) {
                     searchAllVersions = (bool)(Session["parmSearchResults_SearchAllVersions_bool"]);
                 }
@@ -386,13 +386,13 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
             }
 
             // only show approval if the full version is enabled and the user has permissions
-            if ((_edition != ContentCentralEdition.Full) && (_edition != ContentCentralEdition.ASP)) {
+            if ((_edition != ContentCentralEdition.Enterprise) && (_edition != ContentCentralEdition.Hosting)) {
                 HideMenuItem(typeof(UserMenuFileType).Name + UserMenuFileType.Approve.ToString());
                 HideMenuItem(typeof(UserMenuFileType).Name + UserMenuFileType.RestartApproval.ToString());
                 HideMenuItem(typeof(UserMenuApprovalQueueType).Name);
                 HideMenuItem(typeof(UserMenuWorkQueueType).Name);
             }
-            if (_edition == ContentCentralEdition.Foundation) {
+            if (_edition == ContentCentralEdition.Workgroup) {
                 HideMenuItem(typeof(UserMenuModifyType).Name + UserMenuModifyType.EditPlus.ToString());
                 HideMenuItem(typeof(UserMenuModifyType).Name + UserMenuModifyType.Summary.ToString());
             }
@@ -476,7 +476,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
                 // disable fax and mail if no settings
                 FaxSettings faxSettings = new FaxSettings();
                 // Fax is hidden when either the server type is none or the address is empty.
-                if ((faxSettings.ServerType == FaxServerType.NoFaxServer) || (string.IsNullOrEmpty(faxSettings.ServerAddress))) {
+                if ((faxSettings.ServerType == FaxServerType.None) || (string.IsNullOrEmpty(faxSettings.ServerAddress))) {
                     HideMenuItem(typeof(UserMenuFileType).Name + UserMenuFileType.Fax.ToString());
                 }
                 MailSettings mailSettings = new MailSettings();
@@ -489,31 +489,31 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
                 // views. The Admin and History links appear only when the user has admin steps or
                 // completed processes. Loads whose counts are not used here are still run.
                 switch (this.gridType) {
-                    case GridColumn.TypeOfGrid.HistoryApprovalProcessResults:
+                    case GridColumn.TypeOfGrid.HistoryApprovalQueue:
                         // set up admin button
                         dtColl.LoadByAdminApprovalProcessSteps(this.currentUserId);
                         dtCollHistory.LoadByCompletedApprovalProcesses(this.currentUserId);
                         this.lbMyQueue.Visible = true;
                         this.lbAdminQueue.Visible = (dtColl.Count > 0);
                         break;
-                    case GridColumn.TypeOfGrid.AdminApprovalProcessResults:
+                    case GridColumn.TypeOfGrid.AdminApprovalQueue:
                         dtColl.LoadByAdminApprovalProcessSteps(this.currentUserId);
                         dtCollHistory.LoadByCompletedApprovalProcesses(this.currentUserId);
                         this.lbMyQueue.Visible = true;
                         this.lbHistoryQueue.Visible = (dtCollHistory.Count > 0);
                         break;
-                    case GridColumn.TypeOfGrid.ApprovalProcessResults:
+                    case GridColumn.TypeOfGrid.ApprovalQueue:
                         dtColl.LoadByAdminApprovalProcessSteps(this.currentUserId);
                         dtCollHistory.LoadByCompletedApprovalProcesses(this.currentUserId);
                         this.lbAdminQueue.Visible = (dtColl.Count > 0);
                         this.lbHistoryQueue.Visible = (dtCollHistory.Count > 0);
                         break;
-                    case GridColumn.TypeOfGrid.WorkQueueResults:
+                    case GridColumn.TypeOfGrid.WorkQueue:
                         // set up admin button
                         dtColl.LoadByAdminWQDs(this.currentUserId);
                         this.lbAdminQueue.Visible = (dtColl.Count > 0);
                         break;
-                    case GridColumn.TypeOfGrid.AdminWorkQueueResults:
+                    case GridColumn.TypeOfGrid.AdminWorkQueue:
                         dtColl.LoadByAdminWQDs(this.currentUserId);
                         this.lbMyQueue.Visible = true;
                         break;
@@ -522,7 +522,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions {
                         dtColl.LoadByAdminPSDs(this.currentUserId);
                         this.lbAdminQueue.Visible = (dtColl.Count > 0);
                         break;
-                    case GridColumn.TypeOfGrid.AdministratorCodingQueue:
+                    case GridColumn.TypeOfGrid.AdminCodingQueue:
                         dtColl.LoadByAdminPSDs(this.currentUserId);
                         this.lbMyQueue.Visible = true;
                         break;

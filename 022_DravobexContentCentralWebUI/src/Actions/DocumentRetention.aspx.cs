@@ -661,7 +661,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                             if (resetChk.Checked)
                             {
                                 // New version for removing override
-                                docRetPolicy.UpToDocument.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.RetentionPolicyRemovedOverride, false);
+                                docRetPolicy.UpToDocument.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.RetentionPolicyRemove, false);
                                 docRetPolicy.UpToDocument.Save();
 
                                 docRetPolicy.MarkAsDeleted();
@@ -698,7 +698,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                         docRetPolicy.Save();
 
                         // Add a new version and save
-                        DocumentVersion tempVersion = docRetPolicy.UpToDocument.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.RetentionPolicyOverride, false);
+                        DocumentVersion tempVersion = docRetPolicy.UpToDocument.AddVersionMinor(currentUser.DomainUserName, DocumentVersion.ActionEnum.RetentionPolicyAddUpdate, false);
                         // The version carries the period description as XML details.
                         tempVersion.XmlKeyValuePairs = DocumentRetentionPolicy.DetailsToXml(docRetPolicy.PeriodDescription);
                         tempVersion.Save();

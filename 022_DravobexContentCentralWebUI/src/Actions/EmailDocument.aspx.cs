@@ -734,11 +734,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                      newDoc.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
                      if (this.isFax)
                      {
-                              newDoc.Action = LogEntry.ActionType.FaxDocument.ToString();
+                              newDoc.Action = LogEntry.ActionType.Fax.ToString();
                      }
                      else
                      {
-                              newDoc.Action = LogEntry.ActionType.EmailDocument.ToString();
+                              newDoc.Action = LogEntry.ActionType.Email.ToString();
                      }
                      newDoc.DocumentPath = docPath;
                      newDoc.EmailRcpt = emailAddresses;
@@ -860,11 +860,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                newDoc.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
                if (this.isFax)
                {
-                           newDoc.Action = LogEntry.ActionType.FaxDocument.ToString();
+                           newDoc.Action = LogEntry.ActionType.Fax.ToString();
                }
                else
                {
-                           newDoc.Action = LogEntry.ActionType.EmailDocument.ToString();
+                           newDoc.Action = LogEntry.ActionType.Email.ToString();
                }
                newDoc.DocumentPath = docPath;
                newDoc.EmailRcpt = emailAddresses;

@@ -92,7 +92,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
               logEntry.UserId = currentUser.Id.Value;
               logEntry.DomainUserName = currentUser.DomainUserName;
               logEntry.IPAddress = System.Web.HttpContext.Current.Request.UserHostAddress.ToString();
-              logEntry.Action = BusinessObjects.LogEntry.ActionType.ViewDocument.ToString();
+              logEntry.Action = BusinessObjects.LogEntry.ActionType.View.ToString();
               logEntry.DocumentPath = filePath;
               try
               { logEntry.Save(); }
@@ -202,7 +202,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         logEntry2.UserId = currentUser.Id.Value;
         logEntry2.DomainUserName = currentUser.DomainUserName;
         logEntry2.IPAddress = System.Web.HttpContext.Current.Request.UserHostAddress.ToString();
-        logEntry2.Action = BusinessObjects.LogEntry.ActionType.ViewDocument.ToString();
+        logEntry2.Action = BusinessObjects.LogEntry.ActionType.View.ToString();
         logEntry2.DocumentPath = filePath_Single;
         try
         { logEntry2.Save(); }

@@ -71,11 +71,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
       if (Session["parmDocumentResults_QuickLinkId_Guid"] != null)
         docResults.quickLinkId = (Guid)Session["parmDocumentResults_QuickLinkId_Guid"];
 
-      if (gridType.Value == BusinessObjects.GridColumn.TypeOfGrid.CatalogBrowserResultsGrid &&
+      if (gridType.Value == BusinessObjects.GridColumn.TypeOfGrid.BrowseCatalog &&
         Session["parmDocumentResults_BrowseFolderPathEncrypted_string"] != null)
         docResults.SetCatalogBrowserVariables((string)Session["parmDocumentResults_BrowseFolderPathEncrypted_string"]);
 
-      if (gridType.Value == BusinessObjects.GridColumn.TypeOfGrid.PacketSearchResultsGrid)
+      if (gridType.Value == BusinessObjects.GridColumn.TypeOfGrid.PacketSearch)
         docResults.SetPacketSearchVariables();
       #endregion
 
@@ -83,7 +83,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
       docResults.LoadGlobalSettings();
 
-      if (gridType.Value == BusinessObjects.GridColumn.TypeOfGrid.SearchResultsGrid)
+      if (gridType.Value == BusinessObjects.GridColumn.TypeOfGrid.Search)
       {
         if (Session["parmSearchResults_SearchAllVersions_bool"] != null)
           docResults.searchAllVersions = (bool)Session["parmSearchResults_SearchAllVersions_bool"];
@@ -113,48 +113,48 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         curPage++;
         switch(gridType.Value)
         {
-          case BusinessObjects.GridColumn.TypeOfGrid.SearchResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.Search:
             // The search call takes no pageSize; the loop still expects it to return 1000 rows per
             // full page.
             docResults.GetDataSet_Search(curPage, false);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.PacketSearchResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.PacketSearch:
             docResults.GetDataSet_PacketSearch(curPage, pageSize, cf, false);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.FieldOnlySearchResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.FieldOnlySearch:
             docResults.GetDataSet_FieldOnlySearch(curPage, pageSize, cf, false);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.CheckedOutResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.CheckedOut:
             docResults.GetDataSet_CheckedOut(curPage, pageSize, cf, false);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.CatalogBrowserResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.BrowseCatalog:
             docResults.GetDataSet_BrowseCatalog(curPage, pageSize, cf, false);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.ApprovalQueueResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.ApprovalQueue:
             docResults.GetDataSet_ApprovalQueue(curPage, pageSize, cf, false);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.AdminApprovalQueueResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.AdminApprovalQueue:
             docResults.GetDataSet_AdminApprovalQueue(curPage, pageSize, cf, false);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.AllVersionsResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.AllVersions:
             // All-versions export needs the document id from the session; without it the page
             // returns before any output.
             if (Session["parmDocumentResults_AllVersionsDocumentId_Guid"] == null) return;
             docResults.GetDataSet_AllVersions(curPage, pageSize, cf, false, (Guid)Session["parmDocumentResults_AllVersionsDocumentId_Guid"]);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.HistoryApprovalQueueResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.HistoryApprovalQueue:
             docResults.GetDataSet_HistoryApprovalQueue(curPage, pageSize, cf, false, null);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.WorkQueueResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.WorkQueue:
             docResults.GetDataSet_WorkQueue(curPage, pageSize, cf, false, null, null);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.AdminWorkQueueResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.AdminWorkQueue:
             docResults.GetDataSet_AdminWorkQueue(curPage, pageSize, cf, false, null, null);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.RetentionResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.Retention:
             docResults.GetDataSet_Retention(curPage, pageSize, cf, false);
             break;
-          case BusinessObjects.GridColumn.TypeOfGrid.CodingQueueResultsGrid:
+          case BusinessObjects.GridColumn.TypeOfGrid.CodingQueue:
             docResults.GetDataSet_CodingQueue(curPage, pageSize, cf, false);
             break;
         }
@@ -172,7 +172,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         if (!dtFinalResults.Columns.Contains(colInfo.Key)) continue;
         switch (colInfo.FieldTypeEnum)
         {
-          case BusinessObjects.GridColumn.TypeOfField.Doc:
+          case BusinessObjects.GridColumn.TypeOfField.Grid:
             // Doc columns keep their key as the name; System and Field columns get a localized
             // prefix and header.
             dtFinalResults.Columns[colInfo.Key].ColumnName = colInfo.Key;
@@ -180,7 +180,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
           case BusinessObjects.GridColumn.TypeOfField.System:
             dtFinalResults.Columns[colInfo.Key].ColumnName = BusinessObjects.ResourceFiles.LocalizedResources.SR_SystemFieldColon + " " + colInfo.LocalizedHeader;
             break;
-          case BusinessObjects.GridColumn.TypeOfField.Field:
+          case BusinessObjects.GridColumn.TypeOfField.DocType:
             dtFinalResults.Columns[colInfo.Key].ColumnName = BusinessObjects.ResourceFiles.LocalizedResources.SR_FieldColon + " " + colInfo.LocalizedHeader;
             break;
         }

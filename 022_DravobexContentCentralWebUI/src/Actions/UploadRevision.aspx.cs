@@ -424,7 +424,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 						Document doc = new Document();
 						if (doc.LoadByPrimaryKey(docId))
 						{
-							doc.AddVersionMajor(currentUser.DomainUserName, DocumentVersion.ActionEnum.ContentFileRevised);
+							doc.AddVersionMajor(currentUser.DomainUserName, DocumentVersion.ActionEnum.UploadNew);
 							string docPath = doc.CurrentVersionMajor.GetDocPath();
 
 							// Handle changing extensions
@@ -477,11 +477,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
 										//insert form field data into captured columns
 										DocTypeFieldCollection docTypeFieldCol = new DocTypeFieldCollection();
-										docTypeFieldCol.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.ReturnsString, DocTypeFieldLineItemType.Normal);
+										docTypeFieldCol.LoadByDocTypeIdAndFieldType(doc.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
 										// get the normal (not Serial #) captured column values first
 										System.Collections.Generic.Dictionary<Guid, string> currentCapturedValues =
-											doc.GetFieldsAndValues(DocTypeFieldLineItemType.Table);
+											doc.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 
 										// now take the form fields, and if they match a captured column $name,
 										// translate the values into captured column $id => $value pairs and save them
@@ -536,7 +536,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 							catch { }
 
 							if (_edition == ContentCentralEdition.Enterprise || 
-								_edition == ContentCentralEdition.Ascend)
+								_edition == ContentCentralEdition.Hosting)
 							{
 								//queue content revision update workflow
 								WorkflowTrigger.ContentRevisionUpload.DocType contentRevisionUploadTrigger =
@@ -557,7 +557,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 							logEntry.IPAddress = System.Web.HttpContext.Current.Request.UserHostAddress.ToString();
 							logEntry.UserId = currentUser.Id.Value;
 							logEntry.DomainUserName = currentUser.DomainUserName;
-							logEntry.Action = LogEntry.ActionType.UploadRevisionUploaded.ToString();
+							logEntry.Action = LogEntry.ActionType.UploadRevision.ToString();
 							logEntry.DocumentPath = docPath;
 							try
 							{

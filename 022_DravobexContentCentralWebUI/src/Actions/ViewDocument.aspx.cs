@@ -41,7 +41,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 			logEntry.UserId = myUtil.GetCurrentUser(this).Id.Value;
 			logEntry.DomainUserName = myUtil.GetCurrentUser(this).DomainUserName;
 			logEntry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-			logEntry.Action = LogEntry.ActionType.ViewDocument.ToString();
+			logEntry.Action = LogEntry.ActionType.View.ToString();
 			logEntry.DocumentPath = docPath;
 			try
 			{

@@ -71,11 +71,11 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 
 				if (isPacket == true)
 				{
-					q.CreateQCardPacketPdf(queryStringFiles, ms, isEod ? QCardReserved.EndOfDoc : (QCardReserved?)null, currentUser.UserOptions.AutoPrintQCardEnum);
+					q.CreateQCardPacketPdf(queryStringFiles, ms, isEod ? QCardReserved.Stop : (QCardReserved?)null, currentUser.UserOptions.AutoPrintQCardEnum);
 				}
 				else
 				{
-					q.CreateQCardPdf(qcard, ms, isEod ? QCardReserved.EndOfDoc : (QCardReserved?)null, currentUser.UserOptions.AutoPrintQCardEnum);
+					q.CreateQCardPdf(qcard, ms, isEod ? QCardReserved.Stop : (QCardReserved?)null, currentUser.UserOptions.AutoPrintQCardEnum);
 				}
 
 				ms.Seek(0, System.IO.SeekOrigin.Begin);

@@ -112,7 +112,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
             }
             else if (!this.IsPostBack)
             {
-                intervalDropDownList.SelectedValue = WorkQueueIntervalType.Weeks.ToString();
+                intervalDropDownList.SelectedValue = WorkQueueIntervalType.Week.ToString();
             }
             expireBlock.Controls.Add(intervalDropDownList);
 

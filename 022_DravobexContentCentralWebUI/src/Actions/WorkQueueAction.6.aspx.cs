@@ -360,7 +360,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                                     // The removal is logged as a minor document version under the
                                     // current user's domain name.
                                     DocumentVersion ver = doc.AddVersionMinor(currentUser.DomainUserName,
-                                        DocumentVersion.ActionEnum.SharedWithOthers,
+                                        DocumentVersion.ActionEnum.WorkQueueAssign,
                                         false);
 
                                     string detailsMessage = "";

@@ -325,7 +325,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
         {
             try
             {
-                string version = TheSystem.GetVersion(TheSystem.Version.VersionMajorMinorBuild).ToString();
+                string version = TheSystem.GetVersion(3).ToString();
                 string machineName = Environment.MachineName ?? string.Empty;
 
                 InstallPushResult result = PhoneHomeInstallClient.Push(

@@ -112,9 +112,9 @@ namespace Dravobex.ContentCentral.WebUI.Base
 		}
 
 		/// <summary>
-		/// Starts as None; passed with RequireAdmin to Common.VerifyLogin.
+		/// Starts as null (no specific admin permission); passed with RequireAdmin to Common.VerifyLogin.
 		/// </summary>
-		public PermissionType? AdminPermission = PermissionType.None;
+		public PermissionType? AdminPermission = null;
 
 		private LoginSession _loginSession { get; set; }
 

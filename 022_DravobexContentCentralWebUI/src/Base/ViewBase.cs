@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.Base
 	public class ViewBase: MaterialDesignPage, IViewBase
 	{
 		public bool                                               RequireAdmin;
-		public Nullable<AdminPermission.PermissionType> AdminPermission = BusinessObjects.AdminPermission.PermissionType.NoPermissionRequired;
+		public Nullable<AdminPermission.PermissionType> AdminPermission = null;
 
 
 

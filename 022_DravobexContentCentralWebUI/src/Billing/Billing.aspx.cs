@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.Billing
 
             base.OnLoad(e);
 
-            md_contentcontainer.ContentMode = ContentContainer.ContentModeType.Active;
+            md_contentcontainer.ContentMode = ContentContainer.ContentModeType.evenpadding;
 
             this.md_toolbar.SetTitle(Properties.Resources.md_ToolBar_Title_Billing);
 

@@ -798,7 +798,7 @@ namespace Dravobex.ContentCentral.WebUI.Controls
             // Records the client address of the current request, so this must run inside an HTTP
             // request.
             logEntry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-            logEntry.Action = LogEntry.ActionType.ModifyUserInfo.ToString();
+            logEntry.Action = LogEntry.ActionType.UserSubstitution.ToString();
 
             switch (changeType)
             {

@@ -81,7 +81,7 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard
                         return ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetLoadActionBoxUserControlScript("~/Dashboard/Widgets/SearchWidgetConfigure.ascx", "");
                     case UserDashboardItem.WidgetType.GlobalFieldSearch:
                         return ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetLoadActionBoxUserControlScript("~/Dashboard/Widgets/GlobalFieldSearchWidgetConfigure.ascx", "");
-                    case UserDashboardItem.WidgetType.FolderRouter:
+                    case UserDashboardItem.WidgetType.Folder:
                         return ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetLoadActionBoxUserControlScript("~/Dashboard/Widgets/FolderWidgetConfigure.ascx", "");
                     case UserDashboardItem.WidgetType.ApprovalQueue:
                         // These types need no setup: the widget is saved for the current user, the

@@ -33,7 +33,7 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard
 			base.OnLoad(e);
 
             // in the below, we're overriding the default that the base view sets
-            ContentContainer_ForcedContentMode = ContentModeType.Auto;
+            ContentContainer_ForcedContentMode = ContentModeType.minimal;
             ContentContainer_CustomThemeCssPath = "~/css/md/theme/dashboard";
             // Forces a content refresh on browser back, so moved or removed widgets are not shown
             // from a stale page.
@@ -121,28 +121,28 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard
 							case UserDashboardItem.WidgetType.ApprovalProcessStageTotals:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/ApprovalProcessStageTotalsWidget.ascx");
 								break;
-							case UserDashboardItem.WidgetType.DocumentSearch:
+							case UserDashboardItem.WidgetType.Search:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/SearchWidget.ascx");
 								break;
 							case UserDashboardItem.WidgetType.GlobalFieldSearch:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/GlobalFieldSearchWidget.ascx");
 								break;
-							case UserDashboardItem.WidgetType.DocumentFolder:
+							case UserDashboardItem.WidgetType.Folder:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/FolderWidget.ascx");
 								break;
 							case UserDashboardItem.WidgetType.ApprovalQueue:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/ApprovalQueueWidget.ascx");
 								break;
-							case UserDashboardItem.WidgetType.MyRecentFavorites:
+							case UserDashboardItem.WidgetType.RecentFavorites:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/RecentFavoritesWidget.ascx");
                                 break;
-                            case UserDashboardItem.WidgetType.MyCodingQueue:
+                            case UserDashboardItem.WidgetType.CodingQueue:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/CodingQueueWidget.ascx");
                                 break;
                             case UserDashboardItem.WidgetType.WorkQueue:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/WorkQueueWidget.ascx");
                                 break;
-                            case UserDashboardItem.WidgetType.CheckedOutDocuments:
+                            case UserDashboardItem.WidgetType.CheckedOut:
                                 c = webForm.LoadControl("~/Dashboard/Widgets/CheckedOutWidget.ascx");
                                 break;
                             case UserDashboardItem.WidgetType.SignatureQueue:

@@ -45,7 +45,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
 			//  ContentContainer configuration type override
 			ContentContainer_CustomThemeCssPath = "~/css/md/theme/documentdetail";
-			ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.Wrapped;
+			ContentContainer_ForcedContentMode = ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.evenpadding;
 			((Master)Master).ContentContainer.DefaultOverflowYIsScroll = false;
 			ContentContainer_RefreshContentOnBrowserBackButton = true;
 

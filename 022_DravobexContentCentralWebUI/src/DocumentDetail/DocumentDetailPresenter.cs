@@ -87,7 +87,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                         if (docId != null)
                         {
                             string pdfStreamingScript = String.Empty;
-                            if (KeyValueUtility.GetContentLocationFromCollection(formData) != Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid.Signatures)
+                            if (KeyValueUtility.GetContentLocationFromCollection(formData) != Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid.SignatureQueue)
                             {
                                 pdfStreamingScript = GetInfoBarPdfStreamingScriptContent((Guid)docId);
                             }
@@ -112,8 +112,8 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                         }
 
                         if (_localView.ContentLocation.HasValue &&
-                            (_localView.ContentLocation.Value == GridColumn.TypeOfGrid.ApprovalProcessQueue ||
-                             _localView.ContentLocation.Value == GridColumn.TypeOfGrid.ApprovalProcessHistory))
+                            (_localView.ContentLocation.Value == GridColumn.TypeOfGrid.ApprovalQueue ||
+                             _localView.ContentLocation.Value == GridColumn.TypeOfGrid.AdminApprovalQueue))
                         {
                             SetApproveRejectButtons(contentItemId);
                         }
@@ -323,7 +323,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             switch (contentLocation)
             {
                 case GridColumn.TypeOfGrid.CodingQueue:
-                case GridColumn.TypeOfGrid.PrepareQueue:
+                case GridColumn.TypeOfGrid.AdminCodingQueue:
                     var pds = new PostScanDocument();
                     if (!pds.LoadByPrimaryKey(docId))
                     {
@@ -378,9 +378,9 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             viewDocumentFileId = DocInfo.AddToSessionAndReturnIdForQuerystring(_localView.GetPage(), docInfo);
 
             if (contentLocation != GridColumn.TypeOfGrid.CodingQueue &&
-                contentLocation != GridColumn.TypeOfGrid.PrepareQueue)
+                contentLocation != GridColumn.TypeOfGrid.AdminCodingQueue)
             {
-                if (contentLocation == GridColumn.TypeOfGrid.Signatures)
+                if (contentLocation == GridColumn.TypeOfGrid.SignatureQueue)
                 {
                     var signatureQueueDataSource = new ContentCardCollectionSignatureQueueDataSource(_localView.GetPage(), _currentUser, docId, _localView.GetSessionState() );
                     SignatureSessionSignatory signatorySigSession = signatureQueueDataSource.GetSingleSignatureSessionSignatoryForUnsubmittedSessions();
@@ -419,7 +419,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             switch (contentLocation)
             {
                 case GridColumn.TypeOfGrid.CodingQueue:
-                case GridColumn.TypeOfGrid.PrepareQueue:
+                case GridColumn.TypeOfGrid.AdminCodingQueue:
                     break;
                 default:
                     var document = docObject as Document;
@@ -623,7 +623,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 
             var docTypePermission = DocTypePermission.GetUnifiedPermissions(docTypeId, userId, docId);
 
-            if (!DocumentLookup.CanView(docInfo, docTypePermission, user, contentLocation, ContentCentralEdition.ContentCentralStorage))
+            if (!DocumentLookup.CanView(docInfo, docTypePermission, user, contentLocation, docTypePermission.Edition))
             {
                 return false;
             }

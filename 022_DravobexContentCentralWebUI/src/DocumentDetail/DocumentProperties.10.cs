@@ -38,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
 
 				// Snapshot taken before any edits so later steps can compare old and new values
 				// and carry values across a document type change.
-				Dictionary<Guid, string> prevDFieldsAndValuesFromDB = d.GetFieldsAndValues(DocTypeFieldLineItemType.All);
+				Dictionary<Guid, string> prevDFieldsAndValuesFromDB = d.GetFieldsAndValues(DocTypeFieldLineItemType.Both);
 
 				Dictionary<Guid, Guid> prevApprovalProcessUsersFromDB = new Dictionary<Guid, Guid>();
 				Dictionary<Guid, Guid> prevApprovalProcessesFromDB = d.GetApprovalProcesses(out prevApprovalProcessUsersFromDB);
@@ -93,7 +93,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
 							}
 
 							// handle populated fields from a matching document type								
-							if (docTypeChanged && bMatchingDocTypeFieldFound && matchingDocTypeField.DataTypeEnum == DocTypeFieldDataType.DateTime) {
+							if (docTypeChanged && bMatchingDocTypeFieldFound && matchingDocTypeField.DataTypeEnum == DocTypeFieldDataType.Date) {
 								// if it is a date time field we need to handle that the date/time components were not part of the values collected from the front end (which is why we store it off as the DateTime string here
 								string dateTimeAsStorageString = fieldInfo.Value;
 								DocTypeField slaveDocField = new DocTypeField();
@@ -194,7 +194,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
 
 						try {
 							// build xml that tracks the field name/value keys for these changes and store
-							DocumentVersion editVersion = d.AddVersionMinor(crj._currentUser.DomainUserName, DocumentVersion.ActionEnum.EditMinor_AddFormDataEditMinor, false);
+							DocumentVersion editVersion = d.AddVersionMinor(crj._currentUser.DomainUserName, DocumentVersion.ActionEnum.Properties, false);
 							Dictionary<string, string> dFieldValuesAsNames = Document.ConvertFieldsByIdToName(dFieldValuesFromDB);
 							if (!dFieldValuesAsNames.ContainsKey("Document Type")) {
 								dFieldValuesAsNames.Add("Document Type", currentDocType.Name);
@@ -272,7 +272,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
 							// this section updates the key:value pairs embedded in a PDF form after the save operation
 							if (d.CurrentVersionMajor.DocumentVersionForm.DocumentVersionId.HasValue) {
 								if (d.CurrentVersionMajor.DocumentVersionForm.AllowFieldUpdatesFromDocuments.Value) {
-									Dictionary<string, string> dFieldValuesByName = d.GetFieldNamesAndValues(d.DocTypeId.Value, DocTypeFieldLineItemType.All);
+									Dictionary<string, string> dFieldValuesByName = d.GetFieldNamesAndValues(d.DocTypeId.Value, DocTypeFieldLineItemType.Both);
 									if (DocTypeCaptureForm.UpdateCaptureFormFields(sBeforeMoveDocPath, d.DocTypeId.Value, dFieldValuesByName, d.CurrentVersionMajor.DocumentVersionForm.FormTypeEnum, d.CurrentVersionMajor.DocumentVersionForm.SignatureCount.Value)) {
 										d.CurrentVersionMajor.DocumentVersionForm.FormFieldsXml = Document.FieldsByNameToXml(dFieldValuesByName);
 									}
@@ -304,7 +304,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
 				logEntry.UserId = crj._currentUser.Id.Value;
 				logEntry.DomainUserName = crj._currentUser.DomainUserName;
 				logEntry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-				logEntry.Action = LogEntry.ActionType.ModifyDocument.ToString();
+				logEntry.Action = LogEntry.ActionType.PropertiesUpdate.ToString();
 				logEntry.DocumentPath = sBeforeMoveDocPath;
 				try { logEntry.Save(); } catch (Exception) {}
 

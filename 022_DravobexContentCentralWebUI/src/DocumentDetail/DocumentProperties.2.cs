@@ -271,7 +271,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 				}
 
 				// Store the pre-update values
-				Dictionary<Guid, String> preUpdateValues = PSD.GetFieldsAndValues(DocTypeFieldLineItemType.LineItemHeader);
+				Dictionary<Guid, String> preUpdateValues = PSD.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 
 				Dictionary<Guid, Guid> approvalProcessUsersPre = new Dictionary<Guid, Guid>();
 				Dictionary<Guid, Guid> approvalProcessesPre = PSD.GetApprovalProcesses(out approvalProcessUsersPre);

@@ -351,17 +351,17 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                     // Under the en-US culture, date fields using these day-first formats are
                     // hidden. For other cultures they are left as they are.
                     if (Thread.CurrentThread.CurrentCulture.Name ==
-                        CultureInfo.CreateSpecificCulture(Language.EnglishUnitedStates.ToCultureString()).Name
+                        CultureInfo.CreateSpecificCulture(Language.EN_US.ToCultureString()).Name
                         && dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Date)
                     {
-                        if (dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMMMMMMyyyy)
-                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMMMMM_yyyy)
-                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMMcddMMMMMMMyyyy)
-                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMMcyyyy)
-                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMyyyyDDMMMMMMMyyyy)
-                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMyyyyDDMMMMMMyyyy)
-                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMyyyyDDMMMcDDMMMMMMMyyyy)
-                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.DDMMyyyyDDMMMcyyyy)
+                        if (dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.dMyyyy_slash)
+                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.ddMMyyyy_slash)
+                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.dMyy_slash)
+                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.ddMMyy_slash)
+                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.dMyyyy_dash)
+                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.ddMMyyyy_dash)
+                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.dMyy_dash)
+                            || dtfc.DocTypeField.Format == DocTypeField.DateEnum2Format(CatalogDateFieldFormat.ddMMyy_dash)
                         )
                         {
                             showField = false;

@@ -105,7 +105,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                         }
                         
                     }
-                    if (dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Number)
+                    if (dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric)
                     {
                         if (!dtfc.DocTypeField.UseEntryList.Value)
                         {
@@ -150,10 +150,10 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                         //Use this method because it loads ALL the DocTypeFields, even the ones that are set to be IsSearchable == false.
                         DocTypeFieldCollection currentFieldsOnThisDocType = new DocTypeFieldCollection();
                         // Both collections load every field, including those not searchable.
-                        currentFieldsOnThisDocType.LoadByDocTypeIdAndFieldType(d.DocTypeId.Value, DocTypeFieldType.FieldValues, DocTypeFieldLineItemType.LineItemValues);
+                        currentFieldsOnThisDocType.LoadByDocTypeIdAndFieldType(d.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
 
                         DocTypeFieldCollection fieldsForDocTypeOfFieldInQuestion = new DocTypeFieldCollection();
-                        fieldsForDocTypeOfFieldInQuestion.LoadByDocTypeIdAndFieldType(dtfc.DocTypeField.DocTypeId.Value, DocTypeFieldType.FieldValues, DocTypeFieldLineItemType.LineItemValues);
+                        fieldsForDocTypeOfFieldInQuestion.LoadByDocTypeIdAndFieldType(dtfc.DocTypeField.DocTypeId.Value, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
 
                         // A match needs the same name and the same line-item kind. Otherwise the
                         // value stays empty.
@@ -210,7 +210,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                 dtfc.DocTypeField.Control.Value = fieldValue;
                 // A zero decimal leaves ValueAsDecimal untouched, so a stored zero cannot be told
                 // apart from no number.
-                if (dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Number)
+                if (dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric)
                 {
                     if (fieldValueDecimal != 0)
                     {
@@ -240,7 +240,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                 if (li.LineItemIndex != null)
                 {
                     dataValue = document.GetFieldDataForLineItems(docTypeFieldIdForFieldValueRetrieval.Value, li.LineItemIndex.Value);
-                    if (dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Number)
+                    if (dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric)
                     {
                         if (!dtfc.DocTypeField.UseEntryList.Value)
                         {
@@ -259,7 +259,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             {
                 dataValue = document.GetFieldData(docTypeFieldIdForFieldValueRetrieval.Value);
 
-                if (dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Number)
+                if (dtfc.DocTypeField.DataTypeEnum == DocTypeFieldDataType.Numeric)
                 {
                     if (!dtfc.DocTypeField.UseEntryList.Value)
                     {
@@ -341,7 +341,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                 }
 
             }
-            if (dtf.DataTypeEnum == DocTypeFieldDataType.Number)
+            if (dtf.DataTypeEnum == DocTypeFieldDataType.Numeric)
             {
                 // The numeric value is always read from the first entry of documentItems,
                 // whichever list was compared.

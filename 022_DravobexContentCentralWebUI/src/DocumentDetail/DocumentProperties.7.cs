@@ -132,7 +132,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail {
                     if (selectedValueFromFormData.HasValue && apGM.Id == selectedValueFromFormData) {
                         ApprovalProcessMember apM = new ApprovalProcessMember();
                         if (apM.LoadStartingMemberByApprovalProcess(apGM.ApprovalProcessId.Value)) {
-                            if (apM.TypeEnum == ApprovalProcessMember.MemberType.User && apM.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.USER) {
+                            if (apM.TypeEnum == ApprovalProcessMember.MemberType.Group && apM.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single) {
                                 // Initial Values
                                 s.ID = DocumentPropertiesHelper.GetApprovalProcessGroupSingleUserControlId(apGroup.Id.Value);
                                 s.LabelText = g.LabelText + ": " + Resources.ap_SendToUser;

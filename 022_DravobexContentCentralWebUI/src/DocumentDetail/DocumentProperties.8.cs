@@ -119,7 +119,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 			DocTypeFieldCollection dtfCol = new DocTypeFieldCollection();
 			// These are all the document-entry fields of the doc type, both global and line-item.
 			// Posted keys whose id is not found here are ignored.
-			dtfCol.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.DocumentEntry, DocTypeFieldLineItemType.IsLineItem);
+			dtfCol.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.LineItem);
 			Dictionary<Guid, DocTypeField> dPossibleLineItemFields = new Dictionary<Guid, DocTypeField>();
 
 			foreach (DocTypeField dtf in dtfCol)
@@ -153,7 +153,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 					// case the raw value is kept so it can be compared exactly with the stored
 					// value further down.
 					if (!string.IsNullOrEmpty(fieldValue)
-						&& dtf.DataTypeEnum == DocTypeFieldDataType.DateTime
+						&& dtf.DataTypeEnum == DocTypeFieldDataType.Date
 						&& (!dtf.UseEntryList.GetValueOrDefault() || !dtf.AllowMultiSelect.GetValueOrDefault()))
 					{
 						fieldValue = fieldValue.Trim();

@@ -389,7 +389,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             try
             {
                 Dictionary<Guid, string> subFieldsAndValues =
-                    psd.GetFieldsAndValues(DocTypeFieldLineItemType.MainPanels);
+                    psd.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
 
                 foreach (Guid fieldId in dFieldsAndValuesFromUi.Keys)
                 {
@@ -494,7 +494,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                     string destinationDir = currentDocType.UpToCatalogByCatalogId.CaptureBaseDestinationPath;
                     string fileName = Path.GetFileName(psd.DocumentPath);
 
-                    Dictionary<Guid, string> docFields = psd.GetFieldsAndValues(DocTypeFieldLineItemType.MainPanels);
+                    Dictionary<Guid, string> docFields = psd.GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem);
                     DocTypeFolderBuildItemCollection.FolderBuilderDocTypeTracker fbdtt = null;
                     if (useFilingRules)
                     {
@@ -593,8 +593,8 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                         newCard.AddNew();
 
                         newCard.SetMakeSearchablePdfAtomic(_currentUser.Id.Value, currentDocTypeId.Value, details.Id.Value, true, false);
-                        newCard.CodingTimeEnum = QCardCodingTime.OnScan;
-                        newCard.ActionEnum = QCardAction.HandleablePathStoreOnly;
+                        newCard.CodingTimeEnum = QCardCodingTime.PreCapture;
+                        newCard.ActionEnum = QCardAction.MakeSearchableAsIsStoreOcr;
                         newCard.Save();
 
                         // The file bytes are read from the filed document's path, not the old scan
@@ -617,7 +617,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
             // The archive log entry needs a live HttpContext, so this method is only usable inside
             // a web request.
             entry.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-            entry.Action = LogEntry.ActionType.Archived.ToString();
+            entry.Action = LogEntry.ActionType.Capture.ToString();
             entry.DocumentPath = documentPath;
             try
             {

@@ -338,7 +338,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
                             {
                                 if (packetPriKeyDoc.LoadPrimaryByPacket(new Packet(packetTemplate.Id.Value, fieldValueDict[packetPriKeyDocTypeField.Id.Value])))
                                 {
-                                    foreach (var fieldNameAndValue in packetPriKeyDoc.GetFieldNamesAndValues(DocTypeFieldLineItemType.PrimaryDocumentOnly))
+                                    foreach (var fieldNameAndValue in packetPriKeyDoc.GetFieldNamesAndValues(DocTypeFieldLineItemType.NonLineItem))
                                     {
                                         if (!string.IsNullOrEmpty(fieldNameAndValue.Value))
                                         {

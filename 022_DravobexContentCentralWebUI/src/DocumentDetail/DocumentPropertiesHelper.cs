@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 			var odcbDataSource = new OnDemandComboBox2dDataTableDataSource(dt);
 			// Only the first page of rows is produced. The initial value passed to the client is
 			// applied by the reload script rather than used for filtering here.
-			var jsStringArray = odcbDataSource.GetNextRowsAsJavascriptStringArray(startRowIndex: 0, count: pageSize, pageSorted: false, multipleSelection: false, initialValue: null, methodStyle: OnDemandComboBox._ODCB_FilterStyle.ComboBox);
+			var jsStringArray = odcbDataSource.GetNextRowsAsJavascriptStringArray(pageNumber: 0, pageSize: pageSize, isOnDemand: false, isMultiSelect: false, filter: null, filterStyle: OnDemandComboBox._ODCB_FilterStyle.StartsWith);
 
 			return GetOnDemandComboBoxReloadString(controlId, jsStringArray, initialValue);
 		}
@@ -212,7 +212,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 							var am = new ApprovalProcessMember();
 							// A single-user choice is only needed when the process starts with an
 							// approver step routed to the first approver only.
-							if (am.LoadStartingMemberByApprovalProcess(apm.ApprovalProcessId.Value) && am.TypeEnum == ApprovalProcessMember.MemberType.Approver && am.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.FirstApproverOnly)
+							if (am.LoadStartingMemberByApprovalProcess(apm.ApprovalProcessId.Value) && am.TypeEnum == ApprovalProcessMember.MemberType.Group && am.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
 							{
 								var apgSingleUserControlKey = GetApprovalProcessGroupSingleUserControlId(apg.Id.Value);
 								var singleUserValuesForId = OnDemandComboBox.GetSelectedValueByFormDataAndId(formData, apgSingleUserControlKey);
@@ -382,8 +382,8 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 			var fields = new DocTypeFieldCollection();
 			if (!fields.LoadByDocTypeIdAndFieldType(
 				docTypeId,
-				DocTypeFieldType.Data,
-				DocTypeFieldLineItemType.IsRegular))
+				DocTypeFieldType.All,
+				DocTypeFieldLineItemType.NonLineItem))
 				return;
 
 			var valuesByFieldName = new Dictionary<string, object>();
@@ -734,9 +734,9 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 			if (!isMulti)
 			{
 				if (typeof(T) == typeof(Document))
-					return (items[0] as Document).GetFieldsAndValues(DocTypeFieldLineItemType.IsRegular | DocTypeFieldLineItemType.IsLineItem);
+					return (items[0] as Document).GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem | DocTypeFieldLineItemType.LineItem);
 				if (typeof(T) == typeof(PostScanDocument))
-					return (items[0] as PostScanDocument).GetFieldsAndValues(DocTypeFieldLineItemType.IsRegular | DocTypeFieldLineItemType.IsLineItem);
+					return (items[0] as PostScanDocument).GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem | DocTypeFieldLineItemType.LineItem);
 			}
 			// Generic trip over the items...
 			var first = true;
@@ -747,9 +747,9 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 				if (first)
 				{
 					if (typeof(T) == typeof(Document))
-						list = (dynamicItem as Document).GetFieldsAndValues(DocTypeFieldLineItemType.IsRegular | DocTypeFieldLineItemType.IsLineItem);
+						list = (dynamicItem as Document).GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem | DocTypeFieldLineItemType.LineItem);
 					else if (typeof(T) == typeof(PostScanDocument))
-						list = (dynamicItem as PostScanDocument).GetFieldsAndValues(DocTypeFieldLineItemType.IsRegular | DocTypeFieldLineItemType.IsLineItem);
+						list = (dynamicItem as PostScanDocument).GetFieldsAndValues(DocTypeFieldLineItemType.NonLineItem | DocTypeFieldLineItemType.LineItem);
 					first = false;
 				}
 				else
@@ -947,7 +947,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 					var docTypeId = dtf.DocTypeId.Value;
 
 					var dtfCollection = new DocTypeFieldCollection();
-					dtfCollection.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.IsRegular | DocTypeFieldLineItemType.IsLineItem);
+					dtfCollection.LoadByDocTypeIdAndFieldType(docTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem | DocTypeFieldLineItemType.LineItem);
 
 					var filterCollection = new DocTypeFieldChoiceListFilterCollection();
 					if (filterCollection.LoadByDocTypeId(docTypeId))
@@ -1044,10 +1044,10 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 						true,
 						s.AllowMultipleSelectionDropDownLists && dtf.AllowMultiSelect.Value,
 						currentlySelectedRowValue,
-						OnDemandComboBox._ODCB_FilterStyle.ComboBox);
+						OnDemandComboBox._ODCB_FilterStyle.StartsWith);
 					// The retry passes no selected value.
 					if (jsString.Length < 3) // Failed to return any rows... get everyone
-						jsString = data.GetNextRowsAsJavascriptStringArray(0, s.DropDownChoiceItemsPerPage, true, s.AllowMultipleSelectionDropDownLists && dtf.AllowMultiSelect.Value, null, OnDemandComboBox._ODCB_FilterStyle.ComboBox);
+						jsString = data.GetNextRowsAsJavascriptStringArray(0, s.DropDownChoiceItemsPerPage, true, s.AllowMultipleSelectionDropDownLists && dtf.AllowMultiSelect.Value, null, OnDemandComboBox._ODCB_FilterStyle.StartsWith);
 					var initial = currentlySelectedRowValue == null ? string.Empty : currentlySelectedRowValue.Value;
 					retVal += GetOnDemandComboBoxReloadString(control.ControlId, jsString, initial);
 				}
@@ -1099,9 +1099,9 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 		public static List<DocTypeFieldControl> GetDocTypeFieldsAsDocTypeFieldControls(bool isCodingQueue, Guid currentDocTypeId, TypeOfField typeOfFields, out Dictionary<string, DocTypeField> docTypeFieldsByName, out DocTypeField firstDocTypeField)
 		{
 			var forLineItems = typeOfFields == TypeOfField.LineItems || typeOfFields == TypeOfField.NewLineItem;
-			var lineItemType = forLineItems ? DocTypeFieldLineItemType.IsLineItem : DocTypeFieldLineItemType.IsRegular;
+			var lineItemType = forLineItems ? DocTypeFieldLineItemType.LineItem : DocTypeFieldLineItemType.NonLineItem;
 			var dtfCollection = new DocTypeFieldCollection();
-			dtfCollection.LoadByDocTypeIdAndFieldType(currentDocTypeId, DocTypeFieldType.Data, lineItemType);
+			dtfCollection.LoadByDocTypeIdAndFieldType(currentDocTypeId, DocTypeFieldType.All, lineItemType);
 			dtfCollection.Filter = string.Format("{0} <> 'Filename'", SQLHelper.DataViewExpression.EscapeColumnName("Name"));
 			dtfCollection.Sort = string.Format("{0} DESC, {1} ASC, {2} ASC", SQLHelper.DataViewExpression.EscapeColumnName("TemplateField"), SQLHelper.DataViewExpression.EscapeColumnName("TemplateFieldOrder"), SQLHelper.DataViewExpression.EscapeColumnName("Name"));
 			var lineItemNumberIdSuffixPlaceholder = GetLineItemNumberIdSuffixPlaceholder(forLineItems);
@@ -1167,7 +1167,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentDetail
 				{
 					foreach (DocTypeFieldExternalLookupItem item in doc.DocTypeFieldExternalLookupItemCollectionByDocTypeFieldExternalLookupId)
 					{
-						if (item.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.DocField)
+						if (item.TypeEnum == DocTypeFieldExternalLookupItem.LookupType.Field)
 						{
 							if (!retVal.Contains(item.DocTypeFieldId.Value))
 								retVal.Add(item.DocTypeFieldId.Value);

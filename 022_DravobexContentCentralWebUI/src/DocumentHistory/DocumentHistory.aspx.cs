@@ -1,4 +1,5 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
+using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Components;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
@@ -21,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentHistory
         {
             base.OnLoad(e);
             // History always shows as a table, whatever mode the user picked.
-            ContentContainer_ForcedContentMode = ContentModeType.Table;
+            ContentContainer_ForcedContentMode = ContentModeType.table;
 			
 			Toolbar_Title = Resources.md_ToolBar_Title_DocumentHistory;
             InfoBar_SetCommonOptions();

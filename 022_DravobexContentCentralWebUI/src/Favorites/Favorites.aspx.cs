@@ -1,4 +1,5 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
+using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using static Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.GridColumn;
@@ -23,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.Favorites
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			ContentContainer_DefaultContentMode = ContentModeType.Information;
+			ContentContainer_DefaultContentMode = ContentModeType.cards;
 			Toolbar_Title = Resources.md_ToolBar_Title_Favorites;
 			InfoBar_SetCommonOptions();		
 			// Reloads the content when the user comes back with the browser back button.

@@ -471,7 +471,7 @@ namespace Dravobex.ContentCentral.WebUI.Home
                         }
                         break;
                     // Undefined, and any value not listed, shows the "new" icon.
-                    case ApprovalProcessStep.DirectionType.Undefined:
+                    case ApprovalProcessStep.DirectionType.New:
                     default:
                         {
                             // set the new icon
@@ -638,7 +638,7 @@ namespace Dravobex.ContentCentral.WebUI.Home
                 null,
                 1,
                 4,
-                DocTypeFieldDataType.Integer,
+                DocTypeFieldDataType.Numeric,
                 coll.es.Source,
                 "Priority",
                 null,
@@ -765,7 +765,7 @@ namespace Dravobex.ContentCentral.WebUI.Home
                 null,
                 1,
                 4,
-                DocTypeFieldDataType.Integer,
+                DocTypeFieldDataType.Numeric,
                 coll.es.Source,
                 "CreatedUtc",
                 null,
@@ -856,7 +856,7 @@ namespace Dravobex.ContentCentral.WebUI.Home
                 null,
                 1,
                 4,
-                DocTypeFieldDataType.Integer,
+                DocTypeFieldDataType.Numeric,
                 coll.es.Source,
                 "CreatedUtc",
                 null,

@@ -8,6 +8,7 @@ using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Indexing;
+using Dravobex.ContentCentral.WebUI.Users;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Base;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls;
 using Dravobex.ContentCentral.WebUI.MaterialDesign.Utility;
@@ -42,7 +43,7 @@ namespace Dravobex.ContentCentral.WebUI.Indexing
             base.OnLoad(e);
 
             // The tile mode is forced, so the user cannot switch to another content mode.
-            ContentContainer_ForcedContentMode = Components.ContentContainer.ContentModeType.TILE;
+            ContentContainer_ForcedContentMode = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.cards;
 
             Toolbar_Title = Properties.Resources.md_ToolBar_Title_Fields;
 

@@ -166,7 +166,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
 
           DocPropsSettings dps = new DocPropsSettings();
 
-          Dravobex.ContentCentral.BusinessObjects.CatalogBrowser.GetFoldersFromCache( ref _subFoldersAndAllParentFolders, dFolder.DocFolder );
+          Dravobex.ContentCentral.BusinessObjects.CatalogBrowser.GetFoldersFromCache( ref _subFoldersAndAllParentFolders, dFolder.DocFolder, false, null, null );
 
           // The missing-field access check runs only when both document-property settings are on
           // and the user is an administrator.

@@ -112,7 +112,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile {
 
 				}
 
-				int totUsers = User.TotalLocalActiveUserCount();
+				int totUsers = BusinessObjects.User.TotalLocalActiveUserCount();
 				// The "None" entry for local accounts is added only when local active users exist,
 				// and it always goes in at index 0.
 				if (totUsers > 0) {
@@ -267,15 +267,15 @@ namespace Dravobex.ContentCentral.WebUI.Mobile {
 				}
 			}
 
-			authResult = User.Authenticate(domainFqdn, username, textPass.Text);
-			if (authResult != AuthenticationResult.Authenticated) {
+			authResult = BusinessObjects.User.Authenticate(domainFqdn, username, textPass.Text);
+			if (authResult != AuthenticationResult.Success) {
 				string error = "";
 				switch (authResult) {
 					case AuthenticationResult.AccountDisabled:
 						error = (string)GetLocalResourceObject("SR_AccountDisabled") + "<br />" +
 							(string)GetLocalResourceObject("SR_ContactAdmin");
 						break;
-					case AuthenticationResult.InvalidUserOrPass:
+					case AuthenticationResult.Failure:
 						error = (string)GetLocalResourceObject("SR_InvalidUserOrPassEntered");
 						break;
 					case AuthenticationResult.PasswordExpired:
@@ -308,8 +308,8 @@ namespace Dravobex.ContentCentral.WebUI.Mobile {
 					Session,
 					user,
 					domainFqdn,
-					isFreshLogin: true,
-					keepLoggedInWithRememberLogin: true);
+					keepLoggedIn: true,
+					fromSso: false);
 				Response.Redirect("~/Login.aspx?ssoMfa=1", endResponse: true);
 				return;
 			}
@@ -329,7 +329,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile {
 				Session[WebSessionKeys.WebSession_KeepLoggedIn_bool] = true;
 			}
 
-			Authentication.LoginUser(user, true, true, false, null, keepLoggedInWithRememberLogin: true);
+			Authentication.LoginUser(user, true, true, false, null);
 		}
 
 		protected void lnkFullSite_Click(object sender, EventArgs e) {

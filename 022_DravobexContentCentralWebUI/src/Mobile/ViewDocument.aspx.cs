@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
 		protected CaptureFormSession GetNewCaptureFormSession(Guid docId, Guid docTypeId,
 			DocTypeCaptureForm.ExpirationIntervalType expirationInterval, int expirationMultiplier) {
 			QCard qCard = new QCard();
-			qCard.SetReplaceAtomic(myUtil.GetUserId(Context.Session), docTypeId, docId);
+			qCard.SetReplaceAtomic(myUtil.GetUserId(Context.Session), docTypeId, docId, false);
 			qCard.Save();
 
 			CaptureFormSession session = new CaptureFormSession();

@@ -203,7 +203,9 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
             int assignedDocsCount = ApprovalProcessStepCollection.GetCountByUser(currentUser.Id.Value
                                                                                         , null
                                                                                         , docPropSettings.EnableFieldForLimitingPermissions ? docPropSettings.GlobalDocTypeFieldIdForLimitingPermissions : null
-                                                                                        , currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray());
+                                                                                        , currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray()
+                                                                                        , null
+                                                                                        , null);
 
             if (assignedDocsCount == 0)
             {
@@ -217,9 +219,10 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
             }
 
             ApprovalProcessStepCollection assignedDocs = new ApprovalProcessStepCollection();
-            assignedDocs.LoadByUserPaged(currentUser.Id.Value, null, 1, assignedDocsCount, DocTypeFieldDataType.DateTime, assignedDocs.es.Source, "Priority", null, false
+            assignedDocs.LoadByUserPaged(currentUser.Id.Value, null, 1, assignedDocsCount, DocTypeFieldDataType.Date, assignedDocs.es.Source, "Priority", null, false
 				, docPropSettings.EnableFieldForLimitingPermissions ? docPropSettings.GlobalDocTypeFieldIdForLimitingPermissions : null
 				, currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray()
+				, null, null
 				) ;
 
             foreach (ApprovalProcessStep assignedDoc in assignedDocs)
@@ -260,10 +263,10 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
                         DateTime deadline = sent, expires = sent;
                         switch (ageInterval.Value)
                         {
-                            case WorkflowRule.AgeIntervalType.Minutes:
+                            case WorkflowRule.AgeIntervalType.Minute:
                                 expires = sent.AddMinutes(ageMultiplier.Value);
                                 break;
-                            case WorkflowRule.AgeIntervalType.Hours:
+                            case WorkflowRule.AgeIntervalType.Hour:
                                 expires = sent.AddHours(ageMultiplier.Value);
                                 break;
                             default:
@@ -388,7 +391,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
                 ApprovalProcessStep docToApprove = new ApprovalProcessStep();
                 docToApprove.LoadByPrimaryKey(new Guid(detailsViewApprove.DataKey[0].ToString()));
                 ApprovalProcessMember nextAProcMember = new ApprovalProcessMember();
-                if (nextAProcMember.LoadNextMember(docToApprove.ApprovalProcessId.Value, docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value) && nextAProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.SingleMemberElection)
+                if (nextAProcMember.LoadNextMember(docToApprove.ApprovalProcessId.Value, docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value) && nextAProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                 {
                     listSingleUsersApprove.Items.Clear();
                     UserCollection singleUserCol = new UserCollection();
@@ -410,7 +413,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
                 if (docToApprove.UpToApprovalProcessByApprovalProcessId.AllowCustomRejectToPositions.Value)
                     if (docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.RejectToPosition != null)
                         rejectPosition = docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.RejectToPosition.Value;
-                if (prevAProcMember.LoadPreviousMember(docToApprove.ApprovalProcessId.Value, docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value, rejectPosition) && prevAProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.SingleMemberElection)
+                if (prevAProcMember.LoadPreviousMember(docToApprove.ApprovalProcessId.Value, docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value, rejectPosition) && prevAProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                 {
                     listSingleUsersReject.Items.Clear();
                     UserCollection singleUserCol = new UserCollection();
@@ -553,7 +556,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
 
             Guid? selectedMemberID = null;
             ApprovalProcessMember nextAProcMember = new ApprovalProcessMember();
-            if (nextAProcMember.LoadNextMember(docToApprove.ApprovalProcessId.Value, docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value) && nextAProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.SingleMemberElection)
+            if (nextAProcMember.LoadNextMember(docToApprove.ApprovalProcessId.Value, docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value) && nextAProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
             {
                 selectedMemberID = new Guid(listSingleUsersApprove.SelectedValue);
             }
@@ -617,7 +620,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile
                 if (docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.RejectToPosition != null)
                     rejectPosition = docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.RejectToPosition.Value;
             ApprovalProcessMember nextAProcMember = new ApprovalProcessMember();
-            if (nextAProcMember.LoadPreviousMember(docToApprove.ApprovalProcessId.Value, docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value, rejectPosition) && nextAProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.SingleMemberElection)
+            if (nextAProcMember.LoadPreviousMember(docToApprove.ApprovalProcessId.Value, docToApprove.UpToApprovalProcessMemberByApprovalProcessMemberId.Position.Value, rejectPosition) && nextAProcMember.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
             {
                 selectedMemberID = new Guid(listSingleUsersReject.SelectedValue);
             }

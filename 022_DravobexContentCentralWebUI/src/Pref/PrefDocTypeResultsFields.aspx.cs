@@ -15,7 +15,6 @@ using Dravobex.ContentCentral.BusinessObjects.Logging;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI;
 using Brettle.Web.NeatUpload;
-using EditableGridView = Dravobex.ContentCentral.BusinessObjects.Controls.EditableGridView;
 using Permission = Dravobex.ContentCentral.BusinessObjects.Permission;
 
 namespace Dravobex.ContentCentral.WebUI.Pref
@@ -238,7 +237,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 
             //load all existing doctype fields
             var f = new DocTypeFieldCollection();
-            f.LoadByDocTypeIdAndFieldType(selectedDocTypeId, DocTypeFieldType.eFixed, DocTypeFieldLineItemType.eNotLineItem);
+            f.LoadByDocTypeIdAndFieldType(selectedDocTypeId, DocTypeFieldType.All, DocTypeFieldLineItemType.NonLineItem);
 
             foreach (var dtf in f)
             {

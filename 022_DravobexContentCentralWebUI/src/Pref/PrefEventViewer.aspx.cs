@@ -294,7 +294,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
                     field = new BoundField { DataField = (string)logColl.Query.LoginUserAgent, HeaderText = GetLocalResourceObject("SR_UserAgent").ToString() };
                     gvLog.Columns.Add(field);
                     break;
-                case LogEntry.ActionType.SearchCatalog:
+                case LogEntry.ActionType.Search:
                     //Search Columns            
                     field = new BoundField { DataField = (string)logColl.Query.SearchCatalogs, HeaderText = GetLocalResourceObject("SR_Catalogs").ToString() };
                     gvLog.Columns.Add(field);
@@ -307,7 +307,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
                     field = new BoundField { DataField = (string)logColl.Query.DocumentPath, HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString() };
                     gvLog.Columns.Add(field);
                     break;
-                case LogEntry.ActionType.Printed:
+                case LogEntry.ActionType.PrintDoc:
                     field = new BoundField { DataField = (string)logColl.Query.DocumentPath, HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString() };
                     gvLog.Columns.Add(field);
                     break;
@@ -323,11 +323,11 @@ namespace Dravobex.ContentCentral.WebUI.Pref
                     field = new BoundField { DataField = (string)logColl.Query.DocumentPath, HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString() };
                     gvLog.Columns.Add(field);
                     break;
-                case LogEntry.ActionType.ViewCard:
+                case LogEntry.ActionType.View:
                     field = new BoundField { DataField = (string)logColl.Query.DocumentPath, HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString() };
                     gvLog.Columns.Add(field);
                     break;
-                case LogEntry.ActionType.DownloadCard:
+                case LogEntry.ActionType.DownloadDoc:
                     field = new BoundField { DataField = (string)logColl.Query.DocumentPath, HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString() };
                     gvLog.Columns.Add(field);
                     break;
@@ -346,7 +346,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
                     field = new BoundField { DataField = (string)logColl.Query.DocumentPath, HeaderText = GetLocalResourceObject("SR_DocumentPath").ToString() };
                     gvLog.Columns.Add(field);
                     break;
-                case LogEntry.ActionType.EmailCard:
+                case LogEntry.ActionType.EmailDocs:
                     //Email Columns
                     field = new BoundField { DataField = (string)logColl.Query.EmailRcpt, HeaderText = GetLocalResourceObject("SR_Recipient_s").ToString() };
                     gvLog.Columns.Add(field);

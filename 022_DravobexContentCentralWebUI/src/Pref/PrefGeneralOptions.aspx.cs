@@ -144,12 +144,12 @@ namespace Dravobex.ContentCentral.WebUI.Pref
                     // This is the reverse of the mapping in ibApply_Click. Both DefaultPrinter and
                     // PrintDialog count as auto-print being on.
                     cbAutoPrintQCard.Checked = prefs.AutoPrintQCardEnum == 
-                            AutoPrintQCardOnOpen.DefaultPrinter 
+                            AutoPrintQCardOnOpen.PrintNoDialog 
                         || prefs.AutoPrintQCardEnum == 
-                            AutoPrintQCardOnOpen.PrintDialog;
+                            AutoPrintQCardOnOpen.PrintWithDialog;
                     cbAutoPrintQCardUseDefaultPrinter.Checked = 
                         prefs.AutoPrintQCardEnum == AutoPrintQCardOnOpen
-                        .DefaultPrinter;
+                        .PrintNoDialog;
 
                     var viewerSettings = new Dravobex.ContentCentral.BusinessObjects
                         .XmlKeyedSection.ViewerSettings();
@@ -304,16 +304,16 @@ namespace Dravobex.ContentCentral.WebUI.Pref
             {
                 if( cbAutoPrintQCardUseDefaultPrinter.Checked )
                 {
-                    prefs.AutoPrintQCardEnum = AutoPrintQCardOnOpen.DefaultPrinter;
+                    prefs.AutoPrintQCardEnum = AutoPrintQCardOnOpen.PrintNoDialog;
                 }
                 else
                 {
-                    prefs.AutoPrintQCardEnum = AutoPrintQCardOnOpen.PrintDialog;
+                    prefs.AutoPrintQCardEnum = AutoPrintQCardOnOpen.PrintWithDialog;
                 }
             }
             else
             {
-                prefs.AutoPrintQCardEnum = AutoPrintQCardOnOpen.Disable;
+                prefs.AutoPrintQCardEnum = AutoPrintQCardOnOpen.NoPrint;
             }
 
             // This is read after LoadByPrimaryKey, so it is the stored language. For a new row it

@@ -231,7 +231,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 				// Apply.
 				switch (ci.FieldTypeEnum)
 				{
-					case GridColumn.TypeOfField.Normal:
+					case GridColumn.TypeOfField.Grid:
 						if (this.masterColumnInfoForGridType.AllKeys.Contains(ci.Key))
 						{
 							selectedListItem = li;
@@ -419,7 +419,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 			//Follwing code adds the unselected columns to Document properties list. This is done to avoid grid errors.
 			foreach (GridColumn.ColumnInfo column in this.GridItems.Items)
 			{
-				if (column.FieldTypeEnum == GridColumn.TypeOfField.DocumentProperty) //it is unmatched node, Add it to document properties list
+				if (column.FieldTypeEnum == GridColumn.TypeOfField.DocType) //it is unmatched node, Add it to document properties list
 				{
 					this.AddNewGridResultFieldToCollection(rfColl, column, index++);
 				}
@@ -429,7 +429,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 			GridResultsField grf = rfColl.AddNew();
 			grf.UserId = currentUser.Id.Value;
 			grf.GridTypeEnum = SelectedGridType;
-			grf.FieldTypeEnum = GridColumn.TypeOfField.Normal;
+			grf.FieldTypeEnum = GridColumn.TypeOfField.Grid;
 			grf.DisplayInGrid = false;
 			grf.GridColumnKey = "x_Hidden";
 			

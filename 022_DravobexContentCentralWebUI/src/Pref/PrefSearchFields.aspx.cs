@@ -203,8 +203,8 @@ namespace Dravobex.ContentCentral.WebUI.Pref
             DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
             // Encrypted fields and line item fields are excluded from the available list.
             dtfc.LoadByDocTypeIdAndFieldType(docTypeId, 
-                DocTypeFieldType.Encrypted, // We cannot search on this one.
-                DocTypeFieldLineItemType.LineItem); // We don't search on these, either.
+                DocTypeFieldType.Search, // We cannot search on encrypted ones.
+                DocTypeFieldLineItemType.NonLineItem); // We don't search on line items, either.
 
             foreach (DocTypeField dtf in dtfc)
             {
@@ -406,8 +406,8 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 
             DocTypeFieldCollection dtfc = new DocTypeFieldCollection();
             dtfc.LoadByDocTypeIdAndFieldType(new Guid(wddDocTypes1.SelectedValue),
-                                             DocTypeFieldType.Encrypted,
-                                             DocTypeFieldLineItemType.LineItem);
+                                             DocTypeFieldType.Search,
+                                             DocTypeFieldLineItemType.NonLineItem);
             
 
             foreach (DocTypeField dtf in dtfc)

@@ -229,18 +229,18 @@ namespace Dravobex.ContentCentral.WebUI.Pref
             if (!passwordVerified && panelVerifyPassword.Visible)
             {
                 string domainName, userName;
-                User.SplitDomainUserName(((User)myUtil.GetCurrentUser(this)).DomainUserName, out domainName, out userName);
-                AuthenticationResult result = User.Authenticate(domainName, userName, textVerifyPassword.Text);
+                BusinessObjects.User.SplitDomainUserName(((User)myUtil.GetCurrentUser(this)).DomainUserName, out domainName, out userName);
+                AuthenticationResult result = BusinessObjects.User.Authenticate(domainName, userName, textVerifyPassword.Text);
                 if (result != AuthenticationResult.Success)
                 {
                     string message = "";
 
                     switch (result)
                     {
-                        case AuthenticationResult.InvalidPassword:
+                        case AuthenticationResult.Failure:
                             message = GetLocalResourceObject("SR_InvalidPassword").ToString();
                             break;
-                        case AuthenticationResult.Disabled:
+                        case AuthenticationResult.AccountDisabled:
                             message = GetLocalResourceObject("SR_AccountDisabled").ToString() + "<br />" + GetLocalResourceObject("SR_ContactAdmin").ToString();
                             break;
                         default:
@@ -278,7 +278,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
             {
                 string newPassword = this.textPassword.Text;
                 // An empty new password means keep the current one; the confirmation must be
-                // present and the value must match User.regxPassword.
+                // present and the value must match BusinessObjects.User.regxPassword.
                 if (newPassword != string.Empty)
                 {
                     if (this.textConfirm.Text == string.Empty)
@@ -286,7 +286,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
                         labelConfirmPassword.Visible = true;
                         return;
                     }
-                    Regex exp = new Regex(User.regxPassword);
+                    Regex exp = new Regex(BusinessObjects.User.regxPassword);
                     if (!exp.IsMatch(newPassword))
                     {
                         labelPasswordError.Visible = true;
@@ -318,7 +318,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
             // client address.
             if (passwordChanged)
             {
-                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.ChangeOwnPassword, editUser, this.Request.UserHostAddress,
+                LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, editUser, this.Request.UserHostAddress,
                     String.Format("Changed own password: {0}", editUser.DomainUserName));
             }
 

@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.WebUI.RetentionPolicies
         {
             base.OnLoad(e);
 
-            ContentContainer_DefaultContentMode = ContentModeType.Card;
+            ContentContainer_DefaultContentMode = ContentModeType.cards;
 
             Toolbar_Title = Dravobex.ContentCentral.WebUI.Properties.Resources.md_ToolBar_Title_RetentionPolicies;
 

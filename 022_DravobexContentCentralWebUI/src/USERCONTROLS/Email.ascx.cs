@@ -1,6 +1,7 @@
 using Dravobex.ASPNET.Controls.MaterialDesign.Base;
 using Dravobex.ASPNET.Controls.MaterialDesign.DataAccess;
 using Dravobex.ASPNET.Controls.MaterialDesign.Utility;
+using Dravobex.ContentCentral.WebUI.Action;
 using Dravobex.ContentCentral.WebUI.Base;
 using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Dravobex.ContentCentral.WebUI.MaterialDesign;

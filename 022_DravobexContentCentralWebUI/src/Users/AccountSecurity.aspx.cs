@@ -21,7 +21,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
         {
             base.OnLoad(e);
 
-            ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.Form;
+            ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.evenpadding;
             Toolbar_Title = "Account Security";
             ContentContainer_RefreshContentOnBrowserBackButton = true;
 

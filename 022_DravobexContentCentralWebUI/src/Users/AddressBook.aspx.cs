@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 	/// </summary>
 	public class AddressBook : ViewBase, AddressBookView_I
 	{
-		protected ContentAddButton contentaddbutton;
+		protected Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX.ContentAddButton contentaddbutton;
 
 		#region Event Handlers
 		protected override void OnLoad(EventArgs e)
@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 			base.OnLoad(e);
 
             ContentContainer_CustomThemeCssPath = "~/css/md/theme/addressbook";
-			ContentContainer_DefaultContentMode = Components.ContentContainer.ContentModeType.LIST;
+			ContentContainer_DefaultContentMode = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.list;
 			Toolbar_Title = Properties.Resources.md_ToolBar_Title_AddressBook;
 
 			InfoBar_SetCommonOptions();

@@ -43,7 +43,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 			base.OnLoad(e);
 
             // Configure ContentContainer
-            this.ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.Classic;  // Force ClassicContent
+            this.ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.minimal;  // Force ClassicContent
             this.Toolbar_Title = Resources.md_ToolBar_Title_DefaultDocTypes;
 
             // this page uses session state and redirects to itself, so force a full refresh on load if the user goes back to this

@@ -31,7 +31,7 @@ function installSearchProvider() {{
 }}";
 
             // This runs on Ajax calls too, but there the view's div is not initialised.
-            js = string.Format(js, new Utility().CCBaseUrl + "/OpenSearchProvider.aspx", Components.Ajax_GetShowExceptionMessageBoxScriptContent(Properties.Resources.user_downloads_BrowserUnsupported, ""));
+            js = string.Format(js, new Utility().CCBaseUrl + "/OpenSearchProvider.aspx", Dravobex.ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetShowExceptionMessageBoxScriptContent(Properties.Resources.user_downloads_BrowserUnsupported, ""));
 
             _localView.InstallSearchProviderJavaScript = HtmlHelper.GetScriptElementAsString(js);
 		}

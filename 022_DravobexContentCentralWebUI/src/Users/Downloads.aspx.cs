@@ -22,7 +22,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 		{
 			base.OnLoad(e);
 
-			ContentContainer_ForcedContentMode = Components.ContentContainer.ContentModeType.TILE;
+			ContentContainer_ForcedContentMode = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.cards;
 			Toolbar_Title = Properties.Resources.md_ToolBar_Title_Downloads;
 
 			// This page is not refreshed when the browser back button is used.

@@ -39,7 +39,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 			base.OnLoad(e);
 
 			// Configure ContentContainer
-			this.ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.Custom; // Force CustomContent
+			this.ContentContainer_ForcedContentMode = ContentContainer.ContentModeType.minimal; // Force CustomContent
 			this.Toolbar_Title = Resources.md_ToolBar_Title_EventViewer;
 
 			// this page uses session state and redirects to itself, so force a full refresh on load if the user goes back to this

@@ -112,7 +112,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
             }
 
             var columns            = new DocTypeFieldCollection();
-            columns.LoadByFieldType(DocTypeFieldType.Column, DocTypeFieldLineItemType.NotApplicable);
+            columns.LoadByFieldType(DocTypeFieldType.All, DocTypeFieldLineItemType.Both);
 
             #region Filter Out Columns without accessible DocTypes
             var permittedDocTypeIds = new HashSet<Guid>(_permittedDocTypes.Select(x => x.Id.Value));
@@ -161,7 +161,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
         {
             var control = new HtmlGenericControl();
 
-            control.Controls.Add(new TextBox()
+            control.Controls.Add(new System.Web.UI.WebControls.TextBox()
             {
                 Text        = (fieldWidth.HasValue) ? fieldWidth.Value.ToString() : (string)null,
                 MaxLength   = 4,

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Controls = Dravobex.ASPNET.Controls.MaterialDesign.Controls;
 using Dravobex.ContentCentral.WebUI.Base;
-using Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortableListPresenter;
+using static Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.SortableListPresenter;
 
 namespace Dravobex.ContentCentral.WebUI.Users
 {

@@ -29,7 +29,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 			base.OnLoad(e);
 
 			// Configure ContentContainer
-			this.ContentContainer_DefaultContentMode = ContentContainer.ContentModeType.Table;
+			this.ContentContainer_DefaultContentMode = ContentContainer.ContentModeType.table;
 			this.ContentContainer_CustomThemeCssPath = "~/css/md/theme/messages";
 			this.Toolbar_Title = Resources.md_ToolBar_Title_Messages;
 

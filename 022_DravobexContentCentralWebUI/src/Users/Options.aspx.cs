@@ -55,7 +55,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 		{
 			base.OnLoad(e);
 
-			ContentContainer_ForcedContentMode          = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.Form;
+			ContentContainer_ForcedContentMode          = Dravobex.ASPNET.Controls.MaterialDesign.Components.ContentContainer.ContentModeType.evenpadding;
 			Toolbar_Title                               = Resources.md_ToolBar_Title_Options;
 			ContentContainer_RefreshContentOnBrowserBackButton
 														= true;

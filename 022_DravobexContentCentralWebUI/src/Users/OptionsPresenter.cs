@@ -65,9 +65,9 @@ namespace Dravobex.ContentCentral.WebUI.Users
                 _localView.SendWorkQueueMessage = (bool)Settings.NotifyWorkQueue;
                 _localView.SendZonalRecognitionMessage = (bool)Settings.NotifyZonalRecognition;
                 _localView.AdminSendUnprocessedMessage = (bool)Settings.NotifyUnprocessed;
-                _localView.AutoPrintQCard = (Settings.AutoPrintQCardEnum == AutoPrintQCardOnOpen.PrintAndCloseWindow) ||
-                    (Settings.AutoPrintQCardEnum == AutoPrintQCardOnOpen.Print);
-                _localView.AutoPrintQCardUseDefaultPrinter = Settings.AutoPrintQCardEnum == AutoPrintQCardOnOpen.PrintAndCloseWindow;
+                _localView.AutoPrintQCard = (Settings.AutoPrintQCardEnum == AutoPrintQCardOnOpen.PrintNoDialog) ||
+                    (Settings.AutoPrintQCardEnum == AutoPrintQCardOnOpen.PrintWithDialog);
+                _localView.AutoPrintQCardUseDefaultPrinter = Settings.AutoPrintQCardEnum == AutoPrintQCardOnOpen.PrintNoDialog;
 
                 var viewerSettings = new XmlKeyedSection.ViewerSettings();
                 _localView.PDFStreamingEnabled = viewerSettings.EnablePDFStreaming;
@@ -182,11 +182,11 @@ namespace Dravobex.ContentCentral.WebUI.Users
             {
                 if (_localView.AutoPrintQCard && _localView.AutoPrintQCardUseDefaultPrinter)
                 {
-                    settings.AutoPrintQCardEnum = AutoPrintQCardOnOpen.PrintAndCloseWindow;
+                    settings.AutoPrintQCardEnum = AutoPrintQCardOnOpen.PrintNoDialog;
                 }
                 else if (_localView.AutoPrintQCard)
                 {
-                    settings.AutoPrintQCardEnum = AutoPrintQCardOnOpen.Print;
+                    settings.AutoPrintQCardEnum = AutoPrintQCardOnOpen.PrintWithDialog;
                 }
                 else
                 {

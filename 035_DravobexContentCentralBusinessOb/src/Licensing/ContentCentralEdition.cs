@@ -17,7 +17,16 @@ namespace Dravobex.ContentCentral.BusinessObjects.Licensing {
         None,
         Invalid,
         Trial,
-        Standard
+        Standard,
+        Business,
+        Commercial,
+        DocManagement,
+        DocManagementEvaluation,
+        DocManagementOem,
+        DocManagementSearch,
+        EnterpriseOffice365,
+        Professional365,
+        Small_Business_Edition
     }
 
 }

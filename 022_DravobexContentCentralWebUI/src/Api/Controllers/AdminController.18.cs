@@ -293,7 +293,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     template,
                     request.RecipientUserIds,
                     request.RecipientGroupIds,
-                    isUpdate: false,
+                    useExistingWhenOmitted: false,
                     out validatedUserIds,
                     out validatedGroupIds,
                     out recipientValidationError))
@@ -505,7 +505,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     template,
                     request.RecipientUserIds,
                     request.RecipientGroupIds,
-                    isUpdate: true,
+                    useExistingWhenOmitted: true,
                     out validatedUserIds,
                     out validatedGroupIds,
                     out recipientValidationError))
@@ -527,8 +527,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         template.Id.Value,
                         validatedUserIds,
                         validatedGroupIds,
-                        recipientsProvided: legacyRequiresRecipients && request.RecipientUserIds != null,
-                        recipientGroupsProvided: legacyRequiresRecipients && request.RecipientGroupIds != null);
+                        replaceUsers: legacyRequiresRecipients && request.RecipientUserIds != null,
+                        replaceGroups: legacyRequiresRecipients && request.RecipientGroupIds != null);
                     transaction.Complete();
                 }
 

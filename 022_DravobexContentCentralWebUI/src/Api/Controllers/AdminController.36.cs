@@ -58,7 +58,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var loginLogoutSettings = new LoginLogoutSettings();
                 var mailSettings = new MailSettings();
 
-                // This starts as None because TryFromFlags receives it by ref. Its value only
+                // This starts as None although TryFromFlags receives it as out. Its value only
                 // reaches the response when the backfill succeeds.
                 SmtpConnectionSecurity connectionSecurity = SmtpConnectionSecurity.None;
                 // This starts from the stored port so it has a value even when the host is blank.
@@ -101,7 +101,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         mailSettings.UseSSL,
                         mailSettings.UseTLS,
                         smtpPort,
-                        ref connectionSecurity);
+                        out connectionSecurity);
                 var notificationSettings = new NotificationSettings();
                 var ocrSettings = new OcrSettings();
                 var pdfCaptureSettings = new PdfCaptureSettings();

@@ -142,7 +142,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     requestedUseSsl,
                                     requestedUseTls,
                                     validatedPort,
-                                    ref connectionSecurity))
+                                    out connectionSecurity))
                                 return Error(
                                     "INVALID_CONNECTION_SECURITY",
                                     string.Format(

@@ -164,14 +164,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         [Route("smart-search/pause")]
         public Task<IHttpActionResult> PauseSmartSearch()
         {
-            return SetSmartSearchPaused(isPaused: true);
+            return SetSmartSearchPaused(paused: true);
         }
 
         [HttpPost]
         [Route("smart-search/resume")]
         public Task<IHttpActionResult> ResumeSmartSearch()
         {
-            return SetSmartSearchPaused(isPaused: false);
+            return SetSmartSearchPaused(paused: false);
         }
 
         [HttpPost]

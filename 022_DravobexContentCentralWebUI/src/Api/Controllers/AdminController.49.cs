@@ -180,9 +180,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Counts are fetched in bulk; a rule missing from the dictionary had no trigger or
                 // action rows and shows 0.
                 var triggerCounts = CountWorkflowRuleTriggers(
-                    rules.Where(r => r.Id.HasValue).Select(r => r.Id.Value), forceInsertSync: true);
+                    rules.Where(r => r.Id.HasValue).Select(r => r.Id.Value), byWorkflowRule: true);
                 var actionCounts = CountWorkflowRuleActions(
-                    rules.Where(r => r.Id.HasValue).Select(r => r.Id.Value), forceInsertSync: true);
+                    rules.Where(r => r.Id.HasValue).Select(r => r.Id.Value), byWorkflowRule: true);
 
                 // Primary trigger per rule.
                 var primaryTriggerLookup = ResolvePrimaryTriggerInfo(

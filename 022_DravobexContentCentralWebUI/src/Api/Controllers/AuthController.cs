@@ -77,14 +77,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (authResult == AuthenticationResult.AccountDisabled)
                 {
                     Authentication.RecordRejectedLogin(System.Web.HttpContext.Current, domainName, request.Username,
-                        "Failure", null, "Login", neverBanIpAddress: true);
+                        "Failure", null, "Login", true);
                     return UnauthorizedJson("Account is disabled. Please contact your administrator.");
                 }
 
                 if (authResult == AuthenticationResult.PasswordExpired)
                 {
                     Authentication.RecordRejectedLogin(System.Web.HttpContext.Current, domainName, request.Username,
-                        "Expired", null, "Login", neverBanIpAddress: true);
+                        "Expired", null, "Login", true);
 
                     // Never cache this response (back button leak protection).
                     HttpContext cur3 = HttpContext.Current;
@@ -117,7 +117,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (authResult != AuthenticationResult.Success)
                 {
                     Authentication.RecordRejectedLogin(System.Web.HttpContext.Current, domainName, request.Username,
-                        "Failure", null, "Login", neverBanIpAddress: true);
+                        "Failure", null, "Login", true);
                 }
 
                 if (authResult == AuthenticationResult.Success)
@@ -161,7 +161,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     {
                         Authentication.CreateNewRememberLoginRecordAndCookieForUser(
                             System.Web.HttpContext.Current,
-                            authenticatedUser.Id.Value);
+                            authenticatedUser.Id.Value, null);
                         System.Web.HttpContext.Current.Session[WebSessionKeys.WebSession_KeepLoggedIn_bool] = true;
                     }
 
@@ -254,7 +254,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     {
                         pending.RecordFailedAttempt();
                         Authentication.RecordRejectedLogin(System.Web.HttpContext.Current, string.Empty,
-                            pendingUser.UserName, "Failure", null, "Login", neverBanIpAddress: true);
+                            pendingUser.UserName, "Failure", null, "Login", true);
                         return Ok(new ApiErrorResponse("PASSWORD_INVALID", "Current password could not be verified. Please try again."));
                     }
 
@@ -1323,7 +1323,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (!isValid)
                 {
                     Authentication.RecordRejectedLogin(context, null,
-                        user.DomainUserName, "MfaFail", user, "Login", neverBanIpAddress: true);
+                        user.DomainUserName, "MfaFail", user, "Login", true);
                     return UnauthorizedJson("Invalid authentication code. Please try again.");
                 }
 
@@ -1386,7 +1386,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (matchedIndex < 0)
                 {
                     Authentication.RecordRejectedLogin(context, null,
-                        user.DomainUserName, "MfaRecv", user, "Login", neverBanIpAddress: true);
+                        user.DomainUserName, "MfaRecv", user, "Login", true);
                     return UnauthorizedJson("Invalid recovery code.");
                 }
 
@@ -1439,7 +1439,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             LoginLogoutSettings ss = new LoginLogoutSettings();
             if (applyKeepMeLoggedIn && ss.AllowRemeberUserNameAndPassword)
             {
-                Authentication.CreateNewRememberLoginRecordAndCookieForUser(context, ((Dravobex.ContentCentral.BusinessObjects.esUser)user).Id.Value);
+                Authentication.CreateNewRememberLoginRecordAndCookieForUser(context, ((Dravobex.ContentCentral.BusinessObjects.esUser)user).Id.Value, null);
                 context.Session[WebSessionKeys.WebSession_KeepLoggedIn_bool] = true;
             }
 

@@ -47,17 +47,17 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 int totalCount = 0;
                 List<Catalog> list;
 
-                // Administrators page in the data layer via LoadPage, which fills totalCount by
+                // Administrators page in the data layer via LoadPage, which fills totalCount as an out
                 // ref; everyone else is limited to catalogs reached through membership, then
                 // filtered and paged in memory.
                 if (isAdmin)
                 {
-                    catalogs.LoadPage(filter, page, pageSize, ref totalCount);
+                    catalogs.LoadPage(filter, page, pageSize, out totalCount);
                     list = catalogs.Cast<Catalog>().ToList();
                 }
                 else
                 {
-                    catalogs.LoadCatalogsByMembershipAndOptionalPermission(user);
+                    catalogs.LoadCatalogsByMembershipAndOptionalPermission(user, null, false);
                     IEnumerable<Catalog> query = catalogs.Cast<Catalog>();
 
                     // An empty or null filter returns every catalog the user can reach.

@@ -204,10 +204,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         CrossCatalogTransfer.ResolvedType structure = null;
                         CrossCatalogTransfer.FieldRisk fieldRisk = null;
                         // DecideCopy and DecideMove fill sourceCatalogId, structure and fieldRisk
-                        // through ref; a non-null return is the refusal result for this document.
+                        // as out values; a non-null return is the refusal result for this document.
                         var refusal = copy
-                            ? rules.DecideCopy(documentIdString, doc, ref sourceCatalogId, ref structure, ref fieldRisk)
-                            : rules.DecideMove(documentIdString, doc, ref sourceCatalogId, ref structure);
+                            ? rules.DecideCopy(documentIdString, doc, out sourceCatalogId, out structure, out fieldRisk)
+                            : rules.DecideMove(documentIdString, doc, out sourceCatalogId, out structure);
                         if (refusal != null) { results.Add(refusal); continue; }
 
                         var transferResult = DocumentTransferRules.TransferSuccessResult(

@@ -207,7 +207,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
         private IHttpActionResult GetCaptureFieldsCore(string docTypeId, bool resetPriorValues)
         {
-            // The value is declared outside the field loop and filled through ref by
+            // The value is declared outside the field loop and filled through out by
             // TryGetCurrentValue. When there is no session, it carries the value read for the
             // current auto-increment field.
             long referenceValue = 0;
@@ -352,7 +352,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     httpSession).ToString();
                             }
                             // Fallback if we don't have a session: use the current value.
-                            else if (field.TryGetCurrentValue(ref referenceValue))
+                            else if (field.TryGetCurrentValue(out referenceValue))
                             {
                                 defaultValue = referenceValue.ToString();
                             }

@@ -466,7 +466,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // On success, fieldValues is replaced by the normalized set, and all later steps
                 // work only on fields that belong to this doc type.
                 if (!docTypeFields.TryNormalizeSubmittedNonLineItemFieldValues(
-                    fieldValues, ref sanitizedFieldValues, ref invalidFieldId))
+                    fieldValues, out sanitizedFieldValues, out invalidFieldId))
                 {
                     return Error("INVALID_FIELD_ID", "A field does not belong to the selected document type");
                 }
@@ -521,7 +521,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 if (request.IsDocTypeQCard)
                 {
                     // DocType change request uses SetChangeDocType (no paper to capture)
-                    qcard.SetChangeDocTypeAtomic(user.Id.Value, docTypeId);
+                    qcard.SetChangeDocTypeAtomic(user.Id.Value, docTypeId, false);
                 }
                 else
                 {

@@ -83,7 +83,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         retPolicy.UpToDocument.AddVersionMinor(
                             sessionUser.DomainUserName,
                             DocumentVersion.ActionEnum.RetentionPolicyRemove,
-                            doThrowIfAllVersionsAreHidden: false);
+                            false);
                         retPolicy.UpToDocument.Save();
 
                         retPolicy.MarkAsDeleted();
@@ -116,7 +116,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         var indefVersion = retPolicy.UpToDocument.AddVersionMinor(
                             sessionUser.DomainUserName,
                             DocumentVersion.ActionEnum.RetentionPolicyAddUpdate,
-                            doThrowIfAllVersionsAreHidden: false);
+                            false);
                         indefVersion.XmlKeyValuePairs = DocumentRetentionPolicy.DetailsToXml(retPolicy.PeriodDescription);
                         indefVersion.Save();
                         retPolicy.UpToDocument.Save();
@@ -154,7 +154,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         var periodVersion = retPolicy.UpToDocument.AddVersionMinor(
                             sessionUser.DomainUserName,
                             DocumentVersion.ActionEnum.RetentionPolicyAddUpdate,
-                            doThrowIfAllVersionsAreHidden: false);
+                            false);
                         periodVersion.XmlKeyValuePairs = DocumentRetentionPolicy.DetailsToXml(retPolicy.PeriodDescription);
                         periodVersion.Save();
                         retPolicy.UpToDocument.Save();
@@ -232,8 +232,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         docIds.Add(policy.DocumentId.Value);
                 }
                 var docs = ReactApiController.LoadDocumentsByIds(docIds);
-                var docMapperBatch = DocumentMapperBatch.Build(docs.Values, sessionUser.Id.Value,
-                    includeThumbnails: false, includeFieldValues: true);
+                var docMapperBatch = DocumentMapperBatch.Build(docs.Values, sessionUser.Id.Value, includeFieldValues: true);
 
                 // Step 7: Build DTOs
                 var results = new List<RetentionOverrideDto>();
@@ -251,9 +250,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // The shared batch is passed in so per-document lookups are not repeated for
                     // each row.
                     var baseDto = DocumentMapper.MapToDto(doc, sessionUser.Id.Value,
-                        typeOfGrid: GridColumn.TypeOfGrid.Retention,
-                        documentId: policy.DocumentId,
-                        docMapperBatch: docMapperBatch);
+                        legacyContentLocation: GridColumn.TypeOfGrid.Retention,
+                        legacyContentItemId: policy.DocumentId,
+                        batch: docMapperBatch);
 
                     string timeRemaining;
                     if (policy.Disabled == true)

@@ -78,7 +78,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // If the newest session for this document already runs an ordered workflow,
                     // recipients are not added; the request can only resend to whoever is due to
                     // sign next.
-                    if (existingSession.LoadNewestByDocument(docId))
+                    if (existingSession.LoadNewestByDocument(docId, true, SignatureSession.SessionPurposeType.Regular))
                     {
                         if (existingSession.SessionHasWorkflowById(existingSession.Id.Value))
                             return ResendOrderedSignatureRequest(existingSession, recipients, user);

@@ -140,8 +140,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var effective = ReactApiController.BuildEffectiveFieldValues(context.OriginalFields, commonValues);
             var selections = FieldSelectionApi.Prepare(
                 commonFields, commonValues, request.FieldSelections, context.OriginalSelections,
-                effective,
-                useV2Commit: false);
+                effective);
             selections.ValidateForWrite();
             // Structured selections overwrite their scalar projection in both the submitted and
             // the effective values. This must happen before the choice-list and bulk validation
@@ -208,7 +207,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     pair => !context.OriginalSelections.ContainsKey(pair.Key)
                         || !FieldSelectionValue.ContentEquals(
                             context.OriginalSelections[pair.Key], pair.Value)),
-                ApplyStructuredSelections = target => selections.ApplyTo(target, useV2Commit: false),
+                ApplyStructuredSelections = target => selections.ApplyTo(target),
                 ApprovalProcesses = approvalProcesses,
                 ApprovalUsers = approvalUsers,
                 EnrichVersionFields = history => DocumentPropertyFieldValidation.AddApprovalProcessNames(

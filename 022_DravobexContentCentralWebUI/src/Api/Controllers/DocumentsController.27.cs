@@ -184,7 +184,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 									QbDuplicateBypass = false,
 									EnforceBulkValidation = true
 								},
-								includeReferenceFields: false);
+								includeDocumentResponse: false);
 							itemTiming.SetSucceeded(
 								result is OkNegotiatedContentResult<ApiResponse<DocumentDto>>);
 						}

@@ -156,7 +156,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 FieldSelectionWritePlan selectionRequest =
                     FieldSelectionApi.Prepare(
                         assignableFields, fieldValues, request?.FieldSelections, null,
-                        fieldValues, requireRevision: true);
+                        fieldValues, freshCapture: true);
 
                 // The entry-list check runs only on the values the selection plan hands back for
                 // legacy validation.
@@ -257,7 +257,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 fixedPageCount,
                                 !request.PerformLookupAtCapture,
                                 false,                                  // started from PreCaptureManager
-                                captureSource);
+                                captureSource,
+                                null,
+                                null,
+                                false);
                             break;
 
                         case QCardCodingTime.PostCapture:
@@ -370,7 +373,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     using (var qcardPdfStream = new MemoryStream())
                     {
                         QCardPdf qCardPdf = new QCardPdf();
-                        qCardPdf.CreateQCardPdf(qCard, qcardPdfStream);
+                        qCardPdf.CreateQCardPdf(qCard, qcardPdfStream, null, AutoPrintQCardOnOpen.NoPrint);
                         // The stream must be rewound after writing; otherwise the reader would
                         // start at the end and read nothing.
                         qcardPdfStream.Position = 0;
@@ -430,7 +433,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     using (var qcardPagesPdfStream = new MemoryStream())
                     {
                         QCardPdf qCardPdf = new QCardPdf();
-                        qCardPdf.CreateQCardPdf(qCardPages, qcardPagesPdfStream);
+                        qCardPdf.CreateQCardPdf(qCardPages, qcardPagesPdfStream, null, AutoPrintQCardOnOpen.NoPrint);
                         qcardPagesPdfStream.Position = 0;
                         using (var BinaryReader = new BinaryReader(qcardPagesPdfStream))
                         {

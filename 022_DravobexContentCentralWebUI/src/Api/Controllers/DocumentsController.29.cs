@@ -223,14 +223,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // Only the first result set from the lookups is used.
                 captureFieldValues = lookups.PerformLookupsNoLineItems(
                     captureFieldValues,
-                    allowShowingDialog: false,
-                    populatingExpressions: false,
-                    fieldValuesCollectionIncludesOtherLineItemFields: true)[0];
+                    false,
+                    false,
+                    true)[0];
 
                 // Defaults go in only for fields that still have no value, so they run after
                 // client values, auto values and lookups.
                 DocTypeFieldCollection.AddDefaultNonLineItemFieldValuesIfNotExists(
-                    docTypeId, captureFieldValues, populatingExpressions: false);
+                    docTypeId, captureFieldValues, false);
                 Dictionary<string, FieldSelectionMutationRequest> fieldSelectionRequests =
                     FieldSelectionApi.Parse(provider.FormData["fieldSelections"]);
                 FieldSelectionWritePlan fieldSelections = FieldSelectionApi.Prepare(
@@ -496,11 +496,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                         captureFieldValues,
                                         approvalProcesses,
                                         approvalProcessUsers,
-                                        sourceRecordId: 0,
-                                        commitImmediately: true,
-                                        electronicCapture: false,
+                                        fixedPageCount: 0,
+                                        skipOdbcLookup: true,
+                                        skipWorkflowProcessing: false,
                                         WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
-                                        folderOverride);
+                                        folderOverride,
+                                        null,
+                                        false);
                                     break;
 
                                 case QCardCodingTime.PostCapture:
@@ -508,7 +510,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                         null,
                                         currentUser.Id.Value,
                                         0,
-                                        WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload);
+                                        WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
+                                        false);
                                     makeSearchableQCard.DocTypeId = docTypeId;
                                     break;
 
@@ -521,9 +524,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                         captureFieldValues,
                                         approvalProcesses,
                                         approvalProcessUsers,
-                                        sourceRecordId: 0,
-                                        commitImmediately: true,
-                                        electronicCapture: false,
+                                        fixedPageCount: 0,
+                                        skipOdbcLookup: true,
+                                        skipWorkflowProcessing: false,
                                         WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                         false);
                                     break;
@@ -533,7 +536,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                         null,
                                         currentUser.Id.Value,
                                         docTypeId,
-                                        sourceRecordId: 0,
+                                        fixedPageCount: 0,
                                         WorkflowTrigger.TriggerType.CaptureSourceType.ElectronicUpload,
                                         false);
                                     // OcrOnly takes the folder override as a property, while
@@ -615,8 +618,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                             currentUser.Id.Value,
                                             docTypeId,
                                             makeSearchableDocument.Id.Value,
-                                            commitImmediately: true,
-                                            electronicCapture: false);
+                                            skipOdbcLookup: true,
+                                            disabled: false);
 
                                         // Set coding time on QCard
                                         makeSearchableQCard.CodingTime = makeSearchable.CodingTime;
@@ -712,8 +715,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                                     approvalProcesses,
                                                     approvalProcessUsers,
                                                     postScanDocument3.UserId.Value,
-                                                    runCheckQueueAfter: false,
-                                                    licenseEdition: new UserLicense().Edition);
+                                                    skipWorkflowEvent: false,
+                                                    edition: new UserLicense().Edition);
                                             }
 
                                             // Copy file to the PostScan queue folder
@@ -903,8 +906,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     approvalProcesses,
                                     approvalProcessUsers,
                                     postScanDocument.UserId.Value,
-                                    runCheckQueueAfter: false,
-                                    licenseEdition: new UserLicense().Edition);
+                                    skipWorkflowEvent: false,
+                                    edition: new UserLicense().Edition);
                             }
 
                             // Copy file to the PostScan queue folder

@@ -310,19 +310,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         /// </summary>
         [System.Web.Http.HttpPost]
         [System.Web.Http.Route("bulk/commit-properties")]
-        public async System.Threading.Tasks.Task<IHttpActionResult> CommitBulkDocumentProperties(
+        public System.Threading.Tasks.Task<IHttpActionResult> CommitBulkDocumentProperties(
             [FromBody] BulkCommitDocumentPropertiesRequest request)
         {
-            using (var cancellationSource = this.CreateCancellationSource())
-            {
-                // The bulk path requires a bearer token and is cancellable, and its duration is
-                // recorded in the response metadata.
-                return await this.RecordDurationToMetadataAsync(cancellationSource,
-                    cancellationToken => this.CommitBulkDocumentPropertiesCore(
-                        request,
-                        requireBearerToken: true,
-                        cancellationToken));
-            }
+            // POST runs the same sequential bulk commit as PUT (BulkCommitDocumentProperties).
+            // POST is the verb BulkSaveRequestTiming selects for its stage timings.
+            return BulkCommitDocumentProperties(request);
         }
 
         /// <summary>
@@ -332,8 +325,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         [Route("{id}/commit-properties")]
         public IHttpActionResult CommitDocumentProperties(string id, [FromBody] CommitDocumentPropertiesRequest request)
         {
-            // The trailing true is passed as the same requirement the bulk path names
-            // requireBearerToken.
+            // The trailing true returns the reloaded document in the response.
             return CommitDocumentPropertiesCore(id, request, true);
         }
 

@@ -646,7 +646,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 fromDirectory,
                                 null,
                                 true,
-                                ref folderTracker);
+                                out folderTracker);
                             fileNameForReclass = DocTypeFileBuildItemCollection.BuildFileName(
                                 reclassificationTargetId.Value,
                                 allFieldsForReclassification,
@@ -1018,7 +1018,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         fromDirectory,
                         null,
                         true,
-                        ref folderTracker);
+                        out folderTracker);
                     finalFileName = DocTypeFileBuildItemCollection.BuildFileName(
                         currentDocType.Id.Value,
                         updatedExistingFields,

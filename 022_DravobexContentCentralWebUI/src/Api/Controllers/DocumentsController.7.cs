@@ -62,12 +62,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 					return ForbiddenError("You do not have permission to view this document");
 
 				// Check if line items button should be visible (same as DocumentProperties.aspx)
-				DocumentPropertiesHelper.IsLineItemsButtonVisible(
+				bool isLineItemsButtonVisible = DocumentPropertiesHelper.IsLineItemsButtonVisible(
 					document.DocTypeId.Value,
-					documentWasReleased: false,
-					documentWasArchived: false,
-					documentWasLocked: false,
-					isLineItemsButtonVisible: out bool isLineItemsButtonVisible);
+					isCodingQueue: false,
+					multipleDocsSelected: false,
+					isForDocTypeQCard: false,
+					lineItemFieldsExist: out _);
 
 				// When the button would be hidden, an empty but well-formed response is returned,
 				// so callers can rely on Fields and Rows never being null.

@@ -110,9 +110,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     doc.DocTypeId.Value,
                     user.Id.Value,
                     documentId,
-                    folderId: null,
-                    docTypePermission: null,
-                    groupId: null
+                    postScanDocId: null,
+                    preloadedCreatorPermission: null,
+                    preloadedDocCreatedByUserId: null
                 );
 
                 // A null AllowDocView counts as denied. An approval assignment on this document
@@ -576,9 +576,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     doc.DocTypeId.Value,
                     user.Id.Value,
                     documentId,
-                    folderId: null,
-                    docTypePermission: null,
-                    groupId: null
+                    postScanDocId: null,
+                    preloadedCreatorPermission: null,
+                    preloadedDocCreatedByUserId: null
                 );
 
                 // Comparing against true means a null permission is treated the same as a denial.
@@ -609,7 +609,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         "Content Central is still finishing CapturePoint indexing or workflow processing " +
                         "for this document. Wait for processing to finish, then try again.",
                         System.Net.HttpStatusCode.Conflict,
-                        allowRetry: true);
+                        retryable: true);
 
                 // Move document to recycle bin.
                 var ipAddress = System.Web.HttpContext.Current?.Request?.UserHostAddress ?? "Unknown";

@@ -168,10 +168,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var permission = DocTypePermission.GetUnifiedPermissions(
                         doc.DocTypeId.Value,
                         currentUser.Id.Value,
-                        docID: docGuid,
-                        folderID: null,
-                        useThisPermissionInstead: null,
-                        currentUserFolderID: null);
+                        docId: docGuid,
+                        postScanDocId: null,
+                        preloadedCreatorPermission: null,
+                        preloadedDocCreatedByUserId: null);
 
                     if (permission.AllowDocEdit != true)
                         return ForbiddenError("You do not have permission to move this document");
@@ -208,7 +208,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Build new file name using file building rules
                     if (sourceDocType.FileBuildingEnabled == true && sourceDocType.AllowUserToBypassFolderFileBuildingForClipboardCut != true)
                     {
-                        currentFileName = DocTypeFileBuildItemCollection.BuildFileName(doc.DocTypeId.Value, fieldValues, currentFileName);
+                        currentFileName = DocTypeFileBuildItemCollection.BuildFileName(doc.DocTypeId.Value, fieldValues, currentFileName, null);
                     }
 
                     // The same DocTypeId is passed as both source and destination type, because a
@@ -221,7 +221,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         currentUser.Id.Value,
                         fieldValues,
                         currentUser.DomainUserName,
-                        transaction: transaction);
+                        folderTracker: null,
+                        incrementMinorVersion: true,
+                        updateSearchIndex: true,
+                        processSubfoldersWhenEmptyingDeletedFolders: true,
+                        isWorkflowAction: false,
+                        deferEmptyFolderCleanup: false,
+                        moveTransaction: transaction);
 
                     LogDocumentAction(currentUser, docGuid, "Move", $"Moved to {targetFolderPath}");
 
@@ -311,10 +317,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var permission = DocTypePermission.GetUnifiedPermissions(
                         doc.DocTypeId.Value,
                         currentUser.Id.Value,
-                        docID: docGuid,
-                        folderID: null,
-                        useThisPermissionInstead: null,
-                        currentUserFolderID: null);
+                        docId: docGuid,
+                        postScanDocId: null,
+                        preloadedCreatorPermission: null,
+                        preloadedDocCreatedByUserId: null);
 
                     if (permission.AllowDocView != true)
                         return ForbiddenError("You do not have permission to copy this document");
@@ -363,10 +369,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     var docTypePermission = DocTypePermission.GetUnifiedPermissions(
                         destinationDocTypeId,
                         currentUser.Id.Value,
-                        docID: docGuid,
-                        folderID: null,
-                        useThisPermissionInstead: null,
-                        currentUserFolderID: null);
+                        docId: docGuid,
+                        postScanDocId: null,
+                        preloadedCreatorPermission: null,
+                        preloadedDocCreatedByUserId: null);
 
                     if (docTypePermission.AllowDocAdd != true)
                         return ForbiddenError("You do not have permission to copy documents to this folder");
@@ -481,7 +487,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                 // The rules are built from the parsed IDs only, since invalid IDs are skipped
                 // there. Those IDs still get their own "Invalid ID" entry in the loop.
-                var rules = new DocumentTransferRules(currentUser, targetCatalogId, ParseDocumentIds(request.DocumentIds));
+                var rules = new DocumentTransferRules(currentUser, targetCatalogId, ParseDocumentIds(request.DocumentIds), false);
                 var results = new List<BulkOperationResult>(request.DocumentIds.Length);
                 // Unlike bulk delete, this may be null when there is no HTTP context.
                 var userHostAddress = System.Web.HttpContext.Current?.Request?.UserHostAddress;
@@ -507,7 +513,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         copy ? ReviewedCopyToken(request.CopyReviewTokens, docGuid) : null,
                         userHostAddress,
                         error => LogException(error),
-                        rules: rules);
+                        cachedRules: rules);
                     // The result reports the ID string exactly as the client sent it, not the
                     // normalized Guid.
                     result.Id = idStr;

@@ -135,14 +135,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var documents = documentsById.Where(pair => readableIds.Contains(pair.Key)).Select(pair => pair.Value).ToList();
 
                 // The batch is built from the readable documents only. MapToDto then takes the
-                // per-document extras (download and shared info) from this batch instead of
-                // querying once per document.
+                // per-document extras (folder paths, favorites, checkout, doc type and user data)
+                // from this batch instead of querying once per document.
                 var mapperBatch = DocumentMapperBatch.Build(
                     documents,
                     currentUser.Id.Value,
-                    includeDocTypeInfo: false,
-                    includeDownloadInfo: true,
-                    includeSharedInfo: true);
+                    includeFieldValues: false);
 
                 var dtos = new List<DocumentDto>();
                 // This walks the checked-out rows again, not the filtered document list, so the
@@ -158,9 +156,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         dtos.Add(Helpers.DocumentMapper.MapToDto(
                             document,
                             currentUser.Id.Value,
-                            gridType: BusinessObjects.GridColumn.TypeOfGrid.CheckedOut,
-                            id: dco.Id,
-                            mapperBatch: mapperBatch));
+                            legacyContentLocation: BusinessObjects.GridColumn.TypeOfGrid.CheckedOut,
+                            legacyContentItemId: dco.Id,
+                            batch: mapperBatch));
                     }
                 }
 
@@ -351,16 +349,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var mapperBatch = DocumentMapperBatch.Build(
                     documents,
                     user.Id.Value,
-                    includeDocTypeInfo: false,
-                    includeDownloadInfo: true,
-                    includeSharedInfo: true);
+                    includeFieldValues: false);
                 var dtos = documents
                     .Select(doc => Helpers.DocumentMapper.MapToDto(
                         doc,
                         user.Id.Value,
-                        gridType: BusinessObjects.GridColumn.TypeOfGrid.Search,
-                        id: doc.Id,
-                        mapperBatch: mapperBatch))
+                        legacyContentLocation: BusinessObjects.GridColumn.TypeOfGrid.Search,
+                        legacyContentItemId: doc.Id,
+                        batch: mapperBatch))
                     .ToList();
 
                 return Success(dtos);

@@ -856,13 +856,13 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
                 var mappedDocs = new List<DocumentDto>();
                 var docBatch = DocumentMapperBatch.Build(cacheReadableDocuments, user.Id.Value,
-                    includeFieldValues, includeDocumentType: true, includeCatalogPermissions: true);
+                    includeFieldValues);
                 for (int i = 0; i < cacheReadableDocuments.Count; i++)
                 {
                     mappedDocs.Add(DocumentMapper.MapToDtoWithFields(cacheReadableDocuments[i], user.Id.Value, includeFieldValues,
-                        entryPointGrid: GridColumn.TypeOfGrid.Search,
-                        entryPointDocumentVersionId: cacheReadableVersionIds[i],
-                        cache: docBatch));
+                        legacyContentLocation: GridColumn.TypeOfGrid.Search,
+                        legacyContentItemId: cacheReadableVersionIds[i],
+                        batch: docBatch));
                 }
 
                 var result = new FolderContentsDto
@@ -1061,14 +1061,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
 
                     var docBatch = DocumentMapperBatch.Build(cacheReadableDocs, user.Id.Value,
-                        request.IncludeFieldValues, includeDocumentType: true, includeCatalogPermissions: true);
+                        request.IncludeFieldValues);
                     for (int i = 0; i < cacheReadableDocs.Count; i++)
                     {
                         var dto = DocumentMapper.MapToDtoWithFields(
                             cacheReadableDocs[i], user.Id.Value, request.IncludeFieldValues,
-                            entryPointGrid: GridColumn.TypeOfGrid.Search,
-                            entryPointDocumentVersionId: cacheReadableVersionIds[i],
-                            cache: docBatch);
+                            legacyContentLocation: GridColumn.TypeOfGrid.Search,
+                            legacyContentItemId: cacheReadableVersionIds[i],
+                            batch: docBatch);
                         rows.Add(new FolderInfiniteRow { RowType = "document", Document = dto });
                     }
                 }
@@ -1755,10 +1755,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var folderInfo = FolderInfo.CreateFromNotEncrypted(
                     catalogName: catalog.Name,
                     catalogId: catalogId,
-                    isCatalogRootFolder: isCatalogFolderRoot,
+                    isCatalogRoot: isCatalogFolderRoot,
                     isFolderRoot: isCatalogRoot,
-                    fullPath: folderPath,
-                    depth: folderDepth);
+                    folderPath: folderPath,
+                    folderDepth: folderDepth);
 
                 return Success(new
                 {

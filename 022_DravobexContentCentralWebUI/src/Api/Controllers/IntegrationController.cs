@@ -146,7 +146,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             byte[] expectedStateHash = null;
             // TryDecode accepts a null cursor as a first page and leaves the out values at their
             // defaults (no snapshot, empty id, no hash).
-            if (!IntegrationCatalogCursor.TryDecode(cursor, normalizedQuery, principal.ClientId, ref snapshotUtc, ref afterCatalogId, ref expectedStateHash))
+            if (!IntegrationCatalogCursor.TryDecode(cursor, normalizedQuery, principal.ClientId, out snapshotUtc, out afterCatalogId, out expectedStateHash))
             {
                 return IntegrationError(HttpStatusCode.BadRequest, "invalid_cursor", "The catalog cursor is not valid for this query.", false);
             }

@@ -795,12 +795,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
             var docs = LoadPacketDocumentCollection(user, packet, pageIndex, pageSize, out totalCount, contextSortField, contextSortDescending);
 
             var members = new List<PacketPanelMemberDto>();
-            var mapperBatch = DocumentMapperBatch.Build(docs, user.Id!.Value, expandFields: false);
+            var mapperBatch = DocumentMapperBatch.Build(docs, user.Id!.Value, includeFieldValues: false);
             foreach (Document doc in docs)
             {
                 members.Add(new PacketPanelMemberDto
                 {
-                    Document = DocumentMapper.MapToDto(doc, user.Id!.Value, mapperBatch: mapperBatch),
+                    Document = DocumentMapper.MapToDto(doc, user.Id!.Value, batch: mapperBatch),
                     IsCurrent = doc.Id != null && doc.Id.Value == currentDocumentId
                 });
             }
@@ -991,7 +991,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     doc.Id!.Value,
                     Guid.Empty),
                 permission,
-                user);
+                user,
+                null,
+                permission.Edition);
         }
 
         private List<PacketPanelMemberDto> LoadMissingPacketDocTypeMembers(Packet packet)

@@ -236,7 +236,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 !docPropsSettings.EnableFieldForLimitingPermissions
                     ? null
                     : docPropsSettings.GlobalDocTypeFieldIdForLimitingPermissions,
-                userLimitingFieldValues);
+                userLimitingFieldValues,
+                null,
+                null);
 
             foreach (ApprovalProcessStep assignedStep in assignedSteps)
             {

@@ -177,7 +177,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         out var queueScope,
                         out var resultFields,
                         out var scopeError,
-                        readAllDocTypes: true))
+                        deferScopeMembershipValidation: true))
                     return scopeError;
 
                 // Cap page size
@@ -567,7 +567,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         out var queueScope,
                         out var resultFields,
                         out var scopeError,
-                        readAllDocTypes: true))
+                        deferScopeMembershipValidation: true))
                     return scopeError;
 
                 // Cap page size
@@ -645,7 +645,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         out var queueScope,
                         out var resultFields,
                         out var scopeError,
-                        readAllDocTypes: true))
+                        deferScopeMembershipValidation: true))
                     return scopeError;
 
                 // Cap page size

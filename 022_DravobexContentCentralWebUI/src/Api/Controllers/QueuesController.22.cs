@@ -440,13 +440,13 @@ public partial class QueuesController : ReactApiController
             null,
             pageNumber: 1,
             pageSize: 50000,
-            dataType: query.OrderDataType,
-            table: query.OrderTable,
-            column: query.OrderColumn,
-            custom: query.OrderCustom,
-            descending: query.Descending,
-            filters: query.Filters,
-            columns: query.Columns);
+            orderDataType: query.OrderDataType,
+            orderTable: query.OrderTable,
+            orderColumn: query.OrderColumn,
+            orderCustom: query.OrderCustom,
+            orderDescending: query.Descending,
+            columnFilters: query.Filters,
+            columnInfoItems: query.Columns);
         }
         else
         {
@@ -459,20 +459,20 @@ public partial class QueuesController : ReactApiController
 
           approvalSteps.LoadByUserPaged(
             user.Id!.Value,
-            linkedDocumentId: linkedDocumentId,
+            documentId: linkedDocumentId,
             pageNumber: 1,
             pageSize: 50000,
-            dataType: query.OrderDataType,
-            table: query.OrderTable,
-            column: query.OrderColumn,
-            custom: query.OrderCustom,
-            descending: query.Descending,
-            limitingFieldId: docPropsSettings.EnableFieldForLimitingPermissions
+            orderDataType: query.OrderDataType,
+            orderTable: query.OrderTable,
+            orderColumn: query.OrderColumn,
+            orderCustom: query.OrderCustom,
+            orderDescending: query.Descending,
+            globalFieldIdToLimitAccess: docPropsSettings.EnableFieldForLimitingPermissions
               ? docPropsSettings.GlobalDocTypeFieldIdForLimitingPermissions 
               : null,
-            allowedValues: allowedValues,
-            filters: query.Filters,
-            columns: query.Columns);
+            accessLimitingFieldValues: allowedValues,
+            columnFilters: query.Filters,
+            columnInfoItems: query.Columns);
         }
 
         foreach (ApprovalProcessStep step in approvalSteps)
@@ -506,9 +506,9 @@ public partial class QueuesController : ReactApiController
             docPropsSettings.EnableFieldForLimitingPermissions
               ? docPropsSettings.GlobalDocTypeFieldIdForLimitingPermissions 
               : null,
-            allowedValues: allowedValues,
-            filters: query.Filters,
-            columns: query.Columns);
+            accessLimitingFieldValues: allowedValues,
+            columnFilters: query.Filters,
+            columnInfoItems: query.Columns);
         }
         foreach (WorkQueueDocument doc in workCollection)
         {
@@ -539,8 +539,7 @@ public partial class QueuesController : ReactApiController
           // Signature queue rows: one row per signatory.
           List<SignatureSessionSignatory> sessionSignatories = LoadLimitingFieldAllowedSignatureQueueRows(
             user,
-            query,
-            typeWideView: false)
+            query)
             .Take(50000)
             .ToList();
 

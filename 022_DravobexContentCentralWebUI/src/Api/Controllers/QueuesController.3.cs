@@ -355,7 +355,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 try
                 {
                     SignatureSessionSignatoryCollection coll = new();
-                    coll.LoadForUnsubmittedSessionsByUserPaged(user.Id.Value, null, 1, 1, DocTypeFieldDataType.Date, new SignatureSession().es.Source, "CreatedUtc", null, true);
+                    coll.LoadForUnsubmittedSessionsByUserPaged(user.Id.Value, null, 1, 1, DocTypeFieldDataType.Date, new SignatureSession().es.Source, "CreatedUtc", null, true, null, null);
                     for (int i = 0; i < coll.Count; i++)
                     {
                         var sig = coll[i];

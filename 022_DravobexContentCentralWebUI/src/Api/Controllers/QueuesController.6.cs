@@ -207,8 +207,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // whole request, and nothing is written.
                     if (!submittedFields.TryNormalizeSubmittedNonLineItemFieldValues(
                             fieldValues,
-                            ref resolvedFieldValues,
-                            ref invalidFieldId))
+                            out resolvedFieldValues,
+                            out invalidFieldId))
                     {
                         return Error("INVALID_FIELD_ID",
                             "A submitted field does not belong to the selected document type");

@@ -126,10 +126,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 Dictionary<Guid, string> uppercaseErrors = null;
                 Guid multiSelectFieldWithoutDocTypePermission = Guid.Empty;
                 // The submitted values may be rewritten in place. Uppercase problems and a
-                // multi-select field without doc type permission come back through the ref
+                // multi-select field without doc type permission come back through the out
                 // parameters, not as a failure. A false result means a field ID that does not
                 // belong to the selected type.
-                if (!fieldsById.TryNormalizeSubmittedNonLineItemFieldValues(fieldValuesById, ref uppercaseErrors, ref multiSelectFieldWithoutDocTypePermission))
+                if (!fieldsById.TryNormalizeSubmittedNonLineItemFieldValues(fieldValuesById, out uppercaseErrors, out multiSelectFieldWithoutDocTypePermission))
                     return Error("INVALID_FIELD_ID", "A submitted field does not belong to the selected document type", HttpStatusCode.BadRequest);
 
                 // This reassigns the submitted values, so every later step works on the normalized
@@ -383,7 +383,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         {
                             destPath = DocTypeFolderBuildItemCollection.BuildFolderPath(
                                 docType.Id.Value, fieldsAndValues, destPath, null,
-                                true, ref trackerToSave);
+                                true, out trackerToSave);
                             destFilename = DocTypeFileBuildItemCollection.BuildFileName(
                                 docType.Id.Value, fieldsAndValues, destFilename, null);
                         }
@@ -408,7 +408,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             destFilename1, committedDocPath, trackerToSave,
                             new Dravobex.ContentCentral.BusinessObjects.Licensing.UserLicense().Edition,
                             keepOriginalThumbnail,
-                            ref moveTarget);
+                            out moveTarget);
 
                         // Returning here skips txn.Complete(), so disposing the scope rolls back
                         // the field, line item and approval saves made above.
@@ -434,7 +434,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // the end.
                     try
                     {
-                        // moveTarget is filled in by Move through a ref parameter, so it is set
+                        // moveTarget is filled in by Move through an out parameter, so it is set
                         // only if the move got far enough to create a file there. Deleting it
                         // keeps the rolled-back row from leaving a stray file behind.
                         if (!string.IsNullOrEmpty(moveTarget) && File.Exists(moveTarget))

@@ -356,8 +356,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // steps that their limiting-field rules allow, through the archive-approval
                     // grid query.
                     approvalCount = user.IsAdministrator()
-                        ? ApprovalProcessStepCollection.GetCountByAdmin(currentUserId)
-                        : LoadLimitingFieldAllowedAdminApprovalSteps(user, QueueQuery.Default(GridColumn.TypeOfGrid.HistoryApprovalQueue), includeDirectRecipientIds: false).Count;
+                        ? ApprovalProcessStepCollection.GetCountByAdmin(currentUserId, null, null, null)
+                        : LoadLimitingFieldAllowedAdminApprovalSteps(user, QueueQuery.Default(GridColumn.TypeOfGrid.HistoryApprovalQueue)).Count;
                 }
 
                 // Work Queue Admin count
@@ -367,7 +367,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // document type; otherwise it stays zero.
                 if (wqdDocTypes.LoadByAdminWQDs(currentUserId))
                 {
-                    workCount = WorkQueueDocumentCollection.GetCountByAdmin(currentUserId);
+                    workCount = WorkQueueDocumentCollection.GetCountByAdmin(currentUserId, null, null, null, null);
                 }
 
                 // Post Scan Admin count
@@ -375,7 +375,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var psdDocTypes = new DocTypeCollection();
                 if (psdDocTypes.LoadByAdminPSDs(currentUserId))
                 {
-                    postScanCount = PostScanDocumentCollection.GetCountByAdmin(currentUserId);
+                    postScanCount = PostScanDocumentCollection.GetCountByAdmin(currentUserId, null, null, null);
                 }
 
                 // The admin view has no signature queues, so those counts are fixed at zero. The

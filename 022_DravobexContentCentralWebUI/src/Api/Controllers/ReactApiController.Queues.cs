@@ -226,7 +226,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                                     WorkQueueDocument.MemberType.User,
                                     expirationInterval,
                                     assignmentPlan.ExpirationMultiplier,
-                                    currentUser);
+                                    currentUser,
+                                    false,
+                                    false,
+                                    false);
                                 deliveries.Add(Tuple.Create(targetUserId, WorkQueueDocument.MemberType.User));
                             }
                             foreach (Guid targetGroupId in assignmentPlan.GroupIds) {
@@ -248,7 +251,10 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                                     WorkQueueDocument.MemberType.Group,
                                     expirationInterval,
                                     assignmentPlan.ExpirationMultiplier,
-                                    currentUser);
+                                    currentUser,
+                                    false,
+                                    false,
+                                    false);
                                 deliveries.Add(Tuple.Create(targetGroupId, WorkQueueDocument.MemberType.Group));
                             }
                             transactionScope.Complete();

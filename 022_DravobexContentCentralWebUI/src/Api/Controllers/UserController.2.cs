@@ -318,7 +318,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             // saved. The closure then holds the user itself and not the row.
                             var removedUser = substitution.UpToUserBySubstituteUserId;
                             postSaveActions.Add(() =>
-                                LogSubstitutionChange(user, removedUser, SubstitutionChangeType.Delete));
+                                LogSubstitutionChange(user, removedUser, SubstitutionChangeType.Delete, null, null));
                         }
 
                         substitution.MarkAsDeleted();

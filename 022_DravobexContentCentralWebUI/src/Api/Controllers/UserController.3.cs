@@ -43,7 +43,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         }
         else
         {
-          loaded = collection.LoadByGridType(user.Id.Value, typeOfGrid);
+          loaded = collection.LoadByGridType(user.Id.Value, typeOfGrid, false);
         }
 
         // No saved configuration yet for this (grid, browsePath): fall back to the grid's general configuration.
@@ -53,7 +53,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
           // first load was already the general one.
           if (typeOfGrid == GridColumn.TypeOfGrid.BrowseCatalog && !string.IsNullOrWhiteSpace(browsePath))
           {
-            loaded = collection.LoadByGridType(user.Id.Value, typeOfGrid);
+            loaded = collection.LoadByGridType(user.Id.Value, typeOfGrid, false);
           }
         }
 
@@ -268,7 +268,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         }
 
         GridResultsFieldCollection collection = new GridResultsFieldCollection();
-        if (!collection.LoadByGridType(user.Id.Value, typeOfGrid))
+        if (!collection.LoadByGridType(user.Id.Value, typeOfGrid, false))
         {
           collection = GridResultsFieldCollection.GenerateDefaultByUserAndGridType(user.Id.Value, typeOfGrid);
         }

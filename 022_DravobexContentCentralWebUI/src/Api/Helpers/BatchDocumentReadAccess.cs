@@ -28,7 +28,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
             if (document.CurrentVersionMajor.Id == null) return false;
             return DocumentLookup.CanView(new DocIdDocInfo(document.DocTypeId.Value, documentId,
                     document.CurrentVersionMajor.Id.Value),
-                permissions, user, type);
+                permissions, user, type, permissions.Edition);
         }
     }
 }

@@ -511,8 +511,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
         public static List<FieldValueDto> LoadFieldValues(Document doc, Guid docTypeId, DocumentMapperBatch batch = null, Func<DocTypeField, bool> includeField = null, Action<Exception> onError = null)
         {
             var fieldValues = new List<FieldValueDto>();
-            // Shared across fields and passed by ref; GetFieldData may set it, and later date
-            // fields are compared against it.
+            // Shared across fields and passed as out; GetFieldData sets it for each field, and
+            // later date fields are compared against it.
             DateTime? indexedDate = null;
             try
             {
@@ -539,7 +539,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
                     if (!field.Id.HasValue || (includeField != null && !includeField(field))) continue;
                     
                     var docTypeFieldId = field.Id.Value;
-                    var value = doc.GetFieldData(field, ref indexedDate, null);
+                    var value = doc.GetFieldData(field, out indexedDate, null);
                     var dataType = MapDataTypeForDto(field.DataType);
                     int? dateSortKey = null;
                     // Only fields mapped to "date" get the stored-format parsing and sort key;

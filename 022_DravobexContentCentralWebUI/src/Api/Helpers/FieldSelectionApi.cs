@@ -267,7 +267,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Helpers
                     fields.ValidateImportedFieldSelectionSnapshots(
                         new Dictionary<Guid, FieldSelectionValue> { [literalSelection.Key] = literalSelection.Value },
                         effective,
-                        treatSuppliedRawValueAsNewLiterals: true);
+                        validateChoiceMembership: true);
                 }
                 catch (InvalidOperationException)
                 {

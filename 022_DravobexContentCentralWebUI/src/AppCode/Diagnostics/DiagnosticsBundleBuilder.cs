@@ -631,7 +631,7 @@ namespace Dravobex.ContentCentral.WebUI.AppCode.Diagnostics
 				// both reflect the truncation.
 				if (truncated)
 					section.AddPart("output-size", "partial", "byte-cap-reached",
-						"Text artifact truncated at " + limit + " UTF-8 bytes.");
+						"Text artifact truncated at " + limit + " UTF-8 bytes.", null);
 				artifacts.Add(new KeyValuePair<string, string>(section.FileName, text));
 			}
 			manifest.Add(new DiagnosticsManifestEntry

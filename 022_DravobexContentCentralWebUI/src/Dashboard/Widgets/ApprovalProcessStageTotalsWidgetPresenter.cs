@@ -92,7 +92,7 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
                         , apm, stageCount, false, null);
 
                     // Add the "by individual" sub-totals
-                    if (success && apm.TypeEnum == APM.MemberType.Group && apm.GroupMemberRoutingTypeEnum == APM.GroupRoutingType.Serial)
+                    if (success && apm.TypeEnum == APM.MemberType.Group && apm.GroupMemberRoutingTypeEnum == APM.GroupRoutingType.Multi)
                     {
                         // Several steps can belong to the same user, so each user is counted once;
                         // without this set a user with three steps would get three identical
@@ -222,29 +222,29 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
                 cfs.Add(new ColumnFilter2()
                 {
                     ColumnKey = "Catalog",
-                    DataType = GridColumn.TypeOfData.String,
-                    Condition = new RuleTextNode2() { Rule = TextFilterRules2.ExactMatch, Value = catalogName }
+                    DataType = GridColumn.TypeOfData.Text,
+                    Condition = new RuleTextNode2() { Rule = TextFilterRules2.Equals, Value = catalogName }
                 });
 
                 cfs.Add(new ColumnFilter2()
                 {
                     ColumnKey = "DocumentType",
-                    DataType = GridColumn.TypeOfData.String,
-                    Condition = new RuleTextNode2() { Rule = TextFilterRules2.ExactMatch, Value = docTypeName }
+                    DataType = GridColumn.TypeOfData.Text,
+                    Condition = new RuleTextNode2() { Rule = TextFilterRules2.Equals, Value = docTypeName }
                 });
 
                 cfs.Add(new ColumnFilter2()
                 {
                     ColumnKey = "ApprovalProcess",
-                    DataType = GridColumn.TypeOfData.String,
-                    Condition = new RuleTextNode2() { Rule = TextFilterRules2.ExactMatch, Value = apName }
+                    DataType = GridColumn.TypeOfData.Text,
+                    Condition = new RuleTextNode2() { Rule = TextFilterRules2.Equals, Value = apName }
                 });
 
                 cfs.Add(new ColumnFilter2()
                 {
                     ColumnKey = "ApprovalProcessStagePosition",
-                    DataType = GridColumn.TypeOfData.Number,
-                    Condition = new RuleNumberNode2() { Rule = NumericFilterRules2.EqualTo, Value = stagePos }
+                    DataType = GridColumn.TypeOfData.Numeric,
+                    Condition = new RuleNumberNode2() { Rule = NumericFilterRules2.Equals, Value = stagePos }
                 });
 
                 // Only per-user sub-rows carry a stage name, so only they narrow the queue to one
@@ -254,8 +254,8 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
                     cfs.Add(new ColumnFilter2()
                     {
                         ColumnKey = "CurrentMember",
-                        DataType = GridColumn.TypeOfData.String,
-                        Condition = new RuleTextNode2() { Rule = TextFilterRules2.ExactMatch, Value = stageName }
+                        DataType = GridColumn.TypeOfData.Text,
+                        Condition = new RuleTextNode2() { Rule = TextFilterRules2.Equals, Value = stageName }
                     });
                 }
 

@@ -99,13 +99,15 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
 					null,
 					1,
 					5, // number of items to show
-					DocTypeFieldDataType.String,
+					DocTypeFieldDataType.Text,
 					documentCheckedOutCollection.es.Source,
 					DocumentCheckedOutMetadata.ColumnNames.CheckedOutUtc,
 					null, // no top clause
 					true, // sort desc
 					docPropsSettings.EnableFieldForLimitingPermissions ? docPropsSettings.GlobalDocTypeFieldIdForLimitingPermissions : null,
-					_currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray()
+					_currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray(),
+					null, // no column filters
+					null // no column info
 					))
 			{
 				// We create the page just so we can load controls by control path so we don't have to register every Widget as a

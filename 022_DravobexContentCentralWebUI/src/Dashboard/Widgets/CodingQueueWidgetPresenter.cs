@@ -24,10 +24,10 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
         public void LoadCodingQueueItems()
         {
             var items = new PostScanDocumentCollection();
-            // Page 1 with a size of 5, so the widget previews at most five documents from the
+            // Page 1 with a size of 5, newest first, so the widget previews at most five documents from the
             // user's coding queue.
             if (items.LoadByUserPaged(_currentUser.Id.Value, null, 1, 5,
-                    DocTypeFieldDataType.Numeric, items.es.Source))
+                    DocTypeFieldDataType.Numeric, items.es.Source, "CreatedUtc", null, true, null, null))
             {
                 // A throwaway Page only serves to load the item controls.
                 var page = new Page();

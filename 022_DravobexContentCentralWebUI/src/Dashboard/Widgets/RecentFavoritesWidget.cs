@@ -85,19 +85,21 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
 			UserDocumentFavoriteCollection userDocumentFavoriteCollection = new UserDocumentFavoriteCollection();
 
 			// Five newest favourites by CreatedUtc, filtered by limiting field values when that
-			// setting is on. The field data type here is DateTime, unlike the String used by the
-			// other tiles.
+			// setting is on. The field data type here is Date, unlike the Text used by the other
+			// tiles.
 			if (userDocumentFavoriteCollection.LoadByUserPaged(
 					_currentUser.Id.Value,
 					1,
 					5, // number of items to show
-					DocTypeFieldDataType.DateTime,
+					DocTypeFieldDataType.Date,
 					userDocumentFavoriteCollection.es.Source,
 					UserDocumentFavoriteMetadata.ColumnNames.CreatedUtc,
 					null, // no top clause
 					true, // sort desc
 					docPropsSettings.EnableFieldForLimitingPermissions ? docPropsSettings.GlobalDocTypeFieldIdForLimitingPermissions : null,
-					_currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray()
+					_currentUser.UserDocTypePermissionLimitingFieldValueCollectionByUserId.Select(fv => fv.FieldValue).ToArray(),
+					null, // no column filters
+					null // no column info
 					))
 			{
 				// We create the page just so we can load controls by control path so we don't have to register every Widget as a

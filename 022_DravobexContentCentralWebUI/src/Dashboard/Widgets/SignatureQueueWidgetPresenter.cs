@@ -24,10 +24,10 @@ namespace Dravobex.ContentCentral.WebUI.Dashboard.Widgets
         public void LoadSignatureQueue()
         {
             var signatures = new SignatureSessionSignatoryCollection();
-            // Page 1 with a size of 5, so the widget previews at most five unsubmitted signature
+            // Page 1 with a size of 5, newest first, so the widget previews at most five unsubmitted signature
             // requests for the current user.
             if (signatures.LoadForUnsubmittedSessionsByUserPaged(_currentUser.Id.GetValueOrDefault(), null, 1, 5,
-                    DocTypeFieldDataType.DataIndexField, new SignatureSession().es.Source))
+                    DocTypeFieldDataType.Text, new SignatureSession().es.Source, "CreatedUtc", null, true, null, null))
             {
                 // A throwaway Page only serves to load the Signatory controls.
                 var page = new Page();

@@ -62,7 +62,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 						}
 						else if (_gridSettings.UseTableViewInsteadOfCardView)
 						{
-							view.ContentContainer_ContentMode = ContentContainer.ContentModeType.Table;
+							view.ContentContainer_ContentMode = ContentContainer.ContentModeType.table;
 							// Table view set site-wide cannot be switched by the user.
 							view.Infobar_EnableChangeView = false;
 						}

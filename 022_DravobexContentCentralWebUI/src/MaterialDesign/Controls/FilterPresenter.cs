@@ -166,8 +166,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
             // because the dictionary holds the same list instances.
             Dictionary<string, List<string[]>> matchTypesByDataTypeDict = new Dictionary<string, List<string[]>>()
                 {
-                    { TypeOfData.Number.ToString(), defaultMatchTypeDataSource_numbers },
-                    { TypeOfData.DateTime.ToString(), defaultMatchTypeDataSource_dates },
+                    { TypeOfData.Numeric.ToString(), defaultMatchTypeDataSource_numbers },
+                    { TypeOfData.Date.ToString(), defaultMatchTypeDataSource_dates },
                     { TypeOfData.Text.ToString(), defaultMatchTypeDataSource_text },
                 };
 
@@ -179,8 +179,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
                         });
                 };
 
-            populateRestrictionsList(TypeOfData.Number, defaultMatchTypeDataSource_numbers);
-            populateRestrictionsList(TypeOfData.DateTime, defaultMatchTypeDataSource_dates);
+            populateRestrictionsList(TypeOfData.Numeric, defaultMatchTypeDataSource_numbers);
+            populateRestrictionsList(TypeOfData.Date, defaultMatchTypeDataSource_dates);
             populateRestrictionsList(TypeOfData.Text, defaultMatchTypeDataSource_text);
 
             // add default filter match type list (which is essentially JSON)
@@ -449,7 +449,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
 
                 switch (dataType)
                 {
-                    case TypeOfData.DateTime:
+                    case TypeOfData.Date:
                         string outputFormat;
                         if (!formatDict.TryGetValue(columnKey, out outputFormat))
                         {
@@ -469,15 +469,15 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
                             rule.Value = parsedDate;
                         }
                         else if (dateRule != DateTimeFilterRules2.IsNull && dateRule != DateTimeFilterRules2.IsNotNull
-                            && dateRule != DateTimeFilterRules2.Within && dateRule != DateTimeFilterRules2.IsNotEmpty
-                            && dateRule != DateTimeFilterRules2.IsEmpty)
+                            && dateRule != DateTimeFilterRules2.Within && dateRule != DateTimeFilterRules2.IsNotNull
+                            && dateRule != DateTimeFilterRules2.IsNull)
                         {
                             // null values are only allowed for these rules
                             continue;
                         }
 
                         break;
-                    case TypeOfData.Number:
+                    case TypeOfData.Numeric:
                         rule = new RuleNumberNode2();
                         NumericFilterRules2 numericRule = (NumericFilterRules2)Enum.Parse(typeof(NumericFilterRules2), ruleName);
                         rule.Rule = numericRule;

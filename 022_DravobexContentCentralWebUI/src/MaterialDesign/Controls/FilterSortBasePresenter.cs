@@ -278,11 +278,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
                 String mask = String.Empty;
                 switch (column.DataType)
                 {
-                    case TypeOfData.NumericData:
+                    case TypeOfData.Numeric:
                         // A null decimal length means an integer mask, so the value 0 is passed.
                         mask = Dravobex.ASPNET.Controls.MaterialDesign.Components.TextBox.GetNumericMask(column.DecimalLength ?? 0);
                         break;
-                    case TypeOfData.DateData:
+                    case TypeOfData.Date:
                         mask = column.DataFormatString;
 
                         // if they did not specify a format string, use their culture's formatting

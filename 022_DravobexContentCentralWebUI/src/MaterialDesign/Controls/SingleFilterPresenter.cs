@@ -74,21 +74,21 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
                 case TypeOfData.Numeric:
                     addEnumValueByNameValuePair(NumericFilterRules2.Between);
                     addEnumValueByNameValuePair(NumericFilterRules2.NotBetween);
-                    addEnumValueByNameValuePair(NumericFilterRules2.EqualTo);
-                    addEnumValueByNameValuePair(NumericFilterRules2.NotEqualTo);
+                    addEnumValueByNameValuePair(NumericFilterRules2.Equals);
+                    addEnumValueByNameValuePair(NumericFilterRules2.DoesNotEqual);
                     addEnumValueByNameValuePair(NumericFilterRules2.GreaterThan);
                     addEnumValueByNameValuePair(NumericFilterRules2.GreaterThanOrEqualTo);
                     addEnumValueByNameValuePair(NumericFilterRules2.LessThan);
                     addEnumValueByNameValuePair(NumericFilterRules2.LessThanOrEqualTo);
                     break;
 
-                case TypeOfData.DateTime:
+                case TypeOfData.Date:
                     addEnumValueByNameValuePair(DateTimeFilterRules2.Between);
                     addEnumValueByNameValuePair(DateTimeFilterRules2.NotBetween);
-                    addEnumValueByNameValuePair(DateTimeFilterRules2.EqualTo);
-                    addEnumValueByNameValuePair(DateTimeFilterRules2.NotEqualTo);
-                    addEnumValueByNameValuePair(DateTimeFilterRules2.GreaterThan);
-                    addEnumValueByNameValuePair(DateTimeFilterRules2.LessThan);
+                    addEnumValueByNameValuePair(DateTimeFilterRules2.Equals);
+                    addEnumValueByNameValuePair(DateTimeFilterRules2.DoesNotEqual);
+                    addEnumValueByNameValuePair(DateTimeFilterRules2.After);
+                    addEnumValueByNameValuePair(DateTimeFilterRules2.Before);
                     addEnumValueByNameValuePair(DateTimeFilterRules2.WithinTheLast);
                     addEnumValueByNameValuePair(DateTimeFilterRules2.OlderThan);
                     break;
@@ -97,9 +97,9 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
                     addEnumValueByNameValuePair(TextFilterRules2.BeginsWith);
                     addEnumValueByNameValuePair(TextFilterRules2.Contains);
                     addEnumValueByNameValuePair(TextFilterRules2.EndsWith);
-                    addEnumValueByNameValuePair(TextFilterRules2.EqualTo);
-                    addEnumValueByNameValuePair(TextFilterRules2.NotContains);
-                    addEnumValueByNameValuePair(TextFilterRules2.NotEqualTo);
+                    addEnumValueByNameValuePair(TextFilterRules2.Equals);
+                    addEnumValueByNameValuePair(TextFilterRules2.DoesNotContain);
+                    addEnumValueByNameValuePair(TextFilterRules2.DoesNotEqual);
                     break;
 
                 // Only numeric, date-time and text columns have rules; any other data type throws.

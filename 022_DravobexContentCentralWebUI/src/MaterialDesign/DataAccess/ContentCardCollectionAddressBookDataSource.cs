@@ -46,10 +46,10 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 
             // Keys must stay unique, since cards look fields up by key with First, which throws if
             // a key is missing.
-            _fields.Add(new ColumnInfo(TypeOfField.Localized, keyContactName, TypeOfData.String, null, "UserAddressBookItem", "ContactName") { LocalizedHeader = Properties.Resources.user_AddressBookEntry_ContactName });
-            _fields.Add(new ColumnInfo(TypeOfField.Localized, keyCompanyName, TypeOfData.String, null, "UserAddressBookItem", "CompanyName") { LocalizedHeader = Properties.Resources.user_AddressBookEntry_CompanyName });
-            _fields.Add(new ColumnInfo(TypeOfField.Localized, keyEmail, TypeOfData.String, null, "UserAddressBookItem", "Email") { LocalizedHeader = Properties.Resources.user_AddressBookEntry_Email });
-            _fields.Add(new ColumnInfo(TypeOfField.Localized, keyFax, TypeOfData.String, null, "UserAddressBookItem", "Fax") { LocalizedHeader = Properties.Resources.user_AddressBookEntry_Fax });
+            _fields.Add(new ColumnInfo(TypeOfField.Grid, keyContactName, TypeOfData.Text, null, "UserAddressBookItem", "ContactName") { LocalizedHeader = Properties.Resources.user_AddressBookEntry_ContactName });
+            _fields.Add(new ColumnInfo(TypeOfField.Grid, keyCompanyName, TypeOfData.Text, null, "UserAddressBookItem", "CompanyName") { LocalizedHeader = Properties.Resources.user_AddressBookEntry_CompanyName });
+            _fields.Add(new ColumnInfo(TypeOfField.Grid, keyEmail, TypeOfData.Text, null, "UserAddressBookItem", "Email") { LocalizedHeader = Properties.Resources.user_AddressBookEntry_Email });
+            _fields.Add(new ColumnInfo(TypeOfField.Grid, keyFax, TypeOfData.Text, null, "UserAddressBookItem", "Fax") { LocalizedHeader = Properties.Resources.user_AddressBookEntry_Fax });
 
             // The same collection is passed for both arguments, so every displayed field is also
             // offered for filtering and sorting.

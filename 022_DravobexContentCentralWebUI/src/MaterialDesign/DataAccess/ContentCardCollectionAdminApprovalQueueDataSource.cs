@@ -176,12 +176,12 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             //
             // Set approve/reject indicator
             //
-            if (aps.Direction == ApprovalProcessStep.DirectionType.Approve.ToString())
+            if (aps.Direction == ApprovalProcessStep.DirectionType.Approved.ToString())
             {
                 cc.ThumbnailBorderColor = "#4caf50";
                 cc.ThumbnailBorderWidth = 2;
             }
-            else if (aps.Direction == ApprovalProcessStep.DirectionType.Reject.ToString())
+            else if (aps.Direction == ApprovalProcessStep.DirectionType.Rejected.ToString())
             {
                 cc.ThumbnailBorderColor = "#f44336";
                 cc.ThumbnailBorderWidth = 2;
@@ -249,11 +249,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                         // requirement name as stored.
                         value = apm.TypeEnum != ApprovalProcessMember.MemberType.Group
                             ? ApprovalProcess.ApprovalRequirementType.None.ToString()
-                            : apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.AnyOne
+                            : apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single
                                 ? ApprovalProcess.ApprovalRequirementType.AtLeastOne.ToString()
-                                : ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString() && apm.ApprovalRequirementNumber.HasValue && apm.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Anyone
+                                : ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString() && apm.ApprovalRequirementNumber.HasValue && apm.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single
                                     ? apm.ApprovalRequirementNumber.Value.ToString()
-                                    : ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.None.ToString() || apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Anyone
+                                    : ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.None.ToString() || apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single
                                         ? ApprovalProcess.ApprovalRequirementType.None.ToString()
                                         : ap.ApprovalRequirement;
                         break;
@@ -340,14 +340,14 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                             // The default is Approve, so a step with no completion yet shows no
                             // rejection tally. Only when the first completion was a rejection is a
                             // count shown.
-                            DirectionType directionType = DirectionType.Approve;
+                            DirectionType directionType = DirectionType.Approval;
                             ApprovalProcessStepCompletion aspc = new ApprovalProcessStepCompletion();
                             if (aspc.LoadFirstCompletionByApprovalProcessStep(aps.Id.Value))
                             {
                                 directionType = aspc.DirectionEnum;
                             }
 
-                            if (directionType != DirectionType.Reject)
+                            if (directionType != DirectionType.Rejection)
                             {
                                 value = "";
                             }
@@ -355,17 +355,17 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                             {
                                 decimal voteCount = ApprovalProcessStepCompletionCollection.GetCount(aps.Id.Value);
 
-                                if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.AnyOne)
+                                if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                                 {
                                     // With AnyOne routing the denominator is the fixed literal 2,
                                     // not derived from the group size.
                                     value = voteCount + "/2";
                                 }
-                                else if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Absolute.ToString() && apm.RejectionRequirementNumber.HasValue && apm.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Anyone)
+                                else if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Absolute.ToString() && apm.RejectionRequirementNumber.HasValue && apm.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
                                 {
                                     value = voteCount + "/" + apm.RejectionRequirementNumber.Value;
                                 }
-                                else if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.None.ToString() || apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Anyone)
+                                else if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.None.ToString() || apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                                 {
                                     value = "";
                                 }
@@ -433,14 +433,14 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                             //
                             // Let's find out how many approvers have provided their approval
                             //
-                            DirectionType directionType = DirectionType.Reject;
+                            DirectionType directionType = DirectionType.Rejection;
                             ApprovalProcessStepCompletion aspc = new ApprovalProcessStepCompletion();
                             if (aspc.LoadFirstCompletionByApprovalProcessStep(aps.Id.Value))
                             {
                                 directionType = aspc.DirectionEnum;
                             }
 
-                            if (directionType != DirectionType.Approve)
+                            if (directionType != DirectionType.Approval)
                             {
                                 value = "";
                             }
@@ -451,7 +451,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                                 //
                                 // Simple format: (approvals)/2 if group handling type is any one
                                 //
-                                if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.AnyOne)
+                                if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                                 {
                                     value = voteCount + "/2";
                                 }
@@ -460,14 +460,14 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                                 // Valid if we're dealing with groups (because individuals don't have an approval requirement number)
                                 // Not valid if the group handling type is anyone
                                 //
-                                else if (ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString() && apm.ApprovalRequirementNumber.HasValue && apm.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Anyone)
+                                else if (ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.Number.ToString() && apm.ApprovalRequirementNumber.HasValue && apm.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
                                 {
                                     value = voteCount + "/" + apm.ApprovalRequirementNumber.Value;
                                 }
                                 //
                                 // No vote count when no approvals are required or the group handling type is anyone
                                 //
-                                else if (ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.None.ToString() || apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Anyone)
+                                else if (ap.ApprovalRequirement == ApprovalProcess.ApprovalRequirementType.None.ToString() || apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                                 {
                                     value = "";
                                 }
@@ -491,15 +491,15 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                     case "RejectionsRequired":
                         if (apm.TypeEnum == ApprovalProcessMember.MemberType.Group)
                         {
-                            if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.AnyOne)
+                            if (apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                             {
                                 value = ApprovalProcess.RejectionRequirementType.AtLeastOne.ToString();
                             }
-                            else if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Absolute.ToString() && apm.RejectionRequirementNumber.HasValue && apm.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Anyone)
+                            else if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.Absolute.ToString() && apm.RejectionRequirementNumber.HasValue && apm.GroupMemberRoutingTypeEnum != ApprovalProcessMember.GroupRoutingType.Single)
                             {
                                 value = apm.RejectionRequirementNumber.Value.ToString();
                             }
-                            else if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.None.ToString() || apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Anyone)
+                            else if (ap.RejectionRequirement == ApprovalProcess.RejectionRequirementType.None.ToString() || apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single)
                             {
                                 value = ApprovalProcess.RejectionRequirementType.None.ToString();
                             }
@@ -616,9 +616,9 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             // creator's domain user name. An Anyone group with an assigned user shows "user
             // (member name)". Anything else shows the member name. A permitted override replaces
             // the member or creator name in every branch.
-            return apm.TypeEnum == ApprovalProcessMember.MemberType.Originator && d.CreatedByUserId.HasValue
+            return apm.TypeEnum == ApprovalProcessMember.MemberType.Creator && d.CreatedByUserId.HasValue
                 ? GetDefinedMemberName(new System.Lazy<string>(() => d.UpToUserByCreatedByUserId?.DomainUserName))
-                : memberIsGroup && apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Anyone && aps.UserId.HasValue
+                : memberIsGroup && apm.GroupMemberRoutingTypeEnum == ApprovalProcessMember.GroupRoutingType.Single && aps.UserId.HasValue
                     ? $"{ (preResolvedUser == null || preResolvedUser.Id == null || preResolvedUser.Id.Value != aps.UserId.Value ? GetUserName(aps.UserId.Value) : preResolvedUser.UserName) } ({GetDefinedMemberName(new System.Lazy<string>(() => apm.MemberName))})"
                 : GetDefinedMemberName(new System.Lazy<string>(() => apm.MemberName));
         }

@@ -197,12 +197,12 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 
                 // Steps moving forward get a green thumbnail border and steps sent back get a red
                 // one; any other direction keeps the default border.
-                if (item.Direction == ApprovalProcessStep.DirectionType.Future.ToString())
+                if (item.Direction == ApprovalProcessStep.DirectionType.Approved.ToString())
                 {
                     card.ThumbnailBorderColor = "#4caf50";
                     card.ThumbnailBorderWidth = 2;
                 }
-                else if (item.Direction == ApprovalProcessStep.DirectionType.Past.ToString())
+                else if (item.Direction == ApprovalProcessStep.DirectionType.Rejected.ToString())
                 {
                     card.ThumbnailBorderColor = "#f44336";
                     card.ThumbnailBorderWidth = 2;
@@ -306,7 +306,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                                         val = val + " (" + Resources.apq_Group + ")";
                                     }
                                 }
-                                else if (nextAPM.TypeEnum == ApprovalProcessMember.MemberType.DocumentsAuthor &&
+                                else if (nextAPM.TypeEnum == ApprovalProcessMember.MemberType.Creator &&
                                          doc.CreatedByUserId.HasValue)
                                 {
                                     var tmpUser = doc.UpToUserByCreatedByUserId;
@@ -347,7 +347,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                                         val = val + " (" + Resources.apq_Group + ")";
                                     }
                                 }
-                                else if (prevAPM.TypeEnum == ApprovalProcessMember.MemberType.DocumentsAuthor &&
+                                else if (prevAPM.TypeEnum == ApprovalProcessMember.MemberType.Creator &&
                                          item.UpToDocumentByDocumentId.CreatedByUserId.HasValue)
                                 {
                                     var tmpUser = doc.UpToUserByCreatedByUserId;

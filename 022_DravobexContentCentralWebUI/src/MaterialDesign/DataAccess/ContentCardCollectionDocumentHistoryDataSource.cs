@@ -111,11 +111,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 				// Actions not listed here keep empty details.
 				switch (actionType)
 				{
-					case DocumentVersion.ActionEnum.DocumentCreated:
+					case DocumentVersion.ActionEnum.Creation:
 						actionType_Details = ConvertXmlFieldsToString(historyItem, ref _fieldInfoMap,
 							ref _fieldInfoMapResolved);
 						break;
-					case DocumentVersion.ActionEnum.DocumentUpdatedAttributes:
+					case DocumentVersion.ActionEnum.Properties:
 						actionType_Details = ConvertXmlFieldsToString(historyItem, ref _fieldInfoMap,
 							ref _fieldInfoMapResolved);
 						break;
@@ -125,11 +125,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 						actionType_Details = ConvertXmlFieldsToString(historyItem, ref _fieldInfoMap,
 							ref _fieldInfoMapResolved);
 						break;
-					case DocumentVersion.ActionEnum.DocumentCopied:
+					case DocumentVersion.ActionEnum.Copy:
 						actionType_Details = ConvertXmlFieldsToString(historyItem, ref _fieldInfoMap,
 							ref _fieldInfoMapResolved);
 						break;
-					case DocumentVersion.ActionEnum.DocumentMoved:
+					case DocumentVersion.ActionEnum.Move:
 						actionType_Details = ConvertXmlFieldsToString(historyItem, ref _fieldInfoMap,
 							ref _fieldInfoMapResolved);
 						break;

@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         public override int GetTotalFiles()
         {
             IntegrationApplicationCollection collection = new IntegrationApplicationCollection();
-            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.EpicorIntegration);
+            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.Epicor);
             return collection.Count;
         }
 
@@ -40,7 +40,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             List<ContentCard> cards = new List<ContentCard>();
 
             IntegrationApplicationCollection collection = new IntegrationApplicationCollection();
-            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.EpicorIntegration);
+            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.Epicor);
 
             foreach (IntegrationApplication ia in collection)
             {
@@ -49,7 +49,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 // ID; Id must have a value or this throws.
                 cc.ID = "epicore_" + ia.Id.Value.ToString();
                 // The card caption is the stored account name for the connection.
-                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.Epicor.Key>(IntegrationApplication.Epicor.Key.AccountName).ValueString;
+                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.Epicor.Key>(IntegrationApplication.Epicor.Key.ConnectionName).ValueString;
                 cc.ThumbnailLocation = VirtualPathUtility.ToAbsolute("~/images/integration/Epicor.png");
                 cc.EnableThumbnailOverlay = false;
                 cc.HideActionBar = true;

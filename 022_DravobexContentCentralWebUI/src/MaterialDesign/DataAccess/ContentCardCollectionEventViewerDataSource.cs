@@ -124,7 +124,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 _filters = new ColumnFilters2(new ColumnFilter2()
                 {
                     ColumnKey = ColumnKeyAction,
-                    Condition = new RuleTextNode2 { Rule = TextFilterRules2.Equal, Value = LogEntry.ActionType.Login.ToString() },
+                    Condition = new RuleTextNode2 { Rule = TextFilterRules2.Equals, Value = LogEntry.ActionType.Login.ToString() },
                     DataType = TypeOfData.Text
                 });
                 _action = LogEntry.ActionType.Login.ToString();
@@ -174,7 +174,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 // Filter by action
                 AllowedMatchTypes = new Enum[]
                 {
-                    TextFilterRules2.Equal
+                    TextFilterRules2.Equals
                 },
                 AllowedValues = actionAllowedValuesCollection
             });
@@ -185,7 +185,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 // Filter by date - on scalar field
                 AllowedMatchTypes = new Enum[]
                 {
-                    DateTimeFilterRules2.On,
+                    DateTimeFilterRules2.Equals,
                     DateTimeFilterRules2.OnOrBefore,
                     DateTimeFilterRules2.OnOrAfter,
                 }
@@ -245,14 +245,14 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             var queryTableSource = log.es.Source;
             // Date, IP address and action come first and are shown for every action. The case
             // branches below append their extra columns after them.
-            ColumnInfo c = new ColumnInfo(TypeOfField.Query, "CreatedUtc", TypeOfData.DateTime, null, queryTableSource, "CreatedUtc");
+            ColumnInfo c = new ColumnInfo(TypeOfField.Grid, "CreatedUtc", TypeOfData.Date, null, queryTableSource, "CreatedUtc");
             c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Date;
             logColumns.Add(c);
-            c = new ColumnInfo(TypeOfField.Query, "IPAddress", TypeOfData.Text, null, queryTableSource, "IPAddress");
+            c = new ColumnInfo(TypeOfField.Grid, "IPAddress", TypeOfData.Text, null, queryTableSource, "IPAddress");
             c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_IPAddress;
             logColumns.Add(c);
             // Common to everything
-            c = new ColumnInfo(TypeOfField.Query, "Action", TypeOfData.Text, null, queryTableSource, "Action");
+            c = new ColumnInfo(TypeOfField.Grid, "Action", TypeOfData.Text, null, queryTableSource, "Action");
             c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Action;
             logColumns.Add(c);
             // The action string comes from the session filter or the default. A name that is not a
@@ -262,201 +262,201 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             {
                 case LogEntry.ActionType.All:
                     // Status
-                    c = new ColumnInfo(TypeOfField.Query, "LoginStatus", TypeOfData.Text, null, queryTableSource, "LoginStatus");
+                    c = new ColumnInfo(TypeOfField.Grid, "LoginStatus", TypeOfData.Text, null, queryTableSource, "LoginStatus");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_LoginStatus;
                     logColumns.Add(c);
                     // User Agent
-                    c = new ColumnInfo(TypeOfField.Query, "LoginUserAgent", TypeOfData.Text, null, queryTableSource, "LoginUserAgent");
+                    c = new ColumnInfo(TypeOfField.Grid, "LoginUserAgent", TypeOfData.Text, null, queryTableSource, "LoginUserAgent");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_UserAgent;
                     logColumns.Add(c);
                     // Search Catalogs
-                    c = new ColumnInfo(TypeOfField.Query, "SearchCatalogs", TypeOfData.Text, null, queryTableSource, "SearchCatalogs");
+                    c = new ColumnInfo(TypeOfField.Grid, "SearchCatalogs", TypeOfData.Text, null, queryTableSource, "SearchCatalogs");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Catalogs;
                     logColumns.Add(c);
                     // Search String
-                    c = new ColumnInfo(TypeOfField.Query, "SearchString", TypeOfData.Text, null, queryTableSource, "SearchString");
+                    c = new ColumnInfo(TypeOfField.Grid, "SearchString", TypeOfData.Text, null, queryTableSource, "SearchString");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_SearchString;
                     logColumns.Add(c);
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     // File Id
-                    c = new ColumnInfo(TypeOfField.Query, "QCardId", TypeOfData.Numeric, null, queryTableSource, "QCardId");
+                    c = new ColumnInfo(TypeOfField.Grid, "QCardId", TypeOfData.Numeric, null, queryTableSource, "QCardId");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Id;
                     logColumns.Add(c);
                     // Request Duration
-                    c = new ColumnInfo(TypeOfField.Query, "CodingTime", TypeOfData.Text, null, queryTableSource, "CodingTime");
+                    c = new ColumnInfo(TypeOfField.Grid, "CodingTime", TypeOfData.Text, null, queryTableSource, "CodingTime");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_CodingTime;
                     logColumns.Add(c);
                     // Recipients
-                    c = new ColumnInfo(TypeOfField.Query, "EmailRcpt", TypeOfData.Text, null, queryTableSource, "EmailRcpt");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailRcpt", TypeOfData.Text, null, queryTableSource, "EmailRcpt");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Recipients;
                     logColumns.Add(c);
                     // Subject
-                    c = new ColumnInfo(TypeOfField.Query, "EmailSubj", TypeOfData.Text, null, queryTableSource, "EmailSubj");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailSubj", TypeOfData.Text, null, queryTableSource, "EmailSubj");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Subject;
                     logColumns.Add(c);
                     // Message Body
-                    c = new ColumnInfo(TypeOfField.Query, "EmailBody", TypeOfData.Text, null, queryTableSource, "EmailBody");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailBody", TypeOfData.Text, null, queryTableSource, "EmailBody");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_MessageBody;
                     logColumns.Add(c);
                     // Details
-                    c = new ColumnInfo(TypeOfField.Query, "Details", TypeOfData.Text, null, queryTableSource, "Details");
+                    c = new ColumnInfo(TypeOfField.Grid, "Details", TypeOfData.Text, null, queryTableSource, "Details");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Details;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.Login:
                     // Status
-                    c = new ColumnInfo(TypeOfField.Query, "LoginStatus", TypeOfData.Text, null, queryTableSource, "LoginStatus");
+                    c = new ColumnInfo(TypeOfField.Grid, "LoginStatus", TypeOfData.Text, null, queryTableSource, "LoginStatus");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_LoginStatus;
                     logColumns.Add(c);
                     // User Agent
-                    c = new ColumnInfo(TypeOfField.Query, "LoginUserAgent", TypeOfData.Text, null, queryTableSource, "LoginUserAgent");
+                    c = new ColumnInfo(TypeOfField.Grid, "LoginUserAgent", TypeOfData.Text, null, queryTableSource, "LoginUserAgent");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_UserAgent;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.Search:
                     // Search Catalogs
-                    c = new ColumnInfo(TypeOfField.Query, "SearchCatalogs", TypeOfData.Text, null, queryTableSource, "SearchCatalogs");
+                    c = new ColumnInfo(TypeOfField.Grid, "SearchCatalogs", TypeOfData.Text, null, queryTableSource, "SearchCatalogs");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Catalogs;
                     logColumns.Add(c);
                     // Search String
-                    c = new ColumnInfo(TypeOfField.Query, "SearchString", TypeOfData.Text, null, queryTableSource, "SearchString");
+                    c = new ColumnInfo(TypeOfField.Grid, "SearchString", TypeOfData.Text, null, queryTableSource, "SearchString");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_SearchString;
                     logColumns.Add(c);
                     break;
-                case LogEntry.ActionType.ReviseProperties:
+                case LogEntry.ActionType.PropertiesUpdate:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.ApplyLink:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.DeleteLink:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.ConvertLink:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.Restore:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.Move:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.Delete:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.Email:
                     // Recipients
-                    c = new ColumnInfo(TypeOfField.Query, "EmailRcpt", TypeOfData.Text, null, queryTableSource, "EmailRcpt");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailRcpt", TypeOfData.Text, null, queryTableSource, "EmailRcpt");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Recipient_s;
                     logColumns.Add(c);
                     // Subject
-                    c = new ColumnInfo(TypeOfField.Query, "EmailSubj", TypeOfData.Text, null, queryTableSource, "EmailSubj");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailSubj", TypeOfData.Text, null, queryTableSource, "EmailSubj");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Subject;
                     logColumns.Add(c);
                     // Message Body
-                    c = new ColumnInfo(TypeOfField.Query, "EmailBody", TypeOfData.Text, null, queryTableSource, "EmailBody");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailBody", TypeOfData.Text, null, queryTableSource, "EmailBody");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_MessageBody;
                     logColumns.Add(c);
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.EmailLink:
                     // Recipients
-                    c = new ColumnInfo(TypeOfField.Query, "EmailRcpt", TypeOfData.Text, null, queryTableSource, "EmailRcpt");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailRcpt", TypeOfData.Text, null, queryTableSource, "EmailRcpt");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Recipient_s;
                     logColumns.Add(c);
                     // Subject
-                    c = new ColumnInfo(TypeOfField.Query, "EmailSubj", TypeOfData.Text, null, queryTableSource, "EmailSubj");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailSubj", TypeOfData.Text, null, queryTableSource, "EmailSubj");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Subject;
                     logColumns.Add(c);
                     // Message Body
-                    c = new ColumnInfo(TypeOfField.Query, "EmailBody", TypeOfData.Text, null, queryTableSource, "EmailBody");
+                    c = new ColumnInfo(TypeOfField.Grid, "EmailBody", TypeOfData.Text, null, queryTableSource, "EmailBody");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_MessageBody;
                     logColumns.Add(c);
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
-                case LogEntry.ActionType.FileDownload:
+                case LogEntry.ActionType.DownloadDoc:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.PrintLabels:
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
-                case LogEntry.ActionType.Upload:
+                case LogEntry.ActionType.Capture:
                     // File Id
-                    c = new ColumnInfo(TypeOfField.Query, "QCardId", TypeOfData.Numeric, null, queryTableSource, "QCardId");
+                    c = new ColumnInfo(TypeOfField.Grid, "QCardId", TypeOfData.Numeric, null, queryTableSource, "QCardId");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Id;
                     logColumns.Add(c);
                     // Request Duration
-                    c = new ColumnInfo(TypeOfField.Query, "CodingTime", TypeOfData.Text, null, queryTableSource, "CodingTime");
+                    c = new ColumnInfo(TypeOfField.Grid, "CodingTime", TypeOfData.Text, null, queryTableSource, "CodingTime");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_CodingTime;
                     logColumns.Add(c);
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.FileAdd:
                     // File Id
-                    c = new ColumnInfo(TypeOfField.Query, "QCardId", TypeOfData.Numeric, null, queryTableSource, "QCardId");
+                    c = new ColumnInfo(TypeOfField.Grid, "QCardId", TypeOfData.Numeric, null, queryTableSource, "QCardId");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Id;
                     logColumns.Add(c);
                     // Request Duration
-                    c = new ColumnInfo(TypeOfField.Query, "CodingTime", TypeOfData.Text, null, queryTableSource, "CodingTime");
+                    c = new ColumnInfo(TypeOfField.Grid, "CodingTime", TypeOfData.Text, null, queryTableSource, "CodingTime");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_CodingTime;
                     logColumns.Add(c);
                     // Document Path
-                    c = new ColumnInfo(TypeOfField.Query, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
+                    c = new ColumnInfo(TypeOfField.Grid, "DocumentPath", TypeOfData.Text, null, queryTableSource, "DocumentPath");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_DocumentPath;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.FolderIndexes:
                     // File Id
-                    c = new ColumnInfo(TypeOfField.Query, "QCardId", TypeOfData.Numeric, null, queryTableSource, "QCardId");
+                    c = new ColumnInfo(TypeOfField.Grid, "QCardId", TypeOfData.Numeric, null, queryTableSource, "QCardId");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Id;
                     logColumns.Add(c);
                     // Request Duration
-                    c = new ColumnInfo(TypeOfField.Query, "CodingTime", TypeOfData.Text, null, queryTableSource, "CodingTime");
+                    c = new ColumnInfo(TypeOfField.Grid, "CodingTime", TypeOfData.Text, null, queryTableSource, "CodingTime");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_CodingTime;
                     logColumns.Add(c);
                     break;
                 case LogEntry.ActionType.ExceptionEx:
                     // Exception Type
-                    c = new ColumnInfo(TypeOfField.Query, "Details", TypeOfData.Text, null, queryTableSource, "Details");
+                    c = new ColumnInfo(TypeOfField.Grid, "Details", TypeOfData.Text, null, queryTableSource, "Details");
                     c.LocalizedHeader = Dravobex.ContentCentral.WebUI.Properties.Resources.user_EventViewer_Column_Details;
                     logColumns.Add(c);
                     break;
@@ -564,7 +564,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         private void GetFilterDateFilters(out DateTime[] equalsDatesLocal, out DateTime[] fromDatesLocal, out DateTime[] toDatesLocal)
         {
             // Get the on/from/to dates
-            equalsDatesLocal = _filters.Where(x => x.ColumnKey == ColumnKeyCreatedUtc && (DateTimeFilterRules2)x.Condition.Rule == DateTimeFilterRules2.On).Select(x => ((RuleDateNode2)x.Condition).Value).ToArray();
+            equalsDatesLocal = _filters.Where(x => x.ColumnKey == ColumnKeyCreatedUtc && (DateTimeFilterRules2)x.Condition.Rule == DateTimeFilterRules2.Equals).Select(x => ((RuleDateNode2)x.Condition).Value).ToArray();
             // The condition is cast to RuleDateNode2, so any creation-date filter with one of
             // these rules must carry a date node.
             fromDatesLocal = _filters.Where(x => x.ColumnKey == ColumnKeyCreatedUtc && (DateTimeFilterRules2)x.Condition.Rule == DateTimeFilterRules2.OnOrAfter).Select(x => ((RuleDateNode2)x.Condition).Value).ToArray();
@@ -577,7 +577,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             {
                 // Choosing Upload does not match on the word Upload. It matches any action
                 // containing FileAdd.
-                if (action == LogEntry.ActionType.Upload.ToString())
+                if (action == LogEntry.ActionType.Capture.ToString())
                 {
                     // The leading and trailing wildcards let FileAdd appear anywhere in the stored
                     // action text.
@@ -627,7 +627,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             string result;
             switch (field.DataType)
             {
-                case TypeOfData.DateTime:
+                case TypeOfData.Date:
                     // DateTime columns are shown in server-local time. The value must not be null
                     // here, because the cast to DateTime would throw.
                     result = GetDateAsString((DateTimeOffset)((DateTime)value).ToLocalTime());

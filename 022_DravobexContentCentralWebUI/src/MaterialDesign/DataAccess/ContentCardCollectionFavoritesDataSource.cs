@@ -160,7 +160,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 {
                     // Without view rights, user-document fields are left off the card entirely
                     // rather than shown empty; other field types are still added.
-                    if (fieldInfo.FieldTypeEnum == TypeOfField.UserDocument && !displayAllUserMetadata)
+                    if (fieldInfo.FieldTypeEnum == TypeOfField.DocType && !displayAllUserMetadata)
                     {
                         continue;
                     }

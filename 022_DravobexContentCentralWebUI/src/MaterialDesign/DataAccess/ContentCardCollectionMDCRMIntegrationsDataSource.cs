@@ -52,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 cc.ID = "mdcrm_" + ((esIntegrationApplication)ia).Id.Value.ToString();
                 // Shows the integration's stored name setting, so the card's title follows that
                 // setting rather than any other field.
-                cc.Info0_PrimaryText = ((esIntegrationApplicationKeyValuePair)ia.GetSetting(IntegrationApplication.MDCRM.Key.Name)).ValueString;
+                cc.Info0_PrimaryText = ((esIntegrationApplicationKeyValuePair)ia.GetSetting(IntegrationApplication.MDCRM.Key.CompanyName)).ValueString;
                 // Cards carry no image thumbnail, so the overlay, action bar and selection are all
                 // turned off.
                 cc.ThumbnailLocationIsText = true;

@@ -62,9 +62,9 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             // Each key here is the grid column key stored with the user's sort preferences. The
             // last argument is the database column used for ordering, so "From" sorts by FromName
             // and "Date Received" sorts by ReceivedUtc.
-            _fields.Add(new ColumnInfo(TypeOfField.CoreMetadataText, msgFieldFromKey, TypeOfData.String, null, msg.es.Source, "FromName") { LocalizedHeader = Resources.user_Messages_From });
-            _fields.Add(new ColumnInfo(TypeOfField.CoreMetadataText, msgFieldSubjectKey, TypeOfData.String, null, msg.es.Source, msgFieldSubjectKey) { LocalizedHeader = Resources.user_Messages_Subject });
-            _fields.Add(new ColumnInfo(TypeOfField.CoreMetadataText, msgFieldDateReceivedKey, TypeOfData.DateTime, null, msg.es.Source, "ReceivedUtc") { LocalizedHeader = Resources.user_Messages_DateReceived });
+            _fields.Add(new ColumnInfo(TypeOfField.Grid, msgFieldFromKey, TypeOfData.Text, null, msg.es.Source, "FromName") { LocalizedHeader = Resources.user_Messages_From });
+            _fields.Add(new ColumnInfo(TypeOfField.Grid, msgFieldSubjectKey, TypeOfData.Text, null, msg.es.Source, msgFieldSubjectKey) { LocalizedHeader = Resources.user_Messages_Subject });
+            _fields.Add(new ColumnInfo(TypeOfField.Grid, msgFieldDateReceivedKey, TypeOfData.Date, null, msg.es.Source, "ReceivedUtc") { LocalizedHeader = Resources.user_Messages_DateReceived });
 
             InitializeFields(_fields, _fields);
 
@@ -210,15 +210,15 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 
                     // Unread messages are shown in bold in every table column. The values are
                     // already encoded, so only the tags added here are live markup.
-                    this.AddMetadataToCard(new ColumnInfo(TypeOfField.CoreMetadataText, Resources.user_Messages_From, TypeOfData.String, null, null, null), (isUnread ? "<b>" : "") + fromNameHtml + (isUnread ? "</b>" : ""), card);
-                    this.AddMetadataToCard(new ColumnInfo(TypeOfField.CoreMetadataText, Resources.user_Messages_Subject, TypeOfData.String, null, null, null), (isUnread ? "<b>" : "") + subjectHtml + (isUnread ? "</b>" : ""), card);
-                    this.AddMetadataToCard(new ColumnInfo(TypeOfField.CoreMetadataText, Resources.user_Messages_DateReceived, TypeOfData.DateTime, null, null, null), (isUnread ? "<b>" : "") + receivedUtcString + (isUnread ? "</b>" : ""), card);
+                    this.AddMetadataToCard(new ColumnInfo(TypeOfField.Grid, Resources.user_Messages_From, TypeOfData.Text, null, null, null), (isUnread ? "<b>" : "") + fromNameHtml + (isUnread ? "</b>" : ""), card);
+                    this.AddMetadataToCard(new ColumnInfo(TypeOfField.Grid, Resources.user_Messages_Subject, TypeOfData.Text, null, null, null), (isUnread ? "<b>" : "") + subjectHtml + (isUnread ? "</b>" : ""), card);
+                    this.AddMetadataToCard(new ColumnInfo(TypeOfField.Grid, Resources.user_Messages_DateReceived, TypeOfData.Date, null, null, null), (isUnread ? "<b>" : "") + receivedUtcString + (isUnread ? "</b>" : ""), card);
                 }
                 else
                 {
                     // The plain-text preview is encoded again before display because the
                     // conversion result may contain markup characters.
-                    this.AddMetadataToCard(new ColumnInfo(TypeOfField.CoreMetadataText, Resources.messages_Message, TypeOfData.String, null, null, null), HttpUtility.HtmlEncode(preview), card);
+                    this.AddMetadataToCard(new ColumnInfo(TypeOfField.Grid, Resources.messages_Message, TypeOfData.Text, null, null, null), HttpUtility.HtmlEncode(preview), card);
                 }
 
                 // The same form data identifies the message for the click handler and for the

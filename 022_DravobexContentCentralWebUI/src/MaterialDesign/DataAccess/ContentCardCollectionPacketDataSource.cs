@@ -174,11 +174,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                     // added, so placeholder cards have fewer metadata entries than real cards.
                     foreach (ColumnInfo col in Fields.Items)
                     {
-                        if (col.FieldTypeEnum == TypeOfField.Doc)
+                        if (col.FieldTypeEnum == TypeOfField.DocType)
                         {
                             var columnString = String.Empty;
                             string columnKey = col.Key;
-                            if (col.DataType == TypeOfData.DateTime)
+                            if (col.DataType == TypeOfData.Date)
                             {
                                 columnString = res.packet_Missing;
                             }

@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 cc.ID = "qbo_" + ia.Id.Value.ToString();
                 // The settings key type for QuickBooks Desktop is QuickBooksDesktop_Key, not a
                 // nested Key class.
-                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.QuickBooksDesktop_Key>(IntegrationApplication.QuickBooksDesktop_Key.AccountName).ValueString;
+                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.QuickBooksDesktop_Key>(IntegrationApplication.QuickBooksDesktop_Key.Company).ValueString;
                 cc.ThumbnailLocation = VirtualPathUtility.ToAbsolute("~/images/integration/quickbooksdesktop.png");
                 cc.EnableThumbnailOverlay = false;
                 cc.HideActionBar = true;

@@ -47,7 +47,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 // connection Id.
                 cc.ID = "qbo_" + ia.Id.Value.ToString();
                 // Uses the QuickBooks Online account name setting as the card caption.
-                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.QuickBooksOnline_Key>(IntegrationApplication.QuickBooksOnline_Key.AccountName).ValueString;
+                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.QuickBooksOnline_Key>(IntegrationApplication.QuickBooksOnline_Key.Company).ValueString;
                 cc.ThumbnailLocation = VirtualPathUtility.ToAbsolute("~/images/integration/quickbooksonline.png");
                 cc.EnableThumbnailOverlay = false;
                 cc.HideActionBar = true;

@@ -52,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 // share a page.
                 cc.ID = "sage50Canada_" + ((esIntegrationApplication)ia).Id.Value.ToString();
                 // The card title is the integration's stored name setting.
-                cc.Info0_PrimaryText = ((esIntegrationApplicationKeyValuePair)ia.GetSetting(IntegrationApplication.Sage50Canada.Key.Name)).ValueString;
+                cc.Info0_PrimaryText = ((esIntegrationApplicationKeyValuePair)ia.GetSetting(IntegrationApplication.Sage50Canada.Key.CompanyName)).ValueString;
                 cc.ThumbnailLocationIsText = true;
                 cc.EnableThumbnailOverlay = false;
                 cc.HideActionBar = true;

@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         public override int GetTotalFiles()
         {
             IntegrationApplicationCollection collection = new IntegrationApplicationCollection();
-            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.Sage50Integration);
+            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.Sage50);
             return collection.Count;
         }
 
@@ -39,7 +39,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             List<ContentCard> cards = new List<ContentCard>();
 
             IntegrationApplicationCollection collection = new IntegrationApplicationCollection();
-            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.Sage50Integration);
+            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.Sage50);
 
             foreach (IntegrationApplication ia in collection)
             {
@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 // non-null here.
                 cc.ID = "sage50_" + ia.Id.Value.ToString();
                 // Uses the Sage 50 account name setting as the card caption.
-                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.Sage50.Key>(IntegrationApplication.Sage50.Key.AccountName).ValueString;
+                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.Sage50.Key>(IntegrationApplication.Sage50.Key.CompanyName).ValueString;
                 cc.ThumbnailLocation = VirtualPathUtility.ToAbsolute("~/images/integration/Sage50.png");
                 cc.EnableThumbnailOverlay = false;
                 cc.HideActionBar = true;

@@ -52,7 +52,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 // share a page.
                 cc.ID = "sageX3_" + ((esIntegrationApplication)ia).Id.Value.ToString();
                 // The card title is the integration's stored name setting.
-                cc.Info0_PrimaryText = ((esIntegrationApplicationKeyValuePair)ia.GetSetting(IntegrationApplication.SageX3.Key.Name)).ValueString;
+                cc.Info0_PrimaryText = ((esIntegrationApplicationKeyValuePair)ia.GetSetting(IntegrationApplication.SageX3.Key.ConnectionName)).ValueString;
                 // Cards carry no image thumbnail, so the overlay, action bar and selection are all
                 // turned off.
                 cc.ThumbnailLocationIsText = true;

@@ -157,13 +157,13 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
                 }
 
                 switch(column.FieldTypeEnum) {
-                    case GridColumn.TypeOfField.CustomField:
-                    case GridColumn.TypeOfField.SystemField:
+                    case GridColumn.TypeOfField.DocType:
+                    case GridColumn.TypeOfField.System:
                         switch(column.DataType) {
-                            case GridColumn.TypeOfData.Character:
+                            case GridColumn.TypeOfData.Text:
                                 restrictions.Add(column.Key, new FilterRestrictions { AllowedMatchTypes = new Enum[] { TextFilterRules2.Contains } });
                                 break;
-                            case GridColumn.TypeOfData.Number:
+                            case GridColumn.TypeOfData.Numeric:
                                 restrictions.Add(column.Key, new FilterRestrictions { AllowedMatchTypes = new Enum[] { NumericFilterRules2.Equals } });
                                 break;
                             case GridColumn.TypeOfData.Date:
@@ -368,7 +368,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
                 foreach(var column in Fields.Items) {
                     // Custom field values are left off the card unless the user has file
                     // permission.
-                    if((column.FieldTypeEnum == GridColumn.TypeOfField.CustomField) && (hasFilePermission == false)) {
+                    if((column.FieldTypeEnum == GridColumn.TypeOfField.DocType) && (hasFilePermission == false)) {
                         continue;
                     }
 
@@ -397,11 +397,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
 
                 // Size, hits and relevance come from the index result, not the document, and are
                 // always shown.
-                var fileSizeColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*DocSize", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character, null, null, null) { LocalizedHeader = Resources.dtsearch_DocSize };
+                var fileSizeColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid, "dtf_*DocSize", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Text, null, null, null) { LocalizedHeader = Resources.dtsearch_DocSize };
                 AddMetadataToCard(fileSizeColumn, result.Size.ToString(), card);
-                var nHitsColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*Hits", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character, null, null, null) { LocalizedHeader = Resources.dtsearch_Hits };
+                var nHitsColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid, "dtf_*Hits", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Text, null, null, null) { LocalizedHeader = Resources.dtsearch_Hits };
                 AddMetadataToCard(nHitsColumn, result.HitCount.ToString(), card);
-                var scoreColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.FixedField, "dtf_*Relevance", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Character, null, null, null) { LocalizedHeader = Resources.dtsearch_Relevance };
+                var scoreColumn = new Dravobex.ContentCentral.BusinessObjects.GridColumn.ColumnInfo(GridColumn.TypeOfField.Grid, "dtf_*Relevance", Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfData.Text, null, null, null) { LocalizedHeader = Resources.dtsearch_Relevance };
                 AddMetadataToCard(scoreColumn, result.Score.ToString(), card);
 
                 card.ClientEvents_OnClick = ActionGenerator.GetActionRouterActionForDocumentDetailAction(_contentLocation, documentId);
@@ -671,14 +671,14 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
             foreach(ColumnFilter2 filter in _filters) {
                 if(Fields.AllKeys.Contains(filter.ColumnKey)) {
                     switch(filter.DataType) {
-                        case GridColumn.TypeOfData.Character:
+                        case GridColumn.TypeOfData.Text:
                             if(!(filter.Condition.Rule is TextFilterRules2)) { continue; }
                             // Only the match types allowed in SetFilterRestrictions (Contains,
                             // numeric Equals, date Equals) become index conditions. Filters with
                             // any other rule are silently skipped.
                             if((TextFilterRules2)filter.Condition.Rule != TextFilterRules2.Contains) { continue; }
                             break;
-                        case GridColumn.TypeOfData.Number:
+                        case GridColumn.TypeOfData.Numeric:
                             if(!(filter.Condition.Rule is NumericFilterRules2)) { continue; }
                             if((NumericFilterRules2)filter.Condition.Rule != NumericFilterRules2.Equals) { continue; }
                             break;
@@ -688,7 +688,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
                             break;
                     }
                     var fab = Fields.FromKey(filter.ColumnKey);
-                    if(fab.FieldTypeEnum == GridColumn.TypeOfField.CustomField) {
+                    if(fab.FieldTypeEnum == GridColumn.TypeOfField.DocType) {
                         DocTypeField field = new DocTypeField();
                         bool success = false;
                         // Without doc types, field definitions are looked up globally. Otherwise

@@ -26,7 +26,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         public override int GetTotalFiles()
         {
             IntegrationApplicationCollection collection = new IntegrationApplicationCollection();
-            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.WorkdayIntegration);
+            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.Workday);
             return collection.Count;
         }
 
@@ -38,7 +38,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             List<ContentCard> cards = new List<ContentCard>();
 
             IntegrationApplicationCollection collection = new IntegrationApplicationCollection();
-            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.WorkdayIntegration);
+            collection.LoadByApplicationType(IntegrationApplication.ApplicationType.Workday);
 
             foreach (IntegrationApplication ia in collection)
             {
@@ -47,7 +47,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
                 cc.ID = "workday_" + ia.Id.Value.ToString();
                 // Workday cards show the company name setting, while the other connectors show an
                 // account name.
-                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.Workday.Key>(IntegrationApplication.Workday.Key.CompanyName).ValueString;
+                cc.Info0_PrimaryText = ia.GetSetting<IntegrationApplication.Workday.Key>(IntegrationApplication.Workday.Key.ConnectionName).ValueString;
                 cc.ThumbnailLocation = VirtualPathUtility.ToAbsolute("~/images/integration/Workday.png");
                 cc.EnableThumbnailOverlay = false;
                 cc.HideActionBar = true;

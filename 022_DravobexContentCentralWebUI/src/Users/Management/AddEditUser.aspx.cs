@@ -19,7 +19,7 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
         {
             base.OnLoad(e);
 
-            ContentContainer_ForcedContentMode = ContentModeType.Normal;
+            ContentContainer_ForcedContentMode = ContentModeType.evenpadding;
 
             Toolbar_Title = Properties.Resources.md_ToolBar_Title_Profile;
             ContentContainer_RefreshContentOnBrowserBackButton = true;

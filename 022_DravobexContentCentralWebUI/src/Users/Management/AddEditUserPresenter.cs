@@ -235,7 +235,7 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
                         case AuthenticationResult.AccountDisabled:
                             throw new Exception(Resources.user_AddEdit_AccountDisabled + "\r\n"
                                                                                       + Resources.user_AddEdit_ContactAdmin);
-                        case AuthenticationResult.WrongPassword:
+                        case AuthenticationResult.Failure:
                             throw new Exception(Resources.user_AddEdit_InvalidPassword);
                         case AuthenticationResult.PasswordExpired:
                             if (!wantToChangePassword)

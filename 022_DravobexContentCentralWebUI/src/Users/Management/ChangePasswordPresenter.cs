@@ -63,7 +63,7 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
                     if (passwordWasChanged)
                     {
                         var parentUserControl = (UserControl) (object) _localView;
-                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType._21UserChangedPasswordViaAccountRecovery, user, parentUserControl.Request.UserHostAddress, string.Format("Reset password via account recovery: {0}", user.DomainUserName));
+                        LogEntry.WriteUserAdminEvent(LogEntry.ActionType.UserAdministration, user, parentUserControl.Request.UserHostAddress, string.Format("Reset password via account recovery: {0}", user.DomainUserName));
                     }
 
                     return Core.Ajax_GetHideActionBoxScript()

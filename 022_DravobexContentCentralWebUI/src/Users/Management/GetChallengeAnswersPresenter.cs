@@ -74,15 +74,15 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
                                 switch (i)
                                 {
                                     case 0:
-                                        _localView.Question1 = UserChallengeItem.QuestionType.Mother_s_maiden_name;
+                                        _localView.Question1 = UserChallengeItem.QuestionType.ThirdGradeTeacher;
                                         break;
 
                                     case 1:
-                                        _localView.Question2 = UserChallengeItem.QuestionType.What_cars_did_you_have;
+                                        _localView.Question2 = UserChallengeItem.QuestionType.ChildhoodHero;
                                         break;
 
                                     case 2:
-                                        _localView.Question3 = UserChallengeItem.QuestionType.What_was_the_name_of_your_high_school;
+                                        _localView.Question3 = UserChallengeItem.QuestionType.JohnsMiddleName;
                                         break;
 
                                     default:
@@ -146,7 +146,7 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
                         throw new Exception("Your account has multi-factor authentication enabled. Please use your authenticator app to sign in, or contact your administrator to reset MFA.");
 
                     // *** CREDENTIALS ARE STILL OK; LET CLIENT IN ***
-                    ContentCentral.WebUI.Security.Authentication.LoginUser(_currentUser, false);
+                    ContentCentral.WebUI.Security.Authentication.LoginUser(_currentUser, false, false);
 
                     HttpContext.Current.Session["IsResetPasswordFlow"] = true;
 

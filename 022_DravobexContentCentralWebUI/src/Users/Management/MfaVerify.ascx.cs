@@ -229,7 +229,7 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
                     var loginSettings = new LoginLogoutSettings();
                     if (loginSettings.AllowRemeberUserNameAndPassword)
                     {
-                        Authentication.CreateNewRememberLoginRecordAndCookieForUser(httpContext, user.Id.Value);
+                        Authentication.CreateNewRememberLoginRecordAndCookieForUser(httpContext, user.Id.Value, null);
                         httpContext.Session[WebSessionKeys.WebSession_KeepLoggedIn_bool] = true;
                     }
                 }
@@ -246,15 +246,15 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
                     var loginSettings = new LoginLogoutSettings();
                     if (loginSettings.AllowRemeberUserNameAndPassword)
                     {
-                        Authentication.CreateNewRememberLoginRecordAndCookieForUser(httpContext, user.Id.Value);
+                        Authentication.CreateNewRememberLoginRecordAndCookieForUser(httpContext, user.Id.Value, null);
                     }
                 }
 
                 // Finish login flow
-                Authentication.LoginUser(user, logEvent: false, skipMfaVerify: false, skipPasswordExpiration: false, redirectUrlOptional: _localView.RedirectUrl, skipResetLoginAttempts: true);
+                Authentication.LoginUser(user, isMobile: false, redirect: false, redirectUrl: _localView.RedirectUrl);
                 Authentication.CheckAndSetLanguageCookie(httpContext, user);
 
-                string redirectUrl = Authentication.GetLoginRedirectUrl(user, skipPasswordExpiration: false, redirectUrlOptional: _localView.RedirectUrl, context: httpContext);
+                string redirectUrl = Authentication.GetLoginRedirectUrl(user, isMobile: false, redirectUrl: _localView.RedirectUrl, context: httpContext);
                 
                     return Core.Ajax_GetHideActionBoxScript() + Core.Ajax_GetRedirectScript(redirectUrl, false);
             }

@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
             // must be used to format, parse and validate, or dates round-trip wrongly.
             if (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName
                     == CultureInfo.CreateSpecificCulture(
-                            Language.English.ToCultureString()).TwoLetterISOLanguageName)
+                            Language.EN_US.ToCultureString()).TwoLetterISOLanguageName)
             {
                 return "dd/MM/yyyy";
             }
@@ -427,7 +427,7 @@ namespace Dravobex.ContentCentral.WebUI.Users.Management
             // The client address comes from the current request, so this must run inside an HTTP
             // request.
             le.IPAddress = HttpContext.Current.Request.UserHostAddress.ToString();
-            le.Action = LogEntry.ActionType.UserUpdate.ToString();
+            le.Action = LogEntry.ActionType.UserSubstitution.ToString();
 
             switch (changeType)
             {

@@ -694,6 +694,14 @@ namespace Dravobex.ContentCentral.BusinessObjects.Imaging.FileConversion
                 0, O2S.Components.PDF4NET.Graphics.PDFTextAlign.Left);
         }
 
+        /// <summary>
+        /// The AutoCAD exchange format, converted like .dwg; and names of converted output files
+        /// (PDF, HTML) whose extensions give the content type of the converted stream.
+        /// </summary>
+        public const string _AUTOCAD_DXF_FILE_TYPE = ".dxf";
+        public const string ConvertedPdfFileName = "converted.pdf";
+        public const string ConvertedHtmlFileName = "converted.html";
+
         private void SetFilePathAsPdf()
         {
             // Only the file name with a new extension remains; the directory is dropped. After

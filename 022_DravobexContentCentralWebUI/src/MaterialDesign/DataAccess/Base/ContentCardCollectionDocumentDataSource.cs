@@ -219,7 +219,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                     {
                         switch (info.SystemFieldType.Value)
                         {
-                            case SystemField.TypeOfField.ApprovalProcess:
+                            case SystemField.TypeOfField.ApprovalProcessStatus:
                                 var ap = new ApprovalProcess();
                                 if (!ap.LoadByPrimaryKey(info.CustomGuid.Value)) continue;
                                 // An approval-process system field is offered only when its
@@ -229,7 +229,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                                 if (docTypes.Where((dt) => dt.Id == ap.DocTypeId.Value).Count() <= 0) continue;
                                 break;
 
-                            case SystemField.TypeOfField.PacketTemplateDocType:
+                            case SystemField.TypeOfField.PacketCompletionStatus:
                                 var ptdts = new PacketTemplateDocTypeCollection();
                                 // A packet-template field is kept only if at least one of the
                                 // template's doc types is in the dataset. The loop keeps going
@@ -390,8 +390,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                 fields.LoadByDocTypeIdAndFieldType
                 (
                     docTypeId: dt.Id.Value,
-                    fieldType: DocTypeFieldType.DocumentProperty,
-                    lineItemType: DocTypeFieldLineItemType.direct
+                    fieldType: DocTypeFieldType.All,
+                    lineItemFieldTypes: DocTypeFieldLineItemType.NonLineItem
                 );
 
                 foreach (var item in fields)
@@ -401,7 +401,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                         continue;
 
                     //Create a column info 
-                    var infoType = GridColumn.TypeOfField.DocTypeField;
+                    var infoType = GridColumn.TypeOfField.DocType;
                     // Hidden fields are left out of the column collection and are not counted as
                     // duplicates.
                     if (!item.HideFieldInUI.Value)
@@ -412,8 +412,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                         info.DocTypeFieldName = item.Name;
                         switch (item.DataTypeEnum)
                         {
-                            case DocTypeFieldDataType.Number:
-                                info.DataType = GridColumn.TypeOfData.Number;
+                            case DocTypeFieldDataType.Numeric:
+                                info.DataType = GridColumn.TypeOfData.Numeric;
                                 break;
                             case DocTypeFieldDataType.Date:
                                 info.DataType = GridColumn.TypeOfData.Date;
@@ -496,10 +496,10 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
 
             switch (info.FieldTypeEnum)
             {
-                case GridColumn.TypeOfField.DocTypeField:
+                case GridColumn.TypeOfField.DocType:
                     dataOrder.Custom = info.DocTypeFieldName;
                     break;
-                case GridColumn.TypeOfField.SystemField:
+                case GridColumn.TypeOfField.System:
                     if (info.CustomGuid.HasValue)
                         dataOrder.Custom = info.CustomGuid.Value.ToString("N");
                     break;
@@ -557,11 +557,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                     break;
                 case TypeOfGrid.DocumentsWhoseRetentionPoliciesEndRecByUtcAndNotDeleted:
                     dataOrder.DataTable = new DocumentRetentionPolicy().es.Source;
-                    dataOrder.DataColumn = DocumentRetentionPolicy.ColumnNames.OrderByExpiration;
+                    dataOrder.DataColumn = DocumentRetentionPolicyCollection.OrderByExpiration;
                     break;
                 case TypeOfGrid.ApprovalProcess:
                     dataOrder.DataTable = new ApprovalProcessStep().es.Source;
-                    dataOrder.DataColumn = ApprovalProcessStep.ColumnNames.OrderByMemberDeadline;
+                    dataOrder.DataColumn = ApprovalProcessStepCollection.OrderByMemberDeadline;
                     break;
                 case TypeOfGrid.Actions:
                 case TypeOfGrid.TempWork:
@@ -644,7 +644,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
 
             switch (dataType)
             {
-                case GridColumn.TypeOfData.Number:
+                case GridColumn.TypeOfData.Numeric:
                     RuleNumberNode2 ruleNumberNode = new RuleNumberNode2();
                     // Enum.Parse is case-sensitive and throws on a name that does not match a rule
                     // of this data type. UpdateFiltersFromDatabase depends on that throw to drop
@@ -719,7 +719,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
         {
             ColumnFilters2 systemFilters = new ColumnFilters2();
             foreach (var info in from f in _fieldsForFiltering.Items
-                                 where f.FieldTypeEnum == TypeOfField.SystemField
+                                 where f.FieldTypeEnum == TypeOfField.System
                                  select f)
             {
                 // Only the first filter per system-field key is returned, in the order of the

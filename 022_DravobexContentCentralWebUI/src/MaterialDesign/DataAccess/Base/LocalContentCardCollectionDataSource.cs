@@ -139,7 +139,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
             // Field types not listed in this switch add nothing to the card.
             switch (field.FieldTypeEnum)
             {
-                case TypeOfField.ContentCentralNative:
+                case TypeOfField.Grid:
                     // always show these on in the footer on the card UNLESS in table view, in which case, they get to be in their own column
                     var group = displayingTableNotCards || contentLocation == TypeOfGrid.SearchResults || contentLocation == TypeOfGrid.GeneralQueue || contentLocation == TypeOfGrid.ApprovalQueue || contentLocation == TypeOfGrid.ERPInvoiceFolder ? ContentCard.MetadataGroup.Client : ContentCard.MetadataGroup.Footer;
                     contentCard.AddClientMetadata(group, new ContentCardMetadata(field.Key, field.LocalizedHeader, value) { ValueTrailingImageUrl = valueTrailingImageUrl });
@@ -268,11 +268,11 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                     // A type not listed here is sorted as text.
                     switch (DataType)
                     {
-                        case TypeOfData.DateType:
-                            return DocTypeFieldDataType.DateSeconds;
-                        case TypeOfData.NumberType:
-                            return DocTypeFieldDataType.Number38Precision7Scale;
-                        case TypeOfData.StringType:
+                        case TypeOfData.Date:
+                            return DocTypeFieldDataType.Date;
+                        case TypeOfData.Numeric:
+                            return DocTypeFieldDataType.Numeric;
+                        case TypeOfData.Text:
                         default:
                             return DocTypeFieldDataType.Text;
                     }
