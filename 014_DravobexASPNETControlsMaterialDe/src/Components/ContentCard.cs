@@ -23,7 +23,14 @@ namespace Dravobex.ASPNET.Controls.MaterialDesign.Components
         {
             First,
             Second,
-            Third
+            Third,
+            // The names the web application gives the groups: table view lays its columns out from
+            // the third group (and a folder's name as its first cell), doc type fields sit in the
+            // second.
+            Client = Third,
+            DocType = Second,
+            Footer = Third,
+            TableModeOnlyAtTopOfCard = Third
         }
 
         public enum OverlayFileType

@@ -91,7 +91,7 @@ namespace Dravobex.ContentCentral.WebUI.Billing
                 var manager = new BusinessObjects.BillingManager();
                 // Only a value of exactly 1 counts as enable or sync; any other number, or a
                 // missing syncAdmin, counts as off.
-                manager.EnableBilling(queryStringEnable.Value == 1, queryStringEmail, (queryStringSyncAdmin.GetValueOrDefault() == 1), ref _subAccount, ex =>
+                manager.EnableBilling(queryStringEnable.Value == 1, queryStringEmail, (queryStringSyncAdmin.GetValueOrDefault() == 1), out _subAccount, ex =>
                 {
                     Base.Utility.Utility.LogException(ex);
                 }, () =>
@@ -115,7 +115,7 @@ namespace Dravobex.ContentCentral.WebUI.Billing
             try
             {
                 var manager = new BusinessObjects.BillingManager();
-                manager.LoadSubscriptionAccount(ref _subAccount, true);
+                manager.LoadSubscriptionAccount(out _subAccount, true);
             }
             catch (Exception ex) { _localView.LogAndShowException(ex, false, "Please re-open the Billing page to return to your back office"); return false; }
             _localView.Email = _subAccount.Email;
@@ -130,7 +130,7 @@ namespace Dravobex.ContentCentral.WebUI.Billing
             // The country box is only set when a value is stored, so a blank country leaves the
             // control in its initial state.
             if (!string.IsNullOrEmpty(_subAccount.BillingCountry))
-                _localView.BillingCountry = new ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBoxValue(_subAccount.BillingCountry, readOnly: false);
+                _localView.BillingCountry = new ASPNET.Controls.MaterialDesign.Controls.OnDemandComboBox.OnDemandComboBoxValue(_subAccount.BillingCountry);
             _localView.BillingCardholder = _subAccount.BillingCardholder;
             if (!string.IsNullOrEmpty(_subAccount.BillingCardLast4))
                 _localView.BillingCardNumber = GetMaskedCardLast4(_subAccount.BillingCardLast4);
@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Billing
             }
             var manager = new BusinessObjects.BillingManager();
             // Reloads the account so that fields left out of the form keep their stored values.
-            manager.LoadSubscriptionAccount(ref _subAccount, true);
+            manager.LoadSubscriptionAccount(out _subAccount, true);
             // Email is required but never copied onto the account here; only the check applies.
             if (string.IsNullOrEmpty(_localView.Email))
             {
@@ -237,7 +237,7 @@ namespace Dravobex.ContentCentral.WebUI.Billing
                 {
                     result = HtmlHelper.GetScriptElementAsString(
                         GetCountryResetScriptContent() + //reset control
-                        ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetShowExceptionMessageBoxScriptContent(Properties.Resources.exception_billing_SelectValidCountry));
+                        ASPNET.Controls.MaterialDesign.Components.Core.Ajax_GetShowExceptionMessageBoxScriptContent(Properties.Resources.exception_billing_SelectValidCountry, string.Empty));
                     return result;
                 }
                 else

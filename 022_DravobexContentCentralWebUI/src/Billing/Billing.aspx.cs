@@ -186,21 +186,22 @@ namespace Dravobex.ContentCentral.WebUI.Billing
         /// the script fails. The inner exception adds only its own message, one level deep, and
         /// passes an empty string when there is none.
         /// </summary>
-        public void LogAndShowException(Exception ex, bool navigateAwayOnClose = false)
+        public void LogAndShowException(Exception ex, bool navigateAwayOnClose = false, string detailOptional = null)
         {
             Base.Utility.Utility.LogException(ex);
 
+            string detail = detailOptional ?? (ex.InnerException != null ? ex.InnerException.Message : string.Empty);
             string script = string.Empty;
             if (navigateAwayOnClose)
             {
                 script = Core.Ajax_GetShowExceptionMessageBoxWithCloseFunctionScript(ex.Message,
-                    ex.InnerException != null ? ex.InnerException.Message : string.Empty,
+                    detail,
                     GetNavigateAwayFunction());
             }
             else
             {
                 script = Core.Ajax_GetShowExceptionMessageBoxScript(ex.Message,
-                    ex.InnerException != null ? ex.InnerException.Message : string.Empty);
+                    detail);
             }
 
             // The fixed key "md_exception" means that if a second exception is registered in the

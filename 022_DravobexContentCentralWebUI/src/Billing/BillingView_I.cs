@@ -20,9 +20,10 @@ namespace Dravobex.ContentCentral.WebUI.Billing
         OnDemandComboBox2dDataTableDataSource GetBillingCountriesDataSource();
 
         /// <summary>
-        /// Optionally navigates away once the error is closed.
+        /// Optionally navigates away once the error is closed; detailOptional replaces the inner
+        /// exception's message as the detail text.
         /// </summary>
-        void LogAndShowException(Exception ex, bool navigateAwayOnClose = false);
+        void LogAndShowException(Exception ex, bool navigateAwayOnClose = false, string detailOptional = null);
         /// <summary>
         /// The two close options control where the user lands after closing the message.
         /// </summary>

@@ -249,7 +249,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 						script += string.Format("{0}('{1}','{2}','{3}');",
 							"_ODCB_Reload",
 							"odcb_defaultDocType",
-							comboDataSource.GetNextRowsAsJavascriptStringArray(0, ushort.MaxValue, false),
+							comboDataSource.GetNextRowsAsJavascriptStringArray(0, ushort.MaxValue, false, false, null, OnDemandComboBox._ODCB_FilterStyle.Contains),
 							GetDefaultDocTypeForSelectedCatalog(selectedCatalogId));
 						break;
 					default:

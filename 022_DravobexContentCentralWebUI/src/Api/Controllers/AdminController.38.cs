@@ -8,6 +8,7 @@ using System.Web.Http;
 using Dravobex.ContentCentral.BusinessObjects;
 using Dravobex.ContentCentral.SemanticSearch.Client;
 using Dravobex.ContentCentral.SemanticSearch.Contracts;
+using Dravobex.ContentCentral.SemanticSearch.Core;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.Api.Models;
 

@@ -29,7 +29,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         /// Any semantic failure, or semantic search being disabled or misconfigured, ends in a
         /// lexical fallback.
         /// </summary>
-        private async Task<HybridSearchExecution> ExecuteHybridSearchAsync(User user, string query, List<Guid> catalogIds, List<Guid> docTypeIds, System.Collections.Generic.List<FieldSearchCondition> fieldConditions, int pageIndex, int pageSize, FolderSearchScope folderScope, SearchWorkBudget workBudget, CancellationToken cancellationToken, SearchContinuationHint continuation, bool semanticSuggestionsOnly, int? candidateCountOverride = null)
+        private async Task<HybridSearchExecution> ExecuteHybridSearchCoreAsync(User user, string query, List<Guid> catalogIds, List<Guid> docTypeIds, System.Collections.Generic.List<FieldSearchCondition> fieldConditions, int pageIndex, int pageSize, BusinessObjects.XmlKeyedSection.SearchSettings searchSettings, CancellationToken cancellationToken, bool semanticSuggestionsOnly, int? candidateCountOverride, FolderSearchScope folderScope, SearchWorkBudget workBudget, SearchContinuation continuation)
         {
             var httpContext = HttpContext.Current;
             AppCode.SearchRequestTiming.Mark(httpContext, "hybrid");
@@ -67,8 +67,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     Documents = identifierDocuments,
                     TotalCount = identifierTotalCount,
                     Matches = identifierDocuments.ToDictionary(
-                        doc => doc.DocumentId!.Value,
-                        doc => identifierMatches.TryGetValue(doc.DocumentId!.Value, out var match) ? match : null),
+                        doc => doc.Id!.Value,
+                        doc => identifierMatches.TryGetValue(doc.Id!.Value, out var match) ? match : null),
                     SearchMode = "exact",
                     SemanticStatus = "identifier",
                     RelevanceState = "unclassified",
@@ -244,21 +244,21 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             .Concat(StructuredNumericSearchPolicy.GetExactVariants(anchor))
                             .Distinct(StringComparer.OrdinalIgnoreCase);
                         exactFieldDocuments.AddRange(ExecuteBoundedAuthorizedExactFieldValueSearch(user, probeValues, catalogIds, docTypeIds, candidateCount, folderScope, null)
-                            .Where(doc => doc.DocumentId.HasValue && authoritativeFieldDocumentIds.Contains(doc.DocumentId.Value)));
+                            .Where(doc => doc.Id.HasValue && authoritativeFieldDocumentIds.Contains(doc.Id.Value)));
                     }
                     // Several anchors can hit the same document, so only the first document per id
                     // is kept.
                     exactFieldDocuments = exactFieldDocuments
-                        .GroupBy(doc => doc.DocumentId!.Value)
+                        .GroupBy(doc => doc.Id!.Value)
                         .Select(group => group.First())
                         .ToList();
-                    exactAnchorDocumentIds.UnionWith(exactFieldDocuments.Select(doc => doc.DocumentId!.Value));
+                    exactAnchorDocumentIds.UnionWith(exactFieldDocuments.Select(doc => doc.Id!.Value));
                     partialFieldDocuments = ExecuteBoundedAuthorizedPartialFieldValueSearch(user, query, catalogIds, docTypeIds, candidateCount, folderScope)
-                        .Where(doc => doc.DocumentId.HasValue && authoritativeFieldDocumentIds.Contains(doc.DocumentId.Value))
+                        .Where(doc => doc.Id.HasValue && authoritativeFieldDocumentIds.Contains(doc.Id.Value))
                         .ToList();
-                    partialFieldDocumentIds.UnionWith(partialFieldDocuments.Select(doc => doc.DocumentId!.Value));
+                    partialFieldDocumentIds.UnionWith(partialFieldDocuments.Select(doc => doc.Id!.Value));
                     lexicalCandidates = exactFieldDocuments.Concat(partialFieldDocuments).ToList();
-                    lexicalCandidateDocumentIds = lexicalCandidates.Select(doc => doc.DocumentId!.Value).ToList();
+                    lexicalCandidateDocumentIds = lexicalCandidates.Select(doc => doc.Id!.Value).ToList();
                 }
 
                 if (!hasAuthoritativeFieldIds && !semanticSuggestionsOnly)
@@ -271,7 +271,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         partialFieldDocuments = ExecuteBoundedAuthorizedPartialFieldValueSearch(
                             user, query, catalogIds, docTypeIds, candidateCount, folderScope).ToList();
                         partialFieldDocumentIds.UnionWith(partialFieldDocuments
-                            .Where(doc => doc.DocumentId.HasValue)
+                            .Where(doc => doc.Id.HasValue)
                             .Select(doc => doc.DocumentId!.Value));
                     }
 
@@ -322,17 +322,17 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     }
 
                     exactFieldDocuments = exactFieldDocuments
-                        .Where(doc => doc.DocumentId.HasValue)
+                        .Where(doc => doc.Id.HasValue)
                         .GroupBy(doc => doc.DocumentId!.Value)
                         .Select(group => group.First())
                         .ToList();
                     // A document found both exactly and partially counts as exact, so it is
                     // removed from the partial set.
                     partialFieldDocumentIds.ExceptWith(exactFieldDocuments
-                        .Where(doc => doc.DocumentId.HasValue)
+                        .Where(doc => doc.Id.HasValue)
                         .Select(doc => doc.DocumentId!.Value));
                     exactAnchorDocumentIds.UnionWith(exactFieldDocuments
-                        .Where(doc => doc.DocumentId.HasValue)
+                        .Where(doc => doc.Id.HasValue)
                         .Select(doc => doc.DocumentId!.Value));
                     exactAnchorDocumentIds.UnionWith(exactFieldDocumentIds);
 
@@ -341,7 +341,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     lexicalCandidates = exactFieldDocuments
                         .Concat(partialFieldDocuments)
                         .Concat(lexicalCandidates)
-                        .Where(doc => doc.DocumentId.HasValue)
+                        .Where(doc => doc.Id.HasValue)
                         .GroupBy(doc => doc.DocumentId!.Value)
                         .Select(group => group.First())
                         .ToList();
@@ -352,7 +352,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // lexical hits.
                     lexicalCandidateDocumentIds = preservedExactCandidates
                         .Concat(lexicalCandidates
-                            .Where(doc => doc.DocumentId.HasValue)
+                            .Where(doc => doc.Id.HasValue)
                             .Select(doc => doc.DocumentId!.Value))
                         .Distinct()
                         .ToList();
@@ -472,12 +472,9 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             .SelectMany(ranking => ranking.Candidates));
                         var semanticCandidateDocuments = LoadOrderedDocumentSummaries(
                             orderedCandidates.Select(candidate => candidate.DocumentId), workBudget);
-                        // Semantic candidates are permission-filtered here. Suggestion requests
-                        // additionally keep only documents flagged IsDocumentS with no ReportId.
+                        // Semantic candidates are permission-filtered here.
                         var authorizedSemanticDocumentSummaries = Services.SearchPermissionFilter
                             .Filter(user, semanticCandidateDocuments, workBudget)
-                            .Where(doc => !semanticSuggestionsOnly || doc.IsDocumentS == true)
-                            .Where(doc => !semanticSuggestionsOnly || doc.ReportId == null)
                             .Where(doc => doc.DocumentId.HasValue)
                             .ToList();
                         var authorizedSemanticIds = authorizedSemanticDocumentSummaries
@@ -492,7 +489,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             // field search is restricted to just these semantic ids.
                             IEnumerable<Guid> authorizedFieldIds = authoritativeFieldDocumentIds != null
                                 ? (IEnumerable<Guid>)authoritativeFieldDocumentIds
-                                : ExecuteBoundedAuthorizedFieldDocumentIdSearch(user, catalogIds, docTypeIds, fieldConditions, authorizedSemanticIds.Count, folderScope: folderScope, workBudget: workBudget, restrictToDocumentIds: authorizedSemanticIds);
+                                : ExecuteBoundedAuthorizedFieldDocumentIdSearch(user, catalogIds, docTypeIds, fieldConditions, authorizedSemanticIds.Count, folderScope: folderScope, workBudget: workBudget, candidateDocumentIds: authorizedSemanticIds);
                             authorizedSemanticIds = HybridSearchPolicy.ApplyAuthoritativeFieldIntersection(authorizedSemanticIds, authorizedFieldIds).ToList();
                         }
 
@@ -535,7 +532,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             .ToArray();
                         var searchPlan = AuthorizedSearchPlanner.Build(
                             lexicalCandidateDocumentIds,
-                            orderedCandidates.Select(candidate => new SearchSemanticCandidate(candidate.DocumentId, candidate.SemanticRank)),
+                            orderedCandidates.Select(candidate => new SearchSemanticCandidate(candidate.DocumentId, candidate.SemanticRank)
+                            {
+                                PassageId = candidate.PassageId,
+                                CompleteMatchTermCount = candidate.CompleteMatchTermCount
+                            }),
                             authorizedSemanticIds,
                             pageIndex,
                             pageSize,
@@ -569,14 +570,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                 lexicalCandidates = exactFieldDocuments
                                     .Concat(partialFieldDocuments)
                                     .Concat(lexicalCandidates)
-                                    .Where(doc => doc.DocumentId.HasValue)
+                                    .Where(doc => doc.Id.HasValue)
                                     .GroupBy(doc => doc.DocumentId!.Value)
                                     .Select(group => group.First())
                                     .ToList();
                                 var expandedPreferredCandidates = results.Concat(exactFieldDocumentIds);
                                 lexicalCandidateDocumentIds = expandedPreferredCandidates
                                     .Concat(lexicalCandidates
-                                        .Where(doc => doc.DocumentId.HasValue)
+                                        .Where(doc => doc.Id.HasValue)
                                         .Select(doc => doc.DocumentId!.Value))
                                     .Distinct()
                                     .ToList();
@@ -590,7 +591,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             entry => (IReadOnlyCollection<string>)new[] { entry.Value.CurrentBaseName, entry.Value.CurrentDocName });
                         foreach (var summary in LoadOrderedDocumentSummaries(
                             exactFieldDocuments
-                                .Where(doc => doc.DocumentId.HasValue)
+                                .Where(doc => doc.Id.HasValue)
                                 .Select(doc => doc.DocumentId!.Value),
                             workBudget))
                         {
@@ -902,11 +903,11 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     .Distinct()
                                     .Select(passageId => new SearchPassageDto
                                     {
-                                        Text = passagesByKey.TryGetValue(GetPassageKey(rank.Key, passageId), out var passage) ? passage.Text : "",
+                                        Passage = passagesByKey.TryGetValue(GetPassageKey(rank.Key, passageId), out var passage) ? passage.Text : "",
                                         PageNumber = passage?.PageNumber,
                                         Distance = passage?.Distance
                                     })
-                                    .Where(passage => !string.IsNullOrWhiteSpace(passage.Text))
+                                    .Where(passage => !string.IsNullOrWhiteSpace(passage.Passage))
                                     .Take(4)
                                     .ToList()
                                 : new List<SearchPassageDto>();

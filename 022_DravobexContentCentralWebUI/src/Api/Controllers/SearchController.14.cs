@@ -260,6 +260,36 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
         public string DocumentName { get; set; }
         public string Passage { get; set; }
         public int? PageNumber { get; set; }
+        public string IntentId { get; set; }
+        public string Role { get; set; }
+        public string Status { get; set; }
+        public string Reason { get; set; }
+        public string Label { get; set; }
+        public int MatchedDocumentCount { get; set; }
+        public int MaximumPossibleDocumentCount { get; set; }
+        public List<SearchCoverageEvidenceDto> Evidence { get; set; }
+    }
+
+    public class SearchCoverageEvidenceDto
+    {
+        public string Source { get; set; }
+        public string EmbeddingModel { get; set; }
+        public string CalibrationPolicyId { get; set; }
+        public bool? AboveThreshold { get; set; }
+        public double? PrecisionEstimate { get; set; }
+        public bool RankBasesClosed { get; set; }
+        public bool CalibratedCountsIncluded { get; set; }
+        public int CandidateCount { get; set; }
+        public bool CountExact { get; set; }
+        public bool CandidateCountIsMinimum { get; set; }
+        public int? CandidateLimit { get; set; }
+        public string Role { get; set; }
+        public string PassagePolicyId { get; set; }
+        public string RequiredTermRuleId { get; set; }
+        public string MatchedTerm { get; set; }
+        public double? BestDistance { get; set; }
+        public string Status { get; set; }
+        public string Reason { get; set; }
     }
 
     public class SearchMatchDto
@@ -281,6 +311,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
     {
         public string Passage { get; set; }
         public int? PageNumber { get; set; }
+        public double? Distance { get; set; }
     }
 
     /// <summary>

@@ -121,7 +121,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
           ExecuteFullTextSearch(
             user, ocrQuery, true, catalogIds, docTypeIds, fieldConditions,
             0, 100, out _, 100, folderScope: folderScope,
-            ocrQueryText: query, ocrEvidence: evidence, workBudget: workBudget),
+            ocrIdentifier: query, ocrMatches: evidence, workBudget: workBudget),
           exactOnly.Count);
         // Supplements exclude documents already found exactly and require recorded evidence,
         // because evidence is read without a check when ranking and building the passage.

@@ -70,8 +70,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             if (DocumentSCollection.TryGetOneSidedDateRangeBounds(
                                 MapToFieldOnlySearchOperator(fieldCondition.Operator),
                                 dateValue,
-                                ref lower,
-                                ref defaultUpper))
+                                out lower,
+                                out defaultUpper))
                             {
                                 convertedValue = lower;
                                 convertedValue2 = defaultUpper;

@@ -364,8 +364,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers {
                 var physicallyFileBackedDocumentIds = permittedSummaries
                     .Where(summary =>
                         summary.DocumentId.HasValue &&
-                        summary.LatestVersionAttribute == physicalFileAttribute &&
-                        HasValue(summary.LatestVersionFilename))
+                        !string.IsNullOrEmpty(summary.CurrentDocName))
                     .Select(summary => summary.DocumentId.Value)
                     .ToArray();
 

@@ -121,12 +121,12 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             {
                 // With no saved filter, the view starts on Login entries, and the filter list
                 // matches that so the filter UI shows it as applied.
-                _filters = new ColumnFilters2(new ColumnFilter2()
+                _filters = new ColumnFilters2(new[] { new ColumnFilter2()
                 {
                     ColumnKey = ColumnKeyAction,
                     Condition = new RuleTextNode2 { Rule = TextFilterRules2.Equals, Value = LogEntry.ActionType.Login.ToString() },
                     DataType = TypeOfData.Text
-                });
+                } });
                 _action = LogEntry.ActionType.Login.ToString();
             }
             // Try to get sort order from the session, else default (descending)

@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.WebUI.Security.QBO
                 {
                     string realmId = null;
                     bool returnWithRealm = false;
-                    string sub = BusinessObjects.Integration.QuickBooksOnline.ParseSsoDataAndReturnSub(Request.QueryString["data"], ref realmId, ref returnWithRealm);
+                    string sub = BusinessObjects.Integration.QuickBooksOnline.ParseSsoDataAndReturnSub(Request.QueryString["data"], out realmId, out returnWithRealm);
                     // Guid.Parse throws on a malformed subject. The catch below then logs it and
                     // sends the user to the login page.
                     Guid? userId = UserExternalIdentifiers.GetUserIdByQuickBooksOnlineSub(Guid.Parse(sub));
