@@ -471,7 +471,7 @@ namespace SetupHelper
 			return false;
 		}
 
-		private static bool IsProductOrLandingDirectory(string physicalPath)
+		internal static bool IsProductOrLandingDirectory(string physicalPath)
 		{
 			// Trailing separators are removed first, so "C:\\Sites\\ContentCentral\\" yields the
 			// leaf "ContentCentral".
@@ -824,7 +824,7 @@ namespace SetupHelper
 			return String.Equals(candidate, "/" + ApplicationName, StringComparison.OrdinalIgnoreCase);
 		}
 
-		private static string GetApplicationHostPath()
+		internal static string GetApplicationHostPath()
 		{
 			string windows = Environment.GetEnvironmentVariable("windir") ?? String.Empty;
 			// Sysnative exists only for a 32-bit process on 64-bit Windows and reaches the real

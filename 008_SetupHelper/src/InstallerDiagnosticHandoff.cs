@@ -60,7 +60,7 @@ namespace SetupHelper {
   private static void CaptureAuthorization(string directory,Guid attempt) { byte[] pmsaBytes=null;
    // The serializer's JSON length limit is 98304 characters.
    try { pmsaBytes=DiagnosticsLicenseHandoff.Read(); if(pmsaBytes==null) return; var serializer=new JavaScriptSerializer { MaxJsonLength=98304 };
-    if(!(serializer.Deserialize<System.Collections.Generic.Dictionary<string,object>>(Encoding.UTF8.GetString(pmsaBytes))).TryGetValue("machineToken",out object machine)||!(machine is string token)) return;
+    if(!(serializer.Deserialize<System.Collections.Generic.Dictionary<string,object>>(Encoding.UTF8.GetString(pmsaBytes))).TryGetValue("authToken",out object machine)||!(machine is string token)) return;
     // Redirects are not followed, so the bearer header goes only to this URL. Both timeouts are
     // three seconds.
     var requestObject=(HttpWebRequest)WebRequest.Create("https://diagnostics.example/api/telemetry/installer-authorization"); requestObject.Method="POST"; requestObject.ContentType="application/json"; requestObject.Timeout=3000; requestObject.ReadWriteTimeout=3000; requestObject.AllowAutoRedirect=false; requestObject.Headers["Authorization"]="Bearer "+token;

@@ -187,7 +187,8 @@ namespace SetupHelper
                 }
 
                 if (RunDatabaseUpdateWithRetry(
-                    new DatabaseUpdateAttempt(expectedConfigurationHash),
+                    delegate (out bool completed) { return RunConfigurationManager(configurationManager,
+                        "-UpdateDb -ExpectedConnectionInfoSha256 \"" + expectedConfigurationHash + "\"", operationDeadline, out completed); },
                     ReportInstallerWarning) != 0)
                 {
                     ReportInstallerDiagnostic(

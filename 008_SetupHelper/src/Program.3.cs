@@ -12,10 +12,6 @@ using System.Threading;
 using System.Web.UI;
 
 using Dravobex.ContentCentral.Installation;
-using BO = Dravobex.ContentCentral.BusinessObjects;
-using SIREnum = Dravobex.ContentCentral.Interfaces.Enumerations;
-using SIRBO = Dravobex.ContentCentral.Interfaces.BusinessObjects.Search;
-using ADOSchemaGetter = Dravobex.ContentCentral.DataAccessObjectsAccess.SchemaGetter;
 
 using Microsoft.Win32;
 

@@ -16,7 +16,6 @@ using Microsoft.Web.Administration;
 using System.Web.Script.Serialization;
 using Dravobex.ContentCentral;
 using Dravobex.ContentCentral.MachineSecurity;
-using Dravobex.ContentCentral.ServiceWorkflow;
 
 namespace SetupHelper {
 	static partial class Program {
@@ -644,11 +643,11 @@ namespace SetupHelper {
 		}
 
 		private static readonly string[] RuntimeServiceNames = {
-			"SollaRixCaptureSvc",
-			"SollaRixCatalogSvc",
-			"SollaRixWorkflowSvc",
-			"SollaRixIntegrationSvc",
-			"SollaRixHealthSvc"
+			"AdmCCCaptureSvc",
+			"AdmCCCatalogSvc",
+			"AdmCCWorkflowSvc",
+			"AdmCCIntegrationSvc",
+			"AdmCCHealthSvc"
 		};
 		/// <summary>
 		/// Authorizations older than ten minutes are treated as expired. Timestamps up to one

@@ -103,6 +103,12 @@ namespace Dravobex.ContentCentral.SemanticSearch.Contracts
     {
         public int IntentIndex { get; set; }
         public string IntentText { get; set; } = string.Empty;
+        /// <summary>
+        /// "primary" for the intent that ranks the whole query by meaning; other roles name the
+        /// specialist intents. Ordinal orders intents of the same role.
+        /// </summary>
+        public string Role { get; set; } = string.Empty;
+        public int Ordinal { get; set; }
         public IReadOnlyList<SemanticCandidate> Candidates { get; set; } = Array.Empty<SemanticCandidate>();
     }
 
@@ -118,6 +124,16 @@ namespace Dravobex.ContentCentral.SemanticSearch.Contracts
 
     public sealed class AuthorizedPassageKey
     {
+        public AuthorizedPassageKey()
+        {
+        }
+
+        public AuthorizedPassageKey(Guid documentId, Guid passageId)
+        {
+            DocumentId = documentId;
+            PassageId = passageId;
+        }
+
         public Guid DocumentId { get; set; }
         public Guid PassageId { get; set; }
     }
@@ -129,6 +145,10 @@ namespace Dravobex.ContentCentral.SemanticSearch.Contracts
         public int Ordinal { get; set; }
         public int? PageNumber { get; set; }
         public string Text { get; set; } = string.Empty;
+        /// <summary>
+        /// Cosine distance of the passage to the query, when the service scored it.
+        /// </summary>
+        public double? Distance { get; set; }
     }
 
     public sealed class AuthorizedPassageResponse

@@ -48,7 +48,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 List<Catalog> list;
 
                 // Administrators page in the data layer via LoadPage, which fills totalCount as an out
-                // ref; everyone else is limited to catalogs reached through membership, then
+                // value; everyone else is limited to catalogs reached through membership, then
                 // filtered and paged in memory.
                 if (isAdmin)
                 {

@@ -152,7 +152,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         0,
                         pageSize,
                         out totalRecords,
-                        limit: pageSize,
+                        maxFilesToRetrieveOverride: pageSize,
                         folderScope: selectedFolder
                     );
                 }
@@ -350,7 +350,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         0,
                         pageSize,
                         out totalRecords,
-                        limit: pageSize,
+                        maxFilesToRetrieveOverride: pageSize,
                         folderScope: selectedFolder
                     );
                 }

@@ -272,7 +272,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             user, query, catalogIds, docTypeIds, candidateCount, folderScope).ToList();
                         partialFieldDocumentIds.UnionWith(partialFieldDocuments
                             .Where(doc => doc.Id.HasValue)
-                            .Select(doc => doc.DocumentId!.Value));
+                            .Select(doc => doc.Id!.Value));
                     }
 
                     // Documents of a type named by the query are collected in results. They are
@@ -323,17 +323,17 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
                     exactFieldDocuments = exactFieldDocuments
                         .Where(doc => doc.Id.HasValue)
-                        .GroupBy(doc => doc.DocumentId!.Value)
+                        .GroupBy(doc => doc.Id!.Value)
                         .Select(group => group.First())
                         .ToList();
                     // A document found both exactly and partially counts as exact, so it is
                     // removed from the partial set.
                     partialFieldDocumentIds.ExceptWith(exactFieldDocuments
                         .Where(doc => doc.Id.HasValue)
-                        .Select(doc => doc.DocumentId!.Value));
+                        .Select(doc => doc.Id!.Value));
                     exactAnchorDocumentIds.UnionWith(exactFieldDocuments
                         .Where(doc => doc.Id.HasValue)
-                        .Select(doc => doc.DocumentId!.Value));
+                        .Select(doc => doc.Id!.Value));
                     exactAnchorDocumentIds.UnionWith(exactFieldDocumentIds);
 
                     // Concatenation order sets precedence. Exact documents come first, then
@@ -342,7 +342,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         .Concat(partialFieldDocuments)
                         .Concat(lexicalCandidates)
                         .Where(doc => doc.Id.HasValue)
-                        .GroupBy(doc => doc.DocumentId!.Value)
+                        .GroupBy(doc => doc.Id!.Value)
                         .Select(group => group.First())
                         .ToList();
 
@@ -353,7 +353,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     lexicalCandidateDocumentIds = preservedExactCandidates
                         .Concat(lexicalCandidates
                             .Where(doc => doc.Id.HasValue)
-                            .Select(doc => doc.DocumentId!.Value))
+                            .Select(doc => doc.Id!.Value))
                         .Distinct()
                         .ToList();
                 }
@@ -571,14 +571,14 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                                     .Concat(partialFieldDocuments)
                                     .Concat(lexicalCandidates)
                                     .Where(doc => doc.Id.HasValue)
-                                    .GroupBy(doc => doc.DocumentId!.Value)
+                                    .GroupBy(doc => doc.Id!.Value)
                                     .Select(group => group.First())
                                     .ToList();
                                 var expandedPreferredCandidates = results.Concat(exactFieldDocumentIds);
                                 lexicalCandidateDocumentIds = expandedPreferredCandidates
                                     .Concat(lexicalCandidates
                                         .Where(doc => doc.Id.HasValue)
-                                        .Select(doc => doc.DocumentId!.Value))
+                                        .Select(doc => doc.Id!.Value))
                                     .Distinct()
                                     .ToList();
                             }
@@ -592,7 +592,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         foreach (var summary in LoadOrderedDocumentSummaries(
                             exactFieldDocuments
                                 .Where(doc => doc.Id.HasValue)
-                                .Select(doc => doc.DocumentId!.Value),
+                                .Select(doc => doc.Id!.Value),
                             workBudget))
                         {
                             if (summary.DocumentId.HasValue)

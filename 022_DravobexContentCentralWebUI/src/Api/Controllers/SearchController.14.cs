@@ -532,8 +532,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                             pageIndex,
                             pageSize,
                             out totalCount,
-                            focusedFolderScope: focusedFolderScope,
-                            searchMatches: searchMatches,
+                            folderScope: focusedFolderScope,
+                            matches: searchMatches,
                             workBudget: workBudget);
                         // The status "exact_route" records that semantic search was enabled but
                         // this request was routed to literal matching.
@@ -553,7 +553,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                         pageIndex,
                         pageSize,
                         out totalCount,
-                        focusedFolderScope: focusedFolderScope,
+                        folderScope: focusedFolderScope,
                         resultSort: request.ResultSort,
                         workBudget: workBudget);
                 }
@@ -598,10 +598,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 var mapperBatch = DocumentMapperBatch.Build(
                     documents,
                     user.Id.Value,
-                    includeFieldValues,
-                    includeCapabilityFlags: true,
-                    includeLineItemAttachmentSummaries: true);
-                var documentDtos = documents.Select(d => MapDocumentToDtoBatch(d, mapperBatch)).ToList();
+                    includeFieldValues);
+                var documentDtos = documents.Select(d => DocumentMapper.MapToDtoWithFields(d, user.Id.Value, includeFieldValues, null, GridColumn.TypeOfGrid.Search, d.Id, mapperBatch)).ToList();
                 SearchRequestTiming.Mark(context, "mappedResults");
 
                 return Success(new SearchResultDto

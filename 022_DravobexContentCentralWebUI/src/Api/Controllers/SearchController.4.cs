@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Dravobex.ContentCentral.BusinessObjects;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.SemanticSearch.Core;
-using Dravobex.ContentCentral.SemanticSearch.Embedding;
 using Dravobex.ContentCentral.WebUI.Api.Helpers;
 using Dravobex.ContentCentral.WebUI.AppCode;
 

@@ -367,7 +367,8 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 // runs with CancellationToken.None.
                 workBudget?.ThrowIfExpired();
                 DocumentSCollection summaries = DocumentSCollection.LoadByDocumentIdsBatch(chunk,
-                    commandTimeout: workBudget?.GetTimeoutSeconds(),
+                    selectColumns: null,
+                    timeoutSeconds: workBudget?.GetTimeoutSeconds(),
                     cancellationToken: workBudget?.Token ?? CancellationToken.None);
                 foreach (DocumentS summary in summaries)
                 {

@@ -247,7 +247,7 @@ public partial class SearchController
                         20,
                         settings,
                         ReactApiController.GetRequestCancellationToken(),
-                        includeBothModes: false,
+                        semanticSuggestionsOnly: false,
                         folderScope: selectedFolderScope).ConfigureAwait(false);
                 SearchRequestTiming.Mark(timingContext, "focusDiscovered");
                 var discoveredDocuments = execution.Documents ?? new List<Document>();
@@ -386,7 +386,7 @@ public partial class SearchController
                 pageSize,
                 settings,
                 ReactApiController.GetRequestCancellationToken(),
-                includeBothModes: false,
+                semanticSuggestionsOnly: false,
                 folderScope: selectedFolderScope).ConfigureAwait(false);
             }
             SearchRequestTiming.Mark(timingContext, "focusRetrieved");
@@ -396,18 +396,16 @@ public partial class SearchController
             var mapperBatch = DocumentMapperBatch.Build(
                 documents,
                 user.Id.Value,
-                addToAttached: true,
-                includeFormattedData: true,
-                includeNoAccessPermittedActions: true);
+                includeFieldValues: true);
             SearchRequestTiming.Mark(timingContext, "focusBatchBuilt");
             var mappedDocuments = documents
                 .Select(document =>
                     DocumentMapper.MapToDtoWithFields(
                         document,
                         user.Id.Value,
-                        includeFormattedData: true,
-                        typeOfGridHint: GridColumn.TypeOfGrid.Search,
-                        gridDocumentIdHint: document.Id,
+                        includeFieldValues: true,
+                        legacyContentLocation: GridColumn.TypeOfGrid.Search,
+                        legacyContentItemId: document.Id,
                         batch: mapperBatch))
                 .ToList();
             SearchRequestTiming.Mark(timingContext, "focusMapped");

@@ -339,11 +339,12 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     request.ExactPhrase,
                     catalogId == null ? null : new List<Guid> { catalogId.Value },
                     docTypeId == null ? null : new List<Guid> { docTypeId.Value },
-                    pageIndex: pageIndex,
-                    pageSize: pageSize,
-                    totalCount: out int totalCount,
+                    null,
+                    pageIndex,
+                    pageSize,
+                    out int totalCount,
                     folderScope: folderScope,
-                    identifierMatches: identifierMatches);
+                    matches: identifierMatches);
 
                 // Log the search action
                 if (pageIndex == 0) // Only log first page loads to avoid flooding logs
@@ -353,7 +354,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 }
 
                 bool includeFields = request.IncludeFieldValues;
-                int userId = user.Id.Value;
+                Guid userId = user.Id.Value;
 
                 // Batch compute all per-document lookups upfront (single DB round-trip per lookup type)
                 // instead of one N+1 query per document
@@ -441,7 +442,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                 ? null
                 : new SearchWorkBudget(TimeSpan.FromSeconds(55), cancellationToken))
             {
-                return await ExecutePowerSearchCoreAsync(request, persistLegacyCriteria, connectorUser, budget);
+                return await SimpleSearch(request, persistLegacyCriteria, budget, connectorUser);
             }
         }
     }
