@@ -61,7 +61,7 @@ namespace Dravobex.ContentCentral.CatalogManager
                 {
                     foreach (CaptureJob cj in dt.CaptureJobCollectionByDocTypeId)
                     {
-                        if (cj.InputSourceEnum == CaptureInputSource.FileSystem)
+                        if (cj.InputSourceEnum == CaptureInputSource.Folder)
                         {
                             CaptureJob tmpCaptureJob = CaptureJobBaseFolders.AddNew();
                             // DocTypeId.Value throws if a file-system capture job has no doc type.

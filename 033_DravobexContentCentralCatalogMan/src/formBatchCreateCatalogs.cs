@@ -379,11 +379,11 @@ namespace Dravobex.ContentCentral.CatalogManager
 					// exist, the 6th new name makes 101 and throws.
 					if ( licensedUsers + dictLines.Count > userLicense.NumberOfUsers )
 					{
-						// Reused across iterations through the ref parameters.
+						// Reused across iterations through the out parameters.
 						string domainName = null , userName = null;
 						foreach ( string fullUserName in dictLines.Keys )
 						{
-							ContentCentral.BusinessObjects.User.SplitDomainUserName( fullUserName , ref domainName , ref userName );
+							ContentCentral.BusinessObjects.User.SplitDomainUserName( fullUserName , out domainName , out userName );
 
 							if ( ! ContentCentral.BusinessObjects.User.Exists( domainName , userName ) )
 							{

@@ -82,8 +82,8 @@ namespace Dravobex.ContentCentral.CatalogManager {
 			uxInputSource.Items.Clear();
 			List<ListItem> inputSourceList = new List<ListItem>();
 			foreach (CaptureInputSource cis in Enum.GetValues(typeof(CaptureInputSource))) {
-				// Undefined is never offered, so it cannot be chosen or saved from this dialog.
-				if (cis == CaptureInputSource.Undefined) continue;
+				// Database (the system jobs) is never offered, so it cannot be chosen or saved from this dialog.
+				if (cis == CaptureInputSource.Database) continue;
 				inputSourceList.Add(new ListItem { Text = cis.ToLocalizedString<CaptureInputSource>(), Value = cis });
 			}
 			uxInputSource.DataSource = inputSourceList;
@@ -263,7 +263,7 @@ namespace Dravobex.ContentCentral.CatalogManager {
 			CaptureDescriptorType cdt = (CaptureDescriptorType)uxDescriptor.SelectedValue;
 			_captureJob.DescriptorTypeEnum = cdt;
 			// None keeps the chosen processing type. Xml clears it and saves the Xml-only options.
-			// Zonal and IndexSheet force Image. Any other descriptor leaves the stored processing
+			// Zonal and QCard force Image. Any other descriptor leaves the stored processing
 			// type as it was.
 			switch (cdt) {
 				case CaptureDescriptorType.None:
@@ -276,7 +276,7 @@ namespace Dravobex.ContentCentral.CatalogManager {
 					_captureJob.RejectXmlCatalogOrDocTypeMismatch = uxRejectCatalogOrDocTypeMismatch.Checked;
 					break;
 				case CaptureDescriptorType.Zonal:
-				case CaptureDescriptorType.IndexSheet:
+				case CaptureDescriptorType.QCard:
 					_captureJob.ProcessingTypeEnum = CaptureProcessingType.Image;
 					break;
 			}
@@ -363,7 +363,7 @@ namespace Dravobex.ContentCentral.CatalogManager {
 				case CaptureDescriptorType.None:
 					uxDescriptorHelpLabel.Text = _noneHelp;
 					break;
-				case CaptureDescriptorType.IndexSheet:
+				case CaptureDescriptorType.QCard:
 					uxDescriptorHelpLabel.Text = _qcardHelp;
 					break;
 				case CaptureDescriptorType.Xml:

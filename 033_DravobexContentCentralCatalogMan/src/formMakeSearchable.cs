@@ -40,7 +40,7 @@ namespace Dravobex.ContentCentral.CatalogManager
 		private object _locker = new object();
 		private List<Guid> _catalogsToProcess = new List<Guid>();
 		private List<string> _extensionsToProcess = new List<string>();
-		private MakeSearchableAction _makeSearchableAction = MakeSearchableAction.IncludeOldAndNewDocuments;
+		private MakeSearchableAction _makeSearchableAction = MakeSearchableAction.CaptureAsIs;
 		private List<BusinessObjects.CatalogMakeSearchable.Result> _results = new List<BusinessObjects.CatalogMakeSearchable.Result>();
 
 		/// <summary>
@@ -250,7 +250,7 @@ namespace Dravobex.ContentCentral.CatalogManager
 								  _onlyDocsIdentifiedAsNotSearchable,
 								  (notSearchableDocsResults != null ? notSearchableDocsResults.DocIdsKnownToDtSearch.ToArray() : null),
 								  (notSearchableDocsResults != null ? notSearchableDocsResults.DocIdsWithNoContent.ToArray() : null),
-								  ref result);
+								  out result);
 
 
 				}

@@ -36,13 +36,13 @@ namespace Dravobex.ContentCentral.CatalogManager
 
         public MakeSearchableAction MakeSearchableAction
         {
-            // Anything other than the store-OCR radio maps to PdfFromBmps, matching the designer
+            // Anything other than the store-OCR radio maps to MakeSearchablePdf, matching the designer
             // default of the PDF radio.
             get {
                 if(uxStoreOcrRadio.Checked)
-                    return MakeSearchableAction.BmpToDb;
+                    return MakeSearchableAction.StoreOcrInDbCaptureAsIs;
                 else
-                    return MakeSearchableAction.PdfFromBmps;
+                    return MakeSearchableAction.MakeSearchablePdf;
             }
         }
 

@@ -191,7 +191,7 @@ namespace Dravobex.ContentCentral.CatalogManager
                                                              catalogName));
 
                     // Make the pass to create the required folder and file builder information for this catalog
-                    processor.Process(catalogId, ref result);
+                    processor.Process(catalogId, out result);
                 }
                 finally {
                     // Update results and status info.
@@ -248,31 +248,31 @@ namespace Dravobex.ContentCentral.CatalogManager
             string totalSteps = pi.TotalSteps.ToString();
             switch (pi.CurrentStep)
             {
-                case RetroFolderFileBuildingStep.NotStarted:
+                case RetroFolderFileBuildingStep.None:
                     uxStatus.Text = "";
                     break;
 
-                case RetroFolderFileBuildingStep.Step1Preparing:
+                case RetroFolderFileBuildingStep.ClearRetroTable:
                     uxStatus.Text = String.Format(LocalizedResources.SR_formRetroFolderFileBuilding_RetroFafWorkerProgressChanged_Step1Preparing,
                                                   totalSteps);
                     break;
 
-                case RetroFolderFileBuildingStep.Step2DeterminingNames:
+                case RetroFolderFileBuildingStep.FillRetroTable:
                     uxStatus.Text = String.Format(LocalizedResources.SR_formRetroFolderFileBuilding_RetroFafWorkerProgressChanged_Step2DeterminingNames,
                                                   totalSteps);
                     break;
 
-                case RetroFolderFileBuildingStep.Step3RenamingToTemp:
+                case RetroFolderFileBuildingStep.TempRename:
                     uxStatus.Text = String.Format(LocalizedResources.SR_formRetroFolderFileBuilding_RetroFafWorkerProgressChanged_Step3RenamingToTemp,
                                                   totalSteps);
                     break;
 
-                case RetroFolderFileBuildingStep.Step4RenamingToNew:
+                case RetroFolderFileBuildingStep.FinalRename:
                     uxStatus.Text = String.Format(LocalizedResources.SR_formRetroFolderFileBuilding_RetroFafWorkerProgressChanged_Step4RenamingToNew,
                                                   totalSteps);
                     break;
 
-                case RetroFolderFileBuildingStep.Step5UpdateCatalog:
+                case RetroFolderFileBuildingStep.UpdateCatalog:
                     uxStatus.Text = String.Format(LocalizedResources.SR_formRetroFolderFileBuilding_RetroFafWorkerProgressChanged_Step5UpdateCatalog,
                                                   totalSteps);
                     break;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.Security;
+using static Dravobex.ContentCentral.BusinessObjects.Security;
 
 using SortOrder = Dravobex.ContentCentral.BusinessObjects.SortOrder;
 

@@ -160,7 +160,7 @@ namespace Dravobex.ContentCentral.CatalogManager
 			{
 				foreach( CaptureJob cj in captureJobs )
 				{
-					if( cj.InputSourceEnum == CaptureInputSource.ImportFolder )
+					if( cj.InputSourceEnum == CaptureInputSource.Folder )
 					{
 						incomingFolder = cj.Folder;
 						// Add throws on a key it already holds, so a second import folder that

@@ -61,8 +61,8 @@ namespace Dravobex.ContentCentral.CatalogManager
          {
             foreach (CaptureJob cj in dt.CaptureJobCollectionByDocTypeId)
             {
-               // Jobs whose source is None stay in the data but get no row.
-               if (cj.InputSourceEnum != CaptureInputSource.None)
+               // Jobs whose source is Database (the system jobs) stay in the data but get no row.
+               if (cj.InputSourceEnum != CaptureInputSource.Database)
                   uxCaptureJobList.Items.Add(CaptureJob2ListViewItem(cj));
             }
          }
@@ -230,7 +230,7 @@ namespace Dravobex.ContentCentral.CatalogManager
          {
             foreach(CaptureJob cj in dt.CaptureJobCollectionByDocTypeId)
             {
-               if (cj.InputSourceEnum == CaptureInputSource.IncomingFolder)
+               if (cj.InputSourceEnum == CaptureInputSource.Folder)
                   captureFolders.Add(cj);
             }
          }
@@ -312,7 +312,7 @@ namespace Dravobex.ContentCentral.CatalogManager
          {
             foreach (CaptureJob cj in captureFolders)
             {
-               if (cj.InputSourceEnum == CaptureInputSource.IncomingFolder)
+               if (cj.InputSourceEnum == CaptureInputSource.Folder)
                {
                   path = cj.Folder;
                   // The dictionary ignores case, so Add throws on a second "C:\IN" after "C:\In".

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using ResourceFiles = Dravobex.ContentCentral.CatalogManager.ResourceFiles;
 
 namespace Dravobex.ContentCentral.CatalogManager

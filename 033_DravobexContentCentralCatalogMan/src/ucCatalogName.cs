@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.IO;
 using Dravobex.ContentCentral.BusinessObjects;
-using Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
+using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.NetExt.IO;
 
 namespace Dravobex.ContentCentral.CatalogManager

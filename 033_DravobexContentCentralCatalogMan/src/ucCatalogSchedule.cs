@@ -9,50 +9,65 @@ using Dravobex.ContentCentral.CatalogManager.ResourceFiles;
 
 namespace Dravobex.ContentCentral.CatalogManager
 {
-    internal class ucCatalogSchedule : ucCatalogBase
+    /// <summary>
+    /// Combo entry whose equality and hash depend on Value alone. Value must be non-null,
+    /// because both members dereference it.
+    /// </summary>
+    internal class ListItem : IEquatable<ListItem>
     {
+        private string _text;
+
         /// <summary>
-        /// Combo entry whose equality and hash depend on Value alone. Value must be non-null,
-        /// because both members dereference it.
+        /// The shown text: the text set, followed by TextSuffix when there is one.
         /// </summary>
-        private class ListItem : IEquatable<ucCatalogSchedule.ListItem>
+        public string Text
         {
-            public string Text
-            {
-                get;
-                set;
-            }
-
-            public object Value
-            {
-                get;
-                set;
-            }
-
-            public bool Equals(ucCatalogSchedule.ListItem other)
-            {
-                if (other == null)
-                    return false;
-
-                return this.Value.Equals(other.Value);
-            }
-
-            public override bool Equals(object obj)
-            {
-                ucCatalogSchedule.ListItem item = obj as ucCatalogSchedule.ListItem;
-                if (item == null)
-                {
-                    return false;
-                }
-                return Equals(item);
-            }
-
-            public override int GetHashCode()
-            {
-                return this.Value.GetHashCode();
-            }
+            get { return _text + TextSuffix; }
+            set { _text = value; }
         }
 
+        /// <summary>
+        /// Appended to Text when shown, e.g. a marker on the blank entry of an e-mail field combo;
+        /// null shows Text alone.
+        /// </summary>
+        public string TextSuffix
+        {
+            get;
+            set;
+        }
+
+        public object Value
+        {
+            get;
+            set;
+        }
+
+        public bool Equals(ListItem other)
+        {
+            if (other == null)
+                return false;
+
+            return this.Value.Equals(other.Value);
+        }
+
+        public override bool Equals(object obj)
+        {
+            ListItem item = obj as ListItem;
+            if (item == null)
+            {
+                return false;
+            }
+            return Equals(item);
+        }
+
+        public override int GetHashCode()
+        {
+            return this.Value.GetHashCode();
+        }
+    }
+
+    internal class ucCatalogSchedule : ucCatalogBase
+    {
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.DateTimePicker timePicker;

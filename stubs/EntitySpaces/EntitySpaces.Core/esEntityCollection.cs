@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using EntitySpaces.Interfaces;
 using EntitySpaces.LoadSave;
@@ -15,7 +16,7 @@ namespace EntitySpaces.Core
 	/// inside one transaction scope.
 	/// </summary>
 	[Serializable]
-	public abstract class esEntityCollection : IEntityCollection, IEnumerable, IDisposable
+	public abstract class esEntityCollection : IEntityCollection, IEnumerable, IListSource, IDisposable
 	{
 		private DataTable table;
 
@@ -286,6 +287,23 @@ namespace EntitySpaces.Core
 					snapshot.Add(this.EntityFor(rowView.Row));
 			}
 			return snapshot.GetEnumerator();
+		}
+
+		bool IListSource.ContainsListCollection
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// For data binding (a ComboBox's DataSource, say): the entities the view shows now, in a list typed by
+		/// the entity class, so that DisplayMember and ValueMember find its properties by name.
+		/// </summary>
+		IList IListSource.GetList()
+		{
+			IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(this.GetEntityType()));
+			foreach (object entity in (IEnumerable)this)
+				list.Add(entity);
+			return list;
 		}
 
 		/// <summary>A new entity in an added row, with the fks set.</summary>

@@ -93,8 +93,8 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
       uxServerType.ValueMember = "Value";
       uxServerType.DataSource = new List<ListItem>()
                                   {
-                                      new ListItem { Text = EmailServerType.Pop3.ToLocalizedString(), Value = EmailServerType.Pop3 },               
-                                      new ListItem { Text = EmailServerType.Imap.ToLocalizedString(), Value = EmailServerType.Imap },               
+                                      new ListItem { Text = EmailServerType.POP3.ToLocalizedString(), Value = EmailServerType.POP3 },               
+                                      new ListItem { Text = EmailServerType.IMAP.ToLocalizedString(), Value = EmailServerType.IMAP },               
                                       new ListItem { Text = EmailServerType.OAuth2.ToLocalizedString(), Value = EmailServerType.OAuth2 }
                                   };
       uxServerType.SelectedIndex = 0;
@@ -105,7 +105,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
       uxServerEncryption.DataSource = new List<ListItem>()
                                   {
                                       new ListItem { Text = EmailEncryptionType.None.ToLocalizedString(), Value = EmailEncryptionType.None },                                      
-                                      new ListItem { Text = EmailEncryptionType.SSL.ToLocalizedString(), Value = EmailEncryptionType.SSL }
+                                      new ListItem { Text = EmailEncryptionType.SslTls.ToLocalizedString(), Value = EmailEncryptionType.SslTls }
                                   };
       uxServerEncryption.SelectedIndex = 0;
 
@@ -114,8 +114,8 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
       uxOAuth2Provider.ValueMember = "Value";
       uxOAuth2Provider.DataSource = new List<ListItem>()
                                   {
-                                      new ListItem { Text = OAuth2ProviderType.AzureAD.ToLocalizedString(), Value = OAuth2ProviderType.AzureAD },               
-                                      new ListItem { Text = OAuth2ProviderType.Google.ToLocalizedString(), Value = OAuth2ProviderType.Google }
+                                      new ListItem { Text = OAuth2ProviderType.Azure.ToLocalizedString(), Value = OAuth2ProviderType.Azure },               
+                                      new ListItem { Text = OAuth2ProviderType.Gmail.ToLocalizedString(), Value = OAuth2ProviderType.Gmail }
                                   };
       uxOAuth2Provider.SelectedIndex = 0;
 
@@ -154,7 +154,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
       uxBodyPreferredFormat.DataSource = new List<ListItem>()
       {
         new ListItem { Text = "HTML", Value = EmailBodyFormat.Html},
-        new ListItem { Text = "Plain Text", Value = EmailBodyFormat.Text }
+        new ListItem { Text = "Plain Text", Value = EmailBodyFormat.PlainText }
       };
       uxBodyPreferredFormat.SelectedIndex = 0;
 
@@ -186,13 +186,13 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
     {
       switch ((EmailServerType)uxServerType.SelectedValue)
       {
-        case EmailServerType.Pop3:
+        case EmailServerType.POP3:
           panelLegacyServerDetails.Visible = true;
           panelOAuth2ServerDetails.Visible = false;
 
           uxServerPop3UseSpa.Visible = true;
           break;
-        case EmailServerType.Imap:
+        case EmailServerType.IMAP:
           panelLegacyServerDetails.Visible = true;
           panelOAuth2ServerDetails.Visible = false;
           
@@ -222,12 +222,12 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
         case EmailEncryptionType.None:
           // Standard ports: POP3 uses 110 plain and 995 over SSL; IMAP uses 143 plain and 993 over
           // SSL.
-          if (serverType == EmailServerType.Pop3) uxServerPort.Value = 110;
-          else if (serverType == EmailServerType.Imap) uxServerPort.Value = 143;
+          if (serverType == EmailServerType.POP3) uxServerPort.Value = 110;
+          else if (serverType == EmailServerType.IMAP) uxServerPort.Value = 143;
           break;
-        case EmailEncryptionType.SSL:
-          if (serverType == EmailServerType.Pop3) uxServerPort.Value = 995;
-          else if (serverType == EmailServerType.Imap) uxServerPort.Value = 993;
+        case EmailEncryptionType.SslTls:
+          if (serverType == EmailServerType.POP3) uxServerPort.Value = 995;
+          else if (serverType == EmailServerType.IMAP) uxServerPort.Value = 993;
           break;
       }
     }
@@ -317,7 +317,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
       {
         switch ((EmailServerType) uxServerType.SelectedValue)
         {
-          case EmailServerType.Pop3:
+          case EmailServerType.POP3:
             var pop = cj.CreateMailManPop3();
 
             try
@@ -347,7 +347,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
               pop.Pop3EndSession();
             }
             break;
-          case EmailServerType.Imap:
+          case EmailServerType.IMAP:
 
             // Starting with a fresh instance gives the finally block an object to disconnect even
             // if CreateImap throws.
@@ -380,7 +380,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
             var oAuth2ProviderType = (OAuth2ProviderType)uxOAuth2Provider.SelectedValue;
             switch (oAuth2ProviderType)
             {
-              case OAuth2ProviderType.AzureAD:
+              case OAuth2ProviderType.Azure:
                 // When mail is kept after capture, only unread messages are counted; when it is
                 // deleted, the whole mailbox is counted.
                 unreadMessagesOnly = !uxAzureDeleteEmailAfterCapture.Checked;
@@ -401,7 +401,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
                 actionAzure.Wait();
 
                 break;
-              case OAuth2ProviderType.Google:
+              case OAuth2ProviderType.Gmail:
                 if (uxGmailClientId.Text == "" || uxGmailClientSecret.Text == "" || uxGmailUsername.Text == "")
                 {
                   // Reaches the catch below, where its message is shown as-is.
@@ -569,7 +569,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
 
       switch (oAuth2Settings.ProviderEnum)
       {
-        case OAuth2ProviderType.AzureAD:
+        case OAuth2ProviderType.Azure:
           {
             uxAzureApplicationId.Text = oAuth2Settings.ApplicationId;
             uxAzureDirectoryId.Text = oAuth2Settings.DirectoryId;
@@ -578,7 +578,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
             uxAzureDeleteEmailAfterCapture.Checked = oAuth2Settings.DeleteEmailAfterCapture;
           }
           break;
-        case OAuth2ProviderType.Google:
+        case OAuth2ProviderType.Gmail:
           {
             // The Google client id is kept in the DirectoryId slot of the settings. The Google
             // case of the save path writes the same slot, so both must change together.
@@ -661,7 +661,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
 
         switch ((OAuth2ProviderType)uxOAuth2Provider.SelectedValue)
         {
-          case OAuth2ProviderType.AzureAD:
+          case OAuth2ProviderType.Azure:
             {
               oAuth2Settings.ApplicationId = uxAzureApplicationId.Text;
               oAuth2Settings.DirectoryId = uxAzureDirectoryId.Text;
@@ -670,7 +670,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
               oAuth2Settings.DeleteEmailAfterCapture = uxAzureDeleteEmailAfterCapture.Checked;
             }
             break;
-          case OAuth2ProviderType.Google:
+          case OAuth2ProviderType.Gmail:
             {
               // Google settings can only be saved with a token pair from a successful test or from
               // a loaded job. Both being empty means neither happened. On this early return the
@@ -771,7 +771,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
       // requirement is enforced when settings are saved.
       switch (serverType)
       {
-        case EmailServerType.Pop3:
+        case EmailServerType.POP3:
 
           if (string.IsNullOrEmpty(uxServerHostname.Text))
           {
@@ -813,7 +813,7 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
 
           switch ((OAuth2ProviderType)uxOAuth2Provider.SelectedValue)
           {
-            case OAuth2ProviderType.AzureAD:
+            case OAuth2ProviderType.Azure:
               {
                 if (string.IsNullOrEmpty(uxAzureDirectoryId.Text))
                 {
@@ -880,8 +880,8 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
       _docTypeId = (Guid)_captureJobDetailsForm.uxDocType.SelectedValue;
       // Only header-level data fields of the selected doc type are offered.
       _docTypeFields = new DocTypeFieldCollection();
-      _docTypeFields.LoadByDocTypeIdAndFieldType(_docTypeId, DocTypeFieldType.Data,
-          DocTypeFieldLineItemType.HeaderData);
+      _docTypeFields.LoadByDocTypeIdAndFieldType(_docTypeId, DocTypeFieldType.Search,
+          DocTypeFieldLineItemType.NonLineItem);
 
       // Set the choices. These will be "None" followed by the list of fields.
       _fieldComboBoxes.ForEach(cb =>
@@ -1022,11 +1022,11 @@ namespace Dravobex.ContentCentral.CatalogManager.UserControls.NewModifyCatalog
       // numeric values.
       switch ((OAuth2ProviderType)uxOAuth2Provider.SelectedIndex)
       {
-        case OAuth2ProviderType.AzureAD:
+        case OAuth2ProviderType.Azure:
           panelOAuth2AzureServerDetails.Visible = true;
           panelOAuth2GmailServerDetails.Visible = false;
           break;
-        case OAuth2ProviderType.Google:
+        case OAuth2ProviderType.Gmail:
           panelOAuth2AzureServerDetails.Visible = false;
           panelOAuth2GmailServerDetails.Visible = true;
           break;
