@@ -23,7 +23,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
         protected HtmlForm form1;
         protected HtmlGenericControl docBaseName;
         protected WebImageButton igwibDocumentVersionsHelp;
-        protected HtmlIframe frameResultsGrid;
+        protected HtmlContainerControl frameResultsGrid;
         protected Label lbl_docId;
         protected WebImageButton btnClose;
 

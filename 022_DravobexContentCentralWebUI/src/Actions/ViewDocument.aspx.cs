@@ -16,7 +16,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 	public class ViewDocument : SecurityBasePage
 	{
 		protected HtmlForm form1;
-		protected HtmlIframe iframeViewDoc;
+		protected HtmlContainerControl iframeViewDoc;
 
 		protected override void OnLoad(EventArgs e)
 		{

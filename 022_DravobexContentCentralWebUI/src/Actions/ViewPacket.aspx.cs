@@ -16,7 +16,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
 		protected DropDownList listPacketTemplate;
 		protected HtmlGenericControl packetTitle;
 		protected WebImageButton igwibPacketHelp;
-		protected HtmlIframe frameResultsGrid;
+		protected HtmlContainerControl frameResultsGrid;
 		protected WebImageButton btnClose;
 
 		private Document document = new Document();

@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.Capture
         protected System.Web.UI.WebControls.RadioButtonList uxMakeSearchableOptions;
         protected Infragistics.WebUI.WebDataInput.WebImageButton uxOk;
         protected System.Web.UI.UpdatePanel uxDocViewer;
-        protected System.Web.UI.HtmlControls.HtmlIframe uxViewDocIFrame;
+        protected System.Web.UI.HtmlControls.HtmlContainerControl uxViewDocIFrame;
         protected System.Web.UI.WebControls.LinkButton uxViewDoc;
 
         private MakeSearchable _makeSearchable = new MakeSearchable();
