@@ -644,14 +644,13 @@ namespace Dravobex.ContentCentral.WebUI
                     // Set Cookie Security
                     cookie.Secure = isSecured;
                     cookie.HttpOnly = true;
-                    // These two cookies get SameSite=Lax through the cookie property; other cookies we own
-                    // (not the Saml2.* ones) get it appended to the path.
-                    if (cookie.Name == "CC_UseClassicUI"
-                        || cookie.Name == "CC_ExternalSigningGrant")
+                    // These two cookies get SameSite=Lax through the cookie property (where HttpCookie has one; on Mono
+                    // through the path); other cookies we own (not the Saml2.* ones) get it appended to the path.
+                    if ((cookie.Name == "CC_UseClassicUI"
+                        || cookie.Name == "CC_ExternalSigningGrant") && cookie.SetSameSiteLax())
                     {
                         // These two cookies get SameSite through the property. Saml2.* cookies are
                         // left without SameSite.
-                        cookie.SameSite = SameSiteMode.Lax;
                     }
                     else if (!cookie.Name.StartsWith("Saml2."))
                     {
@@ -663,7 +662,7 @@ namespace Dravobex.ContentCentral.WebUI
             } // if (cookies.Count > 0)
 
             // set header security
-            if (!response.HeadersWritten)
+            if (!response.AreHeadersWritten())
             {
                 // Only successful responses are cached. For example, a 404 for a hashed asset
                 // still gets no-store.
@@ -703,7 +702,7 @@ namespace Dravobex.ContentCentral.WebUI
                     // HSTS is sent only over HTTPS, because browsers ignore it on plain HTTP.
                     response.AppendHeader("Strict-Transport-Security", "max-age=31536000");
                 }
-            } // if (!response.HeadersWritten)
+            } // if (!response.AreHeadersWritten())
             }
             finally
             {

@@ -159,7 +159,7 @@ namespace Dravobex.ContentCentral.WebUI
                 {
                     HttpCookie cookieUserName = new HttpCookie("LoginUserName");
                     cookieUserName.HttpOnly = true;
-                    cookieUserName.SameSite = SameSiteMode.Lax;
+                    cookieUserName.SetSameSiteLax();
                     cookieUserName.Expires = DateTime.Now.AddDays(-1);
                     Response.Cookies.Add(cookieUserName);
                 }
@@ -195,7 +195,7 @@ namespace Dravobex.ContentCentral.WebUI
                             //Update the cookie
                             cookieUserNameAndPassword = new HttpCookie("LoginUserNameAndPassword");
                             cookieUserNameAndPassword.HttpOnly = true;
-                            cookieUserNameAndPassword.SameSite = SameSiteMode.Lax;
+                            cookieUserNameAndPassword.SetSameSiteLax();
                             cookieUserNameAndPassword.Expires = DateTime.Now.AddDays(365);
                             cookieUserNameAndPassword.Value = objRememberLogin.UserId.Value.ToString("N")
                                 + " " + objRememberLogin.Series.Value.ToString("N")
@@ -454,7 +454,7 @@ namespace Dravobex.ContentCentral.WebUI
 
 						HttpCookie cookieUserNameAndPassword = new HttpCookie("LoginUserNameAndPassword");
 						cookieUserNameAndPassword.HttpOnly = true;
-						cookieUserNameAndPassword.SameSite = SameSiteMode.Lax;
+						cookieUserNameAndPassword.SetSameSiteLax();
 						cookieUserNameAndPassword.Expires = DateTime.Now.AddDays(365);
 						cookieUserNameAndPassword.Value = remember.UserId.Value.ToString("N") + " " + remember.Series.Value.ToString("N") + " " + remember.Token.Value.ToString("N");
 						Response.Cookies.Add(cookieUserNameAndPassword);

@@ -17,6 +17,7 @@ using Dravobex.ContentCentral.BusinessObjects.Licensing;
 using static Dravobex.ContentCentral.BusinessObjects.XmlKeyedSection;
 using Dravobex.ContentCentral.WebUI.AppCode;
 using Dravobex.ContentCentral.WebUI.Base;
+using Dravobex.ContentCentral.WebUI.Base.Utility;
 using Sustainsys.Saml2.WebSso;
 
 namespace Dravobex.ContentCentral.WebUI
@@ -263,7 +264,7 @@ namespace Dravobex.ContentCentral.WebUI
             {
                 HttpCookie username_cookie = new HttpCookie("LoginUserName");
                 username_cookie.HttpOnly = true;
-                username_cookie.SameSite = SameSiteMode.Lax;
+                username_cookie.SetSameSiteLax();
                 // An expiry in the past tells the browser to delete any stored user name when
                 // remembering is switched off.
                 username_cookie.Expires = DateTime.Now.AddDays(-1d);

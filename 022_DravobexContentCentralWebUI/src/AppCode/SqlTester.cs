@@ -47,6 +47,8 @@ namespace Dravobex.ContentCentral.WebUI.AppCode
                     // Server.Transfer ends the current request by throwing ThreadAbortException
                     // from inside the finally block.
                     System.Web.HttpContext.Current.Server.Transfer("~/Errors.aspx");
+                    // Where no page runs (Application_Start on Mono) Transfer returns instead of throwing: fail alike.
+                    throw new System.Web.HttpException(error);
                 }
             }
         }

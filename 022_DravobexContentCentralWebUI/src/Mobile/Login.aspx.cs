@@ -154,7 +154,7 @@ namespace Dravobex.ContentCentral.WebUI.Mobile {
 					// replaces any user name the browser still holds.
 					HttpCookie ckie = new HttpCookie("LoginUserName");
 					ckie.HttpOnly = true;
-					ckie.SameSite = SameSiteMode.Lax;
+					ckie.SetSameSiteLax();
 					ckie.Expires = System.DateTime.Now.AddDays(-1);
 					Response.Cookies.Add(ckie);
 				}

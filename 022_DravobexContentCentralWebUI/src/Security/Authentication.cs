@@ -149,7 +149,7 @@ namespace Dravobex.ContentCentral.WebUI.Security
             #region LoginDomain cookie
 
             var cookieLoginDomain = new HttpCookie("LoginDomain");
-            cookieLoginDomain.SameSite = SameSiteMode.Lax;
+            cookieLoginDomain.SetSameSiteLax();
             if (user.ActiveDirectoryDomainId.HasValue)
             {
                 cookieLoginDomain.Expires = DateTime.Now.AddDays(365);
@@ -171,7 +171,7 @@ namespace Dravobex.ContentCentral.WebUI.Security
             {
                 var cookieUserName = new HttpCookie("LoginUserName");
                 cookieUserName.HttpOnly = true;
-                cookieUserName.SameSite = SameSiteMode.Lax;
+                cookieUserName.SetSameSiteLax();
                 cookieUserName.Expires = DateTime.Now.AddDays(365);
                 cookieUserName.Value = user.UserName;
                 context.Response.Cookies.Add(cookieUserName);
@@ -196,7 +196,7 @@ namespace Dravobex.ContentCentral.WebUI.Security
             }
             var cookieAuthToken = new HttpCookie("AuthToken", newAuthToken.ToString());
             cookieAuthToken.HttpOnly = true;
-            cookieAuthToken.SameSite = SameSiteMode.Lax;
+            cookieAuthToken.SetSameSiteLax();
             context.Response.Cookies.Add(cookieAuthToken);
             // Session.Add replaces any existing value under this key. The session and the cookie
             // end up holding the same new token, which IsAuthTokenValid compares on later
@@ -906,7 +906,7 @@ namespace Dravobex.ContentCentral.WebUI.Security
 
             cookieLoginUserNameAndPassword = new HttpCookie("LoginUserNameAndPassword");
             cookieLoginUserNameAndPassword.HttpOnly = true;
-            cookieLoginUserNameAndPassword.SameSite = SameSiteMode.Lax;
+            cookieLoginUserNameAndPassword.SetSameSiteLax();
             // The cookie is always expired, even when the request carried none.
             cookieLoginUserNameAndPassword.Expires = DateTime.Now.AddDays(-1);
             response.Cookies.Add(cookieLoginUserNameAndPassword);
@@ -1015,7 +1015,7 @@ namespace Dravobex.ContentCentral.WebUI.Security
 
             var cookieLoginUserNameAndPassword = new HttpCookie("LoginUserNameAndPassword");
             cookieLoginUserNameAndPassword.HttpOnly = true;
-            cookieLoginUserNameAndPassword.SameSite = SameSiteMode.Lax;
+            cookieLoginUserNameAndPassword.SetSameSiteLax();
             cookieLoginUserNameAndPassword.Expires = DateTime.Now.AddDays(365);
             // The cookie value is three 32-digit "N" GUIDs separated by single spaces, in the
             // order user id, series, token. Token and Series (when none is given) are read after

@@ -9,13 +9,14 @@ using System.ServiceModel.Dispatcher;
 
 namespace Dravobex.ContentCentral.WebUI.Services
 {
-  public class CCVersionServiceServiceHostFactory : ServiceHostFactory
+  public class CCVersionServiceServiceHostFactory : NamedServiceHostFactory
   {
     protected override ServiceHost CreateServiceHost(Type serviceType, Uri[] baseAddresses)
     {
       ServiceHost s = base.CreateServiceHost(serviceType, baseAddresses);
-      // Mono's ServiceHost takes only [ServiceBehavior] from the service class: add its other behaviours ([CCServiceBehavior]) as .NET does.
-      foreach (IServiceBehavior behavior in serviceType.GetCustomAttributes(false).OfType<IServiceBehavior>().Where(b => !s.Description.Behaviors.Contains(b.GetType()))) s.Description.Behaviors.Add(behavior);
+      // Mono's ServiceHost takes only [ServiceBehavior] from the service class: add its other behaviours ([CCServiceBehavior]) as .NET does
+      // (not [AspNetCompatibilityRequirements(Allowed)], which asks nothing of the host and whose validation Mono leaves unimplemented).
+      foreach (IServiceBehavior behavior in serviceType.GetCustomAttributes(false).OfType<IServiceBehavior>().Where(b => !s.Description.Behaviors.Contains(b.GetType()) && !(b is AspNetCompatibilityRequirementsAttribute))) s.Description.Behaviors.Add(behavior);
 
       foreach (Uri baseAddress in baseAddresses.Where(x => x.Scheme.StartsWith("http")))
       {

@@ -496,7 +496,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
                     // Clear the cookie if RememberUserName is false
                     var cookie = new HttpCookie("LoginUserName");
                     cookie.HttpOnly = true;
-                    cookie.SameSite = SameSiteMode.Lax;
+                    cookie.SetSameSiteLax();
                     cookie.Expires = DateTime.Now.AddDays(-1);
                     HttpContext.Current.Response.Cookies.Add(cookie);
                 }

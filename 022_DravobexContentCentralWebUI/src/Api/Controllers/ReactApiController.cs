@@ -60,7 +60,7 @@ namespace Dravobex.ContentCentral.WebUI.Api.Controllers
 
             try
             {
-                return context.Response.ClientDisconnectedToken;
+                return context.Response.GetClientDisconnectedToken();
             }
             catch (PlatformNotSupportedException)
             {

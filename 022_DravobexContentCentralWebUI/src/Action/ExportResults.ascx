@@ -1,0 +1,6 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.Action.ExportResults" %>
+<%@ Register Assembly="Dravobex.ASPNET.Controls.MaterialDesign.ASCX" Namespace="Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX" TagPrefix="ecx" %>
+<input type="hidden" id="hiddenIsAsync" runat="server" />
+<input type="hidden" id="actionbox_title" runat="server" />
+<div id="__actionbox_footertext" runat="server"></div>
+<ecx:ButtonGroup ID="__actionbox_buttons" runat="server" />

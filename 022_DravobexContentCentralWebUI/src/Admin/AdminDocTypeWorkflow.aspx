@@ -1,0 +1,27 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.Admin.AdminDocTypeWorkflow" %>
+<%@ Register Assembly="Infragistics4.WebUI.WebDataInput" Namespace="Infragistics.WebUI.WebDataInput" TagPrefix="igwebdatainput" %>
+<%@ Register Src="~/Admin/wucAdminTop.ascx" TagPrefix="uc" TagName="wucAdminTop" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title></title>
+</head>
+<body>
+    <form runat="server">
+        <uc:wucAdminTop ID="WucAdminTop1" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        <asp:Label ID="Label5" runat="server" />
+        <asp:Label ID="labelCatalogName" runat="server" />
+        <tr id="trCatalogDescription" runat="server"></tr>
+        <asp:Label ID="Label7" runat="server" />
+        <asp:Label ID="labelCatalogDescription" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+        <asp:Label ID="uxDocType" runat="server" />
+        <tr id="trDocTypeDescription" runat="server"></tr>
+        <asp:Label ID="Label4" runat="server" />
+        <asp:Label ID="uxDocTypeDescription" runat="server" />
+        <asp:Panel ID="panelTools" runat="server" />
+        <igwebdatainput:WebImageButton ID="ibBack" runat="server" />
+    </form>
+</body>
+</html>

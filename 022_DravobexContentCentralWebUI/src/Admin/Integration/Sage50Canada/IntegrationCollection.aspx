@@ -1,0 +1,8 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.Admin.Integration.Sage50Canada.IntegrationCollection" MasterPageFile="~/Master.master" %>
+<%@ Register Assembly="Dravobex.ASPNET.Controls.MaterialDesign.ASCX" Namespace="Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX" TagPrefix="ecx" %>
+<asp:Content ContentPlaceHolderID="content" runat="server">
+    <ecx:ContentAddButton ID="contentaddbutton" runat="server" />
+    <asp:HyperLink ID="linkExportQueue" runat="server" />
+    <asp:HyperLink ID="linkExportHistory" runat="server" />
+    <div id="div_noItemsHint" runat="server"></div>
+</asp:Content>

@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.Classic.Admin.AdminDocTypeWorkflowTriggers" %>
+<%@ Register Src="~/Classic/Admin/wucAdminTop.ascx" TagPrefix="uc" TagName="wucAdminTop" %>
+<%@ Register Src="~/Classic/Admin/wucWorkflowTriggers.ascx" TagPrefix="uc" TagName="wucWorkflowTriggers" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title></title>
+</head>
+<body>
+    <form id="Form1" runat="server">
+        <uc:wucAdminTop ID="WucAdminTop1" runat="server" />
+        <uc:wucWorkflowTriggers ID="wucWorkflowTriggers1" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,19 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.Classic.Admin.AdminGroupUsers" %>
+<%@ Register Assembly="Dravobex.ContentCentral.WebUI" Namespace="Dravobex.ContentCentral.WebUI.Controls" TagPrefix="cc2" %>
+<%@ Register Assembly="Infragistics4.WebUI.WebDataInput" Namespace="Infragistics.WebUI.WebDataInput" TagPrefix="igwebdatainput" %>
+<%@ Register Src="~/Classic/Admin/wucAdminTop.ascx" TagPrefix="uc" TagName="wucAdminTop" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title></title>
+</head>
+<body>
+    <form id="Form1" runat="server">
+        <uc:wucAdminTop ID="WucAdminTop1" runat="server" />
+        <asp:Label ID="Label7" runat="server" />
+        <cc2:GridViewWithPageInfo ID="gvUsers" runat="server" />
+        <igwebdatainput:WebImageButton ID="ibAddUser" runat="server" />
+        <igwebdatainput:WebImageButton ID="ibBack" runat="server" />
+    </form>
+</body>
+</html>

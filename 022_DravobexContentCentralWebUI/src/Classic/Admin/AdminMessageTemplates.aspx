@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.Classic.Admin.AdminMessageTemplates" %>
+<%@ Register Src="~/Classic/Admin/wucAdminTop.ascx" TagPrefix="uc" TagName="wucAdminTop" %>
+<%@ Register Src="~/Classic/Admin/wucMessageTemplates.ascx" TagPrefix="uc" TagName="wucMessageTemplates" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title></title>
+</head>
+<body>
+    <form id="Form1" runat="server">
+        <uc:wucAdminTop ID="WucAdminTop1" runat="server" />
+        <uc:wucMessageTemplates ID="wucMessageTemplates1" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,29 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.Classic.Admin.Catalogs.AdminCatalogCreate" %>
+<%@ Register Assembly="Infragistics4.WebUI.WebDataInput" Namespace="Infragistics.WebUI.WebDataInput" TagPrefix="igwebdatainput" %>
+<%@ Register Src="~/Classic/Admin/wucAdminTop.ascx" TagPrefix="uc" TagName="wucAdminTop" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <uc:wucAdminTop ID="WucAdminTop1" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+        <asp:TextBox ID="uxName" runat="server" />
+        <asp:Label ID="Label5" runat="server" />
+        <asp:TextBox ID="uxDescription" runat="server" />
+        <asp:Panel ID="panelImport" runat="server" />
+        <asp:CheckBox ID="cbImportCatalog" runat="server" />
+        <asp:DropDownList ID="dlCatalogs" runat="server" />
+        <asp:Panel ID="panelError" runat="server" />
+        <asp:Label ID="labelError" runat="server" />
+        <asp:Panel ID="panelMainButtons" runat="server" />
+        <igwebdatainput:WebImageButton ID="ibApply" runat="server" />
+        <igwebdatainput:WebImageButton ID="WebImageButton1" runat="server" />
+        <asp:Panel ID="panelBackButton" runat="server" />
+        <igwebdatainput:WebImageButton ID="ibBack" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,9 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.FolderBrowser.AddChoices" %>
+<%@ Register Assembly="Dravobex.ASPNET.Controls.MaterialDesign.ASCX" Namespace="Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX" TagPrefix="ecx" %>
+<input type="hidden" id="actionbox_title" runat="server" />
+<ecx:ButtonGroup ID="ButtonGroup1" runat="server" />
+<ecx:Button ID="button_manualEntry" runat="server" />
+<ecx:Button ID="button_submit" runat="server" />
+<div id="__actionbox_footertext" runat="server"></div>
+<ecx:ButtonGroup ID="__actionbox_buttons" runat="server" />
+<ecx:Button ID="button_close" runat="server" />

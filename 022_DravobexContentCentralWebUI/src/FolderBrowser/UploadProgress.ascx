@@ -1,0 +1,8 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.FolderBrowser.UploadProgress" %>
+<%@ Register Assembly="Dravobex.ASPNET.Controls.MaterialDesign.ASCX" Namespace="Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX" TagPrefix="ecx" %>
+<input type="hidden" id="actionbox_title" runat="server" />
+<input type="hidden" id="hidden_folderBrowserDragAndDropObjectName" runat="server" />
+<input type="hidden" id="hidden_folderBrowserDragAndDropProgressElementName" runat="server" />
+<div id="__actionbox_footertext" runat="server"></div>
+<ecx:ButtonGroup ID="__actionbox_buttons" runat="server" />
+<ecx:Button ID="button_cancelUpload" runat="server" />

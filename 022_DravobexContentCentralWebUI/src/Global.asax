@@ -1,0 +1,1 @@
+<%@ Application Inherits="Dravobex.ContentCentral.WebUI.Global" Language="C#" %>

@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.LoginWithSsoIdp" %>
+<%@ Register Assembly="Dravobex.ASPNET.Controls.MaterialDesign.ASCX" Namespace="Dravobex.ASPNET.Controls.MaterialDesign.Components.ASCX" TagPrefix="ecx" %>
+<!DOCTYPE html>
+<html>
+<head runat="server" id="Head1">
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <ecx:Core ID="md_core" runat="server" />
+        <ecx:ContentContainer ID="md_contentcontainer" runat="server" />
+    </form>
+</body>
+</html>

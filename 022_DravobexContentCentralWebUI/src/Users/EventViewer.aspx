@@ -1,0 +1,3 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Dravobex.ContentCentral.WebUI.Users.EventViewer" MasterPageFile="~/Master.master" %>
+<asp:Content ContentPlaceHolderID="content" runat="server">
+</asp:Content>
