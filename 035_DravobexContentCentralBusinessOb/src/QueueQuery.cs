@@ -455,8 +455,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
                     return columnKey == "MemberDeadline" || columnKey == "ProcessDeadline" ||
                         columnKey == "PrevMember" || columnKey == "NextMember" || columnKey == "Required" ||
                         columnKey == "RejectionsRequired";
-                case GridColumn.TypeOfGrid.ScheduledWorkQueue:
-                case GridColumn.TypeOfGrid.All:
+                case GridColumn.TypeOfGrid.SignatureQueue:
+                case GridColumn.TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                     return columnKey == "DateReceived";
                 default:
                     return false;
@@ -504,8 +504,8 @@ namespace Dravobex.ContentCentral.BusinessObjects
                         Descending = false,
                         DataType = DocTypeFieldDataType.Text
                     };
-                case GridColumn.TypeOfGrid.ScheduledWorkQueue:
-                case GridColumn.TypeOfGrid.All:
+                case GridColumn.TypeOfGrid.SignatureQueue:
+                case GridColumn.TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                     return new SortDefault
                     {
                         Key = "Document",

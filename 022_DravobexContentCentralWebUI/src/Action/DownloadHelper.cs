@@ -217,7 +217,7 @@ namespace Dravobex.ContentCentral.WebUI.Action {
 
                     // Double-check that the user has permission to view the document,
                     // before checking that the file exists.
-                    Guid docVersionIdForLookup = contentLocation == GridColumn.TypeOfGrid.SearchResults
+                    Guid docVersionIdForLookup = contentLocation == GridColumn.TypeOfGrid.Search
                         ? contentItemId
                         : currentDocument.CurrentVersionMajor.Id.Value;
                     string docPathForLookup = DocumentVersion.GetDocPathByDocVersionId(docVersionIdForLookup);
@@ -262,7 +262,7 @@ namespace Dravobex.ContentCentral.WebUI.Action {
                     currentDocument.DocTypeId.Value, currentUser.Id.Value, docVersionId, null);
 
                 // Double-check that the user has permission to view the document
-                Guid docVersionIdForLookup = contentLocation == GridColumn.TypeOfGrid.SearchResults
+                Guid docVersionIdForLookup = contentLocation == GridColumn.TypeOfGrid.Search
                     ? contentItemId : currentDocument.CurrentVersionMajor.Id.Value;
                 string docPathForLookup = DocumentVersion.GetDocPathByDocVersionId(docVersionIdForLookup);
                 string fileNameForLookup = Path.GetFileName(docPathForLookup);

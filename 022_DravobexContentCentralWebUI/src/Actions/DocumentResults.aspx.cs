@@ -265,7 +265,7 @@ namespace Dravobex.ContentCentral.WebUI.Actions
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Search/Search.aspx"; 
                     break;
 
-                case GridColumn.TypeOfGrid.SearchResults:
+                case var unlistedGrid when unlistedGrid.ToString() == "SearchResults":
                     _defaultFrameSetUrl = _defaultFrameSetUrl + "Classic/Folders/Folders.aspx?ccf=workqueue";
                     break;
 

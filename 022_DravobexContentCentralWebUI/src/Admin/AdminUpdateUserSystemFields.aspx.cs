@@ -197,7 +197,7 @@ namespace Dravobex.ContentCentral.WebUI.Admin
             {
                 foreach( TypeOfGrid typeOfGrid in System.Enum.GetValues( typeof( TypeOfGrid ) ) )
                 {
-                    if( typeOfGrid != TypeOfGrid.All )
+                    if( typeOfGrid.ToString() != "All" )
                     {
                         GridResultsFieldCollection gridResultsFieldCollection = new GridResultsFieldCollection();
 

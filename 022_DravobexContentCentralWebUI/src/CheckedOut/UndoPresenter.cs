@@ -58,7 +58,7 @@ namespace Dravobex.ContentCentral.WebUI.CheckedOut
 			{
 				if (_localView.ContentLocation != null)
 				{
-					if ((GridColumn.TypeOfGrid)_localView.ContentLocation == GridColumn.TypeOfGrid.LinkedContentGrid)
+					if (_localView.ContentLocation.ToString() == "LinkedContentGrid")
 						return GetContentForContentItemEndCycle(scriptSrc, false, false, true, false);
 				}
 
@@ -70,7 +70,7 @@ namespace Dravobex.ContentCentral.WebUI.CheckedOut
 
 			if (_localView.ContentLocation != null)
 			{
-				if ((GridColumn.TypeOfGrid)_localView.ContentLocation == GridColumn.TypeOfGrid.LinkedContentGrid)
+				if (_localView.ContentLocation.ToString() == "LinkedContentGrid")
 					return GetContentForContentItemEndCycle(scriptSrc, true, true, true, false);
 			}
 

@@ -30,7 +30,7 @@ namespace Dravobex.ContentCentral.WebUI.DocumentHistory
             Infobar_EnableSelectAllNone = false;
             Infobar_EnableFilter = false;
             ContentContainer_RefreshContentOnBrowserBackButton = true;
-            ContentLocation = TypeOfGrid.Results;
+            ContentLocation = TypeOfGrid.DocumentHistory;
             _presenter = new DocumentHistoryPresenter(this, Request.QueryString);
         }
 

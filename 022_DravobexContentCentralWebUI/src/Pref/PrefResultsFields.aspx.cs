@@ -112,7 +112,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 
             // The browser warning follows the selected grid type on every request, including
             // postbacks that change the type.
-            panelBrowserWarning.Visible = SelectedGridType == GridColumn.TypeOfGrid.FolderBrowser;
+            panelBrowserWarning.Visible = SelectedGridType == GridColumn.TypeOfGrid.BrowseCatalog;
             panelConfirmation.Visible = false;
 		}
 
@@ -128,18 +128,18 @@ namespace Dravobex.ContentCentral.WebUI.Pref
             if (currentUser.IsGuest)
             {
                 gridTypes = new List<string>();
-                gridTypes.Add(GridColumn.TypeOfGrid.Notifications.ToString());
+                gridTypes.Add("Notifications");
             }
             else
             {
                 gridTypes = new List<string>(Enum.GetNames(typeof(GridColumn.TypeOfGrid)));
-                gridTypes.Remove(GridColumn.TypeOfGrid.SearchResultsInFolder.ToString());
-                gridTypes.Remove(GridColumn.TypeOfGrid.SearchResultsInAllFolders.ToString());
-                gridTypes.Remove(GridColumn.TypeOfGrid.OperationResults.ToString());
-                gridTypes.Remove(GridColumn.TypeOfGrid.UserProfile.ToString());
-                gridTypes.Remove(GridColumn.TypeOfGrid.ApprovalDetailInfo.ToString());
-                gridTypes.Remove(GridColumn.TypeOfGrid.MyRoutedDocuments.ToString());
-                gridTypes.Remove(GridColumn.TypeOfGrid.MyApprovalFolder.ToString());
+                gridTypes.Remove("SearchResultsInFolder");
+                gridTypes.Remove("SearchResultsInAllFolders");
+                gridTypes.Remove("OperationResults");
+                gridTypes.Remove("UserProfile");
+                gridTypes.Remove("ApprovalDetailInfo");
+                gridTypes.Remove("MyRoutedDocuments");
+                gridTypes.Remove("MyApprovalFolder");
 
 
                 UserLicense userLic = new UserLicense();
@@ -147,20 +147,20 @@ namespace Dravobex.ContentCentral.WebUI.Pref
                 switch (userLic.Edition)
                 {
                     case ContentCentralEdition.DocManagementSearch:
-                        gridTypes.Remove(GridColumn.TypeOfGrid.Notifications.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.Approvals.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.FolderManagement.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.FolderManagementResults.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.UserFileDirectory.ToString());
+                        gridTypes.Remove("Notifications");
+                        gridTypes.Remove("Approvals");
+                        gridTypes.Remove("FolderManagement");
+                        gridTypes.Remove("FolderManagementResults");
+                        gridTypes.Remove("UserFileDirectory");
                         break;
                     case ContentCentralEdition.DocManagementOem:
-                        gridTypes.Remove(GridColumn.TypeOfGrid.RecycleBin.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.RecycleBinResults.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.Notifications.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.Approvals.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.FolderManagement.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.FolderManagementResults.ToString());
-                        gridTypes.Remove(GridColumn.TypeOfGrid.UserFileDirectory.ToString());
+                        gridTypes.Remove("RecycleBin");
+                        gridTypes.Remove("RecycleBinResults");
+                        gridTypes.Remove("Notifications");
+                        gridTypes.Remove("Approvals");
+                        gridTypes.Remove("FolderManagement");
+                        gridTypes.Remove("FolderManagementResults");
+                        gridTypes.Remove("UserFileDirectory");
                         break;
                 }
 			}
@@ -169,7 +169,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 			foreach(string name in gridTypes)
 			{
                 // DocumentUpdate and DocumentHistory never appear in the combo.
-                if (name != GridColumn.TypeOfGrid.DocumentUpdate.ToString()
+                if (name != "DocumentUpdate"
                     && name != GridColumn.TypeOfGrid.DocumentHistory.ToString())
 				sortedList.Add(Dravobex.ContentCentral.BusinessObjects.ResourceFiles.LocalizedResources.ResourceManager.GetString("SR_GridType_" + name), name); 
 			}
@@ -180,7 +180,7 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 			listGridType.DataBind();
 			// Setting SelectedValue throws if FolderBrowser was removed from the list, so this
 			// relies on it being present.
-			listGridType.SelectedValue = GridColumn.TypeOfGrid.FolderBrowser.ToString();  //Folder Browser grid selected by default.
+			listGridType.SelectedValue = GridColumn.TypeOfGrid.BrowseCatalog.ToString();  //Folder Browser grid selected by default.
 		}
 
 		/// <summary>
@@ -204,8 +204,8 @@ namespace Dravobex.ContentCentral.WebUI.Pref
 
 			this.masterColumnInfoForGridType = GridColumn.GetMasterGridColumnInfoByGridType(SelectedGridType);
 			this.masterColumnInfoForSystemType = SystemField.GetMasterColumnInfo(currentUser.Id.Value, 
-					(SelectedGridType == GridColumn.TypeOfGrid.FolderBrowser), 
-					(SelectedGridType == GridColumn.TypeOfGrid.SearchResultsInFolder), false);
+					(SelectedGridType == GridColumn.TypeOfGrid.BrowseCatalog), 
+					(SelectedGridType.ToString() == "SearchResultsInFolder"), false);
 
 			lbResultsFields.Items.Clear();
 			foreach (GridColumn.ColumnInfo ci in GridItems.Items)

@@ -31,7 +31,7 @@ namespace Dravobex.ContentCentral.WebUI.RetentionPolicies
 
             ContentContainer_RefreshContentOnBrowserBackButton = true;
 
-            ContentLocation = TypeOfGrid.RetentionPolicyQueue;
+            ContentLocation = TypeOfGrid.Retention;
             // Must run after ContentLocation is set, which the presenter relies on.
             _presenter = new RetentionPoliciesPresenter(this, Request.QueryString);
         }

@@ -47,7 +47,7 @@ namespace Dravobex.ContentCentral.WebUI.Users
 			this.ContentContainer_RefreshContentOnBrowserBackButton = true;
 
 			// Configure Toolbar
-			base.ContentLocation = TypeOfGrid.SearchResults;
+			base.ContentLocation = TypeOfGrid.Messages;
 
 			// invokes presenter to fill the content
 			_presenter = new MessagesPresenter(this, this.Request.QueryString);

@@ -377,7 +377,7 @@ public partial class QueuesController : ReactApiController
   {
     // Placeholder required for the out parameter. Callers must ignore it when the method returns
     // false.
-    gridType = GridType.All;
+    gridType = default(GridType);
 
     // Matching is case-insensitive, and a null queue type is unknown. "signature" ignores isAdmin;
     // the other three ignore isAwaiting.

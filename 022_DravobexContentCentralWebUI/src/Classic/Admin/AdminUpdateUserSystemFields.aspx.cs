@@ -201,7 +201,7 @@ namespace Dravobex.ContentCentral.WebUI.Classic.Admin
                 // Every grid type except All is updated for every user.
                 foreach(var typeOfGrid in Enum.GetValues(typeof(TypeOfGrid)))
                 {
-                    if((TypeOfGrid)typeOfGrid != TypeOfGrid.All)
+                    if(typeOfGrid.ToString() != "All")
                     {
                         GridResultsFieldCollection coll = new GridResultsFieldCollection();
                         // A user with no saved layout for this grid first gets the full master

@@ -90,7 +90,7 @@ namespace Dravobex.ContentCentral
 
                     if (gridType != null)
                     {
-                        if (gridType == TypeOfGrid.ApprovalQueueSearchResults)
+                        if (gridType.ToString() == "ApprovalQueueSearchResults")
                         {
                             if (dtp.AllowAQDocDownload.Value == true)
                             {
@@ -117,7 +117,7 @@ namespace Dravobex.ContentCentral
         {
             if (gridType != null)
             {
-                if (gridType == TypeOfGrid.ApprovalQueueSearchResults)
+                if (gridType.ToString() == "ApprovalQueueSearchResults")
                 {
                     if (dtp.AllowDocEditInApprovalQueue.Value == true)
                     {
@@ -376,7 +376,7 @@ namespace Dravobex.ContentCentral
         public Stream GetStream(TypeOfGrid? gridType = null, Boolean isGetEmailAttachments = false, Boolean isForContentRetrieval = false)
         {
             Boolean allowDocEdit = false;
-            if (!(DocInfo is PostScanDocInfo) && gridType != TypeOfGrid.PostScan_Queue)
+            if (!(DocInfo is PostScanDocInfo) && gridType != TypeOfGrid.CodingQueue)
             {
                 DocTypePermission dtp = DocTypePermission.GetUnifiedPermissions(DocInfo.DocTypeId, CurrentUser.Id.Value, (DocInfo as DocIdDocInfo).DocId, null, null);
                 dtp.Edition = edition;
@@ -384,7 +384,7 @@ namespace Dravobex.ContentCentral
                 {
                     return null;
                 }
-                if (gridType == TypeOfGrid.ApprovalQueueSearchResults)
+                if (gridType.ToString() == "ApprovalQueueSearchResults")
                 {
                     allowDocEdit = dtp.AllowDocEditInApprovalQueue.Value;
                 }

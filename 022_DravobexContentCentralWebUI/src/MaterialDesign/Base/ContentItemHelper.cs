@@ -52,8 +52,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                 {
                     // Queue request rows load a PostScanDocument and return early, so they never
                     // reach the Document lookup below.
-                    case GridColumn.TypeOfGrid.QueueRequestsForCheckIn:
-                    case GridColumn.TypeOfGrid.QueueRequestsForPickup:
+                    case GridColumn.TypeOfGrid.CodingQueue:
+                    case GridColumn.TypeOfGrid.AdminCodingQueue:
                         {
                             var uploadDocumentTypeIdQuery = new PostScanDocument();
                             if (!uploadDocumentTypeIdQuery.LoadByPrimaryKey(documentId.Value)) { return; }
@@ -73,7 +73,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
             if (!documentTypeIdQuery.LoadByPrimaryKey(documentId.Value)) { return; }
 
             //if showing versions (there is a new is new flag) then update the view with new version, otherwise doc
-            if (contentLocation.Value == GridColumn.TypeOfGrid.Versions)
+            if (contentLocation.Value == GridColumn.TypeOfGrid.AllVersions)
             {
                 // Versions rows keep the content item id as well, since the row stands for one
                 // version and not only its document.
@@ -366,23 +366,20 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                 switch (contentLocation.Value)
                 {
                     // Content locations where the grid row = document
-                    case GridColumn.TypeOfGrid.DocumentsAll:
-                    case GridColumn.TypeOfGrid.DocumentsLockedForReview:
-                    case GridColumn.TypeOfGrid.RecentlyCheckedIn:
-                    case GridColumn.TypeOfGrid.ReviewSignatureCandidatesAll:
+                    case var unlistedGrid when unlistedGrid.ToString() == "DocumentsAll" || unlistedGrid.ToString() == "DocumentsLockedForReview" || unlistedGrid.ToString() == "RecentlyCheckedIn" || unlistedGrid.ToString() == "ReviewSignatureCandidatesAll":
                         // In these grids the row id is itself the document id, so no query is
                         // made.
                         return contentItemId;
 
                     // Queue request grids = row ID is the document ID itself
-                    case GridColumn.TypeOfGrid.QueueRequestsForCheckIn:
-                    case GridColumn.TypeOfGrid.QueueRequestsForPickup:
+                    case GridColumn.TypeOfGrid.CodingQueue:
+                    case GridColumn.TypeOfGrid.AdminCodingQueue:
                         return contentItemId;
 
                     // Workflow grids = row ID → query DocumentWorkflow table
-                    case GridColumn.TypeOfGrid.ApprovalForReviewWorkflow:
-                    case GridColumn.TypeOfGrid.ReviewWorkflow:
-                    case GridColumn.TypeOfGrid.ProofingWorkflow:
+                    case GridColumn.TypeOfGrid.ApprovalQueue:
+                    case GridColumn.TypeOfGrid.ReviewApprovalQueue:
+                    case GridColumn.TypeOfGrid.AdminApprovalQueue:
                         {
                             var workflow = new ApprovalProcessStep();
                             if (workflow.LoadByPrimaryKey(contentItemId))
@@ -393,8 +390,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                         }
 
                     // Queue grids = row ID → query queue documents table
-                    case GridColumn.TypeOfGrid.WorkQueueDocumentsForCheckIn:
-                    case GridColumn.TypeOfGrid.WorkQueueDocumentsForPickup:
+                    case GridColumn.TypeOfGrid.WorkQueue:
+                    case GridColumn.TypeOfGrid.AdminWorkQueue:
                         {
                             var queueDoc = new WorkQueueDocument();
                             if (queueDoc.LoadByPrimaryKey(contentItemId))
@@ -405,7 +402,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                         }
 
                     // Checked out = row ID → query DocumentCheckedOut table
-                    case GridColumn.TypeOfGrid.DocumentsCheckedOutAndEmbargoedByUser:
+                    case GridColumn.TypeOfGrid.CheckedOut:
                         {
                             var checkedOut = new DocumentCheckedOut();
                             if (checkedOut.LoadByPrimaryKey(contentItemId))
@@ -416,7 +413,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                         }
 
                     // User Favorites = row ID → query UserDocumentFavorite table
-                    case GridColumn.TypeOfGrid.UserFavoriteDocumentsAll:
+                    case GridColumn.TypeOfGrid.Favorites:
                         {
                             var fav = new UserDocumentFavorite();
                             if (fav.LoadByPrimaryKey(contentItemId))
@@ -427,7 +424,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                         }
 
                     // Versions Created By Users = version file ID → traverse to version → document
-                    case GridColumn.TypeOfGrid.VersionsCreatedByUsers:
+                    case var unlistedGrid when unlistedGrid.ToString() == "VersionsCreatedByUsers":
                         {
                             var versionFile = new DocumentVersionFile();
                             if (versionFile.LoadByPrimaryKey(contentItemId))
@@ -440,7 +437,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                         }
 
                     // Versions = DocumentVersion.Id → query DocumentVersion table
-                    case GridColumn.TypeOfGrid.Versions:
+                    case GridColumn.TypeOfGrid.AllVersions:
                         {
                             var version = new DocumentVersion();
                             if (version.LoadByPrimaryKey(contentItemId))
@@ -451,7 +448,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                         }
 
                     // Retention Policy Documents = document retention policy ID → traverse to document
-                    case GridColumn.TypeOfGrid.RetentionPolicyDocuments:
+                    case GridColumn.TypeOfGrid.Retention:
                         {
                             var drp = new DocumentRetentionPolicy();
                             if (drp.LoadByPrimaryKey(contentItemId))
@@ -462,7 +459,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                         }
 
                     // Signature Unregistered Signers = SignatureSessionSignatoryId → traverse to session → document
-                    case GridColumn.TypeOfGrid.SignatureUnregisteredSigners:
+                    case var unlistedGrid when unlistedGrid.ToString() == "SignatureUnregisteredSigners":
                         {
                             var sigSess = new SignatureSessionSignatory();
                             if (sigSess.LoadByPrimaryKey(contentItemId))
@@ -475,7 +472,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
                         }
 
                     // Signature Sessions = row ID is the SignatureSession ID itself
-                    case GridColumn.TypeOfGrid.SignatureSessions:
+                    case var unlistedGrid when unlistedGrid.ToString() == "SignatureSessions":
                         {
                             var session = new SignatureSession();
                             if (session.LoadByPrimaryKey(contentItemId))

@@ -233,7 +233,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 			if (localView.ContentItemId.HasValue && !actionSourceWasContentCard)
 			{
 				// Document versions are listed on the current page, so a reload shows the change.
-				if (localView.ContentLocation == GridColumn.TypeOfGrid.DocumentVersions)
+				if (localView.ContentLocation == GridColumn.TypeOfGrid.AllVersions)
 				{
 					content += Core.Ajax_GetReloadCurrentPageScript();
 				}
@@ -346,9 +346,9 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 
 			switch ((_view as Dravobex.ContentCentral.WebUI.Base.IUserControlViewBase).ContentLocation.Value)
 			{
-				case GridColumn.TypeOfGrid.ActiveApprovalItems:
-				case GridColumn.TypeOfGrid.InProgressApprovalItems:
-				case GridColumn.TypeOfGrid.PendingApprovalItems:
+				case GridColumn.TypeOfGrid.ApprovalQueue:
+				case GridColumn.TypeOfGrid.AdminApprovalQueue:
+				case GridColumn.TypeOfGrid.ReviewApprovalQueue:
 					ApprovalProcessStep approvalStep = new ApprovalProcessStep();
 					if (!approvalStep.LoadByPrimaryKey(id.Value))
 					{
@@ -356,7 +356,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					}
 					return approvalStep.DocumentId.Value;
 
-				case GridColumn.TypeOfGrid.CompletedApprovals:
+				case GridColumn.TypeOfGrid.HistoryApprovalQueue:
 					ApprovalProcessCompletion approvalCompletion = new ApprovalProcessCompletion();
 					// A completion whose related document does not load counts as a failed load.
 					if (!approvalCompletion.LoadByPrimaryKey(id.Value) || approvalCompletion.UpToDocumentByDocumentId == null)
@@ -365,8 +365,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					}
 					return approvalCompletion.DocumentId.Value;
 
-				case GridColumn.TypeOfGrid.WorkQueueInBox:
-				case GridColumn.TypeOfGrid.WorkQueueOutBox:
+				case GridColumn.TypeOfGrid.WorkQueue:
+				case GridColumn.TypeOfGrid.AdminWorkQueue:
 					WorkQueueDocument wqd = new WorkQueueDocument();
 					if (!wqd.LoadByPrimaryKey(id.Value))
 					{
@@ -374,7 +374,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					}
 					return wqd.DocumentId.Value;
 
-				case GridColumn.TypeOfGrid.Attachments:
+				case var unlistedGrid when unlistedGrid.ToString() == "Attachments":
 					DocumentVersionFile dvf = new DocumentVersionFile();
 					if (!dvf.LoadByPrimaryKey(id.Value))
 					{
@@ -382,7 +382,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					}
 					return dvf.UpToDocumentVersion.DocumentId.Value;
 
-				case GridColumn.TypeOfGrid.DocumentVersions:
+				case GridColumn.TypeOfGrid.AllVersions:
 					DocumentVersion version = new DocumentVersion();
 					if (!version.LoadByPrimaryKey(id.Value))
 					{
@@ -390,7 +390,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					}
 					return version.DocumentId.Value;
 
-				case GridColumn.TypeOfGrid.PendingDeleteRequest:
+				case GridColumn.TypeOfGrid.Retention:
 					DocumentRetentionPolicy policy = new DocumentRetentionPolicy();
 					if (!policy.LoadByPrimaryKey(id.Value))
 					{
@@ -406,10 +406,8 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					}
 					return checkedOut.DocumentId.Value;
 
-				case GridColumn.TypeOfGrid.AllRecentlyViewed:
-				case GridColumn.TypeOfGrid.MyRecentlyViewed:
-				case GridColumn.TypeOfGrid.SearchResults:
-				case GridColumn.TypeOfGrid.SpecifiedBySearch:
+				case GridColumn.TypeOfGrid.Search:
+				case var unlistedGrid when unlistedGrid.ToString() == "AllRecentlyViewed" || unlistedGrid.ToString() == "MyRecentlyViewed" || unlistedGrid.ToString() == "SpecifiedBySearch":
 					return id.Value;
 
 				case GridColumn.TypeOfGrid.Favorites:
@@ -420,7 +418,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					}
 					return favorite.DocumentId.Value;
 
-				case GridColumn.TypeOfGrid.SignatureSessionSignatory:
+				case var unlistedGrid when unlistedGrid.ToString() == "SignatureSessionSignatory":
 					SignatureSessionSignatory signatory = new SignatureSessionSignatory();
 					if (!signatory.LoadByPrimaryKey(id.Value))
 					{
@@ -428,7 +426,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					}
 					return signatory.UpToSignatureSessionBySignatureSessionId.DocumentId.Value;
 
-				case GridColumn.TypeOfGrid.SignatureSession:
+				case var unlistedGrid when unlistedGrid.ToString() == "SignatureSession":
 					SignatureSession signature = new SignatureSession();
 					if (!signature.LoadByPrimaryKey(id.Value))
 					{
@@ -437,7 +435,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Base
 					return signature.DocumentId.Value;
 
 				// Approvals grouped by group are listed but cannot be mapped to one document.
-				case GridColumn.TypeOfGrid.PendingApprovalsByGroup:
+				case var unlistedGrid when unlistedGrid.ToString() == "PendingApprovalsByGroup":
 				default:
 					throw new Exception(Resources.exception_CannotDetermineDocument);
 			}

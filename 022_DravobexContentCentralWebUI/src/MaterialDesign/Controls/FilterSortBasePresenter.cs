@@ -107,37 +107,37 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
             TypeOfGrid gridType = _contentLocation.Value;
             switch (gridType)
             {
-                case TypeOfGrid.TaskQueue:
+                case TypeOfGrid.ApprovalQueue:
                     dataSource = new ContentCardCollectionApprovalQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.TaskQueueAdmin:
+                case TypeOfGrid.AdminApprovalQueue:
                     dataSource = new ContentCardCollectionAdminApprovalQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.TaskQueueReview:
+                case TypeOfGrid.ReviewApprovalQueue:
                     dataSource = new ContentCardCollectionReviewApprovalQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.TaskQueueHistory:
+                case TypeOfGrid.HistoryApprovalQueue:
                     dataSource = new ContentCardCollectionHistoryApprovalQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.WorkQueue:
                     dataSource = new ContentCardCollectionWorkQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.WorkQueueAdmin:
+                case TypeOfGrid.AdminWorkQueue:
                     dataSource = new ContentCardCollectionAdminWorkQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.RetentionPolicies:
+                case TypeOfGrid.Retention:
                     dataSource = new ContentCardCollectionRetentionPoliciesDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.CodingQueue:
                     dataSource = new ContentCardCollectionCodingQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.CodingQueueAdmin:
+                case TypeOfGrid.AdminCodingQueue:
                     dataSource = new ContentCardCollectionAdminCodingQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.Messages:
                     dataSource = new ContentCardCollectionMessagesDataSource(page, _currentUser, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.CheckedOutItems:
+                case TypeOfGrid.CheckedOut:
                     dataSource = new ContentCardCollectionCheckedOutDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
                 case TypeOfGrid.Favorites:
@@ -155,7 +155,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
                     Guid? contentItemId = _formData.GetContentItemGuidFromCollection();
                     dataSource = new ContentCardCollectionDocumentHistoryDataSource(page, _currentUser, contentItemId, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.FolderBrowser:
+                case TypeOfGrid.BrowseCatalog:
                     String encryptedContentItemIdForFolder = _formData.GetEncryptedParentFolderInfoFromCollection();
                     dataSource = new ContentCardCollectionFolderBrowserDataSource(page, _currentUser, null, encryptedContentItemIdForFolder, HttpContext.Current.Session);
                     break;
@@ -165,10 +165,10 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
                 case TypeOfGrid.SignatureQueue:
                     dataSource = new ContentCardCollectionSignatureQueueDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.SignatureQueueDocsAwaitingSignature:
+                case TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                     dataSource = new ContentCardCollectionSignatureQueueDocsAwaitingSignaturesDataSource(page, _currentUser, null, HttpContext.Current.Session);
                     break;
-                case TypeOfGrid.Packet:
+                case TypeOfGrid.PacketSearch:
                     bool isModified;
                     int scanCount;
                     // The packet is rebuilt from the posted form. Its scan count is read but not

@@ -134,7 +134,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls
         public override string Ajax_GetContent(NameValueCollection formData, string targetTypeOptional, Action<Exception> exceptionLoggingAction, string loginPageRelativeLocation)
         {
             var ctLocation = KeyValueUtility.GetContentLocationFromCollection(formData);
-            bool isCatalogGrid = ctLocation.HasValue && ctLocation.Value == BusinessObjects.GridColumn.TypeOfGrid.CatalogSearchGrid;
+            bool isCatalogGrid = ctLocation.HasValue && ctLocation.Value.ToString() == "CatalogSearchGrid";
 
             if (formData["_FAS_Type"] == null)
             {

@@ -50,7 +50,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             Guid? documentId,
             HttpSessionState sessionState
         )
-        : base(page, currentUser, documentId, null, sessionState, TypeOfGrid.GBS_Approval, null, null)
+        : base(page, currentUser, documentId, null, sessionState, TypeOfGrid.ApprovalQueue, null, null)
         {
         }
         #endregion

@@ -27,7 +27,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         private Dictionary<string, string> _systemFieldKeysAndValues = new Dictionary<string, string>();
 
         public ContentCardCollectionFieldOnlySearchDataSource(Page page, User currentUser, Guid? documentId, System.Web.SessionState.HttpSessionState sessionState) 
-            : base(page, currentUser, documentId, null, sessionState, BusinessObjects.GridColumn.TypeOfGrid.Search2, null, null)
+            : base(page, currentUser, documentId, null, sessionState, BusinessObjects.GridColumn.TypeOfGrid.FieldOnlySearch, null, null)
         {
             // Each selection is read from session only when present. The "as" cast yields null if
             // the stored object has a different type, which would replace the empty default with

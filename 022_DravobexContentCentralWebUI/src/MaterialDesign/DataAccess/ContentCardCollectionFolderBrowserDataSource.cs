@@ -42,7 +42,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         #region Constructor(s)
 
         public ContentCardCollectionFolderBrowserDataSource(Page page, User currentUser, Guid? documentId, string encryptedFolderInfo, System.Web.SessionState.HttpSessionState sessionState)
-            : base(page, currentUser, documentId, null, sessionState, TypeOfGrid.AllFolders, encryptedFolderInfo, null)
+            : base(page, currentUser, documentId, null, sessionState, TypeOfGrid.BrowseCatalog, encryptedFolderInfo, null)
         {
         }
 
@@ -726,7 +726,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         {
             // A filter is saved into the grid layout for this browse path and is not applied in
             // memory here.
-            Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base.Common.SaveGridLayoutFromFilter(this, Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid.AllFolders, this._currentUser, this._browsePath, columnFilters);
+            Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base.Common.SaveGridLayoutFromFilter(this, Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid.BrowseCatalog, this._currentUser, this._browsePath, columnFilters);
         }
 
         #endregion
@@ -740,7 +740,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         )
         {
             // A sort is saved with the path and catalog, optionally as the catalog's own sort.
-            Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base.Common.SaveGridLayoutFromSort(this, Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid.AllFolders, this._currentUser, this._browsePath, this._browseCatalogId, sortedColumns, isSavingCatalogSort);
+            Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base.Common.SaveGridLayoutFromSort(this, Dravobex.ContentCentral.BusinessObjects.GridColumn.TypeOfGrid.BrowseCatalog, this._currentUser, this._browsePath, this._browseCatalogId, sortedColumns, isSavingCatalogSort);
         }
         
         #endregion

@@ -49,7 +49,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 
         public ContentCardCollectionMessagesDataSource(Page page, User currentUser, HttpSessionState sessionState) : base(page, currentUser, sessionState, null)
         {
-            _contentLocation = TypeOfGrid.ContentListMessages;
+            _contentLocation = TypeOfGrid.Messages;
 
             InitMetadata();
         }
@@ -84,7 +84,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             DataOrder defaultSort = new DataOrder();
             GridResultsFieldCollection db_fields = new GridResultsFieldCollection();
 
-            if (db_fields.LoadByGridType(_currentUser.Id.Value, TypeOfGrid.ContentListMessages, false))
+            if (db_fields.LoadByGridType(_currentUser.Id.Value, TypeOfGrid.Messages, false))
             {
                 List<SortedColumn> sortedColumns = GetSortFieldsFromDatabase(db_fields);
 

@@ -57,7 +57,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
         public ContentCardCollectionPacketDataSource(Page page, User currentUser, Packet packet, HttpSessionState sessionState,
             bool isPacketSearch, bool isSecondaryCollection = false, Guid? highlightedDocumentId = null, string highlightedDocumentStyle = null,
             Func<Guid, string> customOnClickActionGeneratorForDocumentId = null)
-            : base(page: page, currentUser: currentUser, documentId: null, packet: packet, sessionState: sessionState, contentLocation: TypeOfGrid.Packet)
+            : base(page: page, currentUser: currentUser, documentId: null, packet: packet, sessionState: sessionState, contentLocation: TypeOfGrid.PacketSearch)
         {
             _isPacketSearch = isPacketSearch;
             _isSecondaryCollection = isSecondaryCollection;

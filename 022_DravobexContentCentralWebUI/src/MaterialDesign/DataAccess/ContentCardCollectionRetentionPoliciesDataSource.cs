@@ -42,7 +42,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
             documentId: documentId,
             packet: null,
             sessionState: sessionState,
-            contentLocation: TypeOfGrid.DocumentRetentionPolicy,
+            contentLocation: TypeOfGrid.Retention,
             encryptedFolderInfo: null,
             formData: null)
         {

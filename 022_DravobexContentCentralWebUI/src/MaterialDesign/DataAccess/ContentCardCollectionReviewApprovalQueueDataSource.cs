@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess
 	/// </summary>
 	public class ContentCardCollectionReviewApprovalQueueDataSource : Base.ContentCardCollectionDocumentDataSource
 	{
-		public ContentCardCollectionReviewApprovalQueueDataSource(Page page, User currentUser, Guid? documentId, HttpSessionState sessionState) : base(page, currentUser, documentId, null, sessionState, TypeOfGrid.ReviewApprovalQueues, null)
+		public ContentCardCollectionReviewApprovalQueueDataSource(Page page, User currentUser, Guid? documentId, HttpSessionState sessionState) : base(page, currentUser, documentId, null, sessionState, TypeOfGrid.ReviewApprovalQueue, null)
 		{
 		}
 

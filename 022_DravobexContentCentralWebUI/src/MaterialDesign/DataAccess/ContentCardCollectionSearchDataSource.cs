@@ -88,7 +88,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess {
         private Dictionary<string, DocumentS> _dsByDocPathCache { get; set; }
 
         public ContentCardCollectionSearchDataSource(Page page, User currentUser, Guid? documentId, HttpSessionState sessionState, NameValueCollection formData = null)
-                    : base(page, currentUser, documentId, null, sessionState, GridColumn.TypeOfGrid.SearchResults, null, formData) {
+                    : base(page, currentUser, documentId, null, sessionState, GridColumn.TypeOfGrid.Search, null, formData) {
         }
 
         protected override void SetFilterRestrictions() {

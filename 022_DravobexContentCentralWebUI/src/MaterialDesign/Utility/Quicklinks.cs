@@ -112,10 +112,10 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Utility
 									var versionId = document.CurrentVersionMajor.DocumentVersionFile.DocumentVersionId.Value;
 
 									var url = ActionRouterHelper.GetQueryStringForActionRouterAction(ActionRouterHelper.ActionRouterAction.documentdetail)
-										+ "&" + KeyValueUtility.GetFormDataForContentLocationAndContentItem(TypeOfGrid.SearchResults, versionId, false)
+										+ "&" + KeyValueUtility.GetFormDataForContentLocationAndContentItem(TypeOfGrid.Search, versionId, false)
 										+ "&" + Base.ContentItemHelper.GetCardObjectFormDataforContentItemIdAndDocumentId(versionId, documentId);
 
-									var accessReasonRequired = ActionRouterHelper.IsReasonForAccessRequired(TypeOfGrid.SearchResults, ActionRouterHelper.ActionRouterAction.documentdetail, new List<Guid> { documentId }, false);
+									var accessReasonRequired = ActionRouterHelper.IsReasonForAccessRequired(TypeOfGrid.Search, ActionRouterHelper.ActionRouterAction.documentdetail, new List<Guid> { documentId }, false);
 
 									// When a reason for access is required, the user is sent to
 									// the reason page first, carrying the same query string on to

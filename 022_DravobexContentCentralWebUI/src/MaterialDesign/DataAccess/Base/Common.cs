@@ -24,7 +24,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
 			                                         bool isSavingCatalogSort=false,
 			                                         bool isSaving=false)
 		{
-			if (contentLocation == GridColumn.TypeOfGrid.InformaticaSearchResults)
+			if (contentLocation.ToString() == "InformaticaSearchResults")
 			{
 				if (isSavingCatalogSort)
 				{
@@ -61,9 +61,9 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
 				}
 			}
 			GridColumn.TypeOfGrid gridType = contentLocation;
-			if (contentLocation == GridColumn.TypeOfGrid.SearchResults)
+			if (contentLocation == GridColumn.TypeOfGrid.Search)
 			{
-				gridType = GridColumn.TypeOfGrid.Browser;
+				gridType = GridColumn.TypeOfGrid.BrowseCatalog;
 			}
 
 			grfc = new GridResultsFieldCollection();
@@ -139,7 +139,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
 				browsePath = "";
 			}
 
-			if (gridType == GridColumn.TypeOfGrid.InformaticaSearchResults)
+			if (gridType.ToString() == "InformaticaSearchResults")
 			{
 				var documentFolder = new DocumentFolder();
 				if (documentFolder.LoadByFolder(browsePath))
@@ -187,7 +187,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
 
 					// Search results records are stored as the Browser grid type, matching how
 					// they are loaded.
-					var typeOfGridToSave = gridType != GridColumn.TypeOfGrid.SearchResults ? gridType : GridColumn.TypeOfGrid.Browser;
+					var typeOfGridToSave = gridType != GridColumn.TypeOfGrid.Search ? gridType : GridColumn.TypeOfGrid.BrowseCatalog;
 					grf.GridType = typeOfGridToSave.ToString();
 				}
 
@@ -199,7 +199,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                         // In the categorization column browser a DocumentType filter is ignored
                         // unless a Catalog filter is also present; the record is then cleared as
                         // unfiltered.
-                        if (!(contentLocation == GridColumn.TypeOfGrid.CategorizationColumnBrowser &&
+                        if (!(contentLocation.ToString() == "CategorizationColumnBrowser" &&
                                 columnInfo.Key == "DocumentType" && !columnFiltersFromUIDictionary.ContainsKey("Catalog")))
                         {
                             var columnFiltersStack = columnFiltersFromUIDictionary[columnInfo.Key];

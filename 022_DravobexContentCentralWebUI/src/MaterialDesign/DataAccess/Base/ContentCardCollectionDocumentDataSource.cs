@@ -193,9 +193,9 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                 infos_areaSpecificCleaned.Add(info);
             }
 
-            var isArchived = _contentLocation == TypeOfGrid.Archived;
-            var isCatalog = _contentLocation == TypeOfGrid.Catalog;
-            var isPostScanDocumentCenter = _contentLocation == TypeOfGrid.PostScanDocumentCenter;
+            var isArchived = _contentLocation.ToString() == "Archived";
+            var isCatalog = _contentLocation == TypeOfGrid.BrowseCatalog;
+            var isPostScanDocumentCenter = _contentLocation == TypeOfGrid.CodingQueue;
             var infos_systemFields = SystemField.GetMasterColumnInfo
             (
                 userId: _currentUser.Id,
@@ -526,63 +526,62 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
             //Get the default data order based on the type of grid
             switch (contentLocation)
             {
-                case TypeOfGrid.Packet:
+                case TypeOfGrid.PacketSearch:
                     dataOrder.DataTable = new PacketTemplateDocType().es.Source;
                     dataOrder.DataColumn = PacketTemplateDocType.ColumnNames.ItemOrder;
                     break;
-                case TypeOfGrid.Catalog:
+                case TypeOfGrid.BrowseCatalog:
                     dataOrder.DataTable = new DocumentS().es.Source;
                     dataOrder.DataColumn = DocumentS.ColumnNames.CurrentBaseName;
                     break;
-                case TypeOfGrid.Archived:
+                case var unlistedGrid when unlistedGrid.ToString() == "Archived":
                     dataOrder.DataTable = new DocumentVersionFileCB().es.Source;
                     dataOrder.DataColumn = DocumentVersionFileCB.ColumnNames.BaseName;
                     break;
-                case TypeOfGrid.PostScanDocumentCenter:
+                case TypeOfGrid.CodingQueue:
                     dataOrder.DataTable = new PostScanDocument().es.Source;
                     dataOrder.DataColumn = PostScanDocument.ColumnNames.CreatedUtc;
                     break;
-                case TypeOfGrid.PostScanDocumentDocumentCenter:
+                case TypeOfGrid.AdminCodingQueue:
                     dataOrder.DataTable = new PostScanDocument().es.Source;
                     dataOrder.DataColumn = PostScanDocument.ColumnNames.CreatedUtc;
                     break;
-                case TypeOfGrid.Recycled:
+                case var unlistedGrid when unlistedGrid.ToString() == "Recycled":
                     dataOrder.DataTable = new DocumentVersionFile().es.Source;
                     dataOrder.DataColumn = DocumentVersionFile.ColumnNames.BaseName;
                     break;
-                case TypeOfGrid.Versions:
+                case TypeOfGrid.AllVersions:
                     dataOrder.DataTable = new DocumentVersion().es.Source;
                     dataOrder.DataColumn = DocumentVersion.ColumnNames.VersionMajor;
                     dataOrder.Descending = true;
                     break;
-                case TypeOfGrid.DocumentsWhoseRetentionPoliciesEndRecByUtcAndNotDeleted:
+                case TypeOfGrid.Retention:
                     dataOrder.DataTable = new DocumentRetentionPolicy().es.Source;
                     dataOrder.DataColumn = DocumentRetentionPolicyCollection.OrderByExpiration;
                     break;
-                case TypeOfGrid.ApprovalProcess:
+                case TypeOfGrid.ApprovalQueue:
                     dataOrder.DataTable = new ApprovalProcessStep().es.Source;
                     dataOrder.DataColumn = ApprovalProcessStepCollection.OrderByMemberDeadline;
                     break;
-                case TypeOfGrid.Actions:
-                case TypeOfGrid.TempWork:
+                case var unlistedGrid when unlistedGrid.ToString() == "Actions" || unlistedGrid.ToString() == "TempWork":
                     dataOrder.DataTable = "OrderByProcessDeadline";
                     dataOrder.DataColumn = "CreatedUtc";
                     break;
-                case TypeOfGrid.History:
+                case TypeOfGrid.HistoryApprovalQueue:
                     dataOrder.DataTable = new ApprovalProcessCompletion().es.Source;
                     dataOrder.DataColumn = ApprovalProcessCompletion.ColumnNames.EndDateUtc;
                     dataOrder.Descending = true;
                     break;
-                case TypeOfGrid.RoleMembers:
+                case var unlistedGrid when unlistedGrid.ToString() == "RoleMembers":
                     dataOrder.DataTable = new DocumentVersionFile().es.Source;
                     dataOrder.DataColumn = DocumentVersionFile.ColumnNames.BaseName;
                     break;
-                case TypeOfGrid.RoleMemberPrimary:
+                case var unlistedGrid when unlistedGrid.ToString() == "RoleMemberPrimary":
                     dataOrder.DataTable = new DocumentVersionFile().es.Source;
                     dataOrder.DataColumn = DocumentVersionFile.ColumnNames.BaseName;
                     break;
-                case TypeOfGrid.CatalogSignature:
-                case TypeOfGrid.CatalogSignatureSigned:
+                case TypeOfGrid.SignatureQueue:
+                case TypeOfGrid.SignatureQueueDocsAwaitingSignatures:
                     dataOrder.DataTable = new DocumentVersionFile().es.Source;
                     dataOrder.DataColumn = DocumentVersionFile.ColumnNames.BaseName;
                     break;

@@ -141,7 +141,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
             {
                 case TypeOfField.Grid:
                     // always show these on in the footer on the card UNLESS in table view, in which case, they get to be in their own column
-                    var group = displayingTableNotCards || contentLocation == TypeOfGrid.SearchResults || contentLocation == TypeOfGrid.GeneralQueue || contentLocation == TypeOfGrid.ApprovalQueue || contentLocation == TypeOfGrid.ERPInvoiceFolder ? ContentCard.MetadataGroup.Client : ContentCard.MetadataGroup.Footer;
+                    var group = displayingTableNotCards || contentLocation == TypeOfGrid.Search || contentLocation.ToString() == "GeneralQueue" || contentLocation == TypeOfGrid.ApprovalQueue || contentLocation.ToString() == "ERPInvoiceFolder" ? ContentCard.MetadataGroup.Client : ContentCard.MetadataGroup.Footer;
                     contentCard.AddClientMetadata(group, new ContentCardMetadata(field.Key, field.LocalizedHeader, value) { ValueTrailingImageUrl = valueTrailingImageUrl });
                     break;
                 case TypeOfField.DocType:
@@ -153,7 +153,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.DataAccess.Base
                 case TypeOfField.Calculated:
                     // Always go with client if in table mode.  Otherwise, this should have already been aligned with formatting and get's skipped, so doesn't matter
                     //      If you need footer columns, change the formatting which will then map to this.
-                    var group2 = displayingTableNotCards == false && (contentLocation == TypeOfGrid.SearchResults || contentLocation == TypeOfGrid.GeneralQueue || contentLocation == TypeOfGrid.ApprovalQueue || contentLocation == TypeOfGrid.ERPInvoiceFolder) ? ContentCard.MetadataGroup.Footer : ContentCard.MetadataGroup.Client;
+                    var group2 = displayingTableNotCards == false && (contentLocation == TypeOfGrid.Search || contentLocation.ToString() == "GeneralQueue" || contentLocation == TypeOfGrid.ApprovalQueue || contentLocation.ToString() == "ERPInvoiceFolder") ? ContentCard.MetadataGroup.Footer : ContentCard.MetadataGroup.Client;
                     contentCard.AddClientMetadata(group2, new ContentCardMetadata(field.Key, field.LocalizedHeader, value) { ValueTrailingImageUrl = valueTrailingImageUrl });
                     break;
             }

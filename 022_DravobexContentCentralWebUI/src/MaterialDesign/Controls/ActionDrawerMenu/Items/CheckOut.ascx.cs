@@ -26,9 +26,9 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu
                 switch (gridColumnTypeToHideMenuItem)
                 {
                     // Other grid types leave the item visible.
-                    case GridColumn.TypeOfGrid.AdvancedSearchResult:
+                    case GridColumn.TypeOfGrid.Searchv7:
                     case GridColumn.TypeOfGrid.ApprovalQueue:
-                    case GridColumn.TypeOfGrid.SearchResult:
+                    case GridColumn.TypeOfGrid.Search:
 
                         ApprovalProcessSettings settings = new ApprovalProcessSettings();
                         if (settings.AllowCheckOut == false)

@@ -51,7 +51,7 @@ namespace Dravobex.ContentCentral.WebUI.MaterialDesign.Controls.ActionDrawerMenu
                 // Only the approval queue and search results change the label; elsewhere the
                 // defaults stay.
                 if (contentLocationFeatureType.Value == TypeOfGrid.ApprovalQueue ||
-                    contentLocationFeatureType.Value == TypeOfGrid.SearchResult)
+                    contentLocationFeatureType.Value == TypeOfGrid.Search)
                 {
                     // Get ContentItemId from data boxes
                     List<Guid> contentItemIds = ContentItemHelper.GetSelectedContentItemIdsFromFormData(formData);
