@@ -49,9 +49,15 @@ namespace Dravobex.NetExt.Security.Cryptography {
     }
 
     public string Encrypt(string plainText) {
+      using (var rijndael = CreateCipher()) {
+        return Encrypt(rijndael, plainText);
+      }
+    }
+
+    /// <summary>The Base64 cipher text of plainText (UTF-8) under the cipher's key and IV.</summary>
+    internal static string Encrypt(SymmetricAlgorithm cipher, string plainText) {
       byte[] plainBytes = Encoding.UTF8.GetBytes(plainText ?? string.Empty);
-      using (var rijndael = CreateCipher())
-      using (var encryptor = rijndael.CreateEncryptor()) {
+      using (var encryptor = cipher.CreateEncryptor()) {
         return Convert.ToBase64String(encryptor.TransformFinalBlock(plainBytes, 0, plainBytes.Length));
       }
     }
@@ -62,6 +68,16 @@ namespace Dravobex.NetExt.Security.Cryptography {
     }
 
     private bool TryDecrypt(string cipherText, out string plainText) {
+      using (var rijndael = CreateCipher()) {
+        return TryDecrypt(rijndael, cipherText, out plainText);
+      }
+    }
+
+    /// <summary>
+    /// False when the text is empty or was encrypted with another key or scheme; throws on text
+    /// that is not Base64 or not whole cipher blocks.
+    /// </summary>
+    internal static bool TryDecrypt(SymmetricAlgorithm cipher, string cipherText, out string plainText) {
       plainText = null;
       if (string.IsNullOrEmpty(cipherText)) {
         return false;
@@ -70,8 +86,7 @@ namespace Dravobex.NetExt.Security.Cryptography {
       if (cipherBytes.Length == 0 || cipherBytes.Length % 16 != 0) {
         throw new CryptographicException("The input data is not a complete block.");
       }
-      using (var rijndael = CreateCipher())
-      using (var decryptor = rijndael.CreateDecryptor()) {
+      using (var decryptor = cipher.CreateDecryptor()) {
         byte[] plainBytes;
         try {
           plainBytes = decryptor.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length);

@@ -51,10 +51,8 @@ namespace Dravobex.NetExt.Security.Cryptography {
     }
 
     public string Encrypt(string plainText) {
-      byte[] plainBytes = Encoding.UTF8.GetBytes(plainText ?? string.Empty);
-      using (var aes = CreateCipher())
-      using (var encryptor = aes.CreateEncryptor()) {
-        return Convert.ToBase64String(encryptor.TransformFinalBlock(plainBytes, 0, plainBytes.Length));
+      using (var aes = CreateCipher()) {
+        return RijndaelEnhanced.Encrypt(aes, plainText);
       }
     }
 
@@ -64,26 +62,8 @@ namespace Dravobex.NetExt.Security.Cryptography {
     }
 
     private bool TryDecrypt(string cipherText, out string plainText) {
-      plainText = null;
-      if (string.IsNullOrEmpty(cipherText)) {
-        return false;
-      }
-      byte[] cipherBytes = Convert.FromBase64String(cipherText);
-      if (cipherBytes.Length == 0 || cipherBytes.Length % 16 != 0) {
-        throw new CryptographicException("The input data is not a complete block.");
-      }
-      using (var aes = CreateCipher())
-      using (var decryptor = aes.CreateDecryptor()) {
-        byte[] plainBytes;
-        try {
-          plainBytes = decryptor.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length);
-        }
-        catch (CryptographicException) {
-          // Bad padding: the text was encrypted with another key.
-          return false;
-        }
-        plainText = Encoding.UTF8.GetString(plainBytes);
-        return true;
+      using (var aes = CreateCipher()) {
+        return RijndaelEnhanced.TryDecrypt(aes, cipherText, out plainText);
       }
     }
 
