@@ -209,10 +209,11 @@ namespace Dravobex.ContentCentral.SemanticSearch.Core.Tests
         [Fact]
         public void Stage_is_bounded_by_its_parent_and_rounds_timeouts_up()
         {
-            using (var budget = new SearchWorkBudget(TimeSpan.FromSeconds(2.1), System.Threading.CancellationToken.None))
+            // 2.9 seconds rounds up to 3 while the test takes less than 0.9 seconds to get there.
+            using (var budget = new SearchWorkBudget(TimeSpan.FromSeconds(2.9), System.Threading.CancellationToken.None))
             using (var stage = budget.CreateStage(TimeSpan.FromMinutes(1)))
             {
-                Assert.True(stage.Remaining <= TimeSpan.FromSeconds(2.1));
+                Assert.True(stage.Remaining <= TimeSpan.FromSeconds(2.9));
                 Assert.Equal(3, budget.GetTimeoutSeconds());
             }
             Assert.Throws<ArgumentOutOfRangeException>(() => new SearchWorkBudget(TimeSpan.Zero, System.Threading.CancellationToken.None));

@@ -29,7 +29,8 @@ namespace Dravobex.NetExt.Tests
 			while (DateTime.Now < until && Count(fired) < 3)
 				Thread.Sleep(50);
 			Assert.True(Count(fired) >= 3);
-			lock (fired) Assert.True((fired[2] - fired[1]).TotalMilliseconds > 500);
+			// Three runs span two intervals (2 s), less what a late timer tick takes off.
+			lock (fired) Assert.True((fired[2] - fired[0]).TotalMilliseconds > 1000);
 
 			scheduler.RemoveSchedule("trigger");
 			Assert.Null(scheduler.GetSchedule("trigger"));
