@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using Dravobex.ContentCentral.ContentDirector.UI;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Dravobex.ContentCentral.ContentDirector.Tests
 {

@@ -3,9 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using Dravobex.ContentCentral.DirectScanAgent.Domain;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Dravobex.ContentCentral.DirectScanAgent.Tests
 {
